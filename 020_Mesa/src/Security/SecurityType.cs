@@ -1,0 +1,12 @@
+namespace Mesa.Security
+{
+	/// <summary>
+	/// The form's designer starts its control at ObjectSecurity.
+	/// </summary>
+	public enum SecurityType
+	{
+		ObjectSecurity,
+		DefaultUserSecurity,
+		ActivitySecurity
+	}
+}

@@ -1,0 +1,7 @@
+namespace MesaUtilities
+{
+    public enum AlertType
+    {
+        Email,
+    }
+}

@@ -1,0 +1,14 @@
+namespace MesaUtilities
+{
+    public enum BatchJobState
+    {
+        Invalid,
+        Submitted,
+        Scheduled,
+        Ready,
+        Starting,
+        Running,
+        Terminated,
+        Completed
+    }
+}

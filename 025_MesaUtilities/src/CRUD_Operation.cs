@@ -1,0 +1,11 @@
+namespace MesaUtilities
+{
+    public enum CRUD_Operation
+    {
+        Invalid = -1,
+        Create = 0,
+        Read = 1,
+        Update = 2,
+        Delete = 3
+    }
+}

@@ -1,0 +1,11 @@
+namespace MesaUtilities
+{
+    public enum CustomDateDirection
+    {
+        Invalid = -1,
+        Last,
+        Next,
+        LastAndToday,
+        NextAndToday
+    }
+}

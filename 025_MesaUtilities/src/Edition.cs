@@ -1,0 +1,8 @@
+namespace MesaUtilities
+{
+    public enum Edition
+    {
+        Professional = 0,
+        Enterprise = 1
+    }
+}

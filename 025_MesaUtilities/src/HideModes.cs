@@ -1,0 +1,19 @@
+using System;
+using System.ComponentModel;
+
+namespace MesaUtilities
+{
+    [Flags]
+    public enum HideModes
+    {
+        Default = 0,
+
+        [Description("As a linked item in the Item Explorer")]
+        RelatedList = 1,
+
+        [Description("Search")]
+        FindWindow = 4,
+
+        AdminOnly = 8
+    }
+}

@@ -1,0 +1,10 @@
+namespace MesaUtilities
+{
+       public enum ImageSize
+       {
+           None = 0,
+           Sixteen,
+           ThirtyTwo,
+           FourtyEight
+       }
+}

@@ -1,0 +1,11 @@
+namespace MesaUtilities
+{
+    public enum ImportMergeSettings
+    {
+        None = -1,
+        ModifyExisting,
+        OnlyImportExisting,
+        SkipExisting,
+        PreMergeSkipExisting
+    }
+}

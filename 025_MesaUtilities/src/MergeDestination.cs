@@ -1,0 +1,8 @@
+namespace MesaUtilities
+{
+    public enum MergeDestination
+    {
+        File,
+        Email
+    }
+}

@@ -1,0 +1,9 @@
+namespace MesaUtilities
+{
+    public enum MergeSettings
+    {
+        None = -1,
+        MergeToOldestCreateDate,
+        MergeToNewestModifiedDate
+    }
+}

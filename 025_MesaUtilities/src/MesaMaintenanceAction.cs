@@ -1,0 +1,18 @@
+namespace MesaUtilities
+{
+    public enum MesaMaintenanceAction
+    {
+        InvalidMin = 0,
+        ClearCompletedMaintenance,
+        RelateObjectsWithOtherKeys,
+        ReplaceItemOtherKeyWithObjectId,
+        PostImportMaintenance,
+        DuplicateChecking,
+        GroupRequirementRules,
+        RefreshReminder,
+        RefreshAllReminders,
+        RecurringActivityCalculation,
+        RecurringReminderRebuild,
+        InvalidMax
+    }
+}

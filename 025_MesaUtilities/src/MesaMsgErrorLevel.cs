@@ -1,0 +1,9 @@
+namespace MesaUtilities
+{
+    public enum MesaMsgErrorLevel
+    {
+        Error,
+        Warning,
+        Information 
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace MesaUtilities
+{
+    public enum NameGuidTypeSortField
+    {
+        Name,
+        Guid
+    }
+}

@@ -1,0 +1,11 @@
+namespace MesaUtilities
+{
+    public enum PreviewFormat
+    {
+        SimpleCommasCRLFNoLabels,
+        SmallLabelPreceding,
+        FullLabelPreceding,
+        SmallHtmlLabels,
+        FullHtmlLabels
+    }
+}

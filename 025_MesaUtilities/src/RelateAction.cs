@@ -1,0 +1,12 @@
+using System;
+
+namespace MesaUtilities
+{
+    [Flags]
+    public enum RelateAction
+    {
+        RelateNone = 0,
+        RelateSender = 1,
+        RelateRecipients = 2
+    }
+}

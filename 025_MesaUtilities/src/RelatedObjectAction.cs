@@ -1,0 +1,12 @@
+namespace MesaUtilities
+{
+    public enum RelatedObjectAction
+    {
+        Add,
+        Delete,
+        Unrelate,
+        Modify,
+        Open,
+        ShowProperties
+    }
+}

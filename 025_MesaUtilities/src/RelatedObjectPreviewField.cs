@@ -1,0 +1,12 @@
+using System;
+
+namespace MesaUtilities
+{
+    public enum RelatedObjectPreviewField
+    {
+        Type,
+        Val,
+        PreviewOrder,
+        QuickPreview
+    }
+}

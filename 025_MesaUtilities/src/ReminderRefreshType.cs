@@ -1,0 +1,11 @@
+namespace MesaUtilities
+{
+    public enum ReminderRefreshType
+    {
+        None = 0,
+        GeneralRefresh,
+        Add,
+        Update,
+        UpdateRecurring
+    }
+}

@@ -1,0 +1,9 @@
+namespace MesaUtilities
+{
+       public enum ResultActions
+       {
+           Replace = 0, 
+           Append = 1,
+           Narrow = 2
+       }
+}

@@ -1,0 +1,11 @@
+namespace MesaUtilities
+{
+    public enum ReviewListAction
+    {
+        UpdatedProductLineItemsTotals = 0,
+        SetRelatedUiReadOnly,
+        RelatedChanged,
+        ShowRelatedObjectsTab,
+        HideRelatedObjectsTab
+    }
+}

@@ -1,0 +1,10 @@
+namespace MesaUtilities
+{
+    public enum SaveType
+    {
+        Invalid = -1,
+        Save,
+        SaveAs,
+        EditProperties
+    }
+}

@@ -1,0 +1,9 @@
+namespace MesaUtilities
+{
+    public enum SelectUserMode
+    {
+        AllUsers,
+        CurrentUser,
+        SelectUsersNow
+    }
+}

@@ -1,0 +1,22 @@
+namespace MesaUtilities
+{
+    public enum SettingsType
+    {
+        MesaConfiguration,
+        EmailExcludeList,
+        MesaTraySettings,
+        MesaCalendarSettings,
+        MesaTaskListSettings,
+        ActivityLocationMru,
+        FindMru,
+        MesaMruList,
+        MailServerSettings,
+        CustomFinds,
+        SecuritySettings,
+        EmailAlertSenderName,
+        EmailAlertSenderEmail,
+        EmailAlertTemplate,
+        EmailAlertSubject,
+        FormDesignerCacheEnabled
+    }
+}

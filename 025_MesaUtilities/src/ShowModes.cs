@@ -1,0 +1,21 @@
+using System;
+using System.ComponentModel;
+
+namespace MesaUtilities
+{
+    [Flags]
+    public enum ShowModes
+    {
+        All = 0,
+
+        [Description("New Menu")]
+        AllowNew = 16,
+
+        [Description("Copy to")]
+        AllowNewRelated = 128,
+
+        FindMenu = 256,
+
+        Creation = (AllowNew | AllowNewRelated)
+    }
+}

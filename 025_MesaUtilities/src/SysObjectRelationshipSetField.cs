@@ -1,0 +1,11 @@
+namespace MesaUtilities
+{
+    public enum SysObjectRelationshipSetField
+    {
+        Id,
+        ParentType,
+        ChildType,
+        ValueSetId,
+        ValueOptions
+    }
+}

@@ -1,0 +1,11 @@
+namespace MesaUtilities
+{
+    public enum SysObjectRelationshipValueField
+    {
+        Id,
+        ValueSetId,
+        Description,
+        DataValue,
+        MatchingValueId
+    }
+}

@@ -1,0 +1,10 @@
+namespace MesaUtilities
+{
+    public enum SysSubTypeField
+     {
+         ObjectType,
+         SubType,
+         Label,
+         ParentSubType
+     }
+}

@@ -1,0 +1,10 @@
+namespace MesaUtilities
+{
+    public enum TextPlacement
+    {
+        Invalid = -1,
+        Prepend,
+        Replace,
+        Append
+    }
+}

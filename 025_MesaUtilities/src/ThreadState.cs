@@ -1,0 +1,10 @@
+namespace MesaUtilities
+{
+    public enum ThreadState
+    {
+        Ready,
+        Running,
+        Cancel,
+        Error
+    }
+}

@@ -1,0 +1,10 @@
+namespace MesaUtilities
+{
+    public enum ValidationType
+    {
+        None = -1,
+        InvalidField = 0,
+        RequiredField,
+        InvalidValue
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+namespace MesaUtilities
+{
+    public enum VisibilityListField
+    {
+        Id,
+        Type,
+        Name,
+        CreateRights,
+        DeleteRights,
+        EditRights,
+        RelateRights,
+        ViewRights
+    }
+}
