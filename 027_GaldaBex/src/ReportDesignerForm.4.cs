@@ -33,18 +33,6 @@ namespace GaldaBex
 	{
 		#region members
 
-		internal const string _szCompanyName = "Torlaro";
-		internal const string _szAppName = "Torlaro Report Designer";
-
-		private bool                        _dirty;
-		private bool                        _dragSource;    // is this the drag-source for drag & drop operations
-		/// <summary>
-		/// Report IDs as strings, newest first. AddRecentFile keeps at most 10 of them.
-		/// </summary>
-		private ArrayList                   _recentFiles;
-		private int                         _UIUpdateCounter;
-
-		private MesaApiUi					_mesaApiUi;
 
 		#endregion
 

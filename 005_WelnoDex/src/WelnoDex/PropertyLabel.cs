@@ -117,8 +117,5 @@ namespace WelnoDex
 
 
 
-	public class PropertyLabelControlDesigner : ControlDesigner
-	{
-	}
 	#endregion
 }

@@ -16,9 +16,6 @@ namespace Torlaro
 {
     public partial class TorlaroServerData : IDisposable
     {
-        internal MesaDAL mesaDAL;
-
-        const string ErrMsgInvalidNumberOfRequestParms = "Invalid number of request parameters.";
 
         #region JQuery
 

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using SynetraUtilities;
+using MesaUtilities;
 using Infralution.Controls.VirtualTree;
-using Synetra.Centric.Client;
-using Synetra.ModelBase.Client;
+using MesaApi;
+using MesaSystem;
 
-namespace Synetra.CBImportWizard
+namespace Mesa.CBImportWizard
 {
     public partial class CBImportWizard : Form
     {
@@ -462,7 +462,7 @@ namespace Synetra.CBImportWizard
 
             if (showMessage && !string.IsNullOrEmpty(errorMsg))
             {
-                SynetraUtils.ShowInfoMsg(errorMsg);
+                MesaUtils.ShowInfoMsg(errorMsg);
             }
             return string.IsNullOrEmpty(errorMsg);
         }
@@ -481,7 +481,7 @@ namespace Synetra.CBImportWizard
                 // read as allowed.
                 if (childTable != null && parentTable != null && this.tableList.GetLink(childTable.TableName, parentTable.TableName) == null)
                 {
-                    errorMsg = string.Format("In {0}, {1} cannot be linked to {2}", SynetraUtilsBase.GetEnumDescription(this.GetImportType()), childTable.NamePlural, parentTable.NamePlural);
+                    errorMsg = string.Format("In {0}, {1} cannot be linked to {2}", MesaUtilsBase.GetEnumDescription(this.GetImportType()), childTable.NamePlural, parentTable.NamePlural);
                 }
             }
             return errorMsg;
@@ -608,7 +608,7 @@ namespace Synetra.CBImportWizard
                         // A self-link is added when a secondary link's child table is the object's
                         // own table and has a default type that is not a dependant item.
                         if (linkedTable != null && linkedTable.DefaultTorlaroType > 0 &&
-                            SynetraUtilities.SynetraUtilsBase.StringsAreEqual(linkedTable.TableName, curObject.TableName)
+                            MesaUtilities.MesaUtilsBase.StringsAreEqual(linkedTable.TableName, curObject.TableName)
                             && !this.IsDependantItem(linkedTable.DefaultTorlaroType))
                         {
                             SettingsLink link = new SettingsLink(curObject, curObject);
@@ -869,7 +869,7 @@ namespace Synetra.CBImportWizard
             if (parentField != null && parentField.GetMappedChildCount(false) == 0)
             {
                 // Check if set previously
-                if (parentField.GroupByField != null && SynetraUtilities.SynetraUtilsBase.StringsAreEqual(parentField.GroupByField.GroupByValue, parentField.ParentFieldName))
+                if (parentField.GroupByField != null && MesaUtilities.MesaUtilsBase.StringsAreEqual(parentField.GroupByField.GroupByValue, parentField.ParentFieldName))
                 {
                     parentField.ParentFieldName = string.Empty;
                 }
@@ -954,18 +954,18 @@ namespace Synetra.CBImportWizard
 
                 if (importObject != null && field != null && sourceField != null)
                 {
-                    SynetraUtilities.ItemCtrlType fieldCtrlType = SynetraSchema.Instance.ItemCtrlTypeGet(field.ObjectType, field.FieldType);
-                    int lookupType = SynetraSchema.Instance.ItemGetLookupType(field.ObjectType, field.FieldType);
+                    MesaUtilities.ItemCtrlType fieldCtrlType = MesaSchema.Instance.ItemCtrlTypeGet(field.ObjectType, field.FieldType);
+                    int lookupType = MesaSchema.Instance.ItemGetLookupType(field.ObjectType, field.FieldType);
 
                     // Reference fields take a column only when the lookup type is 1.
-                    if (fieldCtrlType == SynetraUtilities.ItemCtrlType.Reference && lookupType != 1)
+                    if (fieldCtrlType == MesaUtilities.ItemCtrlType.Reference && lookupType != 1)
                     {
                         return false;
                     }
 
                     if (string.IsNullOrEmpty(this.CanLink(sourceField.TableName, importObject.TableName)))
                     {
-                        if (string.IsNullOrEmpty(sourceField.ParentTable) || SynetraUtilsBase.StringsAreEqual(sourceField.ParentTable, importObject.TableName))
+                        if (string.IsNullOrEmpty(sourceField.ParentTable) || MesaUtilsBase.StringsAreEqual(sourceField.ParentTable, importObject.TableName))
                         {
                             if (sourceField.IsParentSourceField)
                             {
@@ -999,8 +999,8 @@ namespace Synetra.CBImportWizard
                                     // non-static mapping is subtracted so it can be remapped.
                                     // Example: parent has one mapped child, which is this field,
                                     // so the count goes from 1 to 0 and the drop is allowed.
-                                    canMap = (SynetraUtilsBase.StringsAreEqual(parentField.GroupByField.TableName, sourceField.TableName)
-                                        && SynetraUtilsBase.StringsAreEqual(parentField.GroupByField.GroupByValue, sourceField.GroupByValue));
+                                    canMap = (MesaUtilsBase.StringsAreEqual(parentField.GroupByField.TableName, sourceField.TableName)
+                                        && MesaUtilsBase.StringsAreEqual(parentField.GroupByField.GroupByValue, sourceField.GroupByValue));
 
                                     if (!canMap)
                                     {
@@ -1012,7 +1012,7 @@ namespace Synetra.CBImportWizard
                                         canMap = (curCount <= 0);
                                     }
                                 }
-                                else if (string.IsNullOrEmpty(sourceField.ParentTable) || SynetraUtilsBase.StringsAreEqual(sourceField.TableName, importObject.TableName))
+                                else if (string.IsNullOrEmpty(sourceField.ParentTable) || MesaUtilsBase.StringsAreEqual(sourceField.TableName, importObject.TableName))
                                 {
                                     canMap = true;
                                 }
@@ -1181,7 +1181,7 @@ namespace Synetra.CBImportWizard
                     // Fixed values and columns of the current table show their plain display text;
                     // columns from other tables are shown as "Table.Column".
                     if (map.SourceField.IsStaticString || curTable == null || string.IsNullOrEmpty(map.SourceField.TableName)
-                        || SynetraUtilities.SynetraUtilsBase.StringsAreEqual(map.SourceField.TableName, curTable.TableName))
+                        || MesaUtilities.MesaUtilsBase.StringsAreEqual(map.SourceField.TableName, curTable.TableName))
                     {
                         map.SourceData = map.SourceField.SourceDisplay;
                     }
