@@ -138,9 +138,9 @@ namespace Infragistics.Win.UltraWinGrid
 		internal void Reset() { items.Clear(); }
 	}
 
-	public class ColumnHeader
+	public class UltraGridColumnHeader
 	{
-		internal ColumnHeader(UltraGridColumn column) { Column = column; }
+		internal UltraGridColumnHeader(UltraGridColumn column) { Column = column; }
 		public UltraGridColumn Column { get; }
 		string caption;
 		public string Caption { get { return caption ?? Column.Key; } set { caption = value; } }
@@ -215,7 +215,7 @@ namespace Infragistics.Win.UltraWinGrid
 	{
 		internal PropertyDescriptor Property;
 		internal int SortOrder;
-		public UltraGridColumn(string key) { Key = key; Header = new ColumnHeader(this); }
+		public UltraGridColumn(string key) { Key = key; Header = new UltraGridColumnHeader(this); }
 		public UltraGridColumn(string key, int index, bool hidden) : this(key) { Hidden = hidden; }
 		public UltraGridColumn(string key, int index, object valueList, int sortIndex, SortIndicator sortIndicator, bool hidden) : this(key) { Hidden = hidden; SortIndicator = sortIndicator; }
 		public UltraGridColumn(string key, int index, int sortIndex, SortIndicator sortIndicator, bool hidden) : this(key) { Hidden = hidden; SortIndicator = sortIndicator; }
@@ -223,7 +223,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public string Key { get; set; }
 		public int Index { get; internal set; }
 		public UltraGridBand Band { get; internal set; }
-		public ColumnHeader Header { get; }
+		public UltraGridColumnHeader Header { get; }
 		public bool Hidden { get; set; }
 		public int Width { get; set; } = 100;
 		public int MinWidth { get; set; }
@@ -254,6 +254,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public object Tag { get; set; }
 		public bool IsUnbound { get { return Property == null; } }
 		public object DefaultCellValue { get; set; }
+		public EmbeddableEditorBase Editor { get; set; }
 		public UltraGridColumn Column { get { return this; } }
 		public void PerformAutoResize() { PerformAutoResize(PerformAutoSizeType.VisibleRows); }
 		public void PerformAutoResize(PerformAutoSizeType type) { Band?.Layout?.Grid?.AutoResize(this); }
@@ -295,8 +296,8 @@ namespace Infragistics.Win.UltraWinGrid
 		public int Width { get { return Column.Width; } }
 		public int Height { get { return Row.Height; } }
 		public bool CanEnterEditMode { get { return Activation == Activation.AllowEdit && Row.Band.Layout?.Grid?.DisplayLayout.Override.AllowUpdate != DefaultableBoolean.False; } }
-		public EmbeddableEditorBase Editor { get; } = new EmbeddableEditorBase();
-		public EmbeddableEditorBase EditorResolved { get { return Editor; } }
+		public EmbeddableEditorBase Editor { get { return Column.Editor; } }
+		public EmbeddableEditorBase EditorResolved { get { return Column.Editor ?? new EmbeddableEditorBase(); } }
 		public object OriginalValue { get; private set; }
 		public bool DataChanged { get; private set; }
 		public bool IsInEditMode { get { return false; } }
@@ -446,7 +447,7 @@ namespace Infragistics.Win.UltraWinGrid
 	}
 
 	public class SelectedCellsCollection : CollectionBase<UltraGridCell> { }
-	public class SelectedColsCollection : CollectionBase<ColumnHeader> { }
+	public class SelectedColsCollection : CollectionBase<UltraGridColumnHeader> { }
 
 	public class Selected
 	{
@@ -490,8 +491,8 @@ namespace Infragistics.Win.UltraWinGrid
 	}
 	public class HeaderUIElement : UIElement
 	{
-		public HeaderUIElement(UIElement parent, ColumnHeader header, Rectangle rect) : base(parent, header, parent?.Control, rect) { }
-		public ColumnHeader Header { get { return (ColumnHeader)GetContext(); } }
+		public HeaderUIElement(UIElement parent, UltraGridColumnHeader header, Rectangle rect) : base(parent, header, parent?.Control, rect) { }
+		public UltraGridColumnHeader Header { get { return (UltraGridColumnHeader)GetContext(); } }
 	}
 
 	#region event args
@@ -610,9 +611,9 @@ namespace Infragistics.Win.UltraWinGrid
 	public enum PosChanged { Moved, Sized, Swapped, HiddenStateChanged }
 	public class AfterColPosChangedEventArgs : EventArgs
 	{
-		public AfterColPosChangedEventArgs(PosChanged posChanged, ColumnHeader[] headers) { PosChanged = posChanged; ColumnHeaders = headers; }
+		public AfterColPosChangedEventArgs(PosChanged posChanged, UltraGridColumnHeader[] headers) { PosChanged = posChanged; ColumnHeaders = headers; }
 		public PosChanged PosChanged { get; }
-		public ColumnHeader[] ColumnHeaders { get; }
+		public UltraGridColumnHeader[] ColumnHeaders { get; }
 	}
 	public delegate void AfterColPosChangedEventHandler(object sender, AfterColPosChangedEventArgs e);
 
@@ -673,6 +674,13 @@ namespace Infragistics.Win.UltraWinGrid
 			view.SelectionChanged += OnViewSelectionChanged;
 			view.CurrentCellChanged += OnViewCurrentCellChanged;
 			view.CellDoubleClick += OnViewCellDoubleClick;
+			view.CellClick += (s, e) =>
+			{
+				if (e.RowIndex < 0 || e.RowIndex >= visibleRows.Count || e.ColumnIndex < 0 || e.ColumnIndex >= shownColumns.Count) return;
+				UltraGridCell c = visibleRows[e.RowIndex].Cells[shownColumns[e.ColumnIndex]];
+				if (c.Column.Editor is Infragistics.Win.FormattedLinkLabel.FormattedLinkEditor link) link.OnLinkClicked(c.Text, c);
+				if (c.Column.Style == ColumnStyle.Button || c.Column.Style == ColumnStyle.EditButton) ClickCellButton?.Invoke(this, new CellEventArgs(c));
+			};
 			view.ColumnHeaderMouseClick += OnViewHeaderClick;
 			view.ColumnWidthChanged += (s, e) => { if (!syncing && e.Column.Index < shownColumns.Count) shownColumns[e.Column.Index].Width = e.Column.Width; };
 			view.KeyDown += (s, e) => OnKeyDown(e);

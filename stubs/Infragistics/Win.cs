@@ -116,7 +116,6 @@ namespace Infragistics.Win
 	public enum UIElementButtonState { Default = 0, Hot = 1, Pressed = 2 }
 	public enum ScrollButton { Left, Right, Up, Down }
 	public enum EmbeddableElementDisplayStyle { Default, Standard, Office2007, WindowsVista }
-	public enum Orientation { Horizontal, Vertical }
 
 	[Flags]
 	public enum DrawPhase
