@@ -214,20 +214,21 @@ namespace C1.Win.C1Preview
 		{
 			Panel row = new Panel();
 			row.Dock = DockStyle.Top;
-			row.Height = 26;
+			row.Size = new Size(200, 26);
 			Label label = new Label();
 			label.Text = "Find:";
 			label.AutoSize = true;
-			label.Dock = DockStyle.Left;
+			label.Location = new Point(2, 6);
 			Button search = new Button();
 			search.Text = "Search";
-			search.Dock = DockStyle.Right;
+			search.Bounds = new Rectangle(125, 1, 73, 24);
+			search.Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			TextBox text = new TextBox();
-			text.Dock = DockStyle.Fill;
+			text.Bounds = new Rectangle(40, 2, 80, 22);
+			text.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			row.Controls.Add(label);
 			row.Controls.Add(search);
 			row.Controls.Add(text);
-			text.BringToFront();
 			Controls.Add(row);
 		}
 	}

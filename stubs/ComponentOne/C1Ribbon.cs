@@ -152,7 +152,7 @@ namespace C1.Win.C1Ribbon
 				if (_view == null && (_view = CreateView()) != null)
 				{
 					Sync();
-					if (_view is ToolStripDropDownItem)
+					if (HostsDropDown)
 						FillDropDown((ToolStripDropDownItem)_view);
 				}
 				return _view;
@@ -213,11 +213,12 @@ namespace C1.Win.C1Ribbon
 
 		internal virtual void ItemsChanged()
 		{
-			if (_view is ToolStripDropDownItem)
+			if (HostsDropDown)
 			{
-				FillDropDown((ToolStripDropDownItem)_view);
+				if (_view != null)
+					FillDropDown((ToolStripDropDownItem)_view);
 			}
-			else if (_view == null)
+			else
 			{
 				IItemsOwner owner = Owner as IItemsOwner;
 				if (owner != null)
