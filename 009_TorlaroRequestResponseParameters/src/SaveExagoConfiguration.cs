@@ -1,7 +1,5 @@
 using Torlaro.RequestResponseParameters;
 using Mesa;
-using Mesa.DatabaseLayer;
-using MesaConstants;
 using System.Xml.Serialization;
 
 namespace Torlaro.RequestResponseParameters
