@@ -14,7 +14,7 @@ using System.Windows.Threading;
 
 namespace Auth0API
 {
-	public class Auth0APIHelper
+	public partial class Auth0APIHelper
 	{
 		private readonly string _domain;
 		private readonly string _clientId;

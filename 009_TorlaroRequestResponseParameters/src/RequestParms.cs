@@ -1002,8 +1002,8 @@ namespace Torlaro.RequestResponseParameters
 		public const int Param1 = 1;
 		public const int Param2 = 2;
 		public const int Param3 = 3;
-		public const int NumParms = 4;
 		public const int NumParams = 4;
+		public const int NumParms = 5;
 	}
 
 	public static class RequestParms_Run_BatchStart
@@ -1039,16 +1039,17 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParms_Run_RunBatchMailMerge
 	{
-		public const int MergeDestination = 0;
-		public const int ResultSetId = 1;
-		public const int TemplateId = 2;
-		public const int EmailAddressFieldID = 3;
-		public const int EmailDisplayNameFieldID = 4;
-		public const int SenderEmailAddress = 5;
-		public const int EmailSender = 6;
-		public const int EmailSubject = 7;
-		public const int MailMergeId = 8;
-		public const int MailMergeAndQueueJobId = 9;
+		/// <summary>The mail merge slots of RequestParams_Run_RunBatchMailMerge under the server's names; MailMergeId and MailMergeAndQueueJobId are the reply's slots.</summary>
+		public const int MergeDestination = RequestParams_Run_RunBatchMailMerge.DestinationType;
+		public const int ResultSetId = RequestParams_Run_RunBatchMailMerge.ResultSetId;
+		public const int TemplateId = RequestParams_Run_RunBatchMailMerge.TemplateId;
+		public const int EmailAddressFieldID = RequestParams_Run_RunBatchMailMerge.RecipientAddressField;
+		public const int EmailDisplayNameFieldID = RequestParams_Run_RunBatchMailMerge.RecipientNameField;
+		public const int SenderEmailAddress = RequestParams_Run_RunBatchMailMerge.SenderAddress;
+		public const int EmailSender = RequestParams_Run_RunBatchMailMerge.SenderName;
+		public const int EmailSubject = RequestParams_Run_RunBatchMailMerge.Subject;
+		public const int MailMergeId = 0;
+		public const int MailMergeAndQueueJobId = 1;
 	}
 
 	public static class RequestParms_Run_SendEmailMessage
@@ -1123,7 +1124,8 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParms_Set_SaveExagoConfiguration
 	{
-		public const int DataObjectModel = 0;
+		/// <summary>The slots of RequestParams_Set_SaveExagoConfiguration as the server names them.</summary>
+		public const int DataObjectModel = (int)RequestParams_Set_SaveExagoConfiguration.DataObjectModel;
 	}
 
 	public static class RequestParms_Set_SetDefaultValues
@@ -1550,10 +1552,9 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class ResponseParms_Run_RunBatchMailMerge
 	{
-		public const int ImportId = 0;
-		public const int RecordCount = 1;
-		public const int Thread = 2;
-		public const int Count = 3;
+		/// <summary>Count: the mail merge id the server returns (slot 0); ImportId: the batch job id (slot 1).</summary>
+		public const int Count = 0;
+		public const int ImportId = 1;
 	}
 
 	public static class ResponseParms_Run_ValidateImport

@@ -56,8 +56,8 @@ namespace Torlaro.RequestResponseParameters
 	/// </summary>
 	public enum ReturnCodes
 	{
-		/// <summary>Security credentials could not be verified (SecurityException); the client logs in again.</summary>
-		nvcDataReadSecurityError = MesaUtilities.SecurityException.SecurityState,
+		/// <summary>Security credentials could not be verified (SecurityException.SecurityState); the client logs in again.</summary>
+		nvcDataReadSecurityError = 42,
 		/// <summary>User has read-only permission.</summary>
 		nvcSqlDataReadSecurityError = 101,
 		/// <summary>The server does not serve the request method.</summary>
