@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace MesaUtilities
+{
+	/// <summary>
+	/// A text key and its text value (field ids and values, setting keys and data).
+	/// </summary>
+	[Serializable]
+	[DataContract(Namespace = "www.Torlaro.com")]
+	public class CBKeyValuePair
+	{
+		public CBKeyValuePair()
+		{
+		}
+
+		public CBKeyValuePair(string key, string value)
+		{
+			Key = key;
+			Value = value;
+		}
+
+		[DataMember(Name = "key")]
+		public string Key { get; set; }
+
+		[DataMember(Name = "value")]
+		public string Value { get; set; }
+	}
+
+	[Serializable]
+	[CollectionDataContract(Namespace = "www.Torlaro.com")]
+	public class CBKeyValuePairCollection : List<CBKeyValuePair>
+	{
+		/// <summary>
+		/// The value of the first pair with the key (case ignored); null when there is none.
+		/// </summary>
+		public string GetValueByKey(string key)
+		{
+			CBKeyValuePair pair = Find(p => MesaUtilsBase.StringsAreEqual(p.Key, key));
+			return pair == null ? null : pair.Value;
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System;
+
+namespace MesaUtilities
+{
+	/// <summary>
+	/// Fixed ids and object type numbers shared by client and server.
+	/// </summary>
+	public class MesaTypesBase
+	{
+		/// <summary>Fixed key of the system admin user in the central database.</summary>
+		public static readonly Guid SysAdminId = new Guid("a3f13d51-9f5a-4088-bf5e-f701cd31bc59");
+
+		// Object types. Negative numbers are client views that are not stored objects.
+		public const int TaskList = -3;
+		public const int Calendar = -2;
+		public const int HomePage = -1;
+		public const int Activity = 2;
+		public const int Company = 3;
+		public const int Contact = 4;
+		public const int Event = 5;
+		public const int Notes = 6;
+		public const int Attachment = 8;
+		public const int Lead = 9;
+		public const int Opportunity = 10;
+		public const int Case = 11;
+		public const int Product = 12;
+		public const int Collection = 13;
+		public const int Forecast = 19;
+		public const int Rollup = 20;
+		public const int Graph = 21;
+		public const int Dashboard = 22;
+
+		/// <summary>
+		/// Object types that hold definitions rather than records.
+		/// </summary>
+		public enum DataTypes
+		{
+			Mask = 1000
+		}
+	}
+}
