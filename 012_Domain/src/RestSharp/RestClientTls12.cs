@@ -20,6 +20,11 @@ namespace RestSharp
             SetSecurityLevel();
         }
 
+        public RestClientTls12(System.Uri baseUrl) : base(baseUrl)
+        {
+            SetSecurityLevel();
+        }
+
         public void SetBaseUrl(string baseUrl)
         {
             // The string must be an absolute URI or the Uri constructor throws.
