@@ -125,12 +125,12 @@ namespace Domain
             return MesaUtilsBase.ParseString(response[0], false);
         }
 
-        public bool GetServerSettingBool(MesaSysSettingsKeys key, bool defaultVal)
+        public bool GetServerSettingBool(MesaSysSettingsKeys key, bool defaultVal = false)
         {
             return GetServerSettingBool(key.ToString(), defaultVal);
         }
 
-        public bool GetServerSettingBool(string key, bool defaultVal)
+        public bool GetServerSettingBool(string key, bool defaultVal = false)
         {
             return MesaUtilsBase.ParseBoolean(GetServerSetting(key), defaultVal);
         }

@@ -623,8 +623,8 @@ namespace Domain
         void SetServerRegistryValues(string key, CBKeyValuePairCollection values);
         string GetServerSetting(MesaSysSettingsKeys key);
         string GetServerSetting(string key);
-        bool GetServerSettingBool(MesaSysSettingsKeys key, bool defaultVal);
-        bool GetServerSettingBool(string key, bool defaultVal);
+        bool GetServerSettingBool(MesaSysSettingsKeys key, bool defaultVal = false);
+        bool GetServerSettingBool(string key, bool defaultVal = false);
         /// <summary>
         /// T is constrained to struct and IConvertible, which enum types satisfy. defaultVal is
         /// returned typed as T.

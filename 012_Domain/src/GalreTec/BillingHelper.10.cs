@@ -10,9 +10,8 @@ using Models;
 
 namespace Domain.GalreTec
 {
-    public class BillingHelper : IBillingHelper
+    public partial class BillingHelper : IBillingHelper
     {
-        private readonly MitaVex _requestManager;
 
 
         public void PrepareModelConsolidatedBillPayOptions(ConsolidatedBillPrintModel model)

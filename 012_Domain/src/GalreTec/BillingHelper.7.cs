@@ -16,7 +16,6 @@ namespace Domain.GalreTec
     {
         #region VendorBillPyament
 
-        private readonly MitaVex _requestManager;
         private VendorBillPayment SaveVendorBillPayment(VendorBillPayment pcObject, ref string errorMsg, bool doNotSaveCheck = false, bool onlyValidate = false)
         {
             bool isNew = true;
