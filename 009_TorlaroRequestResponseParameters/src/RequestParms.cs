@@ -180,14 +180,16 @@ namespace Torlaro.RequestResponseParameters
 	{
 		public const int FindResultsId = 0;
 		public const int MailMergeTemplateId = 1;
-		public const int MailMergeBasicResult = 2;
+		/// <summary>Slot 0 of the reply.</summary>
+		public const int MailMergeBasicResult = 0;
 	}
 
 	public static class RequestParams_Get_MailMergeDownloadFile
 	{
 		public const int MailMergeId = 0;
 		public const int NextByteToRead = 1;
-		public const int MailMergeFileResult = 2;
+		/// <summary>Slot 0 of the reply.</summary>
+		public const int MailMergeFileResult = 0;
 	}
 
 	public static class RequestParams_Get_MailMergeDownloadImage
@@ -202,7 +204,8 @@ namespace Torlaro.RequestResponseParameters
 	public static class RequestParams_Get_MailMergeGetTemplate
 	{
 		public const int TemplateId = 0;
-		public const int MailMergeTemplateInfo = 1;
+		/// <summary>Slot 0 of the reply.</summary>
+		public const int MailMergeTemplateInfo = 0;
 	}
 
 	public static class RequestParams_Get_MailMergeGetTemplateList
@@ -395,7 +398,8 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParams_Set_AddEmailMessage
 	{
-		public const int SentDate = 0;
+		// The other slots are read by number.
+		public const int SentDate = 2;
 	}
 
 	public static class RequestParams_Set_AddField
@@ -413,10 +417,11 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParams_Set_AddObject
 	{
+		// The other slots are read by number.
 		public const int TableName = 0;
 		public const int FieldName = 1;
-		public const int TabName = 2;
-		public const int IsMulti = 3;
+		public const int TabName = 4;
+		public const int IsMulti = 5;
 	}
 
 	public static class RequestParams_Set_AuditLogClearLog
@@ -442,10 +447,11 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParams_Set_Import_UploadFileToSQL
 	{
+		// The other slots are read by number.
 		public const int ImportFileId = 0;
-		public const int UserName = 1;
-		public const int PassWord = 2;
-		public const int Restore = 3;
+		public const int UserName = 2;
+		public const int PassWord = 3;
+		public const int Restore = 4;
 	}
 
 	public static class RequestParams_Set_MailMergeCopyImage
@@ -541,11 +547,13 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParms_Admin_GetLoggedInUserInfo
 	{
+		/// <summary>Slot 0 of the reply.</summary>
 		public const int LoggedInUserInfoArray = 0;
 	}
 
 	public static class RequestParms_Admin_GetLoggedInUserInfoBySessionID
 	{
+		/// <summary>Slot 0 of the reply.</summary>
 		public const int LoggedInUserInfo = 0;
 	}
 
@@ -720,11 +728,13 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParms_Get_GetHierarchyChildren
 	{
+		/// <summary>Slot 0 of the reply.</summary>
 		public const int ChildrenDataSet = 0;
 	}
 
 	public static class RequestParms_Get_GetHierarchyRootPath
 	{
+		/// <summary>Slot 0 of the reply.</summary>
 		public const int RootPathDataSet = 0;
 	}
 
@@ -927,6 +937,7 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParms_Login_IsSSOLoginEnabled
 	{
+		/// <summary>Slot 0 of the reply.</summary>
 		public const int SSOEnabled = 0;
 	}
 
@@ -1034,6 +1045,7 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParms_Run_RunAndViewMailMerge
 	{
+		/// <summary>Slot 0 of the reply.</summary>
 		public const int MailMergeId = 0;
 	}
 
@@ -1054,11 +1066,12 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParms_Run_SendEmailMessage
 	{
-		public const int SMTPFromAddress = 0;
-		public const int SMTPFromName = 1;
-		public const int SMTPSubject = 2;
-		public const int SMTPMessageBody = 3;
-		public const int RelateAction = 4;
+		/// <summary>The slots of RequestParms_Execute_EmailSendMesaMail under the server's names.</summary>
+		public const int SMTPFromAddress = RequestParms_Execute_EmailSendMesaMail.SenderAddress;
+		public const int SMTPFromName = RequestParms_Execute_EmailSendMesaMail.SenderName;
+		public const int SMTPSubject = RequestParms_Execute_EmailSendMesaMail.Subject;
+		public const int SMTPMessageBody = RequestParms_Execute_EmailSendMesaMail.Body;
+		public const int RelateAction = RequestParms_Execute_EmailSendMesaMail.RelateAction;
 	}
 
 	public static class RequestParms_Run_SetBatchState
@@ -1130,7 +1143,8 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParms_Set_SetDefaultValues
 	{
-		public const int DataSetObjects = 0;
+		// The other slots are read by number.
+		public const int DataSetObjects = 1;
 	}
 
 	public static class RequestParms_Set_SetMesaObjectMultipleInactive
@@ -1552,9 +1566,11 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class ResponseParms_Run_RunBatchMailMerge
 	{
-		/// <summary>Count: the mail merge id the server returns (slot 0); ImportId: the batch job id (slot 1).</summary>
+		/// <summary>Count/RecordCount: the number the server returns in slot 0 (its mail merge id); ImportId/Thread: the batch job id (slot 1).</summary>
 		public const int Count = 0;
 		public const int ImportId = 1;
+		public const int RecordCount = Count;
+		public const int Thread = ImportId;
 	}
 
 	public static class ResponseParms_Run_ValidateImport
