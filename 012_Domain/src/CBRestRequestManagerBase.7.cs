@@ -37,6 +37,18 @@ namespace Domain
             DoNotLogException.ThrowException(response.ErrorText, response.ErrorCode);
         }
 
+        /// <summary>
+        /// Links an uploaded email to the parent item it was filed under (the add-in calls it after an upload).
+        /// </summary>
+        public void FinalizeCrmMessageUpload(Guid emailObjectId, long parentItemId)
+        {
+            CBAPIRequest request = GetRequest(new RequestMethod() { MethodName = "Set_FinalizeCrmMessageUpload", RequestType = RequestType.Set });
+            request.Add(emailObjectId);
+            request.Add(parentItemId);
+            CBAPIResponse response = Request(request);
+            HandleResponse(response);
+        }
+
         #region Overloads keyed by enum values
         public string GetServerRegistryValue(RegistryKeys key, RegistrySubkeys subkey, string userid = "")
         {
