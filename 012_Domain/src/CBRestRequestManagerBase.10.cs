@@ -157,7 +157,7 @@ namespace Domain
             return response[0] as MultiSelectValidationResult;
         }
 
-        public void ReplaceMultipleFields(Guid resultId, int rowCount, int objectType, int parentFieldType, int itemType, string selectedValue, string universalTime, bool resetAll)
+        public void ReplaceMultipleFields(Guid resultId, int rowCount, int objectType, int parentFieldType, int itemType, string selectedValue, string universalTime, bool resetAll = false)
         {
             CBAPIRequest request = GetRequest(new RequestMethod() { MethodName = "Set_ReplaceMultipleFields", RequestType = RequestType.Set });
             request.Add(resultId);

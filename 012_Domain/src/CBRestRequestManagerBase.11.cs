@@ -1249,7 +1249,7 @@ namespace Domain
             return response[0] as Email;
         }
 
-        public List<EmailAddress> GetEmailAddresses(List<Guid> linkedItems, bool primaryOnly)
+        public List<EmailAddress> GetEmailAddresses(List<Guid> linkedItems, bool primaryOnly = false)
         {
             CBAPIRequest request = GetRequest(new RequestMethod() { MethodName = "Get_GetEmailAddresses", RequestType = RequestType.Get });
             request.Add(linkedItems);

@@ -316,7 +316,7 @@ namespace Domain
             return GetObjectTypeList(sortByPlural, -1, false, specificTypes);
         }
 
-        public SchemaObject[] GetObjectTypeList(bool sortByPlural, int visibility = -1, bool getAddressType = false, params int[] specificTypes)
+        public SchemaObject[] GetObjectTypeList(bool sortByPlural = false, int visibility = -1, bool getAddressType = false, params int[] specificTypes)
         {
             CBAPIRequest request = GetRequest(new RequestMethod() { MethodName = "Get_GetObjectTypeList", RequestType = RequestType.Get });
             request.Add(sortByPlural);

@@ -740,7 +740,7 @@ namespace Domain
             return response[0] as CBObjectData;
         }
 
-        public CBObjectData SaveObject(CBObjectInfo objectInfo, CBKeyValuePairCollection fieldChanges, bool checkRequiredFields, int? pausedCalculationId = null, Guid? pausedCalculationResultsId = null, bool onlyValidate = false, bool isReversingPayment = false, bool isSaveBeforeVoid = false)
+        public CBObjectData SaveObject(CBObjectInfo objectInfo, CBKeyValuePairCollection fieldChanges, bool checkRequiredFields = false, int? pausedCalculationId = null, Guid? pausedCalculationResultsId = null, bool onlyValidate = false, bool isReversingPayment = false, bool isSaveBeforeVoid = false)
         {
             CBAPIRequest request = GetRequest(new RequestMethod() { MethodName = "Set_SaveObject", RequestType = RequestType.Set });
             request.Add(objectInfo);

@@ -556,7 +556,7 @@ namespace Domain
         /// Takes both pause identifiers as nullable optionals, so at most one of the two is
         /// normally supplied. checkRequiredFields has no default here.
         /// </summary>
-        CBObjectData SaveObject(CBObjectInfo objectInfo, CBKeyValuePairCollection fieldChanges, bool checkRequiredFields, int? pausedCalculationId = null, Guid? pausedCalculationResultsId = null, bool onlyValidate = false, bool isReversingPayment = false, bool isSaveBeforeVoid = false);
+        CBObjectData SaveObject(CBObjectInfo objectInfo, CBKeyValuePairCollection fieldChanges, bool checkRequiredFields = false, int? pausedCalculationId = null, Guid? pausedCalculationResultsId = null, bool onlyValidate = false, bool isReversingPayment = false, bool isSaveBeforeVoid = false);
         void UpdateTimeEntryRatesOnMove(Guid resultsId, Guid billableObjectId, bool preserveRates);
         void UpdateTimeEntryRateSource(Guid entryId, BillingRateTypes rateType, Guid sourceRateTableId);
         /// <summary>
@@ -761,7 +761,7 @@ namespace Domain
         /// universalDateTime is passed as a string.
         /// </summary>
         MultiSelectValidationResult ValidateAndReplaceMultipleFields(Guid resultId, int rowCount, int objectType, int parentFieldType, int itemType, string selectedValue, string universalDateTime, bool resetAll);
-        void ReplaceMultipleFields(Guid resultId, int rowCount, int objectType, int parentFieldType, int itemType, string selectedValue, string universalTime, bool resetAll);
+        void ReplaceMultipleFields(Guid resultId, int rowCount, int objectType, int parentFieldType, int itemType, string selectedValue, string universalTime, bool resetAll = false);
         void MultiSelectSetLayoutId(Guid resultId, int rowCount, int objectType, int layoutId);
         void Set_UpdateField1AndStoreInField2(Guid resultId, int field1Type, int field2Type, object newField1Value);
         void Set_UpdateBillingTablesByResultSet(Guid resultId, int objectType);
