@@ -39,7 +39,7 @@ namespace Mesa
         /// </summary>
         public MyInfo MyInformation = new MyInfo();
 
-        protected MesaUtilities.TransportMode transportMode = MesaUtilities.TransportMode.Http;
+        protected MesaUtilities.TransportMode transportMode = MesaUtilities.TransportMode.RemoteHttp;
 
         /// <summary>
         /// The minimum date for SQL 2008. Prevents SQL from throwing date out of range exception when

@@ -57,7 +57,7 @@ namespace Mesa
 
             string tMode = "Unknown";
 
-            if (this.TransportMode == TransportMode.Http)
+            if (this.TransportMode == TransportMode.RemoteHttp)
             {
                 tMode = "HTTP";
 
@@ -92,7 +92,7 @@ namespace Mesa
                     newAboutInfo.Server = cbTransport.RemoteServer;
                     newAboutInfo.Instance = cbTransport.InstanceName;
 
-                    if (this.TransportMode == TransportMode.Http)
+                    if (this.TransportMode == TransportMode.RemoteHttp)
                     {
                         if (cbTransport.IsSSLEnabled())
                         {
