@@ -708,7 +708,7 @@ namespace Domain
             CBAPIResponse response = Request(request);
             HandleResponse(response);
 
-            return MesaUtilsBase.ParseEnumerator<FieldType>(response[0]);
+            return MesaUtilsBase.ParseEnumerator<FieldType>(response[0], default(FieldType));
         }
 
         public List<SchemaItem> GetLookupFields(int objectType, int lookupType)
@@ -742,7 +742,7 @@ namespace Domain
             CBAPIResponse response = Request(request);
             HandleResponse(response);
 
-            return MesaUtilsBase.ParseEnumerator<CBDateFormat>(response[0]);
+            return MesaUtilsBase.ParseEnumerator<CBDateFormat>(response[0], default(CBDateFormat));
         }
 
         public PluginInfo GetPluginInfoById(int objectType)
