@@ -223,6 +223,9 @@ namespace C1.Win.C1ReportDesigner
 		{
 			DoubleBuffered = true;
 			AutoScroll = true;
+			AllowDrop = true;
+			TabStop = true;
+			SetStyle(ControlStyles.Selectable, true);
 			BackColor = SystemColors.AppWorkspace;
 			Grid = new GridSettings();
 			UndoStack = new UndoStack(this);
