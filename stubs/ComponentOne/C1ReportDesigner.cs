@@ -303,6 +303,7 @@ namespace C1.Win.C1ReportDesigner
 		{
 			_report.ReportDefinition = definition;
 			_selected.Clear();
+			_selectedSection = null;
 			OnSelectionChanged();
 			OnValuesChanged();
 		}
