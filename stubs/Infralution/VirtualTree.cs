@@ -263,6 +263,14 @@ namespace Infralution.Controls.VirtualTree
 			RebuildVisible();
 		}
 
+		internal void EnsureVisible(Row row)
+		{
+			if (row.ParentRow != null && !_visible.Contains(row)) SetExpanded(row.ParentRow, true);
+			int i = _visible.IndexOf(row);
+			if (i >= 0 && (i < _grid.FirstDisplayedScrollingRowIndex || i >= _grid.FirstDisplayedScrollingRowIndex + _grid.DisplayedRowCount(false)))
+				_grid.FirstDisplayedScrollingRowIndex = i;
+		}
+
 		public void ExpandAll()
 		{
 			if (RootRow == null) return;
@@ -363,6 +371,7 @@ namespace Infralution.Controls.VirtualTree
 			bool selected = (e.State & DataGridViewElementStates.Selected) != 0;
 			if (selected) { style.BackColor = SystemColors.Highlight; style.ForeColor = SystemColors.HighlightText; }
 			using (var back = new SolidBrush(style.BackColor)) e.Graphics.FillRectangle(back, e.CellBounds);
+			if (!style.BorderColor.IsEmpty) using (var pen = new Pen(style.BorderColor)) e.Graphics.DrawRectangle(pen, e.CellBounds.X, e.CellBounds.Y, e.CellBounds.Width - 1, e.CellBounds.Height - 1);
 			if (LineStyle == LineStyle.Grid) e.PaintBackground(e.ClipBounds, false);
 			Rectangle rect = e.CellBounds;
 			if (column == MainOrFirst)

@@ -9,6 +9,11 @@ using System.Windows.Forms;
 
 namespace Infralution.Controls
 {
+	/// <summary>A text box used as a cell editor control.</summary>
+	public class UniversalEditBox : TextBox
+	{
+	}
+
 	public static class DrawingUtilities
 	{
 		public static void DrawIcon(Graphics graphics, Icon icon, int x, int y, bool printing)
@@ -39,7 +44,7 @@ namespace Infralution.Controls.VirtualTree
 		{
 			if (parent == null) return;
 			Font = parent.Font; BackColor = parent.BackColor; ForeColor = parent.ForeColor;
-			HorzAlignment = parent.HorzAlignment; VertAlignment = parent.VertAlignment; WordWrap = parent.WordWrap;
+			HorzAlignment = parent.HorzAlignment; VertAlignment = parent.VertAlignment; WordWrap = parent.WordWrap; BorderColor = parent.BorderColor;
 		}
 		public Font Font { get; set; }
 		public Color BackColor { get; set; } = SystemColors.Window;
@@ -47,6 +52,7 @@ namespace Infralution.Controls.VirtualTree
 		public StringAlignment HorzAlignment { get; set; } = StringAlignment.Near;
 		public StringAlignment VertAlignment { get; set; } = StringAlignment.Center;
 		public bool WordWrap { get; set; }
+		public Color BorderColor { get; set; } = Color.Empty;
 	}
 
 	public class RowData
@@ -98,6 +104,7 @@ namespace Infralution.Controls.VirtualTree
 		public void UpdateChildren(bool updateData, bool recursive) { Tree.ReloadChildren(this, recursive); }
 
 		public void Expand() { Tree.SetExpanded(this, true); }
+		public void EnsureVisible() { Tree.EnsureVisible(this); }
 		public void Collapse() { Tree.SetExpanded(this, false); }
 
 		public Row ChildRow(object item)
