@@ -98,7 +98,7 @@ namespace Infralution.Controls.VirtualTree
 		public Row SelectedRow
 		{
 			get { return SelectedRows.Count > 0 ? SelectedRows[0] : null; }
-			set { ClearSelection(); if (value != null) { SetRowSelected(value, true); FocusRow = value; } }
+			set { SetSelectedRow(value); }
 		}
 
 		public object SelectedItem
@@ -289,10 +289,9 @@ namespace Infralution.Controls.VirtualTree
 			}
 			_grid.RowCount = 0;
 			if (_grid.ColumnCount > 0) _grid.RowCount = _visible.Count;
-			_grid.ClearSelection();
 			SelectedRows.Rows.RemoveAll(r => !_visible.Contains(r));
-			foreach (Row r in SelectedRows.Rows) _grid.Rows[_visible.IndexOf(r)].Selected = true;
 			_syncing = false;
+			SyncGridSelection();
 			_grid.Invalidate();
 		}
 
@@ -314,32 +313,58 @@ namespace Infralution.Controls.VirtualTree
 
 		#region selection
 
-		internal void SetRowSelected(Row row, bool selected)
+		private void SelectCore(Row row, bool selected)
 		{
-			if (selected && !_visible.Contains(row)) { if (row.ParentRow != null) SetExpanded(row.ParentRow, true); }
-			int i = _visible.IndexOf(row);
+			if (selected && !_visible.Contains(row) && row.ParentRow != null) SetExpanded(row.ParentRow, true);
 			if (selected && !SelectedRows.Rows.Contains(row)) SelectedRows.Rows.Add(row);
 			if (!selected) SelectedRows.Rows.Remove(row);
-			if (i >= 0) { _syncing = true; _grid.Rows[i].Selected = selected; _syncing = false; }
+			SyncGridSelection();
+		}
+
+		private void SyncGridSelection()
+		{
+			_syncing = true;
+			_grid.ClearSelection();
+			foreach (Row r in SelectedRows.Rows) { int i = _visible.IndexOf(r); if (i >= 0) _grid.Rows[i].Selected = true; }
+			_syncing = false;
+		}
+
+		internal void SetRowSelected(Row row, bool selected)
+		{
+			SelectCore(row, selected);
 			SelectionChanged?.Invoke(this, EventArgs.Empty);
 		}
 
 		internal void ClearSelection()
 		{
-			_syncing = true; _grid.ClearSelection(); SelectedRows.Rows.Clear(); _syncing = false;
+			SelectedRows.Rows.Clear();
+			SyncGridSelection();
 			SelectionChanged?.Invoke(this, EventArgs.Empty);
 		}
 
-		public void SetFocusRow(Row row, bool select)
+		private void SetSelectedRow(Row row)
 		{
-			if (row == null) return;
+			SelectedRows.Rows.Clear();
+			if (row != null) { SelectCore(row, true); MoveFocus(row); }
+			else SyncGridSelection();
+			SelectionChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		private void MoveFocus(Row row)
+		{
 			if (!_visible.Contains(row) && row.ParentRow != null) SetExpanded(row.ParentRow, true);
 			int i = _visible.IndexOf(row);
 			if (i < 0 || _grid.ColumnCount == 0) return;
 			_syncing = true;
 			_grid.CurrentCell = _grid.Rows[i].Cells[0];
 			_syncing = false;
-			if (select) SelectedRow = row;
+			SyncGridSelection();
+		}
+
+		public void SetFocusRow(Row row, bool select)
+		{
+			if (row == null) return;
+			if (select) SetSelectedRow(row); else MoveFocus(row);
 		}
 
 		private void OnGridSelectionChanged(object sender, EventArgs e)
@@ -372,7 +397,7 @@ namespace Infralution.Controls.VirtualTree
 			if (selected) { style.BackColor = SystemColors.Highlight; style.ForeColor = SystemColors.HighlightText; }
 			using (var back = new SolidBrush(style.BackColor)) e.Graphics.FillRectangle(back, e.CellBounds);
 			if (!style.BorderColor.IsEmpty) using (var pen = new Pen(style.BorderColor)) e.Graphics.DrawRectangle(pen, e.CellBounds.X, e.CellBounds.Y, e.CellBounds.Width - 1, e.CellBounds.Height - 1);
-			if (LineStyle == LineStyle.Grid) e.PaintBackground(e.ClipBounds, false);
+			if (LineStyle == LineStyle.Grid) e.Paint(e.ClipBounds, DataGridViewPaintParts.Border);
 			Rectangle rect = e.CellBounds;
 			if (column == MainOrFirst)
 			{
