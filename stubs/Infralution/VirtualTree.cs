@@ -47,6 +47,8 @@ namespace Infralution.Controls.VirtualTree
 			_grid.MouseUp += (s, e) => { _dragStart = Point.Empty; OnMouseUp(e); };
 			_grid.MouseClick += (s, e) => OnMouseClick(e);
 			_grid.DoubleClick += (s, e) => OnDoubleClick(e);
+			_grid.MouseDoubleClick += (s, e) => OnMouseDoubleClick(e);
+			_grid.KeyPress += (s, e) => OnKeyPress(e);
 			_grid.KeyUp += (s, e) => OnKeyUp(e);
 			_grid.DragOver += OnGridDragOver;
 			_grid.DragDrop += OnGridDragDrop;
@@ -77,6 +79,7 @@ namespace Infralution.Controls.VirtualTree
 
 		public ContextMenuStrip HeaderContextMenu { get; set; }
 		public bool ShowScrollHint { get; set; }
+		public override ContextMenuStrip ContextMenuStrip { get { return base.ContextMenuStrip; } set { base.ContextMenuStrip = value; _grid.ContextMenuStrip = value; } }
 		public bool ShowRootRow { get { return _showRootRow; } set { _showRootRow = value; RebuildVisible(); } }
 
 		/// <summary>The item of the root row; its children are asked for through GetChildren.</summary>
@@ -422,6 +425,12 @@ namespace Infralution.Controls.VirtualTree
 		#endregion
 
 		#region mouse, keys, editing
+
+		protected override void OnGotFocus(EventArgs e)
+		{
+			base.OnGotFocus(e);
+			_grid.Focus();
+		}
 
 		private void OnGridCellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
 		{
