@@ -245,3 +245,10 @@ namespace Infragistics.UltraChart.Shared.Styles
 		CylinderStackColumnChart3D, CylinderStackBarChart3D, ConeChart3D, FunnelChart3D, PyramidChart3D
 	}
 }
+
+// The chart form imports these namespaces; a type is needed for each to exist.
+namespace Infragistics.UltraChart.Resources.Appearance { public static class ChartAppearanceNamespace { } }
+namespace Infragistics.UltraChart.Core.Primitives { public static class ChartPrimitivesNamespace { } }
+namespace Infragistics.UltraChart.Core.Layout { public static class ChartLayoutNamespace { } }
+namespace Infragistics.UltraChart.Data { public static class ChartDataNamespace { } }
+namespace Infragistics.UltraChart.Data.Series { public static class ChartSeriesNamespace { } }

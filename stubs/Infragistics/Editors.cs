@@ -1,7 +1,9 @@
 // Stand-in for Infragistics' Windows Forms controls (Infragistics.Win.UltraWinEditors, UltraWinMaskedEdit):
 // editors built on the matching Windows Forms controls; they hold and show their values and raise ValueChanged.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -24,11 +26,30 @@ namespace Infragistics.Win.UltraWinEditors
 		public DropDownEditorButton() { }
 		public DropDownEditorButton(string key) : base(key) { }
 		public Control Control { get; set; }
+		public event BeforeEditorButtonDropDownEventHandler BeforeDropDown;
+		public event EventHandler AfterCloseUp;
+		public bool IsDroppedDown { get; private set; }
+		ToolStripDropDown dropDown;
+		// Shows the button's control in a drop down under the owning editor.
+		public void DropDown(Control owner)
+		{
+			BeforeEditorButtonDropDownEventArgs e = new BeforeEditorButtonDropDownEventArgs(this, null);
+			BeforeDropDown?.Invoke(this, e);
+			if (e.Cancel || Control == null) return;
+			dropDown = new ToolStripDropDown();
+			dropDown.Items.Add(new ToolStripControlHost(Control) { AutoSize = false, Size = Control.Size });
+			dropDown.Closed += (s, a) => { IsDroppedDown = false; AfterCloseUp?.Invoke(this, EventArgs.Empty); };
+			IsDroppedDown = true;
+			dropDown.Show(owner, new Point(0, owner.Height));
+		}
+		public void CloseUp() { dropDown?.Close(); }
 	}
 
 	public class EditorButtonsCollection : Infragistics.Shared.KeyedSubObjectsCollectionBase<EditorButton>
 	{
+		internal Action Changed;
 		public EditorButton Add(string key) { EditorButton b = new EditorButton(key); base.Add(b); return b; }
+		protected override void OnChanged() { Changed?.Invoke(); }
 	}
 
 	public class EditorButtonEventArgs : EventArgs
@@ -47,88 +68,165 @@ namespace Infragistics.Win.UltraWinEditors
 	}
 	public delegate void BeforeEditorButtonDropDownEventHandler(object sender, BeforeEditorButtonDropDownEventArgs e);
 
-	// Editor over a TextBox; buttons are kept and their clicks can be raised by the owner.
-	public class UltraTextEditor : TextBox
+	// Base of the text and combo editors: hosts the Windows Forms box that does the editing, with the
+	// editor buttons beside it; forwards the box's keyboard and mouse events as its own.
+	public abstract class TextEditorControlBase : Control
 	{
-		public UltraTextEditor() { Appearance = new Appearance(); }
-		Appearance appearance;
-		public Appearance Appearance { get { return appearance; } set { appearance = value ?? new Appearance(); if (IsHandleCreated) appearance.ApplyTo(this); } }
+		readonly List<Button> shownButtons = new List<Button>();
+		Appearance appearance = new Appearance();
+		protected TextEditorControlBase(Control box)
+		{
+			Box = box;
+			box.Dock = DockStyle.Fill;
+			box.KeyDown += (s, e) => OnKeyDown(e);
+			box.KeyUp += (s, e) => OnKeyUp(e);
+			box.KeyPress += (s, e) => OnKeyPress(e);
+			box.TextChanged += (s, e) => OnTextChanged(e);
+			box.Click += (s, e) => OnClick(e);
+			box.DoubleClick += (s, e) => OnDoubleClick(e);
+			box.MouseDown += (s, e) => OnMouseDown(e);
+			box.MouseUp += (s, e) => OnMouseUp(e);
+			box.MouseEnter += (s, e) => OnMouseEnter(e);
+			box.MouseLeave += (s, e) => OnMouseLeave(e);
+			Controls.Add(box);
+			ButtonsRight.Changed = RebuildButtons;
+			ButtonsLeft.Changed = RebuildButtons;
+			Size = new Size(100, 21);
+		}
+		internal Control Box { get; }
+		public Appearance Appearance { get { return appearance; } set { appearance = value ?? new Appearance(); if (IsHandleCreated) appearance.ApplyTo(Box); } }
 		public EditorButtonsCollection ButtonsRight { get; } = new EditorButtonsCollection();
 		public EditorButtonsCollection ButtonsLeft { get; } = new EditorButtonsCollection();
 		public bool AlwaysInEditMode { get; set; }
-		public bool IsInEditMode { get { return Focused; } }
+		public bool IsInEditMode { get { return ContainsFocus; } }
 		public string NullText { get; set; }
-		public new UIElementBorderStyle BorderStyle { get; set; }
+		public UIElementBorderStyle BorderStyle { get; set; }
 		public DefaultableBoolean UseOsThemes { get; set; }
 		public bool UseAppStyling { get; set; } = true;
-		public ScrollBars Scrollbars { get { return ScrollBars; } set { ScrollBars = value; } }
-		public object Value { get { return Text; } set { Text = value == null || value is DBNull ? "" : value.ToString(); } }
+		public ImageList ImageList { get; set; }
+		public override string Text { get { return Box.Text; } set { Box.Text = value; } }
+		public abstract bool ReadOnly { get; set; }
+		public abstract int SelectionStart { get; set; }
+		public abstract int SelectionLength { get; set; }
+		public abstract object Value { get; set; }
 		public event EventHandler ValueChanged;
 		public event EditorButtonEventHandler EditorButtonClick;
 		public event BeforeEditorButtonDropDownEventHandler BeforeEditorButtonDropDown;
-		protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); ValueChanged?.Invoke(this, EventArgs.Empty); }
-		protected override void OnCreateControl() { base.OnCreateControl(); appearance.ApplyTo(this); }
+		protected void OnValueChanged() { ValueChanged?.Invoke(this, EventArgs.Empty); }
+		public void SelectAll() { SelectionStart = 0; SelectionLength = Text.Length; }
+		public void Select(int start, int length) { Box.Focus(); SelectionStart = start; SelectionLength = length; }
+		protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); Box.Focus(); }
+		protected override void OnCreateControl() { base.OnCreateControl(); appearance.ApplyTo(Box); }
 		public void PerformEditorButtonClick(EditorButton button) { EditorButtonClick?.Invoke(this, new EditorButtonEventArgs(button, null)); }
-		public bool PerformBeforeDropDown(EditorButton button)
+
+		void RebuildButtons()
 		{
-			BeforeEditorButtonDropDownEventArgs e = new BeforeEditorButtonDropDownEventArgs(button, null);
-			BeforeEditorButtonDropDown?.Invoke(this, e);
-			return !e.Cancel;
+			foreach (Button b in shownButtons) { Controls.Remove(b); b.Dispose(); }
+			shownButtons.Clear();
+			foreach (EditorButton eb in ButtonsRight.Concat(ButtonsLeft))
+			{
+				if (!eb.Visible) continue;
+				EditorButton cur = eb;
+				Button b = new Button { Text = string.IsNullOrEmpty(eb.Text) ? (eb is DropDownEditorButton ? "▾" : "…") : eb.Text, Width = eb.Width > 0 ? eb.Width : 22, Dock = ButtonsLeft.Contains(eb) ? DockStyle.Left : DockStyle.Right, Enabled = eb.Enabled, TabStop = false };
+				if (eb.Appearance.Image is Image img) { b.Image = img; b.Text = ""; }
+				b.Click += (s, e) =>
+				{
+					if (cur is DropDownEditorButton dd)
+					{
+						BeforeEditorButtonDropDownEventArgs a = new BeforeEditorButtonDropDownEventArgs(dd, null);
+						BeforeEditorButtonDropDown?.Invoke(this, a);
+						if (!a.Cancel) dd.DropDown(this);
+					}
+					else EditorButtonClick?.Invoke(this, new EditorButtonEventArgs(cur, null));
+				};
+				shownButtons.Add(b);
+				Controls.Add(b);
+			}
+			Box.BringToFront();
 		}
 	}
 
-	public abstract class TextEditorControlBase : UltraTextEditor { }
+	// Editor over a TextBox.
+	public class UltraTextEditor : TextEditorControlBase
+	{
+		readonly TextBox box;
+		public UltraTextEditor() : this(new TextBox()) { }
+		UltraTextEditor(TextBox box) : base(box) { this.box = box; box.TextChanged += (s, e) => OnValueChanged(); }
+		public override bool ReadOnly { get { return box.ReadOnly; } set { box.ReadOnly = value; } }
+		public bool Multiline { get { return box.Multiline; } set { box.Multiline = value; } }
+		public bool AcceptsReturn { get { return box.AcceptsReturn; } set { box.AcceptsReturn = value; } }
+		public bool AcceptsTab { get { return box.AcceptsTab; } set { box.AcceptsTab = value; } }
+		public bool WordWrap { get { return box.WordWrap; } set { box.WordWrap = value; } }
+		public char PasswordChar { get { return box.PasswordChar; } set { box.PasswordChar = value; } }
+		public int MaxLength { get { return box.MaxLength; } set { box.MaxLength = value; } }
+		public CharacterCasing CharacterCasing { get { return box.CharacterCasing; } set { box.CharacterCasing = value; } }
+		public ScrollBars Scrollbars { get { return box.ScrollBars; } set { box.ScrollBars = value; } }
+		public override int SelectionStart { get { return box.SelectionStart; } set { box.SelectionStart = value; } }
+		public override int SelectionLength { get { return box.SelectionLength; } set { box.SelectionLength = value; } }
+		public string SelectedText { get { return box.SelectedText; } set { box.SelectedText = value; } }
+		public override object Value { get { return box.Text; } set { box.Text = value == null || value is DBNull ? "" : value.ToString(); } }
+		public void AppendText(string text) { box.AppendText(text); }
+		public void ScrollToCaret() { box.ScrollToCaret(); }
+		protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+		{
+			if (!box.Multiline && AutoSize) height = box.PreferredHeight;
+			base.SetBoundsCore(x, y, width, height, specified);
+		}
+	}
 
 	// Combo editor: its Items are a ValueList whose items are shown in the ComboBox.
-	public class UltraComboEditor : ComboBox
+	public class UltraComboEditor : TextEditorControlBase
 	{
 		readonly ValueList valueList = new ValueList();
+		readonly ComboBox combo;
 		bool syncing;
-		public UltraComboEditor()
+		public UltraComboEditor() : this(new ComboBox()) { }
+		UltraComboEditor(ComboBox combo) : base(combo)
 		{
-			Appearance = new Appearance();
+			this.combo = combo;
 			valueList.ValueListItems.Changed += (s, e) => SyncItems();
-			base.DropDownStyle = ComboBoxStyle.DropDown;
+			combo.SelectedIndexChanged += (s, e) => { if (syncing) return; SelectionChanged?.Invoke(this, EventArgs.Empty); OnValueChanged(); };
+			combo.TextUpdate += (s, e) => OnValueChanged();
+			combo.DropDown += (s, e) => { BeforeDropDown?.Invoke(this, new CancelEventArgs()); AfterDropDown?.Invoke(this, EventArgs.Empty); };
+			combo.DropDownClosed += (s, e) => AfterCloseUp?.Invoke(this, EventArgs.Empty);
 		}
-		Appearance appearance;
-		public Appearance Appearance { get { return appearance; } set { appearance = value ?? new Appearance(); } }
-		public new ValueListItemsCollection Items { get { return valueList.ValueListItems; } }
+		public ValueListItemsCollection Items { get { return valueList.ValueListItems; } }
 		public ValueList ValueList { get { return valueList; } }
-		public new ValueListItem SelectedItem
+		public int SelectedIndex { get { return combo.SelectedIndex; } set { combo.SelectedIndex = value; } }
+		public ValueListItem SelectedItem
 		{
-			get { return base.SelectedIndex >= 0 && base.SelectedIndex < Items.Count ? Items[base.SelectedIndex] : null; }
-			set { base.SelectedIndex = value == null ? -1 : Items.IndexOf(value); }
+			get { return combo.SelectedIndex >= 0 && combo.SelectedIndex < Items.Count ? Items[combo.SelectedIndex] : null; }
+			set { combo.SelectedIndex = value == null ? -1 : Items.IndexOf(value); }
 		}
-		public new DropDownStyle DropDownStyle
+		public DropDownStyle DropDownStyle
 		{
-			get { return base.DropDownStyle == ComboBoxStyle.DropDownList ? Infragistics.Win.DropDownStyle.DropDownList : Infragistics.Win.DropDownStyle.DropDown; }
-			set { base.DropDownStyle = value == Infragistics.Win.DropDownStyle.DropDownList ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown; }
+			get { return combo.DropDownStyle == ComboBoxStyle.DropDownList ? Infragistics.Win.DropDownStyle.DropDownList : Infragistics.Win.DropDownStyle.DropDown; }
+			set { combo.DropDownStyle = value == Infragistics.Win.DropDownStyle.DropDownList ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown; }
 		}
-		public new AutoCompleteMode AutoCompleteMode { get; set; }
+		public AutoCompleteMode AutoCompleteMode { get; set; }
 		public ValueListSortStyle SortStyle { get { return valueList.SortStyle; } set { valueList.SortStyle = value; } }
-		public string NullText { get; set; }
 		public ButtonDisplayStyle DropDownButtonDisplayStyle { get; set; }
-		public bool ReadOnly { get { return !Enabled; } set { Enabled = !value; } }
-		public bool AlwaysInEditMode { get; set; }
-		public ImageList ImageList { get; set; }
-		public bool UseAppStyling { get; set; } = true;
-		public DefaultableBoolean UseOsThemes { get; set; }
-		public string DisplayMember2 { get; set; }
-		public bool IsInEditMode { get { return Focused; } }
+		public override bool ReadOnly { get { return !combo.Enabled; } set { combo.Enabled = !value; } }
+		public override int SelectionStart { get { return combo.SelectionStart; } set { combo.SelectionStart = value; } }
+		public override int SelectionLength { get { return combo.SelectionLength; } set { combo.SelectionLength = value; } }
+		public bool IsDroppedDown { get { return combo.DroppedDown; } }
+		public void DropDown() { combo.DroppedDown = true; }
+		public void CloseUp() { combo.DroppedDown = false; }
+		public void BeginUpdate() { combo.BeginUpdate(); }
+		public void EndUpdate() { combo.EndUpdate(); }
 
 		// The data value of the selected item, or the typed text when nothing matches.
-		public object Value
+		public override object Value
 		{
-			get { ValueListItem i = SelectedItem; return i != null ? i.DataValue : (string.IsNullOrEmpty(base.Text) ? null : base.Text); }
+			get { ValueListItem i = SelectedItem; return i != null ? i.DataValue : (string.IsNullOrEmpty(combo.Text) ? null : combo.Text); }
 			set
 			{
 				ValueListItem i = Items.ValueListItemFromDataValue(value);
 				if (i != null) SelectedItem = i;
-				else { base.SelectedIndex = -1; base.Text = value == null || value is DBNull ? "" : value.ToString(); }
+				else { combo.SelectedIndex = -1; if (combo.DropDownStyle != ComboBoxStyle.DropDownList) combo.Text = value == null || value is DBNull ? "" : value.ToString(); }
 			}
 		}
 
-		public event EventHandler ValueChanged;
 		public event EventHandler SelectionChanged;
 		public event CancelEventHandler BeforeDropDown;
 		public event EventHandler AfterDropDown;
@@ -137,30 +235,13 @@ namespace Infragistics.Win.UltraWinEditors
 		void SyncItems()
 		{
 			syncing = true;
-			object sel = Value;
-			base.Items.Clear();
-			foreach (ValueListItem i in Items) base.Items.Add(i);
+			object sel = SelectedItem?.DataValue;
+			combo.Items.Clear();
+			foreach (ValueListItem i in Items) combo.Items.Add(i);
 			ValueListItem again = sel == null ? null : Items.ValueListItemFromDataValue(sel);
-			if (again != null) base.SelectedIndex = again.Index;
+			if (again != null) combo.SelectedIndex = again.Index;
 			syncing = false;
 		}
-		protected override void OnSelectedIndexChanged(EventArgs e)
-		{
-			base.OnSelectedIndexChanged(e);
-			if (syncing) return;
-			SelectionChanged?.Invoke(this, EventArgs.Empty);
-			ValueChanged?.Invoke(this, EventArgs.Empty);
-		}
-		protected override void OnTextUpdate(EventArgs e) { base.OnTextUpdate(e); ValueChanged?.Invoke(this, EventArgs.Empty); }
-		protected override void OnDropDown(EventArgs e)
-		{
-			CancelEventArgs c = new CancelEventArgs();
-			BeforeDropDown?.Invoke(this, c);
-			base.OnDropDown(e);
-			AfterDropDown?.Invoke(this, EventArgs.Empty);
-		}
-		protected override void OnDropDownClosed(EventArgs e) { base.OnDropDownClosed(e); AfterCloseUp?.Invoke(this, EventArgs.Empty); }
-		protected override void OnCreateControl() { base.OnCreateControl(); appearance.ApplyTo(this); }
 	}
 
 	public class UltraCheckEditor : CheckBox
@@ -175,6 +256,8 @@ namespace Infragistics.Win.UltraWinEditors
 		public bool UseAppStyling { get; set; } = true;
 		public DefaultableBoolean UseOsThemes { get; set; }
 		public object Value { get { return Checked; } set { Checked = value is bool b && b; } }
+		public bool UseMnemonics { get { return UseMnemonic; } set { UseMnemonic = value; } }
+		public object CheckedValue { get { return CheckState == CheckState.Indeterminate ? null : (object)Checked; } set { if (value == null || value is DBNull) CheckState = CheckState.Indeterminate; else Checked = Convert.ToBoolean(value); } }
 		public event EventHandler ValueChanged;
 		protected override void OnCheckedChanged(EventArgs e) { base.OnCheckedChanged(e); ValueChanged?.Invoke(this, EventArgs.Empty); }
 		protected override void OnCreateControl()

@@ -80,6 +80,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public HeaderStyle HeaderStyle { get; set; }
 		public RowSizing RowSizing { get; set; }
 		public int CellPadding { get; set; }
+		public int RowSizingAutoMaxLines { get; set; }
 		public int MaxSelectedRows { get; set; }
 		public int DefaultRowHeight { get; set; }
 		public Appearance RowAppearance { get; set; } = new Appearance();
@@ -173,6 +174,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public UltraGridBand ParentBand { get; internal set; }
 		public SortedColumnsCollection SortedColumns { get { return new SortedColumnsCollection(this); } }
 		internal PropertyDescriptor ChildListProperty;
+		public UltraGridRow AddNew() { return Layout?.Grid?.AddNewRow(this); }
 		public void PerformAutoResizeColumns(bool sameForAllRows, PerformAutoSizeType type) { foreach (UltraGridColumn c in Columns) c.PerformAutoResize(); }
 		public IEnumerable<UltraGridColumn> OrderedVisibleColumns
 		{
@@ -190,6 +192,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public int Count { get { return Sorted.Count; } }
 		public UltraGridColumn this[int i] { get { return Sorted[i]; } }
 		public void Clear() { foreach (UltraGridColumn c in band.Columns) c.SortIndicator = SortIndicator.None; band.Layout?.Grid?.ApplySort(); }
+		public void RefreshSort(bool regroup) { band.Layout?.Grid?.ApplySort(); }
 		public void Add(UltraGridColumn column, bool descending) { column.SortIndicator = descending ? SortIndicator.Descending : SortIndicator.Ascending; band.Layout?.Grid?.ApplySort(); }
 		public void Add(UltraGridColumn column, bool descending, bool groupBy) { Add(column, descending); }
 		public IEnumerator<UltraGridColumn> GetEnumerator() { return Sorted.GetEnumerator(); }
@@ -255,6 +258,8 @@ namespace Infragistics.Win.UltraWinGrid
 		public bool IsUnbound { get { return Property == null; } }
 		public object DefaultCellValue { get; set; }
 		public EmbeddableEditorBase Editor { get; set; }
+		public DefaultableBoolean CellMultiLine { get; set; }
+		public bool VertScrollBar { get; set; }
 		public UltraGridColumn Column { get { return this; } }
 		public void PerformAutoResize() { PerformAutoResize(PerformAutoSizeType.VisibleRows); }
 		public void PerformAutoResize(PerformAutoSizeType type) { Band?.Layout?.Grid?.AutoResize(this); }
@@ -296,7 +301,8 @@ namespace Infragistics.Win.UltraWinGrid
 		public int Width { get { return Column.Width; } }
 		public int Height { get { return Row.Height; } }
 		public bool CanEnterEditMode { get { return Activation == Activation.AllowEdit && Row.Band.Layout?.Grid?.DisplayLayout.Override.AllowUpdate != DefaultableBoolean.False; } }
-		public EmbeddableEditorBase Editor { get { return Column.Editor; } }
+		EmbeddableEditorBase editor;
+		public EmbeddableEditorBase Editor { get { return editor ?? Column.Editor; } set { editor = value; } }
 		public EmbeddableEditorBase EditorResolved { get { return Column.Editor ?? new EmbeddableEditorBase(); } }
 		public object OriginalValue { get; private set; }
 		public bool DataChanged { get; private set; }
@@ -343,6 +349,7 @@ namespace Infragistics.Win.UltraWinGrid
 		}
 
 		public void Activate() { Row.Band.Layout?.Grid?.ActivateCell(this); }
+		public UIElement GetUIElement(RowScrollRegion rsr, ColScrollRegion csr) { return GetUIElement(); }
 		public UIElement GetUIElement() { UltraGridBase g = Row.Band.Layout?.Grid; return g == null ? null : new UIElement(null, this, g, g.GetCellBounds(this)); }
 		public void Refresh() { Row.Band.Layout?.Grid?.InvalidateRow(Row); }
 	}
@@ -1080,6 +1087,22 @@ namespace Infragistics.Win.UltraWinGrid
 			ReloadRows();
 			AfterRowsDeleted?.Invoke(this, EventArgs.Empty);
 			return true;
+		}
+
+		// Adds a row to the bound list and makes it the active row.
+		internal UltraGridRow AddNewRow(UltraGridBand band)
+		{
+			if (list == null) return null;
+			object o;
+			if (list is IBindingList bl && bl.AllowNew) o = bl.AddNew();
+			else if (!list.IsFixedSize && !list.IsReadOnly) { Type t = ListBindingHelper.GetListItemType(list); o = Activator.CreateInstance(t); list.Add(o); }
+			else return null;
+			(o as IEditableObject)?.EndEdit();
+			if (!(list is IBindingList)) ReloadRows();
+			UltraGridRow r = Rows.list.FirstOrDefault(x => x.ListObject == o);
+			if (r == null) { ReloadRows(); r = Rows.list.FirstOrDefault(x => x.ListObject == o); }
+			if (r != null) { r.IsAddRow = true; ActiveRow = r; AfterRowInsert?.Invoke(this, new RowEventArgs(r)); }
+			return r;
 		}
 
 		public void DeleteSelectedRows() { DeleteSelectedRows(true); }

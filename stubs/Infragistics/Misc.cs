@@ -17,6 +17,7 @@ namespace Infragistics.Win.Misc
 		public UIElementBorderStyle BorderStyleOuter { get { return outer; } set { outer = value; BorderStyle = value == UIElementBorderStyle.None || value == UIElementBorderStyle.Default ? BorderStyle.None : BorderStyle.FixedSingle; } }
 		UIElementBorderStyle outer;
 		public bool WrapText { get; set; } = true;
+		public new Size Padding { get { return new Size(base.Padding.Left, base.Padding.Top); } set { base.Padding = new System.Windows.Forms.Padding(value.Width, value.Height, value.Width, value.Height); } }
 		public Size ImageSize { get; set; }
 		public DefaultableBoolean UseHotTracking { get; set; }
 		public DefaultableBoolean UseFlatMode { get; set; }
@@ -67,12 +68,20 @@ namespace Infragistics.Win.Misc
 	{
 		public Appearance Appearance { get; set; } = new Appearance();
 		public Appearance HeaderAppearance { get; set; } = new Appearance();
-		public Padding ContentPadding { get; set; }
+		public GroupBoxContentPadding ContentPadding { get; } = new GroupBoxContentPadding();
 		public string StyleSetName { get; set; }
 		public GroupBoxViewStyle ViewStyle { get; set; }
 		public GroupBoxBorderStyle BorderStyle { get; set; }
 		public bool UseAppStyling { get; set; } = true;
 		protected override void OnCreateControl() { base.OnCreateControl(); Appearance.ApplyTo(this); }
+	}
+
+	public class GroupBoxContentPadding
+	{
+		public int Left { get; set; }
+		public int Top { get; set; }
+		public int Right { get; set; }
+		public int Bottom { get; set; }
 	}
 
 	public enum GroupBoxViewStyle { Default, Office2000, Office2003, Office2007, XP, VisualStudio2005 }

@@ -21,7 +21,7 @@ namespace Infragistics.Win.UltraWinSchedule
 	public enum TimeSlotInterval { FiveMinutes = 5, SixMinutes = 6, TenMinutes = 10, FifteenMinutes = 15, TwentyMinutes = 20, ThirtyMinutes = 30, SixtyMinutes = 60 }
 	[Flags] public enum CalendarInfoCategories { None = 0, Appointments = 1, Holidays = 2, Notes = 4, Owners = 8, All = 15 }
 	public enum UltraDayViewAction { DeleteActivity, TabToNextTimeSlot, TabToPrevTimeSlot, ExtendUpTimeSlotSelection, ExtendDownTimeSlotSelection, NextTimeSlot, PreviousTimeSlot }
-	public enum PropertyIds { Recurrence, Subject, StartDateTime, EndDateTime, AllDayEvent, Description, Location, BarColor, Appointment, Appointments, Visible, Selected, OwnerKey }
+	public enum PropertyIds { Recurrence, RecurrenceObject, Subject, StartDateTime, EndDateTime, AllDayEvent, Description, Location, BarColor, Appointment, Appointments, Visible, Selected, OwnerKey }
 
 	public class AppointmentRecurrence
 	{
@@ -92,9 +92,13 @@ namespace Infragistics.Win.UltraWinSchedule
 
 	public class DateRange
 	{
-		public DateRange(DateTime start, DateTime end) { StartDate = start.Date; EndDate = end.Date; }
+		readonly UltraCalendarInfo owner;
+		internal DateRange(UltraCalendarInfo owner, DateTime start, DateTime end) { this.owner = owner; StartDate = start.Date; EndDate = end.Date; }
 		public DateTime StartDate { get; }
 		public DateTime EndDate { get; }
+		public Day FirstDay { get { return owner.GetDay(StartDate, true); } }
+		public Day LastDay { get { return owner.GetDay(EndDate, true); } }
+		public List<Day> Days { get { List<Day> l = new List<Day>(); for (DateTime d = StartDate; d <= EndDate; d = d.AddDays(1)) l.Add(owner.GetDay(d, true)); return l; } }
 	}
 
 	public class SelectedDateRanges : IEnumerable<DateRange>
@@ -106,7 +110,7 @@ namespace Infragistics.Win.UltraWinSchedule
 		public DateRange this[int index] { get { return list[index]; } }
 		public int SelectedDaysCount { get { return list.Sum(r => (int)(r.EndDate - r.StartDate).TotalDays + 1); } }
 		public DateRange Add(DateTime date) { return Add(date, date); }
-		public DateRange Add(DateTime start, DateTime end) { DateRange r = new DateRange(start, end); list.Add(r); owner.OnSelectedDatesChanged(); return r; }
+		public DateRange Add(DateTime start, DateTime end) { DateRange r = new DateRange(owner, start, end); list.Add(r); owner.OnSelectedDatesChanged(); return r; }
 		public DateRange Add(DateTime start, int additionalDays) { return Add(start, start.AddDays(additionalDays)); }
 		public void Clear() { list.Clear(); owner.OnSelectedDatesChanged(); }
 		public bool Contains(DateTime date) { return list.Any(r => date.Date >= r.StartDate && date.Date <= r.EndDate); }
@@ -144,8 +148,14 @@ namespace Infragistics.Win.UltraWinSchedule
 		internal Month(DateTime date) { FirstDay = new DateTime(date.Year, date.Month, 1); }
 		public DateTime FirstDay { get; }
 		public int MonthNumber { get { return FirstDay.Month; } }
-		public int Year { get { return FirstDay.Year; } }
+		public Year Year { get { return new Year(FirstDay.Year); } }
 		public int DaysInMonth { get { return DateTime.DaysInMonth(FirstDay.Year, FirstDay.Month); } }
+	}
+
+	public class Year
+	{
+		internal Year(int number) { YearNumber = number; }
+		public int YearNumber { get; }
 	}
 
 	public class Day
@@ -771,7 +781,7 @@ namespace Infragistics.Win.UltraWinSchedule
 		public UltraCalendarLook CalendarLook { get; set; }
 		public Month FirstMonth { get { return new Month(SelectionStart); } set { if (value != null) SetDate(value.FirstDay); } }
 		public bool UseAlternateMonthAppearances { get; set; }
-		public int VisibleMonths { get; set; } = 1;
+		public List<VisibleMonth> VisibleMonths { get { List<VisibleMonth> l = new List<VisibleMonth>(); DateTime f = new DateTime(SelectionStart.Year, SelectionStart.Month, 1); int n = Math.Max(1, CalendarDimensions.Width * CalendarDimensions.Height); for (int i = 0; i < n; i++) l.Add(new VisibleMonth(new Month(f.AddMonths(i)))); return l; } }
 		public Size MonthDimensions { get { return CalendarDimensions; } set { CalendarDimensions = value; } }
 		public bool WeekNumbersVisible { get { return ShowWeekNumbers; } set { ShowWeekNumbers = value; } }
 		public UIElementButtonStyle ButtonStyle { get; set; }
@@ -807,8 +817,10 @@ namespace Infragistics.Win.UltraWinSchedule
 		public DateTime StartDate { get; set; }
 		public DateTime EndDate { get; set; }
 		public SchedulePrintStyle PrintStyle { get; set; }
+		public SchedulePrintRange PrintRange { get; set; }
 	}
-	public enum SchedulePrintStyle { Daily, Weekly, Monthly, TriFold }
+	public enum SchedulePrintStyle { Detail, Daily, Weekly, Monthly, TriFold }
+	public enum SchedulePrintRange { Default, SelectedDates, Custom, AllDates }
 }
 
 namespace Infragistics.Win.UltraWinSchedule.DayView

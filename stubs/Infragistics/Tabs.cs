@@ -13,6 +13,13 @@ namespace Infragistics.Win.UltraWinTabs
 {
 	public enum TabOrientation { Default, TopLeft, TopRight, BottomLeft, BottomRight, LeftTop, LeftBottom, RightTop, RightBottom }
 	public enum ScrollArrowStyle { Default, Standard, VisualStudio, WindowsXP, TrueMultiStep }
+	public enum TabLayoutStyle { SingleRowAutoSize, SingleRowCompressed, SingleRowFixed, SingleRowSizeToFit, MultiRowAutoSize, MultiRowFixed, MultiRowSizeToFit }
+
+	public class TabPageAreaUIElement : UIElement
+	{
+		public TabPageAreaUIElement(UIElement parent, System.Drawing.Rectangle rect) : base(parent, null, parent?.Control, rect) { }
+	}
+
 	public enum TabCloseButtonVisibility { Default, Never, Always, WhenSelected, WhenSelectedOrHotTracked }
 }
 
@@ -76,6 +83,18 @@ namespace Infragistics.Win.UltraWinTabControl
 		public override void RemoveAt(int index) { Remove(this[index]); }
 		public override void Clear() { foreach (UltraTab t in this.ToList()) Remove(t); }
 		public int VisibleTabsCount { get { return this.Count(t => t.Visible); } }
+		public new TabEnumerator GetEnumerator() { return new TabEnumerator(this.ToList()); }
+
+		public class TabEnumerator : IEnumerator<UltraTab>
+		{
+			readonly List<UltraTab> tabs; int i = -1;
+			internal TabEnumerator(List<UltraTab> tabs) { this.tabs = tabs; }
+			public UltraTab Current { get { return tabs[i]; } }
+			object System.Collections.IEnumerator.Current { get { return Current; } }
+			public bool MoveNext() { return ++i < tabs.Count; }
+			public void Reset() { i = -1; }
+			public void Dispose() { }
+		}
 		public new UltraTab this[string key] { get { foreach (UltraTab t in this) if (t.Key == key) return t; throw new KeyNotFoundException(key); } }
 	}
 
@@ -122,7 +141,9 @@ namespace Infragistics.Win.UltraWinTabControl
 		}
 
 		public UltraTabsCollection Tabs { get; }
-		public UltraTabSharedControlsPage SharedControlsPage { get; private set; }
+		public UltraTabSharedControlsPage SharedControlsPage { get; set; }
+		public int MinTabWidth { get; set; }
+		public Infragistics.Win.UltraWinTabs.TabLayoutStyle TabLayoutStyle { get; set; }
 		public Infragistics.Win.UltraWinTabs.TabOrientation TabOrientation { get; set; }
 		public Infragistics.Win.UltraWinTabs.ScrollArrowStyle ScrollArrowStyle { get; set; }
 		public Infragistics.Win.UltraWinTabs.TabCloseButtonVisibility CloseButtonVisibility { get; set; }
@@ -301,6 +322,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 		public MdiTabSettings Settings { get; } = new MdiTabSettings();
 		public MdiTabGroup TabGroup { get { return Manager?.TabGroups.FirstOrDefault(g => g.Tabs.Contains(this)); } }
 		public bool IsFormActive { get { return Manager?.ActiveTab == this; } }
+		public bool IsSelected { get { return TabGroup?.SelectedTab == this; } }
 		public string ToolTip { get; set; }
 		public void Activate() { Form?.Activate(); }
 		public bool Close() { return Manager != null && Manager.CloseTab(this); }

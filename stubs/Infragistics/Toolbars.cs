@@ -19,7 +19,6 @@ namespace Infragistics.Win.UltraWinToolbars
 	public enum DropDownArrowStyle { Default, None, Standard, Segmented, SegmentedStateButton }
 	public enum RibbonToolSize { Default, ImageOnly, Normal, Large, ImageAndTextNormal, ImageAndTextLarge }
 	[Flags] public enum RuntimeCustomizationOptions { None = 0, AllowAltClickToolDragging = 1, AllowCustomizeDialog = 2, AllowImageEditing = 4, All = 7 }
-	public enum Office2007UICompatibility { Default, True, False }
 
 	public class AppearancesHolder
 	{
@@ -38,6 +37,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		public string Caption { get { return caption; } set { caption = value; owner?.Changed(); } }
 		public string Category { get; set; }
 		public string ToolTipText { get; set; }
+		public string ToolTipTextFormatted { get { return ToolTipText; } set { ToolTipText = value; } }
 		public string ToolTipTitle { get; set; }
 		public string StatusText { get; set; }
 		public object Tag { get; set; }
@@ -60,9 +60,10 @@ namespace Infragistics.Win.UltraWinToolbars
 		public string Caption { get; set; }
 		public bool IsFirstInGroup { get; set; }
 		public object Tag { get; set; }
-		public bool Visible { get; set; } = true;
+		public DefaultableBoolean Visible { get; set; }
 		public int Width { get; set; }
 		public ToolDisplayStyle DisplayStyle { get; set; }
+		public string ButtonGroup { get; set; }
 		public RibbonToolSize MinimumSizeOnRibbon { get; set; }
 		public RibbonToolSize PreferredSizeOnRibbon { get; set; }
 		public RibbonToolSize MaximumSizeOnRibbon { get; set; }
@@ -81,6 +82,7 @@ namespace Infragistics.Win.UltraWinToolbars
 	public abstract class ToolBase : KeyedSubObjectBase
 	{
 		SharedProps ownShared = new SharedProps();
+		protected ToolBase(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : this(info?.GetString("Key")) { }
 		protected ToolBase(string key) { Key = key; ownShared.owner = this; InstanceProps = new InstanceProps { owner = this }; }
 		internal ToolBase Root;
 		internal ToolsCollection Parent;
@@ -93,7 +95,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		public string Title { get; set; }
 		public bool IsRootTool { get { return Parent == null || Parent.IsRoot; } }
 		public string CaptionResolved { get { return InstanceProps.Caption ?? SharedProps.Caption ?? Key; } }
-		public bool VisibleResolved { get { return SharedProps.Visible && InstanceProps.Visible; } }
+		public bool VisibleResolved { get { return SharedProps.Visible && InstanceProps.Visible != DefaultableBoolean.False; } }
 		public bool EnabledResolved { get { return SharedProps.Enabled; } }
 		public PopupMenuTool OwningMenu { get { return Parent?.OwnerTool as PopupMenuTool; } }
 		public UltraToolbar OwningToolbar { get { return Parent?.OwnerToolbar; } }
@@ -254,6 +256,7 @@ namespace Infragistics.Win.UltraWinToolbars
 	public class GalleryToolItem : KeyedSubObjectBase
 	{
 		public GalleryToolItem(string key) { Key = key; }
+		public GalleryToolItem(string key, string title) { Key = key; Title = title; }
 		public string Title { get; set; }
 		public string Description { get; set; }
 		public AppearancesHolder Settings { get; } = new AppearancesHolder();
@@ -265,15 +268,36 @@ namespace Infragistics.Win.UltraWinToolbars
 		public PopupGalleryTool Tool { get; }
 		public GalleryToolItem Item { get; }
 	}
+
+	public class GalleryToolItemCollection : KeyedSubObjectsCollectionBase<GalleryToolItem>
+	{
+		public GalleryToolItem Add(string key) { GalleryToolItem i = new GalleryToolItem(key); Add(i); return i; }
+		public GalleryToolItem Add(string key, string title) { GalleryToolItem i = new GalleryToolItem(key, title); Add(i); return i; }
+		public void AddRange(GalleryToolItem[] items) { foreach (GalleryToolItem i in items) Add(i); }
+	}
+
+	public class GalleryToolItemGroup : KeyedSubObjectBase
+	{
+		public GalleryToolItemGroup(string key) { Key = key; }
+		public string Text { get; set; }
+		public List<string> Items { get; } = new List<string>();
+	}
 	public delegate void GalleryToolItemEventHandler(object sender, GalleryToolItemEventArgs e);
 
 	public class PopupGalleryTool : ToolBase
 	{
 		public PopupGalleryTool(string key) : base(key) { }
-		KeyedSubObjectsCollectionBase<GalleryToolItem> items = new KeyedSubObjectsCollectionBase<GalleryToolItem>();
-		public KeyedSubObjectsCollectionBase<GalleryToolItem> Items { get { return (Root as PopupGalleryTool)?.Items ?? items; } }
-		public event GalleryToolItemEventHandler ItemClick;
-		internal void OnItemClick(GalleryToolItem item) { ItemClick?.Invoke(this, new GalleryToolItemEventArgs(this, item)); }
+		protected PopupGalleryTool(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+		GalleryToolItemCollection items = new GalleryToolItemCollection();
+		KeyedSubObjectsCollectionBase<GalleryToolItemGroup> groups = new KeyedSubObjectsCollectionBase<GalleryToolItemGroup>();
+		public GalleryToolItemCollection Items { get { return (Root as PopupGalleryTool)?.Items ?? items; } }
+		public KeyedSubObjectsCollectionBase<GalleryToolItemGroup> Groups { get { return (Root as PopupGalleryTool)?.Groups ?? groups; } }
+		public void ResetItems() { Items.Clear(); }
+		public int PreferredDropDownColumns { get; set; }
+		public bool ShowPreviewInRibbon { get; set; } = true;
+		public event GalleryToolItemEventHandler GalleryToolItemClick;
+		internal void OnItemClick(GalleryToolItem item) { PopupGalleryTool root = (Root as PopupGalleryTool) ?? this; root.RaiseItemClick(this, item); }
+		void RaiseItemClick(PopupGalleryTool tool, GalleryToolItem item) { GalleryToolItemClick?.Invoke(this, new GalleryToolItemEventArgs(tool, item)); }
 	}
 
 	public class PopupToolBase : ToolBase
@@ -287,6 +311,8 @@ namespace Infragistics.Win.UltraWinToolbars
 		public PopupMenuTool(string key) : base(key) { tools = new ToolsCollection(this); }
 		public ToolsCollection Tools { get { return (Root as PopupMenuTool)?.Tools ?? tools; } }
 		public DropDownArrowStyle DropDownArrowStyle { get; set; }
+		bool isChecked;
+		public bool Checked { get { return (Root as PopupMenuTool)?.Checked ?? isChecked; } set { if (Root is PopupMenuTool r) r.Checked = value; else { isChecked = value; Changed(); } } }
 		public ToolSettings PopupSettings { get; } = new ToolSettings();
 		public bool IsOpen { get { return ToolbarsManager?.IsOpen(this) ?? false; } }
 		public void ResetTools() { Tools.Clear(); }
@@ -501,11 +527,19 @@ namespace Infragistics.Win.UltraWinToolbars
 		public override void Remove(RibbonTab t) { base.Remove(t); ribbon.Manager?.RequestRebuild(); }
 	}
 
+	public class ApplicationMenuArea
+	{
+		internal ApplicationMenuArea(UltraToolbarsManager m, string key) { Tools = new UltraToolbar(key) { Manager = m }.Tools; }
+		public ToolsCollection Tools { get; }
+		public ToolsCollection NonInheritedTools { get { return Tools; } }
+	}
+
 	public class ApplicationMenu
 	{
-		internal ApplicationMenu(UltraToolbarsManager m) { ToolAreaLeft = new ToolsCollection(m); ToolAreaRight = new ToolsCollection(m); FooterToolbar = new UltraToolbar("ApplicationMenuFooter"); ToolAreaLeft.rootManager = null; ToolAreaRight.rootManager = null; ToolAreaLeft.OwnerToolbar = FooterToolbar; ToolAreaRight.OwnerToolbar = FooterToolbar; FooterToolbar.Manager = m; }
-		public ToolsCollection ToolAreaLeft { get; }
-		public ToolsCollection ToolAreaRight { get; }
+		internal ApplicationMenu(UltraToolbarsManager m) { ToolAreaLeft = new ApplicationMenuArea(m, "ToolAreaLeft"); ToolAreaRight = new ApplicationMenuArea(m, "ToolAreaRight"); FooterToolbar = new UltraToolbar("ApplicationMenuFooter") { Manager = m }; }
+		public ApplicationMenuArea ToolAreaLeft { get; }
+		public ApplicationMenuArea ToolAreaRight { get; }
+		public bool Visible { get; set; } = true;
 		public UltraToolbar FooterToolbar { get; }
 		public AppearancesHolder ContentAreaAppearance { get; } = new AppearancesHolder();
 	}
@@ -657,8 +691,8 @@ namespace Infragistics.Win.UltraWinToolbars
 		public int DesignerFlags { get; set; }
 		public int ShowFullMenusDelay { get; set; }
 		public ToolbarStyle Style { get; set; }
-		public Office2007UICompatibility Office2007UICompatibility { get; set; }
-		public bool AlwaysShowMenusExpanded { get; set; }
+		public bool Office2007UICompatibility { get; set; } = true;
+		public DefaultableBoolean AlwaysShowMenusExpanded { get; set; }
 		public Color ImageTransparentColor { get; set; }
 		public bool LockToolbars { get; set; }
 		public RuntimeCustomizationOptions RuntimeCustomizationOptions { get; set; }

@@ -196,6 +196,8 @@ namespace Infragistics.Win.UltraWinListView
 	public enum UltraListViewStyle { Details, List, Icons, Tiles, Thumbnails }
 	public enum SelectionType { Default, None, Single, Extended }
 	public enum AutoFitColumns { None, ResizeAllColumns, ResizeAllColumnsToFit }
+	public enum Sorting { None, Ascending, Descending }
+	public enum UltraListViewAction { SelectActiveCell, ActivateNextItem, ActivatePreviousItem }
 
 	public class UltraListViewColumnBase : KeyedSubObjectBase
 	{
@@ -204,8 +206,10 @@ namespace Infragistics.Win.UltraWinListView
 		public string Text { get { return text ?? Key; } set { text = value; owner?.Rebuild(); } }
 		public int Width { get { return width; } set { width = value; owner?.Rebuild(); } }
 		public Type DataType { get; set; } = typeof(string);
-		public bool AllowMoving { get; set; } = true;
-		public bool AllowSizing { get; set; } = true;
+		Sorting sorting;
+		public Sorting Sorting { get { return sorting; } set { sorting = value; owner?.Sort(this); } }
+		public DefaultableBoolean AllowMoving { get; set; }
+		public DefaultableBoolean AllowSizing { get; set; }
 		public bool Visible { get; set; } = true;
 		public DefaultableBoolean VisibleInDetailsView { get; set; }
 		public string Format { get; set; }
@@ -321,6 +325,7 @@ namespace Infragistics.Win.UltraWinListView
 		internal UltraListViewSelectedItemsCollection(IEnumerable<UltraListViewItem> items) { list = items.ToList(); }
 		public int Count { get { return list.Count; } }
 		public UltraListViewItem this[int index] { get { return list[index]; } }
+		public UltraListViewItem First { get { return list.Count > 0 ? list[0] : null; } }
 		public bool Contains(UltraListViewItem item) { return list.Contains(item); }
 		public UltraListViewItem[] All { get { return list.ToArray(); } }
 		public void Clear() { foreach (UltraListViewItem i in list) i.Selected = false; list.Clear(); }
@@ -434,6 +439,31 @@ namespace Infragistics.Win.UltraWinListView
 		public new void EndUpdate() { if (updateLevel > 0) updateLevel--; base.EndUpdate(); if (updateLevel == 0) Rebuild(); }
 		public void BeginInit() { updateLevel++; }
 		public void EndInit() { if (updateLevel > 0) updateLevel--; Rebuild(); }
+		public bool PerformAction(UltraListViewAction action, bool shift, bool control)
+		{
+			UltraListViewItem a = ActiveItem;
+			if (action == UltraListViewAction.SelectActiveCell && a != null) { a.Selected = true; return true; }
+			int i = a == null ? -1 : Items.IndexOf(a);
+			if (action == UltraListViewAction.ActivateNextItem && i + 1 < Items.Count) { Items[i + 1].Activate(); return true; }
+			if (action == UltraListViewAction.ActivatePreviousItem && i > 0) { Items[i - 1].Activate(); return true; }
+			return false;
+		}
+
+		// Orders the items by the column's values.
+		internal void Sort(UltraListViewColumnBase column)
+		{
+			if (column.Sorting == Infragistics.Win.UltraWinListView.Sorting.None) return;
+			int sub = column is UltraListViewSubItemColumn s ? SubItemColumns.IndexOf(s) : -1;
+			Func<UltraListViewItem, object> key = i => sub < 0 ? i.Value : (sub < i.SubItems.Count ? i.SubItems[sub].Value : null);
+			List<UltraListViewItem> sorted = Items.OrderBy(key, Comparer<object>.Create((x, y) => x == null ? (y == null ? 0 : -1) : y == null ? 1 : x.GetType() != y.GetType() ? string.Compare(x.ToString(), y.ToString(), StringComparison.CurrentCulture) : Comparer.Default.Compare(x, y))).ToList();
+			if (column.Sorting == Infragistics.Win.UltraWinListView.Sorting.Descending) sorted.Reverse();
+			updateLevel++;
+			Items.Clear();
+			foreach (UltraListViewItem i in sorted) Items.Add(i);
+			updateLevel--;
+			Rebuild();
+		}
+
 		public UltraListViewItem ItemFromPoint(Point p) { return GetItemAt(p.X, p.Y)?.Tag as UltraListViewItem; }
 		public UltraListViewItem ItemFromPoint(int x, int y) { return GetItemAt(x, y)?.Tag as UltraListViewItem; }
 

@@ -114,7 +114,6 @@ namespace Infragistics.Win
 	public enum ScaleImage { Default, Never, OnlyWhenNeeded, Always }
 	public enum ImageBackgroundStyle { Default, Centered, Stretched, Tiled }
 	public enum UIElementButtonState { Default = 0, Hot = 1, Pressed = 2 }
-	public enum ScrollButton { Left, Right, Up, Down }
 	public enum EmbeddableElementDisplayStyle { Default, Standard, Office2007, WindowsVista }
 
 	[Flags]
@@ -136,6 +135,9 @@ namespace Infragistics.Win
 		public Color ForeColor { get; set; } = Color.Empty;
 		public Color ForeColorDisabled { get; set; } = Color.Empty;
 		public Color BorderColor { get; set; } = Color.Empty;
+		public Color BorderColor2 { get; set; } = Color.Empty;
+		public Color BorderColor3DBase { get; set; } = Color.Empty;
+		public Color BackColorDisabled2 { get; set; } = Color.Empty;
 		public Alpha BackColorAlpha { get; set; }
 		public Alpha BorderAlpha { get; set; }
 		public Alpha ForegroundAlpha { get; set; }
@@ -188,6 +190,9 @@ namespace Infragistics.Win
 		public DefaultableBoolean Strikeout { get; set; }
 		public string Name { get; set; }
 		public float SizeInPoints { get; set; }
+		public string BoldAsString { get { return Bold.ToString(); } set { Bold = (DefaultableBoolean)Enum.Parse(typeof(DefaultableBoolean), value); } }
+		public string ItalicAsString { get { return Italic.ToString(); } set { Italic = (DefaultableBoolean)Enum.Parse(typeof(DefaultableBoolean), value); } }
+		public string UnderlineAsString { get { return Underline.ToString(); } set { Underline = (DefaultableBoolean)Enum.Parse(typeof(DefaultableBoolean), value); } }
 		public void Reset() { Bold = Italic = Underline = Strikeout = DefaultableBoolean.Default; Name = null; SizeInPoints = 0; }
 
 		internal Font ToFont(Font baseFont)
@@ -220,7 +225,7 @@ namespace Infragistics.Win
 		public object DataValue { get; set; }
 		string displayText;
 		public string DisplayText { get { return displayText ?? DataValue?.ToString() ?? ""; } set { displayText = value; } }
-		public Appearance Appearance { get; } = new Appearance();
+		public Appearance Appearance { get; set; } = new Appearance();
 		public int Index { get; internal set; } = -1;
 		public ValueList ValueList { get; internal set; }
 		public override string ToString() { return DisplayText; }
@@ -229,6 +234,7 @@ namespace Infragistics.Win
 	public class ValueListItemsCollection : Infragistics.Shared.CollectionBase<ValueListItem>
 	{
 		internal ValueList owner;
+		public ValueList ValueList { get { return owner; } }
 		internal event EventHandler Changed;
 		public ValueListItem Add(object dataValue) { return Add(dataValue, dataValue?.ToString()); }
 		public ValueListItem Add(object dataValue, string displayText) { ValueListItem i = new ValueListItem(dataValue, displayText); Add(i); return i; }
@@ -260,7 +266,9 @@ namespace Infragistics.Win
 		public ValueListSortStyle SortStyle { get { return sortStyle; } set { sortStyle = value; ValueListItems.Sort(value); } }
 		ValueListSortStyle sortStyle;
 		public int SelectedIndex { get; set; } = -1;
-		public ValueListItem SelectedItem { get { return SelectedIndex >= 0 && SelectedIndex < ValueListItems.Count ? ValueListItems[SelectedIndex] : null; } }
+		public ValueListItem SelectedItem { get { return SelectedIndex >= 0 && SelectedIndex < ValueListItems.Count ? ValueListItems[SelectedIndex] : null; } set { SelectedIndex = value == null ? -1 : ValueListItems.IndexOf(value); } }
+		public ValueListItem FindByDataValue(object dataValue) { return ValueListItems.ValueListItemFromDataValue(dataValue); }
+		public void ResetValueListItems() { ValueListItems.Clear(); }
 		public Appearance Appearance { get; } = new Appearance();
 		public string DisplayText(object dataValue) { ValueListItem i = ValueListItems.ValueListItemFromDataValue(dataValue); return i?.DisplayText; }
 		public object GetValue(string text, ref int index)
@@ -279,6 +287,7 @@ namespace Infragistics.Win
 	// The element tree of a control: the stand-ins keep one element a control with its bounds.
 	public class UIElement
 	{
+		public IToolTipItem ToolTipItem { get; set; }
 		readonly List<UIElement> children = new List<UIElement>();
 		readonly object context;
 		public UIElement(UIElement parent, object context, Control control, Rectangle rect)
@@ -306,6 +315,7 @@ namespace Infragistics.Win
 			return this;
 		}
 		public UIElement LastElementEntered { get; internal set; }
+		public object SelectableItem { get { for (UIElement e = this; e != null; e = e.Parent) { object c = e.GetContext(); if (c != null && !(c is Control)) return c; } return null; } }
 		public bool Contains(Point p) { return Rect.Contains(p); }
 	}
 
@@ -367,6 +377,18 @@ namespace Infragistics.Win
 	{
 		DrawPhase GetPhasesToFilter(ref UIElementDrawParams drawParams);
 		bool DrawElement(DrawPhase drawPhase, ref UIElementDrawParams drawParams);
+	}
+
+	// Supplies a tool tip for an element.
+	public interface IToolTipItem
+	{
+		ToolTipInfo GetToolTipInfo(Point mousePosition, UIElement element, UIElement previousToolTipElement, ToolTipInfo toolTipInfoDefault);
+	}
+
+	public class CheckIndicatorUIElement : UIElement
+	{
+		public CheckIndicatorUIElement(UIElement parent, object context, Rectangle rect) : base(parent, context, parent?.Control, rect) { }
+		public CheckState CheckState { get; set; }
 	}
 
 	public interface IUIElementCreationFilter
