@@ -651,7 +651,7 @@ namespace Infragistics.Win.UltraWinGrid
 		string dataMember = "";
 		IList list;
 		int updateLevel;
-		bool syncing;
+		bool syncing, userInput;
 		UltraGridRow activeRow;
 
 		public UltraGridBase()
@@ -670,6 +670,8 @@ namespace Infragistics.Win.UltraWinGrid
 			};
 			view.CellValueNeeded += (s, e) => { if (e.RowIndex < visibleRows.Count && e.ColumnIndex < shownColumns.Count) e.Value = CellDisplay(visibleRows[e.RowIndex].Cells[shownColumns[e.ColumnIndex]]); };
 			view.CellValuePushed += OnViewCellValuePushed;
+			// Mono's DataGridView binds again when its handle is made and fails on virtual rows added before; rows are shown once it has a handle.
+			view.HandleCreated += (s, e) => view.BeginInvoke(new MethodInvoker(RefreshView));
 			view.CellBeginEdit += (s, e) =>
 			{
 				UltraGridCell c = visibleRows[e.RowIndex].Cells[shownColumns[e.ColumnIndex]];
@@ -690,6 +692,11 @@ namespace Infragistics.Win.UltraWinGrid
 			};
 			view.ColumnHeaderMouseClick += OnViewHeaderClick;
 			view.ColumnWidthChanged += (s, e) => { if (!syncing && e.Column.Index < shownColumns.Count) shownColumns[e.Column.Index].Width = e.Column.Width; };
+			// Only the user's clicks and keys change the selection and the active row; the DataGridView's own
+			// selection of its first row when shown is put back to the grid's state.
+			view.MouseDown += (s, e) => userInput = true;
+			view.KeyDown += (s, e) => userInput = true;
+			view.VisibleChanged += (s, e) => BeginInvokeSync();
 			view.KeyDown += (s, e) => OnKeyDown(e);
 			view.KeyUp += (s, e) => OnKeyUp(e);
 			view.KeyPress += (s, e) => OnKeyPress(e);
@@ -767,7 +774,7 @@ namespace Infragistics.Win.UltraWinGrid
 			if (this.list is IBindingList oldBl) oldBl.ListChanged -= OnListChanged;
 			this.dataSource = dataSource;
 			this.dataMember = dataMember ?? "";
-			list = dataSource == null ? null : ListBindingHelper.GetList(dataSource, this.dataMember) as IList;
+			list = dataSource == null ? null : DataSourceHelper.GetList(dataSource, this.dataMember);
 			if (list is IBindingList bl) bl.ListChanged += OnListChanged;
 			BuildBands(hideNewColumns);
 			InitializeLayout?.Invoke(this, new InitializeLayoutEventArgs(DisplayLayout));
@@ -779,7 +786,7 @@ namespace Infragistics.Win.UltraWinGrid
 			UltraGridBand band = DisplayLayout.Bands.Count > 0 ? DisplayLayout.Bands[0] : null;
 			if (band == null) { band = new UltraGridBand("", -1); DisplayLayout.Bands.Add(band); }
 			if (dataSource == null) return;
-			PropertyDescriptorCollection props = ListBindingHelper.GetListItemProperties(dataSource, dataMember, null);
+			PropertyDescriptorCollection props = DataSourceHelper.GetProperties(list);
 			band.Key = list is DataView dv ? dv.Table.TableName : (string.IsNullOrEmpty(dataMember) ? band.Key : dataMember);
 			foreach (UltraGridColumn c in band.Columns) c.Property = null;
 			List<UltraGridBand> children = new List<UltraGridBand>();
@@ -909,9 +916,9 @@ namespace Infragistics.Win.UltraWinGrid
 				if (!DisplayLayout.Appearance.BackColor.IsEmpty) view.BackgroundColor = DisplayLayout.Appearance.BackColor;
 				visibleRows.Clear();
 				visibleRows.AddRange(Rows.list.Where(r => !r.Hidden));
-				view.RowCount = visibleRows.Count;
+				view.RowCount = view.IsHandleCreated ? visibleRows.Count : 0;
 				view.ClearSelection();
-				for (int i = 0; i < visibleRows.Count; i++)
+				for (int i = 0; i < view.RowCount; i++)
 				{
 					UltraGridRow r = visibleRows[i];
 					DataGridViewRow vr = view.Rows[i];
@@ -919,10 +926,16 @@ namespace Infragistics.Win.UltraWinGrid
 					if (!r.Appearance.ForeColor.IsEmpty) vr.DefaultCellStyle.ForeColor = r.Appearance.ForeColor;
 					if (r.Selected) vr.Selected = true;
 				}
-				if (activeRow != null && visibleRows.Contains(activeRow) && shownColumns.Count > 0)
-					view.CurrentCell = view.Rows[visibleRows.IndexOf(activeRow)].Cells[0];
+				// Keeps the DataGridView's current cell on a row that exists (Mono's view binds it again when its handle is made).
+				if (view.RowCount > 0 && view.ColumnCount > 0)
+				{
+					int a = activeRow == null ? -1 : visibleRows.IndexOf(activeRow);
+					view.CurrentCell = view.Rows[Math.Max(0, a)].Cells[0];
+					if (a < 0) view.ClearSelection();
+				}
 			}
 			finally { syncing = false; }
+			SyncViewSelection();
 		}
 
 		object CellDisplay(UltraGridCell cell)
@@ -955,6 +968,7 @@ namespace Infragistics.Win.UltraWinGrid
 		void OnViewSelectionChanged(object sender, EventArgs e)
 		{
 			if (syncing) return;
+			if (!userInput) { SyncViewSelection(); return; }
 			List<UltraGridRow> now = new List<UltraGridRow>();
 			foreach (DataGridViewRow vr in view.SelectedRows) if (vr.Index < visibleRows.Count) now.Add(visibleRows[vr.Index]);
 			if (view.SelectionMode == DataGridViewSelectionMode.CellSelect)
@@ -980,11 +994,17 @@ namespace Infragistics.Win.UltraWinGrid
 			AfterSelectChange?.Invoke(this, new AfterSelectChangeEventArgs(typeof(UltraGridRow)));
 		}
 
+		void BeginInvokeSync() { if (view.IsHandleCreated) view.BeginInvoke(new MethodInvoker(SyncViewSelection)); }
+
 		void SyncViewSelection()
 		{
+			if (syncing || !view.IsHandleCreated) return;
 			syncing = true;
 			try
 			{
+				int a = activeRow == null ? -1 : visibleRows.IndexOf(activeRow);
+				if (a >= 0 && a < view.RowCount && view.ColumnCount > 0) { if (view.CurrentCell == null || view.CurrentCell.RowIndex != a) view.CurrentCell = view.Rows[a].Cells[view.CurrentCell?.ColumnIndex ?? 0]; }
+				else if (view.CurrentCell != null) try { view.CurrentCell = null; } catch (InvalidOperationException) { }
 				view.ClearSelection();
 				foreach (UltraGridRow r in Selected.Rows.list) { int i = visibleRows.IndexOf(r); if (i >= 0 && i < view.RowCount) view.Rows[i].Selected = true; }
 			}
@@ -1004,6 +1024,7 @@ namespace Infragistics.Win.UltraWinGrid
 		void OnViewCurrentCellChanged(object sender, EventArgs e)
 		{
 			if (syncing) return;
+			if (!userInput) { SyncViewSelection(); return; }
 			DataGridViewCell cc = view.CurrentCell;
 			UltraGridRow r = cc == null || cc.RowIndex >= visibleRows.Count ? null : visibleRows[cc.RowIndex];
 			if (r == activeRow) { AfterCellActivate?.Invoke(this, EventArgs.Empty); return; }
@@ -1095,7 +1116,7 @@ namespace Infragistics.Win.UltraWinGrid
 			if (list == null) return null;
 			object o;
 			if (list is IBindingList bl && bl.AllowNew) o = bl.AddNew();
-			else if (!list.IsFixedSize && !list.IsReadOnly) { Type t = ListBindingHelper.GetListItemType(list); o = Activator.CreateInstance(t); list.Add(o); }
+			else if (!list.IsFixedSize && !list.IsReadOnly && list.Count > 0 && list[0] != null) { o = Activator.CreateInstance(list[0].GetType()); list.Add(o); }
 			else return null;
 			(o as IEditableObject)?.EndEdit();
 			if (!(list is IBindingList)) ReloadRows();
@@ -1114,10 +1135,10 @@ namespace Infragistics.Win.UltraWinGrid
 			set
 			{
 				if (activeRow == value) return;
-				int i = value == null ? -1 : visibleRows.IndexOf(value);
-				if (i >= 0 && shownColumns.Count > 0 && i < view.RowCount) view.CurrentCell = view.Rows[i].Cells[0];
-				else { activeRow = value; if (value != null) AfterRowActivate?.Invoke(this, EventArgs.Empty); }
+				if (activeRow != null) CommitRow(activeRow);
 				activeRow = value;
+				SyncViewSelection();
+				if (value != null) AfterRowActivate?.Invoke(this, EventArgs.Empty);
 			}
 		}
 
@@ -1134,8 +1155,12 @@ namespace Infragistics.Win.UltraWinGrid
 
 		internal void ActivateCell(UltraGridCell cell)
 		{
+			ActiveRow = cell.Row;
 			int r = visibleRows.IndexOf(cell.Row), c = shownColumns.IndexOf(cell.Column);
-			if (r >= 0 && c >= 0 && r < view.RowCount) view.CurrentCell = view.Rows[r].Cells[c];
+			bool was = userInput;
+			userInput = true;
+			try { if (r >= 0 && c >= 0 && r < view.RowCount) view.CurrentCell = view.Rows[r].Cells[c]; }
+			finally { userInput = was; }
 		}
 
 		public bool PerformAction(UltraGridAction action) { return PerformAction(action, false, false); }
@@ -1166,7 +1191,10 @@ namespace Infragistics.Win.UltraWinGrid
 		bool Move(int r, int c)
 		{
 			if (r < 0 || r >= view.RowCount || c < 0 || c >= view.ColumnCount) return false;
-			view.CurrentCell = view.Rows[r].Cells[c];
+			bool was = userInput;
+			userInput = true;
+			try { view.CurrentCell = view.Rows[r].Cells[c]; }
+			finally { userInput = was; }
 			return true;
 		}
 

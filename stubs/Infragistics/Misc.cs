@@ -238,7 +238,13 @@ namespace Infragistics.Win.UltraWinToolTip
 		public UltraToolTipInfo GetUltraToolTip(Control control)
 		{
 			UltraToolTipInfo info;
-			if (!infos.TryGetValue(control, out info)) { info = new UltraToolTipInfo(); infos[control] = info; }
+			if (!infos.TryGetValue(control, out info))
+			{
+				info = new UltraToolTipInfo();
+				infos[control] = info;
+				// The caller fills the returned info afterwards: the text is taken when the mouse enters.
+				control.MouseEnter += (s, e) => { UltraToolTipInfo i = infos[control]; tip.SetToolTip(control, i == null || i.Enabled == DefaultableBoolean.False ? null : i.ToolTipText); };
+			}
 			return info;
 		}
 		public void ShowToolTip(Control control) { UltraToolTipInfo i = GetUltraToolTip(control); tip.Show(i.ToolTipText, control); }

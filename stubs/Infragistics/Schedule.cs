@@ -198,8 +198,8 @@ namespace Infragistics.Win.UltraWinSchedule
 		public void RefreshData()
 		{
 			if (dataSource == null) return;
-			IList list = ListBindingHelper.GetList(dataSource, DataMember ?? "") as IList;
-			PropertyDescriptorCollection props = ListBindingHelper.GetListItemProperties(dataSource, DataMember ?? "", null);
+			IList list = DataSourceHelper.GetList(dataSource, DataMember ?? "");
+			PropertyDescriptorCollection props = DataSourceHelper.GetProperties(list);
 			owner.BeginLoad();
 			try
 			{

@@ -680,6 +680,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		Control dockWithin;
 		bool dirty, idleHooked, initializing;
 		TabControl ribbonTabs;
+		readonly List<ToolStripDropDown> shownMenus = new List<ToolStripDropDown>();
 
 		public UltraToolbarsManager() { Tools = new RootToolsCollection(this); Toolbars = new UltraToolbarsCollection(this); OptionSets = new OptionSetsCollection(this); Ribbon = new Ribbon(this); }
 		public UltraToolbarsManager(IContainer container) : this() { container?.Add(this); }
@@ -950,7 +951,8 @@ namespace Infragistics.Win.UltraWinToolbars
 				FillPopup(popup, menu.Items, menu.SourceControl ?? source);
 				if (menu.Items.Count == 0) e.Cancel = true;
 			};
-			menu.Closed += (s, e) => { openMenus.Remove(popup); AfterToolCloseup?.Invoke(this, new ToolDropdownEventArgs(popup)); };
+			menu.Opened += (s, e) => shownMenus.Add(menu);
+			menu.Closed += (s, e) => { shownMenus.Remove(menu); openMenus.Remove(popup); AfterToolCloseup?.Invoke(this, new ToolDropdownEventArgs(popup)); };
 			return menu;
 		}
 
@@ -977,7 +979,7 @@ namespace Infragistics.Win.UltraWinToolbars
 			if (popup == null) return;
 			BuildContextMenu(popup, owner).Show(screenLocation);
 		}
-		public void CloseMenus() { foreach (ToolStripDropDown d in Application.OpenForms.OfType<Form>().SelectMany(f => f.Controls.OfType<ToolStripDropDown>())) d.Close(); openMenus.Clear(); }
+		public void CloseMenus() { foreach (ToolStripDropDown d in shownMenus.ToList()) d.Close(); shownMenus.Clear(); openMenus.Clear(); }
 		public ToolBase GetToolFromPoint(Point point) { return null; }
 		public void ResetToolbars() { }
 	}

@@ -429,5 +429,30 @@ namespace Infragistics.Win
 		protected override void OnCreateControl() { base.OnCreateControl(); appearance.ApplyTo(this); }
 	}
 
-	public static class Utilities { }
+	// Resolves a data source and member to its list and the properties of the list's items.
+	internal static class DataSourceHelper
+	{
+		public static IList GetList(object dataSource, string dataMember)
+		{
+			if (dataSource is System.Data.DataSet ds)
+			{
+				if (ds.Tables.Count == 0) return null;
+				string table = string.IsNullOrEmpty(dataMember) ? null : dataMember.Split('.')[0];
+				return (table != null && ds.Tables.Contains(table) ? ds.Tables[table] : ds.Tables[0]).DefaultView;
+			}
+			if (dataSource is IListSource ls) return ls.GetList();
+			return dataSource as IList;
+		}
+
+		public static PropertyDescriptorCollection GetProperties(IList list)
+		{
+			if (list == null) return new PropertyDescriptorCollection(new PropertyDescriptor[0]);
+			if (list is ITypedList tl) return tl.GetItemProperties(null);
+			Type t = null;
+			foreach (Type i in list.GetType().GetInterfaces())
+				if (i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>)) t = i.GetGenericArguments()[0];
+			if (t == null || t == typeof(object)) t = list.Count > 0 && list[0] != null ? list[0].GetType() : null;
+			return t == null ? new PropertyDescriptorCollection(new PropertyDescriptor[0]) : TypeDescriptor.GetProperties(t);
+		}
+	}
 }
