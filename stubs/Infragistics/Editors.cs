@@ -31,7 +31,8 @@ namespace Infragistics.Win.UltraWinEditors
 		public bool IsDroppedDown { get; private set; }
 		ToolStripDropDown dropDown;
 		// Shows the button's control in a drop down under the owning editor.
-		public void DropDown(Control owner)
+		public void DropDown(Control owner) { DropDown(owner, new Rectangle(0, 0, owner.Width, owner.Height)); }
+		public void DropDown(Control owner, Rectangle under)
 		{
 			BeforeEditorButtonDropDownEventArgs e = new BeforeEditorButtonDropDownEventArgs(this, null);
 			BeforeDropDown?.Invoke(this, e);
@@ -40,7 +41,7 @@ namespace Infragistics.Win.UltraWinEditors
 			dropDown.Items.Add(new ToolStripControlHost(Control) { AutoSize = false, Size = Control.Size });
 			dropDown.Closed += (s, a) => { IsDroppedDown = false; AfterCloseUp?.Invoke(this, EventArgs.Empty); };
 			IsDroppedDown = true;
-			dropDown.Show(owner, new Point(0, owner.Height));
+			dropDown.Show(owner, new Point(under.Left, under.Bottom));
 		}
 		public void CloseUp() { dropDown?.Close(); }
 	}
@@ -150,7 +151,7 @@ namespace Infragistics.Win.UltraWinEditors
 	public class UltraTextEditor : TextEditorControlBase
 	{
 		readonly TextBox box;
-		public UltraTextEditor() : this(new TextBox()) { }
+		public UltraTextEditor() : this(new EmbeddableTextBoxWithUIPermissions()) { }
 		UltraTextEditor(TextBox box) : base(box) { this.box = box; box.TextChanged += (s, e) => OnValueChanged(); }
 		public override bool ReadOnly { get { return box.ReadOnly; } set { box.ReadOnly = value; } }
 		public bool Multiline { get { return box.Multiline; } set { box.Multiline = value; } }

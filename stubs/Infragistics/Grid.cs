@@ -10,6 +10,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Infragistics.Shared;
+using Infragistics.Win.UltraWinEditors;
 
 namespace Infragistics.Win.UltraWinGrid
 {
@@ -40,9 +41,9 @@ namespace Infragistics.Win.UltraWinGrid
 	}
 	[Flags] public enum UltraGridState { None = 0, InEdit = 1, Row = 2, Cell = 4, RowFirst = 8, RowLast = 16, CellFirst = 32, CellLast = 64 }
 
-	public class KeyActionMapping
+	public class GridKeyActionMapping
 	{
-		public KeyActionMapping(Keys keyCode, UltraGridAction actionCode, UltraGridState stateDisallowed, UltraGridState stateRequired, SpecialKeys specialKeysDisallowed, SpecialKeys specialKeysRequired)
+		public GridKeyActionMapping(Keys keyCode, UltraGridAction actionCode, UltraGridState stateDisallowed, UltraGridState stateRequired, SpecialKeys specialKeysDisallowed, SpecialKeys specialKeysRequired)
 		{ KeyCode = keyCode; ActionCode = actionCode; StateDisallowed = stateDisallowed; StateRequired = stateRequired; SpecialKeysDisallowed = specialKeysDisallowed; SpecialKeysRequired = specialKeysRequired; }
 		public Keys KeyCode { get; set; }
 		public UltraGridAction ActionCode { get; set; }
@@ -53,10 +54,7 @@ namespace Infragistics.Win.UltraWinGrid
 	}
 	[Flags] public enum SpecialKeys { None = 0, Shift = 1, Ctrl = 2, Alt = 4, All = 7, AltCtrl = 6, ShiftCtrl = 3, AltShift = 5 }
 
-	public class GridKeyActionMappings : CollectionBase<KeyActionMapping>
-	{
-		public void Add(KeyActionMapping m, bool dummy) { Add(m); }
-	}
+	public class GridKeyActionMappings : CollectionBase<GridKeyActionMapping> { }
 
 	// Settings shared by the layout and each band.
 	public class UltraGridOverride
@@ -291,7 +289,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public Appearance SelectedAppearance { get; set; } = new Appearance();
 		public Activation Activation { get { return activation ?? Column.CellActivation; } set { activation = value; } }
 		Activation? activation;
-		public IValueList ValueList { get { return valueList ?? Column.ValueList; } set { valueList = value; } }
+		public IValueList ValueList { get { return valueList ?? (IValueList)editor?.DefaultOwner.Settings.ValueList ?? Column.ValueList; } set { valueList = value; } }
 		IValueList valueList;
 		public object Tag { get; set; }
 		public string ToolTipText { get; set; }
@@ -303,7 +301,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public bool CanEnterEditMode { get { return Activation == Activation.AllowEdit && Row.Band.Layout?.Grid?.DisplayLayout.Override.AllowUpdate != DefaultableBoolean.False; } }
 		EmbeddableEditorBase editor;
 		public EmbeddableEditorBase Editor { get { return editor ?? Column.Editor; } set { editor = value; } }
-		public EmbeddableEditorBase EditorResolved { get { return Column.Editor ?? new EmbeddableEditorBase(); } }
+		public EmbeddableEditorBase EditorResolved { get { return Editor ?? (Column.DataType == typeof(bool) ? (EmbeddableEditorBase)new CheckEditor() : Column.ValueList != null ? new EditorWithCombo() : new EditorWithText()); } }
 		public object OriginalValue { get; private set; }
 		public bool DataChanged { get; private set; }
 		public bool IsInEditMode { get { return false; } }
@@ -687,7 +685,8 @@ namespace Infragistics.Win.UltraWinGrid
 			{
 				if (e.RowIndex < 0 || e.RowIndex >= visibleRows.Count || e.ColumnIndex < 0 || e.ColumnIndex >= shownColumns.Count) return;
 				UltraGridCell c = visibleRows[e.RowIndex].Cells[shownColumns[e.ColumnIndex]];
-				if (c.Column.Editor is Infragistics.Win.FormattedLinkLabel.FormattedLinkEditor link) link.OnLinkClicked(c.Text, c);
+				if (c.Editor is Infragistics.Win.FormattedLinkLabel.FormattedLinkEditor link) link.OnLinkClicked(c.Text, c);
+				if (c.Editor != null) foreach (EditorButton b in c.Editor.ButtonsRight) if (b is DropDownEditorButton dd && b.Visible) { dd.DropDown(view, view.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, false)); break; }
 				if (c.Column.Style == ColumnStyle.Button || c.Column.Style == ColumnStyle.EditButton) ClickCellButton?.Invoke(this, new CellEventArgs(c));
 			};
 			view.ColumnHeaderMouseClick += OnViewHeaderClick;

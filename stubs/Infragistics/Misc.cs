@@ -166,7 +166,32 @@ namespace Infragistics.Win.Misc
 		}
 	}
 
-	public class UltraExpandableGroupBoxPanel : Panel { }
+	public enum SplitButtonDisplayStyle { Default, DropDownButtonOnly, SplitButton, StateButton }
+
+	// Something that can show a popup item by key under a control (the toolbars manager).
+	public interface IPopupItemProvider
+	{
+		void ShowPopupItem(string key, Control owner, Point screenLocation);
+	}
+
+	// A button that shows the popup item (a toolbars manager menu) named by PopupItemKey.
+	public class UltraDropDownButton : Button
+	{
+		public Appearance Appearance { get; set; } = new Appearance();
+		public IPopupItemProvider PopupItemProvider { get; set; }
+		public string PopupItemKey { get; set; }
+		public SplitButtonDisplayStyle Style { get; set; }
+		public UIElementButtonStyle ButtonStyle { get; set; }
+		public event CancelEventHandler DroppingDown;
+		protected override void OnClick(EventArgs e)
+		{
+			base.OnClick(e);
+			CancelEventArgs c = new CancelEventArgs();
+			DroppingDown?.Invoke(this, c);
+			if (!c.Cancel && PopupItemProvider != null && !string.IsNullOrEmpty(PopupItemKey))
+				PopupItemProvider.ShowPopupItem(PopupItemKey, this, PointToScreen(new Point(0, Height)));
+		}
+	}
 }
 
 namespace Infragistics.Win.UltraWinStatusBar

@@ -670,7 +670,7 @@ namespace Infragistics.Win.UltraWinToolbars
 	}
 
 	// Keeps tools, toolbars and the ribbon; builds Windows Forms strips from them in its container.
-	public class UltraToolbarsManager : Component, ISupportInitialize
+	public class UltraToolbarsManager : Component, ISupportInitialize, Infragistics.Win.Misc.IPopupItemProvider
 	{
 		readonly List<UltraToolbarsDockArea> dockAreas = new List<UltraToolbarsDockArea>();
 		readonly List<Control> built = new List<Control>();
@@ -979,6 +979,7 @@ namespace Infragistics.Win.UltraWinToolbars
 			if (popup == null) return;
 			BuildContextMenu(popup, owner).Show(screenLocation);
 		}
+		void Infragistics.Win.Misc.IPopupItemProvider.ShowPopupItem(string key, Control owner, Point screenLocation) { ShowPopup(key, screenLocation, owner); }
 		public void CloseMenus() { foreach (ToolStripDropDown d in shownMenus.ToList()) d.Close(); shownMenus.Clear(); openMenus.Clear(); }
 		public ToolBase GetToolFromPoint(Point point) { return null; }
 		public void ResetToolbars() { }

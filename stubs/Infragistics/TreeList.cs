@@ -142,6 +142,7 @@ namespace Infragistics.Win.UltraWinTree
 		public new TreeNodesCollection Nodes { get; }
 		public Override Override { get { return over; } set { over = value ?? new Override(); CheckBoxes = over.NodeStyle == NodeStyle.CheckBox || over.NodeStyle == NodeStyle.CheckBoxTriState; LabelEdit = over.LabelEdit == DefaultableBoolean.True; } }
 		public ScrollBounds ScrollBounds { get; set; }
+		public string SettingsKey { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public new UIElementBorderStyle BorderStyle { get; set; }
 		public bool UseAppStyling { get; set; } = true;

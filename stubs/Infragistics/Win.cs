@@ -408,7 +408,65 @@ namespace Infragistics.Win
 	// Shows a format string chooser; here it keeps the format the caller sets.
 	public class FormatProviderEditor { }
 
-	public class EmbeddableEditorBase { }
+	// Settings an editor takes from its owner: the data type and the value list it offers.
+	public class DefaultEditorOwnerSettings
+	{
+		public Type DataType { get; set; } = typeof(string);
+		public ValueList ValueList { get; set; }
+		public string MaskInput { get; set; }
+		public string Format { get; set; }
+	}
+
+	public class DefaultEditorOwner
+	{
+		public DefaultEditorOwner() : this(new DefaultEditorOwnerSettings()) { }
+		public DefaultEditorOwner(DefaultEditorOwnerSettings settings) { Settings = settings ?? new DefaultEditorOwnerSettings(); }
+		public DefaultEditorOwnerSettings Settings { get; }
+	}
+
+	// Editors used inside grid cells; they carry their owner's settings and their buttons.
+	public class EmbeddableEditorBase
+	{
+		public EmbeddableEditorBase() : this(null) { }
+		public EmbeddableEditorBase(DefaultEditorOwner owner) { DefaultOwner = owner ?? new DefaultEditorOwner(); }
+		public DefaultEditorOwner DefaultOwner { get; }
+		public Infragistics.Win.UltraWinEditors.EditorButtonsCollection ButtonsRight { get; } = new Infragistics.Win.UltraWinEditors.EditorButtonsCollection();
+		public Infragistics.Win.UltraWinEditors.EditorButtonsCollection ButtonsLeft { get; } = new Infragistics.Win.UltraWinEditors.EditorButtonsCollection();
+		public void CloseUp() { foreach (Infragistics.Win.UltraWinEditors.EditorButton b in ButtonsRight) (b as Infragistics.Win.UltraWinEditors.DropDownEditorButton)?.CloseUp(); }
+	}
+
+	public class EditorWithText : EmbeddableEditorBase
+	{
+		public EditorWithText() { }
+		public EditorWithText(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	public class EditorWithCombo : EditorWithText
+	{
+		public EditorWithCombo() { }
+		public EditorWithCombo(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	public class EditorWithMask : EditorWithText
+	{
+		public EditorWithMask() { }
+		public EditorWithMask(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	public class OptionSetEditor : EmbeddableEditorBase
+	{
+		public OptionSetEditor() { }
+		public OptionSetEditor(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	public class CheckEditor : EmbeddableEditorBase
+	{
+		public CheckEditor() { }
+		public CheckEditor(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	// The text box the editors edit in.
+	public class EmbeddableTextBoxWithUIPermissions : TextBox { }
 
 	// Shared base of the stand-in controls: keeps an Appearance and copies it onto the control.
 	public class UltraControlBase : Control
