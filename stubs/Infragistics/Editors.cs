@@ -170,7 +170,7 @@ namespace Infragistics.Win.UltraWinEditors
 		public void ScrollToCaret() { box.ScrollToCaret(); }
 		protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
 		{
-			if (!box.Multiline && AutoSize) height = box.PreferredHeight;
+			if (box != null && !box.Multiline && AutoSize) height = box.PreferredHeight;
 			base.SetBoundsCore(x, y, width, height, specified);
 		}
 	}

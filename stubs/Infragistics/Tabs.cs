@@ -190,6 +190,7 @@ namespace Infragistics.Win.UltraWinTabControl
 				UltraTab prev = selected;
 				selected = value;
 				ShowSelectedPage();
+				Invalidate();
 				SelectedTabChanged?.Invoke(this, new SelectedTabChangedEventArgs(prev, value));
 			}
 		}

@@ -237,8 +237,8 @@ namespace Infragistics.Win
 		public ValueList ValueList { get { return owner; } }
 		internal event EventHandler Changed;
 		public ValueListItem Add(object dataValue) { return Add(dataValue, dataValue?.ToString()); }
-		public ValueListItem Add(object dataValue, string displayText) { ValueListItem i = new ValueListItem(dataValue, displayText); Add(i); return i; }
-		public override int Add(ValueListItem item) { item.ValueList = owner; return base.Add(item); }
+		public ValueListItem Add(object dataValue, string displayText) { return Add(new ValueListItem(dataValue, displayText)); }
+		public new ValueListItem Add(ValueListItem item) { item.ValueList = owner; base.Add(item); return item; }
 		public void AddRange(ValueListItem[] items) { foreach (ValueListItem i in items) Add(i); }
 		public ValueListItem ValueListItemFromDataValue(object dataValue) { foreach (ValueListItem i in this) if (Equals(i.DataValue, dataValue)) return i; return null; }
 		protected override void OnChanged() { for (int i = 0; i < Count; i++) this[i].Index = i; Changed?.Invoke(this, EventArgs.Empty); }
