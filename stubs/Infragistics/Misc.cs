@@ -17,6 +17,7 @@ namespace Infragistics.Win.Misc
 		public UIElementBorderStyle BorderStyleOuter { get { return outer; } set { outer = value; BorderStyle = value == UIElementBorderStyle.None || value == UIElementBorderStyle.Default ? BorderStyle.None : BorderStyle.FixedSingle; } }
 		UIElementBorderStyle outer;
 		public bool WrapText { get; set; } = true;
+		public new Size Padding { get { return new Size(base.Padding.Left, base.Padding.Top); } set { base.Padding = new System.Windows.Forms.Padding(value.Width, value.Height, value.Width, value.Height); } }
 		public Size ImageSize { get; set; }
 		public DefaultableBoolean UseHotTracking { get; set; }
 		public DefaultableBoolean UseFlatMode { get; set; }
@@ -67,12 +68,20 @@ namespace Infragistics.Win.Misc
 	{
 		public Appearance Appearance { get; set; } = new Appearance();
 		public Appearance HeaderAppearance { get; set; } = new Appearance();
-		public Padding ContentPadding { get; set; }
+		public GroupBoxContentPadding ContentPadding { get; } = new GroupBoxContentPadding();
 		public string StyleSetName { get; set; }
 		public GroupBoxViewStyle ViewStyle { get; set; }
 		public GroupBoxBorderStyle BorderStyle { get; set; }
 		public bool UseAppStyling { get; set; } = true;
 		protected override void OnCreateControl() { base.OnCreateControl(); Appearance.ApplyTo(this); }
+	}
+
+	public class GroupBoxContentPadding
+	{
+		public int Left { get; set; }
+		public int Top { get; set; }
+		public int Right { get; set; }
+		public int Bottom { get; set; }
 	}
 
 	public enum GroupBoxViewStyle { Default, Office2000, Office2003, Office2007, XP, VisualStudio2005 }
@@ -157,7 +166,32 @@ namespace Infragistics.Win.Misc
 		}
 	}
 
-	public class UltraExpandableGroupBoxPanel : Panel { }
+	public enum SplitButtonDisplayStyle { Default, DropDownButtonOnly, SplitButton, StateButton }
+
+	// Something that can show a popup item by key under a control (the toolbars manager).
+	public interface IPopupItemProvider
+	{
+		void ShowPopupItem(string key, Control owner, Point screenLocation);
+	}
+
+	// A button that shows the popup item (a toolbars manager menu) named by PopupItemKey.
+	public class UltraDropDownButton : Button
+	{
+		public Appearance Appearance { get; set; } = new Appearance();
+		public IPopupItemProvider PopupItemProvider { get; set; }
+		public string PopupItemKey { get; set; }
+		public SplitButtonDisplayStyle Style { get; set; }
+		public UIElementButtonStyle ButtonStyle { get; set; }
+		public event CancelEventHandler DroppingDown;
+		protected override void OnClick(EventArgs e)
+		{
+			base.OnClick(e);
+			CancelEventArgs c = new CancelEventArgs();
+			DroppingDown?.Invoke(this, c);
+			if (!c.Cancel && PopupItemProvider != null && !string.IsNullOrEmpty(PopupItemKey))
+				PopupItemProvider.ShowPopupItem(PopupItemKey, this, PointToScreen(new Point(0, Height)));
+		}
+	}
 }
 
 namespace Infragistics.Win.UltraWinStatusBar
@@ -229,7 +263,13 @@ namespace Infragistics.Win.UltraWinToolTip
 		public UltraToolTipInfo GetUltraToolTip(Control control)
 		{
 			UltraToolTipInfo info;
-			if (!infos.TryGetValue(control, out info)) { info = new UltraToolTipInfo(); infos[control] = info; }
+			if (!infos.TryGetValue(control, out info))
+			{
+				info = new UltraToolTipInfo();
+				infos[control] = info;
+				// The caller fills the returned info afterwards: the text is taken when the mouse enters.
+				control.MouseEnter += (s, e) => { UltraToolTipInfo i = infos[control]; tip.SetToolTip(control, i == null || i.Enabled == DefaultableBoolean.False ? null : i.ToolTipText); };
+			}
 			return info;
 		}
 		public void ShowToolTip(Control control) { UltraToolTipInfo i = GetUltraToolTip(control); tip.Show(i.ToolTipText, control); }

@@ -114,7 +114,6 @@ namespace Infragistics.Win
 	public enum ScaleImage { Default, Never, OnlyWhenNeeded, Always }
 	public enum ImageBackgroundStyle { Default, Centered, Stretched, Tiled }
 	public enum UIElementButtonState { Default = 0, Hot = 1, Pressed = 2 }
-	public enum ScrollButton { Left, Right, Up, Down }
 	public enum EmbeddableElementDisplayStyle { Default, Standard, Office2007, WindowsVista }
 
 	[Flags]
@@ -136,6 +135,9 @@ namespace Infragistics.Win
 		public Color ForeColor { get; set; } = Color.Empty;
 		public Color ForeColorDisabled { get; set; } = Color.Empty;
 		public Color BorderColor { get; set; } = Color.Empty;
+		public Color BorderColor2 { get; set; } = Color.Empty;
+		public Color BorderColor3DBase { get; set; } = Color.Empty;
+		public Color BackColorDisabled2 { get; set; } = Color.Empty;
 		public Alpha BackColorAlpha { get; set; }
 		public Alpha BorderAlpha { get; set; }
 		public Alpha ForegroundAlpha { get; set; }
@@ -188,6 +190,9 @@ namespace Infragistics.Win
 		public DefaultableBoolean Strikeout { get; set; }
 		public string Name { get; set; }
 		public float SizeInPoints { get; set; }
+		public string BoldAsString { get { return Bold.ToString(); } set { Bold = (DefaultableBoolean)Enum.Parse(typeof(DefaultableBoolean), value); } }
+		public string ItalicAsString { get { return Italic.ToString(); } set { Italic = (DefaultableBoolean)Enum.Parse(typeof(DefaultableBoolean), value); } }
+		public string UnderlineAsString { get { return Underline.ToString(); } set { Underline = (DefaultableBoolean)Enum.Parse(typeof(DefaultableBoolean), value); } }
 		public void Reset() { Bold = Italic = Underline = Strikeout = DefaultableBoolean.Default; Name = null; SizeInPoints = 0; }
 
 		internal Font ToFont(Font baseFont)
@@ -220,7 +225,7 @@ namespace Infragistics.Win
 		public object DataValue { get; set; }
 		string displayText;
 		public string DisplayText { get { return displayText ?? DataValue?.ToString() ?? ""; } set { displayText = value; } }
-		public Appearance Appearance { get; } = new Appearance();
+		public Appearance Appearance { get; set; } = new Appearance();
 		public int Index { get; internal set; } = -1;
 		public ValueList ValueList { get; internal set; }
 		public override string ToString() { return DisplayText; }
@@ -229,10 +234,11 @@ namespace Infragistics.Win
 	public class ValueListItemsCollection : Infragistics.Shared.CollectionBase<ValueListItem>
 	{
 		internal ValueList owner;
+		public ValueList ValueList { get { return owner; } }
 		internal event EventHandler Changed;
 		public ValueListItem Add(object dataValue) { return Add(dataValue, dataValue?.ToString()); }
-		public ValueListItem Add(object dataValue, string displayText) { ValueListItem i = new ValueListItem(dataValue, displayText); Add(i); return i; }
-		public override int Add(ValueListItem item) { item.ValueList = owner; return base.Add(item); }
+		public ValueListItem Add(object dataValue, string displayText) { return Add(new ValueListItem(dataValue, displayText)); }
+		public new ValueListItem Add(ValueListItem item) { item.ValueList = owner; base.Add(item); return item; }
 		public void AddRange(ValueListItem[] items) { foreach (ValueListItem i in items) Add(i); }
 		public ValueListItem ValueListItemFromDataValue(object dataValue) { foreach (ValueListItem i in this) if (Equals(i.DataValue, dataValue)) return i; return null; }
 		protected override void OnChanged() { for (int i = 0; i < Count; i++) this[i].Index = i; Changed?.Invoke(this, EventArgs.Empty); }
@@ -260,7 +266,9 @@ namespace Infragistics.Win
 		public ValueListSortStyle SortStyle { get { return sortStyle; } set { sortStyle = value; ValueListItems.Sort(value); } }
 		ValueListSortStyle sortStyle;
 		public int SelectedIndex { get; set; } = -1;
-		public ValueListItem SelectedItem { get { return SelectedIndex >= 0 && SelectedIndex < ValueListItems.Count ? ValueListItems[SelectedIndex] : null; } }
+		public ValueListItem SelectedItem { get { return SelectedIndex >= 0 && SelectedIndex < ValueListItems.Count ? ValueListItems[SelectedIndex] : null; } set { SelectedIndex = value == null ? -1 : ValueListItems.IndexOf(value); } }
+		public ValueListItem FindByDataValue(object dataValue) { return ValueListItems.ValueListItemFromDataValue(dataValue); }
+		public void ResetValueListItems() { ValueListItems.Clear(); }
 		public Appearance Appearance { get; } = new Appearance();
 		public string DisplayText(object dataValue) { ValueListItem i = ValueListItems.ValueListItemFromDataValue(dataValue); return i?.DisplayText; }
 		public object GetValue(string text, ref int index)
@@ -279,6 +287,7 @@ namespace Infragistics.Win
 	// The element tree of a control: the stand-ins keep one element a control with its bounds.
 	public class UIElement
 	{
+		public IToolTipItem ToolTipItem { get; set; }
 		readonly List<UIElement> children = new List<UIElement>();
 		readonly object context;
 		public UIElement(UIElement parent, object context, Control control, Rectangle rect)
@@ -306,6 +315,7 @@ namespace Infragistics.Win
 			return this;
 		}
 		public UIElement LastElementEntered { get; internal set; }
+		public object SelectableItem { get { for (UIElement e = this; e != null; e = e.Parent) { object c = e.GetContext(); if (c != null && !(c is Control)) return c; } return null; } }
 		public bool Contains(Point p) { return Rect.Contains(p); }
 	}
 
@@ -369,6 +379,18 @@ namespace Infragistics.Win
 		bool DrawElement(DrawPhase drawPhase, ref UIElementDrawParams drawParams);
 	}
 
+	// Supplies a tool tip for an element.
+	public interface IToolTipItem
+	{
+		ToolTipInfo GetToolTipInfo(Point mousePosition, UIElement element, UIElement previousToolTipElement, ToolTipInfo toolTipInfoDefault);
+	}
+
+	public class CheckIndicatorUIElement : UIElement
+	{
+		public CheckIndicatorUIElement(UIElement parent, object context, Rectangle rect) : base(parent, context, parent?.Control, rect) { }
+		public CheckState CheckState { get; set; }
+	}
+
 	public interface IUIElementCreationFilter
 	{
 		void AfterCreateChildElements(UIElement parent);
@@ -386,7 +408,65 @@ namespace Infragistics.Win
 	// Shows a format string chooser; here it keeps the format the caller sets.
 	public class FormatProviderEditor { }
 
-	public class EmbeddableEditorBase { }
+	// Settings an editor takes from its owner: the data type and the value list it offers.
+	public class DefaultEditorOwnerSettings
+	{
+		public Type DataType { get; set; } = typeof(string);
+		public ValueList ValueList { get; set; }
+		public string MaskInput { get; set; }
+		public string Format { get; set; }
+	}
+
+	public class DefaultEditorOwner
+	{
+		public DefaultEditorOwner() : this(new DefaultEditorOwnerSettings()) { }
+		public DefaultEditorOwner(DefaultEditorOwnerSettings settings) { Settings = settings ?? new DefaultEditorOwnerSettings(); }
+		public DefaultEditorOwnerSettings Settings { get; }
+	}
+
+	// Editors used inside grid cells; they carry their owner's settings and their buttons.
+	public class EmbeddableEditorBase
+	{
+		public EmbeddableEditorBase() : this(null) { }
+		public EmbeddableEditorBase(DefaultEditorOwner owner) { DefaultOwner = owner ?? new DefaultEditorOwner(); }
+		public DefaultEditorOwner DefaultOwner { get; }
+		public Infragistics.Win.UltraWinEditors.EditorButtonsCollection ButtonsRight { get; } = new Infragistics.Win.UltraWinEditors.EditorButtonsCollection();
+		public Infragistics.Win.UltraWinEditors.EditorButtonsCollection ButtonsLeft { get; } = new Infragistics.Win.UltraWinEditors.EditorButtonsCollection();
+		public void CloseUp() { foreach (Infragistics.Win.UltraWinEditors.EditorButton b in ButtonsRight) (b as Infragistics.Win.UltraWinEditors.DropDownEditorButton)?.CloseUp(); }
+	}
+
+	public class EditorWithText : EmbeddableEditorBase
+	{
+		public EditorWithText() { }
+		public EditorWithText(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	public class EditorWithCombo : EditorWithText
+	{
+		public EditorWithCombo() { }
+		public EditorWithCombo(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	public class EditorWithMask : EditorWithText
+	{
+		public EditorWithMask() { }
+		public EditorWithMask(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	public class OptionSetEditor : EmbeddableEditorBase
+	{
+		public OptionSetEditor() { }
+		public OptionSetEditor(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	public class CheckEditor : EmbeddableEditorBase
+	{
+		public CheckEditor() { }
+		public CheckEditor(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	// The text box the editors edit in.
+	public class EmbeddableTextBoxWithUIPermissions : TextBox { }
 
 	// Shared base of the stand-in controls: keeps an Appearance and copies it onto the control.
 	public class UltraControlBase : Control
@@ -407,5 +487,30 @@ namespace Infragistics.Win
 		protected override void OnCreateControl() { base.OnCreateControl(); appearance.ApplyTo(this); }
 	}
 
-	public static class Utilities { }
+	// Resolves a data source and member to its list and the properties of the list's items.
+	internal static class DataSourceHelper
+	{
+		public static IList GetList(object dataSource, string dataMember)
+		{
+			if (dataSource is System.Data.DataSet ds)
+			{
+				if (ds.Tables.Count == 0) return null;
+				string table = string.IsNullOrEmpty(dataMember) ? null : dataMember.Split('.')[0];
+				return (table != null && ds.Tables.Contains(table) ? ds.Tables[table] : ds.Tables[0]).DefaultView;
+			}
+			if (dataSource is IListSource ls) return ls.GetList();
+			return dataSource as IList;
+		}
+
+		public static PropertyDescriptorCollection GetProperties(IList list)
+		{
+			if (list == null) return new PropertyDescriptorCollection(new PropertyDescriptor[0]);
+			if (list is ITypedList tl) return tl.GetItemProperties(null);
+			Type t = null;
+			foreach (Type i in list.GetType().GetInterfaces())
+				if (i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>)) t = i.GetGenericArguments()[0];
+			if (t == null || t == typeof(object)) t = list.Count > 0 && list[0] != null ? list[0].GetType() : null;
+			return t == null ? new PropertyDescriptorCollection(new PropertyDescriptor[0]) : TypeDescriptor.GetProperties(t);
+		}
+	}
 }
