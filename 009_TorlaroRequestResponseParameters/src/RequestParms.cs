@@ -48,10 +48,10 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParams_Get_AuditLogGetLogPage
 	{
-		public const int InputParmCount = 0;
-		public const int p_idth_ResultSetID = 1;
-		public const int p_int_MinRow = 2;
-		public const int p_int_PageSize = 3;
+		public const int p_idth_ResultSetID = 0;
+		public const int p_int_MinRow = 1;
+		public const int p_int_PageSize = 2;
+		public const int InputParmCount = 3;
 	}
 
 	public static class RequestParams_Get_AutoNamingGetText
@@ -310,13 +310,13 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParams_Run_AuditLogFilterLog
 	{
-		public const int InputParmCount = 0;
-		public const int p_idth_AuditedById = 1;
-		public const int p_idth_UserId = 2;
-		public const int p_int_AuditedByType = 3;
-		public const int p_date_MinDate = 4;
-		public const int p_date_MaxDate = 5;
-		public const int p_tab_SortCriteria = 6;
+		public const int p_idth_AuditedById = 0;
+		public const int p_idth_UserId = 1;
+		public const int p_int_AuditedByType = 2;
+		public const int p_date_MinDate = 3;
+		public const int p_date_MaxDate = 4;
+		public const int p_tab_SortCriteria = 5;
+		public const int InputParmCount = 6;
 	}
 
 	public static class RequestParams_Run_Outlook_DataView_Get_Fields
@@ -539,10 +539,10 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParams_TimeLogAutoComplete_GetPage
 	{
-		public const int InputParmCount = 0;
-		public const int ResultSetIdCursorId = 1;
-		public const int GotoStartOfPageNthRecordCount = 2;
-		public const int GetStartOfPageNumberPagingCount = 3;
+		public const int ResultSetIdCursorId = 0;
+		public const int GotoStartOfPageNthRecordCount = 1;
+		public const int GetStartOfPageNumberPagingCount = 2;
+		public const int InputParmCount = 3;
 	}
 
 	public static class RequestParms_Admin_GetLoggedInUserInfo
@@ -1373,14 +1373,14 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class ResponseParms_Get_ImportFileExists
 	{
-		public const int ImportId = 0;
-		public const int NextByte = 1;
+		public const int NextByte = 0;
+		public const int ImportId = 1;
 	}
 
 	public static class ResponseParms_Get_ImportGetCsvSchema
 	{
-		public const int RowCount = 0;
-		public const int Columns = 1;
+		public const int Columns = 0;
+		public const int RowCount = 1;
 	}
 
 	public static class ResponseParms_Get_ImportGetDataPage
@@ -1463,9 +1463,9 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class ResponseParms_Get_MailMergeImageInfo
 	{
-		public const int ImageName = 0;
-		public const int ImageSize = 1;
-		public const int ImagePointer = 2;
+		public const int ImagePointer = 0;
+		public const int ImageName = 1;
+		public const int ImageSize = 2;
 	}
 
 	public static class ResponseParms_Get_MesaObjectsAreRelated
@@ -1528,8 +1528,8 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class ResponseParms_Run_AuditLogFilterLog
 	{
-		public const int ResultsRowCount = 0;
-		public const int ResultsSetId = 1;
+		public const int ResultsSetId = 0;
+		public const int ResultsRowCount = 1;
 	}
 
 	public static class ResponseParms_Run_Outlook_DataView_Get_QuickView_Fields
