@@ -4,7 +4,6 @@ using System.Data;
 using System.Runtime;
 using System.Windows.Forms;
 
-using Domain.Providers;
 
 using Microsoft.Practices;
 

@@ -6,7 +6,6 @@ using MesaApi;
 using MesaUtilities;
 using Torlaro;
 using MesaSystem;
-using CBModels.Shared;
 using EntLibExceptionHandling = Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
 
 namespace Mesa

@@ -1,7 +1,6 @@
 using Torlaro;
 using CBRequestResponse;
 using Domain;
-using Mesa.Support;
 using MesaApi;
 using MesaUtilities;
 using MesaUtilitiesBase;

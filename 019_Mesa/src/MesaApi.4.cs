@@ -13,11 +13,7 @@ using Torlaro;
 using Mesa;
 using Mesa.Config;
 using MesaApi;
-using MesaControls;
 using MesaUtilities;
-using MesaUtilities.Reports;
-using Utils;
-using Red = MesaUtilities.ReportingRedaction;
 using Task = System.Threading.Tasks.Task;
 using static MesaUtilities.MesaUtils;
 namespace Mesa
@@ -25,7 +21,7 @@ namespace Mesa
     /// <summary>
 	/// Summary description for MesaApi.
 	/// </summary>
-	public partial class MesaApi : MesaUtilities.IDataDictionaryModel, IChartModel, IChartPagesModel, IFormulaProcessorModel
+	public partial class MesaApi : Mesa.IDataDictionaryModel, IChartModel, IChartPagesModel, IFormulaProcessorModel
     {
         #region Members
 

@@ -10,10 +10,7 @@ using Torlaro.RequestResponseParameters;
 
 using MesaApi;
 using MesaUtilities;
-using ConfigSections;
 using Domain;
-using ExceptionHandling;
-using Localization;
 using Torlaro;
 
 #endregion

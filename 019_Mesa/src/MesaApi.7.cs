@@ -5,7 +5,6 @@ using System.Data;
 using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
 using Torlaro;
 using Torlaro.RequestResponseParameters;
-using MesaObj;
 using MesaUtilities;
 using MesaApi;
 using Mesa.Config;
