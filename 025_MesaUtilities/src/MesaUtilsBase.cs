@@ -737,17 +737,11 @@ namespace MesaUtilities
 		}
 
 		/// <summary>
-		/// True when every bit of setting is set in value.
+		/// True when every bit of the flag setting is set in value.
 		/// </summary>
-		public static bool EnumHasSetting<T>(T value, T setting)
+		public static bool EnumHasSetting<T>(int value, T setting) where T : struct, IConvertible
 		{
-			long flag = Convert.ToInt64(setting, CultureInfo.InvariantCulture);
-			return (Convert.ToInt64(value, CultureInfo.InvariantCulture) & flag) == flag;
-		}
-
-		public static bool EnumHasSetting(int value, Enum setting)
-		{
-			long flag = Convert.ToInt64(setting, CultureInfo.InvariantCulture);
+			long flag = setting.ToInt64(CultureInfo.InvariantCulture);
 			return (value & flag) == flag;
 		}
 
