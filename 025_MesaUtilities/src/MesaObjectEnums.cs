@@ -24,6 +24,7 @@ namespace MesaUtilities
 
     public enum MesaObjectPriority
     {
+        None = -1,
         Low,
         Medium,
         High

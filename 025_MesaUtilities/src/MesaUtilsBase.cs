@@ -356,6 +356,11 @@ namespace MesaUtilities
 			return TimeSpan.Zero;
 		}
 
+		public static T ParseEnumerator<T>(object value)
+		{
+			return ParseEnumerator(value, default(T));
+		}
+
 		/// <summary>
 		/// An enum value from the value itself, its number or its name (case ignored); defaultValue when it names none.
 		/// </summary>

@@ -32,7 +32,23 @@ namespace MesaUtilities
       /// <summary>
       /// The invalid value.
       /// </summary> 
-      Invalid = 4
+      Invalid = 4,
+
+      /// <summary>
+      /// No access level given: the object keeps (inherits) the one it has.
+      /// </summary>
+      None = -1,
+      // Other names the callers use for these levels.
+      NotSet = None,
+      Unknown = None,
+      Unspecified = None,
+      unassigned = None,
+      Inherit = None,
+      Read = ReadOnly,
+      View = ReadOnly,
+      Locked = ReadOnly,
+      Shared = Custom,
+      Unique = Custom
    }
 
    /// <summary>

@@ -290,7 +290,17 @@ namespace MesaUtilities
         TypeChanged = 0x04,
         SubtypeChanged = 0x08,
         InactiveChanged = 0x10,
-        Deleted = 0x20
+        Deleted = 0x20,
+        // Other names the callers use for the same changes.
+        Name = NameChanged,
+        NAME_CHANGED = NameChanged,
+        TYPE_CHANGED = TypeChanged,
+        SubType = SubtypeChanged,
+        Subtype = SubtypeChanged,
+        SUBTYPE_CHANGED = SubtypeChanged,
+        Inactive = InactiveChanged,
+        InactiveStatus = InactiveChanged,
+        STATUS_CHANGED = InactiveChanged
     }
 
     /// <summary>

@@ -981,12 +981,11 @@ namespace Mesa
 			string name = (schemaTableName ?? string.Empty).ToLowerInvariant();
 			switch (name)
 			{
-				case SYSOBJECTS:
-				case SYSITEMS:
-				case SYSSUBTYPES:
-				case "sysnaming":
-				case "sysmasks":
-					return "dbo.MesaSystem_" + name.Substring(3);
+				case SYSOBJECTS: return "dbo.MesaSysObjects";
+				case SYSITEMS: return "dbo.MesaSysItems";
+				case SYSSUBTYPES: return "dbo.MesaSysSubTypes";
+				case "sysnaming": return "dbo.MesaSysNaming";
+				case "sysmasks": return "dbo.MesaSysMasks";
 			}
 			return string.Empty;
 		}
