@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 namespace Torlaro
 {
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIARequestActivityCreate : GALTARIARequestBase
+    public class CBAPIRequestActivityCreate : CBAPIRequestBase
     {
         [DataMember(Name = "type")]
         public string Type { get; set; }
@@ -40,7 +40,7 @@ namespace Torlaro
     }
 
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAResponseActivityCreate : GALTARIAResponseBase
+    public class CBAPIResponseActivityCreate : CBAPIResponseBase
     {
         [DataMember(Name = "activity-id")]
         public Guid ActivityID { get; set; }

@@ -1,7 +1,5 @@
 namespace Torlaro
 {
-	using TorlaRo;
-	using TorlaRo.Security;
 	using System;
 	using System.ServiceModel;
 	using System.ServiceModel.Web;

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 namespace Torlaro
 {
 	[DataContract(Namespace = "www.Torlaro.com")]
-	public class GALTARIAItem
+	public class CBAPIItem
 	{
 		/// <summary>
 		/// Element names form the service contract; renaming them breaks existing clients.
@@ -17,7 +17,7 @@ namespace Torlaro
 		public string Name { get; set; }
 
 		[DataMember(Name = "field-data")]
-		public List<GALTARIAFieldData> FieldData { get; set; }
+		public List<CBAPIFieldData> FieldData { get; set; }
 
 		public override string ToString()
 		{

@@ -5,13 +5,13 @@ using System.Runtime.Serialization;
 namespace Torlaro
 {
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIARequestCreateItem : GALTARIARequestBase
+    public class CBAPIRequestCreateItem : CBAPIRequestBase
     {
         [DataMember(Name = "item-type")]
         public string ItemType { get; set; }
 
         [DataMember(Name = "field-data")]
-        public List<GALTARIAFieldData> FieldData { get; set; }
+        public List<CBAPIFieldData> FieldData { get; set; }
 
         /// <summary>
         /// Lazily creates FieldData, then appends one entry per call; repeated field ids are not
@@ -19,9 +19,9 @@ namespace Torlaro
         /// </summary>
         public void AddFieldValue(string fieldId, string value)
         {
-            if (FieldData == null) FieldData = new List<GALTARIAFieldData>();
+            if (FieldData == null) FieldData = new List<CBAPIFieldData>();
             
-            var fld = new GALTARIAFieldData();
+            var fld = new CBAPIFieldData();
             FieldData.Add(fld);
             fld.FieldID = fieldId;
             fld.Value = value;
@@ -29,7 +29,7 @@ namespace Torlaro
     }
 
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAResponseCreateItem : GALTARIAResponseBase
+    public class CBAPIResponseCreateItem : CBAPIResponseBase
     {
         [DataMember(Name = "item-id")]
         public Guid ItemID { get; set; }

@@ -7,7 +7,7 @@ namespace Torlaro
     /// ParentID is a Guid, so a missing value arrives as Guid.Empty.
     /// </summary>
     [DataContract(Namespace ="www.Torlaro.com")]
-    public class GALTARIARequestCreateNote : GALTARIARequestBase
+    public class CBAPIRequestCreateNote : CBAPIRequestBase
     {
         [DataMember(Name = "parent-id")]
         public Guid ParentID { get; set; }

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 namespace Torlaro
 {
     [DataContract(Namespace ="www.Torlaro.com")]
-    public class GALTARIARequestItemExists : GALTARIARequestBase
+    public class CBAPIRequestItemExists : CBAPIRequestBase
     {
         [DataMember(Name = "stored-query-id")]
         public int StoredQueryId { get; set; }
@@ -32,7 +32,7 @@ namespace Torlaro
         public int PageSize { get; set; }
 
         [DataMember(Name = "criteria")]
-        public List<GALTARIAFieldData> Criteria { get; set; }
+        public List<CBAPIFieldData> Criteria { get; set; }
 
         [DataMember(Name = "requested-fields")]
         public List<string> RequestedFields { get; set; }
@@ -43,9 +43,9 @@ namespace Torlaro
         /// </summary>
         public void AddCriteria(string fieldId, string value)
         {
-            if (Criteria == null) Criteria = new List<GALTARIAFieldData>();
+            if (Criteria == null) Criteria = new List<CBAPIFieldData>();
 
-            var fld = new GALTARIAFieldData();
+            var fld = new CBAPIFieldData();
             // The entry is added before its fields are set, which works because the list holds the
             // reference.
             Criteria.Add(fld);
@@ -64,7 +64,7 @@ namespace Torlaro
     }
 
     [DataContract(Namespace ="www.Torlaro.com")]
-    public class GALTARIAResponseItemExists : GALTARIAResponseBase
+    public class CBAPIResponseItemExists : CBAPIResponseBase
     {
         [DataMember(Name = "results-id")]
         public Guid ResultsId { get; set; }
@@ -73,10 +73,10 @@ namespace Torlaro
         public int RowTotal { get; set; }
         
         [DataMember(Name = "field-info")]
-        public List<GALTARIAFieldInfo> FieldInfo { get; set; }
+        public List<CBAPIFieldInfo> FieldInfo { get; set; }
 
         [DataMember(Name = "items")]
-        public List<GALTARIAItem> ItemList { get; set; }
+        public List<CBAPIItem> ItemList { get; set; }
     }
 
     

@@ -8,7 +8,7 @@ namespace Torlaro
     /// Links each Guid in ItemsToLink to ParentID; the list may be null if omitted.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIARequestItemLink : GALTARIARequestBase
+    public class CBAPIRequestItemLink : CBAPIRequestBase
     {
         [DataMember(Name = "parent-id")]
         public Guid ParentID { get; set; }

@@ -4,19 +4,19 @@ using System.Runtime.Serialization;
 namespace Torlaro
 {
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAItemResponse : GALTARIAResponseBase
+    public class CBAPIItemResponse : CBAPIResponseBase
     {
         [DataMember(Name = "items")]
-        public GALTARIAItem[] Items { get; set; }
+        public CBAPIItem[] Items { get; set; }
 
     }
 
     /// <summary>
-    /// Does not derive from GALTARIARequestBase, so it carries no session id, and its wire names are
+    /// Does not derive from CBAPIRequestBase, so it carries no session id, and its wire names are
     /// camelCase unlike the hyphenated ones elsewhere.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIARequestSaveTimeExpense
+    public class CBAPIRequestSaveTimeExpense
     {
         [DataMember(Name = "id")]
         public Guid Id { get; set; }
@@ -115,7 +115,7 @@ namespace Torlaro
     }
 
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAResponseSaveTimeExpense : GALTARIAResponseBase
+    public class CBAPIResponseSaveTimeExpense : CBAPIResponseBase
     {
         [DataMember(Name = "entry-id")]
         public Guid EntryId { get; set; }
@@ -125,7 +125,7 @@ namespace Torlaro
     /// Derives from the session base, unlike the save request above, and uses hyphenated names.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIARequestTimeExpenseInfo : GALTARIARequestBase
+    public class CBAPIRequestTimeExpenseInfo : CBAPIRequestBase
     {
         [DataMember(Name = "billable-id")]
         public Guid BillableId { get; set; }

@@ -7,7 +7,7 @@ namespace Torlaro
     /// clients see, so renaming a property is safe but renaming a Name breaks callers.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAFieldInfo
+    public class CBAPIFieldInfo
     {
         [DataMember(Name = "field-id")]
         public string FieldID { get; set; }
@@ -31,7 +31,7 @@ namespace Torlaro
     /// One field value, used both as search criteria and as values to write on create or update.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAFieldData
+    public class CBAPIFieldData
     {
         [DataMember(Name = "field-id")]
         public string FieldID { get; set; }
@@ -64,7 +64,7 @@ namespace Torlaro
     /// other.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIARequestPlainPayments
+    public class CBAPIRequestPlainPayments
     {
         [DataMember(Name = "companylogo")]
         public string CompanyLogo { get; set; }
@@ -99,7 +99,7 @@ namespace Torlaro
     /// this contract.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAResponsePlainPayments : GALTARIAResponseBase
+    public class CBAPIResponsePlainPayments : CBAPIResponseBase
     {
         [DataMember(Name = "plainpayments")]
         public MesaUtilities.PlainPaymentsSettings plainPayments { get; set; }

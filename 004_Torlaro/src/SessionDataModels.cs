@@ -8,7 +8,7 @@ namespace Torlaro
     /// deserializes as Guid.Empty.
     /// </summary>
     [DataContract(Namespace ="www.Torlaro.com")]
-    public class GALTARIARequestBase
+    public class CBAPIRequestBase
     {
         [DataMember(Name = "session-id")]
         public Guid SessionID { get; set; }
@@ -19,7 +19,7 @@ namespace Torlaro
     /// pair under underscore names instead.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAResponseBase
+    public class CBAPIResponseBase
     {
         [DataMember(Name = "error-code")]
         public int ErrorCode { get; set; }
@@ -29,7 +29,7 @@ namespace Torlaro
     }
 
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIARequestLogin
+    public class CBAPIRequestLogin
     {
         [DataMember(Name = "user-name")]
         public string UserName { get; set; }
@@ -39,18 +39,18 @@ namespace Torlaro
     }
 
     /// <summary>
-    /// SessionID is a Guid here but a string in GALTARIAResponseSSOCreateSession, under another wire
+    /// SessionID is a Guid here but a string in CBAPIResponseSSOCreateSession, under another wire
     /// name.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAResponseLogin : GALTARIAResponseBase
+    public class CBAPIResponseLogin : CBAPIResponseBase
     {
         [DataMember(Name = "session-id")]
         public Guid SessionID { get; set; }
     }
 
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIARequestSSOGetSiteFromOrganizationID : ICBAPIRequestSSOVerify
+    public class CBAPIRequestSSOGetSiteFromOrganizationID : ICBAPIRequestSSOVerify
     {
         [DataMember(Name = "secret")]
         public string Secret { get; set; }
@@ -61,10 +61,10 @@ namespace Torlaro
 
     /// <summary>
     /// Uses "error_code" and "error_message" rather than the hyphenated base names, so it cannot
-    /// derive from GALTARIAResponseBase without changing the wire format.
+    /// derive from CBAPIResponseBase without changing the wire format.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAResponseSSOGetSiteFromOrganizationID
+    public class CBAPIResponseSSOGetSiteFromOrganizationID
     {
         [DataMember(Name = "error_code")]
         public int ErrorCode { get; set; }
@@ -80,14 +80,14 @@ namespace Torlaro
     /// Inherits user-name and password from the login request and adds the secret.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIARequestSSOVerify : GALTARIARequestLogin, ICBAPIRequestSSOVerify
+    public class CBAPIRequestSSOVerify : CBAPIRequestLogin, ICBAPIRequestSSOVerify
     {
         [DataMember(Name = "secret")]
         public string Secret { get; set; }
     }
 
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAResponseSSOVerify : ICBAPIResponseSSOVerify
+    public class CBAPIResponseSSOVerify : ICBAPIResponseSSOVerify
     {
         [DataMember(Name = "error_code")]
         public int ErrorCode { get; set; }
@@ -119,7 +119,7 @@ namespace Torlaro
     /// pair.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIARequestSSOCreateSession : GALTARIARequestSSOVerify
+    public class CBAPIRequestSSOCreateSession : CBAPIRequestSSOVerify
     {
         [DataMember(Name = "application-key")]
         public string ApplicationKey { get; set; }
@@ -131,14 +131,14 @@ namespace Torlaro
     /// Carries all verify fields plus the session id as a string.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAResponseSSOCreateSession : GALTARIAResponseSSOVerify
+    public class CBAPIResponseSSOCreateSession : CBAPIResponseSSOVerify
     {
         [DataMember(Name = "cb_session_id")]
         public string SessionID { get; set; }
     }
 
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIARequestAuth0MFAEnabled : ICBAPIRequestSSOVerify
+    public class CBAPIRequestAuth0MFAEnabled : ICBAPIRequestSSOVerify
     {
         [DataMember(Name = "secret")]
         public string Secret { get; set; }
@@ -148,7 +148,7 @@ namespace Torlaro
     /// This response implements the request interface and echoes a secret back.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAResponseAuth0MFAEnabled : ICBAPIRequestSSOVerify
+    public class CBAPIResponseAuth0MFAEnabled : ICBAPIRequestSSOVerify
     {
         [DataMember(Name = "error_code")]
         public int ErrorCode { get; set; }
@@ -164,14 +164,14 @@ namespace Torlaro
     }
 
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIARequestConversionCheck
+    public class CBAPIRequestConversionCheck
     {
         [DataMember(Name = "password")]
         public string Password { get; set; }
     }
 
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAResponseConversionCheck : GALTARIAResponseBase
+    public class CBAPIResponseConversionCheck : CBAPIResponseBase
     {
         [DataMember(Name = "success")]
         public bool Success { get; set; }

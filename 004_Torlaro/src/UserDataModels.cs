@@ -7,7 +7,7 @@ namespace Torlaro
     /// FieldIDs picks the columns returned; FieldInfo in the response describes them.
     /// </summary>
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIARequestUsersRead : GALTARIARequestBase
+    public class CBAPIRequestUsersRead : CBAPIRequestBase
     { 
         [DataMember(Name = "field-ids")]
         public List<string> FieldIDs { get; set; }
@@ -17,12 +17,12 @@ namespace Torlaro
     }
 
     [DataContract(Namespace = "www.Torlaro.com")]
-    public class GALTARIAResponseUsersRead : GALTARIAResponseBase
+    public class CBAPIResponseUsersRead : CBAPIResponseBase
     {
         [DataMember(Name = "field-info")]
-        public List<GALTARIAFieldInfo> FieldInfo { get; set; }
+        public List<CBAPIFieldInfo> FieldInfo { get; set; }
 
         [DataMember(Name = "users")]
-        public List<GALTARIAItem> UserList { get; set; }
+        public List<CBAPIItem> UserList { get; set; }
     }
 }

@@ -4,6 +4,7 @@ using MesaUtilities;
 using System.ServiceModel.Web;
 using Torlaro;
 using Torlaro.Pdf.Contracts;
+using AlvaNo;
 
 namespace TelvaVan
 {

@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+using MesaUtilities;
+using MesaUtilities.ActivityModels;
+using MesaUtilities.CommonModels;
+using MesaUtilities.DataObjectModels;
+using MesaUtilities.EntityFramework;
+using MesaUtilities.InvoiceModels;
+using MesaUtilities.LicenseModels;
+using MesaUtilities.MesaAccountingModels;
+using MesaUtilities.PracticePacksModels;
+using MesaUtilities.RateTableModels;
+using MesaUtilities.TrustTransactions;
+using MesaUtilities.VendorModels;
+using Models;
+
+namespace MesaUtilities.ConsolidatedBillModels
+{
+	[Serializable]
+	public class ConsolidatedBillModel
+	{
+		public Guid ClientId { get; set; } //?
+		public DateTime IssueDate { get; set; } //?
+		public string ChildInvoiceIds { get; set; } //?
+		public decimal Amount { get; set; } //?
+	}
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using MesaUtilities;
+using MesaUtilities.ActivityModels;
+using MesaUtilities.CommonModels;
+using MesaUtilities.ConsolidatedBillModels;
+using MesaUtilities.EntityFramework;
+using MesaUtilities.InvoiceModels;
+using MesaUtilities.LicenseModels;
+using MesaUtilities.MesaAccountingModels;
+using MesaUtilities.PracticePacksModels;
+using MesaUtilities.RateTableModels;
+using MesaUtilities.TrustTransactions;
+using MesaUtilities.VendorModels;
+using Models;
+
+namespace MesaUtilities.DataObjectModels
+{
+	public enum TrustTransactionTypes
+	{
+		Payment,
+		DisbursementVendor,
+		LiabilityCredit,
+		LiabilityDebit
+	}
+}

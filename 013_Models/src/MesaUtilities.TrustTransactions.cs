@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using MesaUtilities;
+using MesaUtilities.ActivityModels;
+using MesaUtilities.CommonModels;
+using MesaUtilities.ConsolidatedBillModels;
+using MesaUtilities.DataObjectModels;
+using MesaUtilities.EntityFramework;
+using MesaUtilities.InvoiceModels;
+using MesaUtilities.LicenseModels;
+using MesaUtilities.MesaAccountingModels;
+using MesaUtilities.PracticePacksModels;
+using MesaUtilities.RateTableModels;
+using MesaUtilities.VendorModels;
+using Models;
+
+namespace MesaUtilities.TrustTransactions
+{
+	[Serializable]
+	public class ApplyTrustModel
+	{
+	}
+
+	[Serializable]
+	public class TransactionsForTrustBankTransfer
+	{
+	}
+
+	[Serializable]
+	public class TrustReplenishment
+	{
+	}
+
+	[Serializable]
+	public class TrustTileData
+	{
+	}
+
+	[Serializable]
+	public class TrustTransactionFilter
+	{
+	}
+}
