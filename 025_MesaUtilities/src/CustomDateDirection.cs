@@ -6,6 +6,14 @@ namespace MesaUtilities
         Last,
         Next,
         LastAndToday,
-        NextAndToday
+        NextAndToday,
+
+        // Other names the callers use for the values above.
+        NONE = Invalid,
+        Empty = Invalid,
+        INVALIDENUM = Invalid,
+        Before = Last,
+        Back = Last,
+        from_the_future = Next
     }
 }

@@ -9,6 +9,18 @@ namespace MesaUtilities
         Weeks,
         Months,
         Quarters,
-        Years
+        Years,
+
+        // Other names the callers use for the values above.
+        none = None,
+        NONE = None,
+        unknown = None,
+        Empty = None,
+        INVALIDENUM = None,
+        Minute = Minutes,
+        HOUR = Hours,
+        Time = Hours,
+        Day = Days,
+        Month = Months
     }
 }

@@ -6,3 +6,8 @@ namespace MesaUtilitiesBase
 namespace MesaUtilitiesBase.ExceptionHandling
 {
 }
+
+// Namespace the server and import files import; the schema they use is Mesa.MesaSchema.
+namespace MesaSystem
+{
+}

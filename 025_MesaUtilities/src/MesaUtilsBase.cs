@@ -710,13 +710,16 @@ namespace MesaUtilities
 			{
 				return string.Empty;
 			}
-			FieldInfo field = value.GetType().GetField(value.ToString());
-			if (field != null)
+			// A value can have several names; the first that carries a Description gives it.
+			foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static))
 			{
-				DescriptionAttribute attr = (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
-				if (attr != null)
+				if (value.Equals(field.GetValue(null)))
 				{
-					return attr.Description;
+					DescriptionAttribute attr = (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
+					if (attr != null)
+					{
+						return attr.Description;
+					}
 				}
 			}
 			return value.ToString();
@@ -868,11 +871,51 @@ namespace MesaUtilities
 				case DateRange.TodayAndPast:
 					endDate = now.Date.AddDays(1).AddSeconds(-1);
 					return;
+				case DateRange.LastTwoDays: LastDays(now, 2, out startDate, out endDate); return;
+				case DateRange.LastThreeDays: LastDays(now, 3, out startDate, out endDate); return;
+				case DateRange.LastSevenDays: LastDays(now, 7, out startDate, out endDate); return;
+				case DateRange.LastFourteenDays:
+				case DateRange.LastTwoWeeks: LastDays(now, 14, out startDate, out endDate); return;
+				case DateRange.LastThirty: LastDays(now, 30, out startDate, out endDate); return;
+				case DateRange.LastSixty: LastDays(now, 60, out startDate, out endDate); return;
+				case DateRange.LastNinety: LastDays(now, 90, out startDate, out endDate); return;
+				case DateRange.LastOneHundredEighty: LastDays(now, 180, out startDate, out endDate); return;
+				case DateRange.LastTwoYears:
+					startDate = now.Date.AddYears(-2);
+					endDate = now.Date.AddDays(1).AddSeconds(-1);
+					return;
+				case DateRange.SixMonthsOut:
+					startDate = now.Date;
+					endDate = now.Date.AddMonths(6).AddDays(1).AddSeconds(-1);
+					return;
+				case DateRange.WeekToDate:
+				case DateRange.MonthToDate:
+				case DateRange.YearToDate:
+					unit = dateRange == DateRange.WeekToDate ? DateUnits.Weeks : dateRange == DateRange.MonthToDate ? DateUnits.Months : DateUnits.Years;
+					startDate = StartOfUnit(now, unit, firstDayOfWeek);
+					endDate = now.Date.AddDays(1).AddSeconds(-1);
+					return;
+				case DateRange.ThisAndNextWeek:
+				case DateRange.LastMonthToNextWeek:
+				case DateRange.LastToThisWeek:
+				case DateRange.LastToNextWeek:
+					DateTime week = StartOfUnit(now, DateUnits.Weeks, firstDayOfWeek);
+					startDate = dateRange == DateRange.ThisAndNextWeek ? week
+						: dateRange == DateRange.LastMonthToNextWeek ? StartOfUnit(now, DateUnits.Months, firstDayOfWeek).AddMonths(-1)
+						: week.AddDays(-7);
+					endDate = (dateRange == DateRange.LastToThisWeek ? week.AddDays(7) : week.AddDays(14)).AddSeconds(-1);
+					return;
 				default:
 					return;
 			}
 			startDate = AddToDate(StartOfUnit(now, unit, firstDayOfWeek), offset, unit);
 			endDate = AddToDate(startDate, 1, unit).AddSeconds(-1);
+		}
+
+		private static void LastDays(DateTime now, int days, out DateTime startDate, out DateTime endDate)
+		{
+			startDate = now.Date.AddDays(1 - days);
+			endDate = now.Date.AddDays(1).AddSeconds(-1);
 		}
 
 		/// <summary>

@@ -8,6 +8,7 @@ namespace MesaUtilities
         RemoteTcp = 3,
         RemoteWebService = 4,
         RemoteHttp = 5,
-        RemoteHttpErrorSink = 6
+        RemoteHttpErrorSink = 6,
+        Http = RemoteHttp
     }
 }
