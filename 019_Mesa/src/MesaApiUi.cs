@@ -136,6 +136,10 @@ namespace Mesa
             {
                 error = "Unable to connect to the server " + availableServer + ".";
             }
+            if (string.IsNullOrEmpty(error))
+            {
+                MyInformation.UserId = GetCurrentUserId();
+            }
             return error;
         }
 

@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Windows.Forms;
+using Infragistics.Win;
+using Infragistics.Win.UltraWinEditors;
+using Infragistics.Win.UltraWinToolbars;
+using MesaUtilities;
+using Torlaro;
+using Torlaro.RequestResponseParameters;
+
+namespace Mesa
+{
+    /// <summary>
+    /// The screens' side of MesaApiUi: images, dialogs, owner lists and the requests the main
+    /// window makes.
+    /// </summary>
+    public partial class MesaApiUi
+    {
+        /// <summary>The icons and images of the object types.</summary>
+        public CBImageManager ImageManager
+        {
+            get { return CBImageManager.Instance; }
+        }
+
+        public void ShowMesaStatistics()
+        {
+            using (MesaStatisticsForm form = new MesaStatisticsForm(this))
+            {
+                form.ShowDialog(ParentWindow);
+            }
+        }
+
+        /// <summary>
+        /// Shows the properties of a record; returns the record the user chose to open from
+        /// there, or null.
+        /// </summary>
+        public NameGuidType ShowObjectProperties(Guid mesaObjId)
+        {
+            if (!LoggedIn || mesaObjId == Guid.Empty)
+            {
+                return null;
+            }
+            using (ObjectPropertiesForm form = new ObjectPropertiesForm(this, mesaObjId))
+            {
+                form.ShowDialog(ParentWindow);
+                return form.NameTypeToOpen;
+            }
+        }
+
+        /// <summary>
+        /// Fills a combo with the owners a record can have: every user and group, by name, with
+        /// the role id as the value.
+        /// </summary>
+        public void FillOwnerList(UltraComboEditor combo)
+        {
+            combo.Items.Clear();
+            FillOwnerList(combo.Items);
+        }
+
+        public void FillOwnerList(ComboBoxTool comboTool)
+        {
+            comboTool.ValueList.ValueListItems.Clear();
+            FillOwnerList(comboTool.ValueList.ValueListItems);
+        }
+
+        public void FillOwnerList(ValueList valueList)
+        {
+            valueList.ValueListItems.Clear();
+            FillOwnerList(valueList.ValueListItems);
+        }
+
+        private void FillOwnerList(ValueListItemsCollection items)
+        {
+            if (!LoggedIn)
+            {
+                return;
+            }
+            foreach (Role role in GetRoleList())
+            {
+                if (!role.Inactive)
+                {
+                    items.Add(role.RoleId, role.Name);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The records linked to a record, of every type.
+        /// </summary>
+        public LookupData GetRelatedList(Guid mesaObjId)
+        {
+            LookupData lookupData = new LookupData();
+            MesaObjectGetRelatedList(ref lookupData, 0, mesaObjId);
+            return lookupData;
+        }
+
+        /// <summary>
+        /// Sets the subtype of several records at once; mesaObjIds is a comma-separated list of ids.
+        /// </summary>
+        public string MesaObjectSetSubTypeMultiple(string mesaObjIds, int subType)
+        {
+            if (subType < 0)
+            {
+                return "ERROR:  Invalid subtype specified.  Unable to set the subtype.";
+            }
+            try
+            {
+                CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.MesaObjectSetSubTypeMultiple, 2);
+                request.SetRequestParam(0, mesaObjIds);
+                request.SetRequestParam(1, subType);
+                Request(request);
+                foreach (string id in mesaObjIds.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    FireObjectSubtypeChange(MesaUtilsBase.ParseGuid(id.Trim()), subType);
+                }
+                return string.Empty;
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        /// <summary>
+        /// The records of the list the user has the given rights to (null when the server could
+        /// not tell).
+        /// </summary>
+        public LookupData VerifySecurityRights(LookupData lookupData, SecurityRights rights)
+        {
+            if (lookupData == null || lookupData.Count == 0 || !LoggedIn)
+            {
+                return lookupData;
+            }
+            try
+            {
+                CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.GetVerifySecurityRights, RequestParms_Get_VerifySecurityRights.NumParms);
+                request.SetRequestParam(RequestParms_Get_VerifySecurityRights.SecurityRights, rights);
+                request.SetRequestParam(RequestParms_Get_VerifySecurityRights.LookupData, lookupData.DSObjects);
+                CBResponse response;
+                if (Request(request, 1, out response))
+                {
+                    DataSet ds = response.GetRequestParam(0) as DataSet;
+                    return ds != null ? new LookupData(ds) : new LookupData();
+                }
+            }
+            catch (Exception ex)
+            {
+                AddinExceptionHandler.HandleException(ex, Guid.Empty, "MesaApiUi VerifySecurityRights");
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Moves the user's open activities that lie before today to today; returns the moved
+        /// activities.
+        /// </summary>
+        public DataSet FloatActivities()
+        {
+            CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.CrmSetFloatActivities, 2);
+            request.SetRequestParam(0, DateTime.Today);
+            request.SetRequestParam(1, DateTime.Today.ToUniversalTime());
+            CBResponse response;
+            if (Request(request, 1, out response))
+            {
+                return response.GetRequestParam(0) as DataSet;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Runs a custom action on a record; true when the action was cancelled.
+        /// </summary>
+        public bool ExecuteCustomAction(Guid mesaObjId, int objectType, int customAction)
+        {
+            CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.SetExecuteCustomAction, 3);
+            request.SetRequestParam(0, mesaObjId);
+            request.SetRequestParam(1, objectType);
+            request.SetRequestParam(2, customAction);
+            CBResponse response;
+            if (Request(request, 1, out response))
+            {
+                return MesaUtilsBase.ParseBoolean(response.GetRequestParam(0), false);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The activities as iCalendar entries.
+        /// </summary>
+        public List<ICal> GetICalList(List<Guid> activityIds)
+        {
+            CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.GetICalList, 1);
+            request.SetRequestParam(0, activityIds);
+            CBResponse response;
+            if (Request(request, 1, out response))
+            {
+                return response.GetRequestParam(0) as List<ICal>;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Merges one record with a mail-merge template.
+        /// </summary>
+        public MergeTemplateInfo MailMergeBasic(Guid mesaObjId, int templateId)
+        {
+            try
+            {
+                return _requestManager.GetMailMergeBasic(mesaObjId, templateId);
+            }
+            catch (Exception ex)
+            {
+                AddinExceptionHandler.HandleException(ex, false, true, Guid.Empty, "MesaApiUi MailMergeBasic");
+                return null;
+            }
+        }
+    }
+}
