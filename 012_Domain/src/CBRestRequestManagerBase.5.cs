@@ -2,6 +2,7 @@ using Models;
 using System;
 using System.Globalization;
 using MesaUtilities;
+using LicenseModels = MesaUtilities.LicenseModels;
 using System.Collections.Generic;
 using RestSharp;
 
