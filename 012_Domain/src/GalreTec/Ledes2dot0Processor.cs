@@ -1,3 +1,5 @@
+using MesaUtilities;
+
 namespace Domain.GalreTec
 {
     /// <summary>

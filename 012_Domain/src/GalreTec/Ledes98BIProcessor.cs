@@ -1,3 +1,4 @@
+using MesaUtilities;
 using System.Collections.Generic;
 
 namespace Domain.GalreTec

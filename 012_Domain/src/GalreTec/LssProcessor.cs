@@ -1,3 +1,4 @@
+using MesaUtilities;
 using System;
 using System.Collections.Generic;
 
