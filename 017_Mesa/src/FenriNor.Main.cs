@@ -1,0 +1,320 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinDock;
+using Infragistics.Win.UltraWinListView;
+using Infragistics.Win.UltraWinToolbars;
+using Mesa.Config;
+using MesaUtilities;
+
+namespace Mesa
+{
+    /// <summary>
+    /// The main window: its managers, the start-up, the tool helpers the managers use, and what
+    /// the API asks of it (IMainForm).
+    /// </summary>
+    public partial class FenriNor
+    {
+        /// <summary>Set when the application is closing; post-login setup stops at its next step.</summary>
+        internal static bool ExitingApp;
+
+        internal MesaApiUi mesaApiUi;
+        internal MesaMruHistory mesaMruHistory;
+        internal RibbonBarMgr ribbonBarMgr;
+        internal MenuMgr menuMgr;
+        internal ClipboardMgr clipboardMgr;
+        internal ItemExplorerCtrl itemExplorer;
+        private MesaErrorHandler mesaErrorHandler;
+        private AlertsCollection _alertsList = new AlertsCollection();
+        private BackgroundWorker _alertsWorker = new BackgroundWorker();
+        private bool _itemExplorerHistoryLoaded;
+        private bool _suspendItemExplorerSynch;
+        private Dictionary<Guid, MesaUI.TabularVirtualTree> _mapItemExplorerSynch = new Dictionary<Guid, MesaUI.TabularVirtualTree>();
+        private Guid lastLookupDataMruIdSaved = Guid.Empty;
+        internal string singleServerFriendlyName = string.Empty;
+
+        /// <summary>Record openings asked for on the command line, run once the window is shown
+        /// and signed in.</summary>
+        private readonly Queue<CommandLineAction> _commandLineActions = new Queue<CommandLineAction>();
+
+        /// <summary>
+        /// The main window. doLogin is false when this copy only hands over to a running one; it
+        /// then opens without touching the session.
+        /// </summary>
+        public FenriNor(bool doLogin)
+        {
+            App_FenriNor.MainForm = this;
+            mesaApiUi = AppMain.mesaApiUi;
+            mesaApiUi.MainForm = this;
+
+            InitializeComponent();
+
+            itemExplorer = new ItemExplorerCtrl(this);
+            ribbonBarMgr = new RibbonBarMgr(this);
+            menuMgr = new MenuMgr(this);
+            clipboardMgr = new ClipboardMgr(this);
+
+            _alertsWorker.DoWork += new DoWorkEventHandler(Alerts_DoWork);
+            _alertsWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(Alerts_RunWorkerCompleted);
+            mesaApiUi.MesaApiWork += new MesaApiEventHandler(ApiToMesa);
+
+            if (doLogin)
+            {
+                Load += delegate { PostLoginSetup(mesaApiUi.LoggedIn ? ClientConfig.Instance.LastServerConnected : string.Empty); };
+            }
+            Shown += delegate { ProcessCommandLineActions(); };
+        }
+
+        public MesaApiUi MesaApiUi
+        {
+            get { return mesaApiUi; }
+        }
+
+        public ItemExplorerCtrl ItemExplorer
+        {
+            get { return itemExplorer; }
+        }
+
+        public UltraToolbarsManager ToolbarMgr
+        {
+            get { return ultraToolbarsManager; }
+        }
+
+        public UltraListView Clipboard
+        {
+            get { return lvClipboard; }
+        }
+
+        /// <summary>Set to keep the next open record from being selected in the item explorer.</summary>
+        public bool SuppressSynchOnce { get; set; }
+
+        public bool ValidAPI
+        {
+            get { return MesaApi.ValidAPI(mesaApiUi); }
+        }
+
+        #region IMainForm
+
+        /// <summary>
+        /// The server lost the session: sign in again to the last server, with the prompts.
+        /// </summary>
+        public void DoReconnect()
+        {
+            AppMain.DoLogIn(true);
+            PostLoginSetup(mesaApiUi.LoggedIn ? ClientConfig.Instance.LastServerConnected : string.Empty);
+        }
+
+        /// <summary>
+        /// Closes the application (not only to the tray).
+        /// </summary>
+        public void Exit()
+        {
+            ExitingApp = true;
+            Close();
+        }
+
+        #endregion
+
+        #region Command line
+
+        internal void AddCommandLineAction(CommandLineAction commandLineAction)
+        {
+            if (commandLineAction == null)
+            {
+                return;
+            }
+            _commandLineActions.Enqueue(commandLineAction);
+            if (IsHandleCreated && Visible)
+            {
+                BeginInvoke(new MethodInvoker(ProcessCommandLineActions));
+            }
+        }
+
+        private void ProcessCommandLineActions()
+        {
+            while (_commandLineActions.Count > 0 && ValidAPI)
+            {
+                CommandLineAction action = _commandLineActions.Dequeue();
+                if (action.CommandType == CommandType.Open && action.ObjectId != Guid.Empty)
+                {
+                    NameGuidType nameType = mesaApiUi.MesaObjectGetNameType(action.ObjectId);
+                    if (nameType != null)
+                    {
+                        OpenMesaObjectWithNameType(nameType);
+                    }
+                }
+            }
+        }
+
+        #endregion
+
+        #region Tools
+
+        internal bool GetToolBase(string key, out ToolBase tool)
+        {
+            tool = ultraToolbarsManager.Tools.Exists(key) ? ultraToolbarsManager.Tools[key] : null;
+            return tool != null;
+        }
+
+        internal bool GetToolStateButton(string key, out StateButtonTool tool)
+        {
+            ToolBase toolBase;
+            GetToolBase(key, out toolBase);
+            tool = toolBase as StateButtonTool;
+            return tool != null;
+        }
+
+        internal bool GetToolComboBox(string key, out ComboBoxTool tool)
+        {
+            ToolBase toolBase;
+            GetToolBase(key, out toolBase);
+            tool = toolBase as ComboBoxTool;
+            return tool != null;
+        }
+
+        internal PopupMenuTool GetToolPopupMenu(string key)
+        {
+            ToolBase toolBase;
+            GetToolBase(key, out toolBase);
+            return toolBase as PopupMenuTool;
+        }
+
+        internal UltraToolbar GetToolBar(string key)
+        {
+            return ultraToolbarsManager.Toolbars.Exists(key) ? ultraToolbarsManager.Toolbars[key] : null;
+        }
+
+        internal RibbonTab GetToolRibbonTab(string key)
+        {
+            return ultraToolbarsManager.Ribbon.Tabs.Exists(key) ? ultraToolbarsManager.Ribbon.Tabs[key] : null;
+        }
+
+        internal void ToolBaseEnable(string key, bool enable)
+        {
+            ToolBase tool;
+            if (GetToolBase(key, out tool))
+            {
+                tool.SharedProps.Enabled = enable;
+            }
+        }
+
+        internal void ToolBaseHide(string key, bool hide)
+        {
+            ToolBase tool;
+            if (GetToolBase(key, out tool))
+            {
+                tool.SharedProps.Visible = !hide;
+            }
+        }
+
+        internal void ToolBaseCheck(string key, bool check)
+        {
+            StateButtonTool tool;
+            if (GetToolStateButton(key, out tool))
+            {
+                tool.Checked = check;
+            }
+        }
+
+        internal bool ToolBaseIsChecked(string key)
+        {
+            StateButtonTool tool;
+            return GetToolStateButton(key, out tool) && tool.Checked;
+        }
+
+        internal bool ToolBaseIsEnabled(string key)
+        {
+            ToolBase tool;
+            return GetToolBase(key, out tool) && tool.SharedProps.Enabled;
+        }
+
+        private void ultraToolbarsManager_ToolClick(object sender, ToolClickEventArgs e)
+        {
+            menuMgr.EventHandler_MenuKey(sender, e, e.Tool.Key);
+        }
+
+        #endregion
+
+        #region Item explorer
+
+        internal bool ItemExplorerIsVisible()
+        {
+            DockableControlPane pane = ultraDockManager.PaneFromControl(itemExplorer);
+            return pane != null && !pane.Closed;
+        }
+
+        internal void ItemExplorerShow(bool visible)
+        {
+            DockableControlPane pane = ultraDockManager.PaneFromControl(itemExplorer);
+            if (pane == null)
+            {
+                return;
+            }
+            if (visible)
+            {
+                pane.Show();
+            }
+            else
+            {
+                pane.Close();
+            }
+        }
+
+        #endregion
+
+        #region Connection state
+
+        /// <summary>
+        /// Shows the connected server on the connection menu; empty means not connected.
+        /// </summary>
+        internal void UpdateConnectionMenuItem(string availableServer)
+        {
+            ToolBase tool;
+            if (GetToolBase("mnuFileConnect", out tool))
+            {
+                tool.SharedProps.Caption = string.IsNullOrEmpty(availableServer) ? "Connect" : "Connected to " + availableServer;
+            }
+        }
+
+        /// <summary>
+        /// Enables the ribbon tabs that need a session only while connected.
+        /// </summary>
+        internal void EnableConnectedMenuItems(bool connected)
+        {
+            if (connected)
+            {
+                ribbonBarMgr.EnableAllTabs();
+            }
+            else
+            {
+                ribbonBarMgr.DisableAllTabs();
+            }
+        }
+
+        /// <summary>
+        /// Hides the administration tab from users who may not administer.
+        /// </summary>
+        internal void HideBasedOnSecurity()
+        {
+            RibbonTab adminTab = GetToolRibbonTab("Admin");
+            if (adminTab != null)
+            {
+                adminTab.Visible = mesaApiUi.LoggedIn && mesaApiUi.IsUserAdmin();
+            }
+        }
+
+        internal void RepaintMainWindow()
+        {
+            Invalidate(true);
+            Update();
+        }
+
+        internal void ShowAboutDialog()
+        {
+            mesaApiUi.ShowAboutInformation();
+        }
+
+        #endregion
+    }
+}
