@@ -27,6 +27,12 @@ namespace Mesa
         private CbServerInfo _server;
 
         /// <summary>
+        /// The entry just made in a new-connection wizard, so that the sign-in that follows does
+        /// not ask for the same user and password again; taken once (TakeEntered).
+        /// </summary>
+        private static ConnectionWizard _entered;
+
+        /// <summary>
         /// New connection: all fields are asked.
         /// </summary>
         public ConnectionWizard()
@@ -105,8 +111,26 @@ namespace Mesa
                 return;
             }
 
+            if (!txtServer.ReadOnly)
+            {
+                _entered = this;
+            }
             DialogResult = DialogResult.OK;
             Close();
+        }
+
+        /// <summary>
+        /// The wizard in which the user has just entered this server, if any; it is returned once.
+        /// </summary>
+        public static ConnectionWizard TakeEntered(CbServerInfo server)
+        {
+            ConnectionWizard entered = _entered;
+            _entered = null;
+            if (entered != null && server != null && entered.Server != null && entered.Server.FriendlyName == server.FriendlyName)
+            {
+                return entered;
+            }
+            return null;
         }
 
         private void InitializeComponent()

@@ -26,7 +26,6 @@ namespace Mesa
     internal delegate void DelegateToOpenObjectOnMainThread4(NameGuidType nameType);
     private delegate void ItemExplorerViewSynchCallback(Guid objectID, int objectType);
     private delegate void OnQueryBuilderRun_delegate(QueryBuilder queryBuilder);
-    private delegate void ShowAlertsDisplayFormDelegate();
     private delegate void TakesGuidDelegate(Guid guid);
     public delegate void UpdateUIWithActiveMesaUIFormInvokeHandler();
 

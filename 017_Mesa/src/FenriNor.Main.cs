@@ -28,6 +28,7 @@ namespace Mesa
         private MesaErrorHandler mesaErrorHandler;
         private AlertsCollection _alertsList = new AlertsCollection();
         private BackgroundWorker _alertsWorker = new BackgroundWorker();
+        private bool _showAlertsWindow;
         private bool _itemExplorerHistoryLoaded;
         private bool _suspendItemExplorerSynch;
         private Dictionary<Guid, MesaUI.TabularVirtualTree> _mapItemExplorerSynch = new Dictionary<Guid, MesaUI.TabularVirtualTree>();

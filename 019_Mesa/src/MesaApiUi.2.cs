@@ -215,5 +215,97 @@ namespace Mesa
                 return null;
             }
         }
+
+        /// <summary>The sessions signed in to the server (LoggedInUserInfo entries).</summary>
+        public string GetLoggedInUserInfos(ref System.Collections.ArrayList loggedInUserInfos)
+        {
+            try
+            {
+                CBResponse response;
+                if (Request(BuildRequest(RequestType.Admin, RequestMethodId.AdminGetLoggedInUserInfos, 0), 1, out response))
+                {
+                    loggedInUserInfos = response.GetRequestParam(RequestParms_Admin_GetLoggedInUserInfo.LoggedInUserInfoArray) as System.Collections.ArrayList;
+                }
+                return string.Empty;
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        /// <summary>Ends another user's session.</summary>
+        public void LogoutUser(Guid sessionId)
+        {
+            CBRequest request = BuildRequest(RequestType.Admin, RequestMethodId.AdminLogoutUser, 1);
+            request.SetRequestParam(RequestParms_Admin_LogOutUser.SessionID, sessionId);
+            Request(request);
+        }
+
+        /// <summary>Ends every session on the server.</summary>
+        public void LogoutAllUsers()
+        {
+            Request(BuildRequest(RequestType.Admin, RequestMethodId.AdminLogoutAllUsers, 0));
+        }
+
+        /// <summary>The custom forms (plug-ins) of an object type, -1 for all.</summary>
+        public string GetCustomPlugInList(int objectType, ref DataSet customPlugIns)
+        {
+            try
+            {
+                CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.GetCustomPlugInList, 1);
+                request.SetRequestParam(0, objectType);
+                CBResponse response;
+                if (Request(request, 1, out response))
+                {
+                    customPlugIns = response.GetRequestParam(0) as DataSet;
+                }
+                return string.Empty;
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        /// <summary>Who has a custom form locked for editing, and since when (empty id: not locked).</summary>
+        public string IsCustomPlugInLocked(int customPlugInId, out Guid lockedBy, out DateTime lockedOn)
+        {
+            lockedBy = Guid.Empty;
+            lockedOn = DateTime.MinValue;
+            try
+            {
+                CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.IsCustomPlugInLocked, 1);
+                request.SetRequestParam(0, customPlugInId);
+                CBResponse response;
+                if (Request(request, 2, out response))
+                {
+                    lockedBy = MesaUtilsBase.ParseGuid(response.GetRequestParam(0));
+                    lockedOn = MesaUtilsBase.ParseDate(response.GetRequestParam(1));
+                }
+                return string.Empty;
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        /// <summary>Locks (true) or releases (false) a custom form for editing by this user.</summary>
+        public string LockCustomPlugIn(int customPlugInId, bool lockIt)
+        {
+            try
+            {
+                CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.LockCustomPlugIn, 2);
+                request.SetRequestParam(0, customPlugInId);
+                request.SetRequestParam(1, lockIt);
+                Request(request);
+                return string.Empty;
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
     }
 }

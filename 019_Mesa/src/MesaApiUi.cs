@@ -77,7 +77,14 @@ namespace Mesa
                     MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
 
-            if (server == null || !silent || string.IsNullOrEmpty(loginName) || _promptForLogin)
+            // The user and password just entered in the connection wizard count as the prompt.
+            ConnectionWizard entered = _promptForLogin ? null : ConnectionWizard.TakeEntered(server);
+            if (entered != null)
+            {
+                loginName = entered.UserName;
+                loginPwd = entered.Password;
+            }
+            else if (server == null || !silent || string.IsNullOrEmpty(loginName) || _promptForLogin)
             {
                 SplashManager.Splash_Stop();
                 using (ConnectionWizard prompt = new ConnectionWizard(server))
