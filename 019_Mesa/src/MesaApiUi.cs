@@ -77,7 +77,14 @@ namespace Mesa
                     MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
 
-            if (server == null || !silent || string.IsNullOrEmpty(loginName) || _promptForLogin)
+            // The user and password just entered in the connection wizard count as the prompt.
+            ConnectionWizard entered = _promptForLogin ? null : ConnectionWizard.TakeEntered(server);
+            if (entered != null)
+            {
+                loginName = entered.UserName;
+                loginPwd = entered.Password;
+            }
+            else if (server == null || !silent || string.IsNullOrEmpty(loginName) || _promptForLogin)
             {
                 SplashManager.Splash_Stop();
                 using (ConnectionWizard prompt = new ConnectionWizard(server))
@@ -135,6 +142,10 @@ namespace Mesa
             if (string.IsNullOrEmpty(error) && !LoggedIn)
             {
                 error = "Unable to connect to the server " + availableServer + ".";
+            }
+            if (string.IsNullOrEmpty(error))
+            {
+                MyInformation.UserId = GetCurrentUserId();
             }
             return error;
         }
