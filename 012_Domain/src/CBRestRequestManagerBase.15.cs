@@ -742,7 +742,7 @@ namespace Domain
             CBAPIResponse response = Request(request);
             HandleResponse(response);
 
-            return MesaUtilsBase.ParseEnumerator<CBDateFormat>(response[0], default(CBDateFormat));
+            return response[0] as CBDateFormat;
         }
 
         public PluginInfo GetPluginInfoById(int objectType)
