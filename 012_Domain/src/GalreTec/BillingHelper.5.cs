@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using MesaUtilities;
+using VendorModels = MesaUtilities.VendorModels;
 using Models;
 using Models.EnumObjects;
 

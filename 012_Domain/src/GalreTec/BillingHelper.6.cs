@@ -1,4 +1,5 @@
 using MesaUtilities;
+using VendorModels = MesaUtilities.VendorModels;
 using Models;
 using Syncfusion.XlsIO;
 using System;
