@@ -232,7 +232,7 @@ namespace Mesa
 
         private void ultraToolbarsManager_ToolClick(object sender, ToolClickEventArgs e)
         {
-            menuMgr.EventHandler_MenuKey(sender, e, e.Tool.Key);
+            menuMgr.EventHandler_MenuKey(sender, new ToolEventArgs(e.Tool), e.Tool.Key);
         }
 
         #endregion
@@ -314,6 +314,58 @@ namespace Mesa
         internal void ShowAboutDialog()
         {
             mesaApiUi.ShowAboutInformation();
+        }
+
+        #endregion
+
+        #region Requests from the screens
+
+        /// <summary>
+        /// Handles what the screens ask of the main window through the API (MesaApiWork): open a
+        /// record, run a menu command, list records in the item explorer. Runs on the UI thread.
+        /// </summary>
+        internal void ApiToMesa(object sender, EventArgs e)
+        {
+            MesaWorkEventArgs work = e as MesaWorkEventArgs;
+            if (work == null || IsDisposed)
+            {
+                return;
+            }
+            if (InvokeRequired)
+            {
+                BeginInvoke(new MesaApiEventHandler(ApiToMesa), sender, e);
+                return;
+            }
+
+            switch (work.WorkType)
+            {
+                case MesaWorkType.ShowObject:
+                    ShowMesaObject(((ShowObjectArgs)work.Data).Ngt);
+                    break;
+
+                case MesaWorkType.MenuCommand:
+                    MenuCommandArgs command = (MenuCommandArgs)work.Data;
+                    menuMgr.EventHandler_MenuKey(command.Sender ?? this, command.ToolEventArgs, command.Command);
+                    break;
+
+                case MesaWorkType.ShowInTreeView:
+                    ShowInTreeArgs tree = (ShowInTreeArgs)work.Data;
+                    NameGuidType_List list = tree.NameGuidTypeList;
+                    if ((list == null || list.Count == 0) && tree.ObjectIdToList != Guid.Empty)
+                    {
+                        NameGuidType nameType = mesaApiUi.MesaObjectGetNameType(tree.ObjectIdToList);
+                        if (nameType != null)
+                        {
+                            list = new NameGuidType_List();
+                            list.Add(nameType);
+                        }
+                    }
+                    if (list != null && list.Count > 0)
+                    {
+                        ItemExplorerDisplayItems(tree.context, list[0].Type, list, ResultActions.Replace, tree.ExpandFirstNode);
+                    }
+                    break;
+            }
         }
 
         #endregion

@@ -207,7 +207,7 @@ namespace Mesa
         {
             try
             {
-                return _requestManager.GetMailMergeBasic(mesaObjId, templateId);
+                return global::MesaApi.OutlookRequestManager.Instance.GetMailMergeBasic(mesaObjId, templateId);
             }
             catch (Exception ex)
             {
