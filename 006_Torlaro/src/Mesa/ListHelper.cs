@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using Torlaro;
-using MesaDAL;
+using MesaDAL = Mesa.MesaDAL;
 using MesaUtilities;
 using MesaShared = MesaUtilities;
 using System.Data.SqlClient;
@@ -23,7 +23,7 @@ namespace Mesa
 		/// gridId replaces customViewId as the list to look up, and the object type is taken from
 		/// the grid when the caller passes none.
 		/// </summary>
-		public static CBCustomizeListModel GetListSettings(LoggedInUser loggedInUser, MesaDAL.MesaDAL dal, Guid userId, int objectType, int customViewId, int gridId,
+		public static CBCustomizeListModel GetListSettings(LoggedInUser loggedInUser, MesaDAL dal, Guid userId, int objectType, int customViewId, int gridId,
 			MesaUtilities.TabularViewType viewType, MesaUtilities.ListDefault defaultType, bool getDropDownValues)
 		{
 			MesaUtilities.SortDirection sortDirection = MesaUtilities.SortDirection.Ascending;
@@ -71,7 +71,7 @@ namespace Mesa
         /// Anything still unset after that falls back to the object's Name field and default
         /// columns.
         /// </summary>
-        public static CBCustomizeListModel GetListSettings(LoggedInUser loggedInUser, MesaDAL.MesaDAL dal, int objectType, int viewId, bool getDropDownValues)
+        public static CBCustomizeListModel GetListSettings(LoggedInUser loggedInUser, MesaDAL dal, int objectType, int viewId, bool getDropDownValues)
 		{
 			CBCustomizeListModel model = new CBCustomizeListModel();
 			model.CustomViewId = viewId;
@@ -84,7 +84,7 @@ namespace Mesa
             // A viewId of zero or less skips all stored fields, so only the defaults below apply.
             if (viewId > 0)
             {
-                SqlParameter[] parms = { MesaDAL.MesaDAL.MakeInParam("@viewid", SqlDbType.Int, 0, viewId) };
+                SqlParameter[] parms = { MesaDAL.MakeInParam("@viewid", SqlDbType.Int, 0, viewId) };
                 var dbProc = new DbStoredProcedures.cb_TabularViewListFields_GetFields(dal, viewId);
                 if (!MesaUtilsBase.CollectionIsNullOrEmpty(dbProc.TabularViewListFields))
                 {
@@ -340,7 +340,7 @@ namespace Mesa
         /// <summary>
         /// this just returns the ViewId, not the viewType
         /// </summary>
-		private static int GetViewId(MesaDAL.MesaDAL dal, Guid userId, int objectType, int customViewId, MesaUtilities.TabularViewType viewType, ref MesaUtilities.ListDefault defaultType, out MesaUtilities.SortDirection sortDirection)
+		private static int GetViewId(MesaDAL dal, Guid userId, int objectType, int customViewId, MesaUtilities.TabularViewType viewType, ref MesaUtilities.ListDefault defaultType, out MesaUtilities.SortDirection sortDirection)
 		{
             sortDirection = MesaUtilities.SortDirection.Ascending;
 			// A customViewId of zero or less is sent as NULL, so the stored procedure chooses the
@@ -353,11 +353,11 @@ namespace Mesa
 
 			SqlParameter[] parms =
 			{ 
-				MesaDAL.MesaDAL.MakeInParam("@userid", userId),
-				MesaDAL.MesaDAL.MakeInParam("@objectType", SqlDbType.Int, 0, objectType),
-				MesaDAL.MesaDAL.MakeInParam("@viewid", SqlDbType.Int, 0, param),
-				MesaDAL.MesaDAL.MakeInParam("@viewType", SqlDbType.Int, 0, (int)viewType),
-				MesaDAL.MesaDAL.MakeInParam("@defaultType", SqlDbType.Int, 0, (int)defaultType)
+				MesaDAL.MakeInParam("@userid", userId),
+				MesaDAL.MakeInParam("@objectType", SqlDbType.Int, 0, objectType),
+				MesaDAL.MakeInParam("@viewid", SqlDbType.Int, 0, param),
+				MesaDAL.MakeInParam("@viewType", SqlDbType.Int, 0, (int)viewType),
+				MesaDAL.MakeInParam("@defaultType", SqlDbType.Int, 0, (int)defaultType)
 			};
 
 			using (SqlDataReader rdr = dal.RunProcReader("cb_TabularViewListFields_GetViewId", parms))
@@ -381,7 +381,7 @@ namespace Mesa
 			}
 		}
 
-		private static int UpdateListSettings(MesaDAL.MesaDAL dal, Guid userId, int objectType, int customViewId, MesaUtilities.TabularViewType viewType, bool useSystemDefault, MesaUtilities.SortDirection sortDirection)
+		private static int UpdateListSettings(MesaDAL dal, Guid userId, int objectType, int customViewId, MesaUtilities.TabularViewType viewType, bool useSystemDefault, MesaUtilities.SortDirection sortDirection)
 		{
 			// As in GetViewId, a customViewId that isn't positive is sent as NULL.
 			object param = DBNull.Value;
@@ -392,23 +392,23 @@ namespace Mesa
 			bool SortDescending = sortDirection == MesaUtilities.SortDirection.Descending;
 			SqlParameter[] parms =
 			{ 
-				MesaDAL.MesaDAL.MakeInParam("@viewid", SqlDbType.Int, 0, param),
-				MesaDAL.MesaDAL.MakeInParam("@userid", userId),
-				MesaDAL.MesaDAL.MakeInParam("@objectType", SqlDbType.Int, 0, objectType),
-				MesaDAL.MesaDAL.MakeInParam("@viewType", SqlDbType.Int, 0, (int)viewType),
-				MesaDAL.MesaDAL.MakeInParam("@useSystemDefault", SqlDbType.Bit, 0, useSystemDefault),
-				MesaDAL.MesaDAL.MakeInParam("@sortDescending", SqlDbType.Bit, 0, SortDescending)
+				MesaDAL.MakeInParam("@viewid", SqlDbType.Int, 0, param),
+				MesaDAL.MakeInParam("@userid", userId),
+				MesaDAL.MakeInParam("@objectType", SqlDbType.Int, 0, objectType),
+				MesaDAL.MakeInParam("@viewType", SqlDbType.Int, 0, (int)viewType),
+				MesaDAL.MakeInParam("@useSystemDefault", SqlDbType.Bit, 0, useSystemDefault),
+				MesaDAL.MakeInParam("@sortDescending", SqlDbType.Bit, 0, SortDescending)
 			};
 			// The scalar result is parsed to an int, with 0 when it can't be parsed.
 			return dal.ExecuteScalarProc("cb_TabularViewListFields_UpdateSettings", parms).ParseInteger(0);
 		}
 
-        private static void ClearListFields(MesaDAL.MesaDAL dal, Guid userId, int customViewId)
+        private static void ClearListFields(MesaDAL dal, Guid userId, int customViewId)
 		{
 			SqlParameter[] parms =
 			{ 
-				MesaDAL.MesaDAL.MakeInParam("@userid", userId),
-				MesaDAL.MesaDAL.MakeInParam("@viewid", SqlDbType.Int, 0, customViewId)
+				MesaDAL.MakeInParam("@userid", userId),
+				MesaDAL.MakeInParam("@viewid", SqlDbType.Int, 0, customViewId)
 			};
 
 			dal.RunProc("cb_TabularViewListFields_ClearFields", parms);
@@ -419,11 +419,11 @@ namespace Mesa
 		/// <summary>
 		/// Returns the grids for a parentObjectType.
 		/// </summary>
-		public static List<MesaUtilities.CustomGrid> GetGrids(MesaDAL.MesaDAL dal, int parentObjectType)
+		public static List<MesaUtilities.CustomGrid> GetGrids(MesaDAL dal, int parentObjectType)
 		{
 			SqlParameter[] parms =
 			{
-				MesaDAL.MesaDAL.MakeInParam("@parentObjectType", SqlDbType.Int, 0, parentObjectType)
+				MesaDAL.MakeInParam("@parentObjectType", SqlDbType.Int, 0, parentObjectType)
 			};
 
 			using (SqlDataReader rdr = dal.RunProcReader("cb_GridSettings_GetGrids", parms))
@@ -458,11 +458,11 @@ namespace Mesa
 		/// Returns null when no settings row exists for gridId. Numeric columns that can't be
 		/// parsed become -1, and the filter type becomes None.
 		/// </summary>
-		public static MesaUtilities.CustomGrid GetGridSettings(MesaDAL.MesaDAL dal, int gridId)
+		public static MesaUtilities.CustomGrid GetGridSettings(MesaDAL dal, int gridId)
 		{
 			SqlParameter[] parms =
 			{
-				MesaDAL.MesaDAL.MakeInParam("@gridid", SqlDbType.Int, 0, gridId)
+				MesaDAL.MakeInParam("@gridid", SqlDbType.Int, 0, gridId)
 			};
 
 			using (SqlDataReader rdr = dal.RunProcReader("cb_GridSettings_GetGridSettings", parms))
@@ -494,7 +494,7 @@ namespace Mesa
 		/// <summary>
 		/// Returns Objects.None when the grid doesn't exist.
 		/// </summary>
-		public static int GetGridObjectType(MesaDAL.MesaDAL dal, int gridId)
+		public static int GetGridObjectType(MesaDAL dal, int gridId)
 		{
 			var grid = GetGridSettings(dal, gridId);
 			if (grid != null)
@@ -509,7 +509,7 @@ namespace Mesa
         /// This is the old sp that was in mDAL.FindSearches before SQL Health Project 
         /// which may be hijacked for grid data access
         /// </summary>
-        public static void FilterItemListAll(MesaDAL.MesaDAL dal, Guid userId, int objectType, int activeStatus, out Guid resultsId, out int rowCount, int subType)
+        public static void FilterItemListAll(MesaDAL dal, Guid userId, int objectType, int activeStatus, out Guid resultsId, out int rowCount, int subType)
         {
             // A fresh id tags this search's rows in FindResults; it is reset to Guid.Empty below
             // when nothing was inserted.
@@ -518,10 +518,10 @@ namespace Mesa
 
             SqlParameter[] parms =
             {
-                MesaDAL.MesaDAL.MakeInParam("@objectType", SqlDbType.Int, 0, objectType),
-                MesaDAL.MesaDAL.MakeInParam("@resultsId", resultsId),
-                MesaDAL.MesaDAL.MakeInParam("@activeStatus", SqlDbType.Int, 0, activeStatus),
-                MesaDAL.MesaDAL.MakeInParam("@usersPartitionId", SqlDbType.Int, 0, usersPartitionId)
+                MesaDAL.MakeInParam("@objectType", SqlDbType.Int, 0, objectType),
+                MesaDAL.MakeInParam("@resultsId", resultsId),
+                MesaDAL.MakeInParam("@activeStatus", SqlDbType.Int, 0, activeStatus),
+                MesaDAL.MakeInParam("@usersPartitionId", SqlDbType.Int, 0, usersPartitionId)
             };
 
             StringBuilder _sql = new StringBuilder();

@@ -8,7 +8,7 @@ using System.Runtime.Serialization.Formatters.Soap;
 using Mesa;
 using Torlaro;
 using MesaUtilities;
-using ServerConfig;
+using ServerConfig = MesaUtilities.ServerConfig;
 using System.Security.Cryptography.X509Certificates;
 using System.Web.Mvc;
 

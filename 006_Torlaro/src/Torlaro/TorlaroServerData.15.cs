@@ -10,7 +10,7 @@ using HtmlAgilityPack;
 using MesaUtilities;
 using Torlaro.CommonSQL;
 using Mesa.DbTableTypes;
-using ServerConfig;
+using ServerConfig = MesaUtilities.ServerConfig;
 
 namespace Torlaro
 {

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 using MesaUtilities;
 using Mesa;
-using ServerConfig;
+using ServerConfig = MesaUtilities.ServerConfig;
 using AlvaNo;
 
 namespace Torlaro

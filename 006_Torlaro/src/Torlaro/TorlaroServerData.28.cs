@@ -11,7 +11,7 @@ using System.Linq;
 using Mesa;
 using MesaUtilities;
 using MesaSystem;
-using ServerConfig;
+using ServerConfig = MesaUtilities.ServerConfig;
 #endregion
 
 namespace Torlaro

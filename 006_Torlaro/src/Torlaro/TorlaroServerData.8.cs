@@ -10,8 +10,8 @@ using System.Data.SqlClient;
 using RequestResponse;
 using Mesa;
 using MesaUtilities;
-using ServerConfig;
-using ServerConfig.Server;
+using ServerConfig = MesaUtilities.ServerConfig;
+// using ServerConfig.Server; -- no such namespace: ServerConfig is the class MesaUtilities.ServerConfig
 
 namespace Torlaro
 {

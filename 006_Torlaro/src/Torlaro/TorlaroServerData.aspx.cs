@@ -21,7 +21,7 @@ using CBRequestResponse;
 using Microsoft.Win32.TaskScheduler;
 using Microsoft.Win32;
 using AlvaNo.Import;
-using ServerConfig;
+using ServerConfig = MesaUtilities.ServerConfig;
 using System.Security.Cryptography;
 
 namespace Torlaro

@@ -8,7 +8,7 @@ using CBRequestResponse;
 using Mesa;
 using MesaSystem;
 using MesaUtilities;
-using ServerConfig;
+using ServerConfig = MesaUtilities.ServerConfig;
 
 namespace Torlaro
 {
