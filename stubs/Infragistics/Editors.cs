@@ -71,8 +71,10 @@ namespace Infragistics.Win.UltraWinEditors
 
 	// Base of the text and combo editors: hosts the Windows Forms box that does the editing, with the
 	// editor buttons beside it; forwards the box's keyboard and mouse events as its own.
-	public abstract class TextEditorControlBase : Control
+	public abstract class TextEditorControlBase : Control, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		readonly List<Button> shownButtons = new List<Button>();
 		Appearance appearance = new Appearance();
 		protected TextEditorControlBase(Control box)
@@ -245,8 +247,10 @@ namespace Infragistics.Win.UltraWinEditors
 		}
 	}
 
-	public class UltraCheckEditor : CheckBox
+	public class UltraCheckEditor : CheckBox, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public UltraCheckEditor() { Appearance = new Appearance(); }
 		Appearance appearance;
 		public new Appearance Appearance { get { return appearance; } set { appearance = value ?? new Appearance(); } }
@@ -269,15 +273,31 @@ namespace Infragistics.Win.UltraWinEditors
 	}
 
 	// Date editor over a DateTimePicker; Value is null/DBNull when the editor is empty and Nullable.
-	public class UltraDateTimeEditor : DateTimePicker
+	public class UltraDateTimeEditor : DateTimePicker, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		bool isNull;
 		public UltraDateTimeEditor() { Format = DateTimePickerFormat.Short; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public bool Nullable { get; set; } = true;
 		public string NullText { get; set; }
 		public string MaskInput { get; set; }
-		public string FormatString { get { return formatString; } set { formatString = value; if (string.IsNullOrEmpty(value)) Format = DateTimePickerFormat.Short; else { Format = DateTimePickerFormat.Custom; CustomFormat = value == "g" ? System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern + " " + System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern : value; } } }
+		public string FormatString
+		{
+			get { return formatString; }
+			set
+			{
+				formatString = value;
+				// One letter is a standard .NET date format; anything longer is a custom pattern.
+				System.Globalization.DateTimeFormatInfo f = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat;
+				string pattern = value == "d" ? f.ShortDatePattern : value == "D" ? f.LongDatePattern : value == "t" ? f.ShortTimePattern : value == "T" ? f.LongTimePattern
+					: value == "g" ? f.ShortDatePattern + " " + f.ShortTimePattern : value == "G" ? f.ShortDatePattern + " " + f.LongTimePattern
+					: value == "f" ? f.LongDatePattern + " " + f.ShortTimePattern : value == "F" ? f.FullDateTimePattern : value;
+				if (string.IsNullOrEmpty(pattern)) Format = DateTimePickerFormat.Short;
+				else { Format = DateTimePickerFormat.Custom; CustomFormat = pattern; }
+			}
+		}
 		string formatString;
 		public char PromptChar { get; set; } = '_';
 		public ButtonDisplayStyle DropDownButtonDisplayStyle { get; set; }
@@ -329,8 +349,10 @@ namespace Infragistics.Win.UltraWinEditors
 	}
 
 	// A set of option buttons, one per item of its value list.
-	public class UltraOptionSet : Panel
+	public class UltraOptionSet : Panel, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		readonly ValueList valueList = new ValueList();
 		int checkedIndex = -1;
 		public UltraOptionSet() { valueList.ValueListItems.Changed += (s, e) => Rebuild(); }
@@ -390,8 +412,10 @@ namespace Infragistics.Win.UltraWinEditors
 	}
 
 	// A colour chooser: a button that shows the colour and opens a ColorDialog.
-	public class UltraColorPicker : Button
+	public class UltraColorPicker : Button, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		Color color = Color.Black;
 		public Color Color { get { return color; } set { color = value; BackColor = value; ColorChanged?.Invoke(this, EventArgs.Empty); } }
 		public object Value { get { return color; } set { if (value is Color c) Color = c; } }
@@ -410,8 +434,10 @@ namespace Infragistics.Win.UltraWinMaskedEdit
 	public enum MaskedEditTabNavigation { NextControl, NextSection }
 	public enum MaskMode { Raw, IncludeLiterals, IncludePromptChars, IncludeBoth, IncludeLiteralsWithPadding }
 
-	public class UltraMaskedEdit : MaskedTextBox
+	public class UltraMaskedEdit : MaskedTextBox, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public string InputMask { get { return Mask; } set { Mask = value; } }
 		public MaskedEditTabNavigation TabNavigation { get; set; }

@@ -640,8 +640,10 @@ namespace Infragistics.Win.UltraWinGrid
 	#endregion
 
 	// The grid proper: data binding, rows and events; shown through an inner DataGridView in virtual mode.
-	public class UltraGridBase : UserControl
+	public class UltraGridBase : UserControl, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		readonly DataGridView view;
 		readonly List<UltraGridRow> visibleRows = new List<UltraGridRow>();
 		readonly List<UltraGridColumn> shownColumns = new List<UltraGridColumn>();

@@ -7,8 +7,10 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.Misc
 {
-	public class UltraLabel : Label
+	public class UltraLabel : Label, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public UltraLabel() { Appearance = new Appearance(); }
 		Appearance appearance;
 		public Appearance Appearance { get { return appearance; } set { appearance = value ?? new Appearance(); if (IsHandleCreated) Apply(); } }
@@ -40,8 +42,10 @@ namespace Infragistics.Win.Misc
 		}
 	}
 
-	public class UltraButton : Button
+	public class UltraButton : Button, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public UltraButton() { Appearance = new Appearance(); }
 		Appearance appearance;
 		public Appearance Appearance { get { return appearance; } set { appearance = value ?? new Appearance(); if (IsHandleCreated) Apply(); } }
@@ -64,8 +68,10 @@ namespace Infragistics.Win.Misc
 		}
 	}
 
-	public class UltraGroupBox : GroupBox
+	public class UltraGroupBox : GroupBox, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public Appearance HeaderAppearance { get; set; } = new Appearance();
 		public GroupBoxContentPadding ContentPadding { get; } = new GroupBoxContentPadding();
@@ -88,8 +94,10 @@ namespace Infragistics.Win.Misc
 	public enum GroupBoxBorderStyle { Default, None, Rectangular, RectangularSolid, RectangularInset, HeaderSolid, Rounded }
 
 	// A panel whose children go into its ClientArea.
-	public class UltraPanel : Panel
+	public class UltraPanel : Panel, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public UltraPanel()
 		{
 			ClientArea = new Panel { Dock = DockStyle.Fill };
@@ -103,8 +111,10 @@ namespace Infragistics.Win.Misc
 	}
 
 	// Shows a control in a drop-down window.
-	public class UltraPopupControlContainer : Component
+	public class UltraPopupControlContainer : Component, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		ToolStripDropDown dropDown;
 		public UltraPopupControlContainer() { }
 		public UltraPopupControlContainer(IContainer container) { container?.Add(this); }
@@ -126,8 +136,10 @@ namespace Infragistics.Win.Misc
 	}
 
 	// Lays the children of its container out one after another.
-	public class UltraFlowLayoutManager : Component
+	public class UltraFlowLayoutManager : Component, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public UltraFlowLayoutManager() { }
 		public UltraFlowLayoutManager(IContainer container) { container?.Add(this); }
 		Control container;
@@ -175,8 +187,10 @@ namespace Infragistics.Win.Misc
 	}
 
 	// A button that shows the popup item (a toolbars manager menu) named by PopupItemKey.
-	public class UltraDropDownButton : Button
+	public class UltraDropDownButton : Button, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public IPopupItemProvider PopupItemProvider { get; set; }
 		public string PopupItemKey { get; set; }
@@ -212,8 +226,10 @@ namespace Infragistics.Win.UltraWinStatusBar
 		public UltraStatusPanel Add(string key) { UltraStatusPanel p = new UltraStatusPanel { Key = key }; base.Add(p); return p; }
 	}
 
-	public class UltraStatusBar : StatusStrip
+	public class UltraStatusBar : StatusStrip, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public ViewStyle ViewStyle { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public StatusPanelsCollection Panels { get; } = new StatusPanelsCollection();
@@ -223,8 +239,10 @@ namespace Infragistics.Win.UltraWinStatusBar
 
 namespace Infragistics.Win.UltraWinProgressBar
 {
-	public class UltraProgressBar : ProgressBar
+	public class UltraProgressBar : ProgressBar, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public Appearance FillAppearance { get; set; } = new Appearance();
 		public bool UseAppStyling { get; set; } = true;
@@ -243,8 +261,10 @@ namespace Infragistics.Win.UltraWinToolTip
 	}
 
 	// Keeps a tool tip per control and shows it through a Windows Forms ToolTip.
-	public class UltraToolTipManager : Component
+	public class UltraToolTipManager : Component, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		readonly ToolTip tip = new ToolTip();
 		readonly System.Collections.Generic.Dictionary<Control, UltraToolTipInfo> infos = new System.Collections.Generic.Dictionary<Control, UltraToolTipInfo>();
 		public UltraToolTipManager() { }

@@ -597,8 +597,10 @@ namespace Infragistics.Win.UltraWinSchedule
 
 	// Lists, day by day, the appointments of the days it shows; clicking picks an appointment,
 	// double clicking asks the calendar info to show its dialog.
-	public abstract class UltraScheduleControlBase : Control
+	public abstract class UltraScheduleControlBase : Control, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		UltraCalendarInfo info;
 		int updateLevel;
 		readonly List<KeyValuePair<Rectangle, Appointment>> hits = new List<KeyValuePair<Rectangle, Appointment>>();
@@ -773,8 +775,10 @@ namespace Infragistics.Win.UltraWinSchedule
 	}
 
 	// Small month calendars: a MonthCalendar that selects dates in its calendar info.
-	public class UltraMonthViewMulti : MonthCalendar
+	public class UltraMonthViewMulti : MonthCalendar, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		UltraCalendarInfo info;
 		bool syncing;
 		public UltraCalendarInfo CalendarInfo { get { return info; } set { info = value; } }

@@ -128,8 +128,10 @@ namespace Infragistics.Win.UltraWinTabControl
 	public delegate void TabEventHandler(object sender, TabEventArgs e);
 
 	// Paints a row of tab headers above its display area and shows the selected tab's page there.
-	public class UltraTabControlBase : Control
+	public class UltraTabControlBase : Control, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		const int HeaderHeight = 24;
 		UltraTab selected;
 		int updateLevel;
