@@ -20,10 +20,7 @@ namespace Infragistics.Win.UltraWinDock
 	public class PaneSettings
 	{
 		public Appearance ActiveCaptionAppearance { get; set; } = new Appearance();
-		public Appearance CaptionAppearance { get; set; } = new Appearance();
-		public Appearance PaneAppearance { get; set; } = new Appearance();
 		public DefaultableBoolean AllowClose { get; set; }
-		public DefaultableBoolean ShowCaption { get; set; }
 	}
 
 	public abstract class DockablePaneBase : KeyedSubObjectBase
@@ -44,7 +41,6 @@ namespace Infragistics.Win.UltraWinDock
 		bool isMdiChild;
 		public bool IsMdiChild { get { return isMdiChild; } set { isMdiChild = value; Manager?.Layout(); } }
 		public bool Closed { get; set; }
-		public bool IsVisible { get { return !Closed && Control != null && Control.Visible; } }
 		bool docked = true;
 		public bool IsDocked { get { return docked; } }
 		// Docks the pane into its area (true) or takes it out of the area (false).
@@ -106,15 +102,11 @@ namespace Infragistics.Win.UltraWinDock
 		public DragIndicatorStyle DragIndicatorStyle { get; set; }
 		public PaneSettings DefaultPaneSettings { get; } = new PaneSettings();
 		public bool ShowCloseButton { get; set; } = true;
-		public bool ShowPinButton { get; set; } = true;
-		public bool AnimationEnabled { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public IEnumerable<DockableControlPane> ControlPanes { get { return DockAreas.SelectMany(a => a.Panes.OfType<DockableControlPane>()); } }
 		public void BeginInit() { }
 		public void EndInit() { Layout(); }
 
 		public DockableControlPane PaneFromControl(Control control) { return ControlPanes.FirstOrDefault(p => p.Control == control); }
-		public DockableControlPane PaneFromKey(string key) { return ControlPanes.FirstOrDefault(p => p.Key == key); }
 
 		internal void Layout()
 		{

@@ -105,7 +105,6 @@ namespace Infragistics.Win.UltraWinEditors
 		public string NullText { get; set; }
 		public UIElementBorderStyle BorderStyle { get; set; }
 		public DefaultableBoolean UseOsThemes { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public ImageList ImageList { get; set; }
 		public override string Text { get { return Box.Text; } set { Box.Text = value; } }
 		public abstract bool ReadOnly { get; set; }
@@ -120,7 +119,6 @@ namespace Infragistics.Win.UltraWinEditors
 		public void Select(int start, int length) { Box.Focus(); SelectionStart = start; SelectionLength = length; }
 		protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); Box.Focus(); }
 		protected override void OnCreateControl() { base.OnCreateControl(); appearance.ApplyTo(Box); }
-		public void PerformEditorButtonClick(EditorButton button) { EditorButtonClick?.Invoke(this, new EditorButtonEventArgs(button, null)); }
 
 		void RebuildButtons()
 		{
@@ -258,7 +256,6 @@ namespace Infragistics.Win.UltraWinEditors
 		EditCheckStyle style;
 		public UIElementButtonStyle ButtonStyle { get; set; }
 		public Color BackColorInternal { get { return BackColor; } set { BackColor = value; } }
-		public bool UseAppStyling { get; set; } = true;
 		public DefaultableBoolean UseOsThemes { get; set; }
 		public object Value { get { return Checked; } set { Checked = value is bool b && b; } }
 		public bool UseMnemonics { get { return UseMnemonic; } set { UseMnemonic = value; } }
@@ -363,7 +360,6 @@ namespace Infragistics.Win.UltraWinEditors
 		public int ItemSpacingHorizontal { get; set; }
 		public Point ItemOrigin { get; set; }
 		public Color BackColorInternal { get { return BackColor; } set { BackColor = value; } }
-		public bool UseAppStyling { get; set; } = true;
 		public int CheckedIndex
 		{
 			get { return checkedIndex; }
@@ -408,7 +404,6 @@ namespace Infragistics.Win.UltraWinEditors
 		public ScaleImage ScaleImage { get { return scaleImage; } set { scaleImage = value; SizeMode = value == ScaleImage.Always ? PictureBoxSizeMode.Zoom : PictureBoxSizeMode.CenterImage; } }
 		ScaleImage scaleImage;
 		public new UIElementBorderStyle BorderStyle { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 	}
 
 	// A colour chooser: a button that shows the colour and opens a ColorDialog.
@@ -434,17 +429,4 @@ namespace Infragistics.Win.UltraWinMaskedEdit
 	public enum MaskedEditTabNavigation { NextControl, NextSection }
 	public enum MaskMode { Raw, IncludeLiterals, IncludePromptChars, IncludeBoth, IncludeLiteralsWithPadding }
 
-	public class UltraMaskedEdit : MaskedTextBox, ISupportInitialize
-	{
-		public void BeginInit() { }
-		public void EndInit() { }
-		public Appearance Appearance { get; set; } = new Appearance();
-		public string InputMask { get { return Mask; } set { Mask = value; } }
-		public MaskedEditTabNavigation TabNavigation { get; set; }
-		public MaskMode DataMode { get; set; }
-		public MaskMode DisplayMode { get; set; }
-		public object Value { get { return Text; } set { Text = value?.ToString(); } }
-		public event EventHandler ValueChanged;
-		protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); ValueChanged?.Invoke(this, EventArgs.Empty); }
-	}
 }

@@ -31,8 +31,6 @@ namespace Infragistics.Win.UltraWinGrid
 	public enum ViewStyle { SingleBand, MultiBand }
 	public enum ViewStyleBand { Vertical, Horizontal, OutlookGroupBy }
 	public enum AllowColSizing { Default, None, Free, Synchronized }
-	public enum RowScrollAction { LineUp, LineDown, PageUp, PageDown, Top, Bottom }
-	public enum MouseActionMode { Default }
 	public enum UltraGridAction
 	{
 		NextRow, PrevRow, FirstRowInGrid, LastRowInGrid, FirstRowInBand, LastRowInBand, NextCell, PrevCell, NextCellByTab, PrevCellByTab,
@@ -64,14 +62,12 @@ namespace Infragistics.Win.UltraWinGrid
 		public AllowAddNew AllowAddNew { get; set; }
 		public DefaultableBoolean AllowRowFiltering { get; set; }
 		public AllowColSizing AllowColSizing { get; set; }
-		public DefaultableBoolean AllowColMoving { get; set; }
 		public DefaultableBoolean AllowGroupBy { get; set; }
 		public DefaultableBoolean RowSelectors { get; set; }
 		public HeaderClickAction HeaderClickAction { get; set; }
 		public CellClickAction CellClickAction { get; set; }
 		public SelectType SelectTypeRow { get; set; }
 		public SelectType SelectTypeCell { get; set; }
-		public SelectType SelectTypeCol { get; set; }
 		public UIElementBorderStyle BorderStyleRow { get; set; }
 		public UIElementBorderStyle BorderStyleCell { get; set; }
 		public UIElementBorderStyle BorderStyleHeader { get; set; }
@@ -80,9 +76,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public int CellPadding { get; set; }
 		public int RowSizingAutoMaxLines { get; set; }
 		public int MaxSelectedRows { get; set; }
-		public int DefaultRowHeight { get; set; }
 		public Appearance RowAppearance { get; set; } = new Appearance();
-		public Appearance RowAlternateAppearance { get; set; } = new Appearance();
 		public Appearance CellAppearance { get; set; } = new Appearance();
 		public Appearance HeaderAppearance { get; set; } = new Appearance();
 		public Appearance GroupByRowAppearance { get; set; } = new Appearance();
@@ -168,12 +162,10 @@ namespace Infragistics.Win.UltraWinGrid
 		public BandHeader Header { get; } = new BandHeader();
 		public bool Hidden { get; set; }
 		public int ColHeaderLines { get; set; } = 1;
-		public bool ColHeadersVisible { get; set; } = true;
 		public UltraGridBand ParentBand { get; internal set; }
 		public SortedColumnsCollection SortedColumns { get { return new SortedColumnsCollection(this); } }
 		internal PropertyDescriptor ChildListProperty;
 		public UltraGridRow AddNew() { return Layout?.Grid?.AddNewRow(this); }
-		public void PerformAutoResizeColumns(bool sameForAllRows, PerformAutoSizeType type) { foreach (UltraGridColumn c in Columns) c.PerformAutoResize(); }
 		public IEnumerable<UltraGridColumn> OrderedVisibleColumns
 		{
 			get { return Columns.Where(c => !c.Hidden).OrderBy(c => c.Header.VisiblePosition < 0 ? int.MaxValue : c.Header.VisiblePosition).ThenBy(c => c.Index); }
@@ -208,7 +200,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public override int Add(UltraGridColumn c) { c.Band = band; c.Index = Count; return base.Add(c); }
 		public void AddRange(object[] columns) { foreach (object o in columns) if (o is UltraGridColumn c) { if (!Exists(c.Key)) Add(c); } }
 		public int IndexOf(string key) { for (int i = 0; i < Count; i++) if (string.Equals(this[i].Key, key, StringComparison.OrdinalIgnoreCase)) return i; return -1; }
-		public void ClearUnbound() { foreach (UltraGridColumn c in this.Where(c => c.IsUnbound).ToList()) Remove(c); }
 		internal UltraGridColumn Find(string key) { foreach (UltraGridColumn c in this) if (string.Equals(c.Key, key, StringComparison.OrdinalIgnoreCase)) return c; return null; }
 	}
 
@@ -366,8 +357,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public int Index { get { return ParentCollection == null ? -1 : ParentCollection.IndexOf(this); } }
 		public int VisibleIndex { get { return Band.Layout?.Grid?.VisibleIndexOf(this) ?? -1; } }
 		public UltraGridRow ParentRow { get { return null; } }
-		public bool HasParent() { return false; }
-		public bool HasChild() { return false; }
 		public object Tag { get; set; }
 		public string Description { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
@@ -377,10 +366,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public Activation Activation { get; set; }
 		public int Height { get; set; } = 20;
 		public bool IsAddRow { get; internal set; }
-		public bool IsTemplateAddRow { get { return false; } }
-		public bool IsDataRow { get { return true; } }
-		public bool IsGroupByRow { get { return false; } }
-		public bool IsFilteredOut { get { return false; } }
 		public bool Expanded { get; set; }
 		public bool DataChanged { get { return Cells.Any(c => c.DataChanged); } }
 		public DataRowState RowState { get { return (ListObject as DataRowView)?.Row.RowState ?? DataRowState.Unchanged; } }
@@ -398,10 +383,8 @@ namespace Infragistics.Win.UltraWinGrid
 		public void Refresh() { Band.Layout?.Grid?.InvalidateRow(this); }
 		public void Refresh(RefreshRow action) { Refresh(); }
 		public void PerformAutoSize() { }
-		public void CancelUpdate() { (ListObject as DataRowView)?.CancelEdit(); }
 		public object GetCellValue(UltraGridColumn column) { return Cells[column].Value; }
 		public object GetCellValue(string key) { return Cells[key].Value; }
-		public string GetCellText(UltraGridColumn column) { return Cells[column].Text; }
 	}
 
 	public enum RefreshRow { RefreshDisplay, FireInitializeRow, ReloadData }
@@ -417,20 +400,15 @@ namespace Infragistics.Win.UltraWinGrid
 		public UltraGridBand Band { get { return grid.DisplayLayout.Bands.Count > 0 ? grid.DisplayLayout.Bands[0] : null; } }
 		public UltraGridRow TemplateAddRow { get { return null; } }
 		public int VisibleRowCount { get { return list.Count(r => !r.Hidden); } }
-		public int FilteredInRowCount { get { return VisibleRowCount; } }
 		public UltraGridRow GetRowWithListIndex(int listIndex) { foreach (UltraGridRow r in list) if (r.ListIndex == listIndex) return r; return null; }
 		public UltraGridRow[] All { get { return list.ToArray(); } }
 		public void CopyTo(UltraGridRow[] array, int index) { list.CopyTo(array, index); }
 		public void Refresh(RefreshRow action) { if (action == RefreshRow.ReloadData) grid.ReloadRows(); else if (action == RefreshRow.FireInitializeRow) grid.ReinitializeRows(); else grid.RefreshRows(); }
 		public void ExpandAll(bool recursive) { }
-		public void CollapseAll(bool recursive) { }
-		public UltraGridRow[] GetFilteredInNonGroupByRows() { return list.Where(r => !r.Hidden).ToArray(); }
-		public IEnumerable<UltraGridRow> GetRowEnumerator(GridRowType type, UltraGridBand band, UltraGridBand lowestBand) { return list; }
 		public IEnumerator<UltraGridRow> GetEnumerator() { return list.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
 	}
 
-	public enum GridRowType { DataRow, GroupByRow }
 
 	public class SelectedRowsCollection : IEnumerable<UltraGridRow>
 	{
@@ -467,9 +445,6 @@ namespace Infragistics.Win.UltraWinGrid
 		readonly UltraGridBase grid;
 		internal RowScrollRegion(UltraGridBase grid) { this.grid = grid; }
 		public void ScrollRowIntoView(UltraGridRow row) { grid.ScrollRowIntoView(row); }
-		public UltraGridRow FirstRow { get { return grid.FirstDisplayedRow; } set { grid.ScrollRowIntoView(value); } }
-		public void Scroll(RowScrollAction action) { }
-		public int ScrollPosition { get; set; }
 	}
 
 	public class ColScrollRegion
@@ -489,17 +464,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public CellUIElement(UIElement parent, UltraGridCell cell, Rectangle rect) : base(parent, cell, parent?.Control, rect) { }
 		public UltraGridCell Cell { get { return (UltraGridCell)GetContext(); } }
 	}
-	public class RowUIElement : UIElement
-	{
-		public RowUIElement(UIElement parent, UltraGridRow row, Rectangle rect) : base(parent, row, parent?.Control, rect) { }
-		public UltraGridRow Row { get { return (UltraGridRow)GetContext(); } }
-	}
-	public class HeaderUIElement : UIElement
-	{
-		public HeaderUIElement(UIElement parent, UltraGridColumnHeader header, Rectangle rect) : base(parent, header, parent?.Control, rect) { }
-		public UltraGridColumnHeader Header { get { return (UltraGridColumnHeader)GetContext(); } }
-	}
-
 	#region event args
 	public class InitializeLayoutEventArgs : EventArgs
 	{
@@ -560,7 +524,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public CancelableCellEventArgs(UltraGridCell cell) { Cell = cell; }
 		public UltraGridCell Cell { get; }
 	}
-	public delegate void CancelableCellEventHandler(object sender, CancelableCellEventArgs e);
 
 	public class BeforeCellUpdateEventArgs : CancelEventArgs
 	{
@@ -625,8 +588,6 @@ namespace Infragistics.Win.UltraWinGrid
 	public class CellDataErrorEventArgs : EventArgs
 	{
 		public bool RaiseErrorEvent { get; set; } = true;
-		public bool RestoreOriginalValue { get; set; } = true;
-		public bool StayInEditMode { get; set; }
 	}
 	public delegate void CellDataErrorEventHandler(object sender, CellDataErrorEventArgs e);
 
@@ -724,11 +685,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public IUIElementCreationFilter CreationFilter { get; set; }
 		public DefaultableBoolean UseFlatMode { get; set; }
 		public DefaultableBoolean UseOsThemes { get; set; }
-		public bool UseAppStyling { get; set; } = true;
-		public bool UpdateMode { get; set; }
-		public bool SyncWithCurrencyManager { get; set; }
 		public UIElement UIElement { get { return DisplayLayout.UIElement; } }
-		public bool IsUpdating { get { return updateLevel > 0; } }
 
 		#region events
 		public event InitializeLayoutEventHandler InitializeLayout;
@@ -1203,14 +1160,8 @@ namespace Infragistics.Win.UltraWinGrid
 		public void BeginUpdate() { updateLevel++; }
 		public void EndUpdate() { EndUpdate(true); }
 		public void EndUpdate(bool invalidate) { if (updateLevel > 0) updateLevel--; if (updateLevel == 0) RefreshView(); }
-		public void ResetDisplayLayout() { DisplayLayout.Bands.Reset(); SetDataBinding(dataSource, dataMember); }
 		public override void Refresh() { RefreshView(); base.Refresh(); }
-		public void Print() { }
-		public UltraGridRow GetRow(ChildRow child) { return child == ChildRow.First ? (Rows.Count > 0 ? Rows[0] : null) : (Rows.Count > 0 ? Rows[Rows.Count - 1] : null); }
-		public UltraGridRow DisplayRowAt(Point p) { DataGridView.HitTestInfo h = view.HitTest(p.X, p.Y); return h.RowIndex >= 0 && h.RowIndex < visibleRows.Count ? visibleRows[h.RowIndex] : null; }
 	}
-
-	public enum ChildRow { First, Last }
 
 	public class UltraGrid : UltraGridBase
 	{
@@ -1222,14 +1173,6 @@ namespace Infragistics.Win.UltraWinGrid
 	{
 		public string ValueMember { get; set; }
 		public string DisplayMember { get; set; }
-	}
-
-	public class UltraCombo : UltraGridBase, IValueList
-	{
-		public string ValueMember { get; set; }
-		public string DisplayMember { get; set; }
-		public object Value { get; set; }
-		public UltraGridRow SelectedRow { get { return ActiveRow; } set { ActiveRow = value; } }
 	}
 }
 
@@ -1305,15 +1248,6 @@ namespace Infragistics.Win.UltraWinDataSource
 		public bool CacheData { get; set; } = true;
 	}
 	public delegate void CellDataRequestedEventHandler(object sender, CellDataRequestedEventArgs e);
-
-	public class CellDataUpdatingEventArgs : CancelEventArgs
-	{
-		public CellDataUpdatingEventArgs(UltraDataRow row, UltraDataColumn column, object newValue) { Row = row; Column = column; NewValue = newValue; }
-		public UltraDataRow Row { get; }
-		public UltraDataColumn Column { get; }
-		public object NewValue { get; set; }
-	}
-	public delegate void CellDataUpdatingEventHandler(object sender, CellDataUpdatingEventArgs e);
 
 	// A data source held in memory: columns of its band, rows of values; missing values are asked for through CellDataRequested.
 	public class UltraDataSource : Component, IBindingList, ITypedList, ISupportInitialize

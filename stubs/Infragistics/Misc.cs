@@ -25,7 +25,6 @@ namespace Infragistics.Win.Misc
 		public DefaultableBoolean UseFlatMode { get; set; }
 		public DefaultableBoolean UseOsThemes { get; set; }
 		public TextRenderingMode TextRenderingMode { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public IUIElementDrawFilter DrawFilter { get; set; }
 		protected override void OnCreateControl() { base.OnCreateControl(); Apply(); }
 		void Apply()
@@ -58,7 +57,6 @@ namespace Infragistics.Win.Misc
 		public DefaultableBoolean UseHotTracking { get; set; }
 		public Color ImageTransparentColor { get; set; }
 		public Size ImageSize { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		protected override void OnCreateControl() { base.OnCreateControl(); Apply(); }
 		void Apply()
 		{
@@ -76,9 +74,6 @@ namespace Infragistics.Win.Misc
 		public Appearance HeaderAppearance { get; set; } = new Appearance();
 		public GroupBoxContentPadding ContentPadding { get; } = new GroupBoxContentPadding();
 		public string StyleSetName { get; set; }
-		public GroupBoxViewStyle ViewStyle { get; set; }
-		public GroupBoxBorderStyle BorderStyle { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		protected override void OnCreateControl() { base.OnCreateControl(); Appearance.ApplyTo(this); }
 	}
 
@@ -90,8 +85,6 @@ namespace Infragistics.Win.Misc
 		public int Bottom { get; set; }
 	}
 
-	public enum GroupBoxViewStyle { Default, Office2000, Office2003, Office2007, XP, VisualStudio2005 }
-	public enum GroupBoxBorderStyle { Default, None, Rectangular, RectangularSolid, RectangularInset, HeaderSolid, Rounded }
 
 	// A panel whose children go into its ClientArea.
 	public class UltraPanel : Panel, ISupportInitialize
@@ -106,7 +99,6 @@ namespace Infragistics.Win.Misc
 		public Panel ClientArea { get; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public UIElementBorderStyle BorderStyle { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		protected override void OnCreateControl() { base.OnCreateControl(); Appearance.ApplyTo(ClientArea); }
 	}
 
@@ -119,7 +111,6 @@ namespace Infragistics.Win.Misc
 		public UltraPopupControlContainer() { }
 		public UltraPopupControlContainer(IContainer container) { container?.Add(this); }
 		public Control PopupControl { get; set; }
-		public bool IsDisplayed { get { return dropDown != null && dropDown.Visible; } }
 		public void Show(Control owner, Point screenLocation)
 		{
 			if (PopupControl == null) return;
@@ -233,7 +224,6 @@ namespace Infragistics.Win.UltraWinStatusBar
 		public ViewStyle ViewStyle { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public StatusPanelsCollection Panels { get; } = new StatusPanelsCollection();
-		public bool UseAppStyling { get; set; } = true;
 	}
 }
 
@@ -244,8 +234,6 @@ namespace Infragistics.Win.UltraWinProgressBar
 		public void BeginInit() { }
 		public void EndInit() { }
 		public Appearance Appearance { get; set; } = new Appearance();
-		public Appearance FillAppearance { get; set; } = new Appearance();
-		public bool UseAppStyling { get; set; } = true;
 	}
 }
 
@@ -292,7 +280,5 @@ namespace Infragistics.Win.UltraWinToolTip
 			}
 			return info;
 		}
-		public void ShowToolTip(Control control) { UltraToolTipInfo i = GetUltraToolTip(control); tip.Show(i.ToolTipText, control); }
-		public void HideToolTip() { foreach (Control c in infos.Keys) tip.Hide(c); }
 	}
 }

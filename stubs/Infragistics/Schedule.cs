@@ -27,7 +27,6 @@ namespace Infragistics.Win.UltraWinSchedule
 	{
 		public DateTime RangeStartDate { get; set; }
 		public DateTime RangeEndDate { get; set; } = DateTime.MaxValue;
-		public int RangeMaxOccurrences { get; set; }
 		public string Description { get; set; }
 	}
 
@@ -45,7 +44,6 @@ namespace Infragistics.Win.UltraWinSchedule
 		public string Description { get; set; }
 		public string Location { get; set; }
 		public string OwnerKey { get; set; } = "";
-		public string DataKey { get; set; }
 		public object BindingListObject { get; internal set; }
 		public Color BarColor { get { return barColor; } set { barColor = value; Changed(PropertyIds.BarColor); } }
 		public Appearance Appearance { get; set; } = new Appearance();
@@ -60,7 +58,6 @@ namespace Infragistics.Win.UltraWinSchedule
 		public AppointmentRecurrence Recurrence { get { return recurrence; } set { recurrence = value; Changed(PropertyIds.Recurrence); } }
 		public Appointment RecurringAppointmentRoot { get; internal set; }
 		public bool IsRecurringAppointmentRoot { get { return recurrence != null && RecurringAppointmentRoot == null; } }
-		public bool IsRecurringAppointmentMember { get { return RecurringAppointmentRoot != null; } }
 		public bool IsMultiDay { get { return end.Date > start.Date && !(end.TimeOfDay == TimeSpan.Zero && end.Date == start.Date.AddDays(1)); } }
 		public Day Day { get { return CalendarInfo?.GetDay(start, true); } }
 		public TimeSpan Duration { get { return end - start; } }
@@ -125,8 +122,6 @@ namespace Infragistics.Win.UltraWinSchedule
 		public bool IsWorkDay { get; set; }
 		public bool Visible { get; set; } = true;
 		public DateTime WorkDayStartTime { get; set; } = new DateTime(1, 1, 1, 8, 0, 0);
-		public DateTime WorkDayEndTime { get; set; } = new DateTime(1, 1, 1, 17, 0, 0);
-		public string LongDescription { get { return DayOfTheWeek.ToString(); } }
 	}
 
 	public class DaysOfWeekCollection
@@ -170,7 +165,6 @@ namespace Infragistics.Win.UltraWinSchedule
 		public bool Selected { get { return owner.SelectedDateRanges.Contains(Date); } }
 		public bool IsWorkDay { get { return DayOfWeek.IsWorkDay; } }
 		public List<Appointment> Appointments { get { return owner.AppointmentsOn(Date); } }
-		public bool HasActivity { get { return Appointments.Count > 0; } }
 		public override bool Equals(object obj) { return obj is Day d && d.Date == Date && d.owner == owner; }
 		public override int GetHashCode() { return Date.GetHashCode(); }
 	}
@@ -192,8 +186,6 @@ namespace Infragistics.Win.UltraWinSchedule
 		public string RecurrenceMember { get; set; }
 		public string DescriptionMember { get; set; }
 		public string LocationMember { get; set; }
-		public string DataKeyMember { get; set; }
-		public string AllPropertiesMember { get; set; }
 
 		public void RefreshData()
 		{
@@ -320,7 +312,6 @@ namespace Infragistics.Win.UltraWinSchedule
 	{
 		public DisplayAppointmentDialogEventArgs(Appointment a) { Appointment = a; }
 		public Appointment Appointment { get; }
-		public bool IsExistingAppointment { get { return Appointment?.CalendarInfo != null; } }
 	}
 	public delegate void DisplayAppointmentDialogEventHandler(object sender, DisplayAppointmentDialogEventArgs e);
 
@@ -384,10 +375,8 @@ namespace Infragistics.Win.UltraWinSchedule
 		public AppointmentsDataBinding DataBindingsForAppointments { get; }
 		public DaysOfWeekCollection DaysOfWeek { get; } = new DaysOfWeekCollection();
 		public bool AllowRecurringAppointments { get; set; }
-		public bool AllowAllDayEvents { get; set; } = true;
 		public DateTime MinDate { get; set; } = new DateTime(1900, 1, 1);
 		public DateTime MaxDate { get; set; } = new DateTime(2100, 12, 31);
-		public int MaxSelectedDays { get; set; } = 1000;
 		public System.DayOfWeek FirstDayOfWeek { get; set; } = System.DayOfWeek.Sunday;
 
 		public event AppointmentEventHandler AfterAppointmentAdded;
@@ -421,7 +410,6 @@ namespace Infragistics.Win.UltraWinSchedule
 			return d;
 		}
 		public Month GetMonth(DateTime date) { return new Month(date); }
-		public Week GetWeek(DateTime date) { return GetDay(date, true).Week; }
 
 		public Day ActiveDay
 		{
@@ -552,10 +540,7 @@ namespace Infragistics.Win.UltraWinSchedule
 		public Appearance ActiveDayAppearance { get; set; } = new Appearance();
 		public Appearance DayAppearance { get; set; } = new Appearance();
 		public Appearance TodayAppearance { get; set; } = new Appearance();
-		public Appearance AppointmentAppearance { get; set; } = new Appearance();
-		public Appearance SelectedAppointmentAppearance { get; set; } = new Appearance();
 		public ViewStyle ViewStyle { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public void BeginInit() { }
 		public void EndInit() { }
 	}
@@ -614,7 +599,6 @@ namespace Infragistics.Win.UltraWinSchedule
 		public IUIElementDrawFilter DrawFilter { get; set; }
 		public UIElementBorderStyle BorderStyle { get; set; }
 		public TipStyleActivity TipStyleActivity { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public void BeginUpdate() { updateLevel++; }
 		public void EndUpdate() { if (updateLevel > 0) updateLevel--; Invalidate(); }
 		public Appointment GetAppointmentFromPoint(Point p) { foreach (KeyValuePair<Rectangle, Appointment> kv in hits) if (kv.Key.Contains(p)) return kv.Value; return null; }
@@ -789,7 +773,6 @@ namespace Infragistics.Win.UltraWinSchedule
 		public Size MonthDimensions { get { return CalendarDimensions; } set { CalendarDimensions = value; } }
 		public bool WeekNumbersVisible { get { return ShowWeekNumbers; } set { ShowWeekNumbers = value; } }
 		public UIElementButtonStyle ButtonStyle { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public void BeginUpdate() { }
 		public void EndUpdate() { }
 		public void EnsureVisible(Month month) { if (month != null) { syncing = true; SetDate(month.FirstDay); syncing = false; } }

@@ -59,7 +59,6 @@ namespace Infragistics.Win.UltraWinTabControl
 		public Appearance ClientAreaAppearance { get; set; } = new Appearance();
 		public int FixedWidth { get; set; }
 		public string ToolTipText { get; set; }
-		public void EnsureTabInView() { }
 	}
 
 	public class UltraTabsCollection : KeyedSubObjectsCollectionBase<UltraTab>
@@ -148,7 +147,6 @@ namespace Infragistics.Win.UltraWinTabControl
 		public Infragistics.Win.UltraWinTabs.TabLayoutStyle TabLayoutStyle { get; set; }
 		public Infragistics.Win.UltraWinTabs.TabOrientation TabOrientation { get; set; }
 		public Infragistics.Win.UltraWinTabs.ScrollArrowStyle ScrollArrowStyle { get; set; }
-		public Infragistics.Win.UltraWinTabs.TabCloseButtonVisibility CloseButtonVisibility { get; set; }
 		UltraTabControlStyle style;
 		public UltraTabControlStyle Style { get { return style; } set { style = value; PerformLayout(); Invalidate(); } }
 		public ViewStyle ViewStyle { get; set; }
@@ -164,7 +162,6 @@ namespace Infragistics.Win.UltraWinTabControl
 		public int TabsPerRow { get; set; }
 		public DefaultableBoolean UseOsThemes { get; set; }
 		public DefaultableBoolean UseHotTracking { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public IUIElementDrawFilter DrawFilter { get; set; }
 		public UltraTab FirstDisplayedTab { get { return Tabs.FirstOrDefault(t => t.Visible); } set { } }
 		public UltraTab ActiveTab { get { return selected; } set { SelectedTab = value; } }
@@ -297,7 +294,6 @@ namespace Infragistics.Win.UltraWinTabControl
 	public enum UltraTabControlAction { SelectNextTab, SelectPreviousTab, SelectFirstTab, SelectLastTab }
 
 	public class UltraTabControl : UltraTabControlBase { }
-	public class UltraTabStripControl : UltraTabControlBase { }
 }
 
 namespace Infragistics.Win.UltraWinTabbedMdi
@@ -311,7 +307,6 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 		public Appearance ActiveTabAppearance { get; set; } = new Appearance();
 		public DefaultableBoolean AllowClose { get; set; }
 		public Infragistics.Win.UltraWinTabs.TabCloseButtonVisibility TabCloseButtonVisibility { get; set; }
-		public DefaultableBoolean DisplayFormIcon { get; set; }
 	}
 
 	public class MdiTab : KeyedSubObjectBase
@@ -321,10 +316,8 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 		public Form Form { get; }
 		string text;
 		public string Text { get { return text ?? Form?.Text; } set { text = value; Manager?.Invalidate(); } }
-		public string TextResolved { get { return Text; } }
 		public MdiTabSettings Settings { get; } = new MdiTabSettings();
 		public MdiTabGroup TabGroup { get { return Manager?.TabGroups.FirstOrDefault(g => g.Tabs.Contains(this)); } }
-		public bool IsFormActive { get { return Manager?.ActiveTab == this; } }
 		public bool IsSelected { get { return TabGroup?.SelectedTab == this; } }
 		public string ToolTip { get; set; }
 		public void Activate() { Form?.Activate(); }
@@ -367,9 +360,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 		public MdiTabGroupsCollection TabGroups { get; } = new MdiTabGroupsCollection();
 		public ViewStyle ViewStyle { get; set; }
 		public MdiTabSettings TabSettings { get; } = new MdiTabSettings();
-		public MdiTabSettings TabGroupSettings { get; } = new MdiTabSettings();
 		public bool Enabled { get; set; } = true;
-		public bool UseAppStyling { get; set; } = true;
 		public ImageList ImageList { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public event MdiTabEventHandler TabActivated;

@@ -24,9 +24,6 @@ namespace Infragistics.Win.UltraWinToolbars
 	{
 		public Appearance Appearance { get; set; } = new Appearance();
 		public Appearance HotTrackAppearance { get; set; } = new Appearance();
-		public Appearance PressedAppearance { get; set; } = new Appearance();
-		public Appearance AppearanceOnMenu { get; set; } = new Appearance();
-		public Appearance AppearanceOnToolbar { get; set; } = new Appearance();
 	}
 
 	// Properties shared by every instance of a tool.
@@ -48,9 +45,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		public ToolDisplayStyle DisplayStyle { get; set; }
 		public AppearancesHolder AppearancesSmall { get; } = new AppearancesHolder();
 		public AppearancesHolder AppearancesLarge { get; } = new AppearancesHolder();
-		public bool ShowInCustomizer { get; set; } = true;
 		public Cursor Cursor { get; set; }
-		public bool Spring { get; set; }
 	}
 
 	// Properties of one instance of a tool (on a toolbar, menu or ribbon group).
@@ -66,17 +61,14 @@ namespace Infragistics.Win.UltraWinToolbars
 		public string ButtonGroup { get; set; }
 		public RibbonToolSize MinimumSizeOnRibbon { get; set; }
 		public RibbonToolSize PreferredSizeOnRibbon { get; set; }
-		public RibbonToolSize MaximumSizeOnRibbon { get; set; }
 		public AppearancesHolder AppearancesSmall { get; } = new AppearancesHolder();
 		public AppearancesHolder AppearancesLarge { get; } = new AppearancesHolder();
-		public DefaultableBoolean IsFirstInGroupResolved { get { return IsFirstInGroup ? DefaultableBoolean.True : DefaultableBoolean.False; } }
 	}
 
 	public class ToolSettings
 	{
 		public Appearance Appearance { get; set; } = new Appearance();
 		public Appearance HotTrackAppearance { get; set; } = new Appearance();
-		public Appearance ToolAppearance { get; set; } = new Appearance();
 	}
 
 	public abstract class ToolBase : KeyedSubObjectBase
@@ -90,17 +82,13 @@ namespace Infragistics.Win.UltraWinToolbars
 		public UltraToolbarsManager ToolbarsManager { get { return manager ?? Root?.ToolbarsManager ?? Parent?.Manager; } internal set { manager = value; } }
 		public SharedProps SharedProps { get { return Root != null ? Root.SharedProps : ownShared; } }
 		public InstanceProps InstanceProps { get; }
-		public SharedProps SharedPropsInternal { get { return SharedProps; } }
 		public ToolSettings Settings { get; } = new ToolSettings();
 		public string Title { get; set; }
-		public bool IsRootTool { get { return Parent == null || Parent.IsRoot; } }
 		public string CaptionResolved { get { return InstanceProps.Caption ?? SharedProps.Caption ?? Key; } }
 		public bool VisibleResolved { get { return SharedProps.Visible && InstanceProps.Visible != DefaultableBoolean.False; } }
 		public bool EnabledResolved { get { return SharedProps.Enabled; } }
 		public PopupMenuTool OwningMenu { get { return Parent?.OwnerTool as PopupMenuTool; } }
-		public UltraToolbar OwningToolbar { get { return Parent?.OwnerToolbar; } }
 		public RibbonGroup OwnerGroup { get { return Parent?.OwnerGroup; } }
-		public ToolBase UnderlyingTool { get { return this; } }
 		internal virtual void Changed() { ToolbarsManager?.RequestRebuild(); }
 
 		// A copy of this tool for another collection: it shares this tool's SharedProps.
@@ -245,12 +233,6 @@ namespace Infragistics.Win.UltraWinToolbars
 		public ListToolItemsCollection Items { get { return ListToolItems; } }
 		public int SelectedItemIndex { get; set; } = -1;
 		public ListToolItem SelectedItem { get { return SelectedItemIndex >= 0 && SelectedItemIndex < ListToolItems.Count ? ListToolItems[SelectedItemIndex] : null; } }
-		public bool DisplayCheckmarks { get; set; }
-	}
-
-	public class MdiWindowListTool : ToolBase
-	{
-		public MdiWindowListTool(string key) : base(key) { }
 	}
 
 	public class GalleryToolItem : KeyedSubObjectBase
@@ -313,13 +295,11 @@ namespace Infragistics.Win.UltraWinToolbars
 		public DropDownArrowStyle DropDownArrowStyle { get; set; }
 		bool isChecked;
 		public bool Checked { get { return (Root as PopupMenuTool)?.Checked ?? isChecked; } set { if (Root is PopupMenuTool r) r.Checked = value; else { isChecked = value; Changed(); } } }
-		public ToolSettings PopupSettings { get; } = new ToolSettings();
 		public bool IsOpen { get { return ToolbarsManager?.IsOpen(this) ?? false; } }
 		public void ResetTools() { Tools.Clear(); }
 		public void ShowPopup() { ToolbarsManager?.ShowPopup(Key); }
 		public void ShowPopup(Point screenLocation) { ToolbarsManager?.ShowPopup(Key, screenLocation); }
 		public void ShowPopup(Control owner) { ToolbarsManager?.ShowPopup(Key, owner); }
-		public void ClosePopup() { ToolbarsManager?.CloseMenus(); }
 	}
 
 	public class PopupMenu : PopupMenuTool
@@ -390,9 +370,6 @@ namespace Infragistics.Win.UltraWinToolbars
 	{
 		public DefaultableBoolean AllowCustomize { get; set; }
 		public DefaultableBoolean FillEntireRow { get; set; }
-		public DefaultableBoolean AllowHiding { get; set; }
-		public DefaultableBoolean AllowDockTop { get; set; }
-		public DefaultableBoolean AllowFloating { get; set; }
 		public DefaultableBoolean ShowToolTips { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public ToolDisplayStyle ToolDisplayStyle { get; set; }
@@ -415,7 +392,6 @@ namespace Infragistics.Win.UltraWinToolbars
 		public bool IsMainMenuBar { get; set; }
 		public bool Visible { get { return visible; } set { visible = value; Manager?.RequestRebuild(); } }
 		public ToolbarSettings Settings { get; } = new ToolbarSettings();
-		public bool ShowInToolbarList { get; set; } = true;
 	}
 
 	public class UltraToolbarsCollection : KeyedSubObjectsCollectionBase<UltraToolbar>
@@ -435,7 +411,6 @@ namespace Infragistics.Win.UltraWinToolbars
 		public bool AllowAllUp { get; set; } = true;
 		internal UltraToolbarsManager Manager;
 		public ToolBase SelectedTool { get { return Manager?.Tools.OfType<StateButtonTool>().FirstOrDefault(t => t.OptionSetKey == Key && t.Checked); } }
-		public string SelectedToolKey { get { return SelectedTool?.Key; } }
 	}
 
 	public class OptionSetsCollection : KeyedSubObjectsCollectionBase<OptionSet>
@@ -459,10 +434,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		public ToolsCollection Tools { get; }
 		public RibbonTab RibbonTab { get { return Tab; } }
 		public AppearancesHolder Settings { get; } = new AppearancesHolder();
-		public RibbonGroupLayoutDirection LayoutDirection { get; set; }
-		public RibbonToolSize PreferredToolSize { get; set; }
 	}
-	public enum RibbonGroupLayoutDirection { Vertical, Horizontal }
 
 	public class RibbonGroupCollection : KeyedSubObjectsCollectionBase<RibbonGroup>
 	{
@@ -483,7 +455,6 @@ namespace Infragistics.Win.UltraWinToolbars
 		public ContextualTabGroup(string key, string caption) { Key = key; Caption = caption; }
 		public string Caption { get; set; }
 		public bool Visible { get; set; } = true;
-		public Color ButtonBackColor { get; set; }
 		internal Ribbon Ribbon;
 		public List<RibbonTab> Tabs { get { return Ribbon == null ? new List<RibbonTab>() : Ribbon.Tabs.Where(t => t.ContextualTabGroup == this).ToList(); } }
 	}
@@ -541,7 +512,6 @@ namespace Infragistics.Win.UltraWinToolbars
 		public ApplicationMenuArea ToolAreaRight { get; }
 		public bool Visible { get; set; } = true;
 		public UltraToolbar FooterToolbar { get; }
-		public AppearancesHolder ContentAreaAppearance { get; } = new AppearancesHolder();
 	}
 
 	public class QuickAccessToolbar
@@ -569,17 +539,13 @@ namespace Infragistics.Win.UltraWinToolbars
 		public QuickAccessToolbar QuickAccessToolbar { get; }
 		public string Caption { get; set; }
 		public bool IsMinimized { get; set; }
-		public bool ShowMinimizeButton { get; set; }
 		RibbonTab selectedTab;
 		public RibbonTab SelectedTab
 		{
 			get { return selectedTab ?? Tabs.FirstOrDefault(t => t.Visible); }
 			set { if (selectedTab == value) return; selectedTab = value; Manager.OnRibbonTabSelected(value); }
 		}
-		public Appearance TabAreaAppearance { get; set; } = new Appearance();
-		public AppearancesHolder GroupSettings { get; } = new AppearancesHolder();
 		public AppearancesHolder TabSettings { get; } = new AppearancesHolder();
-		public AppearancesHolder ApplicationMenuButtonImage { get; } = new AppearancesHolder();
 	}
 	#endregion
 
@@ -599,19 +565,12 @@ namespace Infragistics.Win.UltraWinToolbars
 	}
 	public delegate void ToolEventHandler(object sender, ToolEventArgs e);
 
-	public class CancelableToolEventArgs : CancelEventArgs
-	{
-		public CancelableToolEventArgs(ToolBase tool) { Tool = tool; }
-		public ToolBase Tool { get; }
-	}
-	public delegate void CancelableToolEventHandler(object sender, CancelableToolEventArgs e);
 
 	public class BeforeToolDropdownEventArgs : CancelEventArgs
 	{
 		public BeforeToolDropdownEventArgs(ToolBase tool, Control sourceControl) { Tool = tool; SourceControl = sourceControl; }
 		public ToolBase Tool { get; }
 		public Control SourceControl { get; }
-		public object ContextMenuSource { get { return SourceControl; } }
 	}
 	public delegate void BeforeToolDropdownEventHandler(object sender, BeforeToolDropdownEventArgs e);
 
@@ -698,19 +657,15 @@ namespace Infragistics.Win.UltraWinToolbars
 		public bool LockToolbars { get; set; }
 		public RuntimeCustomizationOptions RuntimeCustomizationOptions { get; set; }
 		public bool ShowQuickCustomizeButton { get; set; }
-		public bool ShowShortcutsInToolTips { get; set; }
 		public ImageList ImageListSmall { get; set; }
 		public ImageList ImageListLarge { get; set; }
 		public Size ImageSizeSmall { get; set; } = new Size(16, 16);
 		public Size ImageSizeLarge { get; set; } = new Size(32, 32);
 		public Appearance Appearance { get; set; } = new Appearance();
 		public ToolbarSettings ToolbarSettings { get; } = new ToolbarSettings();
-		public ToolSettings MenuSettings { get; } = new ToolSettings();
 		public bool Visible { get; set; } = true;
 		public bool Enabled { get; set; } = true;
-		public bool UseAppStyling { get; set; } = true;
 		public Type DockWithinContainerBaseType { get; set; }
-		public bool MdiMergeable { get; set; }
 		public bool ShowToolTips { get; set; } = true;
 		public Form MdiParent { get; set; }
 
@@ -968,7 +923,6 @@ namespace Infragistics.Win.UltraWinToolbars
 			if (string.IsNullOrEmpty(popupMenuKey)) contextMenus.Remove(control); else contextMenus[control] = popupMenuKey;
 			AssignContextMenu(control, popupMenuKey);
 		}
-		public string GetContextMenuUltra(Control control) { string k; return contextMenus.TryGetValue(control, out k) ? k : null; }
 
 		public void ShowPopup(string popupMenuKey) { ShowPopup(popupMenuKey, Cursor.Position); }
 		public void ShowPopup(string popupMenuKey, Control owner) { ShowPopup(popupMenuKey, Cursor.Position, owner); }
@@ -981,7 +935,5 @@ namespace Infragistics.Win.UltraWinToolbars
 		}
 		void Infragistics.Win.Misc.IPopupItemProvider.ShowPopupItem(string key, Control owner, Point screenLocation) { ShowPopup(key, screenLocation, owner); }
 		public void CloseMenus() { foreach (ToolStripDropDown d in shownMenus.ToList()) d.Close(); shownMenus.Clear(); openMenus.Clear(); }
-		public ToolBase GetToolFromPoint(Point point) { return null; }
-		public void ResetToolbars() { }
 	}
 }

@@ -27,14 +27,6 @@ namespace Infragistics.Win.UltraWinTree
 		public DefaultableBoolean LabelEdit { get; set; }
 		public DefaultableBoolean HotTracking { get; set; }
 		public ShowExpansionIndicator ShowExpansionIndicator { get; set; }
-		public Appearance NodeAppearance { get; set; } = new Appearance();
-		public Appearance SelectedNodeAppearance { get; set; } = new Appearance();
-		public Appearance ActiveNodeAppearance { get; set; } = new Appearance();
-		public Appearance ExpandedNodeAppearance { get; set; } = new Appearance();
-		public Appearance HotTrackingNodeAppearance { get; set; } = new Appearance();
-		public int ItemHeight { get; set; }
-		public int NodeSpacingBefore { get; set; }
-		public int NodeSpacingAfter { get; set; }
 		public int SortComparer { get; set; }
 		public SortType Sort { get; set; }
 	}
@@ -48,12 +40,10 @@ namespace Infragistics.Win.UltraWinTree
 		public string Key { get { return Name; } set { Name = value; } }
 		public new TreeNodesCollection Nodes { get; }
 		public new UltraTreeNode Parent { get { return base.Parent as UltraTreeNode; } }
-		public UltraTreeNode RootNode { get { UltraTreeNode n = this; while (n.Parent != null) n = n.Parent; return n; } }
 		public UltraTree Control { get { return TreeView as UltraTree; } }
 		public new int Level { get { return base.Level; } }
 		public Override Override { get; } = new Override();
 		public Appearance Appearance { get; set; } = new Appearance();
-		public Appearance LeftImages { get; set; } = new Appearance();
 		public bool Visible { get; set; } = true;
 		public bool Enabled { get; set; } = true;
 		public bool Expanded { get { return IsExpanded; } set { if (value) Expand(); else Collapse(); } }
@@ -67,16 +57,13 @@ namespace Infragistics.Win.UltraWinTree
 			get { return Checked ? CheckState.Checked : CheckState.Unchecked; }
 			set { Checked = value == CheckState.Checked; }
 		}
-		public bool HasNodes { get { return base.Nodes.Count > 0; } }
 		public void BringIntoView() { EnsureVisible(); }
-		public void ExpandAll(ExpandAllType type) { ExpandAll(); }
 		public UltraTreeNode GetSibling(NodePosition position)
 		{
 			TreeNode n = position == NodePosition.Next ? NextNode : position == NodePosition.Previous ? PrevNode : null;
 			return n as UltraTreeNode;
 		}
 	}
-	public enum ExpandAllType { Always, OnlyNodesWithChildren }
 	public enum NodePosition { First, Last, Next, Previous }
 
 	public class TreeNodesCollection : IEnumerable<UltraTreeNode>
@@ -145,11 +132,8 @@ namespace Infragistics.Win.UltraWinTree
 		public string SettingsKey { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public new UIElementBorderStyle BorderStyle { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public DefaultableBoolean UseOsThemes { get; set; }
 		public IUIElementDrawFilter DrawFilter { get; set; }
-		public UltraTreeNode ActiveNode { get { return SelectedNode as UltraTreeNode; } set { SelectedNode = value; } }
-		public SelectedNodesCollection SelectedNodes { get { SelectedNodesCollection c = new SelectedNodesCollection(); if (SelectedNode is UltraTreeNode n) c.Add(n); return c; } }
 		public UltraTreeNode GetNodeByKey(string key) { TreeNode[] f = base.Nodes.Find(key, true); return f.Length > 0 ? (UltraTreeNode)f[0] : null; }
 		public new UltraTreeNode GetNodeAt(Point p) { return base.GetNodeAt(p) as UltraTreeNode; }
 		public new UltraTreeNode GetNodeAt(int x, int y) { return base.GetNodeAt(x, y) as UltraTreeNode; }
@@ -212,10 +196,8 @@ namespace Infragistics.Win.UltraWinListView
 		public DefaultableBoolean AllowMoving { get; set; }
 		public DefaultableBoolean AllowSizing { get; set; }
 		public bool Visible { get; set; } = true;
-		public DefaultableBoolean VisibleInDetailsView { get; set; }
 		public string Format { get; set; }
 		public Appearance HeaderAppearance { get; set; } = new Appearance();
-		public Appearance ItemAppearance { get; set; } = new Appearance();
 	}
 
 	public class UltraListViewMainColumn : UltraListViewColumnBase { }
@@ -347,7 +329,6 @@ namespace Infragistics.Win.UltraWinListView
 		public bool MultiColumn { get; set; }
 		public Size Spacing { get; set; }
 		public bool ColumnHeadersVisible { get; set; } = true;
-		public Size ItemSize { get; set; }
 		public Size ImageSizeLarge { get; set; }
 		public int ColumnWidth { get; set; }
 	}
@@ -363,7 +344,6 @@ namespace Infragistics.Win.UltraWinListView
 		public SelectionType SelectionType { get { return selectionType; } set { selectionType = value; if (owner != null) owner.MultiSelect = value == SelectionType.Extended || value == SelectionType.Default; } }
 		public Appearance SelectedAppearance { get; set; } = new Appearance();
 		public Appearance Appearance { get; set; } = new Appearance();
-		public Appearance HotTrackingAppearance { get; set; } = new Appearance();
 		public DefaultableBoolean HotTracking { get; set; }
 	}
 
@@ -419,11 +399,9 @@ namespace Infragistics.Win.UltraWinListView
 		public ViewSettings ViewSettingsList { get; } = new ViewSettings();
 		public ViewSettings ViewSettingsTiles { get; } = new ViewSettings();
 		public ViewSettings ViewSettingsThumbnails { get; } = new ViewSettings();
-		public ViewSettings ViewSettingsIcons { get; } = new ViewSettings();
 		public ItemSettings ItemSettings { get; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public IUIElementDrawFilter DrawFilter { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		UltraListViewStyle view;
 		public new UltraListViewStyle View
 		{

@@ -34,12 +34,6 @@ namespace Infragistics.Shared
 
 	public delegate void SubObjectPropChangeEventHandler(PropChangeInfo propChange);
 
-	public class PropChangeEventArgs : EventArgs
-	{
-		public PropChangeEventArgs(PropChangeInfo info) { PropChangeInfo = info; }
-		public PropChangeInfo PropChangeInfo { get; }
-	}
-
 	// Base of the sub-objects (appointments, tools, nodes...): a key, a tag and change notification.
 	public class SubObjectBase
 	{
@@ -114,7 +108,6 @@ namespace Infragistics.Win
 	public enum ScaleImage { Default, Never, OnlyWhenNeeded, Always }
 	public enum ImageBackgroundStyle { Default, Centered, Stretched, Tiled }
 	public enum UIElementButtonState { Default = 0, Hot = 1, Pressed = 2 }
-	public enum EmbeddableElementDisplayStyle { Default, Standard, Office2007, WindowsVista }
 
 	[Flags]
 	public enum DrawPhase
@@ -133,7 +126,6 @@ namespace Infragistics.Win
 		public Color BackColor2 { get; set; } = Color.Empty;
 		public Color BackColorDisabled { get; set; } = Color.Empty;
 		public Color ForeColor { get; set; } = Color.Empty;
-		public Color ForeColorDisabled { get; set; } = Color.Empty;
 		public Color BorderColor { get; set; } = Color.Empty;
 		public Color BorderColor2 { get; set; } = Color.Empty;
 		public Color BorderColor3DBase { get; set; } = Color.Empty;
@@ -142,7 +134,6 @@ namespace Infragistics.Win
 		public Alpha BorderAlpha { get; set; }
 		public Alpha ForegroundAlpha { get; set; }
 		public Alpha ThemedElementAlpha { get; set; }
-		public Alpha ImageAlpha { get; set; }
 		public int AlphaLevel { get; set; }
 		public GradientStyle BackGradientStyle { get; set; }
 		public GradientAlignment BackGradientAlignment { get; set; }
@@ -180,7 +171,6 @@ namespace Infragistics.Win
 		}
 	}
 
-	public class AppearanceBase : Appearance { }
 
 	public class FontData
 	{
@@ -190,8 +180,6 @@ namespace Infragistics.Win
 		public DefaultableBoolean Strikeout { get; set; }
 		public string Name { get; set; }
 		public float SizeInPoints { get; set; }
-		public string BoldAsString { get { return Bold.ToString(); } set { Bold = (DefaultableBoolean)Enum.Parse(typeof(DefaultableBoolean), value); } }
-		public string ItalicAsString { get { return Italic.ToString(); } set { Italic = (DefaultableBoolean)Enum.Parse(typeof(DefaultableBoolean), value); } }
 		public string UnderlineAsString { get { return Underline.ToString(); } set { Underline = (DefaultableBoolean)Enum.Parse(typeof(DefaultableBoolean), value); } }
 		public void Reset() { Bold = Italic = Underline = Strikeout = DefaultableBoolean.Default; Name = null; SizeInPoints = 0; }
 
@@ -336,11 +324,6 @@ namespace Infragistics.Win
 		public Image Image { get; set; }
 	}
 
-	public class ControlUIElementBase : UIElement
-	{
-		public ControlUIElementBase(Control control) : base(null, control, control, control.ClientRectangle) { }
-	}
-
 	public struct UIElementDrawParams
 	{
 		public UIElementDrawParams(UIElement element, Graphics graphics, AppearanceData appearance)
@@ -350,7 +333,6 @@ namespace Infragistics.Win
 		public UIElement Element { get; }
 		public Graphics Graphics { get; }
 		public AppearanceData AppearanceData { get; set; }
-		public Rectangle ElementDrawingRect { get { return Element?.Rect ?? Rectangle.Empty; } }
 		public void DrawArrowIndicator(ScrollButton direction, Rectangle rect, UIElementButtonState state)
 		{
 			if (Graphics == null) return;
@@ -467,25 +449,6 @@ namespace Infragistics.Win
 
 	// The text box the editors edit in.
 	public class EmbeddableTextBoxWithUIPermissions : TextBox { }
-
-	// Shared base of the stand-in controls: keeps an Appearance and copies it onto the control.
-	public class UltraControlBase : Control
-	{
-		public UltraControlBase() { Appearance = new Appearance(); }
-		Appearance appearance;
-		public Appearance Appearance { get { return appearance; } set { appearance = value ?? new Appearance(); } }
-		public IUIElementDrawFilter DrawFilter { get; set; }
-		public IUIElementCreationFilter CreationFilter { get; set; }
-		public bool UseAppStyling { get; set; } = true;
-		public bool UseOsThemes { get; set; } = true;
-		public DefaultableBoolean UseOsThemesDefaultable { get; set; }
-		public string StyleSetName { get; set; }
-		public object StyleLibraryName { get; set; }
-		public bool UseFlatMode { get; set; }
-		public TextRenderingMode TextRenderingMode { get; set; }
-		public UIElement UIElement { get { return new UIElement(null, this, this, ClientRectangle); } }
-		protected override void OnCreateControl() { base.OnCreateControl(); appearance.ApplyTo(this); }
-	}
 
 	// Resolves a data source and member to its list and the properties of the list's items.
 	internal static class DataSourceHelper
