@@ -76,7 +76,22 @@ namespace Infragistics.Win.UltraWinToolbars
 		SharedProps ownShared = new SharedProps();
 		protected ToolBase(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : this(info?.GetString("Key")) { }
 		protected ToolBase(string key) { Key = key; ownShared.owner = this; InstanceProps = new InstanceProps { owner = this }; }
-		internal ToolBase Root;
+		ToolBase root;
+		// The manager's tool with this key, whose shared properties this instance uses; designers add instances
+		// to menus and toolbars before the root tools reach the manager, so it is looked up when first needed.
+		internal ToolBase Root
+		{
+			get
+			{
+				if (root == null && Parent != null && !Parent.IsRoot)
+				{
+					ToolBase r = Parent.Manager?.Tools.Find(Key);
+					if (r != null && r != this) root = r;
+				}
+				return root;
+			}
+			set { root = value; }
+		}
 		internal ToolsCollection Parent;
 		UltraToolbarsManager manager;
 		public UltraToolbarsManager ToolbarsManager { get { return manager ?? Root?.ToolbarsManager ?? Parent?.Manager; } internal set { manager = value; } }
@@ -706,7 +721,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		internal void RequestRebuild()
 		{
 			dirty = true;
-			if (initializing || idleHooked) return;
+			if (initializing || idleHooked || dockWithin == null) return;
 			idleHooked = true;
 			Application.Idle += OnIdle;
 		}
