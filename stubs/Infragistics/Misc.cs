@@ -7,8 +7,10 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.Misc
 {
-	public class UltraLabel : Label
+	public class UltraLabel : Label, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public UltraLabel() { Appearance = new Appearance(); }
 		Appearance appearance;
 		public Appearance Appearance { get { return appearance; } set { appearance = value ?? new Appearance(); if (IsHandleCreated) Apply(); } }
@@ -23,7 +25,6 @@ namespace Infragistics.Win.Misc
 		public DefaultableBoolean UseFlatMode { get; set; }
 		public DefaultableBoolean UseOsThemes { get; set; }
 		public TextRenderingMode TextRenderingMode { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public IUIElementDrawFilter DrawFilter { get; set; }
 		protected override void OnCreateControl() { base.OnCreateControl(); Apply(); }
 		void Apply()
@@ -40,8 +41,10 @@ namespace Infragistics.Win.Misc
 		}
 	}
 
-	public class UltraButton : Button
+	public class UltraButton : Button, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public UltraButton() { Appearance = new Appearance(); }
 		Appearance appearance;
 		public Appearance Appearance { get { return appearance; } set { appearance = value ?? new Appearance(); if (IsHandleCreated) Apply(); } }
@@ -54,7 +57,6 @@ namespace Infragistics.Win.Misc
 		public DefaultableBoolean UseHotTracking { get; set; }
 		public Color ImageTransparentColor { get; set; }
 		public Size ImageSize { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		protected override void OnCreateControl() { base.OnCreateControl(); Apply(); }
 		void Apply()
 		{
@@ -64,15 +66,14 @@ namespace Infragistics.Win.Misc
 		}
 	}
 
-	public class UltraGroupBox : GroupBox
+	public class UltraGroupBox : GroupBox, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public Appearance HeaderAppearance { get; set; } = new Appearance();
 		public GroupBoxContentPadding ContentPadding { get; } = new GroupBoxContentPadding();
 		public string StyleSetName { get; set; }
-		public GroupBoxViewStyle ViewStyle { get; set; }
-		public GroupBoxBorderStyle BorderStyle { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		protected override void OnCreateControl() { base.OnCreateControl(); Appearance.ApplyTo(this); }
 	}
 
@@ -84,12 +85,12 @@ namespace Infragistics.Win.Misc
 		public int Bottom { get; set; }
 	}
 
-	public enum GroupBoxViewStyle { Default, Office2000, Office2003, Office2007, XP, VisualStudio2005 }
-	public enum GroupBoxBorderStyle { Default, None, Rectangular, RectangularSolid, RectangularInset, HeaderSolid, Rounded }
 
 	// A panel whose children go into its ClientArea.
-	public class UltraPanel : Panel
+	public class UltraPanel : Panel, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public UltraPanel()
 		{
 			ClientArea = new Panel { Dock = DockStyle.Fill };
@@ -98,18 +99,18 @@ namespace Infragistics.Win.Misc
 		public Panel ClientArea { get; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public UIElementBorderStyle BorderStyle { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		protected override void OnCreateControl() { base.OnCreateControl(); Appearance.ApplyTo(ClientArea); }
 	}
 
 	// Shows a control in a drop-down window.
-	public class UltraPopupControlContainer : Component
+	public class UltraPopupControlContainer : Component, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		ToolStripDropDown dropDown;
 		public UltraPopupControlContainer() { }
 		public UltraPopupControlContainer(IContainer container) { container?.Add(this); }
 		public Control PopupControl { get; set; }
-		public bool IsDisplayed { get { return dropDown != null && dropDown.Visible; } }
 		public void Show(Control owner, Point screenLocation)
 		{
 			if (PopupControl == null) return;
@@ -126,8 +127,10 @@ namespace Infragistics.Win.Misc
 	}
 
 	// Lays the children of its container out one after another.
-	public class UltraFlowLayoutManager : Component
+	public class UltraFlowLayoutManager : Component, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public UltraFlowLayoutManager() { }
 		public UltraFlowLayoutManager(IContainer container) { container?.Add(this); }
 		Control container;
@@ -175,8 +178,10 @@ namespace Infragistics.Win.Misc
 	}
 
 	// A button that shows the popup item (a toolbars manager menu) named by PopupItemKey.
-	public class UltraDropDownButton : Button
+	public class UltraDropDownButton : Button, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public IPopupItemProvider PopupItemProvider { get; set; }
 		public string PopupItemKey { get; set; }
@@ -212,22 +217,23 @@ namespace Infragistics.Win.UltraWinStatusBar
 		public UltraStatusPanel Add(string key) { UltraStatusPanel p = new UltraStatusPanel { Key = key }; base.Add(p); return p; }
 	}
 
-	public class UltraStatusBar : StatusStrip
+	public class UltraStatusBar : StatusStrip, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public ViewStyle ViewStyle { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public StatusPanelsCollection Panels { get; } = new StatusPanelsCollection();
-		public bool UseAppStyling { get; set; } = true;
 	}
 }
 
 namespace Infragistics.Win.UltraWinProgressBar
 {
-	public class UltraProgressBar : ProgressBar
+	public class UltraProgressBar : ProgressBar, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public Appearance Appearance { get; set; } = new Appearance();
-		public Appearance FillAppearance { get; set; } = new Appearance();
-		public bool UseAppStyling { get; set; } = true;
 	}
 }
 
@@ -243,8 +249,10 @@ namespace Infragistics.Win.UltraWinToolTip
 	}
 
 	// Keeps a tool tip per control and shows it through a Windows Forms ToolTip.
-	public class UltraToolTipManager : Component
+	public class UltraToolTipManager : Component, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		readonly ToolTip tip = new ToolTip();
 		readonly System.Collections.Generic.Dictionary<Control, UltraToolTipInfo> infos = new System.Collections.Generic.Dictionary<Control, UltraToolTipInfo>();
 		public UltraToolTipManager() { }
@@ -272,7 +280,5 @@ namespace Infragistics.Win.UltraWinToolTip
 			}
 			return info;
 		}
-		public void ShowToolTip(Control control) { UltraToolTipInfo i = GetUltraToolTip(control); tip.Show(i.ToolTipText, control); }
-		public void HideToolTip() { foreach (Control c in infos.Keys) tip.Hide(c); }
 	}
 }
