@@ -232,6 +232,57 @@ namespace MesaUtilities
 			}
 		}
 
+		/// <summary>
+		/// Inserts the item into the list before the first item whose text sorts after it (a Text or Title property, else ToString).
+		/// </summary>
+		public static void Insert(IList items, object item)
+		{
+			string text = ItemText(item);
+			int index = 0;
+			while (index < items.Count && string.Compare(ItemText(items[index]), text, StringComparison.CurrentCultureIgnoreCase) <= 0)
+			{
+				index++;
+			}
+			items.Insert(index, item);
+		}
+
+		private static string ItemText(object item)
+		{
+			if (item == null)
+			{
+				return string.Empty;
+			}
+			foreach (string name in new[] { "Text", "Title" })
+			{
+				PropertyInfo property = item.GetType().GetProperty(name, typeof(string));
+				if (property != null)
+				{
+					return (string)property.GetValue(item, null) ?? string.Empty;
+				}
+			}
+			return item.ToString();
+		}
+
+		/// <summary>
+		/// The object type a custom action works on.
+		/// </summary>
+		public static int GetCustomActionItemType(CustomActions customAction)
+		{
+			switch (customAction)
+			{
+				case CustomActions.AcceptOpportunity:
+				case CustomActions.CloseOpportunity:
+					return MesaTypesBase.Opportunity;
+				case CustomActions.AcceptCase:
+				case CustomActions.CloseCase:
+					return MesaTypesBase.Case;
+				case CustomActions.AcceptLead:
+				case CustomActions.CloseLead:
+					return MesaTypesBase.Lead;
+			}
+			return -1;
+		}
+
 		public static string GetAppPath()
 		{
 			return Path.GetDirectoryName(Application.ExecutablePath);

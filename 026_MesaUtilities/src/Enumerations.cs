@@ -235,6 +235,18 @@ namespace MesaUtilities
       /// <c>CustomAction</c> named Close (as Qualified).
       /// </summary>
       CloseLead = 6,
+
+      // Other names the callers use (Prospect is the case object).
+      All = Invalid,
+      OppAccept = AcceptOpportunity,
+      OPPORTUNITY_ACCEPT = AcceptOpportunity,
+      ProspectAccept = AcceptCase,
+      CASE_ACCEPT = AcceptCase,
+      LeadAccept = AcceptLead,
+      LEAD_ACCEPT = AcceptLead,
+      OppComplete = CloseOpportunity,
+      ProspectComplete = CloseCase,
+      LeadComplete = CloseLead,
    }
 
    /// <summary>
