@@ -1,4 +1,4 @@
-// Namespaces the files import. Their types stand in MesaUtilities (MesaUtilsBase) and Mesa (CustomExceptionHandler).
+// Namespaces the files import whose types stand elsewhere: MesaUtilsBase in MesaUtilities, CustomExceptionHandler and MesaSchema in Mesa.
 namespace MesaUtilitiesBase
 {
 }
@@ -11,3 +11,15 @@ namespace MesaUtilitiesBase.ExceptionHandling
 namespace MesaSystem
 {
 }
+
+// Namespaces of MesaUtilities that the files import; the types they use stand in MesaUtilities.
+namespace MesaUtilities.Communication { }
+namespace MesaUtilities.DocumentOpener { }
+namespace MesaUtilities.Interfaces { }
+namespace MesaUtilities.Extensions { }
+namespace MesaUtilities.Sage { }
+namespace MesaUtilities.Enums { }
+namespace MesaUtilities.WebServices.Enums { }
+namespace MesaUtilities.ObjectExtensions { }
+namespace MesaUtilities.Licensing { }
+namespace MesaUtilities.DataObj { }

@@ -384,7 +384,12 @@ namespace MesaUtilities
       /// <summary>
       /// By using query item as the grid filter.
       /// </summary>
-      Query = 3
+      Query = 3,
+
+      /// <summary>
+      /// No filter given, as All.
+      /// </summary>
+      None = All
    }
 
    /// <summary>
