@@ -311,7 +311,9 @@ namespace MesaUtilities
         To = 1,
         Cc = 2,
         Bcc = 3,
-        From = 4
+        From = 4,
+        CC = Cc,
+        BCC = Bcc
     }
 
     /// <summary>
