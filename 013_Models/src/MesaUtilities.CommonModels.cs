@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MesaUtilities;
-using MesaUtilities.ActivityModels;
 using MesaUtilities.ConsolidatedBillModels;
-using MesaUtilities.DataObjectModels;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.InvoiceModels;
 using MesaUtilities.LicenseModels;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using MesaUtilities;
-using MesaUtilities.ActivityModels;
 using MesaUtilities.CommonModels;
 using MesaUtilities.ConsolidatedBillModels;
-using MesaUtilities.DataObjectModels;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.LicenseModels;
 using MesaUtilities.MesaAccountingModels;
@@ -21,6 +19,11 @@ namespace MesaUtilities.InvoiceModels
 	}
 
 	[Serializable]
+	public class ClientStatementFilterModel
+	{
+	}
+
+	[Serializable]
 	public class InvoiceEntryAggregate
 	{
 	}
@@ -28,18 +31,19 @@ namespace MesaUtilities.InvoiceModels
 	[Serializable]
 	public class InvoiceGridSettings
 	{
-		public bool ShowZeroPayments { get; set; } //?
-		public string FooterMessage { get; set; } //?
-		public string LogoImagePath { get; set; } //?
-		public string CompanyName { get; set; } //?
-		public string CompanyStreetAddress { get; set; } //?
-		public string CompanySuite { get; set; } //?
-		public string CompanyCityStateZip { get; set; } //?
-		public string CompanyPhone { get; set; } //?
-		public string CompanyEmail { get; set; } //?
-		public string CompanyWebsite { get; set; } //?
-		public Guid CompanyTaxId { get; set; } //?
-		public string CompanyFax { get; set; } //?
+		public bool ShowZeroPayments { get; set; }
+		public string FooterMessage { get; set; }
+		public string LogoImagePath { get; set; }
+		public string CompanyName { get; set; }
+		public string CompanyStreetAddress { get; set; }
+		public string CompanySuite { get; set; }
+		public string CompanyCityStateZip { get; set; }
+		public string CompanyPhone { get; set; }
+		public string CompanyEmail { get; set; }
+		public string CompanyWebsite { get; set; }
+		public string CompanyTaxId { get; set; }
+		public string CompanyFax { get; set; }
+		public List<GridColumn> Columns { get; set; }
 	}
 
 	[Serializable]
@@ -49,13 +53,13 @@ namespace MesaUtilities.InvoiceModels
 		public string InvoiceNumber { get; set; }
 		public List<LineItemModel> LineItems { get; set; }
 		public Guid TaxItem { get; set; }
-		public Guid? Case { get; set; }
+		public Guid Case { get; set; }
 		public bool IsConsolidatedBill { get; set; }
 		public Guid InvoiceId { get; set; }
 		public Guid Company { get; set; }
 		public string IssueDate { get; set; }
-		public int DiscountTotal { get; set; }
-		public int Tax { get; set; }
+		public decimal DiscountTotal { get; set; }
+		public decimal Tax { get; set; }
 		public bool IsPosted { get; set; }
 		public string Interest { get; set; } //?
 		public decimal Balance { get; set; }
@@ -63,25 +67,19 @@ namespace MesaUtilities.InvoiceModels
 		public bool IsPrebill { get; set; }
 		public bool AutoApplyCredits { get; set; }
 		public bool AutoApplyPayments { get; set; }
-		public void MergePossiblePayoff(object p0) { throw new NotImplementedException(); } //TODO
 		public StatementOfAccount StatementOfAccount { get; set; }
 		public string Casename { get; set; }
 		public RemittanceCopy RemittanceCopy { get; set; }
-		public void setStaffSummary(bool p0) { throw new NotImplementedException(); } //TODO
-		public void setExpenseSummary() { throw new NotImplementedException(); } //TODO
 		public bool isFlatRate { get; set; }
 		public bool UseFlatRateSummary { get; set; }
-		public void CreateFlatRateSummary(object p0) { throw new NotImplementedException(); } //TODO
-		public Guid LatestInvoiceId { get; set; } //?
-		public void GroupLineItems() { throw new NotImplementedException(); } //TODO
+		public Guid LatestInvoiceId { get; set; }
 		public bool ShowPaymentButton { get; set; }
 		public string PaymentProcessor { get; set; } //?
 		public decimal TotalTrustReplenishmentRequired { get; set; }
 		public decimal TotalRetainerReplenishmentRequired { get; set; }
-		public string BillPaymentOptions { get; set; } //?
-		public void setPhaseTableSummary() { throw new NotImplementedException(); } //TODO
+		public List<BillPaymentOption> BillPaymentOptions { get; set; }
 		public string CaseLabel { get; set; } //?
-		public string InvoiceGridSettings { get; set; } //?
+		public InvoiceGridSettings InvoiceGridSettings { get; set; }
 		public BillToFieldsSettings BillToInfo { get; set; }
 		public string CompanyName { get; set; }
 		public string CustomerName { get; set; }
@@ -106,22 +104,19 @@ namespace MesaUtilities.InvoiceModels
 		public string PrintRetainerTransactions { get; set; } //?
 		public string PrintCoverPage { get; set; } //?
 		public LineItemConfig LineItemConfig { get; set; }
-		public void SetLineItems(List<LineItemModel> p0) { throw new NotImplementedException(); } //TODO
 		public int TotalLineItemCount { get; set; }
+		public bool isTrustReplenishmentChecked { get; set; }
+		public string TrustAccounts { get; set; } //?
+		public bool IsStatement { get; set; }
+		public DateTime IssueDateAsDate { get; set; } //?
+		public decimal InvoiceTotal { get; set; } //?
 	}
 
 	[Serializable]
-	public class InvoicePrintSettings
+	public partial class InvoicePrintSettings
 	{
 		public string AdditionalFields { get; set; }
 		public string AdditionalFieldIds { get; set; }
-		public string BillToContactField_Name { get; set; } //?
-		public int GetContactFieldId(object p0) { throw new NotImplementedException(); } //TODO
-		public string BillToContactField_Phone { get; set; } //?
-		public string BillToContactField_Email { get; set; } //?
-		public string BillToCompanyField_Name { get; set; } //?
-		public int GetCompanyFieldId(object p0) { throw new NotImplementedException(); } //TODO
-		public int GetCompanyAddressFieldId(int p0) { throw new NotImplementedException(); } //TODO
 		public int BillToCompanyField { get; set; }
 		public int BillToContactField { get; set; }
 		public int TermsField { get; set; }
@@ -139,7 +134,7 @@ namespace MesaUtilities.InvoiceModels
 		public bool GroupStaffSummaryByRate { get; set; }
 		public bool PrintExpenseSummary { get; set; }
 		public bool IsRealTimeWebCopy { get; set; }
-		public string GroupPayments { get; set; } //?
+		public bool GroupPayments { get; set; }
 		public int InvoiceBillableObjectFieldId { get; set; }
 	}
 
@@ -180,56 +175,6 @@ namespace MesaUtilities.InvoiceModels
 	}
 
 	[Serializable]
-	public partial class LineItemModel
-	{
-		public decimal Total { get; set; }
-		public decimal FlatRateAdjustment { get; set; } //?
-		public string Description { get; set; }
-		public DateTime? Date { get; set; }
-		public void CalculateTotal() { throw new NotImplementedException(); } //TODO
-		public decimal VendorTotal { get; set; } //?
-		public void CalculateVendorTotal() { throw new NotImplementedException(); } //TODO
-		public Guid InvoiceId { get; set; }
-		public string GetFieldValue(string p0, object p1, object p2) { throw new NotImplementedException(); } //TODO
-		public Guid? LinkedObjectId { get; set; }
-		public string GridFields { get; set; } //?
-		public string ID { get; set; }
-		public int Class { get; set; }
-		public bool IsTaxable { get; set; }
-		public Guid ProductId { get; set; }
-		public Guid LocationId { get; set; } //?
-		public bool IsNonBillable { get; set; }
-		public bool HideFromInvoice { get; set; }
-		public Guid DocumentId { get; set; } //?
-		public bool SendWithBill { get; set; } //?
-		public Guid CategoryId { get; set; }
-		public Guid User { get; set; }
-		public Guid VendorId { get; set; } //?
-		public Guid? AccountId { get; set; } //?
-		public decimal ActualQuantity { get; set; }
-		public decimal ActualPrice { get; set; }
-		public decimal Quantity { get; set; }
-		public decimal Price { get; set; }
-		public decimal CreditQuantity { get; set; } //?
-		public Guid VendorBillId { get; set; } //?
-		public bool HasActiveTimer() { throw new NotImplementedException(); } //TODO
-		public string LinkedObjectName { get; set; }
-		public bool IsFlatRate { get; set; }
-		public string Username { get; set; }
-		public DateTime StartTime { get; set; }
-		public DateTime EndTime { get; set; }
-		public decimal ActualTotal { get; set; }
-		public string ProductName { get; set; }
-		public int RateType { get; set; } //?
-		public Guid SourceRateTableId { get; set; } //?
-		public Guid CheckId { get; set; }
-		public LineItemModel Copy() { throw new NotImplementedException(); } //TODO
-		public string VendorName { get; set; } //?
-		public int InvoicePos { get; set; } //?
-		public void GetAdditionalField(int p0) { throw new NotImplementedException(); } //TODO
-	}
-
-	[Serializable]
 	public class PaymentHistoryByInvoice
 	{
 	}
@@ -241,6 +186,56 @@ namespace MesaUtilities.InvoiceModels
 
 	[Serializable]
 	public class PrebillApprovalInvoiceInfo
+	{
+	}
+
+	[Serializable]
+	public class TimeExpense
+	{
+		public bool IsFlatRate { get; set; }
+		public decimal Quantity { get; set; }
+		public Guid VendorBillGuid { get; set; }
+		public int CreditCardAccountId { get; set; }
+		public string Payee { get; set; }
+		public Guid VendorId { get; set; }
+		public bool IsVendorExpense { get; set; }
+		public int TimeExpenseType { get; set; }
+		public DateTime EntryDate { get; set; } //?
+		public string User { get; set; } //?
+		public Guid Invoice { get; set; }
+		public bool IsSplitBillingEntry { get; set; }
+		public int AccountId { get; set; }
+		public string SelectedProduct { get; set; } //?
+		public string SelectedSecondaryProduct { get; set; } //?
+		public string SelectedLocationProduct { get; set; } //?
+		public string Description { get; set; } //?
+		public string NonBillable { get; set; } //?
+		public bool HideFromInvoice { get; set; } //?
+		public string Document { get; set; } //?
+		public bool SendWithBill { get; set; }
+		public decimal Rate { get; set; }
+		public decimal ActualRate { get; set; }
+		public decimal CreditQuantity { get; set; } //?
+		public Guid ID { get; set; }
+		public bool ActualQuantityChanged { get; set; }
+		public decimal RawQuantity { get; set; }
+		public decimal ActualQuantity { get; set; }
+		public string Notes { get; set; } //?
+		public string Taxable { get; set; } //?
+		public string StaffCategory { get; set; } //?
+		public string Client { get; set; } //?
+		public string Company { get; set; } //?
+		public Guid BillableEventLinkedObject { get; set; }
+		public Guid? LinkedObject { get; set; }
+		public bool StartTimer { get; set; }
+		public BillingRateTypes RateType { get; set; }
+		public Guid SourceRateTableId { get; set; }
+		public string PlaidTransactionId { get; set; }
+		public bool HasTimekeeperChanged { get; set; }
+	}
+
+	[Serializable]
+	public class TimeExpenseAdditionalInfo
 	{
 	}
 }

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using MesaUtilities;
-using MesaUtilities.ActivityModels;
 using MesaUtilities.CommonModels;
 using MesaUtilities.ConsolidatedBillModels;
-using MesaUtilities.DataObjectModels;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.InvoiceModels;
 using MesaUtilities.MesaAccountingModels;
@@ -16,6 +14,20 @@ using Models;
 
 namespace MesaUtilities.LicenseModels
 {
+	[Serializable]
+	public class DeviceVerificationMethod
+	{
+	}
+
+	public enum DeviceVerificationMethodTypes
+	{
+	}
+
+	[Serializable]
+	public class DeviceVerificationResults
+	{
+	}
+
 	[Serializable]
 	public class PrebillApprovalLicense
 	{

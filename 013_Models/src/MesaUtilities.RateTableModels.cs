@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using MesaUtilities;
-using MesaUtilities.ActivityModels;
 using MesaUtilities.CommonModels;
 using MesaUtilities.ConsolidatedBillModels;
-using MesaUtilities.DataObjectModels;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.InvoiceModels;
 using MesaUtilities.LicenseModels;

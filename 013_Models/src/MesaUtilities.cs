@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using MesaUtilities.ActivityModels;
 using MesaUtilities.CommonModels;
 using MesaUtilities.ConsolidatedBillModels;
-using MesaUtilities.DataObjectModels;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.InvoiceModels;
 using MesaUtilities.LicenseModels;
@@ -19,27 +17,27 @@ namespace MesaUtilities
 	[Serializable]
 	public class AccountTransaction
 	{
+		public Guid TransactionId { get; set; }
 		public string TransactionType { get; set; }
-		public Guid MatterId { get; set; }
 		public DateTime PostedDate { get; set; }
 		public decimal CreditAmount { get; set; }
-		public string MethodType { get; set; }
-		public string TrustAccountId { get; set; }
-		public int? BankAccountId { get; set; }
-		public string PayTo { get; set; }
-		public bool IsRetainerTrustAccount { get; set; }
-		public string CBPaymentsSettled { get; set; } //?
-		public Guid TransactionId { get; set; }
 		public decimal DebitAmount { get; set; }
+		public string MethodType { get; set; }
+		public string PayTo { get; set; }
 		public Guid? PaymentId { get; set; }
 		public Guid? RelatedTransactionId { get; set; }
 		public Guid? ReversalOf { get; set; }
 		public Guid? TrustCheckGuid { get; set; }
+		public int? BankAccountId { get; set; }
 		public int? LiabilityAccountId { get; set; }
 		public string PlaidTransactionId { get; set; }
+		public bool IsRetainerTrustAccount { get; set; }
+		public Guid MatterId { get; set; }
 		public Guid InvoiceId { get; set; }
 		public Guid ContactId { get; set; }
+		public int TrustAccountId { get; set; }
 		public Guid CategoryId { get; set; }
+		public string CBPaymentsSettled { get; set; } //?
 		public string Description { get; set; }
 		public string MatterName { get; set; }
 		public string InvoiceName { get; set; }
@@ -48,8 +46,8 @@ namespace MesaUtilities
 		public bool Voided { get; set; }
 		public Guid PostedInvoice { get; set; }
 		public Guid DepositId { get; set; }
-		public string BankAccountName { get; set; } //?
-		public string LiabilityAccountName { get; set; } //?
+		public string BankAccountName { get; set; }
+		public string LiabilityAccountName { get; set; }
 		public string TrustAccountName { get; set; }
 		public string TrustCheckName { get; set; }
 		public bool TrustCheckToBePrinted { get; set; }
@@ -70,14 +68,14 @@ namespace MesaUtilities
 	[Serializable]
 	public class AllBillingSettings
 	{
-		public bool IncludeAccounting { get; set; }
-		public bool AccountingTurnedOn { get; set; }
 		public string TimeSheetSettings { get; set; } //?
 		public bool HideRates { get; set; }
 		public bool AllowUnappliedVendorPayment { get; set; } //?
 		public DateTime OpeningDate { get; set; } //?
 		public DateTime ClosingDate { get; set; } //?
 		public string PaymentVendorLabel { get; set; } //?
+		public bool IncludeAccounting { get; set; }
+		public bool AccountingTurnedOn { get; set; }
 		public InvoiceModels.InvoicePrintSettings InvoiceSettings { get; set; }
 		public InvoiceModels.InvoicePrintSettings VendorSettings { get; set; }
 		public int EntryBillableLookup { get; set; }
@@ -172,6 +170,9 @@ namespace MesaUtilities
 	{
 		public string FieldID { get; set; }
 		public bool Search { get; set; }
+		public int ItemType { get; set; }
+		public int LookupType { get; set; } //?
+		public string DataType { get; set; }
 	}
 
 	[Serializable]
@@ -332,7 +333,7 @@ namespace MesaUtilities
 	public class EBillExportRow
 	{
 		public int RowIndex { get; set; }
-		public string Columns { get; set; } //?
+		public List<EBillExportColumn> Columns { get; set; }
 	}
 
 	[Serializable]
@@ -349,7 +350,7 @@ namespace MesaUtilities
 		public string FileName { get; set; }
 		public string GeneralErrorMessage { get; set; }
 		public bool IsValid { get; set; }
-		public string Errors { get; set; } //?
+		public List<EBillValidationError> Errors { get; set; }
 		public string DistinctErrors { get; set; } //?
 		public string FileData { get; set; }
 	}
@@ -363,18 +364,16 @@ namespace MesaUtilities
 	}
 
 	[Serializable]
-	public class EbillSettingsValue
+	public partial class EbillSettingsValue
 	{
 		public string Key { get; set; }
 		public string TorlaroSettingKey { get; set; }
 	}
 
 	[Serializable]
-	public class EBillSettingsValueView
+	public partial class EBillSettingsValueView
 	{
-		public EBillSettingsValueView Clone() { throw new NotImplementedException(); } //TODO
 		public string DataType { get; set; }
-		public void Merge(EbillSettingsValue p0) { throw new NotImplementedException(); } //TODO
 		public string TextValue { get; set; }
 		public int ObjectType { get; set; }
 		public string FieldId { get; set; }
@@ -383,17 +382,14 @@ namespace MesaUtilities
 		public bool IsRequired { get; set; }
 		public string ToolTip { get; set; }
 		public string DisplayedKey { get; set; }
-		public string FormatValue(object p0) { throw new NotImplementedException(); } //TODO
-		public string ProcessValue(LineItemModel p0, int p1, bool p2, object p3) { throw new NotImplementedException(); } //TODO
 		public int? MaxLength { get; set; }
 		public string FormatString { get; set; }
 	}
 
 	[Serializable]
-	public class EBillValidationError
+	public partial class EBillValidationError
 	{
-		public static EBillValidationError Required(object p0, int p1, object p2, object p3, object p4) { throw new NotImplementedException(); } //TODO
-		public static EBillValidationError MaxLength(object p0, int p1, object p2, object p3, object p4, object p5) { throw new NotImplementedException(); } //TODO
+		public Guid ErrorTypeId { get; set; } //?
 	}
 
 	[Serializable]
@@ -406,24 +402,24 @@ namespace MesaUtilities
 	[Serializable]
 	public class ExagoDataObjectFieldModel
 	{
+		public string FieldId { get; set; }
 		public string DataObjectName { get; set; }
 		public string ExagoFieldType { get; set; }
 		public string FieldDisplayName { get; set; }
 		public string FieldName { get; set; }
 		public bool IncludedInExago { get; set; }
 		public bool IsReadonly { get; set; }
-		public string FieldId { get; set; }
 	}
 
 	[Serializable]
 	public class ExagoDataObjectModel
 	{
-		public List<ExagoDataObjectFieldModel> Columns { get; set; }
 		public string DataObjectName { get; set; }
 		public int ObjectType { get; set; }
-		public bool IncludedInExago { get; set; }
 		public string DataObjectDisplayName { get; set; }
-		public string DataDomains { get; set; } //?
+		public bool IncludedInExago { get; set; }
+		public List<string> DataDomains { get; set; }
+		public List<ExagoDataObjectFieldModel> Columns { get; set; }
 	}
 
 	[Serializable]
@@ -449,7 +445,7 @@ namespace MesaUtilities
 	}
 
 	[Serializable]
-	public class FormulaModel
+	public partial class FormulaModel
 	{
 		public int ID { get; set; }
 		public int ObjectType { get; set; }
@@ -458,40 +454,28 @@ namespace MesaUtilities
 		public object BlankHandling { get; set; }
 		public string ObjectName { get; set; }
 		public string FieldName { get; set; }
-		public bool IsEmpty() { throw new NotImplementedException(); } //TODO
 		public List<FormulaArgumentModel> Arguments { get; set; }
 		public string Error { get; set; } //?
 	}
 
 	[Serializable]
-	public class GridColumn
+	public partial class GridColumn
 	{
-		public string FieldId { get; set; }
-		public string DataField { get; set; }
-		public bool DataFieldEquals(string p0) { throw new NotImplementedException(); } //TODO
 		public string DataType { get; set; }
 		public string Label { get; set; }
-		public bool Linkable { get; set; }
 		public string LinkNameProperty { get; set; }
 		public string LinkTypeProperty { get; set; } //?
-		public int ItemType { get; set; }
+		public string FieldId { get; set; }
+		public string DataField { get; set; }
 		public string Format { get; set; }
 		public string Hide { get; set; }
 		public string Printable { get; set; }
 		public string LabelAlign { get; set; }
 		public string ValueAlign { get; set; }
-		public GridColumn CopyWithAdditions(object p0, object p1, object p2, string p3, int p4, object p5, object p6, object p7, string p8, string p9, string p10, object p11, string p12, string p13, object p14, object p15, object p16, object p17, object p18, object p19, object p20, object p21, object p22, object p23) { throw new NotImplementedException(); } //TODO
-		public GridColumn Copy() { throw new NotImplementedException(); } //TODO
-		public bool Filterable { get; set; }
-		public bool Required { get; set; }
-		public bool Clickable { get; set; }
-		public bool IsDetail { get; set; } //?
-		public bool HideFromGroupRow { get; set; }
 		public string GridFieldName { get; set; }
 		public string PaymentDetailFieldId { get; set; }
 		public string CreditDetailFieldId { get; set; }
 		public string InvoiceDetailFieldId { get; set; }
-		public bool HasDetailFieldId { get; set; }
 	}
 
 	[Serializable]
@@ -559,10 +543,51 @@ namespace MesaUtilities
 	}
 
 	[Serializable]
-	public class ListItem
+	public partial class LineItemModel
 	{
-		public void SetItemId(object p0) { throw new NotImplementedException(); } //TODO
-		public void SetName(object p0) { throw new NotImplementedException(); } //TODO
+		public decimal Total { get; set; }
+		public decimal FlatRateAdjustment { get; set; } //?
+		public string Description { get; set; }
+		public DateTime? Date { get; set; }
+		public decimal VendorTotal { get; set; } //?
+		public Guid InvoiceId { get; set; }
+		public Guid? LinkedObjectId { get; set; }
+		public string ID { get; set; }
+		public int Class { get; set; }
+		public bool IsTaxable { get; set; }
+		public Guid ProductId { get; set; }
+		public Guid LocationId { get; set; } //?
+		public bool IsNonBillable { get; set; }
+		public bool HideFromInvoice { get; set; }
+		public Guid DocumentId { get; set; } //?
+		public bool SendWithBill { get; set; } //?
+		public Guid CategoryId { get; set; }
+		public Guid User { get; set; }
+		public Guid VendorId { get; set; } //?
+		public Guid? AccountId { get; set; } //?
+		public decimal ActualQuantity { get; set; }
+		public decimal ActualPrice { get; set; }
+		public decimal Quantity { get; set; }
+		public decimal Price { get; set; }
+		public decimal CreditQuantity { get; set; } //?
+		public Guid VendorBillId { get; set; } //?
+		public string LinkedObjectName { get; set; }
+		public bool IsFlatRate { get; set; }
+		public string Username { get; set; }
+		public DateTime StartTime { get; set; }
+		public DateTime EndTime { get; set; }
+		public decimal ActualTotal { get; set; }
+		public string ProductName { get; set; }
+		public BillingRateTypes RateType { get; set; }
+		public Guid SourceRateTableId { get; set; }
+		public Guid CheckId { get; set; }
+		public string VendorName { get; set; } //?
+		public int InvoicePos { get; set; } //?
+	}
+
+	[Serializable]
+	public partial class ListItem
+	{
 		public int ItemType { get; set; }
 		public string Description { get; set; } //?
 		public string Subtitle { get; set; } //?
@@ -730,6 +755,8 @@ namespace MesaUtilities
 		public Guid UpdatePrepaidAccountId { get; set; } //?
 		public int? Id { get; set; }
 		public Guid? ObjectId { get; set; }
+		public bool IsRefunded { get; set; }
+		public decimal Balance { get; set; } //?
 		public Guid TrustMatterId { get; set; }
 		public List<PaymentCreditDistribution> Distributions { get; set; }
 	}
@@ -855,10 +882,21 @@ namespace MesaUtilities
 	[Serializable]
 	public class TrustAccount
 	{
+		public bool IsDefault { get; set; } //?
 		public string Name { get; set; } //?
 		public bool IsRetainer { get; set; } //?
 		public Guid TrustAccountId { get; set; } //?
 		public Guid MatterId { get; set; } //?
+	}
+
+	public enum TrustTransactionTypes
+	{
+		Replenishment,
+		Payment,
+		DisbursementVendor,
+		LiabilityCredit,
+		LiabilityDebit,
+		Transfer
 	}
 
 	[Serializable]

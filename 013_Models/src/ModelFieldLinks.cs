@@ -10,28 +10,20 @@ namespace MesaUtilities
 		public FieldInformation[] GridColumns { get; set; }
 	}
 
+	public partial class LineItemModel
+	{
+		public List<BasicField> AdditionalFields { get; set; }
+	}
+
 	public partial class PlaidMatchModel
 	{
 		public List<NameGuidType> CBObjects { get; set; }
 	}
 }
 
-namespace Models
-{
-	public partial class SearchCondition
-	{
-		public SearchField Field { get; set; }
-	}
-}
-
 namespace MesaUtilities.InvoiceModels
 {
 	public partial class InvoiceModel
-	{
-		public List<BasicField> AdditionalFields { get; set; }
-	}
-
-	public partial class LineItemModel
 	{
 		public List<BasicField> AdditionalFields { get; set; }
 	}
@@ -42,5 +34,13 @@ namespace MesaUtilities.VendorModels
 	public partial class VendorBillModel
 	{
 		public List<BasicField> AdditionalFields { get; set; }
+	}
+}
+
+namespace Models
+{
+	public partial class SearchCondition
+	{
+		public SearchField Field { get; set; }
 	}
 }

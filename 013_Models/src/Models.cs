@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using MesaUtilities;
-using MesaUtilities.ActivityModels;
 using MesaUtilities.CommonModels;
 using MesaUtilities.ConsolidatedBillModels;
-using MesaUtilities.DataObjectModels;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.InvoiceModels;
 using MesaUtilities.LicenseModels;
@@ -94,6 +92,7 @@ namespace Models
 	[Serializable]
 	public class AccountTypeModel
 	{
+		public int AccountTypeId { get; set; }
 	}
 
 	[Serializable]
@@ -230,7 +229,7 @@ namespace Models
 	}
 
 	[Serializable]
-	public class BankAccountSecuritySettings
+	public partial class BankAccountSecuritySettings
 	{
 	}
 
@@ -600,8 +599,11 @@ namespace Models
 		public string[] DeletedLineItems { get; set; }
 		public string ToBeDeleted { get; set; } //?
 		public string Distributions { get; set; } //?
-		public int TrustTransactionType { get; set; } //?
+		public Guid? VendorId { get; set; }
+		public bool IsTrustBankTransferDeposited { get; set; }
+		public Guid TrustTransactionId { get; set; }
 		public bool IsCheckReconciled { get; set; }
+		public int TrustTransactionType { get; set; } //?
 	}
 
 	[Serializable]
@@ -663,10 +665,10 @@ namespace Models
 		public string PaymentProcessor { get; set; } //?
 		public decimal TotalTrustReplenishment { get; set; }
 		public bool IsPosted { get; set; }
-		public Guid InvoiceId { get; set; } //?
+		public Guid? InvoiceId { get; set; }
 		public int TotalTax { get; set; }
 		public decimal TotalRetainerReplenishment { get; set; }
-		public string BillPaymentOptions { get; set; } //?
+		public List<BillPaymentOption> BillPaymentOptions { get; set; }
 	}
 
 	[Serializable]
@@ -737,20 +739,6 @@ namespace Models
 	}
 
 	[Serializable]
-	public class DeviceVerificationMethod
-	{
-	}
-
-	public enum DeviceVerificationMethodTypes
-	{
-	}
-
-	[Serializable]
-	public class DeviceVerificationResults
-	{
-	}
-
-	[Serializable]
 	public class DocumentsFile
 	{
 	}
@@ -814,7 +802,7 @@ namespace Models
 	public class FilterResult
 	{
 		public Guid ResultsId { get; set; }
-		public int RowCount { get; set; } //?
+		public int RowCount { get; set; }
 		public bool WasLimited { get; set; }
 	}
 
@@ -881,11 +869,9 @@ namespace Models
 	}
 
 	[Serializable]
-	public class FlotOptions
+	public partial class FlotOptions
 	{
-		public string series { get; set; } //?
 		public FlotXAxis xaxis { get; set; }
-		public void SetColors(int p0) { throw new NotImplementedException(); } //TODO
 		public FlotGrid grid { get; set; }
 	}
 
@@ -996,7 +982,7 @@ namespace Models
 	}
 
 	[Serializable]
-	public class Job
+	public partial class Job
 	{
 	}
 
@@ -1097,7 +1083,7 @@ namespace Models
 	}
 
 	[Serializable]
-	public class ListFilterResults
+	public partial class ListFilterResults
 	{
 		public int RowCount { get; set; }
 		public Guid ResultsId { get; set; } //?
@@ -1658,7 +1644,7 @@ namespace Models
 	}
 
 	[Serializable]
-	public class SettingDetail
+	public partial class SettingDetail
 	{
 	}
 
@@ -1693,9 +1679,10 @@ namespace Models
 	}
 
 	[Serializable]
-	public class StatementOfAccount
+	public partial class StatementOfAccount
 	{
-		public StatementOfAccount Clone() { throw new NotImplementedException(); } //TODO
+		public List<Invoice> invoices { get; set; }
+		public decimal balanceTotal { get; set; }
 	}
 
 	public enum StatementType
@@ -1781,56 +1768,6 @@ namespace Models
 	}
 
 	[Serializable]
-	public class TimeExpense
-	{
-		public bool IsFlatRate { get; set; }
-		public decimal Quantity { get; set; }
-		public Guid VendorBillGuid { get; set; }
-		public int CreditCardAccountId { get; set; }
-		public string Payee { get; set; }
-		public Guid VendorId { get; set; }
-		public bool IsVendorExpense { get; set; }
-		public int TimeExpenseType { get; set; }
-		public DateTime EntryDate { get; set; } //?
-		public string User { get; set; } //?
-		public Guid Invoice { get; set; }
-		public bool IsSplitBillingEntry { get; set; }
-		public int AccountId { get; set; }
-		public string SelectedProduct { get; set; } //?
-		public string SelectedSecondaryProduct { get; set; } //?
-		public string SelectedLocationProduct { get; set; } //?
-		public string Description { get; set; } //?
-		public string NonBillable { get; set; } //?
-		public bool HideFromInvoice { get; set; } //?
-		public string Document { get; set; } //?
-		public bool SendWithBill { get; set; }
-		public decimal Rate { get; set; }
-		public decimal ActualRate { get; set; }
-		public decimal CreditQuantity { get; set; } //?
-		public Guid ID { get; set; }
-		public bool ActualQuantityChanged { get; set; }
-		public decimal RawQuantity { get; set; }
-		public decimal ActualQuantity { get; set; }
-		public string Notes { get; set; } //?
-		public string Taxable { get; set; } //?
-		public string StaffCategory { get; set; } //?
-		public string Client { get; set; } //?
-		public string Company { get; set; } //?
-		public Guid BillableEventLinkedObject { get; set; }
-		public string LinkedObject { get; set; } //?
-		public string StartTimer { get; set; } //?
-		public int RateType { get; set; } //?
-		public Guid SourceRateTableId { get; set; } //?
-		public Guid PlaidTransactionId { get; set; } //?
-		public bool HasTimekeeperChanged { get; set; } //?
-	}
-
-	[Serializable]
-	public class TimeExpenseAdditionalInfo
-	{
-	}
-
-	[Serializable]
 	public class TimekeeperAnalysisFilter
 	{
 	}
@@ -1908,7 +1845,7 @@ namespace Models
 		public Guid ReversalId { get; set; }
 		public bool Success { get; set; }
 		public string ErrorMessage { get; set; }
-		public Guid PlaidTransactionId { get; set; } //?
+		public string PlaidTransactionId { get; set; }
 		public string Transactions { get; set; } //?
 	}
 
