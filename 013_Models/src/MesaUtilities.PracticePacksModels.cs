@@ -35,57 +35,57 @@ namespace MesaUtilities.PracticePacksModels
 	[Serializable]
 	public class ImportAutoNaming
 	{
-		public object ObjectType { get; set; }
-		public object NamingText { get; set; }
-		public object Active { get; set; }
+		public int ObjectType { get; set; }
+		public string NamingText { get; set; }
+		public bool Active { get; set; }
 	}
 
 	[Serializable]
 	public class ImportDocMergeTemplateModel
 	{
-		public object Id { get; set; }
-		public object Name { get; set; }
+		public int Id { get; set; }
+		public string Name { get; set; }
 		public Guid? ParentId { get; set; } //?
 		public int? ObjectType { get; set; } //?
-		public object BinaryData { get; set; }
-		public object Revision { get; set; }
-		public object Section { get; set; }
-		public object Description { get; set; }
-		public object IsPublic { get; set; }
-		public object IsProtected { get; set; }
-		public object Creator { get; set; }
-		public object ModifiedBy { get; set; }
+		public byte[] BinaryData { get; set; }
+		public int Revision { get; set; }
+		public string Section { get; set; }
+		public string Description { get; set; }
+		public bool IsPublic { get; set; }
+		public bool IsProtected { get; set; }
+		public Guid Creator { get; set; }
+		public Guid ModifiedBy { get; set; }
 		public Guid ObjectId { get; set; }
 	}
 
 	[Serializable]
 	public class ImportEmailMergeTemplateModel
 	{
-		public object Id { get; set; }
+		public int Id { get; set; }
 		public int? ObjectType { get; set; } //?
-		public object TemplateName { get; set; }
-		public object TemplateType { get; set; }
-		public object Version { get; set; }
-		public object Subject { get; set; }
-		public object Sender { get; set; }
-		public object EmailAddress { get; set; }
-		public object Section { get; set; }
-		public object Description { get; set; }
-		public object IsPublic { get; set; }
-		public object Protected { get; set; }
-		public object Canned { get; set; }
-		public object HtmlText { get; set; }
-		public object Creator { get; set; }
-		public object ModifiedBy { get; set; }
+		public string TemplateName { get; set; }
+		public int TemplateType { get; set; }
+		public string Version { get; set; }
+		public string Subject { get; set; }
+		public string Sender { get; set; }
+		public string EmailAddress { get; set; }
+		public string Section { get; set; }
+		public string Description { get; set; }
+		public bool IsPublic { get; set; }
+		public bool Protected { get; set; }
+		public bool Canned { get; set; }
+		public string HtmlText { get; set; }
+		public Guid Creator { get; set; }
+		public Guid ModifiedBy { get; set; }
 	}
 
 	[Serializable]
 	public class ImportFieldDropDown
 	{
-		public object ObjectType { get; set; }
-		public object ItemType { get; set; }
-		public object Label { get; set; }
-		public object DataValue { get; set; }
+		public int ObjectType { get; set; }
+		public int ItemType { get; set; }
+		public string Label { get; set; }
+		public int DataValue { get; set; }
 		public string Value { get; set; }
 	}
 
@@ -115,54 +115,54 @@ namespace MesaUtilities.PracticePacksModels
 	[Serializable]
 	public class ImportFormLayoutChainItem
 	{
-		public object DetailId { get; set; }
-		public object ObjectType { get; set; }
-		public object ItemType { get; set; }
-		public object Position { get; set; }
+		public int DetailId { get; set; }
+		public int ObjectType { get; set; }
+		public int ItemType { get; set; }
+		public int Position { get; set; }
 	}
 
 	[Serializable]
 	public class ImportFormLayoutModel
 	{
-		public object Id { get; set; }
-		public object Title { get; set; }
-		public object ObjectType { get; set; }
+		public int Id { get; set; }
+		public string Title { get; set; }
+		public int ObjectType { get; set; }
 	}
 
 	[Serializable]
 	public class ImportFormLayoutProperty
 	{
-		public object ParentId { get; set; }
-		public object PropertyId { get; set; }
-		public object Value { get; set; }
+		public int ParentId { get; set; }
+		public int PropertyId { get; set; }
+		public string Value { get; set; }
 	}
 
 	[Serializable]
 	public class ImportFormLayoutPropertyDefinition
 	{
-		public object Id { get; set; }
-		public object Name { get; set; }
-		public object Label { get; set; }
+		public int Id { get; set; }
+		public string Name { get; set; }
+		public string Label { get; set; }
 		public int Context { get; set; }
-		public int ValueType { get; set; }
-		public int FieldType { get; set; }
+		public FormPropertyValueType ValueType { get; set; }
+		public FormPropertyFieldType FieldType { get; set; }
 	}
 
 	[Serializable]
 	public class ImportMergeTemplateImageModel
 	{
-		public object Id { get; set; }
-		public object TemplateId { get; set; }
-		public object ImageName { get; set; }
-		public object BinaryData { get; set; }
+		public int Id { get; set; }
+		public int TemplateId { get; set; }
+		public string ImageName { get; set; }
+		public byte[] BinaryData { get; set; }
 	}
 
 	[Serializable]
 	public class ImportObjectModel
 	{
-		public object ObjectType { get; set; }
-		public object PluralName { get; set; }
-		public object SingularName { get; set; }
+		public int ObjectType { get; set; }
+		public string PluralName { get; set; }
+		public string SingularName { get; set; }
 		public int HideMode { get; set; }
 		public int ShowMode { get; set; }
 		public string IconKey { get; set; }
@@ -185,7 +185,7 @@ namespace MesaUtilities.PracticePacksModels
 	[Serializable]
 	public class ImportWorkflowModel
 	{
-		public string Workflow { get; set; } //?
+		public WorkflowDefinition Workflow { get; set; }
 	}
 
 	[Serializable]
@@ -204,7 +204,7 @@ namespace MesaUtilities.PracticePacksModels
 	}
 
 	[Serializable]
-	public class WorkflowDefinition
+	public partial class WorkflowDefinition
 	{
 	}
 

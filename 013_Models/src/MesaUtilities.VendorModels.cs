@@ -138,7 +138,7 @@ namespace MesaUtilities.VendorModels
 		public Guid PaymentId { get; set; }
 		public DateTime EntryDate { get; set; }
 		public decimal Amount { get; set; }
-		public int ObjectType { get; set; } //?
+		public string ObjectType { get; set; }
 		public bool UpdatePrepaidAccountId { get; set; }
 		public int? Id { get; set; }
 		public Guid? ObjectId { get; set; }

@@ -17,27 +17,27 @@ namespace MesaUtilities
 	[Serializable]
 	public class AccountTransaction
 	{
-		public Guid TransactionId { get; set; }
 		public string TransactionType { get; set; }
+		public Guid MatterId { get; set; }
 		public DateTime PostedDate { get; set; }
 		public decimal CreditAmount { get; set; }
-		public decimal DebitAmount { get; set; }
 		public string MethodType { get; set; }
+		public int TrustAccountId { get; set; }
+		public int? BankAccountId { get; set; }
 		public string PayTo { get; set; }
+		public bool IsRetainerTrustAccount { get; set; }
+		public string CBPaymentsSettled { get; set; } //?
+		public Guid TransactionId { get; set; }
+		public decimal DebitAmount { get; set; }
 		public Guid? PaymentId { get; set; }
 		public Guid? RelatedTransactionId { get; set; }
 		public Guid? ReversalOf { get; set; }
 		public Guid? TrustCheckGuid { get; set; }
-		public int? BankAccountId { get; set; }
 		public int? LiabilityAccountId { get; set; }
 		public string PlaidTransactionId { get; set; }
-		public bool IsRetainerTrustAccount { get; set; }
-		public Guid MatterId { get; set; }
 		public Guid InvoiceId { get; set; }
 		public Guid ContactId { get; set; }
-		public int TrustAccountId { get; set; }
 		public Guid CategoryId { get; set; }
-		public string CBPaymentsSettled { get; set; } //?
 		public string Description { get; set; }
 		public string MatterName { get; set; }
 		public string InvoiceName { get; set; }
@@ -68,14 +68,14 @@ namespace MesaUtilities
 	[Serializable]
 	public class AllBillingSettings
 	{
+		public bool IncludeAccounting { get; set; }
+		public bool AccountingTurnedOn { get; set; }
 		public string TimeSheetSettings { get; set; } //?
 		public bool HideRates { get; set; }
 		public bool AllowUnappliedVendorPayment { get; set; } //?
 		public DateTime OpeningDate { get; set; } //?
 		public DateTime ClosingDate { get; set; } //?
 		public string PaymentVendorLabel { get; set; } //?
-		public bool IncludeAccounting { get; set; }
-		public bool AccountingTurnedOn { get; set; }
 		public InvoiceModels.InvoicePrintSettings InvoiceSettings { get; set; }
 		public InvoiceModels.InvoicePrintSettings VendorSettings { get; set; }
 		public int EntryBillableLookup { get; set; }
@@ -112,11 +112,11 @@ namespace MesaUtilities
 	[Serializable]
 	public class CBChartMeasureRole
 	{
-		public Guid ChartId { get; set; } //?
-		public Guid ColumnId { get; set; } //?
-		public string ChartRole { get; set; } //?
-		public string MeasureAggregate { get; set; } //?
-		public int SortOrder { get; set; } //?
+		public Guid ChartId { get; set; }
+		public int ColumnId { get; set; }
+		public int ChartRole { get; set; }
+		public int MeasureAggregate { get; set; }
+		public int SortOrder { get; set; }
 	}
 
 	[Serializable]
@@ -132,10 +132,10 @@ namespace MesaUtilities
 	public class CBChartRole
 	{
 		public string FieldId { get; set; }
-		public Guid ChartId { get; set; } //?
-		public Guid ColumnId { get; set; } //?
-		public string ChartRole { get; set; } //?
-		public string DateFrequencyInterval { get; set; } //?
+		public Guid ChartId { get; set; }
+		public int ColumnId { get; set; }
+		public int ChartRole { get; set; }
+		public int DateFrequencyInterval { get; set; }
 		public int DateFrequency { get; set; }
 	}
 
@@ -168,11 +168,11 @@ namespace MesaUtilities
 	[Serializable]
 	public class CBFieldData
 	{
-		public string FieldID { get; set; }
-		public bool Search { get; set; }
 		public int ItemType { get; set; }
+		public string FieldID { get; set; }
 		public int LookupType { get; set; } //?
 		public string DataType { get; set; }
+		public bool Search { get; set; }
 	}
 
 	[Serializable]
@@ -185,8 +185,8 @@ namespace MesaUtilities
 	public class CBMailLogMessage
 	{
 		public int Type { get; set; }
-		public string Message { get; set; } //?
-		public DateTime LogTime { get; set; } //?
+		public string Message { get; set; }
+		public DateTime LogTime { get; set; }
 	}
 
 	[Serializable]
@@ -204,14 +204,14 @@ namespace MesaUtilities
 	[Serializable]
 	public class CBReminder
 	{
-		public Guid ActivityId { get; set; } //?
-		public Guid ObjectId { get; set; } //?
-		public Guid UserId { get; set; } //?
+		public Guid ActivityId { get; set; }
+		public Guid ObjectId { get; set; }
+		public Guid UserId { get; set; }
 		public bool Email { get; set; }
 		public bool Popup { get; set; }
 		public DateTime ReminderDateTime { get; set; } //?
 		public DateTime PriorTime { get; set; } //?
-		public string PriorIncrement { get; set; } //?
+		public string PriorIncrement { get; set; }
 	}
 
 	[Serializable]
@@ -311,10 +311,10 @@ namespace MesaUtilities
 	[Serializable]
 	public class DocuSignAccessToken
 	{
-		public object access_token { get; set; }
-		public object token_type { get; set; }
-		public object refresh_token { get; set; }
-		public object expires_in { get; set; }
+		public string access_token { get; set; } //?
+		public string token_type { get; set; } //?
+		public string refresh_token { get; set; } //?
+		public string expires_in { get; set; } //?
 	}
 
 	public enum DocuSignDocumentStatus
@@ -339,9 +339,9 @@ namespace MesaUtilities
 	[Serializable]
 	public class EBillingClient
 	{
-		public Guid ClientId { get; set; } //?
-		public string ClientName { get; set; } //?
-		public string VendorName { get; set; } //?
+		public string ClientId { get; set; }
+		public string ClientName { get; set; }
+		public string VendorName { get; set; }
 	}
 
 	[Serializable]
@@ -395,8 +395,8 @@ namespace MesaUtilities
 	[Serializable]
 	public class EventAttendeeResponse
 	{
-		public string OutlookEmail { get; set; } //?
-		public string InvitationResponse { get; set; } //?
+		public string OutlookEmail { get; set; }
+		public int InvitationResponse { get; set; }
 	}
 
 	[Serializable]
@@ -430,7 +430,7 @@ namespace MesaUtilities
 	[Serializable]
 	public class FormulaArgumentModel
 	{
-		public string Ordinal { get; set; }
+		public int Ordinal { get; set; }
 		public int Aggregate { get; set; }
 		public int StoredQueryId { get; set; }
 		public List<FormulaFieldChainModel> FieldChain { get; set; }
@@ -439,9 +439,9 @@ namespace MesaUtilities
 	[Serializable]
 	public class FormulaFieldChainModel
 	{
-		public string ObjectType { get; set; }
-		public string ItemType { get; set; }
-		public string Position { get; set; }
+		public int ObjectType { get; set; }
+		public int ItemType { get; set; }
+		public int Position { get; set; }
 	}
 
 	[Serializable]
@@ -451,7 +451,7 @@ namespace MesaUtilities
 		public int ObjectType { get; set; }
 		public int ItemType { get; set; }
 		public string Formula { get; set; }
-		public object BlankHandling { get; set; }
+		public int BlankHandling { get; set; }
 		public string ObjectName { get; set; }
 		public string FieldName { get; set; }
 		public List<FormulaArgumentModel> Arguments { get; set; }
@@ -499,21 +499,21 @@ namespace MesaUtilities
 	[Serializable]
 	public class KanbanChecklistItem
 	{
-		public Guid ItemId { get; set; } //?
-		public Guid CheckListId { get; set; } //?
-		public string ItemText { get; set; } //?
-		public int Position { get; set; } //?
-		public bool IsComplete { get; set; } //?
+		public Guid ItemId { get; set; }
+		public Guid CheckListId { get; set; }
+		public string ItemText { get; set; }
+		public int Position { get; set; }
+		public bool IsComplete { get; set; }
 	}
 
 	[Serializable]
 	public class KanbanChecklistModel
 	{
-		public Guid ChecklistId { get; set; } //?
-		public Guid ActivityId { get; set; } //?
-		public string ChecklistName { get; set; } //?
-		public int Position { get; set; } //?
-		public bool HideCompleted { get; set; } //?
+		public Guid ChecklistId { get; set; }
+		public Guid ActivityId { get; set; }
+		public string ChecklistName { get; set; }
+		public int Position { get; set; }
+		public bool HideCompleted { get; set; }
 	}
 
 	[Serializable]
@@ -607,19 +607,19 @@ namespace MesaUtilities
 	[Serializable]
 	public class O365EventInstance
 	{
-		public Guid EventId { get; set; } //?
-		public string ICalUid { get; set; } //?
-		public Guid SeriesMasterEventId { get; set; } //?
-		public int RecurrenceIndex { get; set; } //?
-		public DateTime SyncDate { get; set; } //?
-		public DateTime OccurrenceDate { get; set; } //?
+		public string EventId { get; set; }
+		public string ICalUid { get; set; }
+		public string SeriesMasterEventId { get; set; }
+		public int RecurrenceIndex { get; set; }
+		public DateTime SyncDate { get; set; }
+		public DateTime OccurrenceDate { get; set; }
 	}
 
 	[Serializable]
 	public class ObjectTypeDefaultColumn
 	{
-		public Guid FieldId { get; set; } //?
-		public int SortOrder { get; set; } //?
+		public string FieldId { get; set; }
+		public int SortOrder { get; set; }
 	}
 
 	[Serializable]
@@ -635,14 +635,14 @@ namespace MesaUtilities
 	[Serializable]
 	public class OccurrenceModel
 	{
-		public Guid activityId { get; set; } //?
-		public string activityName { get; set; } //?
-		public string activityStart { get; set; } //?
-		public string activityEnd { get; set; } //?
-		public DateTime occurrenceStartDate { get; set; } //?
-		public DateTime occurrenceEndDate { get; set; } //?
+		public Guid activityId { get; set; }
+		public string activityName { get; set; }
+		public DateTime activityStart { get; set; }
+		public DateTime activityEnd { get; set; }
+		public DateTime occurrenceStartDate { get; set; }
+		public DateTime occurrenceEndDate { get; set; }
 		public int type { get; set; }
-		public bool IsDst { get; set; } //?
+		public bool IsDst { get; set; }
 	}
 
 	[Serializable]
@@ -734,13 +734,13 @@ namespace MesaUtilities
 		public string TransactionId { get; set; }
 		public string RelatedTransactionId { get; set; }
 		public DateTime DateFunded { get; set; }
-		public string DateFundMoved { get; set; } //?
+		public DateTime DateFundMoved { get; set; }
 		public string ToAccountType { get; set; }
 		public string TransactionStatus { get; set; }
 		public string PaymentType { get; set; }
 		public Guid BillableId { get; set; }
 		public Guid InvoiceId { get; set; }
-		public Guid PaymentId { get; set; } //?
+		public Guid PaymentId { get; set; }
 		public decimal TransactionAmount { get; set; }
 	}
 
@@ -752,7 +752,7 @@ namespace MesaUtilities
 		public DateTime EntryDate { get; set; }
 		public decimal Amount { get; set; }
 		public string ObjectType { get; set; }
-		public Guid UpdatePrepaidAccountId { get; set; } //?
+		public bool UpdatePrepaidAccountId { get; set; }
 		public int? Id { get; set; }
 		public Guid? ObjectId { get; set; }
 		public bool IsRefunded { get; set; }
@@ -771,20 +771,20 @@ namespace MesaUtilities
 	[Serializable]
 	public class PlainPaymentModel
 	{
-		public int ReferenceNumber { get; set; } //?
-		public int InvoiceNumber { get; set; } //?
-		public DateTime PaymentDate { get; set; } //?
-		public string ReceivedFrom { get; set; } //?
-		public string ClientName { get; set; } //?
-		public string ClientEmail { get; set; } //?
-		public int BillNumber { get; set; } //?
-		public int MatterNumber { get; set; } //?
-		public int PaymentType { get; set; } //?
-		public string Note { get; set; } //?
-		public decimal Amount { get; set; } //?
-		public string Fees { get; set; } //?
-		public decimal TotalAmount { get; set; } //?
-		public string PaymentStatus { get; set; } //?
+		public string ReferenceNumber { get; set; }
+		public string InvoiceNumber { get; set; }
+		public DateTime PaymentDate { get; set; }
+		public string ReceivedFrom { get; set; }
+		public string ClientName { get; set; }
+		public string ClientEmail { get; set; }
+		public string BillNumber { get; set; }
+		public string MatterNumber { get; set; }
+		public string PaymentType { get; set; }
+		public string Note { get; set; }
+		public decimal Amount { get; set; }
+		public decimal Fees { get; set; }
+		public decimal TotalAmount { get; set; }
+		public string PaymentStatus { get; set; }
 	}
 
 	[Serializable]
@@ -836,14 +836,14 @@ namespace MesaUtilities
 	[Serializable]
 	public class ReconciliationRequestModel
 	{
-		public Guid PlainPaymentId { get; set; } //?
-		public Guid ClientObjectId { get; set; } //?
-		public Guid MatterObjectId { get; set; } //?
-		public Guid BillObjectId { get; set; } //?
-		public string NewClientCreated { get; set; } //?
-		public Guid CancelClientObjectId { get; set; } //?
-		public Guid CancelMatterObjectId { get; set; } //?
-		public Guid CancelBillObjectId { get; set; } //?
+		public int PlainPaymentId { get; set; }
+		public Guid ClientObjectId { get; set; }
+		public Guid MatterObjectId { get; set; }
+		public Guid BillObjectId { get; set; }
+		public bool NewClientCreated { get; set; }
+		public bool CancelClientObjectId { get; set; }
+		public bool CancelMatterObjectId { get; set; }
+		public bool CancelBillObjectId { get; set; }
 	}
 
 	[Serializable]
@@ -903,16 +903,16 @@ namespace MesaUtilities
 	public class UserActionRecordSecurityModel
 	{
 		public Guid ObjectId { get; set; }
-		public int ObjectType { get; set; } //?
+		public int ObjectType { get; set; }
 		public string RightsToCheck { get; set; } //?
-		public bool IsAuthorized { get; set; } //?
+		public bool IsAuthorized { get; set; }
 	}
 
 	[Serializable]
 	public class WorkflowFieldDetails
 	{
-		public object workflownodeid { get; set; }
-		public object workflowcommandid { get; set; }
+		public int workflownodeid { get; set; }
+		public string workflowcommandid { get; set; }
 		public int fieldid { get; set; }
 		public int fieldchildid { get; set; }
 		public int valuechildfieldid { get; set; }

@@ -543,3 +543,29 @@ namespace MesaUtilities.InvoiceModels
 		}
 	}
 }
+
+namespace MesaUtilities.PracticePacksModels
+{
+	/// <summary>
+	/// Value type of a form layout property; Invalid (the default) means not set.
+	/// </summary>
+	public enum FormPropertyValueType
+	{
+		Invalid = 0
+	}
+
+	/// <summary>
+	/// Field type of a form layout property; Invalid (the default) means not set.
+	/// </summary>
+	public enum FormPropertyFieldType
+	{
+		Invalid = 0
+	}
+
+	public partial class WorkflowDefinition
+	{
+		public int Id { get; set; }
+		public string Name { get; set; }
+		public int ObjectType { get; set; }
+	}
+}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using MesaUtilities;
+using VendorModels = MesaUtilities.VendorModels;
 
 namespace Mesa.DbTableTypes
 {

@@ -494,6 +494,24 @@ namespace Mesa
         #region Run Stored Procedure Commands
 
         /// <summary>
+        /// Runs a stored procedure that takes no parameters.
+        /// </summary>
+        /// <param name="procName">Name of the stored procedure to run.</param>
+        public void RunProc(string procName)
+        {
+            this.RunProc(procName, null, -1);
+        }
+
+        /// <summary>
+        /// Opens a connection and executes a stored procedure that takes no parameters; the connection closes with the reader.
+        /// </summary>
+        /// <param name="procName">Name of the stored procedure to use.</param>
+        public SqlDataReader RunProcReader(string procName)
+        {
+            return this.RunProcReader(procName, null);
+        }
+
+        /// <summary>
         /// Runs a stored procedure with the given parameters.
         /// </summary>
         /// <param name="procName">Name of the stored procedure to run.</param>
@@ -661,6 +679,16 @@ namespace Mesa
             }
 
             return oResult;
+        }
+
+        /// <summary>
+        /// Returns a value using an SQL procedure that takes no parameters.
+        /// </summary>
+        /// <param name="procName">Name of the procedure to run.</param>
+        /// <returns>Object from database.</returns>
+        public object ExecuteScalarProc(string procName)
+        {
+            return this.ExecuteScalarProc(procName, null);
         }
 
         /// <summary>
