@@ -36,6 +36,7 @@ namespace Mesa
     /// A security role (user or group) as the server's role tables list it: one row with the
     /// columns roleid, sqlid, name and inactive.
     /// </summary>
+    [Serializable]
     public class Role : IComparable<Role>
     {
         public Role(RoleType roleType)
@@ -80,6 +81,7 @@ namespace Mesa
     /// A user; besides the role columns its row has username, otherkey and contactid (the
     /// contact record of the user; its name is the role's name).
     /// </summary>
+    [Serializable]
     public class User : Role
     {
         public User()
@@ -113,6 +115,7 @@ namespace Mesa
         }
     }
 
+    [Serializable]
     public class Group : Role
     {
         public Group()
@@ -129,10 +132,12 @@ namespace Mesa
     /// <summary>
     /// Roles of any kind, found by position, by id or by SQL id.
     /// </summary>
+    [Serializable]
     public class RoleList : RoleList<Role>
     {
     }
 
+    [Serializable]
     public class RoleList<T> : List<T> where T : Role
     {
         public T this[Guid roleId]
@@ -165,6 +170,7 @@ namespace Mesa
         }
     }
 
+    [Serializable]
     public class UserList : RoleList<User>
     {
         public UserList()
@@ -206,6 +212,7 @@ namespace Mesa
         }
     }
 
+    [Serializable]
     public class GroupList : RoleList<Group>
     {
         public GroupList()
