@@ -10,6 +10,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Infragistics.Shared;
+using Infragistics.Win.UltraWinEditors;
 
 namespace Infragistics.Win.UltraWinGrid
 {
@@ -40,9 +41,9 @@ namespace Infragistics.Win.UltraWinGrid
 	}
 	[Flags] public enum UltraGridState { None = 0, InEdit = 1, Row = 2, Cell = 4, RowFirst = 8, RowLast = 16, CellFirst = 32, CellLast = 64 }
 
-	public class KeyActionMapping
+	public class GridKeyActionMapping
 	{
-		public KeyActionMapping(Keys keyCode, UltraGridAction actionCode, UltraGridState stateDisallowed, UltraGridState stateRequired, SpecialKeys specialKeysDisallowed, SpecialKeys specialKeysRequired)
+		public GridKeyActionMapping(Keys keyCode, UltraGridAction actionCode, UltraGridState stateDisallowed, UltraGridState stateRequired, SpecialKeys specialKeysDisallowed, SpecialKeys specialKeysRequired)
 		{ KeyCode = keyCode; ActionCode = actionCode; StateDisallowed = stateDisallowed; StateRequired = stateRequired; SpecialKeysDisallowed = specialKeysDisallowed; SpecialKeysRequired = specialKeysRequired; }
 		public Keys KeyCode { get; set; }
 		public UltraGridAction ActionCode { get; set; }
@@ -53,10 +54,7 @@ namespace Infragistics.Win.UltraWinGrid
 	}
 	[Flags] public enum SpecialKeys { None = 0, Shift = 1, Ctrl = 2, Alt = 4, All = 7, AltCtrl = 6, ShiftCtrl = 3, AltShift = 5 }
 
-	public class GridKeyActionMappings : CollectionBase<KeyActionMapping>
-	{
-		public void Add(KeyActionMapping m, bool dummy) { Add(m); }
-	}
+	public class GridKeyActionMappings : CollectionBase<GridKeyActionMapping> { }
 
 	// Settings shared by the layout and each band.
 	public class UltraGridOverride
@@ -291,7 +289,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public Appearance SelectedAppearance { get; set; } = new Appearance();
 		public Activation Activation { get { return activation ?? Column.CellActivation; } set { activation = value; } }
 		Activation? activation;
-		public IValueList ValueList { get { return valueList ?? Column.ValueList; } set { valueList = value; } }
+		public IValueList ValueList { get { return valueList ?? (IValueList)editor?.DefaultOwner.Settings.ValueList ?? Column.ValueList; } set { valueList = value; } }
 		IValueList valueList;
 		public object Tag { get; set; }
 		public string ToolTipText { get; set; }
@@ -303,7 +301,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public bool CanEnterEditMode { get { return Activation == Activation.AllowEdit && Row.Band.Layout?.Grid?.DisplayLayout.Override.AllowUpdate != DefaultableBoolean.False; } }
 		EmbeddableEditorBase editor;
 		public EmbeddableEditorBase Editor { get { return editor ?? Column.Editor; } set { editor = value; } }
-		public EmbeddableEditorBase EditorResolved { get { return Column.Editor ?? new EmbeddableEditorBase(); } }
+		public EmbeddableEditorBase EditorResolved { get { return Editor ?? (Column.DataType == typeof(bool) ? (EmbeddableEditorBase)new CheckEditor() : Column.ValueList != null ? new EditorWithCombo() : new EditorWithText()); } }
 		public object OriginalValue { get; private set; }
 		public bool DataChanged { get; private set; }
 		public bool IsInEditMode { get { return false; } }
@@ -642,8 +640,10 @@ namespace Infragistics.Win.UltraWinGrid
 	#endregion
 
 	// The grid proper: data binding, rows and events; shown through an inner DataGridView in virtual mode.
-	public class UltraGridBase : UserControl
+	public class UltraGridBase : UserControl, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		readonly DataGridView view;
 		readonly List<UltraGridRow> visibleRows = new List<UltraGridRow>();
 		readonly List<UltraGridColumn> shownColumns = new List<UltraGridColumn>();
@@ -651,7 +651,7 @@ namespace Infragistics.Win.UltraWinGrid
 		string dataMember = "";
 		IList list;
 		int updateLevel;
-		bool syncing;
+		bool syncing, userInput;
 		UltraGridRow activeRow;
 
 		public UltraGridBase()
@@ -670,6 +670,8 @@ namespace Infragistics.Win.UltraWinGrid
 			};
 			view.CellValueNeeded += (s, e) => { if (e.RowIndex < visibleRows.Count && e.ColumnIndex < shownColumns.Count) e.Value = CellDisplay(visibleRows[e.RowIndex].Cells[shownColumns[e.ColumnIndex]]); };
 			view.CellValuePushed += OnViewCellValuePushed;
+			// Mono's DataGridView binds again when its handle is made and fails on virtual rows added before; rows are shown once it has a handle.
+			view.HandleCreated += (s, e) => view.BeginInvoke(new MethodInvoker(RefreshView));
 			view.CellBeginEdit += (s, e) =>
 			{
 				UltraGridCell c = visibleRows[e.RowIndex].Cells[shownColumns[e.ColumnIndex]];
@@ -685,11 +687,17 @@ namespace Infragistics.Win.UltraWinGrid
 			{
 				if (e.RowIndex < 0 || e.RowIndex >= visibleRows.Count || e.ColumnIndex < 0 || e.ColumnIndex >= shownColumns.Count) return;
 				UltraGridCell c = visibleRows[e.RowIndex].Cells[shownColumns[e.ColumnIndex]];
-				if (c.Column.Editor is Infragistics.Win.FormattedLinkLabel.FormattedLinkEditor link) link.OnLinkClicked(c.Text, c);
+				if (c.Editor is Infragistics.Win.FormattedLinkLabel.FormattedLinkEditor link) link.OnLinkClicked(c.Text, c);
+				if (c.Editor != null) foreach (EditorButton b in c.Editor.ButtonsRight) if (b is DropDownEditorButton dd && b.Visible) { dd.DropDown(view, view.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, false)); break; }
 				if (c.Column.Style == ColumnStyle.Button || c.Column.Style == ColumnStyle.EditButton) ClickCellButton?.Invoke(this, new CellEventArgs(c));
 			};
 			view.ColumnHeaderMouseClick += OnViewHeaderClick;
 			view.ColumnWidthChanged += (s, e) => { if (!syncing && e.Column.Index < shownColumns.Count) shownColumns[e.Column.Index].Width = e.Column.Width; };
+			// Only the user's clicks and keys change the selection and the active row; the DataGridView's own
+			// selection of its first row when shown is put back to the grid's state.
+			view.MouseDown += (s, e) => userInput = true;
+			view.KeyDown += (s, e) => userInput = true;
+			view.VisibleChanged += (s, e) => BeginInvokeSync();
 			view.KeyDown += (s, e) => OnKeyDown(e);
 			view.KeyUp += (s, e) => OnKeyUp(e);
 			view.KeyPress += (s, e) => OnKeyPress(e);
@@ -767,7 +775,7 @@ namespace Infragistics.Win.UltraWinGrid
 			if (this.list is IBindingList oldBl) oldBl.ListChanged -= OnListChanged;
 			this.dataSource = dataSource;
 			this.dataMember = dataMember ?? "";
-			list = dataSource == null ? null : ListBindingHelper.GetList(dataSource, this.dataMember) as IList;
+			list = dataSource == null ? null : DataSourceHelper.GetList(dataSource, this.dataMember);
 			if (list is IBindingList bl) bl.ListChanged += OnListChanged;
 			BuildBands(hideNewColumns);
 			InitializeLayout?.Invoke(this, new InitializeLayoutEventArgs(DisplayLayout));
@@ -779,7 +787,7 @@ namespace Infragistics.Win.UltraWinGrid
 			UltraGridBand band = DisplayLayout.Bands.Count > 0 ? DisplayLayout.Bands[0] : null;
 			if (band == null) { band = new UltraGridBand("", -1); DisplayLayout.Bands.Add(band); }
 			if (dataSource == null) return;
-			PropertyDescriptorCollection props = ListBindingHelper.GetListItemProperties(dataSource, dataMember, null);
+			PropertyDescriptorCollection props = DataSourceHelper.GetProperties(list);
 			band.Key = list is DataView dv ? dv.Table.TableName : (string.IsNullOrEmpty(dataMember) ? band.Key : dataMember);
 			foreach (UltraGridColumn c in band.Columns) c.Property = null;
 			List<UltraGridBand> children = new List<UltraGridBand>();
@@ -909,9 +917,9 @@ namespace Infragistics.Win.UltraWinGrid
 				if (!DisplayLayout.Appearance.BackColor.IsEmpty) view.BackgroundColor = DisplayLayout.Appearance.BackColor;
 				visibleRows.Clear();
 				visibleRows.AddRange(Rows.list.Where(r => !r.Hidden));
-				view.RowCount = visibleRows.Count;
+				view.RowCount = view.IsHandleCreated ? visibleRows.Count : 0;
 				view.ClearSelection();
-				for (int i = 0; i < visibleRows.Count; i++)
+				for (int i = 0; i < view.RowCount; i++)
 				{
 					UltraGridRow r = visibleRows[i];
 					DataGridViewRow vr = view.Rows[i];
@@ -919,10 +927,16 @@ namespace Infragistics.Win.UltraWinGrid
 					if (!r.Appearance.ForeColor.IsEmpty) vr.DefaultCellStyle.ForeColor = r.Appearance.ForeColor;
 					if (r.Selected) vr.Selected = true;
 				}
-				if (activeRow != null && visibleRows.Contains(activeRow) && shownColumns.Count > 0)
-					view.CurrentCell = view.Rows[visibleRows.IndexOf(activeRow)].Cells[0];
+				// Keeps the DataGridView's current cell on a row that exists (Mono's view binds it again when its handle is made).
+				if (view.RowCount > 0 && view.ColumnCount > 0)
+				{
+					int a = activeRow == null ? -1 : visibleRows.IndexOf(activeRow);
+					view.CurrentCell = view.Rows[Math.Max(0, a)].Cells[0];
+					if (a < 0) view.ClearSelection();
+				}
 			}
 			finally { syncing = false; }
+			SyncViewSelection();
 		}
 
 		object CellDisplay(UltraGridCell cell)
@@ -955,6 +969,7 @@ namespace Infragistics.Win.UltraWinGrid
 		void OnViewSelectionChanged(object sender, EventArgs e)
 		{
 			if (syncing) return;
+			if (!userInput) { SyncViewSelection(); return; }
 			List<UltraGridRow> now = new List<UltraGridRow>();
 			foreach (DataGridViewRow vr in view.SelectedRows) if (vr.Index < visibleRows.Count) now.Add(visibleRows[vr.Index]);
 			if (view.SelectionMode == DataGridViewSelectionMode.CellSelect)
@@ -980,11 +995,17 @@ namespace Infragistics.Win.UltraWinGrid
 			AfterSelectChange?.Invoke(this, new AfterSelectChangeEventArgs(typeof(UltraGridRow)));
 		}
 
+		void BeginInvokeSync() { if (view.IsHandleCreated) view.BeginInvoke(new MethodInvoker(SyncViewSelection)); }
+
 		void SyncViewSelection()
 		{
+			if (syncing || !view.IsHandleCreated) return;
 			syncing = true;
 			try
 			{
+				int a = activeRow == null ? -1 : visibleRows.IndexOf(activeRow);
+				if (a >= 0 && a < view.RowCount && view.ColumnCount > 0) { if (view.CurrentCell == null || view.CurrentCell.RowIndex != a) view.CurrentCell = view.Rows[a].Cells[view.CurrentCell?.ColumnIndex ?? 0]; }
+				else if (view.CurrentCell != null) try { view.CurrentCell = null; } catch (InvalidOperationException) { }
 				view.ClearSelection();
 				foreach (UltraGridRow r in Selected.Rows.list) { int i = visibleRows.IndexOf(r); if (i >= 0 && i < view.RowCount) view.Rows[i].Selected = true; }
 			}
@@ -1004,6 +1025,7 @@ namespace Infragistics.Win.UltraWinGrid
 		void OnViewCurrentCellChanged(object sender, EventArgs e)
 		{
 			if (syncing) return;
+			if (!userInput) { SyncViewSelection(); return; }
 			DataGridViewCell cc = view.CurrentCell;
 			UltraGridRow r = cc == null || cc.RowIndex >= visibleRows.Count ? null : visibleRows[cc.RowIndex];
 			if (r == activeRow) { AfterCellActivate?.Invoke(this, EventArgs.Empty); return; }
@@ -1095,7 +1117,7 @@ namespace Infragistics.Win.UltraWinGrid
 			if (list == null) return null;
 			object o;
 			if (list is IBindingList bl && bl.AllowNew) o = bl.AddNew();
-			else if (!list.IsFixedSize && !list.IsReadOnly) { Type t = ListBindingHelper.GetListItemType(list); o = Activator.CreateInstance(t); list.Add(o); }
+			else if (!list.IsFixedSize && !list.IsReadOnly && list.Count > 0 && list[0] != null) { o = Activator.CreateInstance(list[0].GetType()); list.Add(o); }
 			else return null;
 			(o as IEditableObject)?.EndEdit();
 			if (!(list is IBindingList)) ReloadRows();
@@ -1114,10 +1136,10 @@ namespace Infragistics.Win.UltraWinGrid
 			set
 			{
 				if (activeRow == value) return;
-				int i = value == null ? -1 : visibleRows.IndexOf(value);
-				if (i >= 0 && shownColumns.Count > 0 && i < view.RowCount) view.CurrentCell = view.Rows[i].Cells[0];
-				else { activeRow = value; if (value != null) AfterRowActivate?.Invoke(this, EventArgs.Empty); }
+				if (activeRow != null) CommitRow(activeRow);
 				activeRow = value;
+				SyncViewSelection();
+				if (value != null) AfterRowActivate?.Invoke(this, EventArgs.Empty);
 			}
 		}
 
@@ -1134,8 +1156,12 @@ namespace Infragistics.Win.UltraWinGrid
 
 		internal void ActivateCell(UltraGridCell cell)
 		{
+			ActiveRow = cell.Row;
 			int r = visibleRows.IndexOf(cell.Row), c = shownColumns.IndexOf(cell.Column);
-			if (r >= 0 && c >= 0 && r < view.RowCount) view.CurrentCell = view.Rows[r].Cells[c];
+			bool was = userInput;
+			userInput = true;
+			try { if (r >= 0 && c >= 0 && r < view.RowCount) view.CurrentCell = view.Rows[r].Cells[c]; }
+			finally { userInput = was; }
 		}
 
 		public bool PerformAction(UltraGridAction action) { return PerformAction(action, false, false); }
@@ -1166,7 +1192,10 @@ namespace Infragistics.Win.UltraWinGrid
 		bool Move(int r, int c)
 		{
 			if (r < 0 || r >= view.RowCount || c < 0 || c >= view.ColumnCount) return false;
-			view.CurrentCell = view.Rows[r].Cells[c];
+			bool was = userInput;
+			userInput = true;
+			try { view.CurrentCell = view.Rows[r].Cells[c]; }
+			finally { userInput = was; }
 			return true;
 		}
 
