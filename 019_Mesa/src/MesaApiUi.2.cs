@@ -307,5 +307,78 @@ namespace Mesa
                 return ex.Message;
             }
         }
+
+        /// <summary>
+        /// Reads an item (field value) of a record from its items table; false when the record
+        /// has no such item, the value is empty or it is not of the given type.
+        /// </summary>
+        public bool GetItem(MesaObject mesaObj, int itemType, out object value, Type type)
+        {
+            value = null;
+            if (mesaObj == null || mesaObj.DSMesaObject == null || !mesaObj.DSMesaObject.Tables.Contains("items"))
+            {
+                return false;
+            }
+            foreach (DataRow row in mesaObj.DSMesaObject.Tables["items"].Rows)
+            {
+                if (row.RowState != DataRowState.Deleted && MesaUtilsBase.ParseInteger(row[0], -1) == itemType)
+                {
+                    if (row[1] == null || row[1] == DBNull.Value)
+                    {
+                        return false;
+                    }
+                    try
+                    {
+                        value = type == null ? row[1] : Convert.ChangeType(row[1], type);
+                    }
+                    catch (Exception)
+                    {
+                        return false;
+                    }
+                    return !(value is string) || ((string)value).Length > 0;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Fills a combo with the record types (plural name, type id as the value), optionally
+        /// after a first entry with the value -1 and the given text.
+        /// </summary>
+        public void FillObjectTypeList(ref UltraComboEditor combo, bool addBlank = false, HideModes hideMode = HideModes.Default,
+            ShowModes showMode = ShowModes.All, string blankText = null)
+        {
+            combo.Items.Clear();
+            if (!LoggedIn)
+            {
+                return;
+            }
+            if (addBlank)
+            {
+                combo.Items.Add(-1, blankText ?? string.Empty);
+            }
+            foreach (SchemaObject schemaObject in Schema.ObjectListGet(hideMode, showMode))
+            {
+                combo.Items.Add(schemaObject.Id, schemaObject.Name);
+            }
+        }
+
+        /// <summary>
+        /// Fills a combo with the users that can have created a record, by name, with the user id
+        /// as the value.
+        /// </summary>
+        public void FillCreatorList(UltraComboEditor combo)
+        {
+            combo.Items.Clear();
+            UserList users = LoggedIn ? UserObjects._userList : null;
+            if (users == null)
+            {
+                return;
+            }
+            foreach (User user in users)
+            {
+                combo.Items.Add(user.RoleId, user.Name);
+            }
+        }
     }
 }
