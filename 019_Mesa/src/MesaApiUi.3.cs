@@ -283,5 +283,46 @@ namespace Mesa
                 return ex.Message;
             }
         }
+
+        /// <summary>
+        /// The custom actions (programs run on records) of the given kind.
+        /// </summary>
+        public DataTable GetCustomActionInformation(CustomActions customActions)
+        {
+            DataTable actions = null;
+            string error = GetTable(RequestMethodId.GetCustomActionInformation, ref actions, (int)customActions);
+            if (error.Length > 0)
+            {
+                AddinExceptionHandler.ShowErrMsg(error);
+            }
+            return actions;
+        }
+
+        /// <summary>Stores the changed rows of the custom actions table.</summary>
+        public void SetCustomActionInformation(DataTable changedActions)
+        {
+            CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.SetCustomActionInformation, 1);
+            request.SetRequestParam(0, changedActions);
+            Request(request);
+        }
+
+        /// <summary>
+        /// Stores the changed rows of the item manager (object types); changes comes back as the
+        /// server saved it, with the ids of new rows.
+        /// </summary>
+        public void SaveItemChanges(ref DataTable changes)
+        {
+            CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.SetSaveItemChanges, 1);
+            request.SetRequestParam(0, changes);
+            CBResponse response;
+            if (Request(request, 1, out response))
+            {
+                DataTable saved = response.GetRequestParam(0) as DataTable;
+                if (saved != null)
+                {
+                    changes = saved;
+                }
+            }
+        }
     }
 }
