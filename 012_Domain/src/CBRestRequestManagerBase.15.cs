@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using MesaUtilities;
 using Mesa;
-using Domain.CBLicensing;
 using System.Data;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.DataObj;
 using Models;
 using MesaUtilities.InvoiceModels;
+using InvoiceModels = MesaUtilities.InvoiceModels;
 using MesaUtilities.TrustTransactions;
 using MesaUtilities.VendorModels;
 using MesaUtilities.ConsolidatedBillModels;
@@ -742,7 +742,7 @@ namespace Domain
             CBAPIResponse response = Request(request);
             HandleResponse(response);
 
-            return MesaUtilsBase.ParseEnumerator<CBDateFormat>(response[0], default(CBDateFormat));
+            return response[0] as CBDateFormat;
         }
 
         public PluginInfo GetPluginInfoById(int objectType)

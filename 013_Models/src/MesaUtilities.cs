@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using MesaUtilities.ActivityModels;
 using MesaUtilities.CommonModels;
 using MesaUtilities.ConsolidatedBillModels;
-using MesaUtilities.DataObjectModels;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.InvoiceModels;
 using MesaUtilities.LicenseModels;
@@ -24,7 +22,7 @@ namespace MesaUtilities
 		public DateTime PostedDate { get; set; }
 		public decimal CreditAmount { get; set; }
 		public string MethodType { get; set; }
-		public string TrustAccountId { get; set; }
+		public int TrustAccountId { get; set; }
 		public int? BankAccountId { get; set; }
 		public string PayTo { get; set; }
 		public bool IsRetainerTrustAccount { get; set; }
@@ -48,8 +46,8 @@ namespace MesaUtilities
 		public bool Voided { get; set; }
 		public Guid PostedInvoice { get; set; }
 		public Guid DepositId { get; set; }
-		public string BankAccountName { get; set; } //?
-		public string LiabilityAccountName { get; set; } //?
+		public string BankAccountName { get; set; }
+		public string LiabilityAccountName { get; set; }
 		public string TrustAccountName { get; set; }
 		public string TrustCheckName { get; set; }
 		public bool TrustCheckToBePrinted { get; set; }
@@ -114,11 +112,11 @@ namespace MesaUtilities
 	[Serializable]
 	public class CBChartMeasureRole
 	{
-		public Guid ChartId { get; set; } //?
-		public Guid ColumnId { get; set; } //?
-		public string ChartRole { get; set; } //?
-		public string MeasureAggregate { get; set; } //?
-		public int SortOrder { get; set; } //?
+		public Guid ChartId { get; set; }
+		public int ColumnId { get; set; }
+		public int ChartRole { get; set; }
+		public int MeasureAggregate { get; set; }
+		public int SortOrder { get; set; }
 	}
 
 	[Serializable]
@@ -134,10 +132,10 @@ namespace MesaUtilities
 	public class CBChartRole
 	{
 		public string FieldId { get; set; }
-		public Guid ChartId { get; set; } //?
-		public Guid ColumnId { get; set; } //?
-		public string ChartRole { get; set; } //?
-		public string DateFrequencyInterval { get; set; } //?
+		public Guid ChartId { get; set; }
+		public int ColumnId { get; set; }
+		public int ChartRole { get; set; }
+		public int DateFrequencyInterval { get; set; }
 		public int DateFrequency { get; set; }
 	}
 
@@ -170,7 +168,10 @@ namespace MesaUtilities
 	[Serializable]
 	public class CBFieldData
 	{
+		public int ItemType { get; set; }
 		public string FieldID { get; set; }
+		public int LookupType { get; set; } //?
+		public string DataType { get; set; }
 		public bool Search { get; set; }
 	}
 
@@ -184,8 +185,8 @@ namespace MesaUtilities
 	public class CBMailLogMessage
 	{
 		public int Type { get; set; }
-		public string Message { get; set; } //?
-		public DateTime LogTime { get; set; } //?
+		public string Message { get; set; }
+		public DateTime LogTime { get; set; }
 	}
 
 	[Serializable]
@@ -203,14 +204,14 @@ namespace MesaUtilities
 	[Serializable]
 	public class CBReminder
 	{
-		public Guid ActivityId { get; set; } //?
-		public Guid ObjectId { get; set; } //?
-		public Guid UserId { get; set; } //?
+		public Guid ActivityId { get; set; }
+		public Guid ObjectId { get; set; }
+		public Guid UserId { get; set; }
 		public bool Email { get; set; }
 		public bool Popup { get; set; }
 		public DateTime ReminderDateTime { get; set; } //?
 		public DateTime PriorTime { get; set; } //?
-		public string PriorIncrement { get; set; } //?
+		public string PriorIncrement { get; set; }
 	}
 
 	[Serializable]
@@ -310,10 +311,10 @@ namespace MesaUtilities
 	[Serializable]
 	public class DocuSignAccessToken
 	{
-		public object access_token { get; set; }
-		public object token_type { get; set; }
-		public object refresh_token { get; set; }
-		public object expires_in { get; set; }
+		public string access_token { get; set; } //?
+		public string token_type { get; set; } //?
+		public string refresh_token { get; set; } //?
+		public string expires_in { get; set; } //?
 	}
 
 	public enum DocuSignDocumentStatus
@@ -332,15 +333,15 @@ namespace MesaUtilities
 	public class EBillExportRow
 	{
 		public int RowIndex { get; set; }
-		public string Columns { get; set; } //?
+		public List<EBillExportColumn> Columns { get; set; }
 	}
 
 	[Serializable]
 	public class EBillingClient
 	{
-		public Guid ClientId { get; set; } //?
-		public string ClientName { get; set; } //?
-		public string VendorName { get; set; } //?
+		public string ClientId { get; set; }
+		public string ClientName { get; set; }
+		public string VendorName { get; set; }
 	}
 
 	[Serializable]
@@ -349,7 +350,7 @@ namespace MesaUtilities
 		public string FileName { get; set; }
 		public string GeneralErrorMessage { get; set; }
 		public bool IsValid { get; set; }
-		public string Errors { get; set; } //?
+		public List<EBillValidationError> Errors { get; set; }
 		public string DistinctErrors { get; set; } //?
 		public string FileData { get; set; }
 	}
@@ -363,18 +364,16 @@ namespace MesaUtilities
 	}
 
 	[Serializable]
-	public class EbillSettingsValue
+	public partial class EbillSettingsValue
 	{
 		public string Key { get; set; }
 		public string TorlaroSettingKey { get; set; }
 	}
 
 	[Serializable]
-	public class EBillSettingsValueView
+	public partial class EBillSettingsValueView
 	{
-		public EBillSettingsValueView Clone() { throw new NotImplementedException(); } //TODO
 		public string DataType { get; set; }
-		public void Merge(EbillSettingsValue p0) { throw new NotImplementedException(); } //TODO
 		public string TextValue { get; set; }
 		public int ObjectType { get; set; }
 		public string FieldId { get; set; }
@@ -383,47 +382,44 @@ namespace MesaUtilities
 		public bool IsRequired { get; set; }
 		public string ToolTip { get; set; }
 		public string DisplayedKey { get; set; }
-		public string FormatValue(object p0) { throw new NotImplementedException(); } //TODO
-		public string ProcessValue(LineItemModel p0, int p1, bool p2, object p3) { throw new NotImplementedException(); } //TODO
 		public int? MaxLength { get; set; }
 		public string FormatString { get; set; }
 	}
 
 	[Serializable]
-	public class EBillValidationError
+	public partial class EBillValidationError
 	{
-		public static EBillValidationError Required(object p0, int p1, object p2, object p3, object p4) { throw new NotImplementedException(); } //TODO
-		public static EBillValidationError MaxLength(object p0, int p1, object p2, object p3, object p4, object p5) { throw new NotImplementedException(); } //TODO
+		public Guid ErrorTypeId { get; set; } //?
 	}
 
 	[Serializable]
 	public class EventAttendeeResponse
 	{
-		public string OutlookEmail { get; set; } //?
-		public string InvitationResponse { get; set; } //?
+		public string OutlookEmail { get; set; }
+		public int InvitationResponse { get; set; }
 	}
 
 	[Serializable]
 	public class ExagoDataObjectFieldModel
 	{
+		public string FieldId { get; set; }
 		public string DataObjectName { get; set; }
 		public string ExagoFieldType { get; set; }
 		public string FieldDisplayName { get; set; }
 		public string FieldName { get; set; }
 		public bool IncludedInExago { get; set; }
 		public bool IsReadonly { get; set; }
-		public string FieldId { get; set; }
 	}
 
 	[Serializable]
 	public class ExagoDataObjectModel
 	{
-		public List<ExagoDataObjectFieldModel> Columns { get; set; }
 		public string DataObjectName { get; set; }
 		public int ObjectType { get; set; }
-		public bool IncludedInExago { get; set; }
 		public string DataObjectDisplayName { get; set; }
-		public string DataDomains { get; set; } //?
+		public bool IncludedInExago { get; set; }
+		public List<string> DataDomains { get; set; }
+		public List<ExagoDataObjectFieldModel> Columns { get; set; }
 	}
 
 	[Serializable]
@@ -434,7 +430,7 @@ namespace MesaUtilities
 	[Serializable]
 	public class FormulaArgumentModel
 	{
-		public string Ordinal { get; set; }
+		public int Ordinal { get; set; }
 		public int Aggregate { get; set; }
 		public int StoredQueryId { get; set; }
 		public List<FormulaFieldChainModel> FieldChain { get; set; }
@@ -443,55 +439,43 @@ namespace MesaUtilities
 	[Serializable]
 	public class FormulaFieldChainModel
 	{
-		public string ObjectType { get; set; }
-		public string ItemType { get; set; }
-		public string Position { get; set; }
+		public int ObjectType { get; set; }
+		public int ItemType { get; set; }
+		public int Position { get; set; }
 	}
 
 	[Serializable]
-	public class FormulaModel
+	public partial class FormulaModel
 	{
 		public int ID { get; set; }
 		public int ObjectType { get; set; }
 		public int ItemType { get; set; }
 		public string Formula { get; set; }
-		public object BlankHandling { get; set; }
+		public int BlankHandling { get; set; }
 		public string ObjectName { get; set; }
 		public string FieldName { get; set; }
-		public bool IsEmpty() { throw new NotImplementedException(); } //TODO
 		public List<FormulaArgumentModel> Arguments { get; set; }
 		public string Error { get; set; } //?
 	}
 
 	[Serializable]
-	public class GridColumn
+	public partial class GridColumn
 	{
-		public string FieldId { get; set; }
-		public string DataField { get; set; }
-		public bool DataFieldEquals(string p0) { throw new NotImplementedException(); } //TODO
 		public string DataType { get; set; }
 		public string Label { get; set; }
-		public bool Linkable { get; set; }
 		public string LinkNameProperty { get; set; }
 		public string LinkTypeProperty { get; set; } //?
-		public int ItemType { get; set; }
+		public string FieldId { get; set; }
+		public string DataField { get; set; }
 		public string Format { get; set; }
 		public string Hide { get; set; }
 		public string Printable { get; set; }
 		public string LabelAlign { get; set; }
 		public string ValueAlign { get; set; }
-		public GridColumn CopyWithAdditions(object p0, object p1, object p2, string p3, int p4, object p5, object p6, object p7, string p8, string p9, string p10, object p11, string p12, string p13, object p14, object p15, object p16, object p17, object p18, object p19, object p20, object p21, object p22, object p23) { throw new NotImplementedException(); } //TODO
-		public GridColumn Copy() { throw new NotImplementedException(); } //TODO
-		public bool Filterable { get; set; }
-		public bool Required { get; set; }
-		public bool Clickable { get; set; }
-		public bool IsDetail { get; set; } //?
-		public bool HideFromGroupRow { get; set; }
 		public string GridFieldName { get; set; }
 		public string PaymentDetailFieldId { get; set; }
 		public string CreditDetailFieldId { get; set; }
 		public string InvoiceDetailFieldId { get; set; }
-		public bool HasDetailFieldId { get; set; }
 	}
 
 	[Serializable]
@@ -515,21 +499,21 @@ namespace MesaUtilities
 	[Serializable]
 	public class KanbanChecklistItem
 	{
-		public Guid ItemId { get; set; } //?
-		public Guid CheckListId { get; set; } //?
-		public string ItemText { get; set; } //?
-		public int Position { get; set; } //?
-		public bool IsComplete { get; set; } //?
+		public Guid ItemId { get; set; }
+		public Guid CheckListId { get; set; }
+		public string ItemText { get; set; }
+		public int Position { get; set; }
+		public bool IsComplete { get; set; }
 	}
 
 	[Serializable]
 	public class KanbanChecklistModel
 	{
-		public Guid ChecklistId { get; set; } //?
-		public Guid ActivityId { get; set; } //?
-		public string ChecklistName { get; set; } //?
-		public int Position { get; set; } //?
-		public bool HideCompleted { get; set; } //?
+		public Guid ChecklistId { get; set; }
+		public Guid ActivityId { get; set; }
+		public string ChecklistName { get; set; }
+		public int Position { get; set; }
+		public bool HideCompleted { get; set; }
 	}
 
 	[Serializable]
@@ -559,10 +543,51 @@ namespace MesaUtilities
 	}
 
 	[Serializable]
-	public class ListItem
+	public partial class LineItemModel
 	{
-		public void SetItemId(object p0) { throw new NotImplementedException(); } //TODO
-		public void SetName(object p0) { throw new NotImplementedException(); } //TODO
+		public decimal Total { get; set; }
+		public decimal FlatRateAdjustment { get; set; } //?
+		public string Description { get; set; }
+		public DateTime? Date { get; set; }
+		public decimal VendorTotal { get; set; } //?
+		public Guid InvoiceId { get; set; }
+		public Guid? LinkedObjectId { get; set; }
+		public string ID { get; set; }
+		public int Class { get; set; }
+		public bool IsTaxable { get; set; }
+		public Guid ProductId { get; set; }
+		public Guid LocationId { get; set; } //?
+		public bool IsNonBillable { get; set; }
+		public bool HideFromInvoice { get; set; }
+		public Guid DocumentId { get; set; } //?
+		public bool SendWithBill { get; set; } //?
+		public Guid CategoryId { get; set; }
+		public Guid User { get; set; }
+		public Guid VendorId { get; set; } //?
+		public Guid? AccountId { get; set; } //?
+		public decimal ActualQuantity { get; set; }
+		public decimal ActualPrice { get; set; }
+		public decimal Quantity { get; set; }
+		public decimal Price { get; set; }
+		public decimal CreditQuantity { get; set; } //?
+		public Guid VendorBillId { get; set; } //?
+		public string LinkedObjectName { get; set; }
+		public bool IsFlatRate { get; set; }
+		public string Username { get; set; }
+		public DateTime StartTime { get; set; }
+		public DateTime EndTime { get; set; }
+		public decimal ActualTotal { get; set; }
+		public string ProductName { get; set; }
+		public BillingRateTypes RateType { get; set; }
+		public Guid SourceRateTableId { get; set; }
+		public Guid CheckId { get; set; }
+		public string VendorName { get; set; } //?
+		public int InvoicePos { get; set; } //?
+	}
+
+	[Serializable]
+	public partial class ListItem
+	{
 		public int ItemType { get; set; }
 		public string Description { get; set; } //?
 		public string Subtitle { get; set; } //?
@@ -582,19 +607,19 @@ namespace MesaUtilities
 	[Serializable]
 	public class O365EventInstance
 	{
-		public Guid EventId { get; set; } //?
-		public string ICalUid { get; set; } //?
-		public Guid SeriesMasterEventId { get; set; } //?
-		public int RecurrenceIndex { get; set; } //?
-		public DateTime SyncDate { get; set; } //?
-		public DateTime OccurrenceDate { get; set; } //?
+		public string EventId { get; set; }
+		public string ICalUid { get; set; }
+		public string SeriesMasterEventId { get; set; }
+		public int RecurrenceIndex { get; set; }
+		public DateTime SyncDate { get; set; }
+		public DateTime OccurrenceDate { get; set; }
 	}
 
 	[Serializable]
 	public class ObjectTypeDefaultColumn
 	{
-		public Guid FieldId { get; set; } //?
-		public int SortOrder { get; set; } //?
+		public string FieldId { get; set; }
+		public int SortOrder { get; set; }
 	}
 
 	[Serializable]
@@ -610,14 +635,14 @@ namespace MesaUtilities
 	[Serializable]
 	public class OccurrenceModel
 	{
-		public Guid activityId { get; set; } //?
-		public string activityName { get; set; } //?
-		public string activityStart { get; set; } //?
-		public string activityEnd { get; set; } //?
-		public DateTime occurrenceStartDate { get; set; } //?
-		public DateTime occurrenceEndDate { get; set; } //?
+		public Guid activityId { get; set; }
+		public string activityName { get; set; }
+		public DateTime activityStart { get; set; }
+		public DateTime activityEnd { get; set; }
+		public DateTime occurrenceStartDate { get; set; }
+		public DateTime occurrenceEndDate { get; set; }
 		public int type { get; set; }
-		public bool IsDst { get; set; } //?
+		public bool IsDst { get; set; }
 	}
 
 	[Serializable]
@@ -709,13 +734,13 @@ namespace MesaUtilities
 		public string TransactionId { get; set; }
 		public string RelatedTransactionId { get; set; }
 		public DateTime DateFunded { get; set; }
-		public string DateFundMoved { get; set; } //?
+		public DateTime DateFundMoved { get; set; }
 		public string ToAccountType { get; set; }
 		public string TransactionStatus { get; set; }
 		public string PaymentType { get; set; }
 		public Guid BillableId { get; set; }
 		public Guid InvoiceId { get; set; }
-		public Guid PaymentId { get; set; } //?
+		public Guid PaymentId { get; set; }
 		public decimal TransactionAmount { get; set; }
 	}
 
@@ -727,9 +752,11 @@ namespace MesaUtilities
 		public DateTime EntryDate { get; set; }
 		public decimal Amount { get; set; }
 		public string ObjectType { get; set; }
-		public Guid UpdatePrepaidAccountId { get; set; } //?
+		public bool UpdatePrepaidAccountId { get; set; }
 		public int? Id { get; set; }
 		public Guid? ObjectId { get; set; }
+		public bool IsRefunded { get; set; }
+		public decimal Balance { get; set; } //?
 		public Guid TrustMatterId { get; set; }
 		public List<PaymentCreditDistribution> Distributions { get; set; }
 	}
@@ -744,20 +771,20 @@ namespace MesaUtilities
 	[Serializable]
 	public class PlainPaymentModel
 	{
-		public int ReferenceNumber { get; set; } //?
-		public int InvoiceNumber { get; set; } //?
-		public DateTime PaymentDate { get; set; } //?
-		public string ReceivedFrom { get; set; } //?
-		public string ClientName { get; set; } //?
-		public string ClientEmail { get; set; } //?
-		public int BillNumber { get; set; } //?
-		public int MatterNumber { get; set; } //?
-		public int PaymentType { get; set; } //?
-		public string Note { get; set; } //?
-		public decimal Amount { get; set; } //?
-		public string Fees { get; set; } //?
-		public decimal TotalAmount { get; set; } //?
-		public string PaymentStatus { get; set; } //?
+		public string ReferenceNumber { get; set; }
+		public string InvoiceNumber { get; set; }
+		public DateTime PaymentDate { get; set; }
+		public string ReceivedFrom { get; set; }
+		public string ClientName { get; set; }
+		public string ClientEmail { get; set; }
+		public string BillNumber { get; set; }
+		public string MatterNumber { get; set; }
+		public string PaymentType { get; set; }
+		public string Note { get; set; }
+		public decimal Amount { get; set; }
+		public decimal Fees { get; set; }
+		public decimal TotalAmount { get; set; }
+		public string PaymentStatus { get; set; }
 	}
 
 	[Serializable]
@@ -809,14 +836,14 @@ namespace MesaUtilities
 	[Serializable]
 	public class ReconciliationRequestModel
 	{
-		public Guid PlainPaymentId { get; set; } //?
-		public Guid ClientObjectId { get; set; } //?
-		public Guid MatterObjectId { get; set; } //?
-		public Guid BillObjectId { get; set; } //?
-		public string NewClientCreated { get; set; } //?
-		public Guid CancelClientObjectId { get; set; } //?
-		public Guid CancelMatterObjectId { get; set; } //?
-		public Guid CancelBillObjectId { get; set; } //?
+		public int PlainPaymentId { get; set; }
+		public Guid ClientObjectId { get; set; }
+		public Guid MatterObjectId { get; set; }
+		public Guid BillObjectId { get; set; }
+		public bool NewClientCreated { get; set; }
+		public bool CancelClientObjectId { get; set; }
+		public bool CancelMatterObjectId { get; set; }
+		public bool CancelBillObjectId { get; set; }
 	}
 
 	[Serializable]
@@ -855,26 +882,37 @@ namespace MesaUtilities
 	[Serializable]
 	public class TrustAccount
 	{
+		public bool IsDefault { get; set; } //?
 		public string Name { get; set; } //?
 		public bool IsRetainer { get; set; } //?
 		public Guid TrustAccountId { get; set; } //?
 		public Guid MatterId { get; set; } //?
 	}
 
+	public enum TrustTransactionTypes
+	{
+		Replenishment,
+		Payment,
+		DisbursementVendor,
+		LiabilityCredit,
+		LiabilityDebit,
+		Transfer
+	}
+
 	[Serializable]
 	public class UserActionRecordSecurityModel
 	{
 		public Guid ObjectId { get; set; }
-		public int ObjectType { get; set; } //?
+		public int ObjectType { get; set; }
 		public string RightsToCheck { get; set; } //?
-		public bool IsAuthorized { get; set; } //?
+		public bool IsAuthorized { get; set; }
 	}
 
 	[Serializable]
 	public class WorkflowFieldDetails
 	{
-		public object workflownodeid { get; set; }
-		public object workflowcommandid { get; set; }
+		public int workflownodeid { get; set; }
+		public string workflowcommandid { get; set; }
 		public int fieldid { get; set; }
 		public int fieldchildid { get; set; }
 		public int valuechildfieldid { get; set; }

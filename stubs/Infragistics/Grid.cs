@@ -10,6 +10,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Infragistics.Shared;
+using Infragistics.Win.UltraWinEditors;
 
 namespace Infragistics.Win.UltraWinGrid
 {
@@ -30,8 +31,6 @@ namespace Infragistics.Win.UltraWinGrid
 	public enum ViewStyle { SingleBand, MultiBand }
 	public enum ViewStyleBand { Vertical, Horizontal, OutlookGroupBy }
 	public enum AllowColSizing { Default, None, Free, Synchronized }
-	public enum RowScrollAction { LineUp, LineDown, PageUp, PageDown, Top, Bottom }
-	public enum MouseActionMode { Default }
 	public enum UltraGridAction
 	{
 		NextRow, PrevRow, FirstRowInGrid, LastRowInGrid, FirstRowInBand, LastRowInBand, NextCell, PrevCell, NextCellByTab, PrevCellByTab,
@@ -40,9 +39,9 @@ namespace Infragistics.Win.UltraWinGrid
 	}
 	[Flags] public enum UltraGridState { None = 0, InEdit = 1, Row = 2, Cell = 4, RowFirst = 8, RowLast = 16, CellFirst = 32, CellLast = 64 }
 
-	public class KeyActionMapping
+	public class GridKeyActionMapping
 	{
-		public KeyActionMapping(Keys keyCode, UltraGridAction actionCode, UltraGridState stateDisallowed, UltraGridState stateRequired, SpecialKeys specialKeysDisallowed, SpecialKeys specialKeysRequired)
+		public GridKeyActionMapping(Keys keyCode, UltraGridAction actionCode, UltraGridState stateDisallowed, UltraGridState stateRequired, SpecialKeys specialKeysDisallowed, SpecialKeys specialKeysRequired)
 		{ KeyCode = keyCode; ActionCode = actionCode; StateDisallowed = stateDisallowed; StateRequired = stateRequired; SpecialKeysDisallowed = specialKeysDisallowed; SpecialKeysRequired = specialKeysRequired; }
 		public Keys KeyCode { get; set; }
 		public UltraGridAction ActionCode { get; set; }
@@ -53,10 +52,7 @@ namespace Infragistics.Win.UltraWinGrid
 	}
 	[Flags] public enum SpecialKeys { None = 0, Shift = 1, Ctrl = 2, Alt = 4, All = 7, AltCtrl = 6, ShiftCtrl = 3, AltShift = 5 }
 
-	public class GridKeyActionMappings : CollectionBase<KeyActionMapping>
-	{
-		public void Add(KeyActionMapping m, bool dummy) { Add(m); }
-	}
+	public class GridKeyActionMappings : CollectionBase<GridKeyActionMapping> { }
 
 	// Settings shared by the layout and each band.
 	public class UltraGridOverride
@@ -66,24 +62,21 @@ namespace Infragistics.Win.UltraWinGrid
 		public AllowAddNew AllowAddNew { get; set; }
 		public DefaultableBoolean AllowRowFiltering { get; set; }
 		public AllowColSizing AllowColSizing { get; set; }
-		public DefaultableBoolean AllowColMoving { get; set; }
 		public DefaultableBoolean AllowGroupBy { get; set; }
 		public DefaultableBoolean RowSelectors { get; set; }
 		public HeaderClickAction HeaderClickAction { get; set; }
 		public CellClickAction CellClickAction { get; set; }
 		public SelectType SelectTypeRow { get; set; }
 		public SelectType SelectTypeCell { get; set; }
-		public SelectType SelectTypeCol { get; set; }
 		public UIElementBorderStyle BorderStyleRow { get; set; }
 		public UIElementBorderStyle BorderStyleCell { get; set; }
 		public UIElementBorderStyle BorderStyleHeader { get; set; }
 		public HeaderStyle HeaderStyle { get; set; }
 		public RowSizing RowSizing { get; set; }
 		public int CellPadding { get; set; }
+		public int RowSizingAutoMaxLines { get; set; }
 		public int MaxSelectedRows { get; set; }
-		public int DefaultRowHeight { get; set; }
 		public Appearance RowAppearance { get; set; } = new Appearance();
-		public Appearance RowAlternateAppearance { get; set; } = new Appearance();
 		public Appearance CellAppearance { get; set; } = new Appearance();
 		public Appearance HeaderAppearance { get; set; } = new Appearance();
 		public Appearance GroupByRowAppearance { get; set; } = new Appearance();
@@ -169,11 +162,10 @@ namespace Infragistics.Win.UltraWinGrid
 		public BandHeader Header { get; } = new BandHeader();
 		public bool Hidden { get; set; }
 		public int ColHeaderLines { get; set; } = 1;
-		public bool ColHeadersVisible { get; set; } = true;
 		public UltraGridBand ParentBand { get; internal set; }
 		public SortedColumnsCollection SortedColumns { get { return new SortedColumnsCollection(this); } }
 		internal PropertyDescriptor ChildListProperty;
-		public void PerformAutoResizeColumns(bool sameForAllRows, PerformAutoSizeType type) { foreach (UltraGridColumn c in Columns) c.PerformAutoResize(); }
+		public UltraGridRow AddNew() { return Layout?.Grid?.AddNewRow(this); }
 		public IEnumerable<UltraGridColumn> OrderedVisibleColumns
 		{
 			get { return Columns.Where(c => !c.Hidden).OrderBy(c => c.Header.VisiblePosition < 0 ? int.MaxValue : c.Header.VisiblePosition).ThenBy(c => c.Index); }
@@ -190,6 +182,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public int Count { get { return Sorted.Count; } }
 		public UltraGridColumn this[int i] { get { return Sorted[i]; } }
 		public void Clear() { foreach (UltraGridColumn c in band.Columns) c.SortIndicator = SortIndicator.None; band.Layout?.Grid?.ApplySort(); }
+		public void RefreshSort(bool regroup) { band.Layout?.Grid?.ApplySort(); }
 		public void Add(UltraGridColumn column, bool descending) { column.SortIndicator = descending ? SortIndicator.Descending : SortIndicator.Ascending; band.Layout?.Grid?.ApplySort(); }
 		public void Add(UltraGridColumn column, bool descending, bool groupBy) { Add(column, descending); }
 		public IEnumerator<UltraGridColumn> GetEnumerator() { return Sorted.GetEnumerator(); }
@@ -207,7 +200,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public override int Add(UltraGridColumn c) { c.Band = band; c.Index = Count; return base.Add(c); }
 		public void AddRange(object[] columns) { foreach (object o in columns) if (o is UltraGridColumn c) { if (!Exists(c.Key)) Add(c); } }
 		public int IndexOf(string key) { for (int i = 0; i < Count; i++) if (string.Equals(this[i].Key, key, StringComparison.OrdinalIgnoreCase)) return i; return -1; }
-		public void ClearUnbound() { foreach (UltraGridColumn c in this.Where(c => c.IsUnbound).ToList()) Remove(c); }
 		internal UltraGridColumn Find(string key) { foreach (UltraGridColumn c in this) if (string.Equals(c.Key, key, StringComparison.OrdinalIgnoreCase)) return c; return null; }
 	}
 
@@ -255,6 +247,8 @@ namespace Infragistics.Win.UltraWinGrid
 		public bool IsUnbound { get { return Property == null; } }
 		public object DefaultCellValue { get; set; }
 		public EmbeddableEditorBase Editor { get; set; }
+		public DefaultableBoolean CellMultiLine { get; set; }
+		public bool VertScrollBar { get; set; }
 		public UltraGridColumn Column { get { return this; } }
 		public void PerformAutoResize() { PerformAutoResize(PerformAutoSizeType.VisibleRows); }
 		public void PerformAutoResize(PerformAutoSizeType type) { Band?.Layout?.Grid?.AutoResize(this); }
@@ -286,7 +280,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public Appearance SelectedAppearance { get; set; } = new Appearance();
 		public Activation Activation { get { return activation ?? Column.CellActivation; } set { activation = value; } }
 		Activation? activation;
-		public IValueList ValueList { get { return valueList ?? Column.ValueList; } set { valueList = value; } }
+		public IValueList ValueList { get { return valueList ?? (IValueList)editor?.DefaultOwner.Settings.ValueList ?? Column.ValueList; } set { valueList = value; } }
 		IValueList valueList;
 		public object Tag { get; set; }
 		public string ToolTipText { get; set; }
@@ -296,8 +290,9 @@ namespace Infragistics.Win.UltraWinGrid
 		public int Width { get { return Column.Width; } }
 		public int Height { get { return Row.Height; } }
 		public bool CanEnterEditMode { get { return Activation == Activation.AllowEdit && Row.Band.Layout?.Grid?.DisplayLayout.Override.AllowUpdate != DefaultableBoolean.False; } }
-		public EmbeddableEditorBase Editor { get { return Column.Editor; } }
-		public EmbeddableEditorBase EditorResolved { get { return Column.Editor ?? new EmbeddableEditorBase(); } }
+		EmbeddableEditorBase editor;
+		public EmbeddableEditorBase Editor { get { return editor ?? Column.Editor; } set { editor = value; } }
+		public EmbeddableEditorBase EditorResolved { get { return Editor ?? (Column.DataType == typeof(bool) ? (EmbeddableEditorBase)new CheckEditor() : Column.ValueList != null ? new EditorWithCombo() : new EditorWithText()); } }
 		public object OriginalValue { get; private set; }
 		public bool DataChanged { get; private set; }
 		public bool IsInEditMode { get { return false; } }
@@ -343,6 +338,7 @@ namespace Infragistics.Win.UltraWinGrid
 		}
 
 		public void Activate() { Row.Band.Layout?.Grid?.ActivateCell(this); }
+		public UIElement GetUIElement(RowScrollRegion rsr, ColScrollRegion csr) { return GetUIElement(); }
 		public UIElement GetUIElement() { UltraGridBase g = Row.Band.Layout?.Grid; return g == null ? null : new UIElement(null, this, g, g.GetCellBounds(this)); }
 		public void Refresh() { Row.Band.Layout?.Grid?.InvalidateRow(Row); }
 	}
@@ -361,8 +357,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public int Index { get { return ParentCollection == null ? -1 : ParentCollection.IndexOf(this); } }
 		public int VisibleIndex { get { return Band.Layout?.Grid?.VisibleIndexOf(this) ?? -1; } }
 		public UltraGridRow ParentRow { get { return null; } }
-		public bool HasParent() { return false; }
-		public bool HasChild() { return false; }
 		public object Tag { get; set; }
 		public string Description { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
@@ -372,10 +366,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public Activation Activation { get; set; }
 		public int Height { get; set; } = 20;
 		public bool IsAddRow { get; internal set; }
-		public bool IsTemplateAddRow { get { return false; } }
-		public bool IsDataRow { get { return true; } }
-		public bool IsGroupByRow { get { return false; } }
-		public bool IsFilteredOut { get { return false; } }
 		public bool Expanded { get; set; }
 		public bool DataChanged { get { return Cells.Any(c => c.DataChanged); } }
 		public DataRowState RowState { get { return (ListObject as DataRowView)?.Row.RowState ?? DataRowState.Unchanged; } }
@@ -393,10 +383,8 @@ namespace Infragistics.Win.UltraWinGrid
 		public void Refresh() { Band.Layout?.Grid?.InvalidateRow(this); }
 		public void Refresh(RefreshRow action) { Refresh(); }
 		public void PerformAutoSize() { }
-		public void CancelUpdate() { (ListObject as DataRowView)?.CancelEdit(); }
 		public object GetCellValue(UltraGridColumn column) { return Cells[column].Value; }
 		public object GetCellValue(string key) { return Cells[key].Value; }
-		public string GetCellText(UltraGridColumn column) { return Cells[column].Text; }
 	}
 
 	public enum RefreshRow { RefreshDisplay, FireInitializeRow, ReloadData }
@@ -412,20 +400,15 @@ namespace Infragistics.Win.UltraWinGrid
 		public UltraGridBand Band { get { return grid.DisplayLayout.Bands.Count > 0 ? grid.DisplayLayout.Bands[0] : null; } }
 		public UltraGridRow TemplateAddRow { get { return null; } }
 		public int VisibleRowCount { get { return list.Count(r => !r.Hidden); } }
-		public int FilteredInRowCount { get { return VisibleRowCount; } }
 		public UltraGridRow GetRowWithListIndex(int listIndex) { foreach (UltraGridRow r in list) if (r.ListIndex == listIndex) return r; return null; }
 		public UltraGridRow[] All { get { return list.ToArray(); } }
 		public void CopyTo(UltraGridRow[] array, int index) { list.CopyTo(array, index); }
 		public void Refresh(RefreshRow action) { if (action == RefreshRow.ReloadData) grid.ReloadRows(); else if (action == RefreshRow.FireInitializeRow) grid.ReinitializeRows(); else grid.RefreshRows(); }
 		public void ExpandAll(bool recursive) { }
-		public void CollapseAll(bool recursive) { }
-		public UltraGridRow[] GetFilteredInNonGroupByRows() { return list.Where(r => !r.Hidden).ToArray(); }
-		public IEnumerable<UltraGridRow> GetRowEnumerator(GridRowType type, UltraGridBand band, UltraGridBand lowestBand) { return list; }
 		public IEnumerator<UltraGridRow> GetEnumerator() { return list.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
 	}
 
-	public enum GridRowType { DataRow, GroupByRow }
 
 	public class SelectedRowsCollection : IEnumerable<UltraGridRow>
 	{
@@ -462,9 +445,6 @@ namespace Infragistics.Win.UltraWinGrid
 		readonly UltraGridBase grid;
 		internal RowScrollRegion(UltraGridBase grid) { this.grid = grid; }
 		public void ScrollRowIntoView(UltraGridRow row) { grid.ScrollRowIntoView(row); }
-		public UltraGridRow FirstRow { get { return grid.FirstDisplayedRow; } set { grid.ScrollRowIntoView(value); } }
-		public void Scroll(RowScrollAction action) { }
-		public int ScrollPosition { get; set; }
 	}
 
 	public class ColScrollRegion
@@ -484,17 +464,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public CellUIElement(UIElement parent, UltraGridCell cell, Rectangle rect) : base(parent, cell, parent?.Control, rect) { }
 		public UltraGridCell Cell { get { return (UltraGridCell)GetContext(); } }
 	}
-	public class RowUIElement : UIElement
-	{
-		public RowUIElement(UIElement parent, UltraGridRow row, Rectangle rect) : base(parent, row, parent?.Control, rect) { }
-		public UltraGridRow Row { get { return (UltraGridRow)GetContext(); } }
-	}
-	public class HeaderUIElement : UIElement
-	{
-		public HeaderUIElement(UIElement parent, UltraGridColumnHeader header, Rectangle rect) : base(parent, header, parent?.Control, rect) { }
-		public UltraGridColumnHeader Header { get { return (UltraGridColumnHeader)GetContext(); } }
-	}
-
 	#region event args
 	public class InitializeLayoutEventArgs : EventArgs
 	{
@@ -555,7 +524,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public CancelableCellEventArgs(UltraGridCell cell) { Cell = cell; }
 		public UltraGridCell Cell { get; }
 	}
-	public delegate void CancelableCellEventHandler(object sender, CancelableCellEventArgs e);
 
 	public class BeforeCellUpdateEventArgs : CancelEventArgs
 	{
@@ -620,8 +588,6 @@ namespace Infragistics.Win.UltraWinGrid
 	public class CellDataErrorEventArgs : EventArgs
 	{
 		public bool RaiseErrorEvent { get; set; } = true;
-		public bool RestoreOriginalValue { get; set; } = true;
-		public bool StayInEditMode { get; set; }
 	}
 	public delegate void CellDataErrorEventHandler(object sender, CellDataErrorEventArgs e);
 
@@ -635,8 +601,10 @@ namespace Infragistics.Win.UltraWinGrid
 	#endregion
 
 	// The grid proper: data binding, rows and events; shown through an inner DataGridView in virtual mode.
-	public class UltraGridBase : UserControl
+	public class UltraGridBase : UserControl, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		readonly DataGridView view;
 		readonly List<UltraGridRow> visibleRows = new List<UltraGridRow>();
 		readonly List<UltraGridColumn> shownColumns = new List<UltraGridColumn>();
@@ -644,7 +612,7 @@ namespace Infragistics.Win.UltraWinGrid
 		string dataMember = "";
 		IList list;
 		int updateLevel;
-		bool syncing;
+		bool syncing, userInput;
 		UltraGridRow activeRow;
 
 		public UltraGridBase()
@@ -663,6 +631,8 @@ namespace Infragistics.Win.UltraWinGrid
 			};
 			view.CellValueNeeded += (s, e) => { if (e.RowIndex < visibleRows.Count && e.ColumnIndex < shownColumns.Count) e.Value = CellDisplay(visibleRows[e.RowIndex].Cells[shownColumns[e.ColumnIndex]]); };
 			view.CellValuePushed += OnViewCellValuePushed;
+			// Mono's DataGridView binds again when its handle is made and fails on virtual rows added before; rows are shown once it has a handle.
+			view.HandleCreated += (s, e) => view.BeginInvoke(new MethodInvoker(RefreshView));
 			view.CellBeginEdit += (s, e) =>
 			{
 				UltraGridCell c = visibleRows[e.RowIndex].Cells[shownColumns[e.ColumnIndex]];
@@ -678,11 +648,17 @@ namespace Infragistics.Win.UltraWinGrid
 			{
 				if (e.RowIndex < 0 || e.RowIndex >= visibleRows.Count || e.ColumnIndex < 0 || e.ColumnIndex >= shownColumns.Count) return;
 				UltraGridCell c = visibleRows[e.RowIndex].Cells[shownColumns[e.ColumnIndex]];
-				if (c.Column.Editor is Infragistics.Win.FormattedLinkLabel.FormattedLinkEditor link) link.OnLinkClicked(c.Text, c);
+				if (c.Editor is Infragistics.Win.FormattedLinkLabel.FormattedLinkEditor link) link.OnLinkClicked(c.Text, c);
+				if (c.Editor != null) foreach (EditorButton b in c.Editor.ButtonsRight) if (b is DropDownEditorButton dd && b.Visible) { dd.DropDown(view, view.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, false)); break; }
 				if (c.Column.Style == ColumnStyle.Button || c.Column.Style == ColumnStyle.EditButton) ClickCellButton?.Invoke(this, new CellEventArgs(c));
 			};
 			view.ColumnHeaderMouseClick += OnViewHeaderClick;
 			view.ColumnWidthChanged += (s, e) => { if (!syncing && e.Column.Index < shownColumns.Count) shownColumns[e.Column.Index].Width = e.Column.Width; };
+			// Only the user's clicks and keys change the selection and the active row; the DataGridView's own
+			// selection of its first row when shown is put back to the grid's state.
+			view.MouseDown += (s, e) => userInput = true;
+			view.KeyDown += (s, e) => userInput = true;
+			view.VisibleChanged += (s, e) => BeginInvokeSync();
 			view.KeyDown += (s, e) => OnKeyDown(e);
 			view.KeyUp += (s, e) => OnKeyUp(e);
 			view.KeyPress += (s, e) => OnKeyPress(e);
@@ -709,11 +685,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public IUIElementCreationFilter CreationFilter { get; set; }
 		public DefaultableBoolean UseFlatMode { get; set; }
 		public DefaultableBoolean UseOsThemes { get; set; }
-		public bool UseAppStyling { get; set; } = true;
-		public bool UpdateMode { get; set; }
-		public bool SyncWithCurrencyManager { get; set; }
 		public UIElement UIElement { get { return DisplayLayout.UIElement; } }
-		public bool IsUpdating { get { return updateLevel > 0; } }
 
 		#region events
 		public event InitializeLayoutEventHandler InitializeLayout;
@@ -760,7 +732,7 @@ namespace Infragistics.Win.UltraWinGrid
 			if (this.list is IBindingList oldBl) oldBl.ListChanged -= OnListChanged;
 			this.dataSource = dataSource;
 			this.dataMember = dataMember ?? "";
-			list = dataSource == null ? null : ListBindingHelper.GetList(dataSource, this.dataMember) as IList;
+			list = dataSource == null ? null : DataSourceHelper.GetList(dataSource, this.dataMember);
 			if (list is IBindingList bl) bl.ListChanged += OnListChanged;
 			BuildBands(hideNewColumns);
 			InitializeLayout?.Invoke(this, new InitializeLayoutEventArgs(DisplayLayout));
@@ -772,7 +744,7 @@ namespace Infragistics.Win.UltraWinGrid
 			UltraGridBand band = DisplayLayout.Bands.Count > 0 ? DisplayLayout.Bands[0] : null;
 			if (band == null) { band = new UltraGridBand("", -1); DisplayLayout.Bands.Add(band); }
 			if (dataSource == null) return;
-			PropertyDescriptorCollection props = ListBindingHelper.GetListItemProperties(dataSource, dataMember, null);
+			PropertyDescriptorCollection props = DataSourceHelper.GetProperties(list);
 			band.Key = list is DataView dv ? dv.Table.TableName : (string.IsNullOrEmpty(dataMember) ? band.Key : dataMember);
 			foreach (UltraGridColumn c in band.Columns) c.Property = null;
 			List<UltraGridBand> children = new List<UltraGridBand>();
@@ -902,9 +874,9 @@ namespace Infragistics.Win.UltraWinGrid
 				if (!DisplayLayout.Appearance.BackColor.IsEmpty) view.BackgroundColor = DisplayLayout.Appearance.BackColor;
 				visibleRows.Clear();
 				visibleRows.AddRange(Rows.list.Where(r => !r.Hidden));
-				view.RowCount = visibleRows.Count;
+				view.RowCount = view.IsHandleCreated ? visibleRows.Count : 0;
 				view.ClearSelection();
-				for (int i = 0; i < visibleRows.Count; i++)
+				for (int i = 0; i < view.RowCount; i++)
 				{
 					UltraGridRow r = visibleRows[i];
 					DataGridViewRow vr = view.Rows[i];
@@ -912,10 +884,16 @@ namespace Infragistics.Win.UltraWinGrid
 					if (!r.Appearance.ForeColor.IsEmpty) vr.DefaultCellStyle.ForeColor = r.Appearance.ForeColor;
 					if (r.Selected) vr.Selected = true;
 				}
-				if (activeRow != null && visibleRows.Contains(activeRow) && shownColumns.Count > 0)
-					view.CurrentCell = view.Rows[visibleRows.IndexOf(activeRow)].Cells[0];
+				// Keeps the DataGridView's current cell on a row that exists (Mono's view binds it again when its handle is made).
+				if (view.RowCount > 0 && view.ColumnCount > 0)
+				{
+					int a = activeRow == null ? -1 : visibleRows.IndexOf(activeRow);
+					view.CurrentCell = view.Rows[Math.Max(0, a)].Cells[0];
+					if (a < 0) view.ClearSelection();
+				}
 			}
 			finally { syncing = false; }
+			SyncViewSelection();
 		}
 
 		object CellDisplay(UltraGridCell cell)
@@ -948,6 +926,7 @@ namespace Infragistics.Win.UltraWinGrid
 		void OnViewSelectionChanged(object sender, EventArgs e)
 		{
 			if (syncing) return;
+			if (!userInput) { SyncViewSelection(); return; }
 			List<UltraGridRow> now = new List<UltraGridRow>();
 			foreach (DataGridViewRow vr in view.SelectedRows) if (vr.Index < visibleRows.Count) now.Add(visibleRows[vr.Index]);
 			if (view.SelectionMode == DataGridViewSelectionMode.CellSelect)
@@ -973,11 +952,17 @@ namespace Infragistics.Win.UltraWinGrid
 			AfterSelectChange?.Invoke(this, new AfterSelectChangeEventArgs(typeof(UltraGridRow)));
 		}
 
+		void BeginInvokeSync() { if (view.IsHandleCreated) view.BeginInvoke(new MethodInvoker(SyncViewSelection)); }
+
 		void SyncViewSelection()
 		{
+			if (syncing || !view.IsHandleCreated) return;
 			syncing = true;
 			try
 			{
+				int a = activeRow == null ? -1 : visibleRows.IndexOf(activeRow);
+				if (a >= 0 && a < view.RowCount && view.ColumnCount > 0) { if (view.CurrentCell == null || view.CurrentCell.RowIndex != a) view.CurrentCell = view.Rows[a].Cells[view.CurrentCell?.ColumnIndex ?? 0]; }
+				else if (view.CurrentCell != null) try { view.CurrentCell = null; } catch (InvalidOperationException) { }
 				view.ClearSelection();
 				foreach (UltraGridRow r in Selected.Rows.list) { int i = visibleRows.IndexOf(r); if (i >= 0 && i < view.RowCount) view.Rows[i].Selected = true; }
 			}
@@ -997,6 +982,7 @@ namespace Infragistics.Win.UltraWinGrid
 		void OnViewCurrentCellChanged(object sender, EventArgs e)
 		{
 			if (syncing) return;
+			if (!userInput) { SyncViewSelection(); return; }
 			DataGridViewCell cc = view.CurrentCell;
 			UltraGridRow r = cc == null || cc.RowIndex >= visibleRows.Count ? null : visibleRows[cc.RowIndex];
 			if (r == activeRow) { AfterCellActivate?.Invoke(this, EventArgs.Empty); return; }
@@ -1082,6 +1068,22 @@ namespace Infragistics.Win.UltraWinGrid
 			return true;
 		}
 
+		// Adds a row to the bound list and makes it the active row.
+		internal UltraGridRow AddNewRow(UltraGridBand band)
+		{
+			if (list == null) return null;
+			object o;
+			if (list is IBindingList bl && bl.AllowNew) o = bl.AddNew();
+			else if (!list.IsFixedSize && !list.IsReadOnly && list.Count > 0 && list[0] != null) { o = Activator.CreateInstance(list[0].GetType()); list.Add(o); }
+			else return null;
+			(o as IEditableObject)?.EndEdit();
+			if (!(list is IBindingList)) ReloadRows();
+			UltraGridRow r = Rows.list.FirstOrDefault(x => x.ListObject == o);
+			if (r == null) { ReloadRows(); r = Rows.list.FirstOrDefault(x => x.ListObject == o); }
+			if (r != null) { r.IsAddRow = true; ActiveRow = r; AfterRowInsert?.Invoke(this, new RowEventArgs(r)); }
+			return r;
+		}
+
 		public void DeleteSelectedRows() { DeleteSelectedRows(true); }
 		public void DeleteSelectedRows(bool displayPrompt) { DeleteRows(Selected.Rows.list.ToArray(), displayPrompt); }
 
@@ -1091,10 +1093,10 @@ namespace Infragistics.Win.UltraWinGrid
 			set
 			{
 				if (activeRow == value) return;
-				int i = value == null ? -1 : visibleRows.IndexOf(value);
-				if (i >= 0 && shownColumns.Count > 0 && i < view.RowCount) view.CurrentCell = view.Rows[i].Cells[0];
-				else { activeRow = value; if (value != null) AfterRowActivate?.Invoke(this, EventArgs.Empty); }
+				if (activeRow != null) CommitRow(activeRow);
 				activeRow = value;
+				SyncViewSelection();
+				if (value != null) AfterRowActivate?.Invoke(this, EventArgs.Empty);
 			}
 		}
 
@@ -1111,8 +1113,12 @@ namespace Infragistics.Win.UltraWinGrid
 
 		internal void ActivateCell(UltraGridCell cell)
 		{
+			ActiveRow = cell.Row;
 			int r = visibleRows.IndexOf(cell.Row), c = shownColumns.IndexOf(cell.Column);
-			if (r >= 0 && c >= 0 && r < view.RowCount) view.CurrentCell = view.Rows[r].Cells[c];
+			bool was = userInput;
+			userInput = true;
+			try { if (r >= 0 && c >= 0 && r < view.RowCount) view.CurrentCell = view.Rows[r].Cells[c]; }
+			finally { userInput = was; }
 		}
 
 		public bool PerformAction(UltraGridAction action) { return PerformAction(action, false, false); }
@@ -1143,7 +1149,10 @@ namespace Infragistics.Win.UltraWinGrid
 		bool Move(int r, int c)
 		{
 			if (r < 0 || r >= view.RowCount || c < 0 || c >= view.ColumnCount) return false;
-			view.CurrentCell = view.Rows[r].Cells[c];
+			bool was = userInput;
+			userInput = true;
+			try { view.CurrentCell = view.Rows[r].Cells[c]; }
+			finally { userInput = was; }
 			return true;
 		}
 
@@ -1151,14 +1160,8 @@ namespace Infragistics.Win.UltraWinGrid
 		public void BeginUpdate() { updateLevel++; }
 		public void EndUpdate() { EndUpdate(true); }
 		public void EndUpdate(bool invalidate) { if (updateLevel > 0) updateLevel--; if (updateLevel == 0) RefreshView(); }
-		public void ResetDisplayLayout() { DisplayLayout.Bands.Reset(); SetDataBinding(dataSource, dataMember); }
 		public override void Refresh() { RefreshView(); base.Refresh(); }
-		public void Print() { }
-		public UltraGridRow GetRow(ChildRow child) { return child == ChildRow.First ? (Rows.Count > 0 ? Rows[0] : null) : (Rows.Count > 0 ? Rows[Rows.Count - 1] : null); }
-		public UltraGridRow DisplayRowAt(Point p) { DataGridView.HitTestInfo h = view.HitTest(p.X, p.Y); return h.RowIndex >= 0 && h.RowIndex < visibleRows.Count ? visibleRows[h.RowIndex] : null; }
 	}
-
-	public enum ChildRow { First, Last }
 
 	public class UltraGrid : UltraGridBase
 	{
@@ -1170,14 +1173,6 @@ namespace Infragistics.Win.UltraWinGrid
 	{
 		public string ValueMember { get; set; }
 		public string DisplayMember { get; set; }
-	}
-
-	public class UltraCombo : UltraGridBase, IValueList
-	{
-		public string ValueMember { get; set; }
-		public string DisplayMember { get; set; }
-		public object Value { get; set; }
-		public UltraGridRow SelectedRow { get { return ActiveRow; } set { ActiveRow = value; } }
 	}
 }
 
@@ -1253,15 +1248,6 @@ namespace Infragistics.Win.UltraWinDataSource
 		public bool CacheData { get; set; } = true;
 	}
 	public delegate void CellDataRequestedEventHandler(object sender, CellDataRequestedEventArgs e);
-
-	public class CellDataUpdatingEventArgs : CancelEventArgs
-	{
-		public CellDataUpdatingEventArgs(UltraDataRow row, UltraDataColumn column, object newValue) { Row = row; Column = column; NewValue = newValue; }
-		public UltraDataRow Row { get; }
-		public UltraDataColumn Column { get; }
-		public object NewValue { get; set; }
-	}
-	public delegate void CellDataUpdatingEventHandler(object sender, CellDataUpdatingEventArgs e);
 
 	// A data source held in memory: columns of its band, rows of values; missing values are asked for through CellDataRequested.
 	public class UltraDataSource : Component, IBindingList, ITypedList, ISupportInitialize

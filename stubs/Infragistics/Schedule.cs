@@ -21,13 +21,12 @@ namespace Infragistics.Win.UltraWinSchedule
 	public enum TimeSlotInterval { FiveMinutes = 5, SixMinutes = 6, TenMinutes = 10, FifteenMinutes = 15, TwentyMinutes = 20, ThirtyMinutes = 30, SixtyMinutes = 60 }
 	[Flags] public enum CalendarInfoCategories { None = 0, Appointments = 1, Holidays = 2, Notes = 4, Owners = 8, All = 15 }
 	public enum UltraDayViewAction { DeleteActivity, TabToNextTimeSlot, TabToPrevTimeSlot, ExtendUpTimeSlotSelection, ExtendDownTimeSlotSelection, NextTimeSlot, PreviousTimeSlot }
-	public enum PropertyIds { Recurrence, Subject, StartDateTime, EndDateTime, AllDayEvent, Description, Location, BarColor, Appointment, Appointments, Visible, Selected, OwnerKey }
+	public enum PropertyIds { Recurrence, RecurrenceObject, Subject, StartDateTime, EndDateTime, AllDayEvent, Description, Location, BarColor, Appointment, Appointments, Visible, Selected, OwnerKey }
 
 	public class AppointmentRecurrence
 	{
 		public DateTime RangeStartDate { get; set; }
 		public DateTime RangeEndDate { get; set; } = DateTime.MaxValue;
-		public int RangeMaxOccurrences { get; set; }
 		public string Description { get; set; }
 	}
 
@@ -45,7 +44,6 @@ namespace Infragistics.Win.UltraWinSchedule
 		public string Description { get; set; }
 		public string Location { get; set; }
 		public string OwnerKey { get; set; } = "";
-		public string DataKey { get; set; }
 		public object BindingListObject { get; internal set; }
 		public Color BarColor { get { return barColor; } set { barColor = value; Changed(PropertyIds.BarColor); } }
 		public Appearance Appearance { get; set; } = new Appearance();
@@ -60,7 +58,6 @@ namespace Infragistics.Win.UltraWinSchedule
 		public AppointmentRecurrence Recurrence { get { return recurrence; } set { recurrence = value; Changed(PropertyIds.Recurrence); } }
 		public Appointment RecurringAppointmentRoot { get; internal set; }
 		public bool IsRecurringAppointmentRoot { get { return recurrence != null && RecurringAppointmentRoot == null; } }
-		public bool IsRecurringAppointmentMember { get { return RecurringAppointmentRoot != null; } }
 		public bool IsMultiDay { get { return end.Date > start.Date && !(end.TimeOfDay == TimeSpan.Zero && end.Date == start.Date.AddDays(1)); } }
 		public Day Day { get { return CalendarInfo?.GetDay(start, true); } }
 		public TimeSpan Duration { get { return end - start; } }
@@ -92,9 +89,13 @@ namespace Infragistics.Win.UltraWinSchedule
 
 	public class DateRange
 	{
-		public DateRange(DateTime start, DateTime end) { StartDate = start.Date; EndDate = end.Date; }
+		readonly UltraCalendarInfo owner;
+		internal DateRange(UltraCalendarInfo owner, DateTime start, DateTime end) { this.owner = owner; StartDate = start.Date; EndDate = end.Date; }
 		public DateTime StartDate { get; }
 		public DateTime EndDate { get; }
+		public Day FirstDay { get { return owner.GetDay(StartDate, true); } }
+		public Day LastDay { get { return owner.GetDay(EndDate, true); } }
+		public List<Day> Days { get { List<Day> l = new List<Day>(); for (DateTime d = StartDate; d <= EndDate; d = d.AddDays(1)) l.Add(owner.GetDay(d, true)); return l; } }
 	}
 
 	public class SelectedDateRanges : IEnumerable<DateRange>
@@ -106,7 +107,7 @@ namespace Infragistics.Win.UltraWinSchedule
 		public DateRange this[int index] { get { return list[index]; } }
 		public int SelectedDaysCount { get { return list.Sum(r => (int)(r.EndDate - r.StartDate).TotalDays + 1); } }
 		public DateRange Add(DateTime date) { return Add(date, date); }
-		public DateRange Add(DateTime start, DateTime end) { DateRange r = new DateRange(start, end); list.Add(r); owner.OnSelectedDatesChanged(); return r; }
+		public DateRange Add(DateTime start, DateTime end) { DateRange r = new DateRange(owner, start, end); list.Add(r); owner.OnSelectedDatesChanged(); return r; }
 		public DateRange Add(DateTime start, int additionalDays) { return Add(start, start.AddDays(additionalDays)); }
 		public void Clear() { list.Clear(); owner.OnSelectedDatesChanged(); }
 		public bool Contains(DateTime date) { return list.Any(r => date.Date >= r.StartDate && date.Date <= r.EndDate); }
@@ -121,8 +122,6 @@ namespace Infragistics.Win.UltraWinSchedule
 		public bool IsWorkDay { get; set; }
 		public bool Visible { get; set; } = true;
 		public DateTime WorkDayStartTime { get; set; } = new DateTime(1, 1, 1, 8, 0, 0);
-		public DateTime WorkDayEndTime { get; set; } = new DateTime(1, 1, 1, 17, 0, 0);
-		public string LongDescription { get { return DayOfTheWeek.ToString(); } }
 	}
 
 	public class DaysOfWeekCollection
@@ -144,8 +143,14 @@ namespace Infragistics.Win.UltraWinSchedule
 		internal Month(DateTime date) { FirstDay = new DateTime(date.Year, date.Month, 1); }
 		public DateTime FirstDay { get; }
 		public int MonthNumber { get { return FirstDay.Month; } }
-		public int Year { get { return FirstDay.Year; } }
+		public Year Year { get { return new Year(FirstDay.Year); } }
 		public int DaysInMonth { get { return DateTime.DaysInMonth(FirstDay.Year, FirstDay.Month); } }
+	}
+
+	public class Year
+	{
+		internal Year(int number) { YearNumber = number; }
+		public int YearNumber { get; }
 	}
 
 	public class Day
@@ -160,7 +165,6 @@ namespace Infragistics.Win.UltraWinSchedule
 		public bool Selected { get { return owner.SelectedDateRanges.Contains(Date); } }
 		public bool IsWorkDay { get { return DayOfWeek.IsWorkDay; } }
 		public List<Appointment> Appointments { get { return owner.AppointmentsOn(Date); } }
-		public bool HasActivity { get { return Appointments.Count > 0; } }
 		public override bool Equals(object obj) { return obj is Day d && d.Date == Date && d.owner == owner; }
 		public override int GetHashCode() { return Date.GetHashCode(); }
 	}
@@ -182,14 +186,12 @@ namespace Infragistics.Win.UltraWinSchedule
 		public string RecurrenceMember { get; set; }
 		public string DescriptionMember { get; set; }
 		public string LocationMember { get; set; }
-		public string DataKeyMember { get; set; }
-		public string AllPropertiesMember { get; set; }
 
 		public void RefreshData()
 		{
 			if (dataSource == null) return;
-			IList list = ListBindingHelper.GetList(dataSource, DataMember ?? "") as IList;
-			PropertyDescriptorCollection props = ListBindingHelper.GetListItemProperties(dataSource, DataMember ?? "", null);
+			IList list = DataSourceHelper.GetList(dataSource, DataMember ?? "");
+			PropertyDescriptorCollection props = DataSourceHelper.GetProperties(list);
 			owner.BeginLoad();
 			try
 			{
@@ -310,7 +312,6 @@ namespace Infragistics.Win.UltraWinSchedule
 	{
 		public DisplayAppointmentDialogEventArgs(Appointment a) { Appointment = a; }
 		public Appointment Appointment { get; }
-		public bool IsExistingAppointment { get { return Appointment?.CalendarInfo != null; } }
 	}
 	public delegate void DisplayAppointmentDialogEventHandler(object sender, DisplayAppointmentDialogEventArgs e);
 
@@ -374,10 +375,8 @@ namespace Infragistics.Win.UltraWinSchedule
 		public AppointmentsDataBinding DataBindingsForAppointments { get; }
 		public DaysOfWeekCollection DaysOfWeek { get; } = new DaysOfWeekCollection();
 		public bool AllowRecurringAppointments { get; set; }
-		public bool AllowAllDayEvents { get; set; } = true;
 		public DateTime MinDate { get; set; } = new DateTime(1900, 1, 1);
 		public DateTime MaxDate { get; set; } = new DateTime(2100, 12, 31);
-		public int MaxSelectedDays { get; set; } = 1000;
 		public System.DayOfWeek FirstDayOfWeek { get; set; } = System.DayOfWeek.Sunday;
 
 		public event AppointmentEventHandler AfterAppointmentAdded;
@@ -411,7 +410,6 @@ namespace Infragistics.Win.UltraWinSchedule
 			return d;
 		}
 		public Month GetMonth(DateTime date) { return new Month(date); }
-		public Week GetWeek(DateTime date) { return GetDay(date, true).Week; }
 
 		public Day ActiveDay
 		{
@@ -542,10 +540,7 @@ namespace Infragistics.Win.UltraWinSchedule
 		public Appearance ActiveDayAppearance { get; set; } = new Appearance();
 		public Appearance DayAppearance { get; set; } = new Appearance();
 		public Appearance TodayAppearance { get; set; } = new Appearance();
-		public Appearance AppointmentAppearance { get; set; } = new Appearance();
-		public Appearance SelectedAppointmentAppearance { get; set; } = new Appearance();
 		public ViewStyle ViewStyle { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public void BeginInit() { }
 		public void EndInit() { }
 	}
@@ -587,8 +582,10 @@ namespace Infragistics.Win.UltraWinSchedule
 
 	// Lists, day by day, the appointments of the days it shows; clicking picks an appointment,
 	// double clicking asks the calendar info to show its dialog.
-	public abstract class UltraScheduleControlBase : Control
+	public abstract class UltraScheduleControlBase : Control, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		UltraCalendarInfo info;
 		int updateLevel;
 		readonly List<KeyValuePair<Rectangle, Appointment>> hits = new List<KeyValuePair<Rectangle, Appointment>>();
@@ -602,7 +599,6 @@ namespace Infragistics.Win.UltraWinSchedule
 		public IUIElementDrawFilter DrawFilter { get; set; }
 		public UIElementBorderStyle BorderStyle { get; set; }
 		public TipStyleActivity TipStyleActivity { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public void BeginUpdate() { updateLevel++; }
 		public void EndUpdate() { if (updateLevel > 0) updateLevel--; Invalidate(); }
 		public Appointment GetAppointmentFromPoint(Point p) { foreach (KeyValuePair<Rectangle, Appointment> kv in hits) if (kv.Key.Contains(p)) return kv.Value; return null; }
@@ -763,19 +759,20 @@ namespace Infragistics.Win.UltraWinSchedule
 	}
 
 	// Small month calendars: a MonthCalendar that selects dates in its calendar info.
-	public class UltraMonthViewMulti : MonthCalendar
+	public class UltraMonthViewMulti : MonthCalendar, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		UltraCalendarInfo info;
 		bool syncing;
 		public UltraCalendarInfo CalendarInfo { get { return info; } set { info = value; } }
 		public UltraCalendarLook CalendarLook { get; set; }
 		public Month FirstMonth { get { return new Month(SelectionStart); } set { if (value != null) SetDate(value.FirstDay); } }
 		public bool UseAlternateMonthAppearances { get; set; }
-		public int VisibleMonths { get; set; } = 1;
+		public List<VisibleMonth> VisibleMonths { get { List<VisibleMonth> l = new List<VisibleMonth>(); DateTime f = new DateTime(SelectionStart.Year, SelectionStart.Month, 1); int n = Math.Max(1, CalendarDimensions.Width * CalendarDimensions.Height); for (int i = 0; i < n; i++) l.Add(new VisibleMonth(new Month(f.AddMonths(i)))); return l; } }
 		public Size MonthDimensions { get { return CalendarDimensions; } set { CalendarDimensions = value; } }
 		public bool WeekNumbersVisible { get { return ShowWeekNumbers; } set { ShowWeekNumbers = value; } }
 		public UIElementButtonStyle ButtonStyle { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public void BeginUpdate() { }
 		public void EndUpdate() { }
 		public void EnsureVisible(Month month) { if (month != null) { syncing = true; SetDate(month.FirstDay); syncing = false; } }
@@ -807,8 +804,10 @@ namespace Infragistics.Win.UltraWinSchedule
 		public DateTime StartDate { get; set; }
 		public DateTime EndDate { get; set; }
 		public SchedulePrintStyle PrintStyle { get; set; }
+		public SchedulePrintRange PrintRange { get; set; }
 	}
-	public enum SchedulePrintStyle { Daily, Weekly, Monthly, TriFold }
+	public enum SchedulePrintStyle { Detail, Daily, Weekly, Monthly, TriFold }
+	public enum SchedulePrintRange { Default, SelectedDates, Custom, AllDates }
 }
 
 namespace Infragistics.Win.UltraWinSchedule.DayView

@@ -13,6 +13,13 @@ namespace Infragistics.Win.UltraWinTabs
 {
 	public enum TabOrientation { Default, TopLeft, TopRight, BottomLeft, BottomRight, LeftTop, LeftBottom, RightTop, RightBottom }
 	public enum ScrollArrowStyle { Default, Standard, VisualStudio, WindowsXP, TrueMultiStep }
+	public enum TabLayoutStyle { SingleRowAutoSize, SingleRowCompressed, SingleRowFixed, SingleRowSizeToFit, MultiRowAutoSize, MultiRowFixed, MultiRowSizeToFit }
+
+	public class TabPageAreaUIElement : UIElement
+	{
+		public TabPageAreaUIElement(UIElement parent, System.Drawing.Rectangle rect) : base(parent, null, parent?.Control, rect) { }
+	}
+
 	public enum TabCloseButtonVisibility { Default, Never, Always, WhenSelected, WhenSelectedOrHotTracked }
 }
 
@@ -52,7 +59,6 @@ namespace Infragistics.Win.UltraWinTabControl
 		public Appearance ClientAreaAppearance { get; set; } = new Appearance();
 		public int FixedWidth { get; set; }
 		public string ToolTipText { get; set; }
-		public void EnsureTabInView() { }
 	}
 
 	public class UltraTabsCollection : KeyedSubObjectsCollectionBase<UltraTab>
@@ -76,6 +82,18 @@ namespace Infragistics.Win.UltraWinTabControl
 		public override void RemoveAt(int index) { Remove(this[index]); }
 		public override void Clear() { foreach (UltraTab t in this.ToList()) Remove(t); }
 		public int VisibleTabsCount { get { return this.Count(t => t.Visible); } }
+		public new TabEnumerator GetEnumerator() { return new TabEnumerator(this.ToList()); }
+
+		public class TabEnumerator : IEnumerator<UltraTab>
+		{
+			readonly List<UltraTab> tabs; int i = -1;
+			internal TabEnumerator(List<UltraTab> tabs) { this.tabs = tabs; }
+			public UltraTab Current { get { return tabs[i]; } }
+			object System.Collections.IEnumerator.Current { get { return Current; } }
+			public bool MoveNext() { return ++i < tabs.Count; }
+			public void Reset() { i = -1; }
+			public void Dispose() { }
+		}
 		public new UltraTab this[string key] { get { foreach (UltraTab t in this) if (t.Key == key) return t; throw new KeyNotFoundException(key); } }
 	}
 
@@ -109,8 +127,10 @@ namespace Infragistics.Win.UltraWinTabControl
 	public delegate void TabEventHandler(object sender, TabEventArgs e);
 
 	// Paints a row of tab headers above its display area and shows the selected tab's page there.
-	public class UltraTabControlBase : Control
+	public class UltraTabControlBase : Control, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		const int HeaderHeight = 24;
 		UltraTab selected;
 		int updateLevel;
@@ -122,10 +142,11 @@ namespace Infragistics.Win.UltraWinTabControl
 		}
 
 		public UltraTabsCollection Tabs { get; }
-		public UltraTabSharedControlsPage SharedControlsPage { get; private set; }
+		public UltraTabSharedControlsPage SharedControlsPage { get; set; }
+		public int MinTabWidth { get; set; }
+		public Infragistics.Win.UltraWinTabs.TabLayoutStyle TabLayoutStyle { get; set; }
 		public Infragistics.Win.UltraWinTabs.TabOrientation TabOrientation { get; set; }
 		public Infragistics.Win.UltraWinTabs.ScrollArrowStyle ScrollArrowStyle { get; set; }
-		public Infragistics.Win.UltraWinTabs.TabCloseButtonVisibility CloseButtonVisibility { get; set; }
 		UltraTabControlStyle style;
 		public UltraTabControlStyle Style { get { return style; } set { style = value; PerformLayout(); Invalidate(); } }
 		public ViewStyle ViewStyle { get; set; }
@@ -141,7 +162,6 @@ namespace Infragistics.Win.UltraWinTabControl
 		public int TabsPerRow { get; set; }
 		public DefaultableBoolean UseOsThemes { get; set; }
 		public DefaultableBoolean UseHotTracking { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public IUIElementDrawFilter DrawFilter { get; set; }
 		public UltraTab FirstDisplayedTab { get { return Tabs.FirstOrDefault(t => t.Visible); } set { } }
 		public UltraTab ActiveTab { get { return selected; } set { SelectedTab = value; } }
@@ -169,6 +189,7 @@ namespace Infragistics.Win.UltraWinTabControl
 				UltraTab prev = selected;
 				selected = value;
 				ShowSelectedPage();
+				Invalidate();
 				SelectedTabChanged?.Invoke(this, new SelectedTabChangedEventArgs(prev, value));
 			}
 		}
@@ -273,7 +294,6 @@ namespace Infragistics.Win.UltraWinTabControl
 	public enum UltraTabControlAction { SelectNextTab, SelectPreviousTab, SelectFirstTab, SelectLastTab }
 
 	public class UltraTabControl : UltraTabControlBase { }
-	public class UltraTabStripControl : UltraTabControlBase { }
 }
 
 namespace Infragistics.Win.UltraWinTabbedMdi
@@ -287,7 +307,6 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 		public Appearance ActiveTabAppearance { get; set; } = new Appearance();
 		public DefaultableBoolean AllowClose { get; set; }
 		public Infragistics.Win.UltraWinTabs.TabCloseButtonVisibility TabCloseButtonVisibility { get; set; }
-		public DefaultableBoolean DisplayFormIcon { get; set; }
 	}
 
 	public class MdiTab : KeyedSubObjectBase
@@ -297,10 +316,9 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 		public Form Form { get; }
 		string text;
 		public string Text { get { return text ?? Form?.Text; } set { text = value; Manager?.Invalidate(); } }
-		public string TextResolved { get { return Text; } }
 		public MdiTabSettings Settings { get; } = new MdiTabSettings();
 		public MdiTabGroup TabGroup { get { return Manager?.TabGroups.FirstOrDefault(g => g.Tabs.Contains(this)); } }
-		public bool IsFormActive { get { return Manager?.ActiveTab == this; } }
+		public bool IsSelected { get { return TabGroup?.SelectedTab == this; } }
 		public string ToolTip { get; set; }
 		public void Activate() { Form?.Activate(); }
 		public bool Close() { return Manager != null && Manager.CloseTab(this); }
@@ -342,9 +360,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 		public MdiTabGroupsCollection TabGroups { get; } = new MdiTabGroupsCollection();
 		public ViewStyle ViewStyle { get; set; }
 		public MdiTabSettings TabSettings { get; } = new MdiTabSettings();
-		public MdiTabSettings TabGroupSettings { get; } = new MdiTabSettings();
 		public bool Enabled { get; set; } = true;
-		public bool UseAppStyling { get; set; } = true;
 		public ImageList ImageList { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public event MdiTabEventHandler TabActivated;

@@ -19,15 +19,11 @@ namespace Infragistics.Win.UltraWinToolbars
 	public enum DropDownArrowStyle { Default, None, Standard, Segmented, SegmentedStateButton }
 	public enum RibbonToolSize { Default, ImageOnly, Normal, Large, ImageAndTextNormal, ImageAndTextLarge }
 	[Flags] public enum RuntimeCustomizationOptions { None = 0, AllowAltClickToolDragging = 1, AllowCustomizeDialog = 2, AllowImageEditing = 4, All = 7 }
-	public enum Office2007UICompatibility { Default, True, False }
 
 	public class AppearancesHolder
 	{
 		public Appearance Appearance { get; set; } = new Appearance();
 		public Appearance HotTrackAppearance { get; set; } = new Appearance();
-		public Appearance PressedAppearance { get; set; } = new Appearance();
-		public Appearance AppearanceOnMenu { get; set; } = new Appearance();
-		public Appearance AppearanceOnToolbar { get; set; } = new Appearance();
 	}
 
 	// Properties shared by every instance of a tool.
@@ -38,6 +34,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		public string Caption { get { return caption; } set { caption = value; owner?.Changed(); } }
 		public string Category { get; set; }
 		public string ToolTipText { get; set; }
+		public string ToolTipTextFormatted { get { return ToolTipText; } set { ToolTipText = value; } }
 		public string ToolTipTitle { get; set; }
 		public string StatusText { get; set; }
 		public object Tag { get; set; }
@@ -48,9 +45,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		public ToolDisplayStyle DisplayStyle { get; set; }
 		public AppearancesHolder AppearancesSmall { get; } = new AppearancesHolder();
 		public AppearancesHolder AppearancesLarge { get; } = new AppearancesHolder();
-		public bool ShowInCustomizer { get; set; } = true;
 		public Cursor Cursor { get; set; }
-		public bool Spring { get; set; }
 	}
 
 	// Properties of one instance of a tool (on a toolbar, menu or ribbon group).
@@ -60,27 +55,26 @@ namespace Infragistics.Win.UltraWinToolbars
 		public string Caption { get; set; }
 		public bool IsFirstInGroup { get; set; }
 		public object Tag { get; set; }
-		public bool Visible { get; set; } = true;
+		public DefaultableBoolean Visible { get; set; }
 		public int Width { get; set; }
 		public ToolDisplayStyle DisplayStyle { get; set; }
+		public string ButtonGroup { get; set; }
 		public RibbonToolSize MinimumSizeOnRibbon { get; set; }
 		public RibbonToolSize PreferredSizeOnRibbon { get; set; }
-		public RibbonToolSize MaximumSizeOnRibbon { get; set; }
 		public AppearancesHolder AppearancesSmall { get; } = new AppearancesHolder();
 		public AppearancesHolder AppearancesLarge { get; } = new AppearancesHolder();
-		public DefaultableBoolean IsFirstInGroupResolved { get { return IsFirstInGroup ? DefaultableBoolean.True : DefaultableBoolean.False; } }
 	}
 
 	public class ToolSettings
 	{
 		public Appearance Appearance { get; set; } = new Appearance();
 		public Appearance HotTrackAppearance { get; set; } = new Appearance();
-		public Appearance ToolAppearance { get; set; } = new Appearance();
 	}
 
 	public abstract class ToolBase : KeyedSubObjectBase
 	{
 		SharedProps ownShared = new SharedProps();
+		protected ToolBase(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : this(info?.GetString("Key")) { }
 		protected ToolBase(string key) { Key = key; ownShared.owner = this; InstanceProps = new InstanceProps { owner = this }; }
 		internal ToolBase Root;
 		internal ToolsCollection Parent;
@@ -88,17 +82,13 @@ namespace Infragistics.Win.UltraWinToolbars
 		public UltraToolbarsManager ToolbarsManager { get { return manager ?? Root?.ToolbarsManager ?? Parent?.Manager; } internal set { manager = value; } }
 		public SharedProps SharedProps { get { return Root != null ? Root.SharedProps : ownShared; } }
 		public InstanceProps InstanceProps { get; }
-		public SharedProps SharedPropsInternal { get { return SharedProps; } }
 		public ToolSettings Settings { get; } = new ToolSettings();
 		public string Title { get; set; }
-		public bool IsRootTool { get { return Parent == null || Parent.IsRoot; } }
 		public string CaptionResolved { get { return InstanceProps.Caption ?? SharedProps.Caption ?? Key; } }
-		public bool VisibleResolved { get { return SharedProps.Visible && InstanceProps.Visible; } }
+		public bool VisibleResolved { get { return SharedProps.Visible && InstanceProps.Visible != DefaultableBoolean.False; } }
 		public bool EnabledResolved { get { return SharedProps.Enabled; } }
 		public PopupMenuTool OwningMenu { get { return Parent?.OwnerTool as PopupMenuTool; } }
-		public UltraToolbar OwningToolbar { get { return Parent?.OwnerToolbar; } }
 		public RibbonGroup OwnerGroup { get { return Parent?.OwnerGroup; } }
-		public ToolBase UnderlyingTool { get { return this; } }
 		internal virtual void Changed() { ToolbarsManager?.RequestRebuild(); }
 
 		// A copy of this tool for another collection: it shares this tool's SharedProps.
@@ -243,17 +233,12 @@ namespace Infragistics.Win.UltraWinToolbars
 		public ListToolItemsCollection Items { get { return ListToolItems; } }
 		public int SelectedItemIndex { get; set; } = -1;
 		public ListToolItem SelectedItem { get { return SelectedItemIndex >= 0 && SelectedItemIndex < ListToolItems.Count ? ListToolItems[SelectedItemIndex] : null; } }
-		public bool DisplayCheckmarks { get; set; }
-	}
-
-	public class MdiWindowListTool : ToolBase
-	{
-		public MdiWindowListTool(string key) : base(key) { }
 	}
 
 	public class GalleryToolItem : KeyedSubObjectBase
 	{
 		public GalleryToolItem(string key) { Key = key; }
+		public GalleryToolItem(string key, string title) { Key = key; Title = title; }
 		public string Title { get; set; }
 		public string Description { get; set; }
 		public AppearancesHolder Settings { get; } = new AppearancesHolder();
@@ -265,15 +250,36 @@ namespace Infragistics.Win.UltraWinToolbars
 		public PopupGalleryTool Tool { get; }
 		public GalleryToolItem Item { get; }
 	}
+
+	public class GalleryToolItemCollection : KeyedSubObjectsCollectionBase<GalleryToolItem>
+	{
+		public GalleryToolItem Add(string key) { GalleryToolItem i = new GalleryToolItem(key); Add(i); return i; }
+		public GalleryToolItem Add(string key, string title) { GalleryToolItem i = new GalleryToolItem(key, title); Add(i); return i; }
+		public void AddRange(GalleryToolItem[] items) { foreach (GalleryToolItem i in items) Add(i); }
+	}
+
+	public class GalleryToolItemGroup : KeyedSubObjectBase
+	{
+		public GalleryToolItemGroup(string key) { Key = key; }
+		public string Text { get; set; }
+		public List<string> Items { get; } = new List<string>();
+	}
 	public delegate void GalleryToolItemEventHandler(object sender, GalleryToolItemEventArgs e);
 
 	public class PopupGalleryTool : ToolBase
 	{
 		public PopupGalleryTool(string key) : base(key) { }
-		KeyedSubObjectsCollectionBase<GalleryToolItem> items = new KeyedSubObjectsCollectionBase<GalleryToolItem>();
-		public KeyedSubObjectsCollectionBase<GalleryToolItem> Items { get { return (Root as PopupGalleryTool)?.Items ?? items; } }
-		public event GalleryToolItemEventHandler ItemClick;
-		internal void OnItemClick(GalleryToolItem item) { ItemClick?.Invoke(this, new GalleryToolItemEventArgs(this, item)); }
+		protected PopupGalleryTool(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+		GalleryToolItemCollection items = new GalleryToolItemCollection();
+		KeyedSubObjectsCollectionBase<GalleryToolItemGroup> groups = new KeyedSubObjectsCollectionBase<GalleryToolItemGroup>();
+		public GalleryToolItemCollection Items { get { return (Root as PopupGalleryTool)?.Items ?? items; } }
+		public KeyedSubObjectsCollectionBase<GalleryToolItemGroup> Groups { get { return (Root as PopupGalleryTool)?.Groups ?? groups; } }
+		public void ResetItems() { Items.Clear(); }
+		public int PreferredDropDownColumns { get; set; }
+		public bool ShowPreviewInRibbon { get; set; } = true;
+		public event GalleryToolItemEventHandler GalleryToolItemClick;
+		internal void OnItemClick(GalleryToolItem item) { PopupGalleryTool root = (Root as PopupGalleryTool) ?? this; root.RaiseItemClick(this, item); }
+		void RaiseItemClick(PopupGalleryTool tool, GalleryToolItem item) { GalleryToolItemClick?.Invoke(this, new GalleryToolItemEventArgs(tool, item)); }
 	}
 
 	public class PopupToolBase : ToolBase
@@ -287,13 +293,13 @@ namespace Infragistics.Win.UltraWinToolbars
 		public PopupMenuTool(string key) : base(key) { tools = new ToolsCollection(this); }
 		public ToolsCollection Tools { get { return (Root as PopupMenuTool)?.Tools ?? tools; } }
 		public DropDownArrowStyle DropDownArrowStyle { get; set; }
-		public ToolSettings PopupSettings { get; } = new ToolSettings();
+		bool isChecked;
+		public bool Checked { get { return (Root as PopupMenuTool)?.Checked ?? isChecked; } set { if (Root is PopupMenuTool r) r.Checked = value; else { isChecked = value; Changed(); } } }
 		public bool IsOpen { get { return ToolbarsManager?.IsOpen(this) ?? false; } }
 		public void ResetTools() { Tools.Clear(); }
 		public void ShowPopup() { ToolbarsManager?.ShowPopup(Key); }
 		public void ShowPopup(Point screenLocation) { ToolbarsManager?.ShowPopup(Key, screenLocation); }
 		public void ShowPopup(Control owner) { ToolbarsManager?.ShowPopup(Key, owner); }
-		public void ClosePopup() { ToolbarsManager?.CloseMenus(); }
 	}
 
 	public class PopupMenu : PopupMenuTool
@@ -364,9 +370,6 @@ namespace Infragistics.Win.UltraWinToolbars
 	{
 		public DefaultableBoolean AllowCustomize { get; set; }
 		public DefaultableBoolean FillEntireRow { get; set; }
-		public DefaultableBoolean AllowHiding { get; set; }
-		public DefaultableBoolean AllowDockTop { get; set; }
-		public DefaultableBoolean AllowFloating { get; set; }
 		public DefaultableBoolean ShowToolTips { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public ToolDisplayStyle ToolDisplayStyle { get; set; }
@@ -389,7 +392,6 @@ namespace Infragistics.Win.UltraWinToolbars
 		public bool IsMainMenuBar { get; set; }
 		public bool Visible { get { return visible; } set { visible = value; Manager?.RequestRebuild(); } }
 		public ToolbarSettings Settings { get; } = new ToolbarSettings();
-		public bool ShowInToolbarList { get; set; } = true;
 	}
 
 	public class UltraToolbarsCollection : KeyedSubObjectsCollectionBase<UltraToolbar>
@@ -409,7 +411,6 @@ namespace Infragistics.Win.UltraWinToolbars
 		public bool AllowAllUp { get; set; } = true;
 		internal UltraToolbarsManager Manager;
 		public ToolBase SelectedTool { get { return Manager?.Tools.OfType<StateButtonTool>().FirstOrDefault(t => t.OptionSetKey == Key && t.Checked); } }
-		public string SelectedToolKey { get { return SelectedTool?.Key; } }
 	}
 
 	public class OptionSetsCollection : KeyedSubObjectsCollectionBase<OptionSet>
@@ -433,10 +434,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		public ToolsCollection Tools { get; }
 		public RibbonTab RibbonTab { get { return Tab; } }
 		public AppearancesHolder Settings { get; } = new AppearancesHolder();
-		public RibbonGroupLayoutDirection LayoutDirection { get; set; }
-		public RibbonToolSize PreferredToolSize { get; set; }
 	}
-	public enum RibbonGroupLayoutDirection { Vertical, Horizontal }
 
 	public class RibbonGroupCollection : KeyedSubObjectsCollectionBase<RibbonGroup>
 	{
@@ -457,7 +455,6 @@ namespace Infragistics.Win.UltraWinToolbars
 		public ContextualTabGroup(string key, string caption) { Key = key; Caption = caption; }
 		public string Caption { get; set; }
 		public bool Visible { get; set; } = true;
-		public Color ButtonBackColor { get; set; }
 		internal Ribbon Ribbon;
 		public List<RibbonTab> Tabs { get { return Ribbon == null ? new List<RibbonTab>() : Ribbon.Tabs.Where(t => t.ContextualTabGroup == this).ToList(); } }
 	}
@@ -501,13 +498,20 @@ namespace Infragistics.Win.UltraWinToolbars
 		public override void Remove(RibbonTab t) { base.Remove(t); ribbon.Manager?.RequestRebuild(); }
 	}
 
+	public class ApplicationMenuArea
+	{
+		internal ApplicationMenuArea(UltraToolbarsManager m, string key) { Tools = new UltraToolbar(key) { Manager = m }.Tools; }
+		public ToolsCollection Tools { get; }
+		public ToolsCollection NonInheritedTools { get { return Tools; } }
+	}
+
 	public class ApplicationMenu
 	{
-		internal ApplicationMenu(UltraToolbarsManager m) { ToolAreaLeft = new ToolsCollection(m); ToolAreaRight = new ToolsCollection(m); FooterToolbar = new UltraToolbar("ApplicationMenuFooter"); ToolAreaLeft.rootManager = null; ToolAreaRight.rootManager = null; ToolAreaLeft.OwnerToolbar = FooterToolbar; ToolAreaRight.OwnerToolbar = FooterToolbar; FooterToolbar.Manager = m; }
-		public ToolsCollection ToolAreaLeft { get; }
-		public ToolsCollection ToolAreaRight { get; }
+		internal ApplicationMenu(UltraToolbarsManager m) { ToolAreaLeft = new ApplicationMenuArea(m, "ToolAreaLeft"); ToolAreaRight = new ApplicationMenuArea(m, "ToolAreaRight"); FooterToolbar = new UltraToolbar("ApplicationMenuFooter") { Manager = m }; }
+		public ApplicationMenuArea ToolAreaLeft { get; }
+		public ApplicationMenuArea ToolAreaRight { get; }
+		public bool Visible { get; set; } = true;
 		public UltraToolbar FooterToolbar { get; }
-		public AppearancesHolder ContentAreaAppearance { get; } = new AppearancesHolder();
 	}
 
 	public class QuickAccessToolbar
@@ -535,17 +539,13 @@ namespace Infragistics.Win.UltraWinToolbars
 		public QuickAccessToolbar QuickAccessToolbar { get; }
 		public string Caption { get; set; }
 		public bool IsMinimized { get; set; }
-		public bool ShowMinimizeButton { get; set; }
 		RibbonTab selectedTab;
 		public RibbonTab SelectedTab
 		{
 			get { return selectedTab ?? Tabs.FirstOrDefault(t => t.Visible); }
 			set { if (selectedTab == value) return; selectedTab = value; Manager.OnRibbonTabSelected(value); }
 		}
-		public Appearance TabAreaAppearance { get; set; } = new Appearance();
-		public AppearancesHolder GroupSettings { get; } = new AppearancesHolder();
 		public AppearancesHolder TabSettings { get; } = new AppearancesHolder();
-		public AppearancesHolder ApplicationMenuButtonImage { get; } = new AppearancesHolder();
 	}
 	#endregion
 
@@ -565,19 +565,12 @@ namespace Infragistics.Win.UltraWinToolbars
 	}
 	public delegate void ToolEventHandler(object sender, ToolEventArgs e);
 
-	public class CancelableToolEventArgs : CancelEventArgs
-	{
-		public CancelableToolEventArgs(ToolBase tool) { Tool = tool; }
-		public ToolBase Tool { get; }
-	}
-	public delegate void CancelableToolEventHandler(object sender, CancelableToolEventArgs e);
 
 	public class BeforeToolDropdownEventArgs : CancelEventArgs
 	{
 		public BeforeToolDropdownEventArgs(ToolBase tool, Control sourceControl) { Tool = tool; SourceControl = sourceControl; }
 		public ToolBase Tool { get; }
 		public Control SourceControl { get; }
-		public object ContextMenuSource { get { return SourceControl; } }
 	}
 	public delegate void BeforeToolDropdownEventHandler(object sender, BeforeToolDropdownEventArgs e);
 
@@ -636,7 +629,7 @@ namespace Infragistics.Win.UltraWinToolbars
 	}
 
 	// Keeps tools, toolbars and the ribbon; builds Windows Forms strips from them in its container.
-	public class UltraToolbarsManager : Component, ISupportInitialize
+	public class UltraToolbarsManager : Component, ISupportInitialize, Infragistics.Win.Misc.IPopupItemProvider
 	{
 		readonly List<UltraToolbarsDockArea> dockAreas = new List<UltraToolbarsDockArea>();
 		readonly List<Control> built = new List<Control>();
@@ -646,6 +639,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		Control dockWithin;
 		bool dirty, idleHooked, initializing;
 		TabControl ribbonTabs;
+		readonly List<ToolStripDropDown> shownMenus = new List<ToolStripDropDown>();
 
 		public UltraToolbarsManager() { Tools = new RootToolsCollection(this); Toolbars = new UltraToolbarsCollection(this); OptionSets = new OptionSetsCollection(this); Ribbon = new Ribbon(this); }
 		public UltraToolbarsManager(IContainer container) : this() { container?.Add(this); }
@@ -657,25 +651,21 @@ namespace Infragistics.Win.UltraWinToolbars
 		public int DesignerFlags { get; set; }
 		public int ShowFullMenusDelay { get; set; }
 		public ToolbarStyle Style { get; set; }
-		public Office2007UICompatibility Office2007UICompatibility { get; set; }
-		public bool AlwaysShowMenusExpanded { get; set; }
+		public bool Office2007UICompatibility { get; set; } = true;
+		public DefaultableBoolean AlwaysShowMenusExpanded { get; set; }
 		public Color ImageTransparentColor { get; set; }
 		public bool LockToolbars { get; set; }
 		public RuntimeCustomizationOptions RuntimeCustomizationOptions { get; set; }
 		public bool ShowQuickCustomizeButton { get; set; }
-		public bool ShowShortcutsInToolTips { get; set; }
 		public ImageList ImageListSmall { get; set; }
 		public ImageList ImageListLarge { get; set; }
 		public Size ImageSizeSmall { get; set; } = new Size(16, 16);
 		public Size ImageSizeLarge { get; set; } = new Size(32, 32);
 		public Appearance Appearance { get; set; } = new Appearance();
 		public ToolbarSettings ToolbarSettings { get; } = new ToolbarSettings();
-		public ToolSettings MenuSettings { get; } = new ToolSettings();
 		public bool Visible { get; set; } = true;
 		public bool Enabled { get; set; } = true;
-		public bool UseAppStyling { get; set; } = true;
 		public Type DockWithinContainerBaseType { get; set; }
-		public bool MdiMergeable { get; set; }
 		public bool ShowToolTips { get; set; } = true;
 		public Form MdiParent { get; set; }
 
@@ -916,7 +906,8 @@ namespace Infragistics.Win.UltraWinToolbars
 				FillPopup(popup, menu.Items, menu.SourceControl ?? source);
 				if (menu.Items.Count == 0) e.Cancel = true;
 			};
-			menu.Closed += (s, e) => { openMenus.Remove(popup); AfterToolCloseup?.Invoke(this, new ToolDropdownEventArgs(popup)); };
+			menu.Opened += (s, e) => shownMenus.Add(menu);
+			menu.Closed += (s, e) => { shownMenus.Remove(menu); openMenus.Remove(popup); AfterToolCloseup?.Invoke(this, new ToolDropdownEventArgs(popup)); };
 			return menu;
 		}
 
@@ -932,7 +923,6 @@ namespace Infragistics.Win.UltraWinToolbars
 			if (string.IsNullOrEmpty(popupMenuKey)) contextMenus.Remove(control); else contextMenus[control] = popupMenuKey;
 			AssignContextMenu(control, popupMenuKey);
 		}
-		public string GetContextMenuUltra(Control control) { string k; return contextMenus.TryGetValue(control, out k) ? k : null; }
 
 		public void ShowPopup(string popupMenuKey) { ShowPopup(popupMenuKey, Cursor.Position); }
 		public void ShowPopup(string popupMenuKey, Control owner) { ShowPopup(popupMenuKey, Cursor.Position, owner); }
@@ -943,8 +933,7 @@ namespace Infragistics.Win.UltraWinToolbars
 			if (popup == null) return;
 			BuildContextMenu(popup, owner).Show(screenLocation);
 		}
-		public void CloseMenus() { foreach (ToolStripDropDown d in Application.OpenForms.OfType<Form>().SelectMany(f => f.Controls.OfType<ToolStripDropDown>())) d.Close(); openMenus.Clear(); }
-		public ToolBase GetToolFromPoint(Point point) { return null; }
-		public void ResetToolbars() { }
+		void Infragistics.Win.Misc.IPopupItemProvider.ShowPopupItem(string key, Control owner, Point screenLocation) { ShowPopup(key, screenLocation, owner); }
+		public void CloseMenus() { foreach (ToolStripDropDown d in shownMenus.ToList()) d.Close(); shownMenus.Clear(); openMenus.Clear(); }
 	}
 }

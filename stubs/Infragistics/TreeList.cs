@@ -27,14 +27,6 @@ namespace Infragistics.Win.UltraWinTree
 		public DefaultableBoolean LabelEdit { get; set; }
 		public DefaultableBoolean HotTracking { get; set; }
 		public ShowExpansionIndicator ShowExpansionIndicator { get; set; }
-		public Appearance NodeAppearance { get; set; } = new Appearance();
-		public Appearance SelectedNodeAppearance { get; set; } = new Appearance();
-		public Appearance ActiveNodeAppearance { get; set; } = new Appearance();
-		public Appearance ExpandedNodeAppearance { get; set; } = new Appearance();
-		public Appearance HotTrackingNodeAppearance { get; set; } = new Appearance();
-		public int ItemHeight { get; set; }
-		public int NodeSpacingBefore { get; set; }
-		public int NodeSpacingAfter { get; set; }
 		public int SortComparer { get; set; }
 		public SortType Sort { get; set; }
 	}
@@ -48,12 +40,10 @@ namespace Infragistics.Win.UltraWinTree
 		public string Key { get { return Name; } set { Name = value; } }
 		public new TreeNodesCollection Nodes { get; }
 		public new UltraTreeNode Parent { get { return base.Parent as UltraTreeNode; } }
-		public UltraTreeNode RootNode { get { UltraTreeNode n = this; while (n.Parent != null) n = n.Parent; return n; } }
 		public UltraTree Control { get { return TreeView as UltraTree; } }
 		public new int Level { get { return base.Level; } }
 		public Override Override { get; } = new Override();
 		public Appearance Appearance { get; set; } = new Appearance();
-		public Appearance LeftImages { get; set; } = new Appearance();
 		public bool Visible { get; set; } = true;
 		public bool Enabled { get; set; } = true;
 		public bool Expanded { get { return IsExpanded; } set { if (value) Expand(); else Collapse(); } }
@@ -67,16 +57,13 @@ namespace Infragistics.Win.UltraWinTree
 			get { return Checked ? CheckState.Checked : CheckState.Unchecked; }
 			set { Checked = value == CheckState.Checked; }
 		}
-		public bool HasNodes { get { return base.Nodes.Count > 0; } }
 		public void BringIntoView() { EnsureVisible(); }
-		public void ExpandAll(ExpandAllType type) { ExpandAll(); }
 		public UltraTreeNode GetSibling(NodePosition position)
 		{
 			TreeNode n = position == NodePosition.Next ? NextNode : position == NodePosition.Previous ? PrevNode : null;
 			return n as UltraTreeNode;
 		}
 	}
-	public enum ExpandAllType { Always, OnlyNodesWithChildren }
 	public enum NodePosition { First, Last, Next, Previous }
 
 	public class TreeNodesCollection : IEnumerable<UltraTreeNode>
@@ -142,13 +129,11 @@ namespace Infragistics.Win.UltraWinTree
 		public new TreeNodesCollection Nodes { get; }
 		public Override Override { get { return over; } set { over = value ?? new Override(); CheckBoxes = over.NodeStyle == NodeStyle.CheckBox || over.NodeStyle == NodeStyle.CheckBoxTriState; LabelEdit = over.LabelEdit == DefaultableBoolean.True; } }
 		public ScrollBounds ScrollBounds { get; set; }
+		public string SettingsKey { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public new UIElementBorderStyle BorderStyle { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		public DefaultableBoolean UseOsThemes { get; set; }
 		public IUIElementDrawFilter DrawFilter { get; set; }
-		public UltraTreeNode ActiveNode { get { return SelectedNode as UltraTreeNode; } set { SelectedNode = value; } }
-		public SelectedNodesCollection SelectedNodes { get { SelectedNodesCollection c = new SelectedNodesCollection(); if (SelectedNode is UltraTreeNode n) c.Add(n); return c; } }
 		public UltraTreeNode GetNodeByKey(string key) { TreeNode[] f = base.Nodes.Find(key, true); return f.Length > 0 ? (UltraTreeNode)f[0] : null; }
 		public new UltraTreeNode GetNodeAt(Point p) { return base.GetNodeAt(p) as UltraTreeNode; }
 		public new UltraTreeNode GetNodeAt(int x, int y) { return base.GetNodeAt(x, y) as UltraTreeNode; }
@@ -196,6 +181,8 @@ namespace Infragistics.Win.UltraWinListView
 	public enum UltraListViewStyle { Details, List, Icons, Tiles, Thumbnails }
 	public enum SelectionType { Default, None, Single, Extended }
 	public enum AutoFitColumns { None, ResizeAllColumns, ResizeAllColumnsToFit }
+	public enum Sorting { None, Ascending, Descending }
+	public enum UltraListViewAction { SelectActiveCell, ActivateNextItem, ActivatePreviousItem }
 
 	public class UltraListViewColumnBase : KeyedSubObjectBase
 	{
@@ -204,13 +191,13 @@ namespace Infragistics.Win.UltraWinListView
 		public string Text { get { return text ?? Key; } set { text = value; owner?.Rebuild(); } }
 		public int Width { get { return width; } set { width = value; owner?.Rebuild(); } }
 		public Type DataType { get; set; } = typeof(string);
-		public bool AllowMoving { get; set; } = true;
-		public bool AllowSizing { get; set; } = true;
+		Sorting sorting;
+		public Sorting Sorting { get { return sorting; } set { sorting = value; owner?.Sort(this); } }
+		public DefaultableBoolean AllowMoving { get; set; }
+		public DefaultableBoolean AllowSizing { get; set; }
 		public bool Visible { get; set; } = true;
-		public DefaultableBoolean VisibleInDetailsView { get; set; }
 		public string Format { get; set; }
 		public Appearance HeaderAppearance { get; set; } = new Appearance();
-		public Appearance ItemAppearance { get; set; } = new Appearance();
 	}
 
 	public class UltraListViewMainColumn : UltraListViewColumnBase { }
@@ -321,6 +308,7 @@ namespace Infragistics.Win.UltraWinListView
 		internal UltraListViewSelectedItemsCollection(IEnumerable<UltraListViewItem> items) { list = items.ToList(); }
 		public int Count { get { return list.Count; } }
 		public UltraListViewItem this[int index] { get { return list[index]; } }
+		public UltraListViewItem First { get { return list.Count > 0 ? list[0] : null; } }
 		public bool Contains(UltraListViewItem item) { return list.Contains(item); }
 		public UltraListViewItem[] All { get { return list.ToArray(); } }
 		public void Clear() { foreach (UltraListViewItem i in list) i.Selected = false; list.Clear(); }
@@ -341,7 +329,6 @@ namespace Infragistics.Win.UltraWinListView
 		public bool MultiColumn { get; set; }
 		public Size Spacing { get; set; }
 		public bool ColumnHeadersVisible { get; set; } = true;
-		public Size ItemSize { get; set; }
 		public Size ImageSizeLarge { get; set; }
 		public int ColumnWidth { get; set; }
 	}
@@ -357,7 +344,6 @@ namespace Infragistics.Win.UltraWinListView
 		public SelectionType SelectionType { get { return selectionType; } set { selectionType = value; if (owner != null) owner.MultiSelect = value == SelectionType.Extended || value == SelectionType.Default; } }
 		public Appearance SelectedAppearance { get; set; } = new Appearance();
 		public Appearance Appearance { get; set; } = new Appearance();
-		public Appearance HotTrackingAppearance { get; set; } = new Appearance();
 		public DefaultableBoolean HotTracking { get; set; }
 	}
 
@@ -413,11 +399,9 @@ namespace Infragistics.Win.UltraWinListView
 		public ViewSettings ViewSettingsList { get; } = new ViewSettings();
 		public ViewSettings ViewSettingsTiles { get; } = new ViewSettings();
 		public ViewSettings ViewSettingsThumbnails { get; } = new ViewSettings();
-		public ViewSettings ViewSettingsIcons { get; } = new ViewSettings();
 		public ItemSettings ItemSettings { get; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public IUIElementDrawFilter DrawFilter { get; set; }
-		public bool UseAppStyling { get; set; } = true;
 		UltraListViewStyle view;
 		public new UltraListViewStyle View
 		{
@@ -434,6 +418,31 @@ namespace Infragistics.Win.UltraWinListView
 		public new void EndUpdate() { if (updateLevel > 0) updateLevel--; base.EndUpdate(); if (updateLevel == 0) Rebuild(); }
 		public void BeginInit() { updateLevel++; }
 		public void EndInit() { if (updateLevel > 0) updateLevel--; Rebuild(); }
+		public bool PerformAction(UltraListViewAction action, bool shift, bool control)
+		{
+			UltraListViewItem a = ActiveItem;
+			if (action == UltraListViewAction.SelectActiveCell && a != null) { a.Selected = true; return true; }
+			int i = a == null ? -1 : Items.IndexOf(a);
+			if (action == UltraListViewAction.ActivateNextItem && i + 1 < Items.Count) { Items[i + 1].Activate(); return true; }
+			if (action == UltraListViewAction.ActivatePreviousItem && i > 0) { Items[i - 1].Activate(); return true; }
+			return false;
+		}
+
+		// Orders the items by the column's values.
+		internal void Sort(UltraListViewColumnBase column)
+		{
+			if (column.Sorting == Infragistics.Win.UltraWinListView.Sorting.None) return;
+			int sub = column is UltraListViewSubItemColumn s ? SubItemColumns.IndexOf(s) : -1;
+			Func<UltraListViewItem, object> key = i => sub < 0 ? i.Value : (sub < i.SubItems.Count ? i.SubItems[sub].Value : null);
+			List<UltraListViewItem> sorted = Items.OrderBy(key, Comparer<object>.Create((x, y) => x == null ? (y == null ? 0 : -1) : y == null ? 1 : x.GetType() != y.GetType() ? string.Compare(x.ToString(), y.ToString(), StringComparison.CurrentCulture) : Comparer.Default.Compare(x, y))).ToList();
+			if (column.Sorting == Infragistics.Win.UltraWinListView.Sorting.Descending) sorted.Reverse();
+			updateLevel++;
+			Items.Clear();
+			foreach (UltraListViewItem i in sorted) Items.Add(i);
+			updateLevel--;
+			Rebuild();
+		}
+
 		public UltraListViewItem ItemFromPoint(Point p) { return GetItemAt(p.X, p.Y)?.Tag as UltraListViewItem; }
 		public UltraListViewItem ItemFromPoint(int x, int y) { return GetItemAt(x, y)?.Tag as UltraListViewItem; }
 
