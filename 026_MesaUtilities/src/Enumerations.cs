@@ -235,6 +235,18 @@ namespace MesaUtilities
       /// <c>CustomAction</c> named Close (as Qualified).
       /// </summary>
       CloseLead = 6,
+
+      // Other names the callers use (Prospect is the case object).
+      All = Invalid,
+      OppAccept = AcceptOpportunity,
+      OPPORTUNITY_ACCEPT = AcceptOpportunity,
+      ProspectAccept = AcceptCase,
+      CASE_ACCEPT = AcceptCase,
+      LeadAccept = AcceptLead,
+      LEAD_ACCEPT = AcceptLead,
+      OppComplete = CloseOpportunity,
+      ProspectComplete = CloseCase,
+      LeadComplete = CloseLead,
    }
 
    /// <summary>
@@ -372,7 +384,12 @@ namespace MesaUtilities
       /// <summary>
       /// By using query item as the grid filter.
       /// </summary>
-      Query = 3
+      Query = 3,
+
+      /// <summary>
+      /// No filter given, as All.
+      /// </summary>
+      None = All
    }
 
    /// <summary>
