@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using MesaUtilities;
 using Mesa;
+using Domain.CBLicensing;
 using System.Data;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.DataObj;
