@@ -555,7 +555,7 @@ namespace Domain
         CBObjectData SaveObject(Guid objectId, int objectType, Guid pausedCalculationResultsId, CBKeyValuePair[] fieldChanges, bool onlyValidate = false);
         /// <summary>
         /// Takes both pause identifiers as nullable optionals, so at most one of the two is
-        /// normally supplied. checkRequiredFields has no default here.
+        /// normally supplied. checkRequiredFields defaults to false (BillingHelper leaves it out).
         /// </summary>
         CBObjectData SaveObject(CBObjectInfo objectInfo, CBKeyValuePairCollection fieldChanges, bool checkRequiredFields = false, int? pausedCalculationId = null, Guid? pausedCalculationResultsId = null, bool onlyValidate = false, bool isReversingPayment = false, bool isSaveBeforeVoid = false);
         void UpdateTimeEntryRatesOnMove(Guid resultsId, Guid billableObjectId, bool preserveRates);
