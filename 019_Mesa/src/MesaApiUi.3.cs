@@ -324,5 +324,22 @@ namespace Mesa
                 }
             }
         }
+
+        /// <summary>
+        /// Checks whether a user can sign in with the given user name: the server tells what is
+        /// missing (password, e-mail) or whether the licensed user count would be exceeded.
+        /// </summary>
+        public UserCredentialsValidation ValidateUserCredentials(Guid userId, string userName)
+        {
+            CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.ValidateUserCredentials, 2);
+            request.SetRequestParam(0, userId);
+            request.SetRequestParam(1, userName);
+            CBResponse response;
+            if (Request(request, 1, out response))
+            {
+                return (UserCredentialsValidation)response.GetRequestParam(0);
+            }
+            return UserCredentialsValidation.UserInvalid;
+        }
     }
 }
