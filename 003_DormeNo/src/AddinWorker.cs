@@ -612,7 +612,7 @@ namespace DormeNo
                 string senderName = email.SenderName;
 
                 // For an outgoing email without a sender name, use the sending account instead
-                if (email.SendUsingAccount != null && emailDirection == EMailDirection.Outbound && email.SenderName == null)
+                if (email.SendUsingAccount != null && emailDirection == EMailDirection.Outgoing && email.SenderName == null)
                 {
                     // Only for outbound mail whose sender name is null are both address and name
                     // taken from the sending account. Otherwise the caller's address is kept.

@@ -66,7 +66,7 @@ namespace DormeNo
             // button1
             // 
             this.button1.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.button1.Image = global::CBAddIn.Properties.Resources.icons8_attach_30;
+            this.button1.Image = global::ZenreZo.Properties.Resources.icons8_attach_30;
             this.button1.Label = "Attach";
             this.button1.Name = "button1";
             this.button1.ShowImage = true;
@@ -75,7 +75,7 @@ namespace DormeNo
             // button2
             // 
             this.button2.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.button2.Image = global::CBAddIn.Properties.Resources.icons8_plus_30;
+            this.button2.Image = global::ZenreZo.Properties.Resources.icons8_plus_30;
             this.button2.Label = "New Item";
             this.button2.Name = "button2";
             this.button2.ShowImage = true;
@@ -84,7 +84,7 @@ namespace DormeNo
             // button3
             // 
             this.button3.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.button3.Image = global::CBAddIn.Properties.Resources.icons8_delete_30;
+            this.button3.Image = global::ZenreZo.Properties.Resources.icons8_delete_30;
             this.button3.Label = "Remove";
             this.button3.Name = "button3";
             this.button3.ShowImage = true;
@@ -93,7 +93,7 @@ namespace DormeNo
             // BtnTimeEntry
             // 
             this.BtnTimeEntry.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.BtnTimeEntry.Image = global::CBAddIn.Properties.Resources.icons8_us_dollar_30;
+            this.BtnTimeEntry.Image = global::ZenreZo.Properties.Resources.icons8_us_dollar_30;
             this.BtnTimeEntry.Label = "Time Entry";
             this.BtnTimeEntry.Name = "BtnTimeEntry";
             this.BtnTimeEntry.ShowImage = true;
@@ -118,7 +118,7 @@ namespace DormeNo
             // BtnAttachTo
             // 
             this.BtnAttachTo.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.BtnAttachTo.Image = global::CBAddIn.Properties.Resources.icons8_attach_30;
+            this.BtnAttachTo.Image = global::ZenreZo.Properties.Resources.icons8_attach_30;
             this.BtnAttachTo.Label = "Attach";
             this.BtnAttachTo.Name = "BtnAttachTo";
             this.BtnAttachTo.ShowImage = true;
@@ -127,7 +127,7 @@ namespace DormeNo
             // BtnLinkNew
             // 
             this.BtnLinkNew.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.BtnLinkNew.Image = global::CBAddIn.Properties.Resources.icons8_plus_30;
+            this.BtnLinkNew.Image = global::ZenreZo.Properties.Resources.icons8_plus_30;
             this.BtnLinkNew.Label = "New Item";
             this.BtnLinkNew.Name = "BtnLinkNew";
             this.BtnLinkNew.ShowImage = true;
@@ -136,7 +136,7 @@ namespace DormeNo
             // BtnRemove
             // 
             this.BtnRemove.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.BtnRemove.Image = global::CBAddIn.Properties.Resources.icons8_delete_30;
+            this.BtnRemove.Image = global::ZenreZo.Properties.Resources.icons8_delete_30;
             this.BtnRemove.Label = "Remove";
             this.BtnRemove.Name = "BtnRemove";
             this.BtnRemove.ShowImage = true;
@@ -145,7 +145,7 @@ namespace DormeNo
             // button4
             // 
             this.button4.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.button4.Image = global::CBAddIn.Properties.Resources.icons8_us_dollar_30;
+            this.button4.Image = global::ZenreZo.Properties.Resources.icons8_us_dollar_30;
             this.button4.Label = "Time Entry";
             this.button4.Name = "button4";
             this.button4.ShowImage = true;
@@ -160,7 +160,7 @@ namespace DormeNo
             // BtnProperties
             // 
             this.BtnProperties.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.BtnProperties.Image = global::CBAddIn.Properties.Resources.icons8_settings_30;
+            this.BtnProperties.Image = global::ZenreZo.Properties.Resources.icons8_settings_30;
             this.BtnProperties.Label = "Settings";
             this.BtnProperties.Name = "BtnProperties";
             this.BtnProperties.ShowImage = true;

@@ -1,4 +1,4 @@
-using CBAddIn.Models;
+using ZenreZo.Models;
 
 using Domain;
 

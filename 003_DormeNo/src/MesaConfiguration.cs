@@ -492,12 +492,12 @@ namespace DormeNo
             BulkItemProcessing value;
             try
             {
-                // If reading the property fails, the result is BulkItemProcessing.None.
+                // If reading the property fails, the result is BulkItemProcessing.Normal.
                 value = (BulkItemProcessing)OutlookUtils.GetUserPropertyInt(mailItem, OutlookUtils.CBUserProperties.EmailProcessing);
             }
             catch
             {
-                value = BulkItemProcessing.None;
+                value = BulkItemProcessing.Normal;
             }
             return value;
         }
@@ -505,14 +505,14 @@ namespace DormeNo
 
         public BillingProcessing GetBillingProcessing(MailItem mailItem)
         {
-            BillingProcessing value = BillingProcessing.None;
+            BillingProcessing value = BillingProcessing.Normal;
             try
             {
                 value = (BillingProcessing)OutlookUtils.GetUserPropertyInt(mailItem, OutlookUtils.CBUserProperties.BillingProcessing);
             }
             catch
             {
-                value = BillingProcessing.None;
+                value = BillingProcessing.Normal;
             }
             return value;
         }
@@ -525,7 +525,7 @@ namespace DormeNo
         /// <param name="value"></param>
         public bool TryGetBillingProcessing(MailItem mailItem, out BillingProcessing value)
         {
-            value = BillingProcessing.None;
+            value = BillingProcessing.Normal;
             bool b = false;
 
             try
@@ -539,7 +539,7 @@ namespace DormeNo
             catch
             {
                 b = false;
-                value = BillingProcessing.None;
+                value = BillingProcessing.Normal;
             }
             return b;
         }

@@ -26,7 +26,7 @@ namespace DormeNo
     /// Connects the Outlook add-in to the Torlaro server.
     /// </summary>
     [ComVisible(false)]
-    public class MesaHelper
+    public partial class MesaHelper
     {
         #region Constants
         public static readonly string ErrorInvalidMesaWorkerOrNotLoggedIn = "Invalid Torlaro add-in helper object or a current user is not logged in.";
@@ -1099,7 +1099,7 @@ namespace DormeNo
                 {
                     // Mails marked Avoid contribute no addresses.
                     BulkItemProcessing bulkItemProcessing = currentConfiguration.GetEmailProcessing(mail.MailItem);
-                    if (BulkItemProcessing.Avoid != bulkItemProcessing)
+                    if (BulkItemProcessing.AvoidUpload != bulkItemProcessing)
                     {
                         string senderEmailAddress = GetSenderEmailAddress(mail.MailItem, mail.MailDirection);
                         Email emailInfo = _worker.GetEmailInformation(mail.MailItem, mail.MailDirection, bulkItemProcessing, senderEmailAddress);
@@ -2074,7 +2074,7 @@ namespace DormeNo
             try
             {
                 BulkItemProcessing emailProcessing = currentConfiguration.GetEmailProcessing(mailItem);
-                if (BulkItemProcessing.Avoid == emailProcessing)
+                if (BulkItemProcessing.AvoidUpload == emailProcessing)
                 {
                     if (ClientConfig.Instance.Logging)
                     {

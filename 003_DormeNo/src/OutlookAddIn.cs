@@ -443,7 +443,7 @@ namespace DormeNo
           if (!currentConfiguration.TryGetBillingProcessing(MailItem, out result))
           {
             string registryValue = _requestManager.GetServerRegistryValue("OLAddin", "DoBillingAfterSend", "");
-            result = !string.IsNullOrEmpty(registryValue) && registryValue.ToLower() == "true" ? BillingProcessing.DoBilling : BillingProcessing.NoProcessing;
+            result = !string.IsNullOrEmpty(registryValue) && registryValue.ToLower() == "true" ? BillingProcessing.DoBilling : BillingProcessing.Normal;
           }
           // When uploading is off or cannot run, only the billing dialog may still open.
           if (currentConfiguration == null || !currentConfiguration.EnabledAddIn || (!currentConfiguration.AutoAttachOutgoing || outlookSentItemsFolder == null) || currentConfiguration.CrmHelp == null)
@@ -566,7 +566,7 @@ namespace DormeNo
         // Toggles between NoUpload and NoProcessing. Because one value holds both flags, choosing
         // NoUpload replaces MakePrivate: MakePrivate becomes NoUpload, NoUpload becomes
         // NoProcessing.
-        flag = flag == BulkItemProcessing.NoUpload ? BulkItemProcessing.NoProcessing : BulkItemProcessing.NoUpload;
+        flag = flag == BulkItemProcessing.AvoidUpload ? BulkItemProcessing.Normal : BulkItemProcessing.AvoidUpload;
         currentConfiguration.SetEmailProcessing(ref mailItem, flag);
         SetProcessingButtonStates(mailItem);
       }
@@ -636,7 +636,7 @@ namespace DormeNo
           BulkItemProcessing flag = currentConfiguration.GetEmailProcessing(mailItem);
           // Same single-value toggle: MakePrivate replaces NoUpload, and a second click returns to
           // NoProcessing.
-          flag = flag == BulkItemProcessing.MakePrivate ? BulkItemProcessing.NoProcessing : BulkItemProcessing.MakePrivate;
+          flag = flag == BulkItemProcessing.MakePrivate ? BulkItemProcessing.Normal : BulkItemProcessing.MakePrivate;
           currentConfiguration.SetEmailProcessing(ref mailItem, flag);
           SetProcessingButtonStates(mailItem);
         }
@@ -658,7 +658,7 @@ namespace DormeNo
         mailItem = (MailItem) Inspector.CurrentItem;
         BillingProcessing flag = currentConfiguration.GetBillingProcessing(mailItem);
         // Toggles the item's billing flag between DoBilling and NoProcessing.
-        flag = flag == BillingProcessing.DoBilling ? BillingProcessing.NoProcessing : BillingProcessing.DoBilling;
+        flag = flag == BillingProcessing.DoBilling ? BillingProcessing.Normal : BillingProcessing.DoBilling;
         currentConfiguration.SetBillingProcessing(ref mailItem, flag);
         SetBillingButtonStates(mailItem);
       }
@@ -685,11 +685,11 @@ namespace DormeNo
           return;
         switch (currentConfiguration.GetEmailProcessing(mailItem))
         {
-          case BulkItemProcessing.NoProcessing:
+          case BulkItemProcessing.Normal:
             cmdBarBtnNoUpload.FaceId = 174;
             cmdBarBtnPrivate.FaceId = 174;
             break;
-          case BulkItemProcessing.NoUpload:
+          case BulkItemProcessing.AvoidUpload:
             cmdBarBtnNoUpload.FaceId = 220;
             cmdBarBtnPrivate.FaceId = 174;
             break;
@@ -716,7 +716,7 @@ namespace DormeNo
           return;
         switch (currentConfiguration.GetBillingProcessing(mailItem))
         {
-          case BillingProcessing.NoProcessing:
+          case BillingProcessing.Normal:
             cmdBarBtnDoBilling.FaceId = 174;
             break;
           case BillingProcessing.DoBilling:

@@ -82,7 +82,7 @@ namespace DormeNo
 		private void ScanFunc()
 		{
             string errMsg = string.Empty;
-            MesaUtilities.EMailDirection direction = MesaUtilities.EMailDirection.IN;
+            MesaUtilities.EMailDirection direction = MesaUtilities.EMailDirection.Incoming;
 
             int foundInFolder = 0;
             int foundTotal = 0;
@@ -102,9 +102,9 @@ namespace DormeNo
 
 					// Check if we are scanning the Sent Folder
 					if ( "Sent Items" == mapiFolder.Name )
-						direction = MesaUtilities.EMailDirection.OUT;
+						direction = MesaUtilities.EMailDirection.Outgoing;
 					else
-						direction = MesaUtilities.EMailDirection.IN;
+						direction = MesaUtilities.EMailDirection.Incoming;
 
 					ProgressBarScan.Value = 0;
 					ProgressBarScan.Minimum = 0;
@@ -151,7 +151,7 @@ namespace DormeNo
                                 ScanStatusForm.SetStatus("Processing mail item " + foundInFolder + " of " + mapiFolder.Items.Count + ".", "Processing Folder: " + mapiFolder.Name);
                                 ProgressBarScan.Refresh();
 
-                                if (MesaUtilities.BulkItemProcessing.SKIP == currentConfiguration.GetEmailProcessing(mi))
+                                if (MesaUtilities.BulkItemProcessing.AvoidUpload == currentConfiguration.GetEmailProcessing(mi))
                                     continue;
 
                                 // If the email has already been processed (either uploaded or queued), then
