@@ -7,8 +7,10 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.Misc
 {
-	public class UltraLabel : Label
+	public class UltraLabel : Label, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public UltraLabel() { Appearance = new Appearance(); }
 		Appearance appearance;
 		public Appearance Appearance { get { return appearance; } set { appearance = value ?? new Appearance(); if (IsHandleCreated) Apply(); } }
@@ -40,8 +42,10 @@ namespace Infragistics.Win.Misc
 		}
 	}
 
-	public class UltraButton : Button
+	public class UltraButton : Button, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public UltraButton() { Appearance = new Appearance(); }
 		Appearance appearance;
 		public Appearance Appearance { get { return appearance; } set { appearance = value ?? new Appearance(); if (IsHandleCreated) Apply(); } }
@@ -64,8 +68,10 @@ namespace Infragistics.Win.Misc
 		}
 	}
 
-	public class UltraGroupBox : GroupBox
+	public class UltraGroupBox : GroupBox, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public Appearance HeaderAppearance { get; set; } = new Appearance();
 		public GroupBoxContentPadding ContentPadding { get; } = new GroupBoxContentPadding();
@@ -88,8 +94,10 @@ namespace Infragistics.Win.Misc
 	public enum GroupBoxBorderStyle { Default, None, Rectangular, RectangularSolid, RectangularInset, HeaderSolid, Rounded }
 
 	// A panel whose children go into its ClientArea.
-	public class UltraPanel : Panel
+	public class UltraPanel : Panel, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public UltraPanel()
 		{
 			ClientArea = new Panel { Dock = DockStyle.Fill };
@@ -103,8 +111,10 @@ namespace Infragistics.Win.Misc
 	}
 
 	// Shows a control in a drop-down window.
-	public class UltraPopupControlContainer : Component
+	public class UltraPopupControlContainer : Component, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		ToolStripDropDown dropDown;
 		public UltraPopupControlContainer() { }
 		public UltraPopupControlContainer(IContainer container) { container?.Add(this); }
@@ -126,8 +136,10 @@ namespace Infragistics.Win.Misc
 	}
 
 	// Lays the children of its container out one after another.
-	public class UltraFlowLayoutManager : Component
+	public class UltraFlowLayoutManager : Component, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public UltraFlowLayoutManager() { }
 		public UltraFlowLayoutManager(IContainer container) { container?.Add(this); }
 		Control container;
@@ -166,7 +178,34 @@ namespace Infragistics.Win.Misc
 		}
 	}
 
-	public class UltraExpandableGroupBoxPanel : Panel { }
+	public enum SplitButtonDisplayStyle { Default, DropDownButtonOnly, SplitButton, StateButton }
+
+	// Something that can show a popup item by key under a control (the toolbars manager).
+	public interface IPopupItemProvider
+	{
+		void ShowPopupItem(string key, Control owner, Point screenLocation);
+	}
+
+	// A button that shows the popup item (a toolbars manager menu) named by PopupItemKey.
+	public class UltraDropDownButton : Button, ISupportInitialize
+	{
+		public void BeginInit() { }
+		public void EndInit() { }
+		public Appearance Appearance { get; set; } = new Appearance();
+		public IPopupItemProvider PopupItemProvider { get; set; }
+		public string PopupItemKey { get; set; }
+		public SplitButtonDisplayStyle Style { get; set; }
+		public UIElementButtonStyle ButtonStyle { get; set; }
+		public event CancelEventHandler DroppingDown;
+		protected override void OnClick(EventArgs e)
+		{
+			base.OnClick(e);
+			CancelEventArgs c = new CancelEventArgs();
+			DroppingDown?.Invoke(this, c);
+			if (!c.Cancel && PopupItemProvider != null && !string.IsNullOrEmpty(PopupItemKey))
+				PopupItemProvider.ShowPopupItem(PopupItemKey, this, PointToScreen(new Point(0, Height)));
+		}
+	}
 }
 
 namespace Infragistics.Win.UltraWinStatusBar
@@ -187,8 +226,10 @@ namespace Infragistics.Win.UltraWinStatusBar
 		public UltraStatusPanel Add(string key) { UltraStatusPanel p = new UltraStatusPanel { Key = key }; base.Add(p); return p; }
 	}
 
-	public class UltraStatusBar : StatusStrip
+	public class UltraStatusBar : StatusStrip, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public ViewStyle ViewStyle { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public StatusPanelsCollection Panels { get; } = new StatusPanelsCollection();
@@ -198,8 +239,10 @@ namespace Infragistics.Win.UltraWinStatusBar
 
 namespace Infragistics.Win.UltraWinProgressBar
 {
-	public class UltraProgressBar : ProgressBar
+	public class UltraProgressBar : ProgressBar, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public Appearance Appearance { get; set; } = new Appearance();
 		public Appearance FillAppearance { get; set; } = new Appearance();
 		public bool UseAppStyling { get; set; } = true;
@@ -218,8 +261,10 @@ namespace Infragistics.Win.UltraWinToolTip
 	}
 
 	// Keeps a tool tip per control and shows it through a Windows Forms ToolTip.
-	public class UltraToolTipManager : Component
+	public class UltraToolTipManager : Component, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		readonly ToolTip tip = new ToolTip();
 		readonly System.Collections.Generic.Dictionary<Control, UltraToolTipInfo> infos = new System.Collections.Generic.Dictionary<Control, UltraToolTipInfo>();
 		public UltraToolTipManager() { }
@@ -238,7 +283,13 @@ namespace Infragistics.Win.UltraWinToolTip
 		public UltraToolTipInfo GetUltraToolTip(Control control)
 		{
 			UltraToolTipInfo info;
-			if (!infos.TryGetValue(control, out info)) { info = new UltraToolTipInfo(); infos[control] = info; }
+			if (!infos.TryGetValue(control, out info))
+			{
+				info = new UltraToolTipInfo();
+				infos[control] = info;
+				// The caller fills the returned info afterwards: the text is taken when the mouse enters.
+				control.MouseEnter += (s, e) => { UltraToolTipInfo i = infos[control]; tip.SetToolTip(control, i == null || i.Enabled == DefaultableBoolean.False ? null : i.ToolTipText); };
+			}
 			return info;
 		}
 		public void ShowToolTip(Control control) { UltraToolTipInfo i = GetUltraToolTip(control); tip.Show(i.ToolTipText, control); }

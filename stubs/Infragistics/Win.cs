@@ -237,8 +237,8 @@ namespace Infragistics.Win
 		public ValueList ValueList { get { return owner; } }
 		internal event EventHandler Changed;
 		public ValueListItem Add(object dataValue) { return Add(dataValue, dataValue?.ToString()); }
-		public ValueListItem Add(object dataValue, string displayText) { ValueListItem i = new ValueListItem(dataValue, displayText); Add(i); return i; }
-		public override int Add(ValueListItem item) { item.ValueList = owner; return base.Add(item); }
+		public ValueListItem Add(object dataValue, string displayText) { return Add(new ValueListItem(dataValue, displayText)); }
+		public new ValueListItem Add(ValueListItem item) { item.ValueList = owner; base.Add(item); return item; }
 		public void AddRange(ValueListItem[] items) { foreach (ValueListItem i in items) Add(i); }
 		public ValueListItem ValueListItemFromDataValue(object dataValue) { foreach (ValueListItem i in this) if (Equals(i.DataValue, dataValue)) return i; return null; }
 		protected override void OnChanged() { for (int i = 0; i < Count; i++) this[i].Index = i; Changed?.Invoke(this, EventArgs.Empty); }
@@ -408,7 +408,65 @@ namespace Infragistics.Win
 	// Shows a format string chooser; here it keeps the format the caller sets.
 	public class FormatProviderEditor { }
 
-	public class EmbeddableEditorBase { }
+	// Settings an editor takes from its owner: the data type and the value list it offers.
+	public class DefaultEditorOwnerSettings
+	{
+		public Type DataType { get; set; } = typeof(string);
+		public ValueList ValueList { get; set; }
+		public string MaskInput { get; set; }
+		public string Format { get; set; }
+	}
+
+	public class DefaultEditorOwner
+	{
+		public DefaultEditorOwner() : this(new DefaultEditorOwnerSettings()) { }
+		public DefaultEditorOwner(DefaultEditorOwnerSettings settings) { Settings = settings ?? new DefaultEditorOwnerSettings(); }
+		public DefaultEditorOwnerSettings Settings { get; }
+	}
+
+	// Editors used inside grid cells; they carry their owner's settings and their buttons.
+	public class EmbeddableEditorBase
+	{
+		public EmbeddableEditorBase() : this(null) { }
+		public EmbeddableEditorBase(DefaultEditorOwner owner) { DefaultOwner = owner ?? new DefaultEditorOwner(); }
+		public DefaultEditorOwner DefaultOwner { get; }
+		public Infragistics.Win.UltraWinEditors.EditorButtonsCollection ButtonsRight { get; } = new Infragistics.Win.UltraWinEditors.EditorButtonsCollection();
+		public Infragistics.Win.UltraWinEditors.EditorButtonsCollection ButtonsLeft { get; } = new Infragistics.Win.UltraWinEditors.EditorButtonsCollection();
+		public void CloseUp() { foreach (Infragistics.Win.UltraWinEditors.EditorButton b in ButtonsRight) (b as Infragistics.Win.UltraWinEditors.DropDownEditorButton)?.CloseUp(); }
+	}
+
+	public class EditorWithText : EmbeddableEditorBase
+	{
+		public EditorWithText() { }
+		public EditorWithText(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	public class EditorWithCombo : EditorWithText
+	{
+		public EditorWithCombo() { }
+		public EditorWithCombo(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	public class EditorWithMask : EditorWithText
+	{
+		public EditorWithMask() { }
+		public EditorWithMask(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	public class OptionSetEditor : EmbeddableEditorBase
+	{
+		public OptionSetEditor() { }
+		public OptionSetEditor(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	public class CheckEditor : EmbeddableEditorBase
+	{
+		public CheckEditor() { }
+		public CheckEditor(DefaultEditorOwner owner) : base(owner) { }
+	}
+
+	// The text box the editors edit in.
+	public class EmbeddableTextBoxWithUIPermissions : TextBox { }
 
 	// Shared base of the stand-in controls: keeps an Appearance and copies it onto the control.
 	public class UltraControlBase : Control
@@ -429,5 +487,30 @@ namespace Infragistics.Win
 		protected override void OnCreateControl() { base.OnCreateControl(); appearance.ApplyTo(this); }
 	}
 
-	public static class Utilities { }
+	// Resolves a data source and member to its list and the properties of the list's items.
+	internal static class DataSourceHelper
+	{
+		public static IList GetList(object dataSource, string dataMember)
+		{
+			if (dataSource is System.Data.DataSet ds)
+			{
+				if (ds.Tables.Count == 0) return null;
+				string table = string.IsNullOrEmpty(dataMember) ? null : dataMember.Split('.')[0];
+				return (table != null && ds.Tables.Contains(table) ? ds.Tables[table] : ds.Tables[0]).DefaultView;
+			}
+			if (dataSource is IListSource ls) return ls.GetList();
+			return dataSource as IList;
+		}
+
+		public static PropertyDescriptorCollection GetProperties(IList list)
+		{
+			if (list == null) return new PropertyDescriptorCollection(new PropertyDescriptor[0]);
+			if (list is ITypedList tl) return tl.GetItemProperties(null);
+			Type t = null;
+			foreach (Type i in list.GetType().GetInterfaces())
+				if (i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>)) t = i.GetGenericArguments()[0];
+			if (t == null || t == typeof(object)) t = list.Count > 0 && list[0] != null ? list[0].GetType() : null;
+			return t == null ? new PropertyDescriptorCollection(new PropertyDescriptor[0]) : TypeDescriptor.GetProperties(t);
+		}
+	}
 }
