@@ -1,6 +1,7 @@
 using Torlaro;
 using ZenreZo.Models;
 using CBModel;
+using Models;
 using CBRequestResponse;
 using Domain;
 using GotDotNet.XPath;

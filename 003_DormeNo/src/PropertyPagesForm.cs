@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using MesaApiUi;
 using MesaApi;
 using MesaUtilities;
 using Mesa;
