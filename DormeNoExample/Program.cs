@@ -73,7 +73,11 @@ namespace DormeNoExample
             outgoing.Recipients.Add("bob@client.example");
             outgoing.Subject = "Re: Contract draft";
             outgoing.Body = "Thanks, comments to follow.";
-            Step("The user sends a mail (ItemSend)");
+            Step("The user writes a mail: its window opens (NewInspector, Open)");
+            outgoing.Display();
+            Console.WriteLine("  add-in command bars on the mail window: {0}", outgoing.GetInspector.CommandBars.Count);
+
+            Step("The user sends the mail (ItemSend)");
             bool sent = outgoing.Send();
             Console.WriteLine("  sent: {0}", sent);
             PrintMail(outgoing);
