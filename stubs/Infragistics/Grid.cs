@@ -1210,7 +1210,7 @@ namespace Infragistics.Win.UltraWinDataSource
 		internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
 		readonly UltraDataSource owner;
 		internal UltraDataRow(UltraDataSource owner) { this.owner = owner; }
-		public int Index { get { return owner.Rows.IndexOf(this); } }
+		public int Index { get; internal set; }
 		public object Tag { get; set; }
 		public UltraDataBand Band { get { return owner.Band; } }
 		public object this[string key] { get { return owner.GetCell(this, owner.Band.Columns[key]); } set { values[key] = value; owner.OnRowsChanged(ListChangedType.ItemChanged, Index); } }
@@ -1236,7 +1236,7 @@ namespace Infragistics.Win.UltraWinDataSource
 			while (items.Count < count) items.Add(new UltraDataRow(owner));
 			OnChanged();
 		}
-		protected override void OnChanged() { owner.OnRowsChanged(ListChangedType.Reset, -1); }
+		protected override void OnChanged() { for (int i = 0; i < items.Count; i++) items[i].Index = i; owner.OnRowsChanged(ListChangedType.Reset, -1); }
 	}
 
 	public class CellDataRequestedEventArgs : EventArgs
