@@ -118,7 +118,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public ViewStyle ViewStyle { get; set; }
 		public ViewStyleBand ViewStyleBand { get; set; }
 		public LoadStyle LoadStyle { get; set; }
-		public UIElement UIElement { get { return new UIElement(null, Grid, Grid, Grid.ClientRectangle); } }
+		public UIElement UIElement { get { return Grid.CreateUIElement(); } }
 	}
 
 	public class BandsCollection : CollectionBase<UltraGridBand>
@@ -339,7 +339,7 @@ namespace Infragistics.Win.UltraWinGrid
 
 		public void Activate() { Row.Band.Layout?.Grid?.ActivateCell(this); }
 		public UIElement GetUIElement(RowScrollRegion rsr, ColScrollRegion csr) { return GetUIElement(); }
-		public UIElement GetUIElement() { UltraGridBase g = Row.Band.Layout?.Grid; return g == null ? null : new UIElement(null, this, g, g.GetCellBounds(this)); }
+		public UIElement GetUIElement() { UltraGridBase g = Row.Band.Layout?.Grid; return g == null ? null : new CellUIElement(new UIElement(g.CreateUIElement(), Row, g, g.GetCellBounds(this)), this, g.GetCellBounds(this)); }
 		public void Refresh() { Row.Band.Layout?.Grid?.InvalidateRow(Row); }
 	}
 
@@ -664,7 +664,8 @@ namespace Infragistics.Win.UltraWinGrid
 			view.KeyPress += (s, e) => OnKeyPress(e);
 			view.MouseDown += (s, e) => OnMouseDown(e);
 			view.MouseUp += (s, e) => OnMouseUp(e);
-			view.MouseMove += (s, e) => OnMouseMove(e);
+			view.MouseMove += (s, e) => { lastMouse = e.Location; OnMouseMove(e); };
+			view.MouseLeave += (s, e) => lastMouse = new Point(-1, -1);
 			view.MouseClick += (s, e) => OnMouseClick(e);
 			view.Click += (s, e) => OnClick(e);
 			view.DoubleClick += (s, e) => OnDoubleClick(e);
@@ -1016,6 +1017,31 @@ namespace Infragistics.Win.UltraWinGrid
 			if (a == HeaderClickAction.ExternalSortMulti || a == HeaderClickAction.ExternalSortSingle) RefreshView();
 			else ApplySort();
 			AfterSortChange?.Invoke(this, new BandEventArgs(col.Band));
+		}
+
+		Point lastMouse = new Point(-1, -1);
+		internal UIElement CreateUIElement() { return new GridUIElement(this); }
+
+		// The grid's element: finds the row, cell, row selector or check box under a point.
+		class GridUIElement : UIElement
+		{
+			readonly UltraGridBase grid;
+			public GridUIElement(UltraGridBase grid) : base(null, grid, grid, grid.ClientRectangle) { this.grid = grid; }
+			public override UIElement ElementFromPoint(Point p)
+			{
+				DataGridView v = grid.view;
+				DataGridView.HitTestInfo h = v.HitTest(p.X, p.Y);
+				if (h.RowIndex < 0 || h.RowIndex >= grid.visibleRows.Count) return Rect.Contains(p) ? this : null;
+				UltraGridRow row = grid.visibleRows[h.RowIndex];
+				UIElement rowEl = new UIElement(this, row, grid, v.GetRowDisplayRectangle(h.RowIndex, false));
+				if (h.Type == DataGridViewHitTestType.RowHeader) return new RowSelectorUIElement(rowEl, row, rowEl.Rect);
+				if (h.ColumnIndex < 0 || h.ColumnIndex >= grid.shownColumns.Count) return rowEl;
+				UltraGridCell cell = row.Cells[grid.shownColumns[h.ColumnIndex]];
+				Rectangle r = v.GetCellDisplayRectangle(h.ColumnIndex, h.RowIndex, false);
+				UIElement cellEl = new CellUIElement(rowEl, cell, r);
+				return cell.EditorResolved is CheckEditor ? new CheckIndicatorUIElement(cellEl, cell, r) : cellEl;
+			}
+			public override UIElement LastElementEntered { get { return grid.lastMouse.X < 0 ? null : ElementFromPoint(grid.lastMouse); } }
 		}
 
 		internal void InvalidateRow(UltraGridRow row) { int i = visibleRows.IndexOf(row); if (i >= 0 && i < view.RowCount) view.InvalidateRow(i); }

@@ -296,13 +296,13 @@ namespace Infragistics.Win
 			foreach (UIElement c in children) { if (type.IsInstanceOfType(c)) return c; UIElement d = c.GetDescendant(type); if (d != null) return d; }
 			return null;
 		}
-		public UIElement ElementFromPoint(Point p)
+		public virtual UIElement ElementFromPoint(Point p)
 		{
 			if (!Rect.Contains(p)) return null;
 			foreach (UIElement c in children) { UIElement d = c.ElementFromPoint(p); if (d != null) return d; }
 			return this;
 		}
-		public UIElement LastElementEntered { get; internal set; }
+		public virtual UIElement LastElementEntered { get { return null; } }
 		public object SelectableItem { get { for (UIElement e = this; e != null; e = e.Parent) { object c = e.GetContext(); if (c != null && !(c is Control)) return c; } return null; } }
 		public bool Contains(Point p) { return Rect.Contains(p); }
 	}
