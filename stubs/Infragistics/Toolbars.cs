@@ -104,7 +104,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		public bool EnabledResolved { get { return SharedProps.Enabled; } }
 		public PopupMenuTool OwningMenu { get { return Parent?.OwnerTool as PopupMenuTool; } }
 		public RibbonGroup OwnerGroup { get { return Parent?.OwnerGroup; } }
-		internal virtual void Changed() { ToolbarsManager?.RequestRebuild(); }
+		internal virtual void Changed() { ToolbarsManager?.OnToolChanged(this); }
 
 		// A copy of this tool for another collection: it shares this tool's SharedProps.
 		internal virtual ToolBase CreateInstance()
@@ -655,6 +655,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		bool dirty, idleHooked, initializing;
 		TabControl ribbonTabs;
 		readonly List<ToolStripDropDown> shownMenus = new List<ToolStripDropDown>();
+		readonly Dictionary<ToolBase, List<ToolStripItem>> shownItems = new Dictionary<ToolBase, List<ToolStripItem>>();
 
 		public UltraToolbarsManager() { Tools = new RootToolsCollection(this); Toolbars = new UltraToolbarsCollection(this); OptionSets = new OptionSetsCollection(this); Ribbon = new Ribbon(this); }
 		public UltraToolbarsManager(IContainer container) : this() { container?.Add(this); }
@@ -744,6 +745,7 @@ namespace Infragistics.Win.UltraWinToolbars
 				int selectedRibbon = ribbonTabs != null ? ribbonTabs.SelectedIndex : -1;
 				foreach (Control c in built) { c.Parent?.Controls.Remove(c); c.Dispose(); }
 				built.Clear();
+				shownItems.Clear();
 				ribbonTabs = null;
 				if (!Visible) return;
 				foreach (UltraToolbar tb in Toolbars.Reverse())
@@ -876,6 +878,10 @@ namespace Infragistics.Win.UltraWinToolbars
 				item.Click += (s, e) => PerformToolClick(tool);
 			}
 			item.Name = tool.Key;
+			List<ToolStripItem> shown;
+			ToolBase key = tool.Root ?? tool;
+			if (!shownItems.TryGetValue(key, out shown)) shownItems[key] = shown = new List<ToolStripItem>();
+			shown.Add(item);
 			item.Tag = tool;
 			item.Enabled = tool.EnabledResolved && Enabled;
 			item.ToolTipText = tool.SharedProps.ToolTipText;
@@ -902,6 +908,24 @@ namespace Infragistics.Win.UltraWinToolbars
 				if (!sb.Checked || set == null || set.AllowAllUp) sb.Checked = !sb.Checked;
 			}
 			ToolClick?.Invoke(this, new ToolClickEventArgs(tool, null));
+		}
+
+		// A changed caption, enabled or checked state is put on the items that show the tool; a changed
+		// visibility (or a tool not shown yet) rebuilds the strips.
+		internal void OnToolChanged(ToolBase tool)
+		{
+			List<ToolStripItem> items;
+			if (!shownItems.TryGetValue(tool.Root ?? tool, out items)) { RequestRebuild(); return; }
+			items.RemoveAll(i => i.IsDisposed || i.Owner == null);
+			if (items.Count == 0) { RequestRebuild(); return; }
+			foreach (ToolStripItem item in items)
+			{
+				ToolBase t = (ToolBase)item.Tag;
+				if (!t.VisibleResolved) { RequestRebuild(); return; }
+				item.Enabled = t.EnabledResolved && Enabled;
+				if (item is ToolStripButton || item is ToolStripMenuItem || item is ToolStripLabel || item is ToolStripDropDownButton) item.Text = t.CaptionResolved;
+				if (t is StateButtonTool sb) { if (item is ToolStripButton b) b.Checked = sb.Checked; else if (item is ToolStripMenuItem mi) mi.Checked = sb.Checked; }
+			}
 		}
 
 		internal void OnToolValueChanged(ToolBase tool) { ToolValueChanged?.Invoke(this, new ToolEventArgs(tool)); }
