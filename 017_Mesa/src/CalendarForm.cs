@@ -15,6 +15,7 @@ using MesaUtilities;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.Printing;
 using Infragistics.Win.Misc;
+using Day = Infragistics.Win.UltraWinSchedule.Day;
 
 namespace Mesa
 {
