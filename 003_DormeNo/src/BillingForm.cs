@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Domain.GalreTec;
 using Torlaro;
-using Models;
+using MesaUtilities.InvoiceModels;
 using MesaApi;
 using MesaUtilities;
 using ZenreZo.Models;
@@ -122,7 +122,7 @@ namespace DormeNo
                 entry.Quantity = numHours.Value;
                 entry.ActualQuantity = numHours.Value;
                 entry.Description = txtDescription.Text;
-                entry.LinkedObject = billable.GuidId.ToString();
+                entry.LinkedObject = billable.GuidId;
                 // The "Select..." entries have an empty key and choose no code.
                 if (billingCode != null && !string.IsNullOrEmpty(billingCode.Key))
                 {
