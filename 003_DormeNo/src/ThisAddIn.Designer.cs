@@ -9,7 +9,8 @@ namespace DormeNo
     /// </summary>
     public partial class ThisAddIn
     {
-        internal Microsoft.Office.Interop.Outlook.Application Application;
+        /// <summary>The running Outlook.</summary>
+        public Microsoft.Office.Interop.Outlook.Application Application { get; private set; }
 
         public event EventHandler Startup;
         public event EventHandler Shutdown;
