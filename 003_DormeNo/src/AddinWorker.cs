@@ -200,7 +200,7 @@ namespace DormeNo
 
             // The exclude list comes back as a single comma-separated string. An error message
             // from the server is raised as an exception rather than returned.
-            string msg2 = MesaApi.OutlookRequestManager.Instance.GetUserSettings((int)SettingsType.ExcludeList, ref userSettings, ref settingsDate);
+            string msg2 = MesaApi.OutlookRequestManager.Instance.GetUserSettings((int)SettingsType.EmailExcludeList, ref userSettings, ref settingsDate);
             if (!string.IsNullOrEmpty(msg2))
             {
                 throw new Exception(msg2);
@@ -218,7 +218,7 @@ namespace DormeNo
             Mesa.MesaApi.ValidAPI(this._mesaApiUi, false, true);
             // The whole string replaces the stored list. Pass the complete list, not only the
             // additions.
-            string msg2 = this._mesaApiUi.SaveUserSettings(SettingsType.ExcludeList, settings);
+            string msg2 = this._mesaApiUi.SaveUserSettings(SettingsType.EmailExcludeList, settings);
             if (!string.IsNullOrEmpty(msg2))
             {
                 throw new Exception(msg2);
