@@ -1,0 +1,132 @@
+using System;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinToolbars;
+
+namespace Mesa
+{
+    /// <summary>
+    /// The main window's views: home page, dashboard, item explorer, settings and the active
+    /// record window.
+    /// </summary>
+    public partial class FenriNor
+    {
+        internal ToolBase GetToolBase(string key)
+        {
+            ToolBase tool;
+            GetToolBase(key, out tool);
+            return tool;
+        }
+
+        /// <summary>Shows the home page, opening it when it is not open.</summary>
+        internal void ShowHomePage()
+        {
+            foreach (Form child in MdiChildren)
+            {
+                if (child is HomePageForm)
+                {
+                    child.Activate();
+                    return;
+                }
+            }
+            HomePageForm homePage = new HomePageForm(mesaApiUi);
+            homePage.MainForm = this;
+            homePage.MdiParent = this;
+            homePage.Show();
+        }
+
+        /// <summary>
+        /// The home page is the first window of a session.
+        /// </summary>
+        internal void ShowHomePageAtStartUp()
+        {
+            if (HomePageForm.NotShownBefore && ValidAPI)
+            {
+                ShowHomePage();
+            }
+        }
+
+        /// <summary>Shows the dashboard, opening it when it is not open.</summary>
+        internal void ShowDashboard()
+        {
+            DashboardForm dashboard = GetDashboardForm();
+            if (dashboard == null)
+            {
+                dashboard = new DashboardForm();
+                dashboard.MdiParent = this;
+                dashboard.Show();
+            }
+            else
+            {
+                dashboard.Activate();
+            }
+        }
+
+        internal void ToggleObjectBrowser()
+        {
+            bool show = !ItemExplorerIsVisible();
+            ItemExplorerShow(show);
+            ToolBaseCheck("mnuViewObjectBrowser", show);
+        }
+
+        internal void ToggleViewInactiveObjects()
+        {
+            mesaApiUi.ShowInactiveObjects = !mesaApiUi.ShowInactiveObjects;
+            ToolBaseCheck("mnuViewInactiveObjects", mesaApiUi.ShowInactiveObjects);
+        }
+
+        internal DialogResult OpenConfigurationForm()
+        {
+            using (ConfigurationForm form = new ConfigurationForm(mesaApiUi))
+            {
+                return form.ShowDialog(this);
+            }
+        }
+
+        internal bool ActiveFormIsMesaUIForm()
+        {
+            return ActiveMdiChild is MesaUIForm;
+        }
+
+        /// <summary>
+        /// The window state new record windows take: that of the active one, else maximized.
+        /// </summary>
+        internal FormWindowState ActiveMDIChildWindowState()
+        {
+            Form active = ActiveMdiChild;
+            return active != null && active.WindowState != FormWindowState.Minimized ? active.WindowState : FormWindowState.Maximized;
+        }
+
+        /// <summary>Saves the active record window if it has changes.</summary>
+        internal void SaveCurrentFrm()
+        {
+            MesaUIForm form = ActiveMdiChild as MesaUIForm;
+            if (form != null)
+            {
+                form.SaveIfChanged();
+            }
+        }
+
+        /// <summary>
+        /// Closes the record windows of the given records (comma-separated ids).
+        /// </summary>
+        internal void CloseFormIfOpen(string mesaObjIds)
+        {
+            if (string.IsNullOrEmpty(mesaObjIds))
+            {
+                return;
+            }
+            foreach (string id in mesaObjIds.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                Guid mesaObjId;
+                if (Guid.TryParse(id.Trim().Trim('\''), out mesaObjId))
+                {
+                    MesaUIForm form = GetMesaUiFormById(mesaObjId);
+                    if (form != null)
+                    {
+                        form.Close();
+                    }
+                }
+            }
+        }
+    }
+}
