@@ -11,6 +11,8 @@ namespace Mesa
         internal System.Windows.Forms.Timer timerGetAlerts;
         internal System.Windows.Forms.Timer timerDoubleClickNotifyIcon;
         internal System.Windows.Forms.NotifyIcon notifyIcon1;
+        internal System.Windows.Forms.StatusStrip statusBar;
+        internal System.Windows.Forms.ToolStripProgressBar statusProgress;
 
         protected override void Dispose(bool disposing)
         {
@@ -31,6 +33,8 @@ namespace Mesa
             this.timerGetAlerts = new System.Windows.Forms.Timer(this.components);
             this.timerDoubleClickNotifyIcon = new System.Windows.Forms.Timer(this.components);
             this.notifyIcon1 = new System.Windows.Forms.NotifyIcon(this.components);
+            this.statusBar = new System.Windows.Forms.StatusStrip();
+            this.statusProgress = new System.Windows.Forms.ToolStripProgressBar();
             this.SuspendLayout();
             //
             // ultraToolbarsManager
@@ -72,9 +76,16 @@ namespace Mesa
             this.notifyIcon1.DoubleClick += new System.EventHandler(this.NotifyIcon1_DoubleClick);
             this.notifyIcon1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.NotifyIcon1_MouseUp);
             //
+            // statusBar
+            //
+            this.statusBar.Items.Add(this.statusProgress);
+            this.statusBar.Name = "statusBar";
+            this.statusProgress.Visible = false;
+            //
             // FenriNor
             //
             this.ClientSize = new System.Drawing.Size(1024, 720);
+            this.Controls.Add(this.statusBar);
             this.IsMdiContainer = true;
             this.KeyPreview = true;
             this.Name = "FenriNor";

@@ -128,5 +128,34 @@ namespace Mesa
                 }
             }
         }
+
+        internal void ToggleViewStatusBar()
+        {
+            statusBar.Visible = !statusBar.Visible;
+            ToolBaseCheck("mnuViewStatusBar", statusBar.Visible);
+        }
+
+        /// <summary>Shows the progress of a long operation on the status bar.</summary>
+        internal void InitStatusPanel(int minimum, int maximum, int value)
+        {
+            statusProgress.Minimum = minimum;
+            statusProgress.Maximum = Math.Max(minimum, maximum);
+            statusProgress.Value = Math.Min(Math.Max(value, statusProgress.Minimum), statusProgress.Maximum);
+            statusProgress.Visible = true;
+        }
+
+        internal void SetStatusPanelValue(int value, bool refresh)
+        {
+            statusProgress.Value = Math.Min(Math.Max(value, statusProgress.Minimum), statusProgress.Maximum);
+            if (refresh)
+            {
+                statusBar.Refresh();
+            }
+        }
+
+        internal void HideStatusPanel()
+        {
+            statusProgress.Visible = false;
+        }
     }
 }
