@@ -174,11 +174,31 @@ namespace Mesa
             return tool != null;
         }
 
-        internal PopupMenuTool GetToolPopupMenu(string key)
+        internal bool GetToolPopupMenu(string key, out PopupMenuTool tool)
         {
             ToolBase toolBase;
             GetToolBase(key, out toolBase);
-            return toolBase as PopupMenuTool;
+            tool = toolBase as PopupMenuTool;
+            return tool != null;
+        }
+
+        /// <summary>
+        /// Adds an entry (a state button of the connected-server option set) to a menu, creating
+        /// its tool once.
+        /// </summary>
+        internal void AddSubMenuOption(PopupMenuTool menu, string key, string caption)
+        {
+            if (!ultraToolbarsManager.Tools.Exists(key))
+            {
+                StateButtonTool tool = new StateButtonTool(key, "optionConnectedSvr");
+                tool.SharedProps.Caption = caption;
+                ultraToolbarsManager.Tools.Add(tool);
+            }
+            else
+            {
+                ultraToolbarsManager.Tools[key].SharedProps.Caption = caption;
+            }
+            menu.Tools.AddTool(key);
         }
 
         internal UltraToolbar GetToolBar(string key)
@@ -267,14 +287,22 @@ namespace Mesa
         #region Connection state
 
         /// <summary>
-        /// Shows the connected server on the connection menu; empty means not connected.
+        /// Checks the connected server in the connection menu; empty means not connected.
         /// </summary>
         internal void UpdateConnectionMenuItem(string availableServer)
         {
-            ToolBase tool;
-            if (GetToolBase("mnuFileConnect", out tool))
+            PopupMenuTool menu;
+            if (!GetToolPopupMenu("mnuFileConnectRB", out menu))
             {
-                tool.SharedProps.Caption = string.IsNullOrEmpty(availableServer) ? "Connect" : "Connected to " + availableServer;
+                return;
+            }
+            foreach (ToolBase tool in menu.Tools)
+            {
+                StateButtonTool serverTool = tool as StateButtonTool;
+                if (serverTool != null)
+                {
+                    serverTool.Checked = !string.IsNullOrEmpty(availableServer) && serverTool.SharedProps.Caption == availableServer;
+                }
             }
         }
 
@@ -366,6 +394,51 @@ namespace Mesa
                     }
                     break;
             }
+        }
+
+        #endregion
+
+        #region Views
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool BitBlt(IntPtr hdcDest, int xDest, int yDest, int width, int height, IntPtr hdcSrc, int xSrc, int ySrc, int rop);
+
+        /// <summary>Updates the ribbon for the active window, on the UI thread.</summary>
+        internal void UpdateUI()
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new UpdateUIWithActiveMesaUIFormInvokeHandler(UpdateUIWithActiveMesaUIForm));
+            }
+            else
+            {
+                UpdateUIWithActiveMesaUIForm();
+            }
+        }
+
+        /// <summary>
+        /// Collects the open lists (item explorer and record windows) that show any of the
+        /// records (comma-separated ids), to refresh them once afterwards.
+        /// </summary>
+        internal void BuildListToRefresh(int objectType, string guidList, ref List<MesaUI.TabularView> listToRefresh)
+        {
+            itemExplorer.BuildListToRefresh(objectType, guidList, ref listToRefresh);
+            foreach (Form child in MdiChildren)
+            {
+                MesaUIForm mesaUIForm = child as MesaUIForm;
+                if (mesaUIForm != null)
+                {
+                    mesaUIForm.BuildListToRefresh(objectType, guidList, ref listToRefresh);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A record was deleted (for example merged away): every view that shows it is told.
+        /// </summary>
+        internal void DeletedObject(Guid mesaObjId)
+        {
+            mesaApiUi.FireObjectDeleted(mesaObjId);
         }
 
         #endregion
