@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
+using MesaUtilities;
 
 namespace Mesa
 {
@@ -156,6 +157,48 @@ namespace Mesa
         internal void HideStatusPanel()
         {
             statusProgress.Visible = false;
+        }
+
+        /// <summary>
+        /// Creates a record of the type in the quick-new dialog and opens it when the user asks to.
+        /// </summary>
+        internal NameGuidType AddNewObject(int objectType)
+        {
+            if (!ValidAPI || objectType <= 0)
+            {
+                return null;
+            }
+            using (QuickNew newItemFrm = new QuickNew(objectType))
+            {
+                newItemFrm.ShowOpenItemOption = true;
+                newItemFrm.Initialize(mesaApiUi);
+                if (newItemFrm.ShowDialog(this) == DialogResult.OK)
+                {
+                    NameGuidType newItem = newItemFrm.CreatedItem;
+                    if (newItem != null && newItemFrm.OpenNewItem)
+                    {
+                        ShowMesaObject(newItem);
+                    }
+                    return newItem;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Creates a record of the type a New-menu entry names ("prefix_objectType").
+        /// </summary>
+        internal void CreateNewObjectFromFileNewMenuKey(string key)
+        {
+            if (string.IsNullOrEmpty(key))
+            {
+                return;
+            }
+            int objectType;
+            if (int.TryParse(key.Substring(key.LastIndexOf('_') + 1), out objectType))
+            {
+                AddNewObject(objectType);
+            }
         }
     }
 }
