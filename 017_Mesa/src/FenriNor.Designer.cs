@@ -11,6 +11,7 @@ namespace Mesa
         internal System.Windows.Forms.Timer timerGetAlerts;
         internal System.Windows.Forms.Timer timerDoubleClickNotifyIcon;
         internal System.Windows.Forms.NotifyIcon notifyIcon1;
+        internal System.Windows.Forms.ContextMenuStrip mnuTray;
         internal System.Windows.Forms.StatusStrip statusBar;
         internal System.Windows.Forms.ToolStripProgressBar statusProgress;
 
@@ -33,6 +34,7 @@ namespace Mesa
             this.timerGetAlerts = new System.Windows.Forms.Timer(this.components);
             this.timerDoubleClickNotifyIcon = new System.Windows.Forms.Timer(this.components);
             this.notifyIcon1 = new System.Windows.Forms.NotifyIcon(this.components);
+            this.mnuTray = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.statusBar = new System.Windows.Forms.StatusStrip();
             this.statusProgress = new System.Windows.Forms.ToolStripProgressBar();
             this.SuspendLayout();
@@ -59,6 +61,7 @@ namespace Mesa
             //
             this.lvClipboard.Name = "lvClipboard";
             this.lvClipboard.DoubleClick += new System.EventHandler(this.lvClipboard_DoubleClick);
+            this.lvClipboard.ItemSelectionChanged += new Infragistics.Win.UltraWinListView.ItemSelectionChangedEventHandler(this.lvClipboard_ItemSelectionChanged);
             //
             // timerGetAlerts
             //
@@ -72,6 +75,19 @@ namespace Mesa
             // notifyIcon1
             //
             this.notifyIcon1.Text = "Torlaro";
+            this.notifyIcon1.ContextMenuStrip = this.mnuTray;
+            //
+            // mnuTray
+            //
+            this.mnuTray.Items.Add("Show Torlaro", null, new System.EventHandler(this.mnuTrayShowApp_Click));
+            this.mnuTray.Items.Add("Find Contact", null, new System.EventHandler(this.mnuTrayFindContact_Click));
+            this.mnuTray.Items.Add("Find Company", null, new System.EventHandler(this.mnuTrayFindCompany_Click));
+            this.mnuTray.Items.Add("Find Phone", null, new System.EventHandler(this.mnuTrayFindPhone_Click));
+            this.mnuTray.Items.Add("Task List", null, new System.EventHandler(this.mnuTrayShowTaskList_Click));
+            this.mnuTray.Items.Add("Calendar", null, new System.EventHandler(this.mnuTrayShowCalendar_Click));
+            this.mnuTray.Items.Add("Current Alerts", null, new System.EventHandler(this.mnuMesaCurrentAlerts_Click));
+            this.mnuTray.Items.Add("About Torlaro", null, new System.EventHandler(this.mnuTrayAbout_Click));
+            this.mnuTray.Items.Add("Exit", null, new System.EventHandler(this.mnuTrayExit_Click));
             this.notifyIcon1.Click += new System.EventHandler(this.NotifyIcon1_Click);
             this.notifyIcon1.DoubleClick += new System.EventHandler(this.NotifyIcon1_DoubleClick);
             this.notifyIcon1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.NotifyIcon1_MouseUp);
@@ -91,6 +107,7 @@ namespace Mesa
             this.Name = "FenriNor";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Torlaro - (Ready to Connect)";
+            this.Activated += new System.EventHandler(this.FenriNor_Activated);
             this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.FenriNor_KeyUp);
             this.Resize += new System.EventHandler(this.FenriNor_Resize);
             this.Shown += new System.EventHandler(this.FenriNor_Shown);

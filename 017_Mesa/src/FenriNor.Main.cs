@@ -56,6 +56,11 @@ namespace Mesa
             menuMgr = new MenuMgr(this);
             clipboardMgr = new ClipboardMgr(this);
 
+            FixDefaultLoggingDistribution();
+            ItemExplorerCreatePanel();
+            AddCalendarDateFilter();
+            LoadConnectionMenu_RB();
+
             _alertsWorker.DoWork += new DoWorkEventHandler(Alerts_DoWork);
             _alertsWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(Alerts_RunWorkerCompleted);
             mesaApiUi.MesaApiWork += new MesaApiEventHandler(ApiToMesa);
