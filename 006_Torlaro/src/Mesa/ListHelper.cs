@@ -101,7 +101,7 @@ namespace Mesa
                     List<string> subTitleFieldNames = new List<string>();
                     StringBuilder listValues = new StringBuilder();
                     StringBuilder labelValues = new StringBuilder();
-                    for (int i = 0; i < dbProc.TabularViewListFields.Length; i++)
+                    for (int i = 0; i < dbProc.TabularViewListFields.Count; i++)
                     {
                         var cbTabularViewListField = ((CBTabularViewListField) (dbProc.TabularViewListFields[i]));
                         thisType = cbTabularViewListField.FieldType;

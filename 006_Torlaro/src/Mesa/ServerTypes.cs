@@ -1,7 +1,8 @@
-// A signed-in session as the server keeps it and the license manager lists it.
+// A signed-in session as the server keeps it and the license manager lists it; list field settings; mobile form operations.
 using System;
 using System.Collections.Generic;
 using System.Data;
+using MesaUtilities;
 
 namespace Mesa
 {
@@ -35,5 +36,41 @@ namespace Mesa
 		public bool ShowInactiveObjects { get; set; }
 		/// <summary>Minutes between the user's local time and UTC.</summary>
 		public int TimeZoneOffSet { get; set; }
+	}
+
+	/// <summary>
+	/// One field (column, title, sort) of a list view's settings.
+	/// </summary>
+	[Serializable]
+	public class CBTabularViewListField
+	{
+		public ListFieldType FieldType { get; set; }
+		public int Position { get; set; }
+		public int ObjectType { get; set; }
+		public int ItemType { get; set; }
+		/// <summary>The field's label.</summary>
+		public string FieldName { get; set; }
+		public int FieldIdPosition { get; set; }
+		public string Format { get; set; }
+		public string ColumnWidth { get; set; }
+		public string CustomLabel { get; set; }
+		public HorizontalAlignment Alignment { get; set; }
+	}
+
+	/// <summary>
+	/// A row of cb_TabularViewListFields_GetFields.
+	/// </summary>
+	[Serializable]
+	public class TabularViewListField : CBTabularViewListField
+	{
+	}
+
+	/// <summary>
+	/// What a mobile form request does with the user's form of an object type: read it or store it.
+	/// </summary>
+	public enum MobileOperation
+	{
+		Get = 0,
+		Set = 1
 	}
 }

@@ -263,6 +263,21 @@ namespace Mesa
 		/// <summary>Columns not offered for mapping.</summary>
 		public List<string> HiddenColumns { get; set; }
 
+		/// <summary>The column whose value groups the rows (one record per value), if any.</summary>
+		public string GroupByColumn { get; set; }
+
+		/// <summary>The qualified name of column in this table of database.</summary>
+		public string GetColumnName(string database, string column)
+		{
+			return ImportTables.GetFullColumnName(database, string.IsNullOrEmpty(CBTable) ? TableName : CBTable, column);
+		}
+
+		/// <summary>The qualified name of this table's primary column.</summary>
+		public string GetPrimaryColumnName(string database)
+		{
+			return GetColumnName(database, PrimaryColumn);
+		}
+
 		/// <summary>The quoted name of the table (its Torlaro table when it has one).</summary>
 		public string GetTableName()
 		{
