@@ -10,7 +10,6 @@ namespace Mesa
     using Torlaro;
     using Domain;
     using FindObject;
-    using MesaExplorer;
     using MesaSystem;
     using MesaUtilities;
     using Models;

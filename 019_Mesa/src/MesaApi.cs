@@ -8,8 +8,6 @@ using System.Windows.Forms;
 using Torlaro;
 using Domain;
 using MesaUtilities;
-using SchemaDataSet = MesaUtilities.SchemaDataSet;
-using Schema = MesaUtilities.SchemaDataSet.c_schemaDataTable;
 
 using MesaApi;
 
