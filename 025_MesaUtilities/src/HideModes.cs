@@ -14,6 +14,12 @@ namespace MesaUtilities
         [Description("Search")]
         FindWindow = 4,
 
-        AdminOnly = 8
+        AdminOnly = 8,
+
+        // Other names the callers use.
+        None = Default,
+        ShowAll = Default,
+        Search = FindWindow,
+        Administrator = AdminOnly
     }
 }

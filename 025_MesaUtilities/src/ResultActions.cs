@@ -4,6 +4,10 @@ namespace MesaUtilities
        {
            Replace = 0, 
            Append = 1,
-           Narrow = 2
+           Narrow = 2,
+           /// <summary>No action chosen; the caller decides.</summary>
+           Unspecificed = -1,
+           New = Replace,
+           Add = Append
        }
 }

@@ -16,6 +16,13 @@ namespace MesaUtilities
 
         FindMenu = 256,
 
-        Creation = (AllowNew | AllowNewRelated)
+        Creation = (AllowNew | AllowNewRelated),
+
+        // Other names the callers use.
+        None = All,
+        ALL = All,
+        Visible = All,
+        CurrentPermissions = All,
+        NewItems = AllowNew
     }
 }

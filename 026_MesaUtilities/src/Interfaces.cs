@@ -186,7 +186,14 @@ namespace MesaUtilities
     {
         None = 0x00000000,
         UserDefault = 0x00000001,
-        SystemDefault = 0x00000002
+        SystemDefault = 0x00000002,
+        /// <summary>The system default layout read from the defaults file.</summary>
+        DefaultFromIni = 0x00000004,
+        /// <summary>The system default layout of the dashboard lists.</summary>
+        DefaultFromDashboard = 0x00000008,
+        // Other names the callers use.
+        NotSet = None,
+        Default = SystemDefault
     }
 
     public enum UserCredentialsValidation
@@ -337,7 +344,14 @@ namespace MesaUtilities
         LookupField,
         CustomGrid,
         StandardGrid,
-        SuperCustomGrid
+        SuperCustomGrid,
+        Outlook,
+        Mobile,
+        // Other names the callers use.
+        RelatedTabs = RelatedTab,
+        From_Linked = RelatedTab,
+        ResultsList = ItemExplorer,
+        RticTaskList = TaskList
     };
 
     public enum ObjectField
@@ -378,7 +392,11 @@ namespace MesaUtilities
     public enum SortDirection
     {
         Ascending = 0,
-        Descending = 1
+        Descending = 1,
+        /// <summary>No direction chosen: the list's own sort applies.</summary>
+        NotSet = -1,
+        ASC = Ascending,
+        DESC = Descending
     };
 
     /// <summary>
