@@ -5,13 +5,13 @@ namespace MesaUtilities
 	public partial class GridColumn
 	{
 		public string Width { get; set; }
-		public bool? Linkable { get; set; }
-		public bool? Filterable { get; set; }
-		public bool? Required { get; set; }
-		public bool? Clickable { get; set; }
+		public bool Linkable { get; set; }
+		public bool Filterable { get; set; }
+		public bool Required { get; set; }
+		public bool Clickable { get; set; }
 		public bool? IsDetail { get; set; }
-		public bool? HideFromGroupRow { get; set; }
-		public bool? Sortable { get; set; }
+		public bool HideFromGroupRow { get; set; }
+		public bool Sortable { get; set; }
 
 		/// <summary>
 		/// True when the column reads its value from the invoice, payment or credit object of a row.
@@ -20,7 +20,7 @@ namespace MesaUtilities
 		{
 			get { return !string.IsNullOrEmpty(InvoiceDetailFieldId) || !string.IsNullOrEmpty(PaymentDetailFieldId) || !string.IsNullOrEmpty(CreditDetailFieldId); }
 		}
-		public int? ItemType { get; set; }
+		public int ItemType { get; set; }
 
 		public bool DataFieldEquals(string dataField)
 		{

@@ -421,7 +421,7 @@ namespace Mesa
                 if (VerifyConnection())
                 {
                     oCommand = new SqlCommand(procName, con);
-                    oCommand.CommandType = CommandType.StoredProcedure;
+                    oCommand.CommandType = System.Data.CommandType.StoredProcedure;
                     oCommand.CommandTimeout = 0;
                     this.SetCommandParameters(prams, ref oCommand);
                 }
@@ -671,7 +671,7 @@ namespace Mesa
                 if (this.VerifyConnection())
                 {
                     SqlCommand oCmd = CreateCommand(sqlCommand, prams);
-                    oCmd.CommandType = CommandType.Text;
+                    oCmd.CommandType = System.Data.CommandType.Text;
                     oResult = oCmd.ExecuteScalar();
 
                     this.Close();
@@ -837,7 +837,7 @@ namespace Mesa
                 if (this.VerifyConnection())
                 {
                     SqlCommand cmd = new SqlCommand(sqlQuery, this.con);
-                    cmd.CommandType = CommandType.Text;
+                    cmd.CommandType = System.Data.CommandType.Text;
                     cmd.CommandTimeout = 0;
                     this.SetCommandParameters(parms, ref cmd);
                     // Closing the reader closes this instance's shared connection.
@@ -894,7 +894,7 @@ namespace Mesa
                         }
 
                         SqlCommand cmd = new SqlCommand(sqlQuery, this.con);
-                        cmd.CommandType = CommandType.Text;
+                        cmd.CommandType = System.Data.CommandType.Text;
                         cmd.CommandTimeout = 0;
                         this.SetCommandParameters(prams, ref cmd);
 
