@@ -435,7 +435,7 @@ namespace MesaUtilities
 			{
 				return true;
 			}
-			if (string.IsNullOrEmpty(userConfiguration))
+			if (string.IsNullOrEmpty(userConfiguration) || permission == UserPermissions.Invalid)
 			{
 				return false;
 			}
@@ -443,8 +443,23 @@ namespace MesaUtilities
 			{
 				System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
 				doc.LoadXml(userConfiguration);
-				System.Xml.XmlNode node = doc.DocumentElement == null ? null : doc.DocumentElement.SelectSingleNode(permission.ToString());
-				return node != null && ParseBoolean(node.InnerText, false);
+				if (doc.DocumentElement == null)
+				{
+					return false;
+				}
+				// The permission may be stored under any of its names.
+				foreach (string name in Enum.GetNames(typeof(UserPermissions)))
+				{
+					if ((UserPermissions)Enum.Parse(typeof(UserPermissions), name) == permission)
+					{
+						System.Xml.XmlNode node = doc.DocumentElement.SelectSingleNode(name);
+						if (node != null)
+						{
+							return ParseBoolean(node.InnerText, false);
+						}
+					}
+				}
+				return false;
 			}
 			catch (System.Xml.XmlException)
 			{

@@ -13,6 +13,20 @@ namespace MesaUtilities
         ServerMonitor,
         ReportingPrinting,
         AuditLog,
-        ManageBilling
+        ManageBilling,
+
+        // Other names the callers use (the user security XML names its elements with them).
+        ImportData = Import,
+        IMPORT = Import,
+        ExportData = Export,
+        PerformMailMerge = MailMerge,
+        ViewUserReports = ActivityReports,
+        ViewActivityReports = ActivityReports,
+        CustomizeIxleNia = Customize,
+        ManageUserRights = ManageUsers,
+        ViewDatabaseStats = DatabaseStatistics,
+        ViewServerMonitor = ServerMonitor,
+        Print = ReportingPrinting,
+        ViewChangeLog = AuditLog
     }
 }
