@@ -68,7 +68,7 @@ namespace Torlaro
         public bool HideRates { get; set; }
 
         [DataMember(Name = "rateType")]
-        public MesaUtilities.InvoiceModels.BillingRateTypes RateType { get; set; }
+        public MesaUtilities.BillingRateTypes RateType { get; set; }
 
         [DataMember(Name = "rate")]
         public decimal Rate { get; set; }

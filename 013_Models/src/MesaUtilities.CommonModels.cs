@@ -52,7 +52,7 @@ namespace MesaUtilities.CommonModels
 		public decimal TotalConvenienceFeeWithTax { get; set; }
 		public decimal ConvenienceFee { get; set; }
 		public decimal ConvenienceFeeTax { get; set; }
-		public string ApplyOption { get; set; } //?
+		public string ApplyOption { get; set; }
 		public bool ApplyACHConvenienceFee { get; set; }
 		public string PermittedTender { get; set; }
 		public decimal ACHConvenienceFee { get; set; }
@@ -75,16 +75,6 @@ namespace MesaUtilities.CommonModels
 		public bool IsCBStripePayment { get; set; }
 		public bool IsRetainer { get; set; }
 		public int MethodType { get; set; } //?
-	}
-
-	[Serializable]
-	public class InvoiceTrustModel
-	{
-		public decimal TrustReplenishmentRequired { get; set; }
-		public bool IsRetainer { get; set; }
-		public int TrustAccountId { get; set; }
-		public Guid LiabilityAccountId { get; set; } //?
-		public bool IsDefault { get; set; } //?
 	}
 
 	[Serializable]
@@ -187,7 +177,7 @@ namespace MesaUtilities.CommonModels
 		public PayrixCharge PayrixAchCharged { get; set; }
 		public string ExpirationDate { get; set; }
 		public int CardNumber { get; set; } //?
-		public string PaymentMethod { get; set; } //?
+		public Enum PaymentMethod { get; set; }
 	}
 
 	[Serializable]

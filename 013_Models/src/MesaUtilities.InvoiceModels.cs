@@ -14,10 +14,6 @@ using Models;
 
 namespace MesaUtilities.InvoiceModels
 {
-	public enum BillingRateTypes
-	{
-	}
-
 	[Serializable]
 	public class ClientStatementFilterModel
 	{
@@ -164,6 +160,16 @@ namespace MesaUtilities.InvoiceModels
 	}
 
 	[Serializable]
+	public class InvoiceTrustModel
+	{
+		public decimal TrustReplenishmentRequired { get; set; }
+		public bool IsRetainer { get; set; }
+		public int TrustAccountId { get; set; }
+		public Guid LiabilityAccountId { get; set; } //?
+		public bool IsDefault { get; set; } //?
+	}
+
+	[Serializable]
 	public class InvoiceViewModel
 	{
 		public Guid ParentId { get; set; }
@@ -172,6 +178,48 @@ namespace MesaUtilities.InvoiceModels
 		public Guid ParentParentId { get; set; }
 		public DateTime? LineItemDateRange_Start { get; set; }
 		public DateTime? LineItemDateRange_End { get; set; }
+	}
+
+	[Serializable]
+	public partial class LineItemModel
+	{
+		public decimal Total { get; set; }
+		public decimal FlatRateAdjustment { get; set; } //?
+		public string Description { get; set; }
+		public DateTime? Date { get; set; }
+		public decimal VendorTotal { get; set; } //?
+		public string ID { get; set; }
+		public int Class { get; set; }
+		public bool IsTaxable { get; set; }
+		public Guid ProductId { get; set; }
+		public Guid LocationId { get; set; } //?
+		public bool IsNonBillable { get; set; }
+		public bool HideFromInvoice { get; set; }
+		public Guid? LinkedObjectId { get; set; }
+		public Guid DocumentId { get; set; } //?
+		public bool SendWithBill { get; set; } //?
+		public Guid CategoryId { get; set; }
+		public Guid User { get; set; }
+		public Guid VendorId { get; set; }
+		public Guid? AccountId { get; set; } //?
+		public decimal ActualQuantity { get; set; }
+		public decimal ActualPrice { get; set; }
+		public decimal Quantity { get; set; }
+		public decimal Price { get; set; }
+		public decimal CreditQuantity { get; set; } //?
+		public Guid InvoiceId { get; set; }
+		public Guid VendorBillId { get; set; } //?
+		public string LinkedObjectName { get; set; }
+		public bool IsFlatRate { get; set; }
+		public string Username { get; set; }
+		public DateTime StartTime { get; set; }
+		public DateTime EndTime { get; set; }
+		public decimal ActualTotal { get; set; }
+		public string ProductName { get; set; }
+		public BillingRateTypes RateType { get; set; }
+		public Guid SourceRateTableId { get; set; }
+		public Guid CheckId { get; set; }
+		public int InvoicePos { get; set; } //?
 	}
 
 	[Serializable]
@@ -200,7 +248,7 @@ namespace MesaUtilities.InvoiceModels
 		public Guid VendorId { get; set; }
 		public bool IsVendorExpense { get; set; }
 		public int TimeExpenseType { get; set; }
-		public DateTime EntryDate { get; set; } //?
+		public string EntryDate { get; set; }
 		public string User { get; set; } //?
 		public Guid Invoice { get; set; }
 		public bool IsSplitBillingEntry { get; set; }
@@ -208,7 +256,7 @@ namespace MesaUtilities.InvoiceModels
 		public string SelectedProduct { get; set; } //?
 		public string SelectedSecondaryProduct { get; set; } //?
 		public string SelectedLocationProduct { get; set; } //?
-		public string Description { get; set; } //?
+		public string Description { get; set; }
 		public string NonBillable { get; set; } //?
 		public bool HideFromInvoice { get; set; } //?
 		public string Document { get; set; } //?
@@ -220,9 +268,9 @@ namespace MesaUtilities.InvoiceModels
 		public bool ActualQuantityChanged { get; set; }
 		public decimal RawQuantity { get; set; }
 		public decimal ActualQuantity { get; set; }
-		public string Notes { get; set; } //?
+		public string Notes { get; set; }
 		public string Taxable { get; set; } //?
-		public string StaffCategory { get; set; } //?
+		public string StaffCategory { get; set; }
 		public string Client { get; set; } //?
 		public string Company { get; set; } //?
 		public Guid BillableEventLinkedObject { get; set; }

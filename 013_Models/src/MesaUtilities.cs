@@ -17,26 +17,25 @@ namespace MesaUtilities
 	[Serializable]
 	public class AccountTransaction
 	{
+		public Guid TransactionId { get; set; }
 		public string TransactionType { get; set; }
-		public Guid MatterId { get; set; }
 		public DateTime PostedDate { get; set; }
 		public decimal CreditAmount { get; set; }
-		public string MethodType { get; set; }
-		public int TrustAccountId { get; set; }
-		public int? BankAccountId { get; set; }
-		public string PayTo { get; set; }
-		public bool IsRetainerTrustAccount { get; set; }
-		public string CBPaymentsSettled { get; set; } //?
-		public Guid TransactionId { get; set; }
 		public decimal DebitAmount { get; set; }
+		public string MethodType { get; set; }
+		public string PayTo { get; set; }
 		public Guid? PaymentId { get; set; }
 		public Guid? RelatedTransactionId { get; set; }
 		public Guid? ReversalOf { get; set; }
 		public Guid? TrustCheckGuid { get; set; }
+		public int? BankAccountId { get; set; }
 		public int? LiabilityAccountId { get; set; }
 		public string PlaidTransactionId { get; set; }
+		public bool IsRetainerTrustAccount { get; set; }
+		public Guid MatterId { get; set; }
 		public Guid InvoiceId { get; set; }
 		public Guid ContactId { get; set; }
+		public int TrustAccountId { get; set; }
 		public Guid CategoryId { get; set; }
 		public string Description { get; set; }
 		public string MatterName { get; set; }
@@ -51,6 +50,7 @@ namespace MesaUtilities
 		public string TrustAccountName { get; set; }
 		public string TrustCheckName { get; set; }
 		public bool TrustCheckToBePrinted { get; set; }
+		public string CBPaymentsSettled { get; set; } //?
 	}
 
 	[Serializable]
@@ -68,8 +68,6 @@ namespace MesaUtilities
 	[Serializable]
 	public class AllBillingSettings
 	{
-		public bool IncludeAccounting { get; set; }
-		public bool AccountingTurnedOn { get; set; }
 		public string TimeSheetSettings { get; set; } //?
 		public bool HideRates { get; set; }
 		public bool AllowUnappliedVendorPayment { get; set; } //?
@@ -78,6 +76,8 @@ namespace MesaUtilities
 		public string PaymentVendorLabel { get; set; } //?
 		public InvoiceModels.InvoicePrintSettings InvoiceSettings { get; set; }
 		public InvoiceModels.InvoicePrintSettings VendorSettings { get; set; }
+		public bool IncludeAccounting { get; set; }
+		public bool AccountingTurnedOn { get; set; }
 		public int EntryBillableLookup { get; set; }
 		public int BillableObjectClientField { get; set; }
 		public int PaymentClientType { get; set; } //?
@@ -145,7 +145,7 @@ namespace MesaUtilities
 		public TabularViewType ViewType { get; set; }
 		public ListDefault ListDefaultType { get; set; }
 		public SortDirection SortDirection { get; set; }
-		public string GridName { get; set; } //?
+		public string GridName { get; set; }
 		public bool CanSetSystemDefaults { get; set; }
 		public int CustomViewId { get; set; }
 		public int ObjectType { get; set; }
@@ -158,21 +158,13 @@ namespace MesaUtilities
 	}
 
 	[Serializable]
-	public class CBDateFormat
-	{
-		public string FormatString { get; set; }
-		public static CBDateFormat GeneralDateAndTime { get; set; }
-		public static CBDateFormat ShortDate { get; set; }
-	}
-
-	[Serializable]
 	public class CBFieldData
 	{
-		public int ItemType { get; set; }
 		public string FieldID { get; set; }
+		public bool Search { get; set; }
+		public int ItemType { get; set; }
 		public int LookupType { get; set; } //?
 		public string DataType { get; set; }
-		public bool Search { get; set; }
 	}
 
 	[Serializable]
@@ -379,8 +371,8 @@ namespace MesaUtilities
 		public string FieldId { get; set; }
 		public string Key { get; set; }
 		public string FriendlyName { get; set; }
-		public bool IsRequired { get; set; }
 		public string ToolTip { get; set; }
+		public bool IsRequired { get; set; }
 		public string DisplayedKey { get; set; }
 		public int? MaxLength { get; set; }
 		public string FormatString { get; set; }
@@ -450,28 +442,28 @@ namespace MesaUtilities
 		public int ID { get; set; }
 		public int ObjectType { get; set; }
 		public int ItemType { get; set; }
-		public string Formula { get; set; }
-		public int BlankHandling { get; set; }
 		public string ObjectName { get; set; }
 		public string FieldName { get; set; }
+		public string Formula { get; set; }
+		public int BlankHandling { get; set; }
 		public List<FormulaArgumentModel> Arguments { get; set; }
-		public string Error { get; set; } //?
+		public int Error { get; set; }
 	}
 
 	[Serializable]
 	public partial class GridColumn
 	{
+		public string FieldId { get; set; }
+		public string DataField { get; set; }
 		public string DataType { get; set; }
 		public string Label { get; set; }
 		public string LinkNameProperty { get; set; }
 		public string LinkTypeProperty { get; set; } //?
-		public string FieldId { get; set; }
-		public string DataField { get; set; }
-		public string Format { get; set; }
 		public string Hide { get; set; }
 		public string Printable { get; set; }
 		public string LabelAlign { get; set; }
 		public string ValueAlign { get; set; }
+		public string Format { get; set; }
 		public string GridFieldName { get; set; }
 		public string PaymentDetailFieldId { get; set; }
 		public string CreditDetailFieldId { get; set; }
@@ -486,12 +478,12 @@ namespace MesaUtilities
 	[Serializable]
 	public class Invoice
 	{
-		public Guid? MatterId { get; set; }
 		public Guid InvoiceId { get; set; }
-		public decimal Balance { get; set; }
 		public decimal TotalAmount { get; set; } //?
+		public decimal Balance { get; set; }
 		public int PaymentsAmount { get; set; }
 		public bool IsPosted { get; set; }
+		public Guid? MatterId { get; set; }
 		public DateTime IssueDate { get; set; } //?
 		public int InvoiceNumber { get; set; } //?
 	}
@@ -543,54 +535,11 @@ namespace MesaUtilities
 	}
 
 	[Serializable]
-	public partial class LineItemModel
-	{
-		public decimal Total { get; set; }
-		public decimal FlatRateAdjustment { get; set; } //?
-		public string Description { get; set; }
-		public DateTime? Date { get; set; }
-		public decimal VendorTotal { get; set; } //?
-		public Guid InvoiceId { get; set; }
-		public Guid? LinkedObjectId { get; set; }
-		public string ID { get; set; }
-		public int Class { get; set; }
-		public bool IsTaxable { get; set; }
-		public Guid ProductId { get; set; }
-		public Guid LocationId { get; set; } //?
-		public bool IsNonBillable { get; set; }
-		public bool HideFromInvoice { get; set; }
-		public Guid DocumentId { get; set; } //?
-		public bool SendWithBill { get; set; } //?
-		public Guid CategoryId { get; set; }
-		public Guid User { get; set; }
-		public Guid VendorId { get; set; } //?
-		public Guid? AccountId { get; set; } //?
-		public decimal ActualQuantity { get; set; }
-		public decimal ActualPrice { get; set; }
-		public decimal Quantity { get; set; }
-		public decimal Price { get; set; }
-		public decimal CreditQuantity { get; set; } //?
-		public Guid VendorBillId { get; set; } //?
-		public string LinkedObjectName { get; set; }
-		public bool IsFlatRate { get; set; }
-		public string Username { get; set; }
-		public DateTime StartTime { get; set; }
-		public DateTime EndTime { get; set; }
-		public decimal ActualTotal { get; set; }
-		public string ProductName { get; set; }
-		public BillingRateTypes RateType { get; set; }
-		public Guid SourceRateTableId { get; set; }
-		public Guid CheckId { get; set; }
-		public string VendorName { get; set; } //?
-		public int InvoicePos { get; set; } //?
-	}
-
-	[Serializable]
 	public partial class ListItem
 	{
 		public int ItemType { get; set; }
-		public string Description { get; set; } //?
-		public string Subtitle { get; set; } //?
+		public CBKeyValuePairCollection Description { get; set; }
+		public CBKeyValuePairCollection Subtitle { get; set; }
 		public string More { get; set; } //?
 	}
 
@@ -711,7 +660,7 @@ namespace MesaUtilities
 		public string[] RequiredFields { get; set; }
 		public string CompanyInfo { get; set; } //?
 		public string CompanyLogo { get; set; } //?
-		public string GeneralSettings { get; set; } //?
+		public GeneralPaymentObjectSettings GeneralSettings { get; set; }
 		public string AllowedCountries { get; set; } //?
 		public bool OnlyMakePaymentsFromTrust { get; set; }
 		public string DisburseFundsAccount { get; set; } //?
@@ -805,7 +754,7 @@ namespace MesaUtilities
 		public int ProductType { get; set; }
 		public int ExpenseType { get; set; }
 		public string Category { get; set; } //?
-		public string LEDESCode { get; set; } //?
+		public string LEDESCode { get; set; }
 	}
 
 	[Serializable]

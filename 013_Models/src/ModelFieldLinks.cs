@@ -10,11 +10,6 @@ namespace MesaUtilities
 		public FieldInformation[] GridColumns { get; set; }
 	}
 
-	public partial class LineItemModel
-	{
-		public List<BasicField> AdditionalFields { get; set; }
-	}
-
 	public partial class PlaidMatchModel
 	{
 		public List<NameGuidType> CBObjects { get; set; }
@@ -24,6 +19,11 @@ namespace MesaUtilities
 namespace MesaUtilities.InvoiceModels
 {
 	public partial class InvoiceModel
+	{
+		public List<BasicField> AdditionalFields { get; set; }
+	}
+
+	public partial class LineItemModel
 	{
 		public List<BasicField> AdditionalFields { get; set; }
 	}

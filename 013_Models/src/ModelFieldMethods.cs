@@ -3,7 +3,7 @@ using System;
 using System.Linq;
 using MesaUtilities;
 
-namespace MesaUtilities
+namespace MesaUtilities.InvoiceModels
 {
 	public partial class LineItemModel
 	{

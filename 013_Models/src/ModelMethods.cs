@@ -17,70 +17,6 @@ namespace MesaUtilities
 		public bool ValueChanged { get; set; }
 	}
 
-	public partial class LineItemModel
-	{
-		public List<LineItemGridField> GridFields { get; set; }
-		public decimal Adjustment { get; set; }
-
-		/// <summary>
-		/// Billed amount: quantity times price, rounded to cents, plus any flat-rate adjustment (a discount row carries only the adjustment).
-		/// </summary>
-		public decimal CalculateTotal()
-		{
-			return Math.Round(Quantity * Price, 2, MidpointRounding.AwayFromZero) + FlatRateAdjustment;
-		}
-
-		/// <summary>
-		/// Amount at the actual (worked) quantity and price, plus any flat-rate adjustment.
-		/// </summary>
-		public decimal CalculateVendorTotal()
-		{
-			return Math.Round(ActualQuantity * ActualPrice, 2, MidpointRounding.AwayFromZero) + FlatRateAdjustment;
-		}
-
-		/// <summary>
-		/// A timer is running when the entry has a start time but no end time yet.
-		/// </summary>
-		public bool HasActiveTimer()
-		{
-			return StartTime != DateTime.MinValue && EndTime == DateTime.MinValue;
-		}
-
-		public LineItemModel Copy()
-		{
-			LineItemModel copy = (LineItemModel)MemberwiseClone();
-			if (GridFields != null)
-				copy.GridFields = new List<LineItemGridField>(GridFields);
-			return copy;
-		}
-
-		/// <summary>
-		/// Formats a display value by the column's data type and format string; a value that does not parse as that type is returned as it is.
-		/// </summary>
-		public string GetFieldValue(string value, string dataType, string format)
-		{
-			if (string.IsNullOrEmpty(value) || string.IsNullOrEmpty(format) || string.IsNullOrEmpty(dataType))
-				return value;
-			switch (dataType.ToLowerInvariant())
-			{
-				case "date":
-				case "datetime":
-					DateTime date;
-					return DateTime.TryParse(value, CultureInfo.CurrentCulture, DateTimeStyles.None, out date) ? date.ToString(format, CultureInfo.CurrentCulture) : value;
-				case "int":
-				case "integer":
-				case "decimal":
-				case "number":
-				case "currency":
-				case "money":
-					decimal number;
-					return decimal.TryParse(value, NumberStyles.Any, CultureInfo.CurrentCulture, out number) ? number.ToString(format, CultureInfo.CurrentCulture) : value;
-				default:
-					return value;
-			}
-		}
-	}
-
 	public partial class EBillValidationError
 	{
 		public int RowIndex { get; set; }
@@ -232,6 +168,70 @@ namespace MesaUtilities
 
 namespace MesaUtilities.InvoiceModels
 {
+	public partial class LineItemModel
+	{
+		public List<LineItemGridField> GridFields { get; set; }
+		public decimal Adjustment { get; set; }
+
+		/// <summary>
+		/// Billed amount: quantity times price, rounded to cents, plus any flat-rate adjustment (a discount row carries only the adjustment).
+		/// </summary>
+		public decimal CalculateTotal()
+		{
+			return Math.Round(Quantity * Price, 2, MidpointRounding.AwayFromZero) + FlatRateAdjustment;
+		}
+
+		/// <summary>
+		/// Amount at the actual (worked) quantity and price, plus any flat-rate adjustment.
+		/// </summary>
+		public decimal CalculateVendorTotal()
+		{
+			return Math.Round(ActualQuantity * ActualPrice, 2, MidpointRounding.AwayFromZero) + FlatRateAdjustment;
+		}
+
+		/// <summary>
+		/// A timer is running when the entry has a start time but no end time yet.
+		/// </summary>
+		public bool HasActiveTimer()
+		{
+			return StartTime != DateTime.MinValue && EndTime == DateTime.MinValue;
+		}
+
+		public LineItemModel Copy()
+		{
+			LineItemModel copy = (LineItemModel)MemberwiseClone();
+			if (GridFields != null)
+				copy.GridFields = new List<LineItemGridField>(GridFields);
+			return copy;
+		}
+
+		/// <summary>
+		/// Formats a display value by the column's data type and format string; a value that does not parse as that type is returned as it is.
+		/// </summary>
+		public string GetFieldValue(string value, string dataType, string format)
+		{
+			if (string.IsNullOrEmpty(value) || string.IsNullOrEmpty(format) || string.IsNullOrEmpty(dataType))
+				return value;
+			switch (dataType.ToLowerInvariant())
+			{
+				case "date":
+				case "datetime":
+					DateTime date;
+					return DateTime.TryParse(value, CultureInfo.CurrentCulture, DateTimeStyles.None, out date) ? date.ToString(format, CultureInfo.CurrentCulture) : value;
+				case "int":
+				case "integer":
+				case "decimal":
+				case "number":
+				case "currency":
+				case "money":
+					decimal number;
+					return decimal.TryParse(value, NumberStyles.Any, CultureInfo.CurrentCulture, out number) ? number.ToString(format, CultureInfo.CurrentCulture) : value;
+				default:
+					return value;
+			}
+		}
+	}
+
 	/// <summary>
 	/// One row of an invoice summary table (staff, expense, phase or flat-rate summary).
 	/// </summary>
@@ -336,6 +336,19 @@ namespace MesaUtilities.InvoiceModels
 
 namespace Models
 {
+	public partial class TimeSheetModels
+	{
+		[Serializable]
+		public class TimeSheetEntryLine
+		{
+		}
+
+		[Serializable]
+		public class TimeSheetMonthData
+		{
+		}
+	}
+
 	public enum AccessRightType
 	{
 		TrustPayments,

@@ -579,7 +579,7 @@ namespace Models
 	{
 		public Guid CheckGuid { get; set; }
 		public string Memo { get; set; }
-		public string CheckNumber { get; set; }
+		public CBKeyValuePair CheckNumber { get; set; }
 		public bool? ToBePrinted { get; set; }
 		public string Address { get; set; }
 		public string Payee { get; set; } //?
@@ -1515,13 +1515,10 @@ namespace Models
 	{
 	}
 
-	public enum RoleType
-	{
-	}
-
 	[Serializable]
 	public class SchemaItemDropDownValues
 	{
+		public Dictionary<string, List<SchemaItemValue>> dropdownvalues { get; set; }
 	}
 
 	[Serializable]
@@ -1685,10 +1682,6 @@ namespace Models
 		public decimal balanceTotal { get; set; }
 	}
 
-	public enum StatementType
-	{
-	}
-
 	[Serializable]
 	public class StoredQuery
 	{
@@ -1727,13 +1720,13 @@ namespace Models
 	public class TaxItemModel
 	{
 		public Guid ObjectId { get; set; }
-		public string Name { get; set; } //?
-		public string Description { get; set; } //?
+		public string Name { get; set; }
+		public string Description { get; set; }
 		public decimal Rate { get; set; } //?
 		public int Type { get; set; }
 		public string TaxAccount { get; set; } //?
 		public string TaxAgency { get; set; } //?
-		public string TaxJurisdiction { get; set; } //?
+		public string TaxJurisdiction { get; set; }
 		public string TaxGroupMembers { get; set; } //?
 	}
 
@@ -1783,7 +1776,7 @@ namespace Models
 	}
 
 	[Serializable]
-	public class TimeSheetModels
+	public partial class TimeSheetModels
 	{
 	}
 
@@ -1805,10 +1798,10 @@ namespace Models
 	[Serializable]
 	public class TrustBankTransferSaveModel
 	{
-		public Guid AccountId { get; set; } //?
-		public Guid TrustBankAccountId { get; set; } //?
-		public Guid LiabilityAccountId { get; set; } //?
-		public Guid OperatingAccountId { get; set; } //?
+		public int AccountId { get; set; }
+		public int TrustBankAccountId { get; set; }
+		public int LiabilityAccountId { get; set; }
+		public int OperatingAccountId { get; set; }
 		public string Operation { get; set; } //?
 		public decimal Amount { get; set; } //?
 		public DateTime TransferDate { get; set; }
@@ -1824,19 +1817,19 @@ namespace Models
 	[Serializable]
 	public class TrustBankTransferViewModel
 	{
-		public string AccountsList { get; set; } //?
+		public List<CBKeyValuePair> AccountsList { get; set; }
 		public Guid TransferId { get; set; }
 		public DateTime ClosingDate { get; set; }
 		public decimal Amount { get; set; }
-		public Guid FromAccountId { get; set; } //?
-		public Guid ToAccountId { get; set; } //?
+		public string FromAccountId { get; set; }
+		public string ToAccountId { get; set; }
 		public string TransferDate { get; set; }
-		public Guid TrustBankAccountId { get; set; } //?
+		public string TrustBankAccountId { get; set; }
 		public string ExistingOperation { get; set; }
 		public string ReferenceNumber { get; set; }
 		public string PaymentType { get; set; }
-		public Guid OperatingAccountId { get; set; } //?
-		public Guid LiabilityAccountId { get; set; } //?
+		public string OperatingAccountId { get; set; }
+		public string LiabilityAccountId { get; set; }
 		public Guid DepositId { get; set; }
 		public Guid CheckId { get; set; }
 		public bool ToBePrinted { get; set; }
