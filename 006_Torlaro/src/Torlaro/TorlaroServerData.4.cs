@@ -19,12 +19,12 @@ namespace Torlaro
     public partial class TorlaroServerData : IDisposable
     {
         /// Retrieves an email from the database and creates an email with common properites
-        private Mesa.Email GetEmailFromDB(LoggedInUser loggedInUser, System.Guid emailId)
+        private MesaUtilities.Email GetEmailFromDB(LoggedInUser loggedInUser, System.Guid emailId)
         {
             var listReq = new ObjectListRequest { ObjectIds = new System.Collections.Generic.List<Guid> { emailId }, ObjectType = 16, Fields = new System.Collections.Generic.List<int>() { 1601, 1602, 1603, 1605, 1606, 1607, 1026, 1611, 1610, 1612, 1615, 1614, 1625, 1626 } };
             var dr = ListRequestHelper.GetObjectList(loggedInUser, listReq);
 
-            var email = new Mesa.Email();
+            var email = new MesaUtilities.Email();
 
             var obj = dr.GetObject(emailId);
 
@@ -282,7 +282,7 @@ namespace Torlaro
         {
             if (AllowedToCreate(loggedInUser, 16))
             {
-                var email = new Mesa.Email(cbmail);
+                var email = new MesaUtilities.Email(cbmail);
                 email.CreationTime = DateTime.UtcNow;
                 email.SentOn = DateTime.UtcNow;
 
@@ -309,7 +309,7 @@ namespace Torlaro
 
                 // save attachments
                 Attachment attachment = null;
-                Mesa.EmailAttachmentInfo emailAttachmentInfo = null;
+                MesaUtilities.EmailAttachmentInfo emailAttachmentInfo = null;
                 int index = 0;
                 for (var adx = 0; adx < cbmail.Attachments.Count; adx ++)
                 {
@@ -339,9 +339,9 @@ namespace Torlaro
             }
         }
 
-        private Mesa.EmailAttachmentInfo GetAttachment(MesaFileInfo fileInfo, int index, Attachment attachmentToConvert)
+        private MesaUtilities.EmailAttachmentInfo GetAttachment(MesaFileInfo fileInfo, int index, Attachment attachmentToConvert)
         {
-            var results = new Mesa.EmailAttachmentInfo();
+            var results = new MesaUtilities.EmailAttachmentInfo();
 
             try
             {
@@ -388,7 +388,7 @@ namespace Torlaro
         }
         #endregion
         #region Email Upload
-        private Guid AddEmailMessage(LoggedInUser loggedInUser, Mesa.Email emailInformation, int crcId, DateTime createDate)
+        private Guid AddEmailMessage(LoggedInUser loggedInUser, MesaUtilities.Email emailInformation, int crcId, DateTime createDate)
         {
             if (emailInformation == null) throw new ArgumentNullException("emailInformation", "No email information was provided to upload");
             if (!AllowedToCreate(loggedInUser, 16)) throw new SecurityException("Insufficient rights to upload an email to the server");
