@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using FindObject;
 using Mesa;
 using GartaTec;
-using ExportData;
 
 
 namespace GartaTec
