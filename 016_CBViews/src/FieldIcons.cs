@@ -40,8 +40,8 @@ namespace CBViews
                 new TypeBitmapPair(FieldType.Date, Properties.Resources.DateField),
                 new TypeBitmapPair(FieldType.Lookup, Properties.Resources.LookupT),
                 new TypeBitmapPair(FieldType.Numeric, Properties.Resources.NumericField),
-                new TypeBitmapPair(FieldType.Email, Properties.Resources.EmailField),
-                new TypeBitmapPair(FieldType.Phone, Properties.Resources.PhoneField),
+                new TypeBitmapPair(FieldType.EmailAddress, Properties.Resources.EmailField),
+                new TypeBitmapPair(FieldType.PhoneNumber, Properties.Resources.PhoneField),
                 new TypeBitmapPair(FieldType.Selector, Properties.Resources.SelectorField)
                 };
 
