@@ -9,7 +9,7 @@ using MesaUtilities;
 using MesaUI;
 using Mesa.Config;
 using CBPresenter;
-using CBImportWizard;
+using Mesa.CBImportWizard;
 using Infragistics.Win.UltraWinToolbars;
 using GaldaBex;
 using GartaTec;

@@ -18,8 +18,7 @@ using MesaUtilities;
 using MesaAdmin;
 using CBViews;
 using MesaUIMgr;
-using CBImportWizard;
-using UICommonLib;
+using Mesa.CBImportWizard;
 
 namespace Mesa
 {

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Mesa;
-using CodeUtilities;
 using Infragistics.Win.UltraWinToolbars;
 
 namespace Mesa

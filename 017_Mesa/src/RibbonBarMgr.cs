@@ -8,18 +8,13 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.IO;
 
-using UiControls;
 using MesaUtilities;
-using DataSecurity;
 using MesaUI;
 using MesaApi;
 using FindObject;
-using MesaViews;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win;
 using MesaApiUi;
-using DocumentTemplate;
-using QueryLib;
 
 namespace Mesa
 {

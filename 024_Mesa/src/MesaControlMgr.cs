@@ -15,7 +15,6 @@ using Infragistics.Win;
 using System.Xml.XPath;
 using System.Xml.Xsl;
 
-using CBAPI;
 
 
 
