@@ -421,7 +421,7 @@ namespace Mesa
                 if (VerifyConnection())
                 {
                     oCommand = new SqlCommand(procName, con);
-                    oCommand.CommandType = CommandType.StoredProcedure;
+                    oCommand.CommandType = System.Data.CommandType.StoredProcedure;
                     oCommand.CommandTimeout = 0;
                     this.SetCommandParameters(prams, ref oCommand);
                 }
@@ -492,6 +492,24 @@ namespace Mesa
         #endregion Database Copy
 
         #region Run Stored Procedure Commands
+
+        /// <summary>
+        /// Runs a stored procedure that takes no parameters.
+        /// </summary>
+        /// <param name="procName">Name of the stored procedure to run.</param>
+        public void RunProc(string procName)
+        {
+            this.RunProc(procName, null, -1);
+        }
+
+        /// <summary>
+        /// Opens a connection and executes a stored procedure that takes no parameters; the connection closes with the reader.
+        /// </summary>
+        /// <param name="procName">Name of the stored procedure to use.</param>
+        public SqlDataReader RunProcReader(string procName)
+        {
+            return this.RunProcReader(procName, null);
+        }
 
         /// <summary>
         /// Runs a stored procedure with the given parameters.
@@ -653,7 +671,7 @@ namespace Mesa
                 if (this.VerifyConnection())
                 {
                     SqlCommand oCmd = CreateCommand(sqlCommand, prams);
-                    oCmd.CommandType = CommandType.Text;
+                    oCmd.CommandType = System.Data.CommandType.Text;
                     oResult = oCmd.ExecuteScalar();
 
                     this.Close();
@@ -661,6 +679,16 @@ namespace Mesa
             }
 
             return oResult;
+        }
+
+        /// <summary>
+        /// Returns a value using an SQL procedure that takes no parameters.
+        /// </summary>
+        /// <param name="procName">Name of the procedure to run.</param>
+        /// <returns>Object from database.</returns>
+        public object ExecuteScalarProc(string procName)
+        {
+            return this.ExecuteScalarProc(procName, null);
         }
 
         /// <summary>
@@ -809,7 +837,7 @@ namespace Mesa
                 if (this.VerifyConnection())
                 {
                     SqlCommand cmd = new SqlCommand(sqlQuery, this.con);
-                    cmd.CommandType = CommandType.Text;
+                    cmd.CommandType = System.Data.CommandType.Text;
                     cmd.CommandTimeout = 0;
                     this.SetCommandParameters(parms, ref cmd);
                     // Closing the reader closes this instance's shared connection.
@@ -866,7 +894,7 @@ namespace Mesa
                         }
 
                         SqlCommand cmd = new SqlCommand(sqlQuery, this.con);
-                        cmd.CommandType = CommandType.Text;
+                        cmd.CommandType = System.Data.CommandType.Text;
                         cmd.CommandTimeout = 0;
                         this.SetCommandParameters(prams, ref cmd);
 
