@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace GaldaBex
+namespace GaldaBex.Forms
 {
 	/// <summary>
 	/// "Loading report designer" notice that the designer shows on a thread of its own while it

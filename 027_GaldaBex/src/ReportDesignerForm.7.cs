@@ -11,7 +11,7 @@ using C1.Win.C1ReportDesigner;
 using C1.Win.C1Command;
 using I = Infragistics.Win.UltraWinEditors;
 using C1.Win.C1Preview;
-using A = MesaApiUi;
+using A = Mesa.MesaApiUi;
 using GaldaBex.Forms;
 using GaldaBex.Properties;
 using MesaUtilities;
