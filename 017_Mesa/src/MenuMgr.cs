@@ -15,6 +15,7 @@ using GaldaBex;
 using GartaTec;
 using Infragistics.Win.UltraWinGrid;
 using Infralution.Controls.VirtualTree;
+using static Mesa.Search;
 
 namespace Mesa
 {

@@ -15,6 +15,7 @@ using FindObject;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win;
 using MesaApiUi;
+using static Mesa.Search;
 
 namespace Mesa
 {

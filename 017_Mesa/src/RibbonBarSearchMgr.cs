@@ -12,6 +12,8 @@ namespace Mesa
     using System.Collections.Generic;
     using System.Drawing;
     using System.Windows.Forms;
+    using static Mesa.Search;
+    using static Mesa.LeftNav;
 
     public class RibbonBarSearchMgr
     {
