@@ -28,12 +28,21 @@ namespace CBPresenter
     /// </summary>
     public class CBFieldInfo
         {
+        /// <summary>
+        /// What a field list entry stands for: the object itself or one of its fields.
+        /// </summary>
+        public enum CBFieldInfoType
+            {
+            @object = 0,
+            field
+            }
+
         public static readonly CBFieldInfo Empty = new CBFieldInfo(0, 0, string.Empty, FieldType.None, 0);
 
         public CBFieldInfo(int objectType, int itemType, string label, FieldType fieldType, int lookupType)
             {
             ObjectType = objectType;
-            ItemType = itemType;
+            FieldItemType = itemType;
             Label = label;
             FieldType = fieldType;
             LookupType = lookupType;
@@ -42,7 +51,12 @@ namespace CBPresenter
             }
 
         public int ObjectType { get; private set; }
-        public int ItemType { get; private set; }
+        /// <summary>The schema item type of the field (0 for the object itself).</summary>
+        public int FieldItemType { get; private set; }
+        public CBFieldInfoType ItemType
+            {
+            get { return FieldItemType == 0 ? CBFieldInfoType.@object : CBFieldInfoType.field; }
+            }
         public string Label { get; private set; }
         public FieldType FieldType { get; private set; }
         public int LookupType { get; private set; }
@@ -219,11 +233,11 @@ namespace CBPresenter
 
         private static bool Matches(CBFieldInfo source, CBFieldInfo target)
             {
-            if (source.ItemType == 0)
+            if (source.ItemType == CBFieldInfo.CBFieldInfoType.@object)
                 return target.FieldType == FieldType.Lookup && target.LookupType == source.ObjectType;
             if (source.FieldType == FieldType.Lookup)
                 return target.FieldType == FieldType.Lookup && target.LookupType == source.LookupType;
-            return target.ItemType != 0 && target.FieldType == source.FieldType;
+            return target.ItemType == CBFieldInfo.CBFieldInfoType.field && target.FieldType == source.FieldType;
             }
 
         private List<CBFieldInfo> GetFields(int objectType, bool withObject)

@@ -2,7 +2,6 @@ using FindObject;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinListView;
-using MesaApiUi;
 using MesaAdmin;
 using MesaUIMgr;
 using MesaUtilities;

@@ -11,6 +11,8 @@ using System.Drawing;
 using Infralution.Controls.VirtualTree;
 using Infragistics.Win.UltraWinDock;
 using System.Text;
+using TabularViewType = MesaUtilities.TabularViewType;
+using TabularViewSize = Mesa.MesaApi.TabularViewSize;
 
 
 namespace Mesa

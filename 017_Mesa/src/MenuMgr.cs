@@ -198,7 +198,7 @@ namespace Mesa
                             // This overload takes both the parent menu type and the sub-type id
                             // out of the key. The child menu is then built under
                             // "mnuFileNew_{parentMenuType}".
-                            MesaUtils.RetrieveToolId(e.Tool.Key, ref parentMenuType, ref subTypeID);
+                            MesaUtils.RetrieveToolId(e.Tool.Key, out parentMenuType, out subTypeID);
                             string menuKey = string.Format("mnuFileNew_{0}", parentMenuType);
                             mainForm.BuildSubTypeMenu(e.Tool as PopupMenuTool, parentMenuType, subTypeID, menuKey, 0, true);
                             break;

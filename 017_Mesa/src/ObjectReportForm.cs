@@ -12,7 +12,6 @@ using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinGrid;
 
 using MesaApi;
-using MesaApiUi;
 using MesaUtilities;
 
 using MesaAdmin;

@@ -14,7 +14,6 @@ using MesaApi;
 using FindObject;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win;
-using MesaApiUi;
 using static Mesa.Search;
 
 namespace Mesa
@@ -29,7 +28,7 @@ namespace Mesa
 
 		private FenriNor mainForm;
 		private UltraToolbarsManager ultraToolbarsManager;
-		private MesaApiUi.MesaApiUi mesaApiUi;
+		private MesaApiUi mesaApiUi;
 		internal RibbonTab currentContextTab = null;
 		public RibbonBarSearchMgr ribbonBarSearchMgr;
 		private QueryBuilder queryBuilder;
