@@ -12,7 +12,7 @@ using System.Runtime.InteropServices;
 using Mesa;
 using Designer.Host;
 using MesaUtilities;
-using WelnoDex.ToolboxLibrary;
+using ToolboxLibrary;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTabbedMdi;
 
