@@ -92,7 +92,7 @@ namespace MesaUtilities.CommonModels
 	}
 
 	[Serializable]
-	public class LawPayException : Exception
+	public partial class LawPayException : Exception
 	{
 	}
 
@@ -221,7 +221,7 @@ namespace MesaUtilities.CommonModels
 	}
 
 	[Serializable]
-	public class PayrixException : Exception
+	public partial class PayrixException : Exception
 	{
 	}
 
@@ -261,7 +261,7 @@ namespace MesaUtilities.CommonModels
 	}
 
 	[Serializable]
-	public class StripeInvalidDataException : Exception
+	public partial class StripeInvalidDataException : Exception
 	{
 	}
 }

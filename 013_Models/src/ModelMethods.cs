@@ -7,6 +7,18 @@ using MesaUtilities.InvoiceModels;
 namespace MesaUtilities
 {
 	/// <summary>
+	/// Which amounts a client may pay online.
+	/// </summary>
+	public enum PaymentOptions
+	{
+		PayInFull,
+		CurrentBalanceOnly,
+		OutstandingBalance,
+		OtherAmount,
+		PayPartially
+	}
+
+	/// <summary>
 	/// One editable grid value of a line item; only changed values are written back.
 	/// </summary>
 	[Serializable]
@@ -336,6 +348,45 @@ namespace MesaUtilities.InvoiceModels
 
 namespace Models
 {
+	/// <summary>
+	/// The trust and operating accounts a payment processor deposits into.
+	/// </summary>
+	[Serializable]
+	public class PaymentAccountSettings
+	{
+		public string TrustAccount { get; set; }
+		public string OperatingAccount { get; set; }
+	}
+
+	/// <summary>
+	/// LawPay's trust and operating accounts, for its live and its test mode.
+	/// </summary>
+	[Serializable]
+	public class LawPayAccountSettings
+	{
+		public string TrustAccountLive { get; set; }
+		public string TrustAccountTest { get; set; }
+		public string OperatingAccountLive { get; set; }
+		public string OperatingAccountTest { get; set; }
+	}
+
+	public partial class GeneralPaymentObjectSettings
+	{
+		public LawPayAccountSettings LawPaySettings { get; set; }
+		public PaymentAccountSettings PayrixSettings { get; set; }
+		public PaymentAccountSettings CBStripeSettings { get; set; }
+		public bool AllowOverpaymentsToTrust { get; set; }
+		public bool ApplyACHFlatRateConvFee { get; set; }
+		public decimal ACHFlatRateConvFeeRate { get; set; }
+		public bool CurrentCharges { get; set; }
+		public bool OtherAmount { get; set; }
+		public bool OutstandingBalance { get; set; }
+		public bool PayButtonByDefault { get; set; }
+		public bool DoConsolidatedBillTypeFirstPayments { get; set; }
+		public string PermittedTender { get; set; }
+		public MesaUtilities.PaymentOptions SelectedOptions { get; set; }
+	}
+
 	public partial class TimeSheetModels
 	{
 		[Serializable]
@@ -580,5 +631,64 @@ namespace MesaUtilities.PracticePacksModels
 		public int Id { get; set; }
 		public string Name { get; set; }
 		public int ObjectType { get; set; }
+	}
+}
+
+namespace MesaUtilities.CommonModels
+{
+	public partial class StripeInvalidDataException
+	{
+		public StripeInvalidDataException(string message) : base(message)
+		{
+		}
+	}
+
+	/// <summary>
+	/// A LawPay call failed: what was being done, the HTTP status and the body LawPay returned.
+	/// </summary>
+	public partial class LawPayException
+	{
+		public int StatusCode { get; private set; }
+		public string ResponseContent { get; private set; }
+
+		public LawPayException(string action, int statusCode, string responseContent)
+			: base(string.Format("An error occurred while {0} (status {1}).", action, statusCode))
+		{
+			StatusCode = statusCode;
+			ResponseContent = responseContent;
+		}
+	}
+
+	/// <summary>
+	/// A Payrix call failed: what was being done, and the body or the errors Payrix returned.
+	/// </summary>
+	public partial class PayrixException
+	{
+		public int StatusCode { get; private set; }
+		public string ResponseContent { get; private set; }
+		public object Errors { get; private set; }
+
+		public PayrixException(string action, string responseContent)
+			: base(string.Format("An error occurred while {0}.", action))
+		{
+			ResponseContent = responseContent;
+		}
+
+		public PayrixException(string action, int statusCode, object errors)
+			: base(string.Format("An error occurred while {0} (status {1}).", action, statusCode))
+		{
+			StatusCode = statusCode;
+			Errors = errors;
+		}
+	}
+}
+
+namespace Models
+{
+	public partial class PaymentsApiCallException
+	{
+		public PaymentsApiCallException(string message) : base(message)
+		{
+		}
 	}
 }

@@ -900,7 +900,7 @@ namespace Models
 	}
 
 	[Serializable]
-	public class GeneralPaymentObjectSettings
+	public partial class GeneralPaymentObjectSettings
 	{
 	}
 
@@ -1325,7 +1325,7 @@ namespace Models
 	}
 
 	[Serializable]
-	public class PaymentsApiCallException : Exception
+	public partial class PaymentsApiCallException : Exception
 	{
 	}
 
