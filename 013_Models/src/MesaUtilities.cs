@@ -68,7 +68,7 @@ namespace MesaUtilities
 	[Serializable]
 	public class AllBillingSettings
 	{
-		public string TimeSheetSettings { get; set; } //?
+		public TimeSheetSettings TimeSheetSettings { get; set; }
 		public bool HideRates { get; set; }
 		public bool AllowUnappliedVendorPayment { get; set; } //?
 		public DateTime OpeningDate { get; set; } //?

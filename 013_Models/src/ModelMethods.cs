@@ -7,6 +7,15 @@ using MesaUtilities.InvoiceModels;
 namespace MesaUtilities
 {
 	/// <summary>
+	/// Time sheet settings: the item type of the billing entry field that links an entry to its billable object.
+	/// </summary>
+	[Serializable]
+	public class TimeSheetSettings
+	{
+		public int BillingEntryBillableObjectItemType { get; set; }
+	}
+
+	/// <summary>
 	/// Which amounts a client may pay online.
 	/// </summary>
 	public enum PaymentOptions

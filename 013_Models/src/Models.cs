@@ -328,7 +328,7 @@ namespace Models
 	[Serializable]
 	public class BillPaymentOption
 	{
-		public string Option { get; set; } //?
+		public PaymentOptions Option { get; set; }
 		public string Name { get; set; }
 		public decimal MaxAmount { get; set; }
 		public bool CurrentBillOnly { get; set; }
