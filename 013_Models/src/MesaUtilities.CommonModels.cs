@@ -33,10 +33,10 @@ namespace MesaUtilities.CommonModels
 	[Serializable]
 	public class CBStripeSettings
 	{
-		public bool IsLive { get; set; } //?
+		public bool IsLive { get; set; }
 		public bool OnlyMakePaymentsFromTrust { get; set; }
-		public string CompanyName { get; set; } //?
-		public string CompanyLogo { get; set; } //?
+		public string CompanyName { get; set; }
+		public string CompanyLogo { get; set; }
 	}
 
 	public enum ConvFeeApplyOptions
@@ -65,7 +65,7 @@ namespace MesaUtilities.CommonModels
 		public string TransactionType { get; set; }
 		public Guid MatterId { get; set; }
 		public DateTime PostedDate { get; set; }
-		public Guid TrustAccountId { get; set; } //?
+		public Guid TrustAccountId { get; set; }
 		public string PayTo { get; set; }
 		public decimal CreditAmount { get; set; }
 		public int? BankAccountId { get; set; }
@@ -74,16 +74,16 @@ namespace MesaUtilities.CommonModels
 		public string ReferenceNumber { get; set; }
 		public bool IsCBStripePayment { get; set; }
 		public bool IsRetainer { get; set; }
-		public int MethodType { get; set; } //?
+		public int MethodType { get; set; }
 	}
 
 	[Serializable]
 	public class LawPayCharge
 	{
 		public string Id { get; set; }
-		public string PaymentMethod { get; set; } //?
+		public string PaymentMethod { get; set; }
 		public string AuthorizationCode { get; set; }
-		public DateTime? CreateDate { get; set; } //?
+		public DateTime? CreateDate { get; set; }
 	}
 
 	[Serializable]
@@ -106,7 +106,7 @@ namespace MesaUtilities.CommonModels
 	[Serializable]
 	public class LawPayMerchantDetails
 	{
-		public string MerchantAccounts { get; set; } //?
+		public string MerchantAccounts { get; set; }
 	}
 
 	[Serializable]
@@ -121,11 +121,11 @@ namespace MesaUtilities.CommonModels
 	public class LawPaySettings
 	{
 		public bool IsAuthorized { get; set; }
-		public string Keys { get; set; } //?
-		public bool IsLive { get; set; } //?
+		public string Keys { get; set; }
+		public bool IsLive { get; set; }
 		public bool OnlyMakePaymentsFromTrust { get; set; }
-		public string CompanyName { get; set; } //?
-		public string CompanyLogo { get; set; } //?
+		public string CompanyName { get; set; }
+		public string CompanyLogo { get; set; }
 	}
 
 	[Serializable]
@@ -134,13 +134,13 @@ namespace MesaUtilities.CommonModels
 		public string CardholderName { get; set; }
 		public DateTime Date { get; set; }
 		public string PaymentStatus { get; set; }
-		public string ProcessedBy { get; set; } //?
+		public string ProcessedBy { get; set; }
 		public string BillDescription { get; set; }
 		public string LastFourOfCardNumber { get; set; }
 		public string PaymentMethod { get; set; }
 		public Guid CurrentBillId { get; set; }
 		public List<OnlinePaymentReceiptLine> Lines { get; set; }
-		public string CompanyLogo { get; set; } //?
+		public string CompanyLogo { get; set; }
 		public string ReferenceNumber { get; set; }
 	}
 
@@ -165,33 +165,33 @@ namespace MesaUtilities.CommonModels
 	{
 		public string PaymentType { get; set; }
 		public bool IsPayrixEcheckOrAch { get; set; }
-		public string CBStripePaymentInfo { get; set; } //?
+		public string CBStripePaymentInfo { get; set; }
 		public decimal AmountInDollars { get; set; }
 		public bool PreparePayrixTransForACH { get; set; }
 		public string Token { get; set; }
-		public Guid MainInvoiceId { get; set; } //?
+		public Guid MainInvoiceId { get; set; }
 		public DateTime DateReceived { get; set; }
 		public bool PayOnlyThisInvoice { get; set; }
 		public string Token2 { get; set; }
 		public string SelectedPaymentMethod { get; set; }
 		public PayrixCharge PayrixAchCharged { get; set; }
 		public string ExpirationDate { get; set; }
-		public int CardNumber { get; set; } //?
+		public int CardNumber { get; set; }
 		public Enum PaymentMethod { get; set; }
 	}
 
 	[Serializable]
 	public class PayrixApiResponseCharge
 	{
-		public string Errors { get; set; } //?
-		public string Response { get; set; } //?
+		public string Errors { get; set; }
+		public string Response { get; set; }
 	}
 
 	[Serializable]
 	public class PayrixApiResponseMerchant
 	{
-		public string Errors { get; set; } //?
-		public string Response { get; set; } //?
+		public string Errors { get; set; }
+		public string Response { get; set; }
 	}
 
 	[Serializable]
@@ -201,7 +201,7 @@ namespace MesaUtilities.CommonModels
 		public string First { get; set; }
 		public string Middle { get; set; }
 		public string Last { get; set; }
-		public string Status { get; set; } //?
+		public string Status { get; set; }
 		public string Description { get; set; }
 		public DateTime Created { get; set; }
 		public bool IsFirstCharge { get; set; }
@@ -237,19 +237,19 @@ namespace MesaUtilities.CommonModels
 	public class PayrixMerchantCommon
 	{
 		public string ErrorMsg { get; set; }
-		public string PayrixMerchant { get; set; } //?
+		public string PayrixMerchant { get; set; }
 	}
 
 	[Serializable]
 	public class PayrixSettings
 	{
 		public bool IsAuthorized { get; set; }
-		public string Keys { get; set; } //?
+		public string Keys { get; set; }
 		public bool OnlyMakePaymentsFromTrust { get; set; }
-		public string CompanyName { get; set; } //?
-		public string CompanyLogo { get; set; } //?
-		public string DisburseFundsAccount { get; set; } //?
-		public string DisburseFundsBankAccount { get; set; } //?
+		public string CompanyName { get; set; }
+		public string CompanyLogo { get; set; }
+		public string DisburseFundsAccount { get; set; }
+		public string DisburseFundsBankAccount { get; set; }
 	}
 
 	[Serializable]

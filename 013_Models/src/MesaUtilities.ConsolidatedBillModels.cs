@@ -17,9 +17,9 @@ namespace MesaUtilities.ConsolidatedBillModels
 	[Serializable]
 	public class ConsolidatedBillModel
 	{
-		public Guid ClientId { get; set; } //?
-		public DateTime IssueDate { get; set; } //?
-		public string ChildInvoiceIds { get; set; } //?
-		public decimal Amount { get; set; } //?
+		public Guid ClientId { get; set; }
+		public DateTime IssueDate { get; set; }
+		public string ChildInvoiceIds { get; set; }
+		public decimal Amount { get; set; }
 	}
 }

@@ -46,7 +46,7 @@ namespace MesaUtilities.EntityFramework
 		public bool ChargeWasSuccessful { get; set; }
 		public bool TorlaroUpdated { get; set; }
 		public string Messages { get; set; }
-		public decimal TotalAmount { get; set; } //?
+		public decimal TotalAmount { get; set; }
 		public Guid BillId { get; set; }
 		public string ProcessorName { get; set; }
 		public string AccountTypeName { get; set; }

@@ -57,7 +57,7 @@ namespace MesaUtilities.InvoiceModels
 		public decimal DiscountTotal { get; set; }
 		public decimal Tax { get; set; }
 		public bool IsPosted { get; set; }
-		public string Interest { get; set; } //?
+		public string Interest { get; set; }
 		public decimal Balance { get; set; }
 		public bool IsUsingPrebillTemplate { get; set; }
 		public bool IsPrebill { get; set; }
@@ -70,11 +70,11 @@ namespace MesaUtilities.InvoiceModels
 		public bool UseFlatRateSummary { get; set; }
 		public Guid LatestInvoiceId { get; set; }
 		public bool ShowPaymentButton { get; set; }
-		public string PaymentProcessor { get; set; } //?
+		public string PaymentProcessor { get; set; }
 		public decimal TotalTrustReplenishmentRequired { get; set; }
 		public decimal TotalRetainerReplenishmentRequired { get; set; }
 		public List<BillPaymentOption> BillPaymentOptions { get; set; }
-		public string CaseLabel { get; set; } //?
+		public string CaseLabel { get; set; }
 		public InvoiceGridSettings InvoiceGridSettings { get; set; }
 		public BillToFieldsSettings BillToInfo { get; set; }
 		public string CompanyName { get; set; }
@@ -95,17 +95,17 @@ namespace MesaUtilities.InvoiceModels
 		public string PostFlatRateSummary { get; set; }
 		public string Terms { get; set; }
 		public string DueDate { get; set; }
-		public decimal PrintPreviousBalance { get; set; } //?
-		public string PrintTrustTransactions { get; set; } //?
-		public string PrintRetainerTransactions { get; set; } //?
-		public string PrintCoverPage { get; set; } //?
+		public decimal PrintPreviousBalance { get; set; }
+		public string PrintTrustTransactions { get; set; }
+		public string PrintRetainerTransactions { get; set; }
+		public string PrintCoverPage { get; set; }
 		public LineItemConfig LineItemConfig { get; set; }
 		public int TotalLineItemCount { get; set; }
 		public bool isTrustReplenishmentChecked { get; set; }
-		public string TrustAccounts { get; set; } //?
+		public string TrustAccounts { get; set; }
 		public bool IsStatement { get; set; }
-		public DateTime IssueDateAsDate { get; set; } //?
-		public decimal InvoiceTotal { get; set; } //?
+		public DateTime IssueDateAsDate { get; set; }
+		public decimal InvoiceTotal { get; set; }
 	}
 
 	[Serializable]
@@ -118,11 +118,11 @@ namespace MesaUtilities.InvoiceModels
 		public int TermsField { get; set; }
 		public int DueDateField { get; set; }
 		public string CaseAlternateDisplayFieldId { get; set; }
-		public string CaseLabel { get; set; } //?
-		public decimal PrintPreviousBalance { get; set; } //?
-		public string PrintTrustTransactions { get; set; } //?
-		public string PrintRetainerTransactions { get; set; } //?
-		public string PrintCoverPage { get; set; } //?
+		public string CaseLabel { get; set; }
+		public decimal PrintPreviousBalance { get; set; }
+		public string PrintTrustTransactions { get; set; }
+		public string PrintRetainerTransactions { get; set; }
+		public string PrintCoverPage { get; set; }
 		public bool UsePrebillTemplate { get; set; }
 		public bool PrintMatterStatementOfAccount { get; set; }
 		public bool PrintMatterRemittanceCopy { get; set; }
@@ -165,8 +165,8 @@ namespace MesaUtilities.InvoiceModels
 		public decimal TrustReplenishmentRequired { get; set; }
 		public bool IsRetainer { get; set; }
 		public int TrustAccountId { get; set; }
-		public Guid LiabilityAccountId { get; set; } //?
-		public bool IsDefault { get; set; } //?
+		public Guid LiabilityAccountId { get; set; }
+		public bool IsDefault { get; set; }
 	}
 
 	[Serializable]
@@ -184,31 +184,31 @@ namespace MesaUtilities.InvoiceModels
 	public partial class LineItemModel
 	{
 		public decimal Total { get; set; }
-		public decimal FlatRateAdjustment { get; set; } //?
+		public decimal FlatRateAdjustment { get; set; }
 		public string Description { get; set; }
 		public DateTime? Date { get; set; }
-		public decimal VendorTotal { get; set; } //?
+		public decimal VendorTotal { get; set; }
 		public string ID { get; set; }
 		public int Class { get; set; }
 		public bool IsTaxable { get; set; }
 		public Guid ProductId { get; set; }
-		public Guid LocationId { get; set; } //?
+		public Guid LocationId { get; set; }
 		public bool IsNonBillable { get; set; }
 		public bool HideFromInvoice { get; set; }
 		public Guid? LinkedObjectId { get; set; }
-		public Guid DocumentId { get; set; } //?
-		public bool SendWithBill { get; set; } //?
+		public Guid DocumentId { get; set; }
+		public bool SendWithBill { get; set; }
 		public Guid CategoryId { get; set; }
 		public Guid User { get; set; }
 		public Guid VendorId { get; set; }
-		public Guid? AccountId { get; set; } //?
+		public Guid? AccountId { get; set; }
 		public decimal ActualQuantity { get; set; }
 		public decimal ActualPrice { get; set; }
 		public decimal Quantity { get; set; }
 		public decimal Price { get; set; }
-		public decimal CreditQuantity { get; set; } //?
+		public decimal CreditQuantity { get; set; }
 		public Guid InvoiceId { get; set; }
-		public Guid VendorBillId { get; set; } //?
+		public Guid VendorBillId { get; set; }
 		public string LinkedObjectName { get; set; }
 		public bool IsFlatRate { get; set; }
 		public string Username { get; set; }
@@ -219,7 +219,7 @@ namespace MesaUtilities.InvoiceModels
 		public BillingRateTypes RateType { get; set; }
 		public Guid SourceRateTableId { get; set; }
 		public Guid CheckId { get; set; }
-		public int InvoicePos { get; set; } //?
+		public int InvoicePos { get; set; }
 	}
 
 	[Serializable]
@@ -249,30 +249,30 @@ namespace MesaUtilities.InvoiceModels
 		public bool IsVendorExpense { get; set; }
 		public int TimeExpenseType { get; set; }
 		public string EntryDate { get; set; }
-		public string User { get; set; } //?
+		public string User { get; set; }
 		public Guid Invoice { get; set; }
 		public bool IsSplitBillingEntry { get; set; }
 		public int AccountId { get; set; }
-		public string SelectedProduct { get; set; } //?
-		public string SelectedSecondaryProduct { get; set; } //?
-		public string SelectedLocationProduct { get; set; } //?
+		public string SelectedProduct { get; set; }
+		public string SelectedSecondaryProduct { get; set; }
+		public string SelectedLocationProduct { get; set; }
 		public string Description { get; set; }
-		public string NonBillable { get; set; } //?
-		public bool HideFromInvoice { get; set; } //?
-		public string Document { get; set; } //?
+		public string NonBillable { get; set; }
+		public bool HideFromInvoice { get; set; }
+		public string Document { get; set; }
 		public bool SendWithBill { get; set; }
 		public decimal Rate { get; set; }
 		public decimal ActualRate { get; set; }
-		public decimal CreditQuantity { get; set; } //?
+		public decimal CreditQuantity { get; set; }
 		public Guid ID { get; set; }
 		public bool ActualQuantityChanged { get; set; }
 		public decimal RawQuantity { get; set; }
 		public decimal ActualQuantity { get; set; }
 		public string Notes { get; set; }
-		public string Taxable { get; set; } //?
+		public string Taxable { get; set; }
 		public string StaffCategory { get; set; }
-		public string Client { get; set; } //?
-		public string Company { get; set; } //?
+		public string Client { get; set; }
+		public string Company { get; set; }
 		public Guid BillableEventLinkedObject { get; set; }
 		public Guid? LinkedObject { get; set; }
 		public bool StartTimer { get; set; }

@@ -45,8 +45,8 @@ namespace MesaUtilities.PracticePacksModels
 	{
 		public int Id { get; set; }
 		public string Name { get; set; }
-		public Guid? ParentId { get; set; } //?
-		public int? ObjectType { get; set; } //?
+		public Guid? ParentId { get; set; }
+		public int? ObjectType { get; set; }
 		public byte[] BinaryData { get; set; }
 		public int Revision { get; set; }
 		public string Section { get; set; }
@@ -62,7 +62,7 @@ namespace MesaUtilities.PracticePacksModels
 	public class ImportEmailMergeTemplateModel
 	{
 		public int Id { get; set; }
-		public int? ObjectType { get; set; } //?
+		public int? ObjectType { get; set; }
 		public string TemplateName { get; set; }
 		public int TemplateType { get; set; }
 		public string Version { get; set; }

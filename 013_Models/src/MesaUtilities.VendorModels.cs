@@ -65,7 +65,7 @@ namespace MesaUtilities.VendorModels
 		public Guid? VendorId { get; set; }
 		public Guid? Id { get; set; }
 		public List<VendorBillPaymentDistribution> Distributions { get; set; }
-		public string ToBeDeleted { get; set; } //?
+		public string ToBeDeleted { get; set; }
 		public bool IsCashBasis { get; set; }
 		public int AccountId { get; set; }
 		public DateTime DateReceived { get; set; }
@@ -78,13 +78,13 @@ namespace MesaUtilities.VendorModels
 		public bool? ToBePrinted { get; set; }
 		public Guid ReversalOf { get; set; }
 		public Guid LinkedCreditPayment { get; set; }
-		public string PaymentsUnallocatedDeletedIds { get; set; } //?
+		public string PaymentsUnallocatedDeletedIds { get; set; }
 		public List<VendorBillPaymentUnallocated> VendorBillPaymentsUnallocated { get; set; }
 		public bool HasBankAccount { get; set; }
 		public int TotalPrepaidAmount { get; set; }
 		public string PlaidTransactionId { get; set; }
 		public bool AllowUnappliedVendorPayment { get; set; }
-		public decimal AppliedCreditPrePaidAmount { get; set; } //?
+		public decimal AppliedCreditPrePaidAmount { get; set; }
 		public bool IsTypeCheck { get; set; }
 		public Guid ReversalId { get; set; }
 	}
@@ -100,15 +100,15 @@ namespace MesaUtilities.VendorModels
 	[Serializable]
 	public class VendorBillPaymentDistribution
 	{
-		public Guid VendorBillId { get; set; } //?
+		public Guid VendorBillId { get; set; }
 		public decimal Amount { get; set; }
 		public bool IsUnallocatedDist { get; set; }
 		public DateTime DistributionDate { get; set; }
-		public Guid VendorBillPaymentUnallocatedId { get; set; } //?
+		public Guid VendorBillPaymentUnallocatedId { get; set; }
 		public bool IsCredit { get; set; }
 		public bool IsManuallyAllocated { get; set; }
 		public Guid Id { get; set; }
-		public string Allocations { get; set; } //?
+		public string Allocations { get; set; }
 		public Guid VendorBillPaymentId { get; set; }
 		public int TaxAllocation { get; set; }
 		public bool UpdateAllocations { get; set; }
@@ -123,10 +123,10 @@ namespace MesaUtilities.VendorModels
 	[Serializable]
 	public class VendorBillPaymentSettings
 	{
-		public bool AllowUnappliedVendorPayment { get; set; } //?
-		public DateTime OpeningDate { get; set; } //?
-		public DateTime ClosingDate { get; set; } //?
-		public string VendorLabel { get; set; } //?
+		public bool AllowUnappliedVendorPayment { get; set; }
+		public DateTime OpeningDate { get; set; }
+		public DateTime ClosingDate { get; set; }
+		public string VendorLabel { get; set; }
 		public int DefaultAccountId { get; set; }
 		public int DefaultCreditAccountId { get; set; }
 	}
@@ -143,8 +143,8 @@ namespace MesaUtilities.VendorModels
 		public int? Id { get; set; }
 		public Guid? ObjectId { get; set; }
 		public bool IsRefunded { get; set; }
-		public decimal Balance { get; set; } //?
-		public Guid NegativeBillId { get; set; } //?
+		public decimal Balance { get; set; }
+		public Guid NegativeBillId { get; set; }
 		public List<VendorBillPaymentDistribution> Distributions { get; set; }
 		public bool IsUnallocationLocked { get; set; }
 	}
@@ -153,25 +153,25 @@ namespace MesaUtilities.VendorModels
 	public class VendorBillRefund
 	{
 		public Guid RefundId { get; set; }
-		public string ToBeDeleted { get; set; } //?
-		public Guid VendorId { get; set; } //?
+		public string ToBeDeleted { get; set; }
+		public Guid VendorId { get; set; }
 		public DateTime RefundDate { get; set; }
-		public decimal RefundAmount { get; set; } //?
+		public decimal RefundAmount { get; set; }
 		public int AccountId { get; set; }
 		public string RefundType { get; set; }
 		public string ReferenceNumber { get; set; }
 		public string Notes { get; set; }
 		public Guid CategoryId { get; set; }
 		public bool ToBePrinted { get; set; }
-		public string Distributions { get; set; } //?
-		public string Payments { get; set; } //?
+		public string Distributions { get; set; }
+		public string Payments { get; set; }
 		public Guid CheckId { get; set; }
 	}
 
 	[Serializable]
 	public class VendorBillSettings
 	{
-		public DateTime OpeningDate { get; set; } //?
+		public DateTime OpeningDate { get; set; }
 	}
 
 	[Serializable]

@@ -50,7 +50,7 @@ namespace MesaUtilities
 		public string TrustAccountName { get; set; }
 		public string TrustCheckName { get; set; }
 		public bool TrustCheckToBePrinted { get; set; }
-		public string CBPaymentsSettled { get; set; } //?
+		public string CBPaymentsSettled { get; set; }
 	}
 
 	[Serializable]
@@ -70,18 +70,18 @@ namespace MesaUtilities
 	{
 		public TimeSheetSettings TimeSheetSettings { get; set; }
 		public bool HideRates { get; set; }
-		public bool AllowUnappliedVendorPayment { get; set; } //?
-		public DateTime OpeningDate { get; set; } //?
-		public DateTime ClosingDate { get; set; } //?
-		public string PaymentVendorLabel { get; set; } //?
+		public bool AllowUnappliedVendorPayment { get; set; }
+		public DateTime OpeningDate { get; set; }
+		public DateTime ClosingDate { get; set; }
+		public string PaymentVendorLabel { get; set; }
 		public InvoiceModels.InvoicePrintSettings InvoiceSettings { get; set; }
 		public InvoiceModels.InvoicePrintSettings VendorSettings { get; set; }
 		public bool IncludeAccounting { get; set; }
 		public bool AccountingTurnedOn { get; set; }
 		public int EntryBillableLookup { get; set; }
 		public int BillableObjectClientField { get; set; }
-		public int PaymentClientType { get; set; } //?
-		public string LineItemFields { get; set; } //?
+		public int PaymentClientType { get; set; }
+		public string LineItemFields { get; set; }
 	}
 
 	public enum BillableEventType
@@ -91,9 +91,9 @@ namespace MesaUtilities
 	[Serializable]
 	public class BillHistoryEntryFilter
 	{
-		public string HistoryBillStatementOfAccountSetting { get; set; } //?
-		public DateTime StartEntryDate { get; set; } //?
-		public DateTime EndEntryDate { get; set; } //?
+		public string HistoryBillStatementOfAccountSetting { get; set; }
+		public DateTime StartEntryDate { get; set; }
+		public DateTime EndEntryDate { get; set; }
 		public bool ShowTimeKeeperSummary { get; set; }
 		public bool ShowExpenseSummary { get; set; }
 		public bool ShowPhaseSummary { get; set; }
@@ -163,7 +163,7 @@ namespace MesaUtilities
 		public string FieldID { get; set; }
 		public bool Search { get; set; }
 		public int ItemType { get; set; }
-		public int LookupType { get; set; } //?
+		public int LookupType { get; set; }
 		public string DataType { get; set; }
 	}
 
@@ -201,22 +201,22 @@ namespace MesaUtilities
 		public Guid UserId { get; set; }
 		public bool Email { get; set; }
 		public bool Popup { get; set; }
-		public DateTime ReminderDateTime { get; set; } //?
-		public DateTime PriorTime { get; set; } //?
+		public DateTime ReminderDateTime { get; set; }
+		public DateTime PriorTime { get; set; }
 		public string PriorIncrement { get; set; }
 	}
 
 	[Serializable]
 	public class CBSettingsGroup
 	{
-		public string Settings { get; set; } //?
+		public string Settings { get; set; }
 	}
 
 	[Serializable]
 	public class CBStripeCharge
 	{
 		public string Status { get; set; }
-		public string FailureMessage { get; set; } //?
+		public string FailureMessage { get; set; }
 	}
 
 	[Serializable]
@@ -228,7 +228,7 @@ namespace MesaUtilities
 	[Serializable]
 	public class CBStripePaymentIntent
 	{
-		public Guid Id { get; set; } //?
+		public Guid Id { get; set; }
 		public string Status { get; set; }
 		public string LatestChargeId { get; set; }
 	}
@@ -238,20 +238,20 @@ namespace MesaUtilities
 	{
 		public string Type { get; set; }
 		public string Id { get; set; }
-		public string BillingDetails { get; set; } //?
-		public string Card { get; set; } //?
-		public string UsBankAccount { get; set; } //?
+		public string BillingDetails { get; set; }
+		public string Card { get; set; }
+		public string UsBankAccount { get; set; }
 	}
 
 	[Serializable]
 	public class CBStripeSetupIntent
 	{
 		public string Status { get; set; }
-		public string Created { get; set; } //?
-		public string NextAction { get; set; } //?
+		public string Created { get; set; }
+		public string NextAction { get; set; }
 		public string PaymentMethodId { get; set; }
 		public string CustomerId { get; set; }
-		public string Metadata { get; set; } //?
+		public string Metadata { get; set; }
 	}
 
 	[Serializable]
@@ -270,17 +270,17 @@ namespace MesaUtilities
 		public decimal Amount { get; set; }
 		public string Currency { get; set; }
 		public string PaymentMethodId { get; set; }
-		public string Metadata { get; set; } //?
+		public string Metadata { get; set; }
 		public string AccountId { get; set; }
-		public string SelectedPaymentMethod { get; set; } //?
+		public string SelectedPaymentMethod { get; set; }
 		public string Customer { get; set; }
 	}
 
 	[Serializable]
 	public class CreatePaymentMethodRequest
 	{
-		public Guid CustomerId { get; set; } //?
-		public Guid PaymentMethodId { get; set; } //?
+		public Guid CustomerId { get; set; }
+		public Guid PaymentMethodId { get; set; }
 		public string ConnectedAccountId { get; set; }
 	}
 
@@ -293,9 +293,9 @@ namespace MesaUtilities
 	public class CreateUpdateStripeCustomerRequest
 	{
 		public string CustomerId { get; set; }
-		public string Name { get; set; } //?
-		public string Phone { get; set; } //?
-		public string Email { get; set; } //?
+		public string Name { get; set; }
+		public string Phone { get; set; }
+		public string Email { get; set; }
 		public string ConnectedAccountId { get; set; }
 		public bool UpdateNameIfExist { get; set; }
 	}
@@ -303,10 +303,10 @@ namespace MesaUtilities
 	[Serializable]
 	public class DocuSignAccessToken
 	{
-		public string access_token { get; set; } //?
-		public string token_type { get; set; } //?
-		public string refresh_token { get; set; } //?
-		public string expires_in { get; set; } //?
+		public string access_token { get; set; }
+		public string token_type { get; set; }
+		public string refresh_token { get; set; }
+		public string expires_in { get; set; }
 	}
 
 	public enum DocuSignDocumentStatus
@@ -316,7 +316,7 @@ namespace MesaUtilities
 	[Serializable]
 	public class EBillExportColumn
 	{
-		public int RowIndex { get; set; } //?
+		public int RowIndex { get; set; }
 		public int ColumnIndex { get; set; }
 		public string ColumnValue { get; set; }
 	}
@@ -343,14 +343,14 @@ namespace MesaUtilities
 		public string GeneralErrorMessage { get; set; }
 		public bool IsValid { get; set; }
 		public List<EBillValidationError> Errors { get; set; }
-		public string DistinctErrors { get; set; } //?
+		public string DistinctErrors { get; set; }
 		public string FileData { get; set; }
 	}
 
 	[Serializable]
 	public class EBillSetting
 	{
-		public string Format { get; set; } //?
+		public string Format { get; set; }
 		public string Extension { get; set; }
 		public List<EbillSettingsValue> Settings { get; set; }
 	}
@@ -381,7 +381,7 @@ namespace MesaUtilities
 	[Serializable]
 	public partial class EBillValidationError
 	{
-		public Guid ErrorTypeId { get; set; } //?
+		public Guid ErrorTypeId { get; set; }
 	}
 
 	[Serializable]
@@ -458,7 +458,7 @@ namespace MesaUtilities
 		public string DataType { get; set; }
 		public string Label { get; set; }
 		public string LinkNameProperty { get; set; }
-		public string LinkTypeProperty { get; set; } //?
+		public string LinkTypeProperty { get; set; }
 		public string Hide { get; set; }
 		public string Printable { get; set; }
 		public string LabelAlign { get; set; }
@@ -479,13 +479,13 @@ namespace MesaUtilities
 	public class Invoice
 	{
 		public Guid InvoiceId { get; set; }
-		public decimal TotalAmount { get; set; } //?
+		public decimal TotalAmount { get; set; }
 		public decimal Balance { get; set; }
 		public int PaymentsAmount { get; set; }
 		public bool IsPosted { get; set; }
 		public Guid? MatterId { get; set; }
-		public DateTime IssueDate { get; set; } //?
-		public int InvoiceNumber { get; set; } //?
+		public DateTime IssueDate { get; set; }
+		public int InvoiceNumber { get; set; }
 	}
 
 	[Serializable]
@@ -540,7 +540,7 @@ namespace MesaUtilities
 		public int ItemType { get; set; }
 		public CBKeyValuePairCollection Description { get; set; }
 		public CBKeyValuePairCollection Subtitle { get; set; }
-		public string More { get; set; } //?
+		public string More { get; set; }
 	}
 
 	[Serializable]
@@ -612,13 +612,13 @@ namespace MesaUtilities
 		public int ConvenienceFeeAccountId { get; set; }
 		public decimal ConvenienceFeeTax { get; set; }
 		public int ConvenienceFeeTaxAccountId { get; set; }
-		public string PaymentCreditTypeCategory { get; set; } //?
+		public string PaymentCreditTypeCategory { get; set; }
 		public string TrustAccountId { get; set; }
 		public Guid Id { get; set; }
-		public string Invoices { get; set; } //?
+		public string Invoices { get; set; }
 		public int RefundedAmount { get; set; }
 		public Guid ReversalOf { get; set; }
-		public Guid? TrustBankTransferId { get; set; } //?
+		public Guid? TrustBankTransferId { get; set; }
 		public Guid DepositId { get; set; }
 		public List<PaymentUnallocated> PaymentsUnallocated { get; set; }
 		public Guid ReversalId { get; set; }
@@ -632,7 +632,7 @@ namespace MesaUtilities
 		public bool IsManuallyAllocated { get; set; }
 		public Guid Id { get; set; }
 		public List<PaymentDistributionAllocation> Allocations { get; set; }
-		public Guid CategoryId { get; set; } //?
+		public Guid CategoryId { get; set; }
 		public Guid PaymentCreditId { get; set; }
 		public bool UpdateAllocations { get; set; }
 		public bool SkipAutoAllocation { get; set; }
@@ -646,25 +646,25 @@ namespace MesaUtilities
 	public class PaymentInvoice
 	{
 		public decimal AmountBalance { get; set; }
-		public Guid Id { get; set; } //?
-		public Guid CategoryId { get; set; } //?
+		public Guid Id { get; set; }
+		public Guid CategoryId { get; set; }
 	}
 
 	[Serializable]
 	public class PaymentProcessorSettings
 	{
-		public string ActiveProcessor { get; set; } //?
+		public string ActiveProcessor { get; set; }
 		public string PublicKey { get; set; }
 		public bool IsLive { get; set; }
 		public int AccountType { get; set; }
 		public string[] RequiredFields { get; set; }
-		public string CompanyInfo { get; set; } //?
-		public string CompanyLogo { get; set; } //?
+		public string CompanyInfo { get; set; }
+		public string CompanyLogo { get; set; }
 		public GeneralPaymentObjectSettings GeneralSettings { get; set; }
-		public string AllowedCountries { get; set; } //?
+		public string AllowedCountries { get; set; }
 		public bool OnlyMakePaymentsFromTrust { get; set; }
-		public string DisburseFundsAccount { get; set; } //?
-		public string DisburseFundsBankAccount { get; set; } //?
+		public string DisburseFundsAccount { get; set; }
+		public string DisburseFundsBankAccount { get; set; }
 	}
 
 	[Serializable]
@@ -705,7 +705,7 @@ namespace MesaUtilities
 		public int? Id { get; set; }
 		public Guid? ObjectId { get; set; }
 		public bool IsRefunded { get; set; }
-		public decimal Balance { get; set; } //?
+		public decimal Balance { get; set; }
 		public Guid TrustMatterId { get; set; }
 		public List<PaymentCreditDistribution> Distributions { get; set; }
 	}
@@ -745,15 +745,15 @@ namespace MesaUtilities
 	public class ProductModel
 	{
 		public Guid ObjectId { get; set; }
-		public string IncomeAccount { get; set; } //?
-		public string ExpenseAccount { get; set; } //?
+		public string IncomeAccount { get; set; }
+		public string ExpenseAccount { get; set; }
 		public string Name { get; set; }
 		public string Description { get; set; }
 		public decimal Price { get; set; }
 		public bool IsTaxable { get; set; }
 		public int ProductType { get; set; }
 		public int ExpenseType { get; set; }
-		public string Category { get; set; } //?
+		public string Category { get; set; }
 		public string LEDESCode { get; set; }
 	}
 
@@ -798,10 +798,10 @@ namespace MesaUtilities
 	[Serializable]
 	public class RevenueAndCommissionsReportLine
 	{
-		public decimal CommissionAmount { get; set; } //?
+		public decimal CommissionAmount { get; set; }
 		public Guid CommissionUserId { get; set; }
-		public string ProfessionalFeesCollected { get; set; } //?
-		public decimal TotalRevenueAmount { get; set; } //?
+		public string ProfessionalFeesCollected { get; set; }
+		public decimal TotalRevenueAmount { get; set; }
 	}
 
 	[Serializable]
@@ -818,24 +818,24 @@ namespace MesaUtilities
 	[Serializable]
 	public class StripeSettings
 	{
-		public string UserPublicKey { get; set; } //?
+		public string UserPublicKey { get; set; }
 		public string UserId { get; set; }
-		public bool IsLive { get; set; } //?
+		public bool IsLive { get; set; }
 		public bool UseTrustAccount { get; set; }
 		public bool ValidateZipCode { get; set; }
-		public string CompanyName { get; set; } //?
-		public string CompanyLogo { get; set; } //?
+		public string CompanyName { get; set; }
+		public string CompanyLogo { get; set; }
 		public bool SaveKey { get; set; }
 	}
 
 	[Serializable]
 	public class TrustAccount
 	{
-		public bool IsDefault { get; set; } //?
-		public string Name { get; set; } //?
-		public bool IsRetainer { get; set; } //?
-		public Guid TrustAccountId { get; set; } //?
-		public Guid MatterId { get; set; } //?
+		public bool IsDefault { get; set; }
+		public string Name { get; set; }
+		public bool IsRetainer { get; set; }
+		public Guid TrustAccountId { get; set; }
+		public Guid MatterId { get; set; }
 	}
 
 	public enum TrustTransactionTypes
@@ -853,7 +853,7 @@ namespace MesaUtilities
 	{
 		public Guid ObjectId { get; set; }
 		public int ObjectType { get; set; }
-		public string RightsToCheck { get; set; } //?
+		public string RightsToCheck { get; set; }
 		public bool IsAuthorized { get; set; }
 	}
 

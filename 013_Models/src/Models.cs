@@ -163,7 +163,7 @@ namespace Models
 	[Serializable]
 	public class ARReportPartialData
 	{
-		public string Rows { get; set; } //?
+		public string Rows { get; set; }
 	}
 
 	[Serializable]
@@ -368,7 +368,7 @@ namespace Models
 		public string Zip { get; set; }
 		public string Country { get; set; }
 		public string BillToPhoneNumber { get; set; }
-		public bool UseClientSettings { get; set; } //?
+		public bool UseClientSettings { get; set; }
 		public bool NamesAreEmpty { get; set; }
 		public bool AddressIsEmpty { get; set; }
 	}
@@ -438,7 +438,7 @@ namespace Models
 	[Serializable]
 	public class CBChartResponse
 	{
-		public string ChartSettings { get; set; } //?
+		public string ChartSettings { get; set; }
 		public System.Data.DataTable ChartDataTable { get; set; }
 		public System.Data.DataTable ChartRawDataTable { get; set; }
 	}
@@ -503,21 +503,21 @@ namespace Models
 	[Serializable]
 	public class CBGridRowItem
 	{
-		public Guid FieldId { get; set; } //?
+		public Guid FieldId { get; set; }
 		public string FieldName { get; set; }
 		public string DataValue { get; set; }
 		public string DisplayValue { get; set; }
-		public bool IsUTC { get; set; } //?
+		public bool IsUTC { get; set; }
 		public int ItemType { get; set; }
-		public int LookupType { get; set; } //?
+		public int LookupType { get; set; }
 	}
 
 	[Serializable]
 	public class CBInfo
 	{
 		public JobOrderSearchSettings JobOrderSearchSettings { get; set; }
-		public string InvoiceSettings { get; set; } //?
-		public string VendorBillSettings { get; set; } //?
+		public string InvoiceSettings { get; set; }
+		public string VendorBillSettings { get; set; }
 	}
 
 	[Serializable]
@@ -582,12 +582,12 @@ namespace Models
 		public CBKeyValuePair CheckNumber { get; set; }
 		public bool? ToBePrinted { get; set; }
 		public string Address { get; set; }
-		public string Payee { get; set; } //?
+		public string Payee { get; set; }
 		public string PlaidTransactionId { get; set; }
 		public Guid? VoidOf { get; set; }
 		public string CheckDate { get; set; }
 		public decimal? Amount { get; set; }
-		public Guid MatterId { get; set; } //?
+		public Guid MatterId { get; set; }
 		public string TrustId { get; set; }
 		public int AccountId { get; set; }
 		public Guid? LinkedObjectId { get; set; }
@@ -597,24 +597,24 @@ namespace Models
 		public bool UsesLineItems { get; set; }
 		public List<LineItemModel> LineItems { get; set; }
 		public string[] DeletedLineItems { get; set; }
-		public string ToBeDeleted { get; set; } //?
-		public string Distributions { get; set; } //?
+		public string ToBeDeleted { get; set; }
+		public string Distributions { get; set; }
 		public Guid? VendorId { get; set; }
 		public bool IsTrustBankTransferDeposited { get; set; }
 		public Guid TrustTransactionId { get; set; }
 		public bool IsCheckReconciled { get; set; }
-		public int TrustTransactionType { get; set; } //?
+		public int TrustTransactionType { get; set; }
 	}
 
 	[Serializable]
 	public class ClientAndBillableForPayment
 	{
-		public Guid BillableId { get; set; } //?
-		public string BillableName { get; set; } //?
-		public DateTime StartDate { get; set; } //?
-		public DateTime EndDate { get; set; } //?
-		public Guid ClientId { get; set; } //?
-		public string ClientName { get; set; } //?
+		public Guid BillableId { get; set; }
+		public string BillableName { get; set; }
+		public DateTime StartDate { get; set; }
+		public DateTime EndDate { get; set; }
+		public Guid ClientId { get; set; }
+		public string ClientName { get; set; }
 	}
 
 	[Serializable]
@@ -660,9 +660,9 @@ namespace Models
 	[Serializable]
 	public class ConsolidatedBillPrintModel
 	{
-		public string Invoices { get; set; } //?
+		public string Invoices { get; set; }
 		public bool ShowPaymentButton { get; set; }
-		public string PaymentProcessor { get; set; } //?
+		public string PaymentProcessor { get; set; }
 		public decimal TotalTrustReplenishment { get; set; }
 		public bool IsPosted { get; set; }
 		public Guid? InvoiceId { get; set; }
@@ -824,9 +824,9 @@ namespace Models
 	public class FlotAdditionalInfo
 	{
 		public string chartType { get; set; }
-		public int objectType { get; set; } //?
+		public int objectType { get; set; }
 		public string errorText { get; set; }
-		public string chartLabel { get; set; } //?
+		public string chartLabel { get; set; }
 		public string xLabel { get; set; }
 		public string yLabel { get; set; }
 	}
@@ -859,7 +859,7 @@ namespace Models
 	public class FlotData
 	{
 		public string label { get; set; }
-		public string curvedLines { get; set; } //?
+		public string curvedLines { get; set; }
 		public object[] data { get; set; }
 	}
 
@@ -990,11 +990,11 @@ namespace Models
 	public class JobOrderSettings
 	{
 		public int ObjectType { get; set; }
-		public string ObjectToCreate { get; set; } //?
-		public int LinkedObjectType { get; set; } //?
-		public string LineItemObject { get; set; } //?
+		public string ObjectToCreate { get; set; }
+		public int LinkedObjectType { get; set; }
+		public string LineItemObject { get; set; }
 		public SearchFields SearchFields { get; set; }
-		public Guid IndeedConversionId { get; set; } //?
+		public Guid IndeedConversionId { get; set; }
 	}
 
 	[Serializable]
@@ -1006,7 +1006,7 @@ namespace Models
 		public string FullName { get; set; }
 		public string Email { get; set; }
 		public string PrimaryPhone { get; set; }
-		public string Resume { get; set; } //?
+		public string Resume { get; set; }
 		public string lurl { get; set; }
 		public string durl { get; set; }
 		public string aurl { get; set; }
@@ -1032,19 +1032,19 @@ namespace Models
 	[Serializable]
 	public class JobsLinkedObject
 	{
-		public int ObjectType { get; set; } //?
+		public int ObjectType { get; set; }
 	}
 
 	[Serializable]
 	public class JobsModel
 	{
 		public Dictionary<string, SettingDetail> Settings { get; set; }
-		public int ObjectType { get; set; } //?
-		public string ObjectToCreate { get; set; } //?
+		public int ObjectType { get; set; }
+		public string ObjectToCreate { get; set; }
 		public JobsLinkedObject LinkedObject { get; set; }
-		public string LineItemObject { get; set; } //?
-		public string SearchFields { get; set; } //?
-		public Guid IndeedConversionId { get; set; } //?
+		public string LineItemObject { get; set; }
+		public string SearchFields { get; set; }
+		public Guid IndeedConversionId { get; set; }
 	}
 
 	[Serializable]
@@ -1086,7 +1086,7 @@ namespace Models
 	public partial class ListFilterResults
 	{
 		public int RowCount { get; set; }
-		public Guid ResultsId { get; set; } //?
+		public Guid ResultsId { get; set; }
 	}
 
 	[Serializable]
@@ -1438,21 +1438,21 @@ namespace Models
 		public string ReferenceNumber { get; set; }
 		public bool? ToBePrinted { get; set; }
 		public List<RefundDistribution> Distributions { get; set; }
-		public string ClientName { get; set; } //?
-		public Guid BillableObjectId { get; set; } //?
-		public string BillableObjectName { get; set; } //?
-		public int RefundType { get; set; } //?
-		public bool HasBankAccount { get; set; } //?
+		public string ClientName { get; set; }
+		public Guid BillableObjectId { get; set; }
+		public string BillableObjectName { get; set; }
+		public int RefundType { get; set; }
+		public bool HasBankAccount { get; set; }
 		public string RefundName { get; set; }
-		public string Payments { get; set; } //?
-		public string ReversalOf { get; set; } //?
+		public string Payments { get; set; }
+		public string ReversalOf { get; set; }
 	}
 
 	[Serializable]
 	public class RefundDistribution
 	{
 		public decimal Amount { get; set; }
-		public Guid UnallocatedId { get; set; } //?
+		public Guid UnallocatedId { get; set; }
 	}
 
 	[Serializable]
@@ -1524,15 +1524,15 @@ namespace Models
 	[Serializable]
 	public partial class SearchCondition
 	{
-		public string LogicalOperator { get; set; } //?
-		public string Operator { get; set; } //?
+		public string LogicalOperator { get; set; }
+		public string Operator { get; set; }
 		public string SearchValue { get; set; }
 	}
 
 	[Serializable]
 	public class SearchFields
 	{
-		public string PublishedField { get; set; } //?
+		public string PublishedField { get; set; }
 		public int LocationField { get; set; }
 		public int KeywordsField { get; set; }
 		public int CategoryField { get; set; }
@@ -1686,8 +1686,8 @@ namespace Models
 	public class StoredQuery
 	{
 		public int ObjectType { get; set; }
-		public string LogicalOperator { get; set; } //?
-		public string ActiveStatusFilter { get; set; } //?
+		public string LogicalOperator { get; set; }
+		public string ActiveStatusFilter { get; set; }
 		public List<SearchCondition> Conditions { get; set; }
 	}
 
@@ -1722,12 +1722,12 @@ namespace Models
 		public Guid ObjectId { get; set; }
 		public string Name { get; set; }
 		public string Description { get; set; }
-		public decimal Rate { get; set; } //?
+		public decimal Rate { get; set; }
 		public int Type { get; set; }
-		public string TaxAccount { get; set; } //?
-		public string TaxAgency { get; set; } //?
+		public string TaxAccount { get; set; }
+		public string TaxAgency { get; set; }
 		public string TaxJurisdiction { get; set; }
-		public string TaxGroupMembers { get; set; } //?
+		public string TaxGroupMembers { get; set; }
 	}
 
 	[Serializable]
@@ -1802,15 +1802,15 @@ namespace Models
 		public int TrustBankAccountId { get; set; }
 		public int LiabilityAccountId { get; set; }
 		public int OperatingAccountId { get; set; }
-		public string Operation { get; set; } //?
-		public decimal Amount { get; set; } //?
+		public string Operation { get; set; }
+		public decimal Amount { get; set; }
 		public DateTime TransferDate { get; set; }
-		public string TransactionIds { get; set; } //?
-		public int ReferenceNumber { get; set; } //?
-		public int PaymentType { get; set; } //?
-		public Guid PlaidTransactionId { get; set; } //?
+		public string TransactionIds { get; set; }
+		public int ReferenceNumber { get; set; }
+		public int PaymentType { get; set; }
+		public Guid PlaidTransactionId { get; set; }
 		public bool ToBePrinted { get; set; }
-		public string ReversalOf { get; set; } //?
+		public string ReversalOf { get; set; }
 		public string CheckMemo { get; set; }
 	}
 
@@ -1839,7 +1839,7 @@ namespace Models
 		public bool Success { get; set; }
 		public string ErrorMessage { get; set; }
 		public string PlaidTransactionId { get; set; }
-		public string Transactions { get; set; } //?
+		public string Transactions { get; set; }
 	}
 
 	[Serializable]
