@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using MesaApi;
 using MesaUtilities;
 using Torlaro;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 using MesaSystem;
 using EntLibExceptionHandling = Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
 

@@ -1,4 +1,5 @@
 using Torlaro;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 using CBRequestResponse;
 using Domain;
 using MesaApi;

@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using Torlaro;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 using Mesa;
 using Mesa.Config;
 using MesaApi;

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using Torlaro;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 using Domain;
 using MesaApi;
 using MesaUtilities;

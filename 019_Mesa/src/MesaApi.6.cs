@@ -12,6 +12,7 @@ using MesaApi;
 using MesaUtilities;
 using Domain;
 using Torlaro;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 
 #endregion
 

@@ -8,6 +8,7 @@ namespace Mesa
     using AppConfig;
     using CBRequestResponse;
     using Torlaro;
+    using RequestResponseParameters = Torlaro.RequestResponseParameters;
     using Domain;
     using FindObject;
     using MesaSystem;

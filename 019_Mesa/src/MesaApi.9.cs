@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Torlaro;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 using FindObject;
 using MesaUtilities;
 using AppConfig;

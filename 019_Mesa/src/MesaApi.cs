@@ -6,6 +6,7 @@ using System.Resources;
 using System.Windows.Forms;
 
 using Torlaro;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 using Domain;
 using MesaUtilities;
 

@@ -8,6 +8,7 @@ namespace Mesa
     using FindObject;
     using System.Collections.Generic;
     using Torlaro;
+    using RequestResponseParameters = Torlaro.RequestResponseParameters;
     public partial class MesaApi
     {
         /// <summary>
