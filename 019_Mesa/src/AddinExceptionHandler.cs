@@ -14,16 +14,24 @@ namespace MesaApi
     {
         const string Caption = "Torlaro";
 
-        public static void HandleException(Exception ex, Guid userId = default(Guid), string source = null, string detail = null,
+        /// <summary>
+        /// Logs the exception; returns whether the caller should rethrow it (never: it has been handled).
+        /// </summary>
+        public static bool HandleException(Exception ex, Guid userId = default(Guid), string source = null, string detail = null,
             string procName = null, string moduleName = null, string methodName = null, string logId = null)
         {
             Handle(null, ex, false, false, userId, source ?? procName ?? moduleName ?? methodName, detail ?? logId);
+            return false;
         }
 
-        public static void HandleException(Exception ex, bool rethrow, Guid userId = default(Guid), string source = null, string detail = null,
+        /// <summary>
+        /// The flag is the callers' "mute UI" / "external needs to be logged": the exception is logged
+        /// and never shown or rethrown here (callers show their own message after the call).
+        /// </summary>
+        public static void HandleException(Exception ex, bool muteUI, Guid userId = default(Guid), string source = null, string detail = null,
             string moduleName = null, string methodName = null, string logId = null)
         {
-            Handle(null, ex, rethrow, false, userId, source ?? moduleName ?? methodName, detail ?? logId);
+            Handle(null, ex, false, false, userId, source ?? moduleName ?? methodName, detail ?? logId);
         }
 
         public static void HandleException(Exception ex, bool rethrow, bool showError, Guid userId, string source = null, string detail = null)
