@@ -14,7 +14,7 @@ namespace Mesa
         #region Private Variables
 
         private string _errorMessage;
-        private Auth0UserProfile _userProfile;
+        private MesaUtilities.SSOUserProfile _userProfile;
         private IContainer components;
         private Infragistics.Win.Misc.UltraLabel ultraLabel1;
 
@@ -28,7 +28,7 @@ namespace Mesa
 
         #region Public Properties
 
-        public Auth0UserProfile UserProfile
+        public MesaUtilities.SSOUserProfile UserProfile
         {
             get { return _userProfile; }
         }
@@ -121,11 +121,11 @@ namespace Mesa
 
         #region Private Methods
 
-        private async System.Threading.Tasks.Task<Auth0UserProfile> SSOLogin()
+        private async System.Threading.Tasks.Task<MesaUtilities.SSOUserProfile> SSOLogin()
         {
             var auth0 = new Auth0APIHelper();
 
-            Auth0UserProfile p = null;
+            MesaUtilities.SSOUserProfile p = null;
             // A null or empty ID skips login and returns null.
             if (!string.IsNullOrEmpty(_auth0OrganizationID))
                 p = await auth0.LoginAsync(_auth0OrganizationID);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using MesaUtilitiesBase;
+using Mesa;
 
 namespace MesaUI
 {
