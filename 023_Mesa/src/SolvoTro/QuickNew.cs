@@ -4,10 +4,10 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using Domain;
-using Synetra;
-using SynetraUtilities;
+using Mesa;
+using MesaUtilities;
 using CBPresenter;
-using SynetraApi;
+using MesaApi;
 
 namespace SolvoTro
 {
@@ -21,7 +21,7 @@ namespace SolvoTro
         private readonly string AUTOOPENNEWKEY = "AutoOpenNew";
         private readonly string AUTOOPENLINKNEWKEY = "AutoOpenCopyTo";
         private bool _showOpenItemOption = false;
-        private CBRestRequestManager _requestManager = SynetraApi.OutlookRequestManager.Instance;
+        private CBRestRequestManager _requestManager = MesaApi.OutlookRequestManager.Instance;
         private MRUFormPosition _mruFormPosition;
         public bool testFlag = false;
 
@@ -35,7 +35,7 @@ namespace SolvoTro
 
         private int _objectType = 0;
 
-        SynetraApiUi _synetraApiUi = null;
+        MesaApiUi _synetraApiUi = null;
 
         private int _tabStopIndex = 1;
 
@@ -110,7 +110,7 @@ namespace SolvoTro
 
             _mruFormPosition = new MRUFormPosition(this, "QuickNew");
 
-            tableCtrl.SynetraPluginWork += new SynetraPluginWorkEventHandler(this.OnSynetraPluginWork);
+            tableCtrl.MesaPluginWork += new MesaPluginWorkEventHandler(this.OnSynetraPluginWork);
         }
 
         public QuickNew(int objectType, NameGuidType objectToLinkTo) :
@@ -152,11 +152,11 @@ namespace SolvoTro
 
         void OnSynetraPluginWork(object sender, EventArgs e)
         {
-            SynetraWorkEventArgs args = e as SynetraWorkEventArgs;
+            MesaWorkEventArgs args = e as MesaWorkEventArgs;
 
             if (args != null)
             {
-                if (args.WorkType == SynetraWorkType.ApproveTimeCard)
+                if (args.WorkType == MesaWorkType.ApproveTimeCard)
                 {
                 }
             }
@@ -170,7 +170,7 @@ namespace SolvoTro
         /// <summary>
         /// Returns the object created
         /// </summary>
-        public SynetraUtilities.NameGuidType CreatedItem
+        public MesaUtilities.NameGuidType CreatedItem
         {
             get { return tableCtrl.LoadedItem; }
         }
@@ -186,7 +186,7 @@ namespace SolvoTro
             Height = nHeight;
         }
 
-        public void Initialize(SynetraApiUi synetraApiUi)
+        public void Initialize(MesaApiUi synetraApiUi)
         {
             _synetraApiUi = synetraApiUi;
             // set the form text
@@ -224,7 +224,7 @@ namespace SolvoTro
             ActiveControl = tableCtrl;
         }
 
-        public void ReInitialize(SynetraApiUi synetraApiUi)
+        public void ReInitialize(MesaApiUi synetraApiUi)
         {
             _synetraApiUi = synetraApiUi;
             // set the form text
@@ -248,7 +248,7 @@ namespace SolvoTro
             this.btnOK.Enabled = true;
         }
 
-        public void Initialize(SynetraApiUi synetraApiUi, Guid currentObjectID)
+        public void Initialize(MesaApiUi synetraApiUi, Guid currentObjectID)
         {
             Initialize(synetraApiUi);
             // Initialize forces edit rights for a new item. For an existing item they are switched
@@ -303,7 +303,7 @@ namespace SolvoTro
                 string s = _requestManager.GetServerRegistryValue("QuickNew",
                     autoOpenKey, "");
                 // A missing or unparsable server value defaults to checked.
-                chkOpenNew.Checked = SynetraUtilsBase.ParseBoolean(s, true);
+                chkOpenNew.Checked = MesaUtilsBase.ParseBoolean(s, true);
             }
             else
             {
@@ -433,7 +433,7 @@ namespace SolvoTro
                 // An empty field layout still yields a form with a single name row.
                 if (ds.Tables[0].Rows.Count == 0)
                 {
-                    string fieldID = SynetraSchema.Instance.BuildFieldId(_objectType, FIELDTYPE_NAME);
+                    string fieldID = MesaSchema.Instance.BuildFieldId(_objectType, FIELDTYPE_NAME);
                     BuildTableRow(fieldID);
                 }
                 else
@@ -540,7 +540,7 @@ namespace SolvoTro
                 // create the control based on the control type
                 if (si.ItemType == 2)
                 {
-                    SynetraClassSelector clsCtrl = new SynetraClassSelector();
+                    MesaClassSelector clsCtrl = new MesaClassSelector();
                     clsCtrl.FieldId = fieldID;
                     clsCtrl.Initialize(null, _objectType, _synetraApiUi);
                     return clsCtrl;
@@ -588,9 +588,9 @@ namespace SolvoTro
             string[] keyParts = fieldID.Split(',');
             if (keyParts.Length == 3)
             {
-                int parentObjectType = SynetraUtilsBase.ParseInteger(keyParts[0].Replace("[", string.Empty).Replace("]", string.Empty), -1);
-                int relatedType = SynetraUtilsBase.ParseInteger(keyParts[1], -1);
-                int relatedField = SynetraUtilsBase.ParseInteger(keyParts[1], -1);
+                int parentObjectType = MesaUtilsBase.ParseInteger(keyParts[0].Replace("[", string.Empty).Replace("]", string.Empty), -1);
+                int relatedType = MesaUtilsBase.ParseInteger(keyParts[1], -1);
+                int relatedField = MesaUtilsBase.ParseInteger(keyParts[1], -1);
                 SchemaItem si = _requestManager.ItemGet(parentObjectType, relatedType);
                 if (si != null)
                 {
@@ -665,7 +665,7 @@ namespace SolvoTro
             // A layout without a "fieldid" column yields an empty field id.
             if (dataRow.Table.Columns.Contains(columnName))
             {
-                string value = SynetraUtilsBase.ParseString(dataRow[columnName], false);
+                string value = MesaUtilsBase.ParseString(dataRow[columnName], false);
                 return value;
             }
             return string.Empty;
@@ -733,8 +733,8 @@ namespace SolvoTro
             }
             catch (Exception ex)
             {
-                SynetraApi.AddinExceptionHandler.HandleException(ex, true, Guid.Empty, string.Format("{0} {1}", "QuickNew", "OnSave"), null);
-                SynetraApi.AddinExceptionHandler.ShowErrMsg(ex.Message);
+                MesaApi.AddinExceptionHandler.HandleException(ex, true, Guid.Empty, string.Format("{0} {1}", "QuickNew", "OnSave"), null);
+                MesaApi.AddinExceptionHandler.ShowErrMsg(ex.Message);
             }
         }
 
