@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Infragistics.Win.Misc;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinTabControl;
-using CBFormDesigner;
 using Infragistics.Win.UltraWinEditors;
 using MesaUtilities;
 using System.Collections;
