@@ -31,8 +31,6 @@ namespace Infragistics.Win.UltraWinGrid
 	public enum ViewStyle { SingleBand, MultiBand }
 	public enum ViewStyleBand { Vertical, Horizontal, OutlookGroupBy }
 	public enum AllowColSizing { Default, None, Free, Synchronized }
-	public enum RowScrollAction { LineUp, LineDown, PageUp, PageDown, Top, Bottom }
-	public enum MouseActionMode { Default }
 	public enum UltraGridAction
 	{
 		NextRow, PrevRow, FirstRowInGrid, LastRowInGrid, FirstRowInBand, LastRowInBand, NextCell, PrevCell, NextCellByTab, PrevCellByTab,
@@ -64,14 +62,12 @@ namespace Infragistics.Win.UltraWinGrid
 		public AllowAddNew AllowAddNew { get; set; }
 		public DefaultableBoolean AllowRowFiltering { get; set; }
 		public AllowColSizing AllowColSizing { get; set; }
-		public DefaultableBoolean AllowColMoving { get; set; }
 		public DefaultableBoolean AllowGroupBy { get; set; }
 		public DefaultableBoolean RowSelectors { get; set; }
 		public HeaderClickAction HeaderClickAction { get; set; }
 		public CellClickAction CellClickAction { get; set; }
 		public SelectType SelectTypeRow { get; set; }
 		public SelectType SelectTypeCell { get; set; }
-		public SelectType SelectTypeCol { get; set; }
 		public UIElementBorderStyle BorderStyleRow { get; set; }
 		public UIElementBorderStyle BorderStyleCell { get; set; }
 		public UIElementBorderStyle BorderStyleHeader { get; set; }
@@ -80,9 +76,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public int CellPadding { get; set; }
 		public int RowSizingAutoMaxLines { get; set; }
 		public int MaxSelectedRows { get; set; }
-		public int DefaultRowHeight { get; set; }
 		public Appearance RowAppearance { get; set; } = new Appearance();
-		public Appearance RowAlternateAppearance { get; set; } = new Appearance();
 		public Appearance CellAppearance { get; set; } = new Appearance();
 		public Appearance HeaderAppearance { get; set; } = new Appearance();
 		public Appearance GroupByRowAppearance { get; set; } = new Appearance();
@@ -124,7 +118,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public ViewStyle ViewStyle { get; set; }
 		public ViewStyleBand ViewStyleBand { get; set; }
 		public LoadStyle LoadStyle { get; set; }
-		public UIElement UIElement { get { return new UIElement(null, Grid, Grid, Grid.ClientRectangle); } }
+		public UIElement UIElement { get { return Grid.CreateUIElement(); } }
 	}
 
 	public class BandsCollection : CollectionBase<UltraGridBand>
@@ -168,12 +162,10 @@ namespace Infragistics.Win.UltraWinGrid
 		public BandHeader Header { get; } = new BandHeader();
 		public bool Hidden { get; set; }
 		public int ColHeaderLines { get; set; } = 1;
-		public bool ColHeadersVisible { get; set; } = true;
 		public UltraGridBand ParentBand { get; internal set; }
 		public SortedColumnsCollection SortedColumns { get { return new SortedColumnsCollection(this); } }
 		internal PropertyDescriptor ChildListProperty;
 		public UltraGridRow AddNew() { return Layout?.Grid?.AddNewRow(this); }
-		public void PerformAutoResizeColumns(bool sameForAllRows, PerformAutoSizeType type) { foreach (UltraGridColumn c in Columns) c.PerformAutoResize(); }
 		public IEnumerable<UltraGridColumn> OrderedVisibleColumns
 		{
 			get { return Columns.Where(c => !c.Hidden).OrderBy(c => c.Header.VisiblePosition < 0 ? int.MaxValue : c.Header.VisiblePosition).ThenBy(c => c.Index); }
@@ -208,7 +200,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public override int Add(UltraGridColumn c) { c.Band = band; c.Index = Count; return base.Add(c); }
 		public void AddRange(object[] columns) { foreach (object o in columns) if (o is UltraGridColumn c) { if (!Exists(c.Key)) Add(c); } }
 		public int IndexOf(string key) { for (int i = 0; i < Count; i++) if (string.Equals(this[i].Key, key, StringComparison.OrdinalIgnoreCase)) return i; return -1; }
-		public void ClearUnbound() { foreach (UltraGridColumn c in this.Where(c => c.IsUnbound).ToList()) Remove(c); }
 		internal UltraGridColumn Find(string key) { foreach (UltraGridColumn c in this) if (string.Equals(c.Key, key, StringComparison.OrdinalIgnoreCase)) return c; return null; }
 	}
 
@@ -348,7 +339,7 @@ namespace Infragistics.Win.UltraWinGrid
 
 		public void Activate() { Row.Band.Layout?.Grid?.ActivateCell(this); }
 		public UIElement GetUIElement(RowScrollRegion rsr, ColScrollRegion csr) { return GetUIElement(); }
-		public UIElement GetUIElement() { UltraGridBase g = Row.Band.Layout?.Grid; return g == null ? null : new UIElement(null, this, g, g.GetCellBounds(this)); }
+		public UIElement GetUIElement() { UltraGridBase g = Row.Band.Layout?.Grid; return g == null ? null : new CellUIElement(new UIElement(g.CreateUIElement(), Row, g, g.GetCellBounds(this)), this, g.GetCellBounds(this)); }
 		public void Refresh() { Row.Band.Layout?.Grid?.InvalidateRow(Row); }
 	}
 
@@ -366,8 +357,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public int Index { get { return ParentCollection == null ? -1 : ParentCollection.IndexOf(this); } }
 		public int VisibleIndex { get { return Band.Layout?.Grid?.VisibleIndexOf(this) ?? -1; } }
 		public UltraGridRow ParentRow { get { return null; } }
-		public bool HasParent() { return false; }
-		public bool HasChild() { return false; }
 		public object Tag { get; set; }
 		public string Description { get; set; }
 		public Appearance Appearance { get; set; } = new Appearance();
@@ -377,10 +366,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public Activation Activation { get; set; }
 		public int Height { get; set; } = 20;
 		public bool IsAddRow { get; internal set; }
-		public bool IsTemplateAddRow { get { return false; } }
-		public bool IsDataRow { get { return true; } }
-		public bool IsGroupByRow { get { return false; } }
-		public bool IsFilteredOut { get { return false; } }
 		public bool Expanded { get; set; }
 		public bool DataChanged { get { return Cells.Any(c => c.DataChanged); } }
 		public DataRowState RowState { get { return (ListObject as DataRowView)?.Row.RowState ?? DataRowState.Unchanged; } }
@@ -398,10 +383,8 @@ namespace Infragistics.Win.UltraWinGrid
 		public void Refresh() { Band.Layout?.Grid?.InvalidateRow(this); }
 		public void Refresh(RefreshRow action) { Refresh(); }
 		public void PerformAutoSize() { }
-		public void CancelUpdate() { (ListObject as DataRowView)?.CancelEdit(); }
 		public object GetCellValue(UltraGridColumn column) { return Cells[column].Value; }
 		public object GetCellValue(string key) { return Cells[key].Value; }
-		public string GetCellText(UltraGridColumn column) { return Cells[column].Text; }
 	}
 
 	public enum RefreshRow { RefreshDisplay, FireInitializeRow, ReloadData }
@@ -417,20 +400,15 @@ namespace Infragistics.Win.UltraWinGrid
 		public UltraGridBand Band { get { return grid.DisplayLayout.Bands.Count > 0 ? grid.DisplayLayout.Bands[0] : null; } }
 		public UltraGridRow TemplateAddRow { get { return null; } }
 		public int VisibleRowCount { get { return list.Count(r => !r.Hidden); } }
-		public int FilteredInRowCount { get { return VisibleRowCount; } }
 		public UltraGridRow GetRowWithListIndex(int listIndex) { foreach (UltraGridRow r in list) if (r.ListIndex == listIndex) return r; return null; }
 		public UltraGridRow[] All { get { return list.ToArray(); } }
 		public void CopyTo(UltraGridRow[] array, int index) { list.CopyTo(array, index); }
 		public void Refresh(RefreshRow action) { if (action == RefreshRow.ReloadData) grid.ReloadRows(); else if (action == RefreshRow.FireInitializeRow) grid.ReinitializeRows(); else grid.RefreshRows(); }
 		public void ExpandAll(bool recursive) { }
-		public void CollapseAll(bool recursive) { }
-		public UltraGridRow[] GetFilteredInNonGroupByRows() { return list.Where(r => !r.Hidden).ToArray(); }
-		public IEnumerable<UltraGridRow> GetRowEnumerator(GridRowType type, UltraGridBand band, UltraGridBand lowestBand) { return list; }
 		public IEnumerator<UltraGridRow> GetEnumerator() { return list.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
 	}
 
-	public enum GridRowType { DataRow, GroupByRow }
 
 	public class SelectedRowsCollection : IEnumerable<UltraGridRow>
 	{
@@ -467,9 +445,6 @@ namespace Infragistics.Win.UltraWinGrid
 		readonly UltraGridBase grid;
 		internal RowScrollRegion(UltraGridBase grid) { this.grid = grid; }
 		public void ScrollRowIntoView(UltraGridRow row) { grid.ScrollRowIntoView(row); }
-		public UltraGridRow FirstRow { get { return grid.FirstDisplayedRow; } set { grid.ScrollRowIntoView(value); } }
-		public void Scroll(RowScrollAction action) { }
-		public int ScrollPosition { get; set; }
 	}
 
 	public class ColScrollRegion
@@ -489,17 +464,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public CellUIElement(UIElement parent, UltraGridCell cell, Rectangle rect) : base(parent, cell, parent?.Control, rect) { }
 		public UltraGridCell Cell { get { return (UltraGridCell)GetContext(); } }
 	}
-	public class RowUIElement : UIElement
-	{
-		public RowUIElement(UIElement parent, UltraGridRow row, Rectangle rect) : base(parent, row, parent?.Control, rect) { }
-		public UltraGridRow Row { get { return (UltraGridRow)GetContext(); } }
-	}
-	public class HeaderUIElement : UIElement
-	{
-		public HeaderUIElement(UIElement parent, UltraGridColumnHeader header, Rectangle rect) : base(parent, header, parent?.Control, rect) { }
-		public UltraGridColumnHeader Header { get { return (UltraGridColumnHeader)GetContext(); } }
-	}
-
 	#region event args
 	public class InitializeLayoutEventArgs : EventArgs
 	{
@@ -560,7 +524,6 @@ namespace Infragistics.Win.UltraWinGrid
 		public CancelableCellEventArgs(UltraGridCell cell) { Cell = cell; }
 		public UltraGridCell Cell { get; }
 	}
-	public delegate void CancelableCellEventHandler(object sender, CancelableCellEventArgs e);
 
 	public class BeforeCellUpdateEventArgs : CancelEventArgs
 	{
@@ -625,8 +588,6 @@ namespace Infragistics.Win.UltraWinGrid
 	public class CellDataErrorEventArgs : EventArgs
 	{
 		public bool RaiseErrorEvent { get; set; } = true;
-		public bool RestoreOriginalValue { get; set; } = true;
-		public bool StayInEditMode { get; set; }
 	}
 	public delegate void CellDataErrorEventHandler(object sender, CellDataErrorEventArgs e);
 
@@ -640,8 +601,10 @@ namespace Infragistics.Win.UltraWinGrid
 	#endregion
 
 	// The grid proper: data binding, rows and events; shown through an inner DataGridView in virtual mode.
-	public class UltraGridBase : UserControl
+	public class UltraGridBase : UserControl, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		readonly DataGridView view;
 		readonly List<UltraGridRow> visibleRows = new List<UltraGridRow>();
 		readonly List<UltraGridColumn> shownColumns = new List<UltraGridColumn>();
@@ -701,7 +664,8 @@ namespace Infragistics.Win.UltraWinGrid
 			view.KeyPress += (s, e) => OnKeyPress(e);
 			view.MouseDown += (s, e) => OnMouseDown(e);
 			view.MouseUp += (s, e) => OnMouseUp(e);
-			view.MouseMove += (s, e) => OnMouseMove(e);
+			view.MouseMove += (s, e) => { lastMouse = e.Location; OnMouseMove(e); };
+			view.MouseLeave += (s, e) => lastMouse = new Point(-1, -1);
 			view.MouseClick += (s, e) => OnMouseClick(e);
 			view.Click += (s, e) => OnClick(e);
 			view.DoubleClick += (s, e) => OnDoubleClick(e);
@@ -722,11 +686,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public IUIElementCreationFilter CreationFilter { get; set; }
 		public DefaultableBoolean UseFlatMode { get; set; }
 		public DefaultableBoolean UseOsThemes { get; set; }
-		public bool UseAppStyling { get; set; } = true;
-		public bool UpdateMode { get; set; }
-		public bool SyncWithCurrencyManager { get; set; }
 		public UIElement UIElement { get { return DisplayLayout.UIElement; } }
-		public bool IsUpdating { get { return updateLevel > 0; } }
 
 		#region events
 		public event InitializeLayoutEventHandler InitializeLayout;
@@ -1059,6 +1019,31 @@ namespace Infragistics.Win.UltraWinGrid
 			AfterSortChange?.Invoke(this, new BandEventArgs(col.Band));
 		}
 
+		Point lastMouse = new Point(-1, -1);
+		internal UIElement CreateUIElement() { return new GridUIElement(this); }
+
+		// The grid's element: finds the row, cell, row selector or check box under a point.
+		class GridUIElement : UIElement
+		{
+			readonly UltraGridBase grid;
+			public GridUIElement(UltraGridBase grid) : base(null, grid, grid, grid.ClientRectangle) { this.grid = grid; }
+			public override UIElement ElementFromPoint(Point p)
+			{
+				DataGridView v = grid.view;
+				DataGridView.HitTestInfo h = v.HitTest(p.X, p.Y);
+				if (h.RowIndex < 0 || h.RowIndex >= grid.visibleRows.Count) return Rect.Contains(p) ? this : null;
+				UltraGridRow row = grid.visibleRows[h.RowIndex];
+				UIElement rowEl = new UIElement(this, row, grid, v.GetRowDisplayRectangle(h.RowIndex, false));
+				if (h.Type == DataGridViewHitTestType.RowHeader) return new RowSelectorUIElement(rowEl, row, rowEl.Rect);
+				if (h.ColumnIndex < 0 || h.ColumnIndex >= grid.shownColumns.Count) return rowEl;
+				UltraGridCell cell = row.Cells[grid.shownColumns[h.ColumnIndex]];
+				Rectangle r = v.GetCellDisplayRectangle(h.ColumnIndex, h.RowIndex, false);
+				UIElement cellEl = new CellUIElement(rowEl, cell, r);
+				return cell.EditorResolved is CheckEditor ? new CheckIndicatorUIElement(cellEl, cell, r) : cellEl;
+			}
+			public override UIElement LastElementEntered { get { return grid.lastMouse.X < 0 ? null : ElementFromPoint(grid.lastMouse); } }
+		}
+
 		internal void InvalidateRow(UltraGridRow row) { int i = visibleRows.IndexOf(row); if (i >= 0 && i < view.RowCount) view.InvalidateRow(i); }
 		internal int VisibleIndexOf(UltraGridRow row) { return visibleRows.IndexOf(row); }
 		internal UltraGridRow FirstDisplayedRow { get { int i = view.FirstDisplayedScrollingRowIndex; return i >= 0 && i < visibleRows.Count ? visibleRows[i] : null; } }
@@ -1201,14 +1186,8 @@ namespace Infragistics.Win.UltraWinGrid
 		public void BeginUpdate() { updateLevel++; }
 		public void EndUpdate() { EndUpdate(true); }
 		public void EndUpdate(bool invalidate) { if (updateLevel > 0) updateLevel--; if (updateLevel == 0) RefreshView(); }
-		public void ResetDisplayLayout() { DisplayLayout.Bands.Reset(); SetDataBinding(dataSource, dataMember); }
 		public override void Refresh() { RefreshView(); base.Refresh(); }
-		public void Print() { }
-		public UltraGridRow GetRow(ChildRow child) { return child == ChildRow.First ? (Rows.Count > 0 ? Rows[0] : null) : (Rows.Count > 0 ? Rows[Rows.Count - 1] : null); }
-		public UltraGridRow DisplayRowAt(Point p) { DataGridView.HitTestInfo h = view.HitTest(p.X, p.Y); return h.RowIndex >= 0 && h.RowIndex < visibleRows.Count ? visibleRows[h.RowIndex] : null; }
 	}
-
-	public enum ChildRow { First, Last }
 
 	public class UltraGrid : UltraGridBase
 	{
@@ -1220,14 +1199,6 @@ namespace Infragistics.Win.UltraWinGrid
 	{
 		public string ValueMember { get; set; }
 		public string DisplayMember { get; set; }
-	}
-
-	public class UltraCombo : UltraGridBase, IValueList
-	{
-		public string ValueMember { get; set; }
-		public string DisplayMember { get; set; }
-		public object Value { get; set; }
-		public UltraGridRow SelectedRow { get { return ActiveRow; } set { ActiveRow = value; } }
 	}
 }
 
@@ -1265,7 +1236,7 @@ namespace Infragistics.Win.UltraWinDataSource
 		internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
 		readonly UltraDataSource owner;
 		internal UltraDataRow(UltraDataSource owner) { this.owner = owner; }
-		public int Index { get { return owner.Rows.IndexOf(this); } }
+		public int Index { get; internal set; }
 		public object Tag { get; set; }
 		public UltraDataBand Band { get { return owner.Band; } }
 		public object this[string key] { get { return owner.GetCell(this, owner.Band.Columns[key]); } set { values[key] = value; owner.OnRowsChanged(ListChangedType.ItemChanged, Index); } }
@@ -1291,7 +1262,7 @@ namespace Infragistics.Win.UltraWinDataSource
 			while (items.Count < count) items.Add(new UltraDataRow(owner));
 			OnChanged();
 		}
-		protected override void OnChanged() { owner.OnRowsChanged(ListChangedType.Reset, -1); }
+		protected override void OnChanged() { for (int i = 0; i < items.Count; i++) items[i].Index = i; owner.OnRowsChanged(ListChangedType.Reset, -1); }
 	}
 
 	public class CellDataRequestedEventArgs : EventArgs
@@ -1303,15 +1274,6 @@ namespace Infragistics.Win.UltraWinDataSource
 		public bool CacheData { get; set; } = true;
 	}
 	public delegate void CellDataRequestedEventHandler(object sender, CellDataRequestedEventArgs e);
-
-	public class CellDataUpdatingEventArgs : CancelEventArgs
-	{
-		public CellDataUpdatingEventArgs(UltraDataRow row, UltraDataColumn column, object newValue) { Row = row; Column = column; NewValue = newValue; }
-		public UltraDataRow Row { get; }
-		public UltraDataColumn Column { get; }
-		public object NewValue { get; set; }
-	}
-	public delegate void CellDataUpdatingEventHandler(object sender, CellDataUpdatingEventArgs e);
 
 	// A data source held in memory: columns of its band, rows of values; missing values are asked for through CellDataRequested.
 	public class UltraDataSource : Component, IBindingList, ITypedList, ISupportInitialize
