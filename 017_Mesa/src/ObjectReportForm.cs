@@ -12,14 +12,12 @@ using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinGrid;
 
 using MesaApi;
-using MesaApiUi;
 using MesaUtilities;
 
 using MesaAdmin;
 using CBViews;
 using MesaUIMgr;
-using CBImportWizard;
-using UICommonLib;
+using Mesa.CBImportWizard;
 
 namespace Mesa
 {
