@@ -1,6 +1,7 @@
+using FindObject;
+
 namespace Mesa
 {
-    using FindObject;
     using Infragistics.Shared;
     using Infragistics.Win;
     using Infragistics.Win.UltraWinToolbars;
