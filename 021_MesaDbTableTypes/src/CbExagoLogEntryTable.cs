@@ -8,7 +8,7 @@ namespace Mesa.DbTableTypes
     /// Rows for a table-valued parameter. The column order must match the database type's column
     /// order, because rows are added by position.
     /// </summary>
-    public class CbExagoLogEntryTable
+    public class CbExagoLogEntryTable : ITableSqlParameter
     {
         public string TypeName => "CbExagoLogEntryTable";
 
