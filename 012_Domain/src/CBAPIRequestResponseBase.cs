@@ -116,7 +116,7 @@ namespace Domain
 		/// Returns null when the item is not an object[] or is empty. A cast fails if any element
 		/// is not a T.
 		/// </summary>
-		public T[] GetArray<T>(int index)
+		public T[] GetArray<T>(int index = 0)
 		{
 			object[] retVals = Get(index) as object[];
 			if (retVals != null && retVals.Length > 0)

@@ -229,9 +229,9 @@ namespace Domain
 
         public ObjectListResult ObjectListRequest(ObjectListRequest request)
         {
-            CBAPIRequest request = GetRequest(new RequestMethod() { MethodName = "Get_ObjectListRequest", RequestType = RequestType.Get });
-            request.Add(request);
-            CBAPIResponse response = Request(request);
+            CBAPIRequest apiRequest = GetRequest(new RequestMethod() { MethodName = "Get_ObjectListRequest", RequestType = RequestType.Get });
+            apiRequest.Add(request);
+            CBAPIResponse response = Request(apiRequest);
             HandleResponse(response);
 
             return response[0] as ObjectListResult;
@@ -1134,9 +1134,9 @@ namespace Domain
 
         public void ExcludeBillableEvents(List<BillableEventsRequest> request)
         {
-            CBAPIRequest request = GetRequest(new RequestMethod() { MethodName = "Set_ExcludeBillableEvents", RequestType = RequestType.Set });
-            request.Add(request);
-            CBAPIResponse response = Request(request);
+            CBAPIRequest apiRequest = GetRequest(new RequestMethod() { MethodName = "Set_ExcludeBillableEvents", RequestType = RequestType.Set });
+            apiRequest.Add(request);
+            CBAPIResponse response = Request(apiRequest);
             HandleResponse(response);
         }
 

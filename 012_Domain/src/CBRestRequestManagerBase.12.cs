@@ -42,7 +42,7 @@ namespace Domain
             CBAPIResponse response = Request(request);
             HandleResponse(response);
 
-            return response[0] as ProcessStatus;
+            return response[0] is ProcessStatus ? (ProcessStatus)response[0] : default(ProcessStatus);
         }
 
         public ProcessStatus GetProcessStatusRepeat(Guid processId)
@@ -52,7 +52,7 @@ namespace Domain
             CBAPIResponse response = Request(request);
             HandleResponse(response);
 
-            return response[0] as ProcessStatus;
+            return response[0] is ProcessStatus ? (ProcessStatus)response[0] : default(ProcessStatus);
         }
 
         public void SetProcessStatus(Guid processId, int currentPercent, string message)
@@ -935,7 +935,7 @@ namespace Domain
             CBAPIResponse response = Request(request);
             HandleResponse(response);
 
-            return response[0] as ReceivedMessageStatus;
+            return response[0] is ReceivedMessageStatus ? (ReceivedMessageStatus)response[0] : default(ReceivedMessageStatus);
         }
 
         public void UnpauseFormulaCalculationByPausedCalculationId(int pausedCalculationId, bool deleteResultSet = false)

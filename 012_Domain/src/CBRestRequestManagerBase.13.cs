@@ -534,7 +534,7 @@ namespace Domain
             CBAPIResponse response = Request(request);
             HandleResponse(response);
 
-            return response[0] as PaymentTypes;
+            return response[0] is PaymentTypes ? (PaymentTypes)response[0] : default(PaymentTypes);
         }
 
         public PaymentTypes GetPaymentTypesDistinct(PaymentTypesFilter filter)
@@ -544,7 +544,7 @@ namespace Domain
             CBAPIResponse response = Request(request);
             HandleResponse(response);
 
-            return response[0] as PaymentTypes;
+            return response[0] is PaymentTypes ? (PaymentTypes)response[0] : default(PaymentTypes);
         }
 
         public List<VendorViewModel> GetClientsForClientsCenter(APCenterFilter filter, DataTableRequestModel requestModel, out int totalRows)
