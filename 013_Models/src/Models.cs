@@ -328,7 +328,7 @@ namespace Models
 	[Serializable]
 	public class BillPaymentOption
 	{
-		public string Option { get; set; } //?
+		public PaymentOptions Option { get; set; }
 		public string Name { get; set; }
 		public decimal MaxAmount { get; set; }
 		public bool CurrentBillOnly { get; set; }
@@ -900,7 +900,7 @@ namespace Models
 	}
 
 	[Serializable]
-	public class GeneralPaymentObjectSettings
+	public partial class GeneralPaymentObjectSettings
 	{
 	}
 
@@ -1325,7 +1325,7 @@ namespace Models
 	}
 
 	[Serializable]
-	public class PaymentsApiCallException : Exception
+	public partial class PaymentsApiCallException : Exception
 	{
 	}
 
