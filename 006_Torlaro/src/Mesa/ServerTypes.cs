@@ -1,4 +1,4 @@
-// A signed-in session as the server keeps it and the license manager lists it; list field settings; mobile form operations.
+// A signed-in session as the server keeps it and the license manager lists it; list field settings; mobile form operations and fields.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -72,5 +72,13 @@ namespace Mesa
 	{
 		Get = 0,
 		Set = 1
+	}
+
+	/// <summary>
+	/// The fields of a mobile form (field id, searchable).
+	/// </summary>
+	[Serializable]
+	public class CBFieldCollection : List<CBFieldData>
+	{
 	}
 }
