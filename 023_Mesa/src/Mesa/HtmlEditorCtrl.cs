@@ -1601,7 +1601,7 @@ namespace Mesa
 						lReturnValue = false;
 						break;
 					case DialogResult.Yes:
-						this.SaveToServer(SaveType.SaveTemplate);
+						this.SaveToServer(SaveType.Save);
 						break;
 				}
 			}
