@@ -345,8 +345,8 @@ namespace Mesa
 			lvContactEmails.MultiSelect = true;
 			lvContactEmails.FullRowSelect = true;
 
-			lvContactEmails.Columns.Add("Name",100,HorizontalAlignment.Left);
-			lvContactEmails.Columns.Add("Email Address",225,HorizontalAlignment.Left);
+			lvContactEmails.Columns.Add("Name",100,System.Windows.Forms.HorizontalAlignment.Left);
+			lvContactEmails.Columns.Add("Email Address",225,System.Windows.Forms.HorizontalAlignment.Left);
 
 			txtTo.Text = AddressesTo;
 			txtCc.Text = AddressesCC;

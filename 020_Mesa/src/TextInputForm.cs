@@ -249,12 +249,12 @@ namespace Mesa
                 default:
                     return;
                 case InputType.String:
-                case InputType.StringMultiline:
+                case InputType.Memo:
                     Infragistics.Win.UltraWinEditors.TextEditorControlBase texEdit = txtValue;
                     // A single-line String becomes a combo only when items were loaded before the
                     // form loaded (LoadDropDownValues, LoadOwners or LoadCreators). Multiline
                     // always uses the text box.
-                    if (this.cboValue.Items.Count > 0 && this.inputType != InputType.StringMultiline)
+                    if (this.cboValue.Items.Count > 0 && this.inputType != InputType.Memo)
                     {
                         texEdit = this.cboValue;
                     }
@@ -263,7 +263,7 @@ namespace Mesa
                     {
                         texEdit.Text = this.inputText;
                     }
-                    if (this.inputType == InputType.StringMultiline)
+                    if (this.inputType == InputType.Memo)
                     {
                         // The multiline layout hides label1 and moves the text box to x=12 to take
                         // over the label's space.
@@ -282,9 +282,9 @@ namespace Mesa
                         texEdit.SelectionStart = texEdit.Text.Length;
                     }
                     break;
-                case InputType.Integer:
+                case InputType.Int:
                 case InputType.Decimal:
-                case InputType.Float:
+                case InputType.Double:
                     if (!string.IsNullOrEmpty(inputText))
                     {
                         this.numValue.Value = this.inputText;
@@ -370,10 +370,10 @@ namespace Mesa
         {
             switch (inputType)
             {
-                case InputType.Integer:
+                case InputType.Int:
                     return NumericType.Integer;
                 case InputType.Decimal:
-                case InputType.Float:
+                case InputType.Double:
                     return NumericType.Double;
             }
             return NumericType.Double;

@@ -50,6 +50,7 @@ namespace Infragistics.Win.UltraWinEditors
 	{
 		internal Action Changed;
 		public EditorButton Add(string key) { EditorButton b = new EditorButton(key); base.Add(b); return b; }
+		public void AddRange(EditorButton[] buttons) { foreach (EditorButton b in buttons) base.Add(b); }
 		protected override void OnChanged() { Changed?.Invoke(); }
 	}
 

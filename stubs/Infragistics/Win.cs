@@ -250,6 +250,7 @@ namespace Infragistics.Win
 	{
 		public ValueList() { ValueListItems.owner = this; }
 		public ValueList(string key) : this() { Key = key; }
+		public ValueList(int id) : this() { }
 		public ValueListItemsCollection ValueListItems { get; } = new ValueListItemsCollection();
 		public ValueListSortStyle SortStyle { get { return sortStyle; } set { sortStyle = value; ValueListItems.Sort(value); } }
 		ValueListSortStyle sortStyle;
