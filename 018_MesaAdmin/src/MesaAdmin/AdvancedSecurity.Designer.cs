@@ -174,7 +174,7 @@ namespace MesaAdmin
             this.securityControl1.ObjectList = null;
             this.securityControl1.OwnerId = new System.Guid("00000000-0000-0000-0000-000000000000");
             this.securityControl1.SecurityTable = null;
-            this.securityControl1.SecurityType = Mesa.Security.SecurityType.Objects;
+            this.securityControl1.SecurityType = Mesa.Security.SecurityType.ObjectSecurity;
             this.securityControl1.Size = new System.Drawing.Size(312, 467);
             this.securityControl1.TabIndex = 8;
             this.securityControl1.SecurityChanged += new System.EventHandler(this.securityControl1_SecurityChanged);

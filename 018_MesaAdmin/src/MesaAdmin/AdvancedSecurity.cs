@@ -119,7 +119,7 @@ namespace MesaAdmin
         public void SetApi(MesaApiUi mesaApiUi)
         {
             this.mesaApiUi = mesaApiUi;
-            securityControl1.SetApi(mesaApiUi, SecurityType.Roles, false);
+            securityControl1.SetApi(mesaApiUi, SecurityType.DefaultUserSecurity, false);
         }
 
         #region Control Events

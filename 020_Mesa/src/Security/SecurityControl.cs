@@ -571,35 +571,35 @@ namespace Mesa.Security {
             int deletePermission = 0;
 
             if (viewDeny.Checked) {
-                viewPermission = (int)SecurityRights.DeniedView;
-                relatePermission = (int)SecurityRights.DeniedRelate;
-                editPermission = (int)SecurityRights.DeniedEdit;
-                deletePermission = (int)SecurityRights.DeniedDelete;
+                viewPermission = (int)SecurityRights.DenyView;
+                relatePermission = (int)SecurityRights.DenyRelate;
+                editPermission = (int)SecurityRights.DenyEdit;
+                deletePermission = (int)SecurityRights.DenyDelete;
             }
             else {
                 if (viewAllow.Checked) {
-                    viewPermission = (int)SecurityRights.AllowedToView;
+                    viewPermission = (int)SecurityRights.View;
                 }
 
                 if (relateAllow.Checked) {
-                    relatePermission = (int)SecurityRights.AllowedToRelate;
+                    relatePermission = (int)SecurityRights.Relate;
                 }
                 else if (relateDeny.Checked) {
-                    relatePermission = (int)SecurityRights.DeniedRelate;
+                    relatePermission = (int)SecurityRights.DenyRelate;
                 }
 
                 if (editAllow.Checked) {
-                    editPermission = (int)SecurityRights.AllowedToEdit;
+                    editPermission = (int)SecurityRights.Edit;
                 }
                 else if (editDeny.Checked) {
-                    editPermission = (int)SecurityRights.DeniedEdit;
+                    editPermission = (int)SecurityRights.DenyEdit;
                 }
 
                 if (deleteAllow.Checked) {
-                    deletePermission = (int)SecurityRights.AllowedToDelete;
+                    deletePermission = (int)SecurityRights.Delete;
                 }
                 else if (deleteDeny.Checked) {
-                    deletePermission = (int)SecurityRights.DeniedDelete;
+                    deletePermission = (int)SecurityRights.DenyDelete;
                 }
             }
 
