@@ -352,7 +352,7 @@ namespace Mesa
 			txtCc.Text = AddressesCC;
 			txtBcc.Text = AddressesBcc;
 
-			this.ultrachkNoUpload.Checked = BulkItemProcessing.Skip == this.emailProcessingFlag;
+			this.ultrachkNoUpload.Checked = BulkItemProcessing.AvoidUpload == this.emailProcessingFlag;
 			this.ultrachkNoUpload.Enabled = UseChecks;
 
 			// Reading Recipients here parses the addresses just placed in the boxes when no
@@ -372,12 +372,12 @@ namespace Mesa
 
 			// Do not upload takes precedence over Private.
 			if (this.ultrachkNoUpload.Checked)
-				this.emailProcessingFlag = BulkItemProcessing.Skip;
+				this.emailProcessingFlag = BulkItemProcessing.AvoidUpload;
 			else
 				if (this.ultrachkPrivate.Checked)
-					this.emailProcessingFlag = BulkItemProcessing.Private;
+					this.emailProcessingFlag = BulkItemProcessing.MakePrivate;
 				else
-					this.emailProcessingFlag = BulkItemProcessing.Default;
+					this.emailProcessingFlag = BulkItemProcessing.Normal;
 		}
 
   
