@@ -180,7 +180,7 @@ namespace Mesa
 		bool IsAddressField(string chain)
 		{
 			SchemaItem item = DataViewGetItemFromChain(chain);
-			if (item != null && item.CtrlType == (int)ControlType.AddressType)
+			if (item != null && item.CtrlType == (int)ItemCtrlType.Address)
 				return true;
 
 			return false;
