@@ -10,6 +10,7 @@ namespace GartaTec
 	/// </summary>
 	public class WaitForm : Form
 	{
+		private volatile bool _closeRequested;
 		private Label _lblMessage;
 		private ProgressBar _progress;
 
@@ -42,10 +43,17 @@ namespace GartaTec
 			set { _lblMessage.Text = value; }
 		}
 
-		/// <summary>Closes the window from any thread.</summary>
+		protected override void OnShown(EventArgs e)
+		{
+			base.OnShown(e);
+			if (_closeRequested) Close();
+		}
+
+		/// <summary>Closes the window from any thread, also when it is not shown yet.</summary>
 		public void SafeClose()
 		{
-			if (IsDisposed) return;
+			_closeRequested = true;
+			if (IsDisposed || !IsHandleCreated) return;
 			if (InvokeRequired)
 				BeginInvoke(new MethodInvoker(Close));
 			else
