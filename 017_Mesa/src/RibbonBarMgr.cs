@@ -8,18 +8,13 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.IO;
 
-using UiControls;
 using MesaUtilities;
-using DataSecurity;
 using MesaUI;
 using MesaApi;
 using FindObject;
-using MesaViews;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win;
-using MesaApiUi;
-using DocumentTemplate;
-using QueryLib;
+using static Mesa.Search;
 
 namespace Mesa
 {
@@ -33,7 +28,7 @@ namespace Mesa
 
 		private FenriNor mainForm;
 		private UltraToolbarsManager ultraToolbarsManager;
-		private MesaApiUi.MesaApiUi mesaApiUi;
+		private MesaApiUi mesaApiUi;
 		internal RibbonTab currentContextTab = null;
 		public RibbonBarSearchMgr ribbonBarSearchMgr;
 		private QueryBuilder queryBuilder;
