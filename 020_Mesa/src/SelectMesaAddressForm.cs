@@ -345,14 +345,14 @@ namespace Mesa
 			lvContactEmails.MultiSelect = true;
 			lvContactEmails.FullRowSelect = true;
 
-			lvContactEmails.Columns.Add("Name",100,HorizontalAlignment.Left);
-			lvContactEmails.Columns.Add("Email Address",225,HorizontalAlignment.Left);
+			lvContactEmails.Columns.Add("Name",100,System.Windows.Forms.HorizontalAlignment.Left);
+			lvContactEmails.Columns.Add("Email Address",225,System.Windows.Forms.HorizontalAlignment.Left);
 
 			txtTo.Text = AddressesTo;
 			txtCc.Text = AddressesCC;
 			txtBcc.Text = AddressesBcc;
 
-			this.ultrachkNoUpload.Checked = BulkItemProcessing.Skip == this.emailProcessingFlag;
+			this.ultrachkNoUpload.Checked = BulkItemProcessing.AvoidUpload == this.emailProcessingFlag;
 			this.ultrachkNoUpload.Enabled = UseChecks;
 
 			// Reading Recipients here parses the addresses just placed in the boxes when no
@@ -372,12 +372,12 @@ namespace Mesa
 
 			// Do not upload takes precedence over Private.
 			if (this.ultrachkNoUpload.Checked)
-				this.emailProcessingFlag = BulkItemProcessing.Skip;
+				this.emailProcessingFlag = BulkItemProcessing.AvoidUpload;
 			else
 				if (this.ultrachkPrivate.Checked)
-					this.emailProcessingFlag = BulkItemProcessing.Private;
+					this.emailProcessingFlag = BulkItemProcessing.MakePrivate;
 				else
-					this.emailProcessingFlag = BulkItemProcessing.Default;
+					this.emailProcessingFlag = BulkItemProcessing.Normal;
 		}
 
   
