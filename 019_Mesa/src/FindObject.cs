@@ -519,7 +519,9 @@ namespace FindObject
 
 	/// <summary>
 	/// One condition of a search: field, operator and up to three values (their meaning depends on
-	/// the operator). A narrowing condition must hold in addition to the others.
+	/// the operator). A narrowing condition must hold in addition to the ones before it (and);
+	/// otherwise either may hold (or). OpenedGroups/ClosedGroups count the parentheses opened
+	/// before and closed after the condition.
 	/// </summary>
 	[Serializable]
 	public class Condition
@@ -571,9 +573,14 @@ namespace FindObject
 			get { return _narrowResults; }
 		}
 
+		public int OpenedGroups { get; set; }
+
+		public int ClosedGroups { get; set; }
+
 		/// <summary>
 		/// The condition as stored with a query and passed to the find: the field's data view
-		/// columns, then operator, the three values and the narrowing flag, separated by "|"
+		/// columns, then operator, the three values, the narrowing flag and the opened and closed
+		/// parentheses, separated by "|"
 		/// (a "\", "|" or ";" inside a value is escaped with "\").
 		/// </summary>
 		public string ToStoredQueryArgs()
@@ -591,7 +598,9 @@ namespace FindObject
 				Escape(_value),
 				Escape(_value2),
 				Escape(_value3),
-				_narrowResults ? "1" : "0"
+				_narrowResults ? "1" : "0",
+				OpenedGroups.ToString(),
+				ClosedGroups.ToString()
 			});
 		}
 
@@ -659,7 +668,7 @@ namespace FindObject
 
 		/// <summary>
 		/// The conditions of a stored query or report (first table: fieldobjecttype, fieldparentitem,
-		/// fielditemtype, chain, operator, value, value2, value3, narrow), each on the field of the
+		/// fielditemtype, chain, operator, value, value2, value3, narrow, openedgroups, closedgroups), each on the field of the
 		/// list it names; a field not in the list is made from the row, labelled from the schema.
 		/// </summary>
 		public static List<Condition> GetConditionsList(ISchema schema, List<Field> fields, DataSet conditions)
@@ -688,8 +697,11 @@ namespace FindObject
 				}
 
 				Operator oper = Operator.FromId(Field.ReadInt(row, "operator"));
-				result.Add(new Condition(field, oper, Field.ReadString(row, "value"), Field.ReadString(row, "value2"),
-					Field.ReadString(row, "value3"), MesaUtilsBase.ParseBoolean(Field.ReadString(row, "narrow"), false)));
+				Condition condition = new Condition(field, oper, Field.ReadString(row, "value"), Field.ReadString(row, "value2"),
+					Field.ReadString(row, "value3"), MesaUtilsBase.ParseBoolean(Field.ReadString(row, "narrow"), false));
+				condition.OpenedGroups = Math.Max(Field.ReadInt(row, "openedgroups"), 0);
+				condition.ClosedGroups = Math.Max(Field.ReadInt(row, "closedgroups"), 0);
+				result.Add(condition);
 			}
 			return result;
 		}
