@@ -78,8 +78,8 @@ namespace Mesa
     }
 
     /// <summary>
-    /// A user; besides the role columns its row has username, otherkey and contactid (the
-    /// contact record of the user; its name is the role's name).
+    /// A user; besides the role columns its row has username, otherkey, contactid (the
+    /// contact record of the user; its name is the role's name) and isadmin.
     /// </summary>
     [Serializable]
     public class User : Role
@@ -95,9 +95,11 @@ namespace Mesa
             UserName = MesaUtilsBase.ParseString(Column(row, "username"), false);
             OtherKey = MesaUtilsBase.ParseString(Column(row, "otherkey"), false);
             ContactId = MesaUtilsBase.ParseGuid(Column(row, "contactid"));
+            IsAdmin = MesaUtilsBase.ParseBoolean(Column(row, "isadmin"), false);
         }
 
         public string UserName { get; set; }
+        public bool IsAdmin { get; set; }
         public string OtherKey { get; set; }
         public Guid ContactId { get; set; }
 
