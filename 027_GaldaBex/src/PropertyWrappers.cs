@@ -15,6 +15,12 @@ namespace GaldaBex
 		private readonly PropertyDescriptorCollection _properties;
 
 		protected PropertyFilterWrapper(object wrapped, string[] propertyNames)
+			: this(wrapped, propertyNames, null)
+		{
+		}
+
+		/// <summary>ownPropertyNames: properties of the wrapper class itself shown after the wrapped ones.</summary>
+		protected PropertyFilterWrapper(object wrapped, string[] propertyNames, string[] ownPropertyNames)
 		{
 			_wrapped = wrapped;
 			PropertyDescriptorCollection all = TypeDescriptor.GetProperties(wrapped);
@@ -24,6 +30,15 @@ namespace GaldaBex
 				PropertyDescriptor pd = all[name];
 				if (pd != null && pd.IsBrowsable)
 					shown.Add(new WrappedPropertyDescriptor(pd, GetType()));
+			}
+			if (ownPropertyNames != null)
+			{
+				PropertyDescriptorCollection own = TypeDescriptor.GetProperties(GetType());
+				foreach (string name in ownPropertyNames)
+				{
+					if (own[name] != null)
+						shown.Add(own[name]);
+				}
 			}
 			_properties = new PropertyDescriptorCollection(shown.ToArray(), true);
 		}
