@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Torlaro;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 using FindObject;
 using MesaUtilities;
 using AppConfig;
@@ -179,7 +180,7 @@ namespace Mesa
 		bool IsAddressField(string chain)
 		{
 			SchemaItem item = DataViewGetItemFromChain(chain);
-			if (item != null && item.CtrlType == (int)ControlType.AddressType)
+			if (item != null && item.CtrlType == (int)ItemCtrlType.Address)
 				return true;
 
 			return false;
