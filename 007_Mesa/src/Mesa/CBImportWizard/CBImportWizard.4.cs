@@ -12,7 +12,7 @@ using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinTree;
 using Mesa.ApiUi;
 using Mesa.Ui;
-using Mesa.Utilities;
+using MesaUtilities;
 using Column = Infralution.Controls.VirtualTree.Column;
 using Timer = System.Windows.Forms.Timer;
 

@@ -6,8 +6,7 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 
 using MesaApi;
-using MesaApiUi;
-using MesaApiUi.CustForms;
+using MesaApiUi = Mesa.MesaApiUi;
 
 using MesaUIMgr;
 

@@ -4,7 +4,7 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 
-using MesaApiUi;
+using MesaApiUi = Mesa.MesaApiUi;
 
 using Infragistics.Win.UltraWinDataSource;
 using Infragistics.Win.UltraWinGrid;
