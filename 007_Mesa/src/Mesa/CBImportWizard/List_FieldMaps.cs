@@ -40,14 +40,20 @@ namespace Mesa
 			Add(new FieldMap(fieldMap));
 		}
 
-		/// <summary>Whether the list holds the same field (object type, field type, parent field type).</summary>
-		public bool FieldMapExists(FieldMap fieldMap)
+		/// <summary>The field of the list that is fieldMap's field (object type, field type, parent field type), or null.</summary>
+		public FieldMap FindFieldMap(FieldMap fieldMap)
 		{
-			return fieldMap != null && Exists(existing => existing != null
+			return fieldMap == null ? null : Find(existing => existing != null
 				&& existing.ObjectType == fieldMap.ObjectType
 				&& existing.FieldType == fieldMap.FieldType
 				&& existing.ParentFieldType == fieldMap.ParentFieldType
 				&& existing.IsProperty == fieldMap.IsProperty);
+		}
+
+		/// <summary>Whether the list holds fieldMap's field.</summary>
+		public bool FieldMapExists(FieldMap fieldMap)
+		{
+			return FindFieldMap(fieldMap) != null;
 		}
 
 		/// <summary>Whether a field of the same object type already shows the label of fieldMap.</summary>

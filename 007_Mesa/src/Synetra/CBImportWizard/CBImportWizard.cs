@@ -516,7 +516,7 @@ namespace Mesa.CBImportWizard
             }
             else
             {
-                PickItemDialog itemDialog = new PickItemDialog(this.synetraApiUI);
+                PickItemDialog itemDialog = new PickItemDialog(this.mesaApiUI);
                 itemDialog.TableList = this.tableList;
                 itemDialog.SelectedTable = this.GetDataTable();
                 itemDialog.TypeOfImport = this.GetImportType();
@@ -529,7 +529,7 @@ namespace Mesa.CBImportWizard
 
             if (objectToAdd != null)
             {
-                string nameToUse = this.synetraApiUI.Schema.ObjectNameGet(objectToAdd.ObjectType);
+                string nameToUse = this.mesaApiUI.Schema.ObjectNameGet(objectToAdd.ObjectType);
                 objectToAdd.DefaultName = nameToUse;
 
                 // Build the set of default names already used by objects of the same type, so the
@@ -1116,7 +1116,7 @@ namespace Mesa.CBImportWizard
                 curForm.Directions = "Enter a value to be applied to all imported records";
                 curForm.Title = "Enter a Value";
                 curForm.Label = "Value to set:";
-                curForm.LoadField(this.synetraApiUI, curField.ObjectType, curField.FieldType);
+                curForm.LoadField(this.mesaApiUI, curField.ObjectType, curField.FieldType);
 
                 if (curForm.ShowDialog(this) == DialogResult.OK)
                 {
@@ -1155,7 +1155,7 @@ namespace Mesa.CBImportWizard
                 return false;
             }
 
-            System.Type type = this.synetraApiUI.Schema.ItemCtsTypeGet(map.ObjectType, map.FieldType);
+            System.Type type = this.mesaApiUI.Schema.ItemCtsTypeGet(map.ObjectType, map.FieldType);
             return CanSpecifyFieldValue(type);
         }
 
