@@ -11,6 +11,14 @@ namespace MesaUtilities
         SetSecurity,
         ClearImport,  
         BulkDelete,
-        ConvertAttachments
+        ConvertAttachments,
+
+        // Other names the callers use.
+        Unknown = Invalid,
+        CBBatchJobTester = Tester,
+        MailMergeOutput = MailMerge,
+        SetObjectSecurity = SetSecurity,
+        CBBatchJobReminder = RefreshReminders,
+        CBBatchJobImportClear = ClearImport
     }
 }

@@ -16,6 +16,14 @@ namespace MesaUtilities
 
         AdminOnly = 8,
 
+        File = 2,
+
+        History = 16,
+
+        Profile = 32,
+
+        CurrentUser = 64,
+
         // Other names the callers use.
         None = Default,
         ShowAll = Default,

@@ -11,6 +11,10 @@ namespace MesaUtilities
            DateTime,
            Date,
            Time,
-           Boolean
+           Boolean,
+
+           // Other names the callers use.
+           MultiLine = Memo,
+           Note = Memo
        }
 }

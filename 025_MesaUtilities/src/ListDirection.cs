@@ -12,6 +12,17 @@ namespace MesaUtilities
            SelectInRelatedObjectList = 7,
            ListObjectsInRelatedObjectList = 8,
            ListObjectsInObjectList = 9,
-           Invalid = 10
+           Invalid = 10,
+           ListItem = 11,
+           History = 12,
+
+           // Other names the callers use.
+           ByName = OpenObjectFromObjectList,
+           ByRelatedByName = OpenObjectFromRelatedObjectList,
+           FromLookup = ListObjectsInObjectList,
+           FromRelatedLookup = ListObjectsInRelatedObjectList,
+           ListAll = ListObjectsInObjectList,
+           ClearAll = ClearAllLists,
+           Unknown = Invalid
        }
 }

@@ -3,6 +3,10 @@ namespace MesaUtilities
     public enum MergeDestination
     {
         File,
-        Email
+        Email,
+        HardCopy,
+
+        // Other names the callers use.
+        Local = File
     }
 }

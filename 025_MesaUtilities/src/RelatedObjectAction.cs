@@ -7,6 +7,15 @@ namespace MesaUtilities
         Unrelate,
         Modify,
         Open,
-        ShowProperties
+        ShowProperties,
+        Relate,
+
+        // Other names the callers use.
+        Create = Add,
+        ADD = Add,
+        DeleteIfUnrelated = Delete,
+        DELETE = Delete,
+        OPEN = Open,
+        UPDATE = Modify
     }
 }

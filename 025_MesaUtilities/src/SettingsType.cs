@@ -17,6 +17,13 @@ namespace MesaUtilities
         EmailAlertSenderEmail,
         EmailAlertTemplate,
         EmailAlertSubject,
-        FormDesignerCacheEnabled
+        FormDesignerCacheEnabled,
+        Miscellaneous,
+
+        // Other names the callers use.
+        UserSetting = Miscellaneous,
+        TaskList = MesaTaskListSettings,
+        CalendarInfo = MesaCalendarSettings,
+        LastSeen = MesaMruList
     }
 }

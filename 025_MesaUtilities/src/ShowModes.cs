@@ -16,6 +16,10 @@ namespace MesaUtilities
 
         FindMenu = 256,
 
+        System = 32,
+
+        Data = 64,
+
         Creation = (AllowNew | AllowNewRelated),
 
         // Other names the callers use.
@@ -23,6 +27,7 @@ namespace MesaUtilities
         ALL = All,
         Visible = All,
         CurrentPermissions = All,
-        NewItems = AllowNew
+        NewItems = AllowNew,
+        Channel = AllowNewRelated
     }
 }
