@@ -351,12 +351,21 @@ namespace Mesa
 			TaskList,
 			Export,
 			DuplicatesWorkbench,
-			Lookup
+			Lookup,
+			All = -1,
+			// Other names the callers use.
+			Packed = RelatedTab,
+			Automatic = TaskList
 		};
 		public enum TabularViewSize
 		{
 			Small,
-			Large
+			Large,
+			Medium,
+			// Other names the callers use.
+			Normal = Small,
+			CondensedVolInterest = Small,
+			VolInterestLarge = Large
 		};
 		public enum TabularViewSection
 		{

@@ -118,6 +118,10 @@ namespace MesaUtilities
 		[DataMember]
 		public string Name { get; set; } = string.Empty;
 
+		/// <summary>Whether other subtypes name this one as their parent.</summary>
+		[DataMember]
+		public bool HasChildren { get; set; }
+
 		public override string ToString()
 		{
 			return Name;

@@ -48,7 +48,8 @@ namespace MesaUtilities
       View = ReadOnly,
       Locked = ReadOnly,
       Shared = Custom,
-      Unique = Custom
+      Unique = Custom,
+      ViewUnpublished = 5
    }
 
    /// <summary>
@@ -307,7 +308,25 @@ namespace MesaUtilities
       /// </summary>
       Unknown = 19,
       Invalid = 20,
-      None = 21
+      None = 21,
+      Graphic = 22,
+      FirstUnique = 23,
+      SequenceUnique = 24,
+      Splitter = 25,
+      LookupNumber = 26,
+      /// <summary>
+      /// All is a filter value that matches every field type.
+      /// </summary>
+      All = -1,
+      // Other names the callers use.
+      Character = Text,
+      Number = Numeric,
+      Decimal = Numeric,
+      TrueFalse = YesNo,
+      Phone = PhoneNumber,
+      Email = EmailAddress,
+      AddressBlock = Address,
+      PopupListDesigner = Selector
    }
 
    /// <summary>
@@ -357,6 +376,17 @@ namespace MesaUtilities
       /// Both Active and Inactive Objects
       /// </summary>
       Both = 2,
+
+      // Other names the callers use.
+      ActiveOnly = Active,
+      ACTIVE = Active,
+      ActiveObjects_Active = Active,
+      InactiveOnly = Inactive,
+      All = Both,
+      ALL = Both,
+      all = Both,
+      AllObjects = Both,
+      BothActiveAndInactive = Both,
    }
 
    /// <summary>

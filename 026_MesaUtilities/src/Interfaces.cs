@@ -178,7 +178,12 @@ namespace MesaUtilities
         /// FullRights combines only the grant bits; no Deny bit is included, so FullRights &amp;
         /// DenyEdit is zero.
         /// </summary>
-        FullRights = View | Relate | Edit | Delete
+        FullRights = View | Relate | Edit | Delete,
+        // The allow names IsAuthorized uses: the grant bits, which sum to 85 (1 + 4 + 16 + 64).
+        Allow = View,
+        AllowInherited = Relate,
+        AllowExplicit = Edit,
+        AllowObjectAdmin = Delete
     }
 
     [Flags]
@@ -202,7 +207,17 @@ namespace MesaUtilities
         UserInvalid,
         PasswordEmpty,
         OverMaxCount,
-        EmailEmpty
+        EmailEmpty,
+        DuplicatesActive,
+        DuplicatesInactive,
+        // Other names the callers use.
+        None = Valid,
+        Success = Valid,
+        MaximumReached = OverMaxCount,
+        BlankEmail = EmailEmpty,
+        MissingEmail = EmailEmpty,
+        MissingPassword = PasswordEmpty,
+        DuplicateUser = DuplicatesActive
     }
 
     public enum OSVersion
@@ -259,6 +274,10 @@ namespace MesaUtilities
         Address = 4,
         Phone = 5,
         Email = 6,
+        // Other names the callers use.
+        None = Invalid,
+        Input = Generic,
+        OptionList = Lookup
     };
 
     /// <summary>
@@ -387,6 +406,11 @@ namespace MesaUtilities
         Originators = 24,
         Count = 25,
         Name = 1026,
+        // Other names the callers use.
+        Key = OtherKey,
+        OwnerId = Owner,
+        DateCreated = Created,
+        DateModified = Modified
     }
 
     public enum SortDirection

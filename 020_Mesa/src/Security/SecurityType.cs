@@ -7,6 +7,9 @@ namespace Mesa.Security
 	{
 		ObjectSecurity,
 		DefaultUserSecurity,
-		ActivitySecurity
+		ActivitySecurity,
+		// Other names the callers use.
+		Set = ObjectSecurity,
+		AllItems = DefaultUserSecurity
 	}
 }

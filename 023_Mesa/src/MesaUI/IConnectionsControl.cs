@@ -21,5 +21,6 @@ namespace MesaUI
         MouseClick = 0,
         KeyUp = 1,
         DoubleClick = 2,
+        TabSelected = 3,
     }
 }

@@ -23,7 +23,10 @@ namespace Mesa
         MonthAndDay = 5,
 
         [Description("Year and Month")]
-        YearAndMonth = 6
+        YearAndMonth = 6,
+
+        // Other names the callers use.
+        MMDDYYYY = ShortDate
     }
 
     public enum CBDateFomatValueDate
@@ -41,7 +44,10 @@ namespace Mesa
         MonthAndDay = 5,
 
         [Description("Year and Month")]
-        YearAndMonth = 6
+        YearAndMonth = 6,
+
+        // Other names the callers use.
+        MMDDYYYY = ShortDate
     }
 
     public enum CBDateFomatValueDateTime
@@ -53,6 +59,9 @@ namespace Mesa
         GeneralDateTime = 2,
 
         [Description("Full Date and Time")]
-        FullDateTime = 3
+        FullDateTime = 3,
+
+        // Other names the callers use.
+        MMDDYYYYHMMSSAMPM = GeneralDateTime
     }
 }
