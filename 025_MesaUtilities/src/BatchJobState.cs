@@ -9,6 +9,12 @@ namespace MesaUtilities
         Starting,
         Running,
         Terminated,
-        Completed
+        Completed,
+        Paused,
+
+        // Other names the callers use.
+        Prepared = Ready,
+        Aborting = Terminated,
+        Finished = Terminated
     }
 }

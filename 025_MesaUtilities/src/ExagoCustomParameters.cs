@@ -33,5 +33,29 @@ namespace MesaUtilities
 
         [Description("activeStatus")]
         ActiveStatus,
+
+        [Description("activeStatusOnlyId")]
+        ActiveStatusOnlyId,
+
+        [Description("amendmentCompensationPlanId")]
+        AmendmentCompensationPlanId,
+
+        [Description("balanceAsOfDateId")]
+        BalanceAsOfDateId,
+
+        [Description("fromDateOptionsId")]
+        FromDateOptionsId,
+
+        [Description("itemIdId")]
+        ItemIdId,
+
+        [Description("postedFilterCriteriaId")]
+        PostedFilterCriteriaId,
+
+        [Description("toDateOptionsId")]
+        ToDateOptionsId,
+
+        [Description("useDueDates")]
+        UseDueDates,
     }
 }

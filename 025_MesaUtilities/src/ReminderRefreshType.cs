@@ -6,6 +6,12 @@ namespace MesaUtilities
         GeneralRefresh,
         Add,
         Update,
-        UpdateRecurring
+        UpdateRecurring,
+        FromScheduledFor,
+
+        // Other names the callers use.
+        AllInformation = GeneralRefresh,
+        CreatedNewReminderResult = Add,
+        MissingReminder = None
     }
 }
