@@ -821,6 +821,22 @@ namespace MesaUtilities
 			GetDateRange(dateRange, firstDayOfWeek, out startDate, out endDate);
 		}
 
+		public static void GetDateRange(DateRange dateRange, DayOfWeek firstDayOfWeek, out DateTime? startDate, out DateTime? endDate)
+		{
+			DateTime start, end;
+			GetDateRange(dateRange, firstDayOfWeek, out start, out end);
+			startDate = start;
+			endDate = end;
+		}
+
+		public static void GetCustomDateRange(CustomDateDirection direction, int amount, DateUnits unit, DayOfWeek firstDayOfWeek, out DateTime? startDate, out DateTime? endDate)
+		{
+			DateTime start, end;
+			GetCustomDateRange(direction, amount, unit, firstDayOfWeek, out start, out end);
+			startDate = start;
+			endDate = end;
+		}
+
 		/// <summary>
 		/// Start and end (end is the last second inside) of a named range around now. Ranges without
 		/// their own bounds (all, custom, wildcard, date range) give the SQL minimum and maximum dates.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Data;
 using System.Drawing;
 using System.Globalization;
 
@@ -10,6 +11,11 @@ namespace MesaUtilities
 	/// </summary>
 	public static class MesaUtilsExtensions
 	{
+		public static string DataSetToXmlWithSchema(this DataSet ds)
+		{
+			return MesaUtils.DataSetToXmlWithSchema(ds);
+		}
+
 		public static int ParseInteger(this object value)
 		{
 			return MesaUtilsBase.ParseInteger(value);

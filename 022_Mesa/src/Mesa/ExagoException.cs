@@ -18,6 +18,11 @@ namespace Mesa
 			LogTransactionId = logTransactionId;
 		}
 
+		/// <summary>Wraps a failure under its own message.</summary>
+		public ExagoException(Exception innerException, Guid logTransactionId) : this(innerException.Message, innerException, logTransactionId)
+		{
+		}
+
 		/// <summary>The Exago log transaction the failure belongs to.</summary>
 		public Guid LogTransactionId { get; private set; }
 	}
