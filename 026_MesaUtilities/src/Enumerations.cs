@@ -387,6 +387,7 @@ namespace MesaUtilities
       all = Both,
       AllObjects = Both,
       BothActiveAndInactive = Both,
+      ActiveObjects = Active,
    }
 
    /// <summary>

@@ -304,7 +304,8 @@ namespace MesaUtilities
         SubTitle,
         Sort,
         GridColumn,
-        StandardGridColumn
+        StandardGridColumn,
+        Custom
     };
 
     [Flags]
