@@ -13,7 +13,11 @@ namespace MesaUtilities
         Paused,
 
         // Other names the callers use.
+        Unknown = Invalid,
+        ReadyToRun = Submitted,
+        Preparing = Ready,
         Prepared = Ready,
+        Stopped = Terminated,
         Aborting = Terminated,
         Finished = Terminated
     }

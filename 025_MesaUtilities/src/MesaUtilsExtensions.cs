@@ -16,6 +16,11 @@ namespace MesaUtilities
 			return MesaUtils.DataSetToXmlWithSchema(ds);
 		}
 
+		public static string GetEnumDescription(this Enum value)
+		{
+			return MesaUtilsBase.GetEnumDescription(value);
+		}
+
 		public static int ParseInteger(this object value)
 		{
 			return MesaUtilsBase.ParseInteger(value);

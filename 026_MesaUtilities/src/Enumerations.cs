@@ -323,6 +323,7 @@ namespace MesaUtilities
       Number = Numeric,
       Decimal = Numeric,
       TrueFalse = YesNo,
+      YesNoField = YesNo,
       Phone = PhoneNumber,
       Email = EmailAddress,
       AddressBlock = Address,

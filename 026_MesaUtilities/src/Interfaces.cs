@@ -407,11 +407,16 @@ namespace MesaUtilities
         Originators = 24,
         Count = 25,
         Name = 1026,
+        LastModifiedDate = 13,
         // Other names the callers use.
         Key = OtherKey,
         OwnerId = Owner,
         DateCreated = Created,
-        DateModified = Modified
+        DateModified = Modified,
+        CreatedDate = Created,
+        ModifiedDate = Modified,
+        InActive = Status,
+        AccessRights = AccessLevel
     }
 
     public enum SortDirection
