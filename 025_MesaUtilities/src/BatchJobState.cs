@@ -9,6 +9,16 @@ namespace MesaUtilities
         Starting,
         Running,
         Terminated,
-        Completed
+        Completed,
+        Paused,
+
+        // Other names the callers use.
+        Unknown = Invalid,
+        ReadyToRun = Submitted,
+        Preparing = Ready,
+        Prepared = Ready,
+        Stopped = Terminated,
+        Aborting = Terminated,
+        Finished = Terminated
     }
 }
