@@ -15,10 +15,6 @@ using MesaUtilities.ConsolidatedBillModels;
 using MesaUtilities.PracticePacksModels;
 using MesaUtilities.RateTableModels;
 using MesaUtilities.LicenseModels;
-using MesaUtilities.Plaid.Models.PlaidTransaction;
-using MesaUtilities.Plaid.Models.PlaidMatch;
-using MesaUtilities.Plaid.Models.PlaidResponse;
-using MesaUtilities.Plaid.Models.Account;
 
 namespace Domain
 {

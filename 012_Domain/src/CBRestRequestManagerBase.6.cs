@@ -1,10 +1,9 @@
 using MesaAPIMessages;
 using MesaAPIMessages.MemberInformation;
 using MesaUtilities;
-using MesaUtilities.ActivityModels;
-using MesaUtilities.ExceptionModels;
 using MesaUtilities.InvoiceModels;
 using Models;
+using NavBar = Models.NavBar;
 using Newtonsoft.Json.Linq;
 using RestSharp;
 using System;

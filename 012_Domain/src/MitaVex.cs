@@ -7,6 +7,7 @@ using System.Data;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.DataObj;
 using Models;
+using NavBar = Models.NavBar;
 using MesaUtilities.InvoiceModels;
 using InvoiceModels = MesaUtilities.InvoiceModels;
 using MesaUtilities.TrustTransactions;
@@ -15,10 +16,6 @@ using MesaUtilities.ConsolidatedBillModels;
 using MesaUtilities.PracticePacksModels;
 using MesaUtilities.RateTableModels;
 using MesaUtilities.LicenseModels;
-using MesaUtilities.Plaid.Models.PlaidTransaction;
-using MesaUtilities.Plaid.Models.PlaidMatch;
-using MesaUtilities.Plaid.Models.PlaidResponse;
-using MesaUtilities.Plaid.Models.Account;
 
 namespace Domain
 {

@@ -1,0 +1,16 @@
+using System;
+
+namespace Models
+{
+	/// <summary>One navigation bar entry as the REST service saves it (Set_updateNavBar).</summary>
+	[Serializable]
+	public class NavBar
+	{
+	}
+
+	/// <summary>The data of one run report as the REST service returns it (Get_GetReportData, Get_GetReportDataLite).</summary>
+	[Serializable]
+	public class ReportInfo
+	{
+	}
+}
