@@ -13,4 +13,11 @@ namespace Models
 	public class ReportInfo
 	{
 	}
+
+	/// <summary>How a search condition compares a field with its search value.</summary>
+	public enum SearchOperatorType
+	{
+		Equals,
+		Contains
+	}
 }

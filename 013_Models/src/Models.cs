@@ -1291,9 +1291,10 @@ namespace Models
 	{
 	}
 
-	[Serializable]
-	public class ObjectVisibility
+	/// <summary>Which object types a type list returns: the request passes it as an int.</summary>
+	public enum ObjectVisibility
 	{
+		Internal
 	}
 
 	[Serializable]
@@ -1525,7 +1526,7 @@ namespace Models
 	public partial class SearchCondition
 	{
 		public string LogicalOperator { get; set; }
-		public string Operator { get; set; }
+		public SearchOperatorType Operator { get; set; }
 		public string SearchValue { get; set; }
 	}
 
