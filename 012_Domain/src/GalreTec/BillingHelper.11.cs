@@ -11,7 +11,6 @@ using Newtonsoft.Json.Linq;
 using RestSharp;
 using Newtonsoft.Json;
 using System.Web.UI;
-using MesaUtilities.DataObjectModels;
 
 
 namespace Domain.GalreTec

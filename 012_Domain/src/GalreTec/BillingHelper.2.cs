@@ -9,19 +9,14 @@ using System.Xml.Serialization;
 using Torlaro.Common;
 using Collection = System.Collections.Generic.Dictionary<string, System.Guid>;
 using Mesa;
-using MesaUtilities.AppSettingsModels;
-using MesaUtilities.ViewModels;
 using System.Web.Services.Description;
 using RestSharp;
 using MesaUtilities.VendorModels;
 using System.Net.Http.Headers;
 using static MesaUtilities.MesaUtilsBase;
-using Models.VendorModels;
 using MesaUtilities.Interfaces;
 using MesaUtilities.InvoiceModels;
 using Models;
-using MesaUtilities.CTGModels;
-using Models.OcrReaderModels;
 
 namespace Domain.GalreTec
 {

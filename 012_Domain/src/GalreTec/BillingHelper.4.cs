@@ -4,7 +4,6 @@ namespace Domain.GalreTec
     using System.Collections.Generic;
     using System.Linq;
     using MesaUtilities;
-    using MesaUtilities.BillModels;
     using MesaUtilities.Extensions;
     using MesaUtilities.InvoiceModels;
     using MesaUtilities.VendorModels;

@@ -5,7 +5,6 @@ using System.Linq;
 using MesaUtilities;
 using VendorModels = MesaUtilities.VendorModels;
 using Models;
-using Models.EnumObjects;
 
 namespace Domain.GalreTec
 {

@@ -1,7 +1,6 @@
 using Torlaro.Models.Services;
 using Domain.Widgets;
 using MesaUtilities;
-using MesaUtilities.DataModels;
 using MesaUtilities.Enums;
 using MesaUtilities.InvoiceModels;
 using MesaUtilities.VendorModels;

@@ -5,7 +5,6 @@ using System.Linq;
 using MesaUtilities;
 using MesaUtilities.InvoiceModels;
 using MesaUtilities.MesaAccountingModels;
-using MesaUtilities.MesaUserModels;
 using MesaUtilities.VendorModels;
 using Models;
 
