@@ -1291,12 +1291,6 @@ namespace Models
 	{
 	}
 
-	/// <summary>Which object types a type list returns: the request passes it as an int.</summary>
-	public enum ObjectVisibility
-	{
-		Internal
-	}
-
 	[Serializable]
 	public class Office365Info
 	{

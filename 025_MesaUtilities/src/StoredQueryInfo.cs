@@ -1,7 +1,8 @@
 using System;
 using System.Data;
+using MesaUtilities;
 
-namespace MesaUtilities
+namespace Mesa
 {
 	/// <summary>
 	/// One stored (saved) query of an object type: a row of the query list, shown by its description.
