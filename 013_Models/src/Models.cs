@@ -1292,11 +1292,6 @@ namespace Models
 	}
 
 	[Serializable]
-	public class ObjectVisibility
-	{
-	}
-
-	[Serializable]
 	public class Office365Info
 	{
 	}
@@ -1525,7 +1520,7 @@ namespace Models
 	public partial class SearchCondition
 	{
 		public string LogicalOperator { get; set; }
-		public string Operator { get; set; }
+		public SearchOperatorType Operator { get; set; }
 		public string SearchValue { get; set; }
 	}
 
