@@ -1216,7 +1216,7 @@ namespace Mesa
 			
 			try
             {
-                dsReturn = _requestManager.GetObjectData(objectid, ref canEdit);
+                dsReturn = _requestManager.GetObjectData(objectid, out canEdit);
 			}
 			catch (System.Exception e)
 			{

@@ -468,7 +468,7 @@ namespace Mesa
             string err = string.Empty;
             try
             {
-                dsTabularViews = _requestManager.Get_TabularViews(objectType, viewType);
+                dsTabularViews = _requestManager.Get_TabularViews(objectType, (MesaUtilities.TabularViewType)viewType);
             }
             catch (Exception ex)
             {

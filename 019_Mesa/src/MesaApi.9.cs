@@ -405,7 +405,7 @@ namespace Mesa
 
 				CBResponse ResponseData = null;
 				if (Request(RequestData, 1, out ResponseData))
-					dsContacts = (DataSet)ResponseData.GetRequestParam<DataSet>(RequestResponseParameters.ResposeParms_NotifyGetContactsWithNoEmail.Contacts);
+					dsContacts = (DataSet)ResponseData.GetRequestParam<DataSet>(RequestResponseParameters.ResponseParams_NotifyGetContactsWithNoEmail.NoEmailList);
 			}
 			catch (Exception ex)
 			{

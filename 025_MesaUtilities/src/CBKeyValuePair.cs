@@ -40,5 +40,10 @@ namespace MesaUtilities
 			CBKeyValuePair pair = Find(p => MesaUtilsBase.StringsAreEqual(p.Key, key));
 			return pair == null ? null : pair.Value;
 		}
+
+		public void Add(string key, string value)
+		{
+			Add(new CBKeyValuePair(key, value));
+		}
 	}
 }
