@@ -110,5 +110,19 @@ namespace MesaUtilities
 			}
 			return ToIsoString(date.Value);
 		}
+
+		/// <summary>
+		/// A new bitmap of the given size with the image drawn stretched into it; the image itself is left as it is.
+		/// </summary>
+		public static Image ResizeImage(this Image image, int width, int height)
+		{
+			Bitmap resized = new Bitmap(width, height);
+			using (Graphics g = Graphics.FromImage(resized))
+			{
+				g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+				g.DrawImage(image, 0, 0, width, height);
+			}
+			return resized;
+		}
 	}
 }
