@@ -187,7 +187,7 @@ namespace Mesa
 
 				// Find supplies a new results id and page count, replacing any earlier ones
 				// without clearing the earlier cache.
-				_mesaApiUi.Find(querystring, filterstring, _pageSize, out _searchId, out _totalPages);
+				_mesaApiUi.Find(querystring, filterstring, _pageSize, ref _searchId, ref _totalPages);
 				return _totalPages;
 			}
 
