@@ -808,6 +808,13 @@ namespace Infragistics.Win.UltraWinSchedule
 	}
 	public enum SchedulePrintStyle { Detail, Daily, Weekly, Monthly, TriFold }
 	public enum SchedulePrintRange { Default, SelectedDates, Custom, AllDates }
+	public enum DisplayIntervalUnits { Minutes, Hours, Days }
+	/// <summary>When an appointment's reminder shows: DisplayInterval units before its start.</summary>
+	public class Reminder
+	{
+		public int DisplayInterval { get; set; }
+		public DisplayIntervalUnits DisplayIntervalUnits { get; set; }
+	}
 }
 
 namespace Infragistics.Win.UltraWinSchedule.DayView
