@@ -565,10 +565,9 @@ namespace Infragistics.Win.UltraWinToolbars
 	#endregion
 
 	#region event args
-	public class ToolClickEventArgs : EventArgs
+	public class ToolClickEventArgs : ToolEventArgs
 	{
-		public ToolClickEventArgs(ToolBase tool, ListToolItem listToolItem) { Tool = tool; ListToolItem = listToolItem; }
-		public ToolBase Tool { get; }
+		public ToolClickEventArgs(ToolBase tool, ListToolItem listToolItem) : base(tool) { ListToolItem = listToolItem; }
 		public ListToolItem ListToolItem { get; }
 	}
 	public delegate void ToolClickEventHandler(object sender, ToolClickEventArgs e);
