@@ -1620,4 +1620,13 @@ namespace Torlaro.RequestResponseParameters
 	{
 		public const int MatchingRecordPage = 0;
 	}
+
+	/// <summary>Operation numbers the client's find calls pass to cb_Find_Operation; 3 is the one the server's own result count uses.</summary>
+	public static class ClientFindOperationTypes
+	{
+		public const int AutoComplete = 1;
+		public const int AutoCompleteScrollHint = 2;
+		public const int AutoCompleteResultsCount = 3;
+		public const int AutoCompleteResultsClone = 4;
+	}
 }

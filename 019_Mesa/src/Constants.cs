@@ -13,4 +13,25 @@ namespace Mesa
         /// <summary>Milliseconds to wait for parallel server calls to finish.</summary>
         public const int TaskWaitInterval = 60000;
     }
+
+    /// <summary>Object types the client names; 18 is the history type the server's mail merge uses.</summary>
+    public enum CbObjectTypes
+    {
+        History = 18,
+        Query = 23,
+        Report = 24
+    }
+
+    /// <summary>Operations of cb_DataView_Operation.</summary>
+    public static class DataViewOperationType
+    {
+        public const int Clear = 1;
+    }
+
+    /// <summary>Operations of cb_QuickView_Operation.</summary>
+    public enum DataAccessProcedure
+    {
+        QuickFormGetFields = 1,
+        QuickFormSaveFields = 2
+    }
 }

@@ -31,6 +31,19 @@ namespace Mesa
             }
         }
 
+        /// <summary>The database statistics the server gathers; returns the error text.</summary>
+        public string GetMesaStatistics(out DataSet ds)
+        {
+            ds = null;
+            CBRequest req = null;
+            CBResponse resp;
+            BuildRequest(ref req, RequestType.Get, RequestMethodId.GetMesaStatistics, 0);
+            if (!Request(req, out resp))
+                return resp == null ? string.Empty : resp.ErrorText;
+            ds = resp.GetRequestParam(0) as DataSet;
+            return string.Empty;
+        }
+
         /// <summary>
         /// Shows the properties of a record; returns the record the user chose to open from
         /// there, or null.
