@@ -15,6 +15,7 @@ using MesaUIMgr;
 using MesaUtilities;
 using MesaUtilities.Licensing;
 using MesaUtils = MesaUtilities.MesaUtilsBase;
+using static Mesa.Search;
 
 namespace Mesa
 {

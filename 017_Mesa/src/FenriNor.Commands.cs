@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
 using MesaUtilities;
+using static Mesa.Search;
 
 namespace Mesa
 {

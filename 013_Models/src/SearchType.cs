@@ -1,8 +1,8 @@
-namespace MesaUtilities
+namespace Models
 {
 	/// <summary>
 	/// The kind of search: the ribbon's quick search and search boxes, both at once, or the advanced find
-	/// (in MesaUtilities, the namespace the client screens and the domain requests both see).
+	/// (in Models, which the domain requests import; the client screens use Search.SearchType).
 	/// </summary>
 	public enum SearchType
 	{
