@@ -2496,7 +2496,7 @@ namespace DormeNo
         public decimal GetBillingCodePrice(string productID)
         {
             Guid g = MesaUtilsBase.ParseGuid(productID);
-            string price = _requestManager.GetFieldValue(g, (int)SchemaObjectType.Products, (int)FieldID.Price);
+            string price = MesaUtilsBase.ParseString(_requestManager.GetFieldValue(g, (int)SchemaObjectType.Products, (int)FieldID.Price));
             // A price that cannot be parsed gives 0.
             return MesaUtilsBase.ParseDecimal(price, 0);
         }

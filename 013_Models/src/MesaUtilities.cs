@@ -184,6 +184,8 @@ namespace MesaUtilities
 	[Serializable]
 	public class CBNavBarItem
 	{
+		public int ObjectType { get; set; }
+		public bool IsBillable { get; set; }
 	}
 
 	[Serializable]
@@ -546,6 +548,9 @@ namespace MesaUtilities
 	[Serializable]
 	public class LocationCodeModel
 	{
+		public Guid LocationId { get; set; }
+		public string LocationName { get; set; }
+		public int ProductType { get; set; }
 	}
 
 	[Serializable]

@@ -211,6 +211,13 @@ namespace Models
 	[Serializable]
 	public class Attachable
 	{
+		public Guid Id { get; set; }
+		public string Name { get; set; }
+		public string AdditionalInfo { get; set; }
+		public string ObjectName { get; set; }
+		public int ObjectType { get; set; }
+		public bool BeginGroup { get; set; }
+		public int LinkedLevel { get; set; }
 	}
 
 	[Serializable]
@@ -528,6 +535,7 @@ namespace Models
 	[Serializable]
 	public class CBNavBar
 	{
+		public List<CBNavBarItem> ObjectTypes { get; set; }
 	}
 
 	[Serializable]

@@ -34,6 +34,9 @@ namespace Torlaro
     {
         private string errorText = string.Empty;
 
+        /// <summary>The reply a request gets when the server cannot be reached.</summary>
+        public static readonly CBResponse Disconnected = new CBResponse(-1, "Disconnected from the Torlaro server.");
+
         public CBResponse()
         {
         }

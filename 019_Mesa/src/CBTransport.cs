@@ -73,6 +73,7 @@ namespace Mesa
                 // The proxy is dropped, so the next request connects afresh.
                 Trace.WriteLine(string.Format("CBTransport: request to {0} failed: {1}", ObjectUrl(), ex));
                 server = null;
+                cbResponse = CBResponse.Disconnected;
                 return false;
             }
         }

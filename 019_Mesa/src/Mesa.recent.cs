@@ -1365,7 +1365,7 @@ namespace Mesa
             return _requestManager.GetServerRegistryValue(key, subkey, userid);
         }
 
-        public List<Guid> GetUserEmailAddresses(bool primaryOnly)
+        public List<Guid> GetUserEmailAddresses(bool primaryOnly = false)
         {
             // Ignores primaryOnly and always returns a one-item list holding the id of the
             // logged-in user.

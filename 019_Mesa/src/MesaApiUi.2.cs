@@ -31,6 +31,29 @@ namespace Mesa
             }
         }
 
+        /// <summary>
+        /// Lets the user find and pick records for the request; the picks replace LookupDataRet. The
+        /// object types offered come from objectTypes ("type,sub;type") or the request's own type.
+        /// </summary>
+        public bool FindObjects(ref LookupRequest lookupReq, bool multiSelect = false, string objectTypes = null)
+        {
+            int type = lookupReq.ForcedObjectType > 0 ? lookupReq.ForcedObjectType : lookupReq.InitialObjectType;
+            using (ObjectLookupForm form = new ObjectLookupForm(this, type, lookupReq.FindText))
+            {
+                form.MultiSelect = multiSelect;
+                if (!string.IsNullOrEmpty(objectTypes))
+                {
+                    form.MultiType = true;
+                    foreach (string part in objectTypes.Split(';'))
+                        form.AvailableTypes.Add(MesaUtilsBase.ParseInteger(part.Split(',')[0], 0));
+                }
+                if (form.ShowDialog(ParentWindow) != DialogResult.OK)
+                    return false;
+                lookupReq.LookupDataRet = form.SelectedItems;
+                return true;
+            }
+        }
+
         /// <summary>The database statistics the server gathers; returns the error text.</summary>
         public string GetMesaStatistics(out DataSet ds)
         {

@@ -31,6 +31,11 @@ namespace MesaUtilities
 			return MesaUtilsBase.ParseInteger(value, defaultValue);
 		}
 
+		public static bool IsNullOrEmpty(this string value)
+		{
+			return string.IsNullOrEmpty(value);
+		}
+
 		public static string ParseString(this object value)
 		{
 			return MesaUtilsBase.ParseString(value);

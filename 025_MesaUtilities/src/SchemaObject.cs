@@ -49,7 +49,7 @@ namespace MesaUtilities
 			if (cols.Contains("primarycolumn")) PrimaryColumn = MesaUtilsBase.ParseString(dr["primarycolumn"]);
 			if (cols.Contains("protected")) IsProtected = MesaUtilsBase.ParseBoolean(dr["protected"], false);
 			if (cols.Contains("isbillable")) IsBillable = MesaUtilsBase.ParseBoolean(dr["isbillable"], false);
-			if (cols.Contains("defaultemailfield")) DefaultEmailField = MesaUtilsBase.ParseString(dr["defaultemailfield"]);
+			if (cols.Contains("defaultemailfield")) DefaultEmailField = MesaUtilsBase.ParseInteger(dr["defaultemailfield"], 0);
 		}
 
 		/// <summary>The object type number.</summary>
@@ -90,7 +90,7 @@ namespace MesaUtilities
 		public bool IsBillable { get; set; }
 
 		[DataMember]
-		public string DefaultEmailField { get; set; } = string.Empty;
+		public int DefaultEmailField { get; set; }
 
 		public override string ToString()
 		{

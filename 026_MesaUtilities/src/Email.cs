@@ -52,6 +52,8 @@ namespace MesaUtilities
 
 		[DataMember]
 		public string Address { get; set; } = string.Empty;
+		/// <summary>Name of the record the address belongs to.</summary>
+		public string RelatedName { get; set; } = string.Empty;
 
 		public override string ToString()
 		{

@@ -51,6 +51,13 @@ namespace Mesa.Properties {
             }
         }
         
+        internal static System.Drawing.Bitmap CBLogo_223 {
+            get {
+                object obj = ResourceManager.GetObject("CBLogo_223", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         internal static System.Drawing.Bitmap abacus_32 {
             get {
                 object obj = ResourceManager.GetObject("abacus_32", resourceCulture);

@@ -29,6 +29,22 @@ namespace MesaSecurity
          return Encoding.UTF8.GetString(data);
       }
 
+      /// <summary>
+      /// Checks that plainText can be protected for the current user; returns the error text, empty on success.
+      /// </summary>
+      public static string EncryptDPAPI(string plainText, string entropy)
+      {
+         try
+         {
+            GetEncryptedDPAPIString(plainText, entropy);
+            return string.Empty;
+         }
+         catch (Exception ex)
+         {
+            return ex.Message;
+         }
+      }
+
       private static byte[] GetEntropy(string entropy)
       {
          return string.IsNullOrEmpty(entropy) ? null : Encoding.UTF8.GetBytes(entropy);
