@@ -6,6 +6,7 @@ namespace MesaUtilities
         ModifyExisting,
         OnlyImportExisting,
         SkipExisting,
-        PreMergeSkipExisting
+        PreMergeSkipExisting,
+        CreateNewOrMergeByDupCheckRules = PreMergeSkipExisting
     }
 }

@@ -16,6 +16,16 @@ namespace MesaUtilities
 			return MesaUtils.DataSetToXmlWithSchema(ds);
 		}
 
+		public static bool DSHasTableAndRowCount(this DataSet ds, int tableIndex, int minRows)
+		{
+			return MesaUtilsBase.DSHasTableAndRowCount(ds, tableIndex, minRows);
+		}
+
+		public static string ParseName(this string name, out string firstName, out string middleName, out string lastName)
+		{
+			return MesaUtilsBase.ParseName(name, out firstName, out middleName, out lastName);
+		}
+
 		public static string GetEnumDescription(this Enum value)
 		{
 			return MesaUtilsBase.GetEnumDescription(value);

@@ -327,7 +327,9 @@ namespace MesaUtilities
       Phone = PhoneNumber,
       Email = EmailAddress,
       AddressBlock = Address,
-      PopupListDesigner = Selector
+      PopupListDesigner = Selector,
+      iMESAFIELD_NUMBER = Numeric,
+      iMESAFIELD_BOOLEAN = YesNo
    }
 
    /// <summary>

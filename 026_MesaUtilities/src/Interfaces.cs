@@ -277,7 +277,8 @@ namespace MesaUtilities
         // Other names the callers use.
         None = Invalid,
         Input = Generic,
-        OptionList = Lookup
+        OptionList = Lookup,
+        Text = Memo
     };
 
     /// <summary>
@@ -287,7 +288,8 @@ namespace MesaUtilities
     {
         None = -1,
         HTML = 0,
-        WordDocument = 1
+        WordDocument = 1,
+        Letter = WordDocument
     };
 
     /// <summary>

@@ -19,6 +19,7 @@ namespace Torlaro
 		Running,
 		Suspended,
 		Cancel,
-		Error
+		Error,
+		Stopped
 	}
 }

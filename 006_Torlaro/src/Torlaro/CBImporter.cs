@@ -1450,7 +1450,7 @@ namespace Torlaro
                     bool allowUsers = false;
 
                     // Always allow both for this field type
-                    if (userField.FieldType == FieldType.User)
+                    if (userField.FieldType == (int)DataType.User)
                     {
                         allowUsers = true;
                     }

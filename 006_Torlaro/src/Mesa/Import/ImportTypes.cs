@@ -157,6 +157,11 @@ namespace Mesa
 
 		public List<FieldExpression> OrFields { get; set; }
 		public List<FieldExpression> AndFields { get; set; }
+
+		public bool HasRequiredFields
+		{
+			get { return OrFields.Count > 0 || AndFields.Count > 0; }
+		}
 	}
 
 	/// <summary>
