@@ -37,6 +37,14 @@ namespace Mesa
 
 		public List<string> ImportFields { get; set; }
 		public Guid ImportId { get; set; }
+		/// <summary>The duplicate search's results on the server.</summary>
+		public Guid ResultSetId { get; set; }
+
+		/// <summary>The duplicate fields as the server's duplicate search takes them, separated by ';'.</summary>
+		public string DuplicateFieldArgs
+		{
+			get { return string.Join(";", DuplicateFields); }
+		}
 	}
 
 	[Serializable]
