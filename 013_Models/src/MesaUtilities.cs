@@ -54,7 +54,7 @@ namespace MesaUtilities
 	}
 
 	[Serializable]
-	public class ActivityFilter
+	public partial class ActivityFilter
 	{
 		public bool FindInactive { get; set; }
 		public bool FindCompleted { get; set; }

@@ -17,7 +17,7 @@ namespace MesaUI
     /// <summary>
     /// Contains all the logic used to export a recordset.
     /// </summary>
-    internal class Export
+    internal partial class Export
     {
         #region Private Member Variables
 

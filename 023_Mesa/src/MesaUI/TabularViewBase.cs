@@ -16,6 +16,7 @@ using MesaApi;
 using MesaUtilities;
 
 using GartaTec;
+using SolvoTro;
 
 using MesaApiUi = Mesa.MesaApiUi;
 using TabularViewType = Mesa.MesaApi.TabularViewType;
