@@ -13,6 +13,7 @@ using Infragistics.Win.UltraWinDock;
 using System.Text;
 using TabularViewType = MesaUtilities.TabularViewType;
 using TabularViewSize = Mesa.MesaApi.TabularViewSize;
+using Email = MesaUtilities.Email;
 
 
 namespace Mesa
