@@ -1,12 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using MesaUtilities;
 
 namespace Mesa
 {
     /// <summary>
-    /// The record window's side of MesaApiUi: create rights, deleting a shown record and the
-    /// cancelling of its data requests.
+    /// The record window's and the lists' side of MesaApiUi: create rights, deleting a shown record,
+    /// uploading listed records and the cancelling of data requests.
     /// </summary>
     public partial class MesaApiUi
     {
@@ -60,6 +61,27 @@ namespace Mesa
                 return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// Uploads the records of a list as a result set and returns its id (Guid.Empty for none).
+        /// With an object type of 0 or more only the records of that type are uploaded; -1 takes all.
+        /// </summary>
+        public Guid ReportingUploadResults(int objectType, NameGuidType_List list)
+        {
+            List<Guid> ids = new List<Guid>();
+            if (list != null)
+            {
+                foreach (NameGuidType nameType in list)
+                {
+                    if (nameType != null && nameType.GuidId != Guid.Empty && (objectType < 0 || nameType.Type == objectType)
+                        && !ids.Contains(nameType.GuidId))
+                    {
+                        ids.Add(nameType.GuidId);
+                    }
+                }
+            }
+            return ReportingUploadResults(ids);
         }
     }
 }
