@@ -10,16 +10,9 @@ using MesaUtilities;
 using MesaUI;
 using MesaApi;
 
-using Mesa.TreeView;
-using Mesa.TreeView.Directions;
-using Mesa.RibbonView;
 
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinStatusBar;
-using Torlaro.Common.CB5LogIn.ImpersonateImplimentation;
-using Torlaro.Common.MesaClientServices;
-using Torlaro.Common.CB5LogIn.ThreeFactor;
-using Torlaro.AppSettings;
 
 namespace Mesa
 {
@@ -574,7 +567,7 @@ namespace Mesa
                 //Use a name/type/guid to work with the new rollup.
                 NameGuidType mesaRollupNgt = new NameGuidType(forecastTitle, rollupGuidId, rollupForcastType, 0, false);
                 //Select the forecasts.
-                LookupData lookupData = ItemExplorerGetSelectedItemsList();
+                LookupData lookupData = ItemExplorerGetSelectedItemsAsLookupData();
                 //Add the forecasts to the new rollup.
                 string errorsEncountered = mesaApiUi.MesaObjectRelateManyToMany(lookupData, rollupGuidId.ToString(), true);
                 if (errorsEncountered.Length > 0)
@@ -819,7 +812,7 @@ namespace Mesa
         /// <summary>
         /// NonModalFormOpened
         /// </summary>
-        public override void NonModalFormOpened(MesaUIForm frm)
+        internal void NonModalFormOpened(MesaUIForm frm)
         {
             // The form is tracked and unhooked through UIFormsClosed, then made an MDI child of
             // this window.

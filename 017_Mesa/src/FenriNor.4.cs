@@ -14,7 +14,7 @@ using MesaUI;
 using MesaUIMgr;
 using MesaUtilities;
 using MesaUtilities.Licensing;
-using MesaUtils = MesaUtilities.MesaUtilsBase;
+using MesaUtils = MesaUtilities.MesaUtils;
 using static Mesa.Search;
 
 namespace Mesa

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
 using MesaUtilities;
@@ -89,6 +90,128 @@ namespace Mesa
                 if (tool.Key.StartsWith("schedule_"))
                 {
                     tool.SharedProps.Enabled = enable;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Deletes the records selected in the active list through a server batch job: the whole
+        /// result set when every row is selected, else an uploaded set of the selected ids.
+        /// </summary>
+        internal void BatchDelete()
+        {
+            MesaUI.TabularVirtualTree tree = ActiveTabularVirtualTree;
+            if (tree == null || !ValidAPI)
+            {
+                return;
+            }
+            NameGuidType_List selected = ItemExplorerGetSelectedItemsList();
+            if (selected == null || selected.Count == 0)
+            {
+                return;
+            }
+            if (MesaUtils.ShowMsgBoxQuestionYesNo(string.Format("Delete the {0} selected items?", selected.Count)) != DialogResult.Yes)
+            {
+                return;
+            }
+            bool allSelected = tree.IsAllSelected;
+            Guid resultsID = allSelected ? mesaApiUi.FindResultsClone(tree.ResultsetID) : mesaApiUi.ReportingUploadResults(tree.SelectedObjectType, selected);
+            if (resultsID == Guid.Empty)
+            {
+                return;
+            }
+            string err = mesaApiUi.BatchDelete(tree.SelectedObjectType, resultsID, allSelected);
+            if (err.Length > 0)
+            {
+                MesaUtils.ShowErrMsg(err);
+                return;
+            }
+            // The batch job runs on the server; the list drops the rows now.
+            List<Guid> ids = new List<Guid>();
+            for (int i = 0; i < selected.Count; i++)
+            {
+                ids.Add(selected[i].GuidId);
+            }
+            mesaApiUi.FindRemoveItems(tree.ResultsetID, ids);
+            tree.SoftRefresh();
+        }
+
+        /// <summary>Shows the properties of a record and opens the record the user picks there.</summary>
+        internal void ShowObjectProperties(Guid mesaObjId)
+        {
+            if (mesaObjId == Guid.Empty || !ValidAPI)
+            {
+                return;
+            }
+            NameGuidType toOpen = mesaApiUi.ShowObjectProperties(mesaObjId);
+            if (toOpen != null && toOpen.IsValid())
+            {
+                OpenMesaObjectWithNameType(toOpen);
+            }
+        }
+
+        /// <summary>
+        /// An activity filter button (key "schedule_...") was switched: the active calendar's or
+        /// task list's filter follows it and filters its activities again.
+        /// </summary>
+        internal void ActivityFilterChanged(StateButtonTool tool)
+        {
+            ActivityFilterCtrl filterCtrl;
+            if (tool == null || !ActiveActivityFilter(out filterCtrl))
+            {
+                return;
+            }
+            bool check = tool.Checked;
+            switch (tool.Key.ToLower())
+            {
+                case "schedule_highpriority":
+                    filterCtrl.HighPriority = check;
+                    break;
+                case "schedule_mediumpriority":
+                    filterCtrl.MediumPriority = check;
+                    break;
+                case "schedule_lowpriority":
+                    filterCtrl.LowPriority = check;
+                    break;
+                case "schedule_appointments":
+                    filterCtrl.Appointments = check;
+                    break;
+                case "schedule_tasks":
+                    filterCtrl.Tasks = check;
+                    break;
+                default:
+                    return;
+            }
+            filterCtrl.FilterData();
+        }
+
+        /// <summary>An activity was completed in a record window: the open activity lists show it.</summary>
+        internal void OnActivityCompleted(Guid activityId)
+        {
+            RefreshActivityViews();
+        }
+
+        /// <summary>A completed activity was opened again: the open activity lists show it.</summary>
+        internal void OnActivityReOpened(Guid activityId)
+        {
+            RefreshActivityViews();
+        }
+
+        private void RefreshActivityViews()
+        {
+            foreach (Form child in MdiChildren)
+            {
+                if (child is CalendarForm)
+                {
+                    ((CalendarForm)child).RefreshData();
+                }
+                else if (child is TaskListForm)
+                {
+                    ((TaskListForm)child).SoftRefresh();
+                }
+                else if (child is HomePageForm)
+                {
+                    ((HomePageForm)child).RefreshData();
                 }
             }
         }

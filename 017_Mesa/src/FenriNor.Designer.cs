@@ -10,7 +10,7 @@ namespace Mesa
         internal Infragistics.Win.UltraWinListView.UltraListView lvClipboard;
         internal System.Windows.Forms.Timer timerGetAlerts;
         internal System.Windows.Forms.Timer timerDoubleClickNotifyIcon;
-        internal System.Windows.Forms.NotifyIcon notifyIcon1;
+        internal System.Windows.Forms.NotifyIcon NotifyIcon1;
         internal System.Windows.Forms.ContextMenuStrip mnuTray;
         internal System.Windows.Forms.StatusStrip statusBar;
         internal System.Windows.Forms.ToolStripProgressBar statusProgress;
@@ -24,6 +24,144 @@ namespace Mesa
             base.Dispose(disposing);
         }
 
+        /// <summary>
+        /// The ribbon's tabs, groups and tools that the managers look up by key. The lists, galleries
+        /// and record tabs are filled by RibbonBarMgr and RibbonBarSearchMgr once signed in.
+        /// </summary>
+        private void InitializeRibbon()
+        {
+            Infragistics.Win.UltraWinToolbars.Ribbon ribbon = this.ultraToolbarsManager.Ribbon;
+            ribbon.Visible = true;
+            ribbon.Caption = "Torlaro";
+
+            // application menu and tools shared by several places
+            AddRibbonTools(ribbon.ApplicationMenu.ToolAreaLeft.Tools,
+                new Infragistics.Win.UltraWinToolbars.PopupMenuTool("mnuFileConnectRB"), RibbonButton("mnuFileLogout", "Log Out"),
+                RibbonButton("mnuFileSave", "Save"), RibbonButton("mnuFileDelete", "Delete"), RibbonButton("mnuFileProperties", "Properties"),
+                RibbonButton("mnuToolsConfiguration", "Options"), RibbonButton("mnuChangePassword", "Change Password"),
+                RibbonButton("mnuHelpAbout", "About Torlaro"), RibbonButton("mnuFileExit", "Exit"));
+            foreach (string key in new string[] { "mnuNavigateBack", "mnuNavigateForward", "mnuNavigateRecent", "mnuContextTreeview", "mnuContextSubType",
+                "mnuContextNewRelated", "mnuContextRelationship", "mnuContextAddRelation", "mnuContextSetRelation" })
+            {
+                this.ultraToolbarsManager.Tools.Add(new Infragistics.Win.UltraWinToolbars.PopupMenuTool(key));
+            }
+            foreach (string key in new string[] { "mnuViewObjectBrowser", "mnuViewInactiveObjects", "mnuViewStatusBar", "mnuViewRelatedTabs", "mnuToolsObjectListFormOnly" })
+            {
+                this.ultraToolbarsManager.Tools.Add(new Infragistics.Win.UltraWinToolbars.StateButtonTool(key));
+            }
+
+            // Home
+            Infragistics.Win.UltraWinToolbars.RibbonTab tab = ribbon.Tabs.Add("Main", "Home");
+            AddRibbonTools(tab.Groups.Add("Home_Navigate", "Navigate").Tools, RibbonGallery("mnuNavigateBack_RB", "Back"), RibbonGallery("mnuNavigateForward_RB", "Forward"), RibbonGallery("mnuNavigateRecent_RB", "Recent"));
+            AddRibbonTools(tab.Groups.Add("Home_Show", "Show").Tools, RibbonButton("HomePageShow", "Home Page"), RibbonButton("mnuToolsCalendar", "Calendar"),
+                RibbonButton("mnuToolsTaskList", "Task List"), RibbonButton("mnuFindFind", "Find"));
+            tab.Groups.Add("Home_ShowMy", "Show My");
+            AddRibbonTools(tab.Groups.Add("Home_View", "View").Tools, "mnuViewObjectBrowser", "mnuViewInactiveObjects", "mnuViewStatusBar");
+
+            // Search
+            tab = ribbon.Tabs.Add("Search", "Search");
+            AddRibbonTools(tab.Groups.Add("Search_Search", "Search").Tools,
+                RibbonGallery("Search_ObjectType", "Type"), RibbonCombo("Search_Field"), RibbonCombo("Search_Operator"),
+                new Infragistics.Win.UltraWinToolbars.TextBoxTool("Search_Text"), RibbonCombo("Search_ValidValues"),
+                new Infragistics.Win.UltraWinToolbars.LabelTool("Search_lblDateRange"), RibbonGallery("Search_DateSelector", "Date"),
+                RibbonButton("Search_Start", "Search"));
+            AddRibbonTools(tab.Groups.Add("Search_Results", "Results").Tools,
+                RibbonState("Search_ClearListFirst", "New List", "Search_ListAction"), RibbonState("Search_AddToList", "Add to List", "Search_ListAction"),
+                RibbonState("Search_NarrowCurrentList", "Narrow List", "Search_ListAction"),
+                RibbonState("Search_ShowActiveItem", "Active", "Search_Show"), RibbonState("Search_ShowInactiveItems", "Inactive", "Search_Show"),
+                RibbonState("Search_ShowBoth", "Both", "Search_Show"));
+            ((Infragistics.Win.UltraWinToolbars.StateButtonTool)this.ultraToolbarsManager.Tools["Search_ClearListFirst"]).InitializeChecked(true);
+            ((Infragistics.Win.UltraWinToolbars.StateButtonTool)this.ultraToolbarsManager.Tools["Search_ShowActiveItem"]).InitializeChecked(true);
+
+            // the quick search bar
+            Infragistics.Win.UltraWinToolbars.UltraToolbar quick = this.ultraToolbarsManager.Toolbars.AddToolbar("Quick");
+            AddRibbonTools(quick.Tools, RibbonGallery("QuickSearch_ObjectType", "Type"), RibbonCombo("QuickSearch_Field"),
+                new Infragistics.Win.UltraWinToolbars.TextBoxTool("QuickSearch_Text"), RibbonCombo("QuickSearch_ValidValues"),
+                RibbonGallery("QuickSearch_DateSelector", "Date"), RibbonButton("rbFind", "Find"));
+
+            // Calendar and task list
+            tab = ribbon.Tabs.Add("Calendar", "Calendar");
+            AddRibbonTools(tab.Groups.Add("Schedule_DisplayOptions", "Display").Tools, RibbonButton("Calendar_Today", "Today"), RibbonButton("Calendar_Day", "Day"),
+                RibbonButton("Calendar_Week", "Week"), RibbonButton("Calendar_Month", "Month"), RibbonButton("Calendar_ListView", "List"),
+                RibbonButton("mnuCalendarPrint", "Print"), RibbonButton("mnuTaskListPrint", "Print"), RibbonButton("mnuCustomizeColumns", "Columns"));
+            tab.Visible = false;
+
+            tab = ribbon.Tabs.Add("Dashboard", "Dashboard");
+            tab.Visible = false;
+
+            // Administration
+            tab = ribbon.Tabs.Add("Admin", "Administration");
+            AddRibbonTools(tab.Groups.Add("Admin_CustomizeItems", "Customize").Tools, RibbonCombo("Admin_ItemToCustomize"), RibbonButton("Admin_Go", "Customize"));
+            AddRibbonTools(tab.Groups.Add("Admin_Tools", "Tools").Tools, RibbonButton("mnuUsers", "Users"), RibbonButton("Admin_DatabaseStatistics", "Statistics"),
+                RibbonButton("Admin_CopyMap", "Copy Map"), RibbonButton("Admin_ModifyDataViews", "Data Views"), RibbonButton("Admin_ModifyPhoneFormats", "Phone Formats"),
+                RibbonButton("Admin_ViewServerActivity", "Server Activity"), RibbonButton("Admin_MobileOptions", "Mobile"));
+            tab.Visible = false;
+
+            // record tabs: one shows at a time, for the active window
+            Infragistics.Win.UltraWinToolbars.ContextualTabGroup context = ribbon.ContextualTabGroups.Add("Context", "Current Item");
+            context.Visible = false;
+            tab = ribbon.Tabs.Add("Home Page", "Home Page");
+            tab.ContextualTabGroup = context;
+            tab.Visible = false;
+            AddRibbonTools(tab.Groups.Add("HomePageDisplayOptions", "Display").Tools, RibbonState("HomePageColumn_Type", "Type", null),
+                RibbonState("HomePageColumn_Contact", "Contact", null), RibbonState("HomePageColumn_Company", "Company", null),
+                RibbonState("HomePageColumn_CompanyPhone", "Company Phone", null));
+            foreach (string key in new string[] { "Case", "Chart", "Company", "Contact", "Event", "Forecast", "Lead", "Opportunity", "Rollup", "Collection", "Item Menu" })
+            {
+                tab = ribbon.Tabs.Add(key, key);
+                tab.ContextualTabGroup = context;
+                tab.Visible = false;
+                tab.Groups.Add("CurrentItemActions", "Current Item");
+                tab.Groups.Add("Actions", "Actions");
+            }
+            ribbon.SelectedTab = ribbon.Tabs["Main"];
+        }
+
+        private Infragistics.Win.UltraWinToolbars.ButtonTool RibbonButton(string key, string caption)
+        {
+            Infragistics.Win.UltraWinToolbars.ButtonTool tool = new Infragistics.Win.UltraWinToolbars.ButtonTool(key);
+            tool.SharedProps.Caption = caption;
+            return tool;
+        }
+
+        private Infragistics.Win.UltraWinToolbars.StateButtonTool RibbonState(string key, string caption, string optionSet)
+        {
+            Infragistics.Win.UltraWinToolbars.StateButtonTool tool = new Infragistics.Win.UltraWinToolbars.StateButtonTool(key, optionSet);
+            tool.SharedProps.Caption = caption;
+            return tool;
+        }
+
+        private Infragistics.Win.UltraWinToolbars.PopupGalleryTool RibbonGallery(string key, string caption)
+        {
+            Infragistics.Win.UltraWinToolbars.PopupGalleryTool tool = new Infragistics.Win.UltraWinToolbars.PopupGalleryTool(key);
+            tool.SharedProps.Caption = caption;
+            return tool;
+        }
+
+        private Infragistics.Win.UltraWinToolbars.ComboBoxTool RibbonCombo(string key)
+        {
+            return new Infragistics.Win.UltraWinToolbars.ComboBoxTool(key);
+        }
+
+        /// <summary>Adds each tool to the manager's tools and an instance of it to the collection.</summary>
+        private void AddRibbonTools(Infragistics.Win.UltraWinToolbars.ToolsCollection tools, params Infragistics.Win.UltraWinToolbars.ToolBase[] newTools)
+        {
+            foreach (Infragistics.Win.UltraWinToolbars.ToolBase tool in newTools)
+            {
+                this.ultraToolbarsManager.Tools.Add(tool);
+                tools.AddTool(tool.Key);
+            }
+        }
+
+        /// <summary>Adds instances of tools the manager already holds.</summary>
+        private void AddRibbonTools(Infragistics.Win.UltraWinToolbars.ToolsCollection tools, params string[] keys)
+        {
+            foreach (string key in keys)
+            {
+                tools.AddTool(key);
+            }
+        }
+
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
@@ -33,7 +171,7 @@ namespace Mesa
             this.lvClipboard = new Infragistics.Win.UltraWinListView.UltraListView();
             this.timerGetAlerts = new System.Windows.Forms.Timer(this.components);
             this.timerDoubleClickNotifyIcon = new System.Windows.Forms.Timer(this.components);
-            this.notifyIcon1 = new System.Windows.Forms.NotifyIcon(this.components);
+            this.NotifyIcon1 = new System.Windows.Forms.NotifyIcon(this.components);
             this.mnuTray = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.statusBar = new System.Windows.Forms.StatusStrip();
             this.statusProgress = new System.Windows.Forms.ToolStripProgressBar();
@@ -46,6 +184,7 @@ namespace Mesa
             this.ultraToolbarsManager.ToolValueChanged += new Infragistics.Win.UltraWinToolbars.ToolEventHandler(this.ultraToolbarsManager1_ToolValueChanged);
             this.ultraToolbarsManager.AfterRibbonTabSelected += new Infragistics.Win.UltraWinToolbars.RibbonTabEventHandler(this.AfterRibbonTabSelected);
             this.ultraToolbarsManager.ToolKeyPress += new Infragistics.Win.UltraWinToolbars.ToolKeyPressEventHandler(this.OToolKeyPressed);
+            this.InitializeRibbon();
             //
             // ultraDockManager
             //
@@ -72,10 +211,10 @@ namespace Mesa
             //
             this.timerDoubleClickNotifyIcon.Tick += new System.EventHandler(this.timerDoubleClickNotifyIcon_Tick);
             //
-            // notifyIcon1
+            // NotifyIcon1
             //
-            this.notifyIcon1.Text = "Torlaro";
-            this.notifyIcon1.ContextMenuStrip = this.mnuTray;
+            this.NotifyIcon1.Text = "Torlaro";
+            this.NotifyIcon1.ContextMenuStrip = this.mnuTray;
             //
             // mnuTray
             //
@@ -88,9 +227,9 @@ namespace Mesa
             this.mnuTray.Items.Add("Current Alerts", null, new System.EventHandler(this.mnuMesaCurrentAlerts_Click));
             this.mnuTray.Items.Add("About Torlaro", null, new System.EventHandler(this.mnuTrayAbout_Click));
             this.mnuTray.Items.Add("Exit", null, new System.EventHandler(this.mnuTrayExit_Click));
-            this.notifyIcon1.Click += new System.EventHandler(this.NotifyIcon1_Click);
-            this.notifyIcon1.DoubleClick += new System.EventHandler(this.NotifyIcon1_DoubleClick);
-            this.notifyIcon1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.NotifyIcon1_MouseUp);
+            this.NotifyIcon1.Click += new System.EventHandler(this.NotifyIcon1_Click);
+            this.NotifyIcon1.DoubleClick += new System.EventHandler(this.NotifyIcon1_DoubleClick);
+            this.NotifyIcon1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.NotifyIcon1_MouseUp);
             //
             // statusBar
             //

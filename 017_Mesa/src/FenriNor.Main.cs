@@ -34,6 +34,20 @@ namespace Mesa
         private Dictionary<Guid, MesaUI.TabularVirtualTree> _mapItemExplorerSynch = new Dictionary<Guid, MesaUI.TabularVirtualTree>();
         private Guid lastLookupDataMruIdSaved = Guid.Empty;
         internal string singleServerFriendlyName = string.Empty;
+        /// <summary>The last window state that was not minimized; restoring from the tray returns to it.</summary>
+        private FormWindowState lastWindowState = FormWindowState.Minimized;
+        /// <summary>Set to make the next opened record be selected through the item explorer's history.</summary>
+        private bool _viewSychGotoHistory;
+        /// <summary>Set while a record window is being activated, against re-entry from its events.</summary>
+        private bool activatingForm;
+        /// <summary>The user's "HideToTrayIcon" setting turned off: closing exits instead of hiding to the tray.</summary>
+        private bool avoidCloseForTray;
+        /// <summary>Millisecond of the last right-button release on the tray icon, 0 when none.</summary>
+        private int lastRMouseDownMilSec;
+        /// <summary>Set by a click on the tray icon until the double-click time has passed.</summary>
+        private bool waitingOnDoubleClickTrayIcon;
+        /// <summary>Record windows opened without a modal loop, unhooked when they close.</summary>
+        private List<MesaUIForm> NonModalFormsOpened = new List<MesaUIForm>();
 
         /// <summary>Record openings asked for on the command line, run once the window is shown
         /// and signed in.</summary>
@@ -94,6 +108,28 @@ namespace Mesa
 
         /// <summary>Set to keep the next open record from being selected in the item explorer.</summary>
         public bool SuppressSynchOnce { get; set; }
+
+        /// <summary>The open home page, or null.</summary>
+        internal HomePageForm HomePageForm
+        {
+            get
+            {
+                foreach (Form child in MdiChildren)
+                {
+                    HomePageForm homePage = child as HomePageForm;
+                    if (homePage != null)
+                    {
+                        return homePage;
+                    }
+                }
+                return null;
+            }
+        }
+
+        public Infragistics.Win.UltraWinTabbedMdi.UltraTabbedMdiManager TabbedMdiMgr
+        {
+            get { return ultraTabbedMdiManager1; }
+        }
 
         public bool ValidAPI
         {
@@ -350,6 +386,17 @@ namespace Mesa
         }
 
         #endregion
+
+        /// <summary>A tracked record window closed: it is no longer tracked.</summary>
+        private void UIFormsClosed(object sender, EventArgs e)
+        {
+            MesaUIForm frm = sender as MesaUIForm;
+            if (frm != null)
+            {
+                frm.Closed -= new EventHandler(UIFormsClosed);
+                NonModalFormsOpened.Remove(frm);
+            }
+        }
 
         #region Requests from the screens
 

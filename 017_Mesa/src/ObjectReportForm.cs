@@ -1753,7 +1753,11 @@ namespace Mesa
         /// </summary>
         private void GetDateRange(out DateTime startDate, out DateTime endDate)
         {
-            if (!dateSelectorCtrl.GetDateRange(out startDate, out endDate))
+            DateTime? start, end;
+            bool valid = dateSelectorCtrl.GetDateRange(out start, out end);
+            startDate = start ?? DateTime.MinValue;
+            endDate = end ?? DateTime.MinValue;
+            if (!valid)
             {
                 MesaUtils.GetDateRange(ref startDate, ref endDate, DateRange.LastTwoWeeks);
             }

@@ -40,7 +40,7 @@ namespace Mesa
 
 			// A column is shown unless the setting is stored and reads as false. A missing or
 			// unreadable value counts as true.
-			if (mesaApiUi.RegistryGetKeyValue("HomePage", columnname, out value))
+			if (mesaApiUi.RegistryGetKeyValue("HomePage", columnname, ref value))
 			{
 				b = MesaUtilsBase.ParseBoolean(value, true);
 			}
@@ -168,7 +168,7 @@ namespace Mesa
 				{
 					// don't select the tab until the form is shown -- form will set tab
 					HomePageForm homePageForm = null;
-					mainForm.ActiveHomePageForm(out homePageForm);
+					mainForm.ActiveHomePageForm(ref homePageForm);
 					if (homePageForm != null)
 					{
 						homePageForm.ContextSet = true;
@@ -345,8 +345,8 @@ namespace Mesa
 				switch (ItemType)
 				{
 					case (int)MesaTypes.Calendar:
-						CalendarForm calendarForm;
-						if (mainForm.ActiveCalendarForm(out calendarForm))
+						CalendarForm calendarForm = null;
+						if (mainForm.ActiveCalendarForm(ref calendarForm))
 						{
 							if (calendarForm.ContextSet == false)
 							{
@@ -359,11 +359,11 @@ namespace Mesa
 						}
 						break;
 					case (int)MesaTypes.TaskList:
-						TaskListForm taskListForm;
+						TaskListForm taskListForm = null;
 						// The ContextSet test is repeated inside, so for the task list the else
 						// branch is never reached. It cancels only through the outer condition
 						// being false, which then leaves bCancel false.
-						if ((mainForm.ActiveTaskListForm(out taskListForm) != false) && !taskListForm.ContextSet)
+						if ((mainForm.ActiveTaskListForm(ref taskListForm) != false) && !taskListForm.ContextSet)
 						{
 							
 							if (taskListForm.ContextSet == false)
@@ -377,8 +377,8 @@ namespace Mesa
 						}
 						break;
 					case (int)MesaTypes.HomePage:
-						HomePageForm homePageForm;
-						if (mainForm.ActiveHomePageForm(out homePageForm) != false)
+						HomePageForm homePageForm = null;
+						if (mainForm.ActiveHomePageForm(ref homePageForm) != false)
 						{
 							
 							if (homePageForm.ContextSet == false)
@@ -397,8 +397,8 @@ namespace Mesa
 						bCancel = true;
 						break;
 					default:
-						MesaUIForm uiForm;
-						if (mainForm.ActiveMesaUIForm(out uiForm) && (uiForm.PluginType == ItemType))
+						MesaUIForm uiForm = null;
+						if (mainForm.ActiveMesaUIForm(ref uiForm) && (uiForm.PluginType == ItemType))
 						{
 							
 							if (uiForm.ContextSet == false)
@@ -492,7 +492,7 @@ namespace Mesa
 		{
 			HomePageForm form = null;
 
-			if (!mainForm.ActiveHomePageForm(out form))
+			if (!mainForm.ActiveHomePageForm(ref form))
 				return;
 
 			if (form != null)
@@ -766,7 +766,7 @@ namespace Mesa
 			// The list is stored as comma-separated type ids. When the setting is missing, the
 			// default is built from these types, for example "Contact,Company,…" as their integer
 			// values.
-			if (!mesaApiUi.RegistryGetKeyValue("RibbonSettings", "QuickBarList", out value))
+			if (!mesaApiUi.RegistryGetKeyValue("RibbonSettings", "QuickBarList", ref value))
 			{
 				StringBuilder sb = new StringBuilder(100);
 				sb.Append((int)MesaTypes.Contact);
@@ -1366,8 +1366,8 @@ namespace Mesa
 						// this puts the record's real access level back on the ribbon.
 						if (s.HasChanges == false)
 						{
-							MesaUIForm uiForm;
-							if (mainForm.ActiveMesaUIForm(out uiForm))
+							MesaUIForm uiForm = null;
+							if (mainForm.ActiveMesaUIForm(ref uiForm))
 							{
 								UpdateRibbonSecurity(uiForm);
 							}
@@ -1783,8 +1783,8 @@ namespace Mesa
 
 		internal void RegisterContactForEvent()
 		{
-			MesaUIForm uiForm;
-			if (mainForm.ActiveMesaUIForm(out uiForm))
+			MesaUIForm uiForm = null;
+			if (mainForm.ActiveMesaUIForm(ref uiForm))
 			{
 				Plugin_Event calendar = uiForm.newPlugIn as Plugin_Event;
 				if ((calendar != null) && calendar.PickObject())

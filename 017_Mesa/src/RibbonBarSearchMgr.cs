@@ -730,7 +730,7 @@ namespace Mesa
             if (this.QuickFields_Allow)
             {
                 FindObject.FindObject objTmp = new FindObject.FindObject(this.Search_ObjectType_Current, this.mesaApiUi);
-                List<FindObject.Field> list = new List<Mesa.FindObject.Field>();
+                List<FindObject.Field> list = new List<FindObject.Field>();
                 objTmp.GetQuickFields(ref list);
                 ToolsCollection tools = this.ultraToolbarsManager.Ribbon.Tabs["Search"].Groups["Search_Search"].Tools;
                 if (!this.ultraToolbarsManager.OptionSets.Exists("QuickFields"))
@@ -1359,11 +1359,11 @@ namespace Mesa
                         };
                         if (DialogResult.OK == form.ShowDialog(this.owner))
                         {
-                            startDate = form.StartDate.Date;
+                            startDate = form.StartDate.Value.Date;
                             // Widens the end to the last second of the chosen day so that records
                             // stamped during that day still match. For example, an end date of
                             // 2024-03-05 becomes 2024-03-05 23:59:59.
-                            endDate = form.EndDate.Date.AddDays(1.0).AddSeconds(-1.0);
+                            endDate = form.EndDate.Value.Date.AddDays(1.0).AddSeconds(-1.0);
                         }
                         else
                         {

@@ -184,12 +184,12 @@ namespace Mesa
         /// <summary>
         /// Runs a custom action on a record; true when the action was cancelled.
         /// </summary>
-        public bool ExecuteCustomAction(Guid mesaObjId, int objectType, int customAction)
+        public bool ExecuteCustomAction(Guid mesaObjId, int objectType, CustomActions customAction)
         {
             CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.SetExecuteCustomAction, 3);
             request.SetRequestParam(0, mesaObjId);
             request.SetRequestParam(1, objectType);
-            request.SetRequestParam(2, customAction);
+            request.SetRequestParam(2, (int)customAction);
             CBResponse response;
             if (Request(request, 1, out response))
             {

@@ -243,6 +243,42 @@ namespace Mesa
 			}
 		}
 
+		/// <summary>
+		/// Entries that are user logins are replaced by the contact of the user; a user without a
+		/// contact and every other entry are copied unchanged.
+		/// </summary>
+		public void UserLoginsToContacts(LookupData lookupData, out LookupData newLookupData)
+		{
+			newLookupData = null;
+			if (lookupData != null)
+			{
+				newLookupData = new LookupData();
+				NameGuidType ngt;
+				User user;
+				for (int i = 0; i < lookupData.Count; i++)
+				{
+					ngt = lookupData[i];
+					user = _userList != null ? _userList[ngt.GuidId] : null;
+					if (user != null && user.ContactId != Guid.Empty)
+					{
+						newLookupData.Add(new NameGuidType(user.Name, user.ContactId, MesaTypesBase.Contact, 0, user.Inactive));
+					}
+					else
+					{
+						newLookupData.Add(ngt);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Is the contact the contact record of a user
+		/// </summary>
+		public Boolean IsUserContact(Guid contactId)
+		{
+			return _userList != null && _userList.GetByContactId(contactId) != null;
+		}
+
 		public User GetUserInfoWithUserId(Guid mesaUserId)
 		{
 			return _userList[mesaUserId];

@@ -57,6 +57,12 @@ namespace MesaUtilities
 		{
 			return Address;
 		}
+
+		/// <summary>The address as a To recipient of a message.</summary>
+		public EmailRecipient ToRecipient()
+		{
+			return new EmailRecipient(Address, RecipientType.To);
+		}
 	}
 
 	/// <summary>

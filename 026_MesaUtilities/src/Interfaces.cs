@@ -183,7 +183,8 @@ namespace MesaUtilities
         Allow = View,
         AllowInherited = Relate,
         AllowExplicit = Edit,
-        AllowObjectAdmin = Delete
+        AllowObjectAdmin = Delete,
+        AllowReadObject = View
     }
 
     [Flags]
@@ -416,7 +417,8 @@ namespace MesaUtilities
         CreatedDate = Created,
         ModifiedDate = Modified,
         InActive = Status,
-        AccessRights = AccessLevel
+        AccessRights = AccessLevel,
+        baseCurrency = 32
     }
 
     public enum SortDirection

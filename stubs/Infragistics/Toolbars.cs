@@ -434,6 +434,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		internal OptionSetsCollection(UltraToolbarsManager manager) { this.manager = manager; }
 		public override int Add(OptionSet o) { o.Manager = manager; return base.Add(o); }
 		public void AddRange(OptionSet[] sets) { foreach (OptionSet o in sets) Add(o); }
+		public OptionSet Add(bool allowAllUp, string key) { OptionSet o = new OptionSet(key, allowAllUp); Add(o); return o; }
 	}
 
 	#region ribbon
@@ -471,7 +472,13 @@ namespace Infragistics.Win.UltraWinToolbars
 		public string Caption { get; set; }
 		public bool Visible { get; set; } = true;
 		internal Ribbon Ribbon;
-		public List<RibbonTab> Tabs { get { return Ribbon == null ? new List<RibbonTab>() : Ribbon.Tabs.Where(t => t.ContextualTabGroup == this).ToList(); } }
+		public ContextualTabs Tabs { get { ContextualTabs tabs = new ContextualTabs(); if (Ribbon != null) tabs.AddRange(Ribbon.Tabs.Where(t => t.ContextualTabGroup == this)); return tabs; } }
+	}
+
+	/// <summary>The tabs of a contextual group, also by key.</summary>
+	public class ContextualTabs : List<RibbonTab>
+	{
+		public RibbonTab this[string key] { get { foreach (RibbonTab t in this) if (t.Key == key) return t; throw new KeyNotFoundException(key); } }
 	}
 
 	public class ContextualTabGroupsCollection : KeyedSubObjectsCollectionBase<ContextualTabGroup>

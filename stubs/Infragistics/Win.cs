@@ -255,7 +255,8 @@ namespace Infragistics.Win
 		public ValueListSortStyle SortStyle { get { return sortStyle; } set { sortStyle = value; ValueListItems.Sort(value); } }
 		ValueListSortStyle sortStyle;
 		public int SelectedIndex { get; set; } = -1;
-		public ValueListItem SelectedItem { get { return SelectedIndex >= 0 && SelectedIndex < ValueListItems.Count ? ValueListItems[SelectedIndex] : null; } set { SelectedIndex = value == null ? -1 : ValueListItems.IndexOf(value); } }
+		/// <summary>The selected item; set with an item or with the data value of one.</summary>
+		public object SelectedItem { get { return SelectedIndex >= 0 && SelectedIndex < ValueListItems.Count ? ValueListItems[SelectedIndex] : null; } set { ValueListItem item = value as ValueListItem ?? (value == null ? null : FindByDataValue(value)); SelectedIndex = item == null ? -1 : ValueListItems.IndexOf(item); } }
 		public ValueListItem FindByDataValue(object dataValue) { return ValueListItems.ValueListItemFromDataValue(dataValue); }
 		public void ResetValueListItems() { ValueListItems.Clear(); }
 		public Appearance Appearance { get; } = new Appearance();
