@@ -15,23 +15,6 @@ namespace Mesa
     public partial class MesaApi
     {
         /// <summary>
-        /// Uploads the records of a list as a new result set and returns its id (Guid.Empty for an
-        /// empty list). The server's result set holds ids only, so the object type is not sent.
-        /// </summary>
-        public Guid ReportingUploadResults(int objectType, NameGuidType_List list)
-        {
-            List<Guid> ids = new List<Guid>();
-            if (list != null)
-            {
-                for (int i = 0; i < list.Count; i++)
-                {
-                    ids.Add(list[i].GuidId);
-                }
-            }
-            return ReportingUploadResults(ids);
-        }
-
-        /// <summary>
         /// Relates (or unrelates) every record of the lookup to the records of relationids.
         /// </summary>
         public string MesaObjectRelateManyToMany(LookupData sourceItems, string relationids, bool relate)
@@ -205,28 +188,6 @@ namespace Mesa
                 item.Tag = schemaObject.Id;
                 listView.Items.Add(item);
             }
-        }
-
-        /// <summary>
-        /// Deletes a record after the user confirms; true when it was deleted.
-        /// </summary>
-        public bool MesaObjectDelete(NameGuidType nameType)
-        {
-            if (nameType == null || nameType.GuidId == Guid.Empty || !LoggedIn)
-            {
-                return false;
-            }
-            if (MesaUtils.ShowMsgBoxQuestionYesNo(string.Format("Delete \"{0}\"?", nameType.Name)) != DialogResult.Yes)
-            {
-                return false;
-            }
-            string err = MesaObjectDelete(nameType.GuidId);
-            if (err.Length > 0)
-            {
-                ShowErrMsg(err);
-                return false;
-            }
-            return true;
         }
     }
 }
