@@ -779,7 +779,8 @@ namespace MesaUtilities
 
 	public enum QuickFormType
 	{
-		QuickFormMobile
+		QuickFormMobile,
+		QuickNewDoc
 	}
 
 	[Serializable]

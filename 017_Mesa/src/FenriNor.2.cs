@@ -9,6 +9,7 @@ using System.Runtime.CompilerServices;
 using MesaUtilities;
 using MesaUI;
 using MesaApi;
+using SolvoTro;
 
 
 using Infragistics.Win.UltraWinToolbars;

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
 using MesaUtilities;
+using SolvoTro;
 
 namespace Mesa
 {

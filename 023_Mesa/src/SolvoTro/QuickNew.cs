@@ -8,6 +8,7 @@ using Mesa;
 using MesaUtilities;
 using CBPresenter;
 using MesaApi;
+using MesaUI;
 
 namespace SolvoTro
 {

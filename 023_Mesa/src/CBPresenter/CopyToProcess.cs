@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Mesa;
+using MesaUtilities;
+
+namespace CBPresenter
+{
+    /// <summary>
+    /// The values a new record takes from the record it is linked to, by the copy map of the two
+    /// object types (source field id to target field id).
+    /// </summary>
+    public class CopyToProcess
+    {
+        /// <summary>The copied values by target field id.</summary>
+        public Dictionary<string, object> Values { get; } = new Dictionary<string, object>();
+
+        /// <summary>Raised once the values are read.</summary>
+        public event EventHandler DataLoaded;
+
+        public void Initialize(MesaApiUi mesaApiUi, int objectType, NameGuidType linkTo)
+        {
+            Values.Clear();
+            if (mesaApiUi != null && linkTo != null && linkTo.GuidId != Guid.Empty)
+            {
+                DataSet map = null;
+                MesaObject source = null;
+                if (mesaApiUi.CopyMapRead(objectType, linkTo.Type, ref map).Length == 0 && map != null && map.Tables.Count > 0
+                    && map.Tables[0].Columns.Contains("sourcefieldid") && map.Tables[0].Columns.Contains("targetfieldid")
+                    && mesaApiUi.MesaObjectGet(linkTo.GuidId, ref source).Length == 0 && source != null)
+                {
+                    foreach (DataRow row in map.Tables[0].Rows)
+                    {
+                        object value = SourceValue(source, MesaUtilsBase.ParseString(row["sourcefieldid"]));
+                        if (value != null && value != DBNull.Value)
+                        {
+                            Values[MesaUtilsBase.ParseString(row["targetfieldid"])] = value;
+                        }
+                    }
+                }
+            }
+            if (DataLoaded != null)
+            {
+                DataLoaded(this, EventArgs.Empty);
+            }
+        }
+
+        private static object SourceValue(MesaObject source, string fieldId)
+        {
+            int objectType, itemType, subObjectType;
+            MesaSchema.Instance.ParseFieldId(fieldId, out objectType, out itemType, out subObjectType);
+            if (itemType == 1026)
+            {
+                return source.Name;
+            }
+            foreach (string table in new string[] { "items", "itemsbulk" })
+            {
+                if (source.DSMesaObject.Tables.Contains(table) && source.DSMesaObject.Tables[table].Columns.Contains("val"))
+                {
+                    foreach (DataRow row in source.DSMesaObject.Tables[table].Rows)
+                    {
+                        if (row.RowState != DataRowState.Deleted && MesaUtilsBase.ParseInteger(row["type"], -1) == itemType)
+                        {
+                            return row["val"];
+                        }
+                    }
+                }
+            }
+            return null;
+        }
+    }
+}
