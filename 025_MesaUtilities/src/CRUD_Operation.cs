@@ -6,6 +6,9 @@ namespace MesaUtilities
         Create = 0,
         Read = 1,
         Update = 2,
-        Delete = 3
+        Delete = 3,
+        None = Invalid,
+        Add = Create,
+        Get = Read
     }
 }

@@ -6,6 +6,9 @@ namespace MesaUtilities
         ModifyExisting,
         OnlyImportExisting,
         SkipExisting,
-        PreMergeSkipExisting
+        PreMergeSkipExisting,
+        AddNew,
+        Select,
+        NONE = None
     }
 }

@@ -17,6 +17,7 @@ namespace MesaUtilities
     {
         Find = 1,
         FindRelated = 2,
-        RelateObjects = 3
+        RelateObjects = 3,
+        cbsltListItem = 4
     }
 }

@@ -4,6 +4,8 @@ namespace MesaUtilities
     {
         None = -1,
         MergeToOldestCreateDate,
-        MergeToNewestModifiedDate
+        MergeToNewestModifiedDate,
+        NONE = None,
+        FirstRecord = MergeToOldestCreateDate
     }
 }

@@ -13,6 +13,9 @@ namespace MesaUtilities
         DateTime = 8,
         DuplicateCheckingField = 16,
         URL = 32,
-        HTMLEditor = 64
+        HTMLEditor = 64,
+		cbivFlag_IsDateRange = 128,
+		DateHourMinTimezone = DateTime,
+		DuplicateCheck = DuplicateCheckingField
 	}
 }

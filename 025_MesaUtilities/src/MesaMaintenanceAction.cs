@@ -13,6 +13,8 @@ namespace MesaUtilities
         RefreshAllReminders,
         RecurringActivityCalculation,
         RecurringReminderRebuild,
-        InvalidMax
+        InvalidMax,
+        Undefined = InvalidMin,
+        CurEnumEnd = InvalidMax
     }
 }

@@ -7,6 +7,9 @@ namespace MesaUtilities
     {
         RelateNone = 0,
         RelateSender = 1,
-        RelateRecipients = 2
+        RelateRecipients = 2,
+        None = RelateNone,
+        SentEmailsFromSender = RelateSender,
+        SentEmailsToRecipients = RelateRecipients
     }
 }

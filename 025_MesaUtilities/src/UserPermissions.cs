@@ -57,6 +57,14 @@ namespace MesaUtilities
         SecuritySetupManage = ManageUsers,
         ResetOtherUserPassword = ManageUsers,
         EditPermissionForOtherUser = ManageUsers,
-        AdministerRights = ManageUsers
+        AdministerRights = ManageUsers,
+        LicenseManager = ModifyOthers + 1,
+        AgentAdmin = ModifyOthers + 2,
+        ItemManagerRights = ModifyOthers + 3,
+        Administrator = AdminTool,
+        System = AdminTool,
+        FullyAuthorize = ManageUsers,
+        ModifySystemDesign = Customize,
+        Diagnostics = ServerMonitor
     }
 }

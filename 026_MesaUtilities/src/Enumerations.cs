@@ -131,7 +131,10 @@ namespace MesaUtilities
       ClientExceptionTimekeeper = 13,
 
       [Description("Billing Code")]
-      BillingCode = 14
+      BillingCode = 14,
+
+      [Description("Activity Flat Rate")]
+      ActivityFlatRate = 15
    }
 
    /// <summary>
@@ -327,7 +330,17 @@ namespace MesaUtilities
       Phone = PhoneNumber,
       Email = EmailAddress,
       AddressBlock = Address,
-      PopupListDesigner = Selector
+      PopupListDesigner = Selector,
+      // The server's search field kinds.
+      cbdftDateRange = 27,
+      cbdftUser = 28,
+      cbdftUsername = 29,
+      cbdftVarChar = Text,
+      cbdftNumber = Numeric,
+      cbdftDate = Date,
+      cbdftCheckbox = YesNo,
+      cbdftDropdown = Selector,
+      cbdftComboValue = Lookup
    }
 
    /// <summary>
@@ -341,7 +354,12 @@ namespace MesaUtilities
       None = -1,
       Percent = 0,
       URL = 1,
-      DateWithTime = 2
+      DateWithTime = 2,
+      Upper = 3,
+      Lower = 4,
+      Proper = 5,
+      Max = 6,
+      Min = 7
    }
 
    /// <summary>
@@ -389,6 +407,7 @@ namespace MesaUtilities
       AllObjects = Both,
       BothActiveAndInactive = Both,
       ActiveObjects = Active,
+      ActiveOrInactive = Both
    }
 
    /// <summary>
@@ -462,6 +481,7 @@ namespace MesaUtilities
       /// <summary>
       /// Items copied fields.
       /// </summary>
-      FieldCopy = 6
+      FieldCopy = 6,
+      AUDITLOG_CHANGETYPE_CHG = Updated
    }
 }

@@ -183,7 +183,37 @@ namespace MesaUtilities
         Allow = View,
         AllowInherited = Relate,
         AllowExplicit = Edit,
-        AllowObjectAdmin = Delete
+        AllowObjectAdmin = Delete,
+        // The server's names: each grant with its deny bit (read, create/relate, write, supervisor/delete).
+        Read = View,
+        Readonly = View,
+        SeeRights = View,
+        cbsrView = View,
+        SECURITY_RIGHTS_VIEW = View,
+        NoReadonly = DenyView,
+        SeeDeniedRights = DenyView,
+        SECURITY_RIGHTS_C_VIEW = DenyView,
+        Link = Relate,
+        Blocked = Relate,
+        CreateRights = Relate,
+        SECURITY_RIGHTS_INSERT = Relate,
+        NotBlocked = DenyRelate,
+        CreateDeniedRights = DenyRelate,
+        SECURITY_RIGHTS_C_INSERT = DenyRelate,
+        Write = Edit,
+        Modify = Edit,
+        ModifyRights = Edit,
+        CanNOTEditItem = Edit,
+        SECURITY_RIGHTS_MODIFY = Edit,
+        NoWrite = DenyEdit,
+        ModifyDeniedRights = DenyEdit,
+        SECURITY_RIGHTS_C_EDIT = DenyEdit,
+        Supervisor = Delete,
+        DeleteRights = Delete,
+        SECURITY_RIGHTS_DELETE = Delete,
+        NoSupervisor = DenyDelete,
+        DeleteDeniedRights = DenyDelete,
+        SECURITY_RIGHTS_C_DELETE = DenyDelete
     }
 
     [Flags]
@@ -277,7 +307,38 @@ namespace MesaUtilities
         // Other names the callers use.
         None = Invalid,
         Input = Generic,
-        OptionList = Lookup
+        OptionList = Lookup,
+        // The server's names: storage kinds (text in ObjectItemXRef, bulk text, look-ups, child addresses/phones/links) and its combo kinds.
+        AddressStructured = 7,
+        Numeric = 8,
+        cbctCheckBox = 9,
+        cbctImageCombo = 10,
+        cbctSimpleCombo = 11,
+        cbctRelationalCombo = 12,
+        ITEMCTRL_FORMULA = 13,
+        ITEMCTRL_FK_AUTOCOMP = 14,
+        ITEMCTRL_DROPDOWNFK = 15,
+        Text = Generic,
+        TextChar = Generic,
+        Char = Generic,
+        ITEMCTRL_TEXTBOX = Generic,
+        TextualBlock = Generic,
+        LongText = Memo,
+        TextLong = Memo,
+        LargeText = Memo,
+        Bulk = Memo,
+        ITEMCTRL_MLTEXTBOX = Memo,
+        ITEMCTRL_LOOKUP = Lookup,
+        LookupList = Lookup,
+        DataList = Lookup,
+        Relationships = Lookup,
+        ChildList = Address,
+        LineItem = AddressStructured,
+        MultiLine = Phone,
+        Link = Email,
+        Undefined = Invalid,
+        Unknown = Invalid,
+        NullString = Invalid
     };
 
     /// <summary>
@@ -305,7 +366,9 @@ namespace MesaUtilities
         Sort,
         GridColumn,
         StandardGridColumn,
-        Custom
+        Custom,
+        Subtitle = SubTitle,
+        Field = GridColumn
     };
 
     [Flags]
@@ -416,7 +479,39 @@ namespace MesaUtilities
         CreatedDate = Created,
         ModifiedDate = Modified,
         InActive = Status,
-        AccessRights = AccessLevel
+        AccessRights = AccessLevel,
+        // Fields the server names (file objects, e-mail, report parameter objects).
+        Description = 32,
+        Lastname = 33,
+        Number = 34,
+        Username = 35,
+        AssignedTo = 36,
+        ReviewAssignedTo = 37,
+        Agency = 38,
+        Adjuster = 39,
+        Reviewer = 40,
+        Sentdate = 41,
+        Filepath = 42,
+        Accessed = 43,
+        Base64Format = 44,
+        Fileattributes = 45,
+        Filesize = 46,
+        Iscompressed = 47,
+        Isencrypted = 48,
+        Eligibilityfiscalyearbegindate = 49,
+        Eligibilityfiscalyearenddate = 50,
+        Billingpopulatesections = 51,
+        Billingpopulatesectionsbegindate = 52,
+        Billingpopulatesectionsenddate = 53,
+        Claimnumber = 54,
+        Claimdualnumber = 55,
+        Mstype = 56,
+        Providername = 57,
+        Itemreviewdisplayname = 58,
+        Originalisn = 59,
+        Filtername = 60,
+        Policynumber = 61,
+        Subtype = Class
     }
 
     public enum SortDirection

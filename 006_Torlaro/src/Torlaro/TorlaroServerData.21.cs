@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MesaUtilities;
 
 namespace Torlaro {
   public partial class TorlaroServerData : IDisposable {
