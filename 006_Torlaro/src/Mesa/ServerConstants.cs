@@ -201,9 +201,9 @@ namespace MesaUtilities
 		public const int cbotAbstractAttachment = MesaTypesBase.Attachment;
 		public const int Group = 14;
 		public const int KnowledgeBase = 15;
-		public const int Action = 16;
+		public const int Action = 26;
 		public const int RmaAction = 17;
-		public const int cbotEmail = 18;
+		public const int cbotEmail = MesaObjectType.Email;
 		public const int cbotLetterTemplate = 23;
 		public const int cbotURL_REFERENCEDOCUMENT = 24;
 		public const int cbotFilter = 25;
