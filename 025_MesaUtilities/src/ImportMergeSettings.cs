@@ -9,6 +9,7 @@ namespace MesaUtilities
         PreMergeSkipExisting,
         AddNew,
         Select,
-        NONE = None
+        NONE = None,
+        CreateNewOrMergeByDupCheckRules = PreMergeSkipExisting
     }
 }

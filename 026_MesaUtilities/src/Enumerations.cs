@@ -340,7 +340,9 @@ namespace MesaUtilities
       cbdftDate = Date,
       cbdftCheckbox = YesNo,
       cbdftDropdown = Selector,
-      cbdftComboValue = Lookup
+      cbdftComboValue = Lookup,
+      iMESAFIELD_NUMBER = Numeric,
+      iMESAFIELD_BOOLEAN = YesNo
    }
 
    /// <summary>

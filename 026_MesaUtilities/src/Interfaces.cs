@@ -318,14 +318,13 @@ namespace MesaUtilities
         ITEMCTRL_FORMULA = 13,
         ITEMCTRL_FK_AUTOCOMP = 14,
         ITEMCTRL_DROPDOWNFK = 15,
-        Text = Generic,
         TextChar = Generic,
         Char = Generic,
         ITEMCTRL_TEXTBOX = Generic,
         TextualBlock = Generic,
         LongText = Memo,
         TextLong = Memo,
-        LargeText = Memo,
+        LargeText = 16,
         Bulk = Memo,
         ITEMCTRL_MLTEXTBOX = Memo,
         ITEMCTRL_LOOKUP = Lookup,
@@ -338,7 +337,8 @@ namespace MesaUtilities
         Link = Email,
         Undefined = Invalid,
         Unknown = Invalid,
-        NullString = Invalid
+        NullString = Invalid,
+        Text = Memo
     };
 
     /// <summary>
@@ -348,7 +348,8 @@ namespace MesaUtilities
     {
         None = -1,
         HTML = 0,
-        WordDocument = 1
+        WordDocument = 1,
+        Letter = WordDocument
     };
 
     /// <summary>
