@@ -540,7 +540,7 @@ namespace MesaUtilities
 		public int ItemType { get; set; }
 		public CBKeyValuePairCollection Description { get; set; }
 		public CBKeyValuePairCollection Subtitle { get; set; }
-		public string More { get; set; }
+		public Mesa.CBFieldCollection More { get; set; }
 	}
 
 	[Serializable]

@@ -466,6 +466,25 @@ namespace MesaUtilities
 		}
 
 		/// <summary>
+		/// True when the DataSet has the table, it holds a row and it has every one of the columns.
+		/// </summary>
+		public static bool DSHasTableAndRowCount(DataSet ds, int tableIndex, params string[] columnNames)
+		{
+			if (!DSHasTableAndRowCount(ds, tableIndex, 1))
+			{
+				return false;
+			}
+			foreach (string columnName in columnNames)
+			{
+				if (!ds.Tables[tableIndex].Columns.Contains(columnName))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
 		/// Marks every date column Unspecified so that Remoting does not shift the times between time zones.
 		/// </summary>
 		public static void PreventRemotingDateConversion(ref DataSet ds)

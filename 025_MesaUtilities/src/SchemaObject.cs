@@ -105,6 +105,18 @@ namespace MesaUtilities
 	[DataContract(Namespace = "www.Torlaro.com")]
 	public class SchemaSubType
 	{
+		public SchemaSubType()
+		{
+		}
+
+		public SchemaSubType(int id, int objectType, string name, int parentId)
+		{
+			Id = id;
+			ObjectType = objectType;
+			Name = name ?? string.Empty;
+			ParentId = parentId;
+		}
+
 		[DataMember]
 		public int ObjectType { get; set; }
 

@@ -10,6 +10,9 @@ namespace MesaUtilities
 		ActivityLog = MesaTypesBase.Activity,
 		Attachment = MesaTypesBase.Attachment,
 		Email = 16,
-		Mail = Email
+		Mail = Email,
+		Entity = MesaTypesBase.Contact,
+		Activity = MesaTypesBase.Activity,
+		User = 27
 	}
 }

@@ -14,7 +14,7 @@ namespace Mesa
 	/// This is a convenience class that performs standard DataDictionary tasks for a MesaDAL instance
 	///		Create an instance of MesaDAL and pass it to the static methods in this class.
 	/// </summary>
-	public static class DataDictionary
+	public static partial class DataDictionary
 	{
 		//special flag for lists to allow filtering by current user - don't use ESCFLAG since this is an actual argument to MesaSQL
 		public static readonly string CURRENTUSER = "$$cb_userid";

@@ -517,7 +517,7 @@ END
             SqlParameter[] sqlParams = new SqlParameter[1];
             sqlParams[0] = MesaDAL.MakeInParam("@resultsId", resultsId);
 
-            return MesaUtilities.MesaUtilsBase.ParseInteger(dal.ExecuteScalar((tempTableCommand + @"
+            return MesaUtilities.MesaUtilsBase.ParseInteger(dal.ExecuteScalar(tempTableCommand + @"
 -- Get the current highest row number
 DECLARE @maxRow int
 
@@ -569,7 +569,7 @@ FROM #tmp_findresults_2
 
 -- Return the number of revisions that were added
 SELECT @@ROWCOUNT
-", sqlParams)), 0);
+", sqlParams), 0);
         }
         #endregion
 

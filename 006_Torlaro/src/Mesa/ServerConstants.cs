@@ -48,10 +48,10 @@ namespace Mesa
 		public static class DataItem
 		{
 			public const int ContactName = (int)ObjectField.Name;
-			public const int ContactFirstName = 402;
-			public const int ContactMiddleName = 403;
-			public const int ContactLastName = 404;
-			public const int ContactDefaultName = 405;
+			public const int ContactFirstName = 1078;
+			public const int ContactMiddleName = 1079;
+			public const int ContactLastName = 1499;
+			public const int ContactDefaultName = 1500;
 		}
 	}
 
@@ -174,6 +174,56 @@ namespace Mesa
 		Name = ObjectField.Name
 	}
 
+	/// <summary>The settings sections of a user's stored settings.</summary>
+	public enum SettingSectionType
+	{
+		Misc = SettingsType.Miscellaneous
+	}
+
+	/// <summary>An object's priority.</summary>
+	public enum ObjectPriority
+	{
+		None = MesaSchema.Priority.None,
+		Low = MesaSchema.Priority.Low,
+		Medium = MesaSchema.Priority.Medium,
+		High = MesaSchema.Priority.High
+	}
+
+	/// <summary>Item types of the parts of an object a field can show.</summary>
+	public static class ComponentType
+	{
+		/// <summary>The object's own id.</summary>
+		public const int Object = (int)ObjectField.ObjectID;
+	}
+
+	/// <summary>The data a record set is read from.</summary>
+	public enum DataAdapterType
+	{
+		ActiveDataAdapter = 0
+	}
+
+	/// <summary>Fields of a user object.</summary>
+	public enum UserAttribute
+	{
+		Description = 2701
+	}
+
+	/// <summary>Parameter positions of the stored procedures whose parameters the server fills by index.</summary>
+	public static class StoredProcedures
+	{
+		public static class cb_Security_SetSecurity
+		{
+			public enum Parameters
+			{
+				ObjectIds,
+				Access,
+				OwnerId,
+				OwnerSqlId,
+				SecurityRights
+			}
+		}
+	}
+
 	public static class MesaDefinitions
 	{
 		public enum TorlaroFindInactive
@@ -203,7 +253,7 @@ namespace MesaUtilities
 		public const int KnowledgeBase = 15;
 		public const int Action = 26;
 		public const int RmaAction = 17;
-		public const int cbotEmail = MesaObjectType.Email;
+		public const int cbotEmail = (int)MesaObjectType.Email;
 		public const int cbotLetterTemplate = 23;
 		public const int cbotURL_REFERENCEDOCUMENT = 24;
 		public const int cbotFilter = 25;

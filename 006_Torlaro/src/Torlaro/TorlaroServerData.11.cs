@@ -303,7 +303,7 @@ namespace Torlaro
                 int totalRecords = 0;
 
                 // Both outputs are reported only on success. totalRecords stays zero on failure.
-                cbResponse.ErrorText = GetAllRelatedObjects(loggedInUser, objectId, objectType, hidden, out dataSet, out totalRecords);
+                cbResponse.ErrorText = GetAllRelatedObjects(loggedInUser, objectId, objectType, hidden, ref dataSet, ref totalRecords);
 
                 if (String.IsNullOrEmpty(cbResponse.ErrorText))
                 {
@@ -866,7 +866,7 @@ namespace Torlaro
             {
                 DataSet dataSet = null;
 
-                cbResponse.ErrorText = GetAllObjects(loggedInUser, objectType, objectsubtype, includeHidden, sortOptions, out dataSet);
+                cbResponse.ErrorText = GetAllObjects(loggedInUser, objectType, objectsubtype, includeHidden, sortOptions, ref dataSet);
 
                 if (string.IsNullOrEmpty(cbResponse.ErrorText))
                 {
@@ -903,7 +903,7 @@ namespace Torlaro
             // local variable.
             LookupData LookupData = null;
 
-            cbResponse.ErrorText = MesaObjectGetRelatedList(loggedInUser, out LookupData, objectType, objectId);
+            cbResponse.ErrorText = MesaObjectGetRelatedList(loggedInUser, ref LookupData, objectType, objectId);
 
             // A null LookupData with no error text leaves the response without parameters.
             if (cbResponse.ErrorText.Length == 0 && LookupData != null)

@@ -663,7 +663,7 @@ namespace Torlaro
 			string dbName = string.Empty;
 			string path = string.Empty;
 
-			string errorMessage = GetConfigFilePath("Data Object settings cannot be saved because there was an error", out dbName, out path);
+			var errorMessage = GetConfigFilePath("Data Object settings cannot be saved because there was an error", out dbName, out path);
 
 			if (errorMessage == null)
 			{

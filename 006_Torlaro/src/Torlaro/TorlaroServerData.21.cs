@@ -62,7 +62,7 @@ namespace Torlaro {
     } // MergeDuplicatesMergeRelationships
 
     private void MergeDuplicatesMergeLinkedFields(LoggedInUser loggedInUser, Guid resultsetID, bool replaceFields, int linkedObjectType, int minGroup, int maxGroup) {
-      Mesa.SchemaObject schemaObject = Mesa.DataDictionary.GetSchemaObject(loggedInUser.mesaDAL, linkedObjectType);
+      MesaUtilities.SchemaObject schemaObject = Mesa.DataDictionary.GetSchemaObject(loggedInUser.mesaDAL, linkedObjectType);
       if (schemaObject != null) {
         System.Text.StringBuilder work = new System.Text.StringBuilder();
         ///(DuplicatesResults.objectid, ObjectXRef.relatedid/AddressLink.relatedid/PhoneLink.relatedid).
@@ -569,7 +569,7 @@ namespace Torlaro {
 
         Guid linkedItemId = val.ParseGuid();
         if (linkedItemId != Guid.Empty) {
-          Mesa.SchemaObject linkedObject = Mesa.DataDictionary.GetSchemaObject(loggedInUser.mesaDAL
+          MesaUtilities.SchemaObject linkedObject = Mesa.DataDictionary.GetSchemaObject(loggedInUser.mesaDAL
             , linkedObjectType);
           if (linkedObject != null && !string.IsNullOrEmpty(linkedObject.TableName)
             && !string.IsNullOrEmpty(linkedObject.PrimaryColumn)) {
@@ -667,7 +667,7 @@ namespace Torlaro {
     /// This can be used for Address, Phones, Contacts, etc...
     private void MergeDependentObjects(LoggedInUser loggedInUser, MesaUtilities.LookupData relatedList
       , Guid mergeResultsId, int objectType, int minGroup, int maxGroup) {
-      Mesa.SchemaObject schemaObject = Mesa.DataDictionary.GetSchemaObject(loggedInUser.mesaDAL
+      MesaUtilities.SchemaObject schemaObject = Mesa.DataDictionary.GetSchemaObject(loggedInUser.mesaDAL
         , objectType);
       if (schemaObject != null) {
         string tablename = schemaObject.TableName;

@@ -518,7 +518,7 @@ namespace Torlaro
          {
             DataSet ds = this.GetMailMergeStatus(loggedInUser, mailMergeId, lastRow);
             cbResponse.InitRequestParams(1);
-            if (MesaUtilitiesBase.DSHasTableAndRowCount(ds, 0, 0))
+            if (MesaUtilsBase.DSHasTableAndRowCount(ds, 0, 0))
             {
                cbResponse.SetRequestParam((int)RequestResponseParameters.RequestParms_Run_RunAndViewMailMerge.MailMergeId, ds);
             }

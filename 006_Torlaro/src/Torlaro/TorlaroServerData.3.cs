@@ -433,7 +433,7 @@ namespace Torlaro
       cbEmail.Sender = new MailAddress(senderAddress, senderDisplayName);
       cbEmail.Subject = cbRequest.GetRequestParamString(RequestResponseParameters.RequestParms_Run_SendEmailMessage.SMTPSubject);
       string body = cbRequest.GetRequestParamString(RequestResponseParameters.RequestParms_Run_SendEmailMessage.SMTPMessageBody);
-      cbEmail.Attachments = cbRequest.GetRequestParam(5) as AttachmentCollection;
+      cbEmail.Attachments = cbRequest.GetRequestParam(5) as MesaUtilities.AttachmentCollection;
       RelateAction curRelateAction = cbRequest.GetRequestParamEnum<RelateAction>(RequestResponseParameters.RequestParms_Run_SendEmailMessage.RelateAction, RelateAction.None);
       List<Guid> relatedGuidList = cbRequest.GetRequestParam(7) as List<Guid>;
       List<EmailAttachment> inlineImages = ProcessTorlaroImages(loggedInUser, ref body);

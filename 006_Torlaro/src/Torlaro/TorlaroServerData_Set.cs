@@ -348,8 +348,8 @@ namespace Torlaro
                 }
 
                 // default subtypes for entity and activity
-                if(objectType == (int)Mesa.MesaObjectType.Entity || 
-                    objectType == (int)Mesa.MesaObjectType.Activity)
+                if(objectType == (int)MesaUtilities.MesaObjectType.Entity || 
+                    objectType == (int)MesaUtilities.MesaObjectType.Activity)
                 {
                     if(subType == 0)
                     {

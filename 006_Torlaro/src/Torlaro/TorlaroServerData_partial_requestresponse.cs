@@ -564,7 +564,7 @@ namespace Torlaro
                         bool queueStatus = false;
                         if (cbBatchQueue != null)
                         {
-                            queueStatus = cbBatchQueue.CurrentThreadState == BatchJobState.Paused;
+                            queueStatus = cbBatchQueue.CurrentThreadState == (int)BatchWorkQueueThreadState.Suspended;
                         }
                         cbResponse.SetRequestParam(4,
                             queueStatus);
@@ -611,7 +611,7 @@ namespace Torlaro
                         bool queueStatus = false;
                         if (cbBatchQueue != null)
                         {
-                            queueStatus = cbBatchQueue.CurrentThreadState == BatchJobState.Paused;
+                            queueStatus = cbBatchQueue.CurrentThreadState == (int)BatchWorkQueueThreadState.Suspended;
                         }
                         cbResponse.SetRequestParam(1,
                             queueStatus);

@@ -246,7 +246,7 @@ namespace Mesa
         /// <param name="dbType">Type that the data should be with in the database.</param>
         /// <param name="size">Size the column is in the database.</param>
         /// <returns>A new parameter.  Is a parameter that is the Type defined in the function.</returns>
-        public static SqlParameter MakeOutParam(string paramName, SqlDbType dbType, int size)
+        public static SqlParameter MakeOutParam(string paramName, SqlDbType dbType, int size = 0)
         {
             return MakeParam(paramName, dbType, size, ParameterDirection.Output, null);
         }
