@@ -29,6 +29,12 @@ namespace Mesa
 
 		public FieldExpression(FieldExpression source) : this()
 		{
+			CopyFrom(source);
+		}
+
+		/// <summary>Takes the column (or static text) and its settings from source.</summary>
+		public void CopyFrom(FieldExpression source)
+		{
 			if (source != null)
 			{
 				Field = source.Field;
@@ -42,11 +48,32 @@ namespace Mesa
 				CanSort = source.CanSort;
 				SortDescending = source.SortDescending;
 				DataType = source.DataType;
-				if (source.ChildFields != null)
-				{
-					ChildFields = new List<FieldExpression>(source.ChildFields);
-				}
+				SampleData = source.SampleData;
+				ChildFields = source.ChildFields == null ? null : new List<FieldExpression>(source.ChildFields);
 			}
+		}
+
+		/// <summary>Empties the expression: no column, no static text.</summary>
+		public void Clear()
+		{
+			Field = string.Empty;
+			TableName = string.Empty;
+			DisplayName = null;
+			TableDisplayName = null;
+			ParentTable = null;
+			GroupByValue = null;
+			IsStaticString = false;
+			IsUtcDate = false;
+			SampleData = null;
+		}
+
+		/// <summary>Makes the expression the static text value, the same for every row.</summary>
+		public void SetStaticValue(string value)
+		{
+			Clear();
+			Field = value ?? string.Empty;
+			DisplayName = Field;
+			IsStaticString = true;
 		}
 
 		public string Field { get; set; }
@@ -66,6 +93,42 @@ namespace Mesa
 		[XmlIgnore]
 		public Type DataType { get; set; }
 
+		/// <summary>A value of the column from the preview row.</summary>
+		[XmlIgnore]
+		public string SampleData { get; set; }
+
+		/// <summary>Whether a field of the mapping takes its value from this column (set by the wizard).</summary>
+		[XmlIgnore]
+		public bool IsMapped { get; set; }
+
+		/// <summary>The columns of a linked table, grouped under this entry.</summary>
+		public bool IsParentSourceField
+		{
+			get { return ChildFields != null && ChildFields.Count > 0; }
+		}
+
+		/// <summary>What the mapping shows as the source: the static text, or the column's name.</summary>
+		public string SourceDisplay
+		{
+			get { return IsStaticString || string.IsNullOrEmpty(DisplayName) ? Field : DisplayName; }
+		}
+
+		/// <summary>Two expressions are equal when they name the same column (or the same static text).</summary>
+		public override bool Equals(object obj)
+		{
+			FieldExpression other = obj as FieldExpression;
+			return other != null && IsStaticString == other.IsStaticString
+				&& string.Equals(TableName ?? string.Empty, other.TableName ?? string.Empty, StringComparison.OrdinalIgnoreCase)
+				&& (IsStaticString ? string.Equals(Field, other.Field)
+					: string.Equals(Field ?? string.Empty, other.Field ?? string.Empty, StringComparison.OrdinalIgnoreCase));
+		}
+
+		public override int GetHashCode()
+		{
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(TableName ?? string.Empty)
+				^ StringComparer.OrdinalIgnoreCase.GetHashCode(Field ?? string.Empty);
+		}
+
 		public override string ToString()
 		{
 			return string.IsNullOrEmpty(DisplayName) ? Field : DisplayName;
@@ -82,6 +145,9 @@ namespace Mesa
 		public FieldMap()
 		{
 			DisplayName = string.Empty;
+			SourceField = new FieldExpression();
+			GroupByField = new FieldExpression();
+			ChildFields = new List_FieldMaps();
 		}
 
 		public FieldMap(ImportObjectNew importObject) : this()
@@ -90,6 +156,31 @@ namespace Mesa
 			{
 				ObjectType = importObject.ObjectType;
 				ObjectNumber = importObject.ObjectNumber;
+				ParentObjectType = importObject.ObjectType;
+			}
+		}
+
+		/// <summary>A field of a search of importObject's type: reached through the lookup field TopLevelParentItem when it has one.</summary>
+		public FieldMap(ImportObjectNew importObject, FindObject.Field field) : this(importObject)
+		{
+			if (field != null)
+			{
+				ObjectType = field.ObjectType;
+				FieldType = field.ItemType;
+				ParentFieldType = field.TopLevelParentItem > 0 ? field.TopLevelParentItem : 0;
+				DisplayName = field.Label;
+				IsLookup = field.IsLookup();
+			}
+		}
+
+		/// <summary>The schema field item of its object type.</summary>
+		public FieldMap(ImportObjectNew importObject, SchemaItem item) : this(importObject)
+		{
+			if (item != null)
+			{
+				ObjectType = item.ObjectType;
+				FieldType = item.ItemType;
+				DisplayName = item.Label;
 			}
 		}
 
@@ -108,7 +199,18 @@ namespace Mesa
 				IsLookup = source.IsLookup;
 				IsProperty = source.IsProperty;
 				IsUserField = source.IsUserField;
-				SourceField = source.SourceField == null ? null : new FieldExpression(source.SourceField);
+				ParentFieldName = source.ParentFieldName;
+				SampleData = source.SampleData;
+				SourceData = source.SourceData;
+				SourceField = new FieldExpression(source.SourceField);
+				GroupByField = new FieldExpression(source.GroupByField);
+				if (source.ChildFields != null)
+				{
+					foreach (FieldMap child in source.ChildFields)
+					{
+						ChildFields.Add(new FieldMap(child));
+					}
+				}
 			}
 		}
 
@@ -124,6 +226,88 @@ namespace Mesa
 		public bool IsProperty { get; set; }
 		public bool IsUserField { get; set; }
 		public FieldExpression SourceField { get; set; }
+		/// <summary>The name that tells apart parents of one type (e.g. the group-by value "Home").</summary>
+		public string ParentFieldName { get; set; }
+		/// <summary>For a parent field: the source column and value its children's rows are grouped by.</summary>
+		public FieldExpression GroupByField { get; set; }
+		/// <summary>The fields of the linked record this parent field stands for.</summary>
+		public List_FieldMaps ChildFields { get; set; }
+		/// <summary>The value of the preview row the field would take.</summary>
+		[XmlIgnore]
+		public string SampleData { get; set; }
+		/// <summary>What the mapping shows as the field's source.</summary>
+		[XmlIgnore]
+		public string SourceData { get; set; }
+
+		public bool IsParentFieldMap
+		{
+			get { return ChildFields != null && ChildFields.Count > 0; }
+		}
+
+		/// <summary>Whether the field, or one of its child fields, is mapped.</summary>
+		public static bool HasFieldMappings(FieldMap fieldMap)
+		{
+			if (fieldMap == null)
+			{
+				return false;
+			}
+			if (fieldMap.IsMapped)
+			{
+				return true;
+			}
+			if (fieldMap.ChildFields == null)
+			{
+				return false;
+			}
+			foreach (FieldMap child in fieldMap.ChildFields)
+			{
+				if (HasFieldMappings(child))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>The mapped child fields; static values count only when includeStaticValues.</summary>
+		public int GetMappedChildCount(bool includeStaticValues)
+		{
+			int count = 0;
+			if (ChildFields == null)
+			{
+				return count;
+			}
+			foreach (FieldMap child in ChildFields)
+			{
+				if (child != null && child.IsMapped && (includeStaticValues || !child.SourceField.IsStaticString))
+				{
+					count++;
+				}
+			}
+			return count;
+		}
+
+		/// <summary>Whether fieldMap belongs under the same parent: one linked object type through one field (or name).</summary>
+		public bool IsSameType(FieldMap fieldMap)
+		{
+			if (fieldMap == null || fieldMap.ObjectType != ObjectType || fieldMap.ParentFieldType != ParentFieldType)
+			{
+				return false;
+			}
+			return ParentFieldType > 0 || MesaUtilsBase.StringsAreEqual(ParentFieldName ?? string.Empty, fieldMap.ParentFieldName ?? string.Empty);
+		}
+
+		/// <summary>
+		/// The field as duplicate checking names it: "objecttype,fieldobjecttype,parentitem,itemtype", zeros for a field of the object itself.
+		/// </summary>
+		public string ToDupeCheckingArgs()
+		{
+			if (ParentFieldType > 0 && ParentObjectType > 0 && ParentObjectType != ObjectType)
+			{
+				return string.Format("{0},{1},{2},{3}", ParentObjectType, ObjectType, ParentFieldType, FieldType);
+			}
+			return string.Format("{0},{1},{2},{3}", ObjectType, 0, 0, FieldType);
+		}
 
 		/// <summary>A field counts as mapped once it has a source column or a static text.</summary>
 		public bool IsMapped
@@ -173,7 +357,7 @@ namespace Mesa
 	{
 		public ImportObjectNew()
 		{
-			FieldMappings = new List<FieldMap>();
+			FieldMappings = new List_FieldMaps();
 			PropertyMappings = new List<FieldMap>();
 			RequiredFields = new ImportRequiredFields();
 			DefaultName = string.Empty;
@@ -190,13 +374,37 @@ namespace Mesa
 		public string ParentFieldName { get; set; }
 		/// <summary>Rows are grouped by this column (one record per value) when set.</summary>
 		public FieldExpression GroupByField { get; set; }
-		public List<FieldMap> FieldMappings { get; set; }
+		public List_FieldMaps FieldMappings { get; set; }
 		public List<FieldMap> PropertyMappings { get; set; }
 		public ImportRequiredFields RequiredFields { get; set; }
 		public bool allowsBlanks { get; set; }
 		public bool createIfNotFound { get; set; }
 		public bool updateExisting { get; set; }
 		public bool usesPreMerge { get; set; }
+
+		/// <summary>Whether any field of the object is mapped.</summary>
+		public bool HasFieldMappings()
+		{
+			return HasFieldMappings(true);
+		}
+
+		/// <summary>Whether any field of the object is mapped; static values count only when includeStaticValues.</summary>
+		public bool HasFieldMappings(bool includeStaticValues)
+		{
+			foreach (FieldMap fieldMap in FieldMappings)
+			{
+				if (fieldMap != null && fieldMap.IsMapped && (includeStaticValues || !fieldMap.SourceField.IsStaticString))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public static bool HasFieldMappings(ImportObjectNew importObject)
+		{
+			return importObject != null && importObject.HasFieldMappings();
+		}
 
 		/// <summary>The mapping of field (item type) fieldType, or null.</summary>
 		public FieldMap FindMappedField(int fieldType)
@@ -254,6 +462,20 @@ namespace Mesa
 		{
 			AddedColumns = new List<string>();
 			HiddenColumns = new List<string>();
+			ImportObject = new ImportObjectNew();
+		}
+
+		/// <summary>The records the table's rows make by default, with the fields its columns fill.</summary>
+		public ImportObjectNew ImportObject { get; set; }
+
+		/// <summary>The table's name as an owner ("Contacts'", "Company's").</summary>
+		public string NamePossessive
+		{
+			get
+			{
+				string name = string.IsNullOrEmpty(NamePlural) ? TableName ?? string.Empty : NamePlural;
+				return name.EndsWith("s", StringComparison.OrdinalIgnoreCase) ? name + "'" : name + "'s";
+			}
 		}
 
 		public int Id { get; set; }
