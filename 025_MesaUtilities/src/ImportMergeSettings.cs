@@ -7,6 +7,18 @@ namespace MesaUtilities
         OnlyImportExisting,
         SkipExisting,
         PreMergeSkipExisting,
-        CreateNewOrMergeByDupCheckRules = PreMergeSkipExisting
+        CreateNewOrMergeByDupCheckRules = PreMergeSkipExisting,
+        // The wizard's names: its options Create, Merge, Ignore and Link are described as All,
+        // ExistingItemsOnly, NewItemsOnly and PreMerge_ImportNewItemsOnly.
+        NONE = None,
+        DoNotMerge = None,
+        All = ModifyExisting,
+        Create = ModifyExisting,
+        ExistingItemsOnly = OnlyImportExisting,
+        Merge = OnlyImportExisting,
+        NewItemsOnly = SkipExisting,
+        Ignore = SkipExisting,
+        PreMerge_ImportNewItemsOnly = PreMergeSkipExisting,
+        Link = PreMergeSkipExisting
     }
 }
