@@ -7,10 +7,12 @@ namespace MesaUtilities
         OnlyImportExisting,
         SkipExisting,
         PreMergeSkipExisting,
+        AddNew,
+        Select,
+        NONE = None,
         CreateNewOrMergeByDupCheckRules = PreMergeSkipExisting,
         // The wizard's names: its options Create, Merge, Ignore and Link are described as All,
         // ExistingItemsOnly, NewItemsOnly and PreMerge_ImportNewItemsOnly.
-        NONE = None,
         DoNotMerge = None,
         All = ModifyExisting,
         Create = ModifyExisting,
