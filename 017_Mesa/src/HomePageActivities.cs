@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using MesaUtilities;
 using System.ComponentModel;
+using ObjectType = Mesa.MesaSchema.ObjectType;
 
 namespace Mesa
 {

@@ -61,9 +61,9 @@ namespace Infragistics.Win.UltraWinSchedule
 		public bool IsMultiDay { get { return end.Date > start.Date && !(end.TimeOfDay == TimeSpan.Zero && end.Date == start.Date.AddDays(1)); } }
 		public Day Day { get { return CalendarInfo?.GetDay(start, true); } }
 		public TimeSpan Duration { get { return end - start; } }
-		public event EventHandler Disposed;
+		public bool Disposed { get; private set; }
 		internal void Changed(PropertyIds id) { NotifyPropChange(id); CalendarInfo?.OnAppointmentChanged(this, id); }
-		public void Dispose() { Disposed?.Invoke(this, EventArgs.Empty); }
+		public void Dispose() { Disposed = true; }
 	}
 
 	public class AppointmentsCollection : CollectionBase<Appointment>
@@ -78,6 +78,7 @@ namespace Infragistics.Win.UltraWinSchedule
 		public override void RemoveAt(int index) { Remove(this[index]); }
 		internal void RemoveDirect(Appointment a) { base.Remove(a); }
 		internal void ClearDirect() { items.Clear(); }
+		public object SyncRoot { get { return items; } }
 	}
 
 	public class SelectedAppointmentsCollection : CollectionBase<Appointment>
@@ -111,6 +112,18 @@ namespace Infragistics.Win.UltraWinSchedule
 		public DateRange Add(DateTime start, int additionalDays) { return Add(start, start.AddDays(additionalDays)); }
 		public void Clear() { list.Clear(); owner.OnSelectedDatesChanged(); }
 		public bool Contains(DateTime date) { return list.Any(r => date.Date >= r.StartDate && date.Date <= r.EndDate); }
+		// Takes one date out of the selection: a range holding it is split around it.
+		internal void Remove(DateTime date)
+		{
+			DateTime d = date.Date;
+			DateRange r = list.FirstOrDefault(x => d >= x.StartDate && d <= x.EndDate);
+			if (r == null) return;
+			int i = list.IndexOf(r);
+			list.RemoveAt(i);
+			if (d < r.EndDate) list.Insert(i, new DateRange(owner, d.AddDays(1), r.EndDate));
+			if (d > r.StartDate) list.Insert(i, new DateRange(owner, r.StartDate, d.AddDays(-1)));
+			owner.OnSelectedDatesChanged();
+		}
 		public IEnumerator<DateRange> GetEnumerator() { return list.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
 	}
@@ -162,7 +175,11 @@ namespace Infragistics.Win.UltraWinSchedule
 		public Week Week { get { return new Week(Date.AddDays(-(int)Date.DayOfWeek)); } }
 		public Month Month { get { return new Month(Date); } }
 		public Appearance Appearance { get; set; } = new Appearance();
-		public bool Selected { get { return owner.SelectedDateRanges.Contains(Date); } }
+		public bool Selected
+		{
+			get { return owner.SelectedDateRanges.Contains(Date); }
+			set { if (value && !Selected) owner.SelectedDateRanges.Add(Date); else if (!value) owner.SelectedDateRanges.Remove(Date); }
+		}
 		public bool IsWorkDay { get { return DayOfWeek.IsWorkDay; } }
 		public List<Appointment> Appointments { get { return owner.AppointmentsOn(Date); } }
 		public override bool Equals(object obj) { return obj is Day d && d.Date == Date && d.owner == owner; }

@@ -911,6 +911,14 @@ namespace Mesa
 		}
 
 		/// <summary>
+		/// All subtypes of the object type to the depth asked.
+		/// </summary>
+		public List<SchemaSubType> SubTypeArrayGet(int objectType, SubTypeDepth depth, bool sortByName)
+		{
+			return SubTypeArrayGet(objectType, -1, depth, sortByName);
+		}
+
+		/// <summary>
 		/// Subtypes below subType (all of them for a negative subType) to the depth asked, optionally sorted by name.
 		/// </summary>
 		public List<SchemaSubType> SubTypeArrayGet(int objectType, int subType, SubTypeDepth depth, bool sortByName)
