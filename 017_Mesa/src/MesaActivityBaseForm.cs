@@ -21,6 +21,7 @@ namespace Mesa
 		private LookupData scheduledFor = new LookupData();
 		private List<SchemaSubType> subTypes = new List<SchemaSubType>();
 		private string saveError = string.Empty;
+		private bool newAllDay = false;
 
 		private Label lblSubject;
 		private TextBox txtSubject;
@@ -71,10 +72,13 @@ namespace Mesa
 				return "Not logged into a Mesa server.";
 
 			currentActivity = new MesaActivity();
+			// A row given with its all-day flag set asks for an all-day appointment.
+			newAllDay = isAppointment && dr != null && dr.Table.Columns.Contains(MesaActivity.ColumnAllDayEvent)
+				&& MesaUtilsBase.ParseBoolean(dr[MesaActivity.ColumnAllDayEvent], false);
 			this.Text = "New " + ActivityKindName(subType);
 			FillTypes(subType);
 			txtSubject.Text = string.Empty;
-			SetTimes(start, end, false);
+			SetTimes(start, end, newAllDay);
 			OnShowActivity(currentActivity);
 			FillScheduledFor();
 
@@ -102,6 +106,7 @@ namespace Mesa
 
 			currentActivity = new MesaActivity();
 			currentActivity.Populate(mesaObject);
+			newAllDay = false;
 			this.Text = ActivityKindName(currentActivity.SubType) + ": " + currentActivity.Subject;
 			FillTypes(currentActivity.SubType);
 			txtSubject.Text = currentActivity.Subject;
@@ -118,6 +123,22 @@ namespace Mesa
 			FillScheduledFor();
 
 			return ShowAndSave(owner, ref dlgResult, ref dr);
+		}
+
+		/// <summary>
+		/// True while a new activity is shown that was asked for as an all-day appointment.
+		/// </summary>
+		protected bool NewAllDay
+		{
+			get { return newAllDay; }
+		}
+
+		/// <summary>
+		/// True when start and end are whole days (an all-day appointment).
+		/// </summary>
+		protected virtual bool DatesOnly
+		{
+			get { return false; }
 		}
 
 		/// <summary>
@@ -185,6 +206,13 @@ namespace Mesa
 		private void SetTimes(DateTime start, DateTime end, bool allDay)
 		{
 			ShowDatesOnly(allDay);
+			if (allDay)
+			{
+				// An all-day event ends at midnight after its last day; the dialog shows that last day.
+				start = start.Date;
+				if (end.TimeOfDay == TimeSpan.Zero && end.Date > start)
+					end = end.AddDays(-1);
+			}
 			dtpStart.Value = ClampDate(start);
 			dtpEnd.Value = ClampDate(end);
 		}
@@ -281,7 +309,7 @@ namespace Mesa
 				this.DialogResult = DialogResult.None;
 				return;
 			}
-			if (dtpEnd.Value < dtpStart.Value)
+			if (DatesOnly ? dtpEnd.Value.Date < dtpStart.Value.Date : dtpEnd.Value < dtpStart.Value)
 			{
 				MesaUtils.ShowErrMsg("The end of the activity lies before its start.");
 				this.DialogResult = DialogResult.None;

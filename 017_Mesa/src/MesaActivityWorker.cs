@@ -49,13 +49,7 @@ namespace Mesa
 
 			using (activityForm)
 			{
-				string err = activityForm.NewActivity(owner, subType, start, end, ref dlgResult, ref dr);
-				if (err.Length == 0 && dlgResult == DialogResult.OK)
-				{
-					mesaApiUi.FireCalendarUpdateMoreInfo();
-					mesaApiUi.FireCalendarChanged();
-				}
-				return err;
+				return activityForm.NewActivity(owner, subType, start, end, ref dlgResult, ref dr);
 			}
 		}
 	}

@@ -16,9 +16,14 @@ namespace Mesa
 			this.chkOption.CheckedChanged += new EventHandler(this.chkOption_CheckedChanged);
 		}
 
+		protected override bool DatesOnly
+		{
+			get { return this.chkOption.Checked; }
+		}
+
 		protected override void OnShowActivity(MesaActivity activity)
 		{
-			this.chkOption.Checked = activity.mesaObj != null && activity.AllDayEvent;
+			this.chkOption.Checked = activity.mesaObj != null ? activity.AllDayEvent : NewAllDay;
 			ShowDatesOnly(this.chkOption.Checked);
 		}
 
@@ -27,7 +32,7 @@ namespace Mesa
 			activity.AllDayEvent = this.chkOption.Checked;
 			if (this.chkOption.Checked)
 			{
-				// An all-day event runs from the start of its first day to the start of the day after its last.
+				// An all-day event runs from the start of its first day to midnight after its last (the day shown).
 				DateTime start = activity.StartDateTime.Date;
 				DateTime end = activity.EndDateTime.Date.AddDays(1);
 				activity.StartDateTime = start;
