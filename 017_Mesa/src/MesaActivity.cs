@@ -11,7 +11,7 @@ namespace Mesa
 	/// item is stored in, and the activity lists carry the same column names, so values go between record and
 	/// list row by column name.
 	/// </summary>
-	public class MesaActivity
+	public partial class MesaActivity
 	{
 		public const string ColumnStartDate = "startdate";
 		public const string ColumnEndDate = "enddate";

@@ -224,10 +224,10 @@ namespace Torlaro
                     SqlParameter[] param = new SqlParameter[6];
                     param[0] = MesaDAL.MakeInParam("@existingTable", SqlDbType.NVarChar, 510, importExistingObjectsTable);
                     param[1] = MesaDAL.MakeInParam("@linksTable", SqlDbType.NVarChar, 510, importLinksTable);
-                    param[2] = MesaDAL.MakeInParam("@objectNumber1", SqlDbType.Int, 0, ((ImportObject)link.Object1).ObjectNumber);
-                    param[3] = MesaDAL.MakeInParam("@objectType1", SqlDbType.Int, 0, ((ImportObject)link.Object1).ObjectType);
-                    param[4] = MesaDAL.MakeInParam("@objectNumber2", SqlDbType.Int, 0, ((ImportObject)link.Object2).ObjectNumber);
-                    param[5] = MesaDAL.MakeInParam("@objectType2", SqlDbType.Int, 0, ((ImportObject)link.Object2).ObjectType);
+                    param[2] = MesaDAL.MakeInParam("@objectNumber1", SqlDbType.Int, 0, ((ImportObjectNew)link.Object1).ObjectNumber);
+                    param[3] = MesaDAL.MakeInParam("@objectType1", SqlDbType.Int, 0, ((ImportObjectNew)link.Object1).ObjectType);
+                    param[4] = MesaDAL.MakeInParam("@objectNumber2", SqlDbType.Int, 0, ((ImportObjectNew)link.Object2).ObjectNumber);
+                    param[5] = MesaDAL.MakeInParam("@objectType2", SqlDbType.Int, 0, ((ImportObjectNew)link.Object2).ObjectType);
 
                     loggedInUser.mesaDAL.RunProc("cb_Import_LinkObjects", param);
                 }

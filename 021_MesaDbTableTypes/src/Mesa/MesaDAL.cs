@@ -786,7 +786,7 @@ namespace Mesa
         /// <param name="workScript">Name of the SQL query to run.</param>
         /// <param name="timeOutTime">Custom time for a query timeout.</param>
         /// <param name="parameters">SQL parameters to apply when running the script.</param>
-        public void RunWork(string workScript, int timeOutTime, SqlParameter[] parameters)
+        public void RunWork(string workScript, int timeOutTime, params SqlParameter[] parameters)
         {
             lock (lockThis)
             {

@@ -71,7 +71,7 @@ namespace Mesa
 	/// TopLevelObjects), their links, the fields the user added per object type and the duplicate checking.
 	/// </summary>
 	[Serializable]
-	public class ImportSettingsFile
+	public partial class ImportSettingsFile
 	{
 		public ImportSettingsFile()
 		{
