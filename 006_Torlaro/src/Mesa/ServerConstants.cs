@@ -106,7 +106,9 @@ namespace Mesa
 		SubType = ObjectField.Class,
 		FromLinkedObject = ObjectField.FromLinked,
 		Activity_FromLinkedObject = ObjectField.FromLinked,
-		FromLinkedObjectCity = ObjectField.FromLinkedType
+		FromLinkedObjectCity = ObjectField.FromLinkedType,
+		// A user's preference group: its records are the user and the user's contact (UsersObject.GetRoleIds).
+		PreferenceGroup = Concepts.User
 	}
 
 	public static class MesaBase
