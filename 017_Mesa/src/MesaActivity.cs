@@ -7,9 +7,8 @@ namespace Mesa
 {
 	/// <summary>
 	/// One activity (appointment or task) held in its record, mesaObj. The activity's own fields (start, end,
-	/// all-day flag, completion date ...) are items of the record; the schema names the Activities column each
-	/// item is stored in, and the activity lists carry the same column names, so values go between record and
-	/// list row by column name.
+	/// all-day flag, completion date ...) are items of the record that the Activities table keeps in columns;
+	/// the activity lists carry the same column names, so values go between record and list row by column name.
 	/// </summary>
 	public class MesaActivity
 	{
@@ -17,6 +16,20 @@ namespace Mesa
 		public const string ColumnEndDate = "enddate";
 		public const string ColumnAllDayEvent = "alldayevent";
 		public const string ColumnCompletionDate = "completiondate";
+
+		/// <summary>
+		/// The item types of the activity fields kept in Activities columns, by column (the numbers the server's
+		/// CBFieldId gives them).
+		/// </summary>
+		private static readonly Dictionary<string, int> ColumnItemTypes = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
+		{
+			{ "duedate", 1215 },
+			{ ColumnStartDate, 1216 },
+			{ ColumnEndDate, 1217 },
+			{ ColumnAllDayEvent, 1221 },
+			{ "color", 1231 },
+			{ ColumnCompletionDate, 1418 }
+		};
 
 		/// <summary>
 		/// The activity's record; null until Populate or a fetch sets it.
@@ -80,18 +93,14 @@ namespace Mesa
 		}
 
 		/// <summary>
-		/// The item type of the activity field the schema stores in the column; 0 when none.
+		/// The item type of the activity field kept in the column; 0 when none.
 		/// </summary>
-		public static int ItemTypeOfColumn(MesaSchema schema, string columnName)
+		public static int ItemTypeOfColumn(string columnName)
 		{
-			if (schema == null || string.IsNullOrEmpty(columnName))
+			int itemType;
+			if (string.IsNullOrEmpty(columnName) || !ColumnItemTypes.TryGetValue(columnName, out itemType))
 				return 0;
-			foreach (SchemaItem item in schema.GetObjectFormItems(MesaTypesBase.Activity))
-			{
-				if (MesaUtilsBase.StringsAreEqual(item.ColumnName, columnName))
-					return item.ItemType;
-			}
-			return 0;
+			return itemType;
 		}
 
 		/// <summary>
@@ -99,7 +108,7 @@ namespace Mesa
 		/// </summary>
 		public object GetValue(string columnName)
 		{
-			int itemType = ItemTypeOfColumn(MesaSchema.Instance, columnName);
+			int itemType = ItemTypeOfColumn(columnName);
 			if (mesaObj == null || itemType <= 0)
 				return null;
 			return mesaObj.GetDataRowVal(itemType);
@@ -110,7 +119,7 @@ namespace Mesa
 		/// </summary>
 		public void SetValue(string columnName, object value)
 		{
-			int itemType = ItemTypeOfColumn(MesaSchema.Instance, columnName);
+			int itemType = ItemTypeOfColumn(columnName);
 			if (itemType <= 0)
 				return;
 			VerifyObject();
@@ -141,13 +150,10 @@ namespace Mesa
 				SetRowValue(dr, "subtype", mesaObj.SubType, keepExistingValues);
 				SetRowValue(dr, "inactive", mesaObj.Inactive, keepExistingValues);
 
-				foreach (SchemaItem item in MesaSchema.Instance.GetObjectFormItems(MesaTypesBase.Activity))
+				foreach (KeyValuePair<string, int> field in ColumnItemTypes)
 				{
-					if (string.IsNullOrEmpty(item.ColumnName) || !dr.Table.Columns.Contains(item.ColumnName))
-						continue;
-					if (!mesaObj.ContainsItem(item.ItemType))
-						continue;
-					SetRowValue(dr, item.ColumnName, mesaObj.GetDataRowVal(item.ItemType), keepExistingValues);
+					if (mesaObj.ContainsItem(field.Value))
+						SetRowValue(dr, field.Key, mesaObj.GetDataRowVal(field.Value), keepExistingValues);
 				}
 			}
 			catch (Exception ex)

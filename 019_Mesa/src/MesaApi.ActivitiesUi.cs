@@ -13,7 +13,7 @@ namespace Mesa
     {
         /// <summary>
         /// Writes an activity's subject, start, end and all-day flag: the subject as the object's name, the others
-        /// as the activity's fields (the items the schema stores in the startdate, enddate and alldayevent columns).
+        /// as the activity's fields (the items kept in the startdate, enddate and alldayevent columns).
         /// Returns the error text, empty on success.
         /// </summary>
         public string ActivitiyUpdateBaseInformation(Guid objectId, string subject, DateTime startDateTime, DateTime endDateTime, bool allDayEvent)
@@ -89,9 +89,9 @@ namespace Mesa
         /// </summary>
         private string ActivitySetFieldValue(Guid objectId, string columnName, object value)
         {
-            int itemType = MesaActivity.ItemTypeOfColumn(this.Schema, columnName);
+            int itemType = MesaActivity.ItemTypeOfColumn(columnName);
             if (itemType <= 0)
-                return string.Format("The schema names no activity field for the column '{0}'.", columnName);
+                return string.Format("No activity field is kept in the column '{0}'.", columnName);
 
             CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.SetFieldValues, value is DateTime ? 6 : 5);
             request.SetRequestParam(RequestParams_Set_SetFieldValues.objectsIds, objectId.ToString());
