@@ -42,6 +42,7 @@ namespace Mesa
 			this.mesaApiUi = mesaApiUi;
 			this.isAppointment = isAppointment;
 			InitializeComponent();
+			ShowDatesOnly(false);
 		}
 
 		/// <summary>
