@@ -93,14 +93,22 @@ namespace Mesa
 		}
 
 		/// <summary>
-		/// The item type of the activity field kept in the column; 0 when none.
+		/// The item type of the activity field kept in the column: the known ones by number, any other by the
+		/// column name the schema gives its item; 0 when none.
 		/// </summary>
 		public static int ItemTypeOfColumn(string columnName)
 		{
 			int itemType;
-			if (string.IsNullOrEmpty(columnName) || !ColumnItemTypes.TryGetValue(columnName, out itemType))
+			if (string.IsNullOrEmpty(columnName))
 				return 0;
-			return itemType;
+			if (ColumnItemTypes.TryGetValue(columnName, out itemType))
+				return itemType;
+			foreach (SchemaItem item in MesaSchema.Instance.GetObjectFormItems(MesaTypesBase.Activity))
+			{
+				if (MesaUtilsBase.StringsAreEqual(item.ColumnName, columnName))
+					return item.ItemType;
+			}
+			return 0;
 		}
 
 		/// <summary>
