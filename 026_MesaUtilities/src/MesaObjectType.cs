@@ -16,6 +16,8 @@ namespace MesaUtilities
 		// The names the related notes list uses.
 		NOTE = MesaTypesBase.Notes,
 		EMAIL = Email,
-		HISTORY = 18
+		HISTORY = 18,
+		Entity = MesaTypesBase.Contact,
+		Activity = MesaTypesBase.Activity
 	}
 }
