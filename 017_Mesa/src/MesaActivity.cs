@@ -10,7 +10,7 @@ namespace Mesa
 	/// all-day flag, completion date ...) are items of the record that the Activities table keeps in columns;
 	/// the activity lists carry the same column names, so values go between record and list row by column name.
 	/// </summary>
-	public class MesaActivity
+	public partial class MesaActivity
 	{
 		public const string ColumnStartDate = "startdate";
 		public const string ColumnEndDate = "enddate";
