@@ -54,11 +54,6 @@ namespace Mesa
 					view.RowFilter = filter;
 			}
 			gridAlerts.DataSource = view;
-			foreach (DataGridViewColumn column in gridAlerts.Columns)
-			{
-				// Ids and flags are for the window's work, not for reading.
-				column.Visible = column.ValueType != typeof(Guid) && column.ValueType != typeof(byte[]);
-			}
 
 			int count = view == null ? 0 : view.Count;
 			string countText = count == 1 ? "1 reminder" : string.Format("{0} reminders", count);
@@ -76,10 +71,17 @@ namespace Mesa
 			if (this.WindowState == FormWindowState.Minimized)
 				this.WindowState = FormWindowState.Normal;
 			if (displayMsg)
-			{
 				this.Activate();
-				System.Media.SystemSounds.Asterisk.Play();
+		}
+
+		private void gridAlerts_DataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
+		{
+			foreach (DataGridViewColumn column in gridAlerts.Columns)
+			{
+				// Ids are for the window's work, not for reading.
+				column.Visible = column.ValueType != typeof(Guid) && column.ValueType != typeof(byte[]);
 			}
+			UpdateButtons();
 		}
 
 		/// <summary>
@@ -252,6 +254,7 @@ namespace Mesa
 			this.gridAlerts.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 			this.gridAlerts.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
 			this.gridAlerts.CellDoubleClick += new DataGridViewCellEventHandler(this.gridAlerts_CellDoubleClick);
+			this.gridAlerts.DataBindingComplete += new DataGridViewBindingCompleteEventHandler(this.gridAlerts_DataBindingComplete);
 			this.gridAlerts.SelectionChanged += new EventHandler(delegate(object s, EventArgs e) { UpdateButtons(); });
 
 			this.btnOpen.Text = "Open";
