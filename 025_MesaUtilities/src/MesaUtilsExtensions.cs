@@ -16,6 +16,16 @@ namespace MesaUtilities
 			return MesaUtils.DataSetToXmlWithSchema(ds);
 		}
 
+		public static bool DSHasTableAndRowCount(this DataSet ds, int tableIndex, int minRows)
+		{
+			return MesaUtilsBase.DSHasTableAndRowCount(ds, tableIndex, minRows);
+		}
+
+		public static string ParseName(this string name, out string firstName, out string middleName, out string lastName)
+		{
+			return MesaUtilsBase.ParseName(name, out firstName, out middleName, out lastName);
+		}
+
 		public static string GetEnumDescription(this Enum value)
 		{
 			return MesaUtilsBase.GetEnumDescription(value);
@@ -29,6 +39,11 @@ namespace MesaUtilities
 		public static int ParseInteger(this object value, int defaultValue)
 		{
 			return MesaUtilsBase.ParseInteger(value, defaultValue);
+		}
+
+		public static bool IsNullOrEmpty(this string value)
+		{
+			return string.IsNullOrEmpty(value);
 		}
 
 		public static string ParseString(this object value)
