@@ -55,6 +55,8 @@ namespace MesaUtilities
         LastToNextWeek = 48,
         /// <summary>The month shown by the calendar; its dates are given by the caller.</summary>
         CurrentMonthsView = 49,
+        /// <summary>A range counted back or forward from today by an amount of units (query builder).</summary>
+        CustomWithin = 50,
         /// <summary>No range chosen (Invalid is an unreadable one).</summary>
         None = -1,
 
@@ -129,8 +131,7 @@ namespace MesaUtilities
         WildcardWithin = Wildcard,
         CUSTOM = Custom,
         customDate = Custom,
-        CustomDate = Custom,
-        CustomWithin = Custom,
+        CustomDate = CustomWithin,
         LAST2DAYS = LastTwoDays,
         LAST3DAYS = LastThreeDays,
         LAST7DAYS = LastSevenDays,

@@ -14,7 +14,7 @@ using Infragistics.UltraChart.Core.Layout;
 using Infragistics.UltraChart.Data;
 using Infragistics.UltraChart.Data.Series;
 using Infragistics.UltraChart.Shared.Styles;
-using Mesa.FindObject;
+using FindObject;
 
 namespace Mesa
 {

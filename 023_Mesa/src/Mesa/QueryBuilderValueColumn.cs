@@ -193,7 +193,7 @@ namespace Mesa {
                         _ownerID = MesaUtilsBase.ParseGuid(condition.Value);
                         // Unlike lookups, an owner value is looked up even when it parses to an
                         // empty GUID.
-                        MesaUtilities.Role tmpRole = mesaApiUi.UserObjects.GetRoleInfoWithRoleId(_ownerID);
+                        Mesa.Role tmpRole = mesaApiUi.UserObjects.GetRoleInfoWithRoleId(_ownerID);
                         _text = tmpRole.Name;
                         break;
                     default:
