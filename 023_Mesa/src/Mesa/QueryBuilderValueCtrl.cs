@@ -17,6 +17,7 @@ namespace Mesa {
         private ContextMenuStrip dateMenu;
         private ClassesControl classesCtrl;
         private string classes = string.Empty;
+        private object keptValue;
 
         private bool dateSelector;
         private bool dropDownSelector;
@@ -104,9 +105,11 @@ namespace Mesa {
         }
 
         /// <summary>
-        /// Empties the list and returns to plain text.
+        /// Empties the list and returns to plain text. The chosen entry is kept, so a list filled
+        /// again for the same field selects it again.
         /// </summary>
         public void ResetDropDown() {
+            keptValue = SelectedValue();
             cboValue.Items.Clear();
             ItemValues = null;
             LookupField = false;
@@ -150,6 +153,7 @@ namespace Mesa {
             ItemValues = values;
             LoadItemValues();
             DropDownSelector = true;
+            SelectKeptValue();
         }
 
         public void LoadBooleanValues() {
@@ -157,6 +161,7 @@ namespace Mesa {
             cboValue.Items.Add(new ListEntry("True", true));
             cboValue.Items.Add(new ListEntry("False", false));
             DropDownSelector = true;
+            SelectKeptValue();
         }
 
         /// <summary>
@@ -173,6 +178,7 @@ namespace Mesa {
             }
             OwnerSelector = true;
             DropDownSelector = true;
+            SelectKeptValue();
         }
 
         public void SelectOwnerID(Guid ownerId) {
@@ -190,6 +196,7 @@ namespace Mesa {
             }
             ActiveStatusSelector = true;
             DropDownSelector = true;
+            SelectKeptValue();
         }
 
         public void SelectActiveStatus(int status) {
@@ -218,6 +225,7 @@ namespace Mesa {
                     cboValue.Items.Add(new ListEntry(record.Name, record.GuidId));
                 }
             }
+            SelectKeptValue();
         }
 
         /// <summary>
@@ -247,6 +255,15 @@ namespace Mesa {
             return false;
         }
 
+        /// <summary>
+        /// Selects the entry kept by ResetDropDown, or else the entry showing the current text.
+        /// </summary>
+        private void SelectKeptValue() {
+            if (keptValue == null || !SelectValue(keptValue)) {
+                cboValue.SelectedIndex = cboValue.FindStringExact(txtValue.Text);
+            }
+        }
+
         private object SelectedValue() {
             return (cboValue.SelectedItem as ListEntry)?.Value;
         }
@@ -259,7 +276,9 @@ namespace Mesa {
             classesCtrl = new ClassesControl { Dock = DockStyle.Fill };
             classesCtrl.SetApi(mesaApiUi);
             classesCtrl.LoadClasses(objectType);
-            classes = string.Empty;
+            if (classes.Length > 0) {
+                classesCtrl.FromArgs(classes);
+            }
             ClassSelector = true;
         }
 
