@@ -542,7 +542,7 @@ namespace MesaUtilities
 		public int ItemType { get; set; }
 		public CBKeyValuePairCollection Description { get; set; }
 		public CBKeyValuePairCollection Subtitle { get; set; }
-		public string More { get; set; }
+		public Mesa.CBFieldCollection More { get; set; }
 	}
 
 	[Serializable]
@@ -784,7 +784,8 @@ namespace MesaUtilities
 
 	public enum QuickFormType
 	{
-		QuickFormMobile
+		QuickFormMobile,
+		QuickNewDoc
 	}
 
 	[Serializable]
