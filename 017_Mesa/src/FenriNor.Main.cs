@@ -279,6 +279,18 @@ namespace Mesa
             }
         }
 
+        /// <summary>Checks or unchecks a state button; fireEvent false sets it without raising its events.</summary>
+        internal void ToolBaseCheck(string key, bool check, bool fireEvent)
+        {
+            StateButtonTool tool;
+            if (!fireEvent && GetToolStateButton(key, out tool))
+            {
+                tool.InitializeChecked(check);
+                return;
+            }
+            ToolBaseCheck(key, check);
+        }
+
         internal bool ToolBaseIsChecked(string key)
         {
             StateButtonTool tool;
