@@ -54,6 +54,70 @@ namespace Mesa
             }
             return lookupData == null ? "Unable to read the records." : string.Empty;
         }
+        /// <summary>
+        /// Progress of a server process: the highest percent and the messages after lastMessageId,
+        /// which moves on to the newest message read.
+        /// </summary>
+        public void GetProcessStatus(Guid processId, ref int lastMessageId, out int percentComplete, out DataSet messages)
+        {
+            percentComplete = -1;
+            messages = null;
+            CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.GetProcessStatus, 2);
+            request.SetRequestParam(RequestParams_Get_GetProcessStatus.ProcessId, processId);
+            request.SetRequestParam(RequestParams_Get_GetProcessStatus.LastMessageId, lastMessageId);
+            CBResponse response;
+            if (Request(request, 3, out response))
+            {
+                int highestMessageId = MesaUtilsBase.ParseInteger(response.GetRequestParam(ResponseParams_Get_GetProcessStatus.HighestMessageId), -1);
+                if (highestMessageId >= 0)
+                {
+                    lastMessageId = highestMessageId;
+                }
+                percentComplete = MesaUtilsBase.ParseInteger(response.GetRequestParam(ResponseParams_Get_GetProcessStatus.HighestPercentComplete), -1);
+                messages = response.GetRequestParam(ResponseParams_Get_GetProcessStatus.Messages) as DataSet;
+            }
+        }
+
+        /// <summary>The same with the newest message's text ("message" of the last row).</summary>
+        public void GetProcessStatus(Guid processId, ref int lastMessageId, out int percentComplete, out string statusMessage)
+        {
+            DataSet messages;
+            GetProcessStatus(processId, ref lastMessageId, out percentComplete, out messages);
+            statusMessage = string.Empty;
+            if (MesaUtilsBase.DSHasTableAndRowCount(messages, 0) && messages.Tables[0].Columns.Contains("message"))
+            {
+                DataTable table = messages.Tables[0];
+                statusMessage = MesaUtilsBase.ParseString(table.Rows[table.Rows.Count - 1]["message"]);
+            }
+        }
+
+        /// <summary>Drops the stored progress of a server process.</summary>
+        public void ClearProcessStatus(Guid processId)
+        {
+            CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.SetClearProcessStatus, 1);
+            request.SetRequestParam(RequestParams_Set_ClearProcessStatus.ProcessId, processId);
+            Request(request);
+        }
+
+        /// <summary>Asks the server to stop a running process.</summary>
+        public void CancelProcess(Guid processId)
+        {
+            CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.SetCancelProcess, 1);
+            request.SetRequestParam(RequestParams_Set_CancelProcess.ProcessId, processId);
+            Request(request);
+        }
+
+        /// <summary>The name of the SQL Server the server uses.</summary>
+        public string GetSqlServerName()
+        {
+            CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.GetSqlServerName, 0);
+            CBResponse response;
+            if (Request(request, 1, out response))
+            {
+                return MesaUtilsBase.ParseString(response.GetRequestParam(ResponseParams_Get_GetSqlServerName.SqlServerName));
+            }
+            return string.Empty;
+        }
     }
 
     public partial class MesaApiUi
