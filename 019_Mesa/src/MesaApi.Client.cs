@@ -253,5 +253,140 @@ namespace Mesa
                 listView.Items.Add(item);
             }
         }
+        /// <summary>
+        /// The object type of attachment records, as the server files them and the record window
+        /// shows them.
+        /// </summary>
+        private const int AttachmentObjectType = 17;
+
+        /// <summary>
+        /// Uploads a file as an attachment: a new one under parentId when attachmentId is empty,
+        /// else the new file of that attachment. Without a file path the user picks the file.
+        /// Returns the attachment, null when the user cancels or the upload fails (shown).
+        /// </summary>
+        public NameGuidType UploadAttachmentWithProgress(Guid attachmentId, string filePath, Guid parentId)
+        {
+            if (string.IsNullOrEmpty(filePath))
+            {
+                using (OpenFileDialog dialog = new OpenFileDialog())
+                {
+                    dialog.Title = "Attach File";
+                    if (dialog.ShowDialog(ParentWindow) != DialogResult.OK)
+                    {
+                        return null;
+                    }
+                    filePath = dialog.FileName;
+                }
+            }
+            Cursor cursor = Cursor.Current;
+            try
+            {
+                Cursor.Current = Cursors.WaitCursor;
+                System.IO.FileInfo fileInfo = new System.IO.FileInfo(filePath);
+                Guid objectId = attachmentId;
+                PrepareForFileUpload(ref objectId);
+                MesaFile file = new MesaFile();
+                file.MesaObjId = objectId;
+                file.MesaParentObjId = parentId;
+                file.MesaObjType = AttachmentObjectType;
+                file.FilePathAndName = filePath;
+                file.FileName = fileInfo.Name;
+                file.FileSize = fileInfo.Length;
+                file.Created = fileInfo.CreationTime;
+                file.Modified = fileInfo.LastWriteTime;
+                file.Accessed = fileInfo.LastAccessTime;
+                file.OwnerId = global::MesaApi.OutlookRequestManager.Instance.UserData.UserId;
+                UploadFile(file, UploadFileType.Attachment);
+                global::MesaApi.OutlookRequestManager.Instance.FinalizeAttachmentUpload(objectId, parentId == Guid.Empty ? (Guid?)null : parentId);
+                FireObjectModified(objectId);
+                return new NameGuidType(fileInfo.Name, objectId, AttachmentObjectType, 0, false);
+            }
+            catch (Exception ex)
+            {
+                ShowErrMsg(ex.Message);
+                return null;
+            }
+            finally
+            {
+                Cursor.Current = cursor;
+            }
+        }
+
+        /// <summary>
+        /// Downloads an attachment's file from the server in blocks to the temporary folder and
+        /// opens it with its program. False with statusMessage set when it could not be read.
+        /// </summary>
+        public bool OpenAttachmentWithProgress(Guid attachmentId, ref string statusMessage)
+        {
+            const int blockSize = 100000;
+            MesaFile file = new MesaFile();
+            file.MesaObjId = attachmentId;
+            file.MesaObjType = AttachmentObjectType;
+            string localPath = null;
+            Cursor cursor = Cursor.Current;
+            try
+            {
+                Cursor.Current = Cursors.WaitCursor;
+                System.IO.FileStream output = null;
+                try
+                {
+                    do
+                    {
+                        CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.GetFileRead, 2);
+                        request.SetRequestParam(0, file);
+                        request.SetRequestParam(1, blockSize);
+                        CBResponse response;
+                        if (!Request(request, 3, out response))
+                        {
+                            statusMessage = "The attachment could not be read from the server.";
+                            return false;
+                        }
+                        byte[] data = response.GetRequestParam(0) as byte[];
+                        int bytesRead = MesaUtilsBase.ParseInteger(response.GetRequestParam(1), 0);
+                        MesaFile returned = response.GetRequestParam(2) as MesaFile;
+                        if (returned != null)
+                        {
+                            returned.NextByte = file.NextByte;
+                            file = returned;
+                        }
+                        if (output == null)
+                        {
+                            string name = string.IsNullOrEmpty(file.FileName) ? attachmentId.ToString() : System.IO.Path.GetFileName(file.FileName);
+                            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), attachmentId.ToString());
+                            System.IO.Directory.CreateDirectory(folder);
+                            localPath = System.IO.Path.Combine(folder, name);
+                            output = System.IO.File.Create(localPath);
+                        }
+                        if (data == null || bytesRead <= 0)
+                        {
+                            break;
+                        }
+                        output.Write(data, 0, bytesRead);
+                        file.NextByte += bytesRead;
+                    }
+                    while (file.NextByte < file.FileSize);
+                }
+                finally
+                {
+                    if (output != null)
+                    {
+                        output.Close();
+                    }
+                }
+                System.Diagnostics.Process.Start(localPath);
+                statusMessage = string.Empty;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                statusMessage = ex.Message;
+                ShowErrMsg(ex.Message);
+                return false;
+            }
+            finally
+            {
+                Cursor.Current = cursor;
+            }
+        }
     }
 }
