@@ -32,6 +32,17 @@ namespace Mesa
 			CopyFrom(source);
 		}
 
+		/// <summary>The column of a source table as a query returned it.</summary>
+		public FieldExpression(DataColumn column) : this()
+		{
+			if (column != null)
+			{
+				Field = column.ColumnName;
+				TableName = column.Table == null ? string.Empty : column.Table.TableName;
+				DataType = column.DataType;
+			}
+		}
+
 		/// <summary>Takes the column (or static text) and its settings from source.</summary>
 		public void CopyFrom(FieldExpression source)
 		{
