@@ -312,7 +312,9 @@ namespace Torlaro
 				value = string.Empty;
 				return;
 			}
-			value = value.Replace("'", "''").Replace(";", string.Empty).Replace("--", string.Empty)
+			// The value goes to the find procedure as a parameter; what is removed here are the statement
+			// separators and comment markers a procedure that builds its SQL from it must not see.
+			value = value.Replace(";", string.Empty).Replace("--", string.Empty)
 				.Replace("/*", string.Empty).Replace("*/", string.Empty);
 		}
 
