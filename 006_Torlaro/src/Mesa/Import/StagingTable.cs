@@ -174,10 +174,10 @@ namespace Mesa
 			{
 				return string.Empty;
 			}
-			string name = torlaroTable.Trim().Trim('[', ']');
+			string name = torlaroTable.Replace("[", string.Empty).Replace("]", string.Empty).Trim();
 			if (name.StartsWith("dbo.", StringComparison.OrdinalIgnoreCase))
 			{
-				name = name.Substring(4).Trim('[', ']');
+				name = name.Substring(4);
 			}
 			return Quote(Prefix + name, quoted);
 		}
