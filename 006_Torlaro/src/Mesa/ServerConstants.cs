@@ -240,7 +240,7 @@ namespace MesaUtilities
 	/// Object type numbers the server names. The stored types take MesaTypesBase's numbers; the types of
 	/// the vertical products have their numbers from 100 up.
 	/// </summary>
-	public static class ObjectType
+	public static partial class ObjectType
 	{
 		public const int Undefined = 0;
 		public const int Calendar = MesaTypesBase.Calendar;
