@@ -213,7 +213,8 @@ namespace MesaUtilities
         SECURITY_RIGHTS_DELETE = Delete,
         NoSupervisor = DenyDelete,
         DeleteDeniedRights = DenyDelete,
-        SECURITY_RIGHTS_C_DELETE = DenyDelete
+        SECURITY_RIGHTS_C_DELETE = DenyDelete,
+        AllowReadObject = View
     }
 
     [Flags]
@@ -512,7 +513,8 @@ namespace MesaUtilities
         Originalisn = 59,
         Filtername = 60,
         Policynumber = 61,
-        Subtype = Class
+        Subtype = Class,
+        baseCurrency = 32
     }
 
     public enum SortDirection
