@@ -82,7 +82,7 @@ namespace Mesa
     /// contact record of the user; its name is the role's name) and isadmin.
     /// </summary>
     [Serializable]
-    public class User : Role
+    public partial class User : Role
     {
         public User()
             : base(RoleType.RoleType_User)
@@ -96,6 +96,7 @@ namespace Mesa
             OtherKey = MesaUtilsBase.ParseString(Column(row, "otherkey"), false);
             ContactId = MesaUtilsBase.ParseGuid(Column(row, "contactid"));
             IsAdmin = MesaUtilsBase.ParseBoolean(Column(row, "isadmin"), false);
+            ReadDetails(row);
         }
 
         public string UserName { get; set; }
@@ -118,7 +119,7 @@ namespace Mesa
     }
 
     [Serializable]
-    public class Group : Role
+    public partial class Group : Role
     {
         public Group()
             : base(RoleType.RoleType_Group)
@@ -128,6 +129,7 @@ namespace Mesa
         public Group(DataRow row)
             : base(RoleType.RoleType_Group, row)
         {
+            Description = MesaUtilsBase.ParseString(Column(row, "description"), false);
         }
     }
 
@@ -135,7 +137,7 @@ namespace Mesa
     /// Roles of any kind, found by position, by id or by SQL id.
     /// </summary>
     [Serializable]
-    public class RoleList : RoleList<Role>
+    public partial class RoleList : RoleList<Role>
     {
     }
 
@@ -173,7 +175,7 @@ namespace Mesa
     }
 
     [Serializable]
-    public class UserList : RoleList<User>
+    public partial class UserList : RoleList<User>
     {
         public UserList()
         {
@@ -215,7 +217,7 @@ namespace Mesa
     }
 
     [Serializable]
-    public class GroupList : RoleList<Group>
+    public partial class GroupList : RoleList<Group>
     {
         public GroupList()
         {

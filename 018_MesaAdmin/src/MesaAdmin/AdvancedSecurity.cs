@@ -668,7 +668,7 @@ namespace MesaAdmin
                         }
                     }
 
-                    ((MesaApi)mesaApiUi).SetSecurityForUserByType(userId, dsChanges);
+                    ((Mesa.MesaApi)mesaApiUi).SetSecurityForUserByType(userId, dsChanges);
                 }
             }
             Cursor.Current = Cursors.Default;
