@@ -514,7 +514,7 @@ namespace MesaUtilities
         Filtername = 60,
         Policynumber = 61,
         Subtype = Class,
-        baseCurrency = 32
+        baseCurrency = 62
     }
 
     public enum SortDirection
