@@ -55,6 +55,8 @@ namespace MesaUtilities
         LastToNextWeek = 48,
         /// <summary>The month shown by the calendar; its dates are given by the caller.</summary>
         CurrentMonthsView = 49,
+        /// <summary>Any date: no date filter, listed apart from All.</summary>
+        AnyDate = 50,
         /// <summary>No range chosen (Invalid is an unreadable one).</summary>
         None = -1,
 
@@ -122,7 +124,7 @@ namespace MesaUtilities
         AllDays = All,
         AllActivities = All,
         Any = All,
-        anyDate = All,
+        anyDate = AnyDate,
         WILDCARD = Wildcard,
         wildCard = Wildcard,
         WildCardDate = Wildcard,

@@ -339,7 +339,11 @@ namespace MesaUtilities
         Undefined = Invalid,
         Unknown = Invalid,
         NullString = Invalid,
-        Text = Memo
+        Text = Memo,
+        CheckBox = AddressStructured,
+        MultiCombo = Phone,
+        ComboBox = cbctSimpleCombo,
+        ListView = ChildList
     };
 
     /// <summary>

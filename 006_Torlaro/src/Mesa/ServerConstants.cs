@@ -108,7 +108,12 @@ namespace Mesa
 		Activity_FromLinkedObject = ObjectField.FromLinked,
 		FromLinkedObjectCity = ObjectField.FromLinkedType,
 		// A user's preference group: its records are the user and the user's contact (UsersObject.GetRoleIds).
-		PreferenceGroup = Concepts.User
+		PreferenceGroup = Concepts.User,
+		ContactFName = MesaEnums.DataItem.ContactFirstName,
+		ContactMName = MesaEnums.DataItem.ContactMiddleName,
+		ContactLName = MesaEnums.DataItem.ContactLastName,
+		ContactPrefix = 1501,
+		ContactSuffix = 1502
 	}
 
 	public static class MesaBase

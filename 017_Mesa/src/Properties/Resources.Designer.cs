@@ -2851,6 +2851,13 @@ namespace Mesa.Properties {
             }
         }
         
+        internal static System.Drawing.Bitmap Validation {
+            get {
+                object obj = ResourceManager.GetObject("Validation", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         internal static System.Drawing.Bitmap ViewInactive {
             get {
                 object obj = ResourceManager.GetObject("ViewInactive", resourceCulture);

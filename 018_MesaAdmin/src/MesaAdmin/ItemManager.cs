@@ -39,7 +39,7 @@ namespace MesaAdmin
         private UltraGrid gridItems;
         private UltraButton btnCancel;
         private UltraButton btnOK;
-        private Mesa.MesaDropDownButton dropButtonItem;
+        private Mesa.CBImportWizard.MesaDropDownButton dropButtonItem;
         private UltraButton btnDetails;
         private UltraToolbarsManager ultraToolbarsManager1;
         private UltraToolbarsDockArea _ItemManager_Toolbars_Dock_Area_Left;
@@ -1181,7 +1181,7 @@ namespace MesaAdmin
             this.chkShowHidden = new UltraCheckEditor();
             this.btnApply = new UltraButton();
             this.lblCheckboxes = new UltraLabel();
-            this.dropButtonItem = new Mesa.MesaDropDownButton();
+            this.dropButtonItem = new Mesa.CBImportWizard.MesaDropDownButton();
             this.ultraToolbarsManager1 = new UltraToolbarsManager(this.components);
             this._ItemManager_Toolbars_Dock_Area_Left = new UltraToolbarsDockArea();
             this._ItemManager_Toolbars_Dock_Area_Right = new UltraToolbarsDockArea();

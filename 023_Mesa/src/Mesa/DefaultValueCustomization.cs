@@ -441,19 +441,19 @@ namespace Mesa
                 id = MesaUtilities.MesaUtilsBase.ParseInteger(this.ultraGrid1.Rows[i].Cells["ItemType"].Value, 0);
                 switch (id)
                 {
-                    case (int)MesaUtilities.ItemType.ContactFName:
+                    case (int)Mesa.ItemType.ContactFName:
                         fnameRow = this.ultraGrid1.Rows[i];
                         break;
-                    case (int)MesaUtilities.ItemType.ContactMName:
+                    case (int)Mesa.ItemType.ContactMName:
                         mnameRow = this.ultraGrid1.Rows[i];
                         break;
-                    case (int)MesaUtilities.ItemType.ContactLName:
+                    case (int)Mesa.ItemType.ContactLName:
                         lnameRow = this.ultraGrid1.Rows[i];
                         break;
-                    case (int)MesaUtilities.ItemType.ContactPrefix:
+                    case (int)Mesa.ItemType.ContactPrefix:
                         lnamePrefix = this.ultraGrid1.Rows[i];
                         break;
-                    case (int)MesaUtilities.ItemType.ContactSuffix:
+                    case (int)Mesa.ItemType.ContactSuffix:
                         suffixRow =  this.ultraGrid1.Rows[i];
                         break;
                 }
