@@ -202,7 +202,29 @@ namespace Mesa
             WriteToDatabase(ex.Message, ex.StackTrace, userId, category, procedure, sourceProgram);
         }
 
+        /// <summary>Set while this thread writes an exception; the configuration read below reports its own
+        /// failures (a refused licence) through HandleException, which must not write them again.</summary>
+        [ThreadStatic]
+        private static bool _writingToDatabase;
+
         public static void WriteToDatabase(string message, string stackTrace, Guid userId, string category = null, string procedure = null, string sourceProgram = "Endpoint")
+        {
+            if (_writingToDatabase)
+            {
+                return;
+            }
+            _writingToDatabase = true;
+            try
+            {
+                WriteToDatabaseOnce(message, stackTrace, userId, category, procedure, sourceProgram);
+            }
+            finally
+            {
+                _writingToDatabase = false;
+            }
+        }
+
+        private static void WriteToDatabaseOnce(string message, string stackTrace, Guid userId, string category, string procedure, string sourceProgram)
         {
             // A new configuration object is built on every call to get the connection string.
             ServerConfigurationConfig serverConfig = new ServerConfigurationConfig(true);
