@@ -2091,6 +2091,8 @@ namespace MesaUI {
         public void FireMesaObjAction(EventArgs mesaArgs) {
             if (_mesaObjectAction != null) {
                 if (InvokeRequired) {
+                    Invoke(_mesaObjectAction, this, mesaArgs);
+                } else {
                     _mesaObjectAction(this, mesaArgs);
                 }
             }

@@ -135,11 +135,24 @@ namespace MesaUI {
             fields.Clear();
             FindObject.FindObject findObject = new FindObject.FindObject(objectType, (Mesa.MesaApi)mesaApiUi);
             foreach (FindObject.Field field in findObject.Fields) {
-                ReportField reportField = new ReportField(field);
+                ReportField reportField = ReportFieldFromFindField(field);
                 if (!fields.Contains(reportField))
                     fields.Add(reportField);
             }
             fields.Sort();
+        }
+
+        /// <summary>
+        /// The report field of a search field: its data view label, its type's values and the
+        /// lookup field it is reached through.
+        /// </summary>
+        public static ReportField ReportFieldFromFindField(FindObject.Field field) {
+            Type type = typeof(string);
+            if (field.DataType is FindObject.DataTypeDate)
+                type = typeof(DateTime);
+            else if (field.DataType is FindObject.DataTypeBoolean)
+                type = typeof(bool);
+            return new ReportField(field.FullLabel, type, field.ObjectType, field.TopLevelParentItem, field.ItemType, field.Chain);
         }
 
         private static int GetInt(DataRow row, int defaultValue, params string[] names) {

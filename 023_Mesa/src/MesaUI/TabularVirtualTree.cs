@@ -415,17 +415,25 @@ namespace MesaUI {
         private void OnGridColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e) {
             if (e.Button != MouseButtons.Left || _disableSort || e.ColumnIndex < 0 || e.ColumnIndex >= Columns.Count)
                 return;
-            string column = Columns[e.ColumnIndex].Name;
-            if (column == _sortBy)
+            ReportField field = ReportFieldFromColumn(Columns[e.ColumnIndex]);
+            if (field == null)
+                return;
+            string sortBy = SortArgs(field);
+            if (sortBy == _sortBy)
                 _sortOrder = _sortOrder == "DESC" ? "ASC" : "DESC";
             else {
-                _sortBy = column;
+                _sortBy = sortBy;
                 _sortOrder = "ASC";
             }
             EventHandler modified = ViewModified;
             if (modified != null)
                 modified(this, EventArgs.Empty);
             Resort();
+        }
+
+        /// <summary>The sort argument of a field as the server reads it: "objecttype,parentitem,itemtype,chain;".</summary>
+        public static string SortArgs(ReportField field) {
+            return string.Format("{0},{1},{2},{3};", field.ObjectType, field.ParentItem, field.ItemType, field.Chain);
         }
 
         /// <summary>Sorts the listed records on the server by SortBy and reads them again.</summary>
