@@ -16,6 +16,7 @@ using MesaApi;
 using MesaUtilities;
 
 using GartaTec;
+using SolvoTro;
 
 using MesaApiUi = Mesa.MesaApiUi;
 using TabularViewType = Mesa.MesaApi.TabularViewType;
@@ -2090,6 +2091,8 @@ namespace MesaUI {
         public void FireMesaObjAction(EventArgs mesaArgs) {
             if (_mesaObjectAction != null) {
                 if (InvokeRequired) {
+                    Invoke(_mesaObjectAction, this, mesaArgs);
+                } else {
                     _mesaObjectAction(this, mesaArgs);
                 }
             }
