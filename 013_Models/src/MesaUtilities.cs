@@ -184,6 +184,8 @@ namespace MesaUtilities
 	[Serializable]
 	public class CBNavBarItem
 	{
+		public int ObjectType { get; set; }
+		public bool IsBillable { get; set; }
 	}
 
 	[Serializable]
@@ -540,12 +542,15 @@ namespace MesaUtilities
 		public int ItemType { get; set; }
 		public CBKeyValuePairCollection Description { get; set; }
 		public CBKeyValuePairCollection Subtitle { get; set; }
-		public string More { get; set; }
+		public Mesa.CBFieldCollection More { get; set; }
 	}
 
 	[Serializable]
 	public class LocationCodeModel
 	{
+		public Guid LocationId { get; set; }
+		public string LocationName { get; set; }
+		public int ProductType { get; set; }
 	}
 
 	[Serializable]
@@ -779,7 +784,8 @@ namespace MesaUtilities
 
 	public enum QuickFormType
 	{
-		QuickFormMobile
+		QuickFormMobile,
+		QuickNewDoc
 	}
 
 	[Serializable]

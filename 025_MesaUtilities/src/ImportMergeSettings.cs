@@ -6,6 +6,21 @@ namespace MesaUtilities
         ModifyExisting,
         OnlyImportExisting,
         SkipExisting,
-        PreMergeSkipExisting
+        PreMergeSkipExisting,
+        AddNew,
+        Select,
+        NONE = None,
+        CreateNewOrMergeByDupCheckRules = PreMergeSkipExisting,
+        // The wizard's names: its options Create, Merge, Ignore and Link are described as All,
+        // ExistingItemsOnly, NewItemsOnly and PreMerge_ImportNewItemsOnly.
+        DoNotMerge = None,
+        All = ModifyExisting,
+        Create = ModifyExisting,
+        ExistingItemsOnly = OnlyImportExisting,
+        Merge = OnlyImportExisting,
+        NewItemsOnly = SkipExisting,
+        Ignore = SkipExisting,
+        PreMerge_ImportNewItemsOnly = PreMergeSkipExisting,
+        Link = PreMergeSkipExisting
     }
 }

@@ -52,10 +52,18 @@ namespace MesaUtilities
 
 		[DataMember]
 		public string Address { get; set; } = string.Empty;
+		/// <summary>Name of the record the address belongs to.</summary>
+		public string RelatedName { get; set; } = string.Empty;
 
 		public override string ToString()
 		{
 			return Address;
+		}
+
+		/// <summary>The address as a To recipient of a message.</summary>
+		public EmailRecipient ToRecipient()
+		{
+			return new EmailRecipient(Address, RecipientType.To);
 		}
 	}
 
