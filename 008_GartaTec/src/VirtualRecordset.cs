@@ -258,6 +258,8 @@ namespace GartaTec
 			if (ds == null || ds.Tables.Count == 0)
 				return null;
 			DataTable table = ds.Tables[0];
+			// a server that does not count gives at least the rows it sent
+			_count = Math.Max(_count, pageIndex * pageSize + table.Rows.Count);
 			foreach (string name in _virtualFields)
 			{
 				if (!table.Columns.Contains(name))

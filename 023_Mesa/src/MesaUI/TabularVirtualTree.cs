@@ -60,6 +60,8 @@ namespace MesaUI {
         List<DataRow> _rows = new List<DataRow>();
         BackgroundWorker _loader = null;
         bool _reloadPending = false;
+        bool _editRequested = false;
+        Column _editColumn = null;
         DataGridView _grid = null;
         #endregion
 
@@ -76,6 +78,7 @@ namespace MesaUI {
                 _grid.ColumnWidthChanged += OnGridColumnWidthChanged;
                 _grid.ColumnDisplayIndexChanged += OnGridColumnDisplayIndexChanged;
                 _grid.ColumnHeaderMouseClick += OnGridColumnHeaderMouseClick;
+                _grid.PreviewKeyDown += OnGridPreviewKeyDown;
             }
         }
 
@@ -471,6 +474,9 @@ namespace MesaUI {
             } else if (column.Name != null && column == GetObjectNameColumn() && dataRow.Table.Columns.Contains("name")) {
                 cellData.Value = dataRow["name"];
             }
+            // cells are edited when asked for (F2, Rename), so a click selects and a double click opens
+            if (!_editRequested || (_editColumn != null && row.ParentRow == RootRow && column != _editColumn))
+                return;
             TabularViewCellEditorInfo info;
             if (row.ParentRow == RootRow && _cellEditorInfo.TryGetValue(column, out info))
                 cellData.Editor = info.GetEditor(this);
@@ -523,7 +529,14 @@ namespace MesaUI {
 
         /// <summary>Opens the name cell of the focus row for renaming.</summary>
         public void EditObjectNameCellInFocusRow() {
-            EditFirstCellInFocusRow();
+            _editRequested = true;
+            _editColumn = GetObjectNameColumn();
+            try {
+                EditFirstCellInFocusRow();
+            } finally {
+                _editRequested = false;
+                _editColumn = null;
+            }
         }
         #endregion
 
@@ -825,12 +838,19 @@ namespace MesaUI {
                 handler(this, e);
         }
 
-        protected override void OnKeyDown(KeyEventArgs e) {
-            base.OnKeyDown(e);
-            if (e.KeyCode == Keys.Enter) {
+        private void OnGridPreviewKeyDown(object sender, PreviewKeyDownEventArgs e) {
+            // the grid takes Enter as a dialog key, so it is seen here rather than in KeyDown
+            if (e.KeyCode == Keys.Enter && e.Modifiers == Keys.None && SelectedRows.Count > 0) {
                 EventHandler handler = EnterKeyPressed;
                 if (handler != null)
                     handler(this, EventArgs.Empty);
+            }
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e) {
+            base.OnKeyDown(e);
+            if (e.KeyCode == Keys.F2) {
+                EditObjectNameCellInFocusRow();
                 e.Handled = true;
             } else if (e.KeyCode == Keys.A && e.Control) {
                 SelectAllRows();
