@@ -26,6 +26,8 @@ namespace GartaTec
 		private readonly List<FindObject.Field> _findFields;
 		private readonly Guid _objectID;
 		private Guid _resultsetID;
+		/// <summary>The result set was made by this recordset (not given to it), so Close may clear it.</summary>
+		private bool _ownsResultset;
 		private readonly Guid _relatedTo;
 		private readonly string _parentChain;
 		private readonly string _fromLinked;
@@ -229,13 +231,17 @@ namespace GartaTec
 			}
 		}
 
-		/// <summary>Frees the server's result set, unless another user of it still holds it.</summary>
+		/// <summary>
+		/// Frees the server's result set when this recordset made it and no other user (a report
+		/// run on it) still holds it; a result set given to the recordset stays.
+		/// </summary>
 		public virtual void Close()
 		{
 			if (_cache != null)
 				_cache.Clear();
-			if (_resultsetID != Guid.Empty && RecordsetReferenceTracker.Tracker.Decrement(_resultsetID) <= 0)
+			if (_ownsResultset && _resultsetID != Guid.Empty && RecordsetReferenceTracker.Tracker.Decrement(_resultsetID) <= 0)
 				_dataAccess.FindClearResults(_resultsetID);
+			_ownsResultset = false;
 			_count = 0;
 		}
 
@@ -251,7 +257,10 @@ namespace GartaTec
 				throw new ApplicationException(err);
 			if (resultsetID != _resultsetID && resultsetID != Guid.Empty)
 			{
+				if (_ownsResultset)
+					RecordsetReferenceTracker.Tracker.Decrement(_resultsetID);
 				_resultsetID = resultsetID;
+				_ownsResultset = true;
 				RecordsetReferenceTracker.Tracker.Increment(_resultsetID);
 			}
 			_count = rowCount;

@@ -332,7 +332,7 @@ namespace MesaUI {
             string chain = split >= 0 ? key.Substring(split + 1) : string.Empty;
             string label = MesaSchema.Instance.ItemLabelGet(detail.FieldObjectType, detail.ItemType);
             if (string.IsNullOrEmpty(label))
-                label = detail.ItemType == FIELD_NAME ? "Name" : key;
+                label = detail.ItemType == FIELD_NAME ? "Name" : string.Format("Field {0}", detail.ItemType);
             int parentItem = detail.FieldParentItem > 0 && detail.FieldParentItem != detail.FieldObjectType ? detail.FieldParentItem : -1;
             return new ReportField(label, typeof(string), detail.FieldObjectType, parentItem, detail.ItemType, chain);
         }
