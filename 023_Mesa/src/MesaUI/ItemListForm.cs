@@ -210,8 +210,18 @@ namespace MesaUI
             if (objectType == _objectType && currentId != Guid.Empty && searchId != Guid.Empty
                 && (refinement == ResultActions.Append || refinement == ResultActions.Narrow))
             {
-                List<Guid> listed = ReadResultIds(currentId, objectType);
-                List<Guid> found = ReadResultIds(searchId, objectType);
+                List<Guid> listed;
+                List<Guid> found;
+                try
+                {
+                    listed = ReadResultIds(currentId, objectType);
+                    found = ReadResultIds(searchId, objectType);
+                }
+                catch (Exception ex)
+                {
+                    MesaUtils.ShowErrMsg(ex.Message);
+                    return;
+                }
                 List<Guid> combined = new List<Guid>(listed);
                 if (refinement == ResultActions.Append)
                 {
@@ -233,18 +243,23 @@ namespace MesaUI
             LoadFromResultsID(TabularViewType.ResultsList, objectType, searchId, null, false);
         }
 
-        /// <summary>The record ids of a result set.</summary>
+        /// <summary>The record ids of a result set, read as one page of all its rows (rows count from 1).</summary>
         private List<Guid> ReadResultIds(Guid resultsId, int objectType)
         {
             List<Guid> ids = new List<Guid>();
+            string itemList = string.Format("{0},-1,0;", objectType);
             int rowCount;
-            DataSet ds = _mesaApiUi.ReportingGetRecordset(resultsId, objectType, string.Format("{0},-1,0;", objectType), 0, 0, out rowCount);
+            DataSet ds = _mesaApiUi.ReportingGetRecordset(resultsId, objectType, itemList, 1, 1, out rowCount);
+            if (rowCount > 1)
+            {
+                ds = _mesaApiUi.ReportingGetRecordset(resultsId, objectType, itemList, 1, rowCount, out rowCount);
+            }
             if (MesaUtilsBase.DSHasTableAndRowCount(ds, 0) && ds.Tables[0].Columns.Contains("objectid"))
             {
                 foreach (DataRow row in ds.Tables[0].Rows)
                 {
                     Guid id = MesaUtilsBase.ParseGuid(row["objectid"]);
-                    if (id != Guid.Empty)
+                    if (id != Guid.Empty && !ids.Contains(id))
                     {
                         ids.Add(id);
                     }
