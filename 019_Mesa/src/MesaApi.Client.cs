@@ -54,6 +54,70 @@ namespace Mesa
             }
             return lookupData == null ? "Unable to read the records." : string.Empty;
         }
+        /// <summary>
+        /// Progress of a server process: the highest percent and the messages after lastMessageId,
+        /// which moves on to the newest message read.
+        /// </summary>
+        public void GetProcessStatus(Guid processId, ref int lastMessageId, out int percentComplete, out DataSet messages)
+        {
+            percentComplete = -1;
+            messages = null;
+            CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.GetProcessStatus, 2);
+            request.SetRequestParam(RequestParams_Get_GetProcessStatus.ProcessId, processId);
+            request.SetRequestParam(RequestParams_Get_GetProcessStatus.LastMessageId, lastMessageId);
+            CBResponse response;
+            if (Request(request, 3, out response))
+            {
+                int highestMessageId = MesaUtilsBase.ParseInteger(response.GetRequestParam(ResponseParams_Get_GetProcessStatus.HighestMessageId), -1);
+                if (highestMessageId >= 0)
+                {
+                    lastMessageId = highestMessageId;
+                }
+                percentComplete = MesaUtilsBase.ParseInteger(response.GetRequestParam(ResponseParams_Get_GetProcessStatus.HighestPercentComplete), -1);
+                messages = response.GetRequestParam(ResponseParams_Get_GetProcessStatus.Messages) as DataSet;
+            }
+        }
+
+        /// <summary>The same with the newest message's text ("message" of the last row).</summary>
+        public void GetProcessStatus(Guid processId, ref int lastMessageId, out int percentComplete, out string statusMessage)
+        {
+            DataSet messages;
+            GetProcessStatus(processId, ref lastMessageId, out percentComplete, out messages);
+            statusMessage = string.Empty;
+            if (MesaUtilsBase.DSHasTableAndRowCount(messages, 0) && messages.Tables[0].Columns.Contains("message"))
+            {
+                DataTable table = messages.Tables[0];
+                statusMessage = MesaUtilsBase.ParseString(table.Rows[table.Rows.Count - 1]["message"]);
+            }
+        }
+
+        /// <summary>Drops the stored progress of a server process.</summary>
+        public void ClearProcessStatus(Guid processId)
+        {
+            CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.SetClearProcessStatus, 1);
+            request.SetRequestParam(RequestParams_Set_ClearProcessStatus.ProcessId, processId);
+            Request(request);
+        }
+
+        /// <summary>Asks the server to stop a running process.</summary>
+        public void CancelProcess(Guid processId)
+        {
+            CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.SetCancelProcess, 1);
+            request.SetRequestParam(RequestParams_Set_CancelProcess.ProcessId, processId);
+            Request(request);
+        }
+
+        /// <summary>The name of the SQL Server the server uses.</summary>
+        public string GetSqlServerName()
+        {
+            CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.GetSqlServerName, 0);
+            CBResponse response;
+            if (Request(request, 1, out response))
+            {
+                return MesaUtilsBase.ParseString(response.GetRequestParam(ResponseParams_Get_GetSqlServerName.SqlServerName));
+            }
+            return string.Empty;
+        }
     }
 
     public partial class MesaApiUi
@@ -187,6 +251,141 @@ namespace Mesa
                 ListViewItem item = new ListViewItem(schemaObject.Name);
                 item.Tag = schemaObject.Id;
                 listView.Items.Add(item);
+            }
+        }
+        /// <summary>
+        /// The object type of attachment records, as the server files them and the record window
+        /// shows them.
+        /// </summary>
+        private const int AttachmentObjectType = 17;
+
+        /// <summary>
+        /// Uploads a file as an attachment: a new one under parentId when attachmentId is empty,
+        /// else the new file of that attachment. Without a file path the user picks the file.
+        /// Returns the attachment, null when the user cancels or the upload fails (shown).
+        /// </summary>
+        public NameGuidType UploadAttachmentWithProgress(Guid attachmentId, string filePath, Guid parentId)
+        {
+            if (string.IsNullOrEmpty(filePath))
+            {
+                using (OpenFileDialog dialog = new OpenFileDialog())
+                {
+                    dialog.Title = "Attach File";
+                    if (dialog.ShowDialog(ParentWindow) != DialogResult.OK)
+                    {
+                        return null;
+                    }
+                    filePath = dialog.FileName;
+                }
+            }
+            Cursor cursor = Cursor.Current;
+            try
+            {
+                Cursor.Current = Cursors.WaitCursor;
+                System.IO.FileInfo fileInfo = new System.IO.FileInfo(filePath);
+                Guid objectId = attachmentId;
+                PrepareForFileUpload(ref objectId);
+                MesaFile file = new MesaFile();
+                file.MesaObjId = objectId;
+                file.MesaParentObjId = parentId;
+                file.MesaObjType = AttachmentObjectType;
+                file.FilePathAndName = filePath;
+                file.FileName = fileInfo.Name;
+                file.FileSize = fileInfo.Length;
+                file.Created = fileInfo.CreationTime;
+                file.Modified = fileInfo.LastWriteTime;
+                file.Accessed = fileInfo.LastAccessTime;
+                file.OwnerId = global::MesaApi.OutlookRequestManager.Instance.UserData.UserId;
+                UploadFile(file, UploadFileType.Attachment);
+                global::MesaApi.OutlookRequestManager.Instance.FinalizeAttachmentUpload(objectId, parentId == Guid.Empty ? (Guid?)null : parentId);
+                FireObjectModified(objectId);
+                return new NameGuidType(fileInfo.Name, objectId, AttachmentObjectType, 0, false);
+            }
+            catch (Exception ex)
+            {
+                ShowErrMsg(ex.Message);
+                return null;
+            }
+            finally
+            {
+                Cursor.Current = cursor;
+            }
+        }
+
+        /// <summary>
+        /// Downloads an attachment's file from the server in blocks to the temporary folder and
+        /// opens it with its program. False with statusMessage set when it could not be read.
+        /// </summary>
+        public bool OpenAttachmentWithProgress(Guid attachmentId, ref string statusMessage)
+        {
+            const int blockSize = 100000;
+            MesaFile file = new MesaFile();
+            file.MesaObjId = attachmentId;
+            file.MesaObjType = AttachmentObjectType;
+            string localPath = null;
+            Cursor cursor = Cursor.Current;
+            try
+            {
+                Cursor.Current = Cursors.WaitCursor;
+                System.IO.FileStream output = null;
+                try
+                {
+                    do
+                    {
+                        CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.GetFileRead, 2);
+                        request.SetRequestParam(0, file);
+                        request.SetRequestParam(1, blockSize);
+                        CBResponse response;
+                        if (!Request(request, 3, out response))
+                        {
+                            statusMessage = "The attachment could not be read from the server.";
+                            return false;
+                        }
+                        byte[] data = response.GetRequestParam(0) as byte[];
+                        int bytesRead = MesaUtilsBase.ParseInteger(response.GetRequestParam(1), 0);
+                        MesaFile returned = response.GetRequestParam(2) as MesaFile;
+                        if (returned != null)
+                        {
+                            returned.NextByte = file.NextByte;
+                            file = returned;
+                        }
+                        if (output == null)
+                        {
+                            string name = string.IsNullOrEmpty(file.FileName) ? attachmentId.ToString() : System.IO.Path.GetFileName(file.FileName);
+                            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), attachmentId.ToString());
+                            System.IO.Directory.CreateDirectory(folder);
+                            localPath = System.IO.Path.Combine(folder, name);
+                            output = System.IO.File.Create(localPath);
+                        }
+                        if (data == null || bytesRead <= 0)
+                        {
+                            break;
+                        }
+                        output.Write(data, 0, bytesRead);
+                        file.NextByte += bytesRead;
+                    }
+                    while (file.NextByte < file.FileSize);
+                }
+                finally
+                {
+                    if (output != null)
+                    {
+                        output.Close();
+                    }
+                }
+                System.Diagnostics.Process.Start(localPath);
+                statusMessage = string.Empty;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                statusMessage = ex.Message;
+                ShowErrMsg(ex.Message);
+                return false;
+            }
+            finally
+            {
+                Cursor.Current = cursor;
             }
         }
     }

@@ -51,6 +51,13 @@ namespace Mesa.Properties {
             }
         }
         
+        internal static System.Drawing.Bitmap CBLogo_223 {
+            get {
+                object obj = ResourceManager.GetObject("CBLogo_223", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         internal static System.Drawing.Bitmap abacus_32 {
             get {
                 object obj = ResourceManager.GetObject("abacus_32", resourceCulture);
@@ -2847,6 +2854,13 @@ namespace Mesa.Properties {
         internal static System.Drawing.Bitmap Users_32x32 {
             get {
                 object obj = ResourceManager.GetObject("Users_32x32", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Validation {
+            get {
+                object obj = ResourceManager.GetObject("Validation", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
