@@ -112,7 +112,6 @@ namespace Mesa {
             grid.Columns.Add(new QueryBuilderValueColumn { HeaderText = "Value", FillWeight = 35 });
             grid.Columns.Add(GroupColumn(")", ")"));
             grid.CellFormatting += OnCellFormatting;
-            grid.CellParsing += OnCellParsing;
             grid.CellValueChanged += (s, e) => UpdateActionsAndButtons();
             grid.RowsRemoved += (s, e) => UpdateActionsAndButtons();
             grid.DataError += (s, e) => e.ThrowException = false;
@@ -516,15 +515,6 @@ namespace Mesa {
             if (value != null) {
                 e.Value = value.Text;
                 e.FormattingApplied = true;
-            }
-        }
-
-        /// <summary>
-        /// The editing controls hand back the field, operator or value itself, not text.
-        /// </summary>
-        private void OnCellParsing(object sender, DataGridViewCellParsingEventArgs e) {
-            if (e.Value != null && e.DesiredType != null && e.DesiredType.IsInstanceOfType(e.Value)) {
-                e.ParsingApplied = true;
             }
         }
 

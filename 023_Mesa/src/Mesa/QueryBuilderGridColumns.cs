@@ -22,7 +22,7 @@ namespace Mesa {
                     : value;
         }
 
-        public class QueryBuilderFieldCell : DataGridViewTextBoxCell {
+        public class QueryBuilderFieldCell : QueryBuilderCell {
             public QueryBuilderFieldCell() {
             }
 
@@ -193,7 +193,7 @@ namespace Mesa {
                     : value;
         }
 
-        public class QueryBuilderLogCell : DataGridViewTextBoxCell {
+        public class QueryBuilderLogCell : QueryBuilderCell {
             public QueryBuilderLogCell() {
             }
 
@@ -325,7 +325,7 @@ namespace Mesa {
         }
     }
 
-    public class QueryBuilderOpCell : DataGridViewTextBoxCell {
+    public class QueryBuilderOpCell : QueryBuilderCell {
         public QueryBuilderOpCell() {
         }
 

@@ -14,6 +14,8 @@ namespace Mesa {
             Boolean
         }
 
+        private bool selecting;
+
         public QueryBuilderOpCtrl() {
             DropDownStyle = ComboBoxStyle.DropDownList;
         }
@@ -51,28 +53,34 @@ namespace Mesa {
         /// or the first when the list lacks it.
         /// </summary>
         public void SelectOperator(FindObject.Operator oper) {
+            selecting = true;
             BeginUpdate();
             Items.Clear();
             foreach (FindObject.Operator op in Operators) {
                 Items.Add(op);
             }
             EndUpdate();
+            SelectedIndex = Items.Count > 0 ? 0 : -1;
             foreach (FindObject.Operator op in Items) {
                 if (oper != null && op.Op == oper.Op) {
                     SelectedItem = op;
-                    return;
                 }
             }
-            SelectedIndex = Items.Count > 0 ? 0 : -1;
+            selecting = false;
         }
 
         public FindObject.Operator GetOperator() {
             return SelectedItem as FindObject.Operator ?? FindObject.Operator.Empty;
         }
 
+        /// <summary>
+        /// Only the user's choice is a change; a choice made by the grid is not.
+        /// </summary>
         protected override void OnSelectedIndexChanged(EventArgs e) {
             base.OnSelectedIndexChanged(e);
-            OnValueChanged(this, e);
+            if (!selecting) {
+                OnValueChanged(this, e);
+            }
         }
 
         protected virtual void OnValueChanged(object sender, EventArgs eventargs) {

@@ -26,7 +26,7 @@ namespace Mesa {
         }
     }
 
-    public class QueryBuilderValueCell : DataGridViewTextBoxCell {
+    public class QueryBuilderValueCell : QueryBuilderCell {
         public QueryBuilderValueCell() {
             // Format "d" shows dates in the short date pattern of the current culture.
             this.Style.Format = "d";
