@@ -57,6 +57,8 @@ namespace MesaUtilities
         CurrentMonthsView = 49,
         /// <summary>A range counted back or forward from today by an amount of units (query builder).</summary>
         CustomWithin = 50,
+        /// <summary>Any date: no date filter, listed apart from All.</summary>
+        AnyDate = 51,
         /// <summary>No range chosen (Invalid is an unreadable one).</summary>
         None = -1,
 
@@ -124,7 +126,7 @@ namespace MesaUtilities
         AllDays = All,
         AllActivities = All,
         Any = All,
-        anyDate = All,
+        anyDate = AnyDate,
         WILDCARD = Wildcard,
         wildCard = Wildcard,
         WildCardDate = Wildcard,
