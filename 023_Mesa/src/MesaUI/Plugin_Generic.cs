@@ -111,6 +111,14 @@ namespace MesaUI
     {
     }
 
+    /// <summary>
+    /// The record's fields as a plain list: the view every type gets from the schema's plug-in
+    /// map, and the one shown when the user asks for the object list form only.
+    /// </summary>
+    public class Plugin_ObjectList : Plugin_Generic
+    {
+    }
+
     public class Plugin_Company : Plugin_Generic
     {
         public Plugin_Company()
