@@ -16,6 +16,7 @@ using System.Runtime.InteropServices;
 using Infragistics.Win.Misc;
 using GartaTec;
 using MesaUtilities;
+using MesaUI;
 using Mesa.CBImportWizard;
 using Mesa;
 using Infragistics.Win.UltraWinMaskedEdit;
