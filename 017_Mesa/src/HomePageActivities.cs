@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using MesaUtilities;
 using System.ComponentModel;
-using ObjectType = Mesa.MesaSchema.ObjectType;
 
 namespace Mesa
 {
