@@ -5,7 +5,15 @@ namespace Mesa
     /// </summary>
     public enum ObjectTypes
     {
-        User = (int)MesaUtilities.Concepts.User
+        User = (int)MesaUtilities.Concepts.User,
+        /// <summary>No type chosen yet.</summary>
+        UNSET = MesaUtilities.ObjectType.Undefined,
+        USER = User,
+        /// <summary>An attached file.</summary>
+        FILEREF = MesaUtilities.MesaTypesBase.Attachment,
+        Project = MesaUtilities.ObjectType.ProjectType,
+        Template = MesaUtilities.ObjectType.TemplateType,
+        Program = MesaUtilities.ObjectType.ProgramType
     }
 
     /// <summary>

@@ -355,7 +355,9 @@ namespace Mesa
 			All = -1,
 			// Other names the callers use.
 			Packed = RelatedTab,
-			Automatic = TaskList
+			Automatic = TaskList,
+			MAXIMUMDATA = Lookup,
+			SUMMARY = RelatedTab
 		};
 		public enum TabularViewSize
 		{

@@ -143,5 +143,27 @@ namespace Mesa
 				return true;
 			return hasSeries && HiddenGroups.Contains(category + "|" + series);
 		}
+
+		/// <summary>
+		/// Charts of one series of values (pie, doughnut, funnel, pyramid, cone) cannot split their
+		/// groups by a series field; all other styles can.
+		/// </summary>
+		public static bool SupportsSeries(Infragistics.UltraChart.Shared.Styles.ChartType chartType)
+		{
+			switch (chartType)
+			{
+				case Infragistics.UltraChart.Shared.Styles.ChartType.PieChart:
+				case Infragistics.UltraChart.Shared.Styles.ChartType.PieChart3D:
+				case Infragistics.UltraChart.Shared.Styles.ChartType.DoughnutChart:
+				case Infragistics.UltraChart.Shared.Styles.ChartType.DoughnutChart3D:
+				case Infragistics.UltraChart.Shared.Styles.ChartType.FunnelChart:
+				case Infragistics.UltraChart.Shared.Styles.ChartType.FunnelChart3D:
+				case Infragistics.UltraChart.Shared.Styles.ChartType.PyramidChart:
+				case Infragistics.UltraChart.Shared.Styles.ChartType.PyramidChart3D:
+				case Infragistics.UltraChart.Shared.Styles.ChartType.ConeChart3D:
+					return false;
+			}
+			return true;
+		}
 	}
 }

@@ -31,6 +31,9 @@ namespace MesaUtilities
 		public const int WorkflowInstanceType = 78;
 		public const int ItemCounterType = 79;
 		public const int DeliverableGroupType = 80;
+		public const int ProjectType = 81;
+		public const int TemplateType = 82;
+		public const int ProgramType = 83;
 	}
 
 	/// <summary>Object types the user and group screens name.</summary>

@@ -3,7 +3,8 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using MesaUtilities;
 using Domain;
-using Mesa.MesaApi;
+using TabularViewType = Mesa.MesaApi.TabularViewType;
+using MesaAPI = Mesa;
 using MesaApi;
 
 namespace MesaUI
