@@ -21,6 +21,8 @@ using MesaApi;
 
 using MesaUtilities;
 
+using SolvoTro;
+
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
