@@ -56,6 +56,9 @@ namespace Mesa
 		/// <summary>A found contact that is a user's contact is returned as that user.</summary>
 		public bool ReplaceContactWithUsers { get; set; }
 
+		/// <summary>Object types offered when MultiType is set; empty offers every visible type of the schema.</summary>
+		public List<int> AvailableTypes { get; } = new List<int>();
+
 		public string CaptionText
 		{
 			get { return Text; }
@@ -136,7 +139,17 @@ namespace Mesa
 			{
 				types.Add(new NameGuidType(TypeName(DefaultType), DefaultType));
 			}
-			if (MultiType && _mesaApiUi.Schema != null)
+			if (MultiType && AvailableTypes.Count > 0)
+			{
+				foreach (int objectType in AvailableTypes)
+				{
+					if (!types.Exists(t => t.Type == objectType))
+					{
+						types.Add(new NameGuidType(TypeName(objectType), objectType));
+					}
+				}
+			}
+			else if (MultiType && _mesaApiUi.Schema != null)
 			{
 				foreach (SchemaObject schemaObject in _mesaApiUi.Schema.ObjectListGet(ShowModes.Visible))
 				{
