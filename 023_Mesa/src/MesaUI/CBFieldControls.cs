@@ -101,7 +101,7 @@ namespace MesaUI
     /// <summary>
     /// A field that refers to a record: the name is typed, the chosen record is NameGuidTypeValue.
     /// </summary>
-    public class LookupCtrl : CBTextFieldControl
+    public partial class LookupCtrl : CBTextFieldControl
     {
         private NameGuidType nameGuidTypeValue;
 

@@ -206,7 +206,7 @@ namespace MesaUI
     /// A form layout of rows of a label and a field control, which edits one record through its
     /// Controller: new from a placeholder, or an existing one.
     /// </summary>
-    public class CBTableLayout : Panel
+    public partial class CBTableLayout : Panel
     {
         /// <summary>The item type of a record's name.</summary>
         public const int NameItemType = 1026;
