@@ -38,12 +38,13 @@ namespace Mesa
 
 		/// <summary>
 		/// The owner of a page may change it, and so may a user who may edit the application's design.
+		/// A chart outside a page (preview, chart record) has no page to guard.
 		/// </summary>
 		public bool CanEditPage()
 		{
-			if (PageInfo == null || _mesaApi == null)
+			if (PageInfo == null)
 			{
-				return _preview;
+				return true;
 			}
 			return PageInfo.OwnerId == _mesaApi.GetCurrentUserId() || _mesaApi.HasSecurityRights(UserPermissions.EditAppDesign);
 		}
