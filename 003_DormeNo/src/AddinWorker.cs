@@ -12,6 +12,7 @@ using Microsoft.Office.Interop.Outlook;
 using MesaUI;
 using System.Linq;
 using Exception = System.Exception;
+using SolvoTro;
 
 namespace DormeNo
 {
