@@ -61,9 +61,19 @@ namespace GartaTec
 			set { _columnName = value; }
 		}
 
+		/// <summary>
+		/// The field's key as a tabular view's column detail has it: "{field id};{chain}"; a virtual
+		/// field's key is its name.
+		/// </summary>
 		public string Key
 		{
-			get { return ColumnName; }
+			get
+			{
+				if (GetFieldByName)
+					return Name;
+				int parentItem = ParentItem > 0 && ParentItem != ObjectType ? ParentItem : -1;
+				return string.Format("{0};{1}", Mesa.MesaSchema.Instance.BuildFieldId(ObjectType, parentItem, ItemType), Chain);
+			}
 		}
 
 		public object FireGetFieldValue()

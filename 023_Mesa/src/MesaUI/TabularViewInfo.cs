@@ -152,7 +152,9 @@ namespace MesaUI {
                 type = typeof(DateTime);
             else if (field.DataType is FindObject.DataTypeBoolean)
                 type = typeof(bool);
-            return new ReportField(field.FullLabel, type, field.ObjectType, field.TopLevelParentItem, field.ItemType, field.Chain);
+            // a field reached through a lookup field belongs, as a column, to the object type searched
+            int objectType = field.TopLevelParentItem > 0 ? field.TopObjectType : field.ObjectType;
+            return new ReportField(field.FullLabel, type, objectType, field.TopLevelParentItem, field.ItemType, field.Chain);
         }
 
         private static int GetInt(DataRow row, int defaultValue, params string[] names) {
