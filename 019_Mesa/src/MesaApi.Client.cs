@@ -54,6 +54,101 @@ namespace Mesa
             }
             return lookupData == null ? "Unable to read the records." : string.Empty;
         }
+        /// <summary>The design file of a form of the form designer; an error text, empty on success.</summary>
+        public string RetrieveCustomPlugIn(int customPlugInId, string plugInName, out string designFile)
+        {
+            designFile = null;
+            try
+            {
+                CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.RetrieveCustomPlugIn, 2);
+                request.SetRequestParam(0, customPlugInId);
+                request.SetRequestParam(1, plugInName);
+                CBResponse response;
+                if (!Request(request, 1, out response))
+                {
+                    return "The form could not be read.";
+                }
+                designFile = MesaUtilsBase.ParseString(response.GetRequestParam(0));
+                return string.Empty;
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        /// <summary>Stores a form of the form designer; customPlugInId is the stored form's new id.</summary>
+        public string SaveCustomPlugIn(int customPlugInId, int objectType, string plugInName, string values, string designFile, out int newCustomPlugInId)
+        {
+            newCustomPlugInId = -1;
+            try
+            {
+                CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.SaveCustomPlugIn, 5);
+                request.SetRequestParam(0, customPlugInId);
+                request.SetRequestParam(1, objectType);
+                request.SetRequestParam(2, plugInName);
+                request.SetRequestParam(3, values);
+                request.SetRequestParam(4, designFile);
+                CBResponse response;
+                if (!Request(request, 1, out response))
+                {
+                    return "The form could not be saved.";
+                }
+                newCustomPlugInId = MesaUtilsBase.ParseInteger(response.GetRequestParam(0), -1);
+                return string.Empty;
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        /// <summary>Drops the stored changes of a form of the form designer.</summary>
+        public string ResetCustomPlugIn(int customPlugInId, string plugInName)
+        {
+            try
+            {
+                CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.ResetCustomPlugIn, 2);
+                request.SetRequestParam(0, customPlugInId);
+                request.SetRequestParam(1, plugInName);
+                return Request(request) ? string.Empty : "The form could not be reset.";
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        /// <summary>
+        /// Merges the duplicates the duplicate search found (its result set) into the oldest record
+        /// of each group.
+        /// </summary>
+        public void MergeDuplicates(DuplicateChecking settings)
+        {
+            CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.SetMergeDuplicates, 3);
+            request.SetRequestParam(0, settings.ResultSetId);
+            request.SetRequestParam(1, MergeSettings.FirstRecord);
+            request.SetRequestParam(2, settings.ObjectType);
+            Request(request);
+        }
+
+        /// <summary>
+        /// Merges the imported records that the duplicate search matched with existing ones, as the
+        /// import's duplicate checking says.
+        /// </summary>
+        public void MergeDuplicatesImport(DuplicateChecking settings)
+        {
+            CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.SetMergeDuplicatesImport, 7);
+            request.SetRequestParam(0, settings.ResultSetId);
+            request.SetRequestParam(1, settings.ImportId);
+            request.SetRequestParam(2, settings.ObjectType);
+            request.SetRequestParam(3, settings.DuplicateFieldArgs);
+            request.SetRequestParam(4, settings.AllowBlankFields);
+            request.SetRequestParam(5, settings.ImportMergeSettings);
+            request.SetRequestParam(6, MergeSettings.FirstRecord);
+            Request(request);
+        }
+
         /// <summary>
         /// Progress of a server process: the highest percent and the messages after lastMessageId,
         /// which moves on to the newest message read.
