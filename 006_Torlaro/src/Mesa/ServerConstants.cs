@@ -108,7 +108,12 @@ namespace Mesa
 		Activity_FromLinkedObject = ObjectField.FromLinked,
 		FromLinkedObjectCity = ObjectField.FromLinkedType,
 		// A user's preference group: its records are the user and the user's contact (UsersObject.GetRoleIds).
-		PreferenceGroup = Concepts.User
+		PreferenceGroup = Concepts.User,
+		ContactFName = MesaEnums.DataItem.ContactFirstName,
+		ContactMName = MesaEnums.DataItem.ContactMiddleName,
+		ContactLName = MesaEnums.DataItem.ContactLastName,
+		ContactPrefix = 1501,
+		ContactSuffix = 1502
 	}
 
 	public static class MesaBase
@@ -242,7 +247,7 @@ namespace MesaUtilities
 	/// Object type numbers the server names. The stored types take MesaTypesBase's numbers; the types of
 	/// the vertical products have their numbers from 100 up.
 	/// </summary>
-	public static class ObjectType
+	public static partial class ObjectType
 	{
 		public const int Undefined = 0;
 		public const int Calendar = MesaTypesBase.Calendar;
