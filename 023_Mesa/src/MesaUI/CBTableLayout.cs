@@ -284,6 +284,66 @@ namespace MesaUI
             Controls.Clear();
         }
 
+        /// <summary>Removes every row and control.</summary>
+        public void RemoveAllControls()
+        {
+            Reset();
+        }
+
+        /// <summary>
+        /// Adds a row of a label and the field's editor (a look-up, phone, e-mail or text field by
+        /// the field's control type) and lays the rows out again.
+        /// </summary>
+        public void AddRow(string label, int labelWidth, string fieldId, int tabIndex)
+        {
+            TableRow row = new TableRow(this);
+            TableCell cell = new TableCell(row);
+            cell.Width = labelWidth;
+            cell.Control = new Label() { Text = label, AutoSize = false, Height = 20 };
+            row.Cells.Add(cell);
+
+            int objectType, itemType, subObjectType;
+            MesaSchema.Instance.ParseFieldId(fieldId, out objectType, out itemType, out subObjectType);
+            SchemaItem item = MesaSchema.Instance.ItemGet(objectType, itemType);
+            CBControlBase editor;
+            switch (item != null ? item.CtrlType : 0)
+            {
+                case 3:
+                    editor = new LookupCtrl();
+                    break;
+                case 5:
+                    editor = new PhoneControl();
+                    break;
+                case 6:
+                    editor = new EmailControl();
+                    break;
+                default:
+                    editor = new CBFieldControl();
+                    break;
+            }
+            editor.FieldId = fieldId;
+            editor.TabIndex = tabIndex;
+            cell = new TableCell(row);
+            cell.Control = editor;
+            row.Cells.Add(cell);
+            Rows.Add(row);
+            RecalcLayout();
+        }
+
+        /// <summary>The value of the field's editor; the controller's value when no row shows the field.</summary>
+        public object GetValue(string fieldId)
+        {
+            foreach (Control ctrl in Controls)
+            {
+                ICBControl field = ctrl as ICBControl;
+                if (field != null && field.FieldId == fieldId)
+                {
+                    return field.Value;
+                }
+            }
+            return Controller != null ? Controller.GetValue(fieldId) : null;
+        }
+
         /// <summary>Drops the controls that no row holds any more.</summary>
         public void CleanUpControls()
         {
