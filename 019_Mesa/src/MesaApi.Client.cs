@@ -149,6 +149,52 @@ namespace Mesa
             Request(request);
         }
 
+        /// <summary>Renames a field: the schema's label of the item, on the server and here.</summary>
+        public string SchemaSetItemLabel(int objectType, int itemType, string label)
+        {
+            DataTable changes = new DataTable(Mesa.MesaSchema.SYSITEMS);
+            changes.Columns.Add("objecttype", typeof(int));
+            changes.Columns.Add("type", typeof(int));
+            changes.Columns.Add("label", typeof(string));
+            changes.Rows.Add(objectType, itemType, label);
+            string err = SaveSchemaChanges(changes);
+            if (err.Length == 0)
+            {
+                SchemaItem item = Schema.ItemGet(objectType, itemType);
+                if (item != null && item != SchemaItem.Empty)
+                {
+                    item.Label = label;
+                }
+            }
+            return err;
+        }
+
+        /// <summary>Sets the color of an object type's forms (the schema object's color1).</summary>
+        public string SchemaSetPluginColor(int objectType, System.Drawing.Color color)
+        {
+            DataTable changes = new DataTable("sysobjects");
+            changes.Columns.Add("id", typeof(int));
+            changes.Columns.Add("color1", typeof(int));
+            changes.Rows.Add(objectType, color.ToArgb());
+            return SaveSchemaChanges(changes);
+        }
+
+        private string SaveSchemaChanges(DataTable changes)
+        {
+            try
+            {
+                DataSet dataSet = new DataSet();
+                dataSet.Tables.Add(changes);
+                CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.MesaSchemaSaveSchemaChanges, 1);
+                request.SetRequestParam(0, dataSet);
+                return Request(request) ? string.Empty : "The schema could not be changed.";
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
         /// <summary>
         /// Progress of a server process: the highest percent and the messages after lastMessageId,
         /// which moves on to the newest message read.
