@@ -355,7 +355,13 @@ namespace Mesa
 			All = -1,
 			// Other names the callers use.
 			Packed = RelatedTab,
-			Automatic = TaskList
+			Automatic = TaskList,
+			RelatedTabs = RelatedTab,
+			RticTaskList = TaskList,
+			// Numbered as MesaUtilities.TabularViewType numbers the Outlook view; the look-up list's two views follow.
+			Outlook = 13,
+			MAXIMUMDATA = 15,
+			SUMMARY = 16
 		};
 		public enum TabularViewSize
 		{

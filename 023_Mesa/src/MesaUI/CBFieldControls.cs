@@ -104,10 +104,68 @@ namespace MesaUI
     public class LookupCtrl : CBTextFieldControl
     {
         private NameGuidType nameGuidTypeValue;
+        private NameGuidType parent;
+        private int objectType = -1;
+
+        public LookupCtrl()
+        {
+            textBox.TextChanged += delegate { OnValueChanged(); };
+        }
 
         public bool AllowHierarchy { get; set; } = true;
         public bool AllowFromLinked { get; set; } = true;
         public bool AllowGoto { get; set; } = true;
+
+        /// <summary>Raised when the chosen record or the typed name changes.</summary>
+        public event EventHandler ValueChanged;
+
+        /// <summary>The record the field belongs to and its object type.</summary>
+        public void Initialize(NameGuidType parent, int objectType, MesaApiUi mesaApiUi)
+        {
+            this.parent = parent;
+            this.objectType = objectType;
+        }
+
+        /// <summary>
+        /// The object type the field looks up: the schema's look-up type of the field, else the
+        /// object type it was initialized with.
+        /// </summary>
+        public int LookupType
+        {
+            get
+            {
+                if (!string.IsNullOrEmpty(FieldId))
+                {
+                    int fieldObjectType, itemType, subObjectType;
+                    MesaSchema.Instance.ParseFieldId(FieldId, out fieldObjectType, out itemType, out subObjectType);
+                    SchemaItem item = MesaSchema.Instance.ItemGet(fieldObjectType, itemType);
+                    if (item != null && item.LookupType > 0)
+                    {
+                        return item.LookupType;
+                    }
+                }
+                return objectType;
+            }
+        }
+
+        /// <summary>Choosing this record would make the record refer to itself.</summary>
+        public bool IsCircularReference(Guid objectId)
+        {
+            return parent != null && objectId != Guid.Empty && parent.GuidId == objectId;
+        }
+
+        public void SetValue(NameGuidType value)
+        {
+            NameGuidTypeValue = value;
+        }
+
+        private void OnValueChanged()
+        {
+            if (ValueChanged != null)
+            {
+                ValueChanged(this, EventArgs.Empty);
+            }
+        }
 
         public NameGuidType NameGuidTypeValue
         {
