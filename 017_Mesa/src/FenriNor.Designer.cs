@@ -55,6 +55,8 @@ namespace Mesa
             AddRibbonTools(tab.Groups.Add("Home_Navigate", "Navigate").Tools, RibbonGallery("mnuNavigateBack_RB", "Back"), RibbonGallery("mnuNavigateForward_RB", "Forward"), RibbonGallery("mnuNavigateRecent_RB", "Recent"));
             AddRibbonTools(tab.Groups.Add("Home_Show", "Show").Tools, RibbonButton("HomePageShow", "Home Page"), RibbonButton("mnuToolsCalendar", "Calendar"),
                 RibbonButton("mnuToolsTaskList", "Task List"), RibbonButton("mnuFindFind", "Find"));
+            AddRibbonTools(tab.Groups.Add("Home_New", "New").Tools, RibbonGallery("rbNewItem", "New"), RibbonGallery("rbRelateNew", "New Linked"),
+                RibbonGallery("rbSearchAndLink", "Search and Link"));
             tab.Groups.Add("Home_ShowMy", "Show My");
             AddRibbonTools(tab.Groups.Add("Home_View", "View").Tools, "mnuViewObjectBrowser", "mnuViewInactiveObjects", "mnuViewStatusBar");
 
@@ -91,7 +93,7 @@ namespace Mesa
 
             // Administration
             tab = ribbon.Tabs.Add("Admin", "Administration");
-            AddRibbonTools(tab.Groups.Add("Admin_CustomizeItems", "Customize").Tools, RibbonCombo("Admin_ItemToCustomize"), RibbonButton("Admin_Go", "Customize"));
+            AddRibbonTools(tab.Groups.Add("Admin_CustomizeItems", "Customize").Tools, RibbonGallery("Admin_ItemToCustomize", "Item"), RibbonButton("Admin_Go", "Customize"));
             AddRibbonTools(tab.Groups.Add("Admin_Tools", "Tools").Tools, RibbonButton("mnuUsers", "Users"), RibbonButton("Admin_DatabaseStatistics", "Statistics"),
                 RibbonButton("Admin_CopyMap", "Copy Map"), RibbonButton("Admin_ModifyDataViews", "Data Views"), RibbonButton("Admin_ModifyPhoneFormats", "Phone Formats"),
                 RibbonButton("Admin_ViewServerActivity", "Server Activity"), RibbonButton("Admin_MobileOptions", "Mobile"));
