@@ -217,6 +217,20 @@ namespace GartaTec
 				_cache.Clear();
 		}
 
+		/// <summary>
+		/// Reads other fields from the same result set (the grid's columns changed); the rows read
+		/// so far are dropped.
+		/// </summary>
+		public void SetRequestedFields(List<ReportField> fields)
+		{
+			_fields.Clear();
+			if (fields != null)
+				_fields.AddRange(fields);
+			foreach (string name in _virtualFields)
+				_fields.Add(new ReportField(name));
+			ClearCache();
+		}
+
 		/// <summary>Adds fields that the server does not know; they are filled on the client.</summary>
 		public void AddVirtualFields(List<string> fields)
 		{

@@ -630,7 +630,8 @@ namespace MesaUI {
                     _recordset.Close();
                 _recordset = CreateRecordset();
             } else {
-                _recordset.ClearCache();
+                // the same result set, read with the columns shown now
+                _recordset.SetRequestedFields(new List<ReportField>(_columnFields.Values));
             }
             _recordset.Initialize();
             List<DataRow> rows = new List<DataRow>(_recordset.Count);
