@@ -618,20 +618,21 @@ namespace MesaUI {
 
             SyncColumnWidths();
             _loader = new BackgroundWorker();
-            _loader.DoWork += (s, e) => e.Result = ReadRows(newRecordset);
+            List<ReportField> fields = new List<ReportField>(_columnFields.Values);
+            _loader.DoWork += (s, e) => e.Result = ReadRows(newRecordset, fields);
             _loader.RunWorkerCompleted += OnLoaderCompleted;
             _loader.RunWorkerAsync();
         }
 
         /// <summary>Runs on the loader's thread; returns the rows read.</summary>
-        private List<DataRow> ReadRows(bool newRecordset) {
+        private List<DataRow> ReadRows(bool newRecordset, List<ReportField> fields) {
             if (newRecordset || _recordset == null) {
                 if (_recordset != null)
                     _recordset.Close();
-                _recordset = CreateRecordset();
+                _recordset = CreateRecordset(fields);
             } else {
                 // the same result set, read with the columns shown now
-                _recordset.SetRequestedFields(new List<ReportField>(_columnFields.Values));
+                _recordset.SetRequestedFields(fields);
             }
             _recordset.Initialize();
             List<DataRow> rows = new List<DataRow>(_recordset.Count);
@@ -640,7 +641,7 @@ namespace MesaUI {
             return rows;
         }
 
-        private VirtualRecordset CreateRecordset() {
+        private VirtualRecordset CreateRecordset(List<ReportField> fields) {
             Guid resultsetID = _resultsetID;
             Guid filterID = Guid.Empty;
             if (resultsetID == Guid.Empty && _searchID != Guid.Empty)
@@ -660,7 +661,6 @@ namespace MesaUI {
                 }
             }
 
-            List<ReportField> fields = new List<ReportField>(_columnFields.Values);
             FindObject.FindObject findObj = new FindObject.FindObject(_objectType, _mesaApiUi);
             string fromLinked = _showFromLinked ? "1" : string.Empty;
             ActiveObjects status = _activityFilter != null && _activityFilter.FindInactive ? ActiveObjects.All : ActiveObjects.Active;
