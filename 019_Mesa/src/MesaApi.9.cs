@@ -356,8 +356,12 @@ namespace Mesa
 			// Other names the callers use.
 			Packed = RelatedTab,
 			Automatic = TaskList,
-			MAXIMUMDATA = Lookup,
-			SUMMARY = RelatedTab
+			RelatedTabs = RelatedTab,
+			RticTaskList = TaskList,
+			// Numbered as MesaUtilities.TabularViewType numbers the Outlook view; the look-up list's two views follow.
+			Outlook = 13,
+			MAXIMUMDATA = 15,
+			SUMMARY = 16
 		};
 		public enum TabularViewSize
 		{
