@@ -37,7 +37,7 @@ namespace GartaTec
 
 		public string ReportingGetRecordset(ref Guid recordsetID, Guid objectID, int objectType, string itemList, int startRow, int pageSize, ref DataSet dsObjects, ref int rowCount, Guid relatedTo, string parentChain, string fromLinked, Guid filterID, Guid filterID2, DateTime startDate, DateTime endDate, ActiveObjects status, string sortByArgs, string sortOrderArgs)
 		{
-			return _mesaApiUi.ReportingGetRecordset(ref recordsetID, objectID, objectType, itemList, startRow, pageSize, ref dsObjects, ref rowCount, relatedTo, parentChain, fromLinked, filterID, filterID2, startDate, endDate, status, sortByArgs, sortOrderArgs);
+			return _mesaApiUi.ReportingGetRecordset(ref recordsetID, objectID, objectType, itemList, startRow, pageSize, ref dsObjects, ref rowCount, relatedTo, parentChain, fromLinked, filterID, filterID2, startDate, endDate, status, sortByArgs, sortOrderArgs, -1);
 		}
 
 		public string FindClearResults(Guid searchid)

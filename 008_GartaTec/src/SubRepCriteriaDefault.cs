@@ -49,7 +49,7 @@ namespace GartaTec
 			this._objecttype = objecttype;
 			this._mesaApiUi = mesaApiUi;
 
-			_findobject = new FindObject.FindObject(objecttype, (MesaApi)_mesaApiUi);
+			_findobject = new FindObject.FindObject(objecttype, (Mesa.MesaApi)_mesaApiUi);
 			LoadDropDownStatus();
 			LoadDropDownFields();
 

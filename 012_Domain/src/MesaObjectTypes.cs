@@ -5,7 +5,14 @@ namespace Mesa
     /// </summary>
     public enum ObjectTypes
     {
-        User = (int)MesaUtilities.Concepts.User
+        User = (int)MesaUtilities.Concepts.User,
+        Activities = MesaUtilities.MesaTypesBase.Activity,
+        Companies = MesaUtilities.MesaTypesBase.Company,
+        Contacts = MesaUtilities.MesaTypesBase.Contact,
+        Leads = MesaUtilities.MesaTypesBase.Lead,
+        Opportunities = MesaUtilities.MesaTypesBase.Opportunity,
+        // the object type MesaTypesBase names Product, which the form designer's menu offers as Asset
+        Asset = MesaUtilities.MesaTypesBase.Product
     }
 
     /// <summary>

@@ -409,7 +409,8 @@ namespace MesaUtilities
       AllObjects = Both,
       BothActiveAndInactive = Both,
       ActiveObjects = Active,
-      ActiveOrInactive = Both
+      ActiveOrInactive = Both,
+      Concealed = 3
    }
 
    /// <summary>

@@ -373,7 +373,7 @@ namespace GaldaBex
         {
             List<string> lstVirtualFields = null;
 
-            FindObject.FindObject fo = new FindObject.FindObject(objecttype, (MesaApi)_mesaApiUi);
+            FindObject.FindObject fo = new FindObject.FindObject(objecttype, (Mesa.MesaApi)_mesaApiUi);
             
             switch(objecttype)
             {
@@ -404,7 +404,7 @@ namespace GaldaBex
 		private void LoadFields(int objecttype)
 		{
 			FindObject.FindObject fo = new FindObject.FindObject(
-				objecttype, (MesaApi)_mesaApiUi);
+				objecttype, (Mesa.MesaApi)_mesaApiUi);
 
 			_mapFields.Clear();
 			_fields.Clear();

@@ -22,6 +22,7 @@ using MesaApi;
 
 using GartaTec;
 using GaldaBex.Util;
+using AppSettings = GaldaBex.Util.AppSettings;
 using Mesa;
 using C1.Win.C1Report.RenderEngineProvider;
 

@@ -14,6 +14,7 @@ using C1.Win.C1Command;
 using C1.Win.C1Themes;
 using MsgBox = C1.Win.C1Command.C1MessageBox;
 using Line = C1.C1Report.Line;
+using AboutForm = WelnoDex.AboutForm;
 
 using Mesa;
 using MesaUI;
