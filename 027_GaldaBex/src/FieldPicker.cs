@@ -34,6 +34,12 @@ namespace GaldaBex
 
 		public override void Refresh()
 		{
+			// the combo box refreshes itself while its items change: that refresh only repaints
+			if (_filling)
+			{
+				base.Refresh();
+				return;
+			}
 			_filling = true;
 			try
 			{

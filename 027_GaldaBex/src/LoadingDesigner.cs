@@ -30,6 +30,8 @@ namespace GaldaBex.Forms
 		protected override void OnShown(System.EventArgs e)
 		{
 			base.OnShown(e);
+			// tells the designer, which waits for it before closing the notice, that it shows
+			if (ReportDesignerForm.autoResetEvent != null) ReportDesignerForm.autoResetEvent.Set();
 			if (_closeRequested) Close();
 		}
 

@@ -10,6 +10,17 @@ namespace GaldaBex
     public partial class ReportDesignerForm
     {
         /// <summary>
+        /// The sizes the font size box offers, the image of custom fields that embed none of their own (a blank
+        /// placeholder) and the signal the loading notice gives once it shows.
+        /// </summary>
+        static ReportDesignerForm()
+        {
+            cFontSizes = new float[] { 8f, 9f, 10f, 10.5f, 11f, 12f, 14f, 16f, 18f, 20f, 22f, 24f, 26f, 28f, 36f, 48f, 72f };
+            s_CustomFieldImage = new Bitmap(16, 16);
+            autoResetEvent = new System.Threading.AutoResetEvent(false);
+        }
+
+        /// <summary>
         /// Sets an item's text and the name of the action (ActionTypeEnum) that UpdateRibbonItems syncs it with.
         /// </summary>
         private static T RItem<T>(T item, string text, string action) where T : RibbonItem
