@@ -4,14 +4,15 @@ namespace GartaTec
 	public partial class ReportField
 	{
 		public ReportField(FindObject.Field field)
-			: this(field.FullLabel, FieldType(field), field.ObjectType, field.TopLevelParentItem, field.ItemType, field.Chain)
+			: this(field.FullLabel, CtsTypeOf(field), field.ObjectType, field.TopLevelParentItem, (int)field.ItemType, field.Chain)
 		{
 		}
 
-		/// <summary>The CLR type of the field's schema item; string when the item is not in the schema.</summary>
-		private static System.Type FieldType(FindObject.Field field)
+		/// <summary>The .NET type of the search field's values, from its schema item; string when it has none.</summary>
+		private static System.Type CtsTypeOf(FindObject.Field field)
 		{
-			MesaUtilities.SchemaItem item = field.ObjectType > 0 && field.ItemType > 0 ? Mesa.MesaSchema.Instance.ItemGet(field.ObjectType, field.ItemType) : null;
+			MesaUtilities.SchemaItem item = (field.ObjectType > 0 && field.ItemType > 0)
+				? Mesa.MesaSchema.Instance.ItemGet(field.ObjectType, field.ItemType) : null;
 			return item == null ? typeof(string) : item.GetCtsType();
 		}
 	}

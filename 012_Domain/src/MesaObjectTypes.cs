@@ -6,6 +6,14 @@ namespace Mesa
     public enum ObjectTypes
     {
         User = (int)MesaUtilities.Concepts.User,
+        /// <summary>No type chosen yet.</summary>
+        UNSET = MesaUtilities.ObjectType.Undefined,
+        USER = User,
+        /// <summary>An attached file.</summary>
+        FILEREF = MesaUtilities.MesaTypesBase.Attachment,
+        Project = MesaUtilities.ObjectType.ProjectType,
+        Template = MesaUtilities.ObjectType.TemplateType,
+        Program = MesaUtilities.ObjectType.ProgramType,
         Activities = MesaUtilities.MesaTypesBase.Activity,
         Companies = MesaUtilities.MesaTypesBase.Company,
         Contacts = MesaUtilities.MesaTypesBase.Contact,

@@ -60,6 +60,8 @@ namespace MesaUI {
         List<DataRow> _rows = new List<DataRow>();
         BackgroundWorker _loader = null;
         bool _reloadPending = false;
+        bool _editRequested = false;
+        Column _editColumn = null;
         DataGridView _grid = null;
         #endregion
 
@@ -76,6 +78,7 @@ namespace MesaUI {
                 _grid.ColumnWidthChanged += OnGridColumnWidthChanged;
                 _grid.ColumnDisplayIndexChanged += OnGridColumnDisplayIndexChanged;
                 _grid.ColumnHeaderMouseClick += OnGridColumnHeaderMouseClick;
+                _grid.PreviewKeyDown += OnGridPreviewKeyDown;
             }
         }
 
@@ -329,7 +332,7 @@ namespace MesaUI {
             string chain = split >= 0 ? key.Substring(split + 1) : string.Empty;
             string label = MesaSchema.Instance.ItemLabelGet(detail.FieldObjectType, detail.ItemType);
             if (string.IsNullOrEmpty(label))
-                label = detail.ItemType == FIELD_NAME ? "Name" : key;
+                label = detail.ItemType == FIELD_NAME ? "Name" : string.Format("Field {0}", detail.ItemType);
             int parentItem = detail.FieldParentItem > 0 && detail.FieldParentItem != detail.FieldObjectType ? detail.FieldParentItem : -1;
             return new ReportField(label, typeof(string), detail.FieldObjectType, parentItem, detail.ItemType, chain);
         }
@@ -415,17 +418,25 @@ namespace MesaUI {
         private void OnGridColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e) {
             if (e.Button != MouseButtons.Left || _disableSort || e.ColumnIndex < 0 || e.ColumnIndex >= Columns.Count)
                 return;
-            string column = Columns[e.ColumnIndex].Name;
-            if (column == _sortBy)
+            ReportField field = ReportFieldFromColumn(Columns[e.ColumnIndex]);
+            if (field == null)
+                return;
+            string sortBy = SortArgs(field);
+            if (sortBy == _sortBy)
                 _sortOrder = _sortOrder == "DESC" ? "ASC" : "DESC";
             else {
-                _sortBy = column;
+                _sortBy = sortBy;
                 _sortOrder = "ASC";
             }
             EventHandler modified = ViewModified;
             if (modified != null)
                 modified(this, EventArgs.Empty);
             Resort();
+        }
+
+        /// <summary>The sort argument of a field as the server reads it: "objecttype,parentitem,itemtype,chain;".</summary>
+        public static string SortArgs(ReportField field) {
+            return string.Format("{0},{1},{2},{3};", field.ObjectType, field.ParentItem, field.ItemType, field.Chain);
         }
 
         /// <summary>Sorts the listed records on the server by SortBy and reads them again.</summary>
@@ -463,6 +474,9 @@ namespace MesaUI {
             } else if (column.Name != null && column == GetObjectNameColumn() && dataRow.Table.Columns.Contains("name")) {
                 cellData.Value = dataRow["name"];
             }
+            // cells are edited when asked for (F2, Rename), so a click selects and a double click opens
+            if (!_editRequested || (_editColumn != null && row.ParentRow == RootRow && column != _editColumn))
+                return;
             TabularViewCellEditorInfo info;
             if (row.ParentRow == RootRow && _cellEditorInfo.TryGetValue(column, out info))
                 cellData.Editor = info.GetEditor(this);
@@ -515,7 +529,14 @@ namespace MesaUI {
 
         /// <summary>Opens the name cell of the focus row for renaming.</summary>
         public void EditObjectNameCellInFocusRow() {
-            EditFirstCellInFocusRow();
+            _editRequested = true;
+            _editColumn = GetObjectNameColumn();
+            try {
+                EditFirstCellInFocusRow();
+            } finally {
+                _editRequested = false;
+                _editColumn = null;
+            }
         }
         #endregion
 
@@ -597,19 +618,21 @@ namespace MesaUI {
 
             SyncColumnWidths();
             _loader = new BackgroundWorker();
-            _loader.DoWork += (s, e) => e.Result = ReadRows(newRecordset);
+            List<ReportField> fields = new List<ReportField>(_columnFields.Values);
+            _loader.DoWork += (s, e) => e.Result = ReadRows(newRecordset, fields);
             _loader.RunWorkerCompleted += OnLoaderCompleted;
             _loader.RunWorkerAsync();
         }
 
         /// <summary>Runs on the loader's thread; returns the rows read.</summary>
-        private List<DataRow> ReadRows(bool newRecordset) {
+        private List<DataRow> ReadRows(bool newRecordset, List<ReportField> fields) {
             if (newRecordset || _recordset == null) {
                 if (_recordset != null)
                     _recordset.Close();
-                _recordset = CreateRecordset();
+                _recordset = CreateRecordset(fields);
             } else {
-                _recordset.ClearCache();
+                // the same result set, read with the columns shown now
+                _recordset.SetRequestedFields(fields);
             }
             _recordset.Initialize();
             List<DataRow> rows = new List<DataRow>(_recordset.Count);
@@ -618,7 +641,7 @@ namespace MesaUI {
             return rows;
         }
 
-        private VirtualRecordset CreateRecordset() {
+        private VirtualRecordset CreateRecordset(List<ReportField> fields) {
             Guid resultsetID = _resultsetID;
             Guid filterID = Guid.Empty;
             if (resultsetID == Guid.Empty && _searchID != Guid.Empty)
@@ -638,7 +661,6 @@ namespace MesaUI {
                 }
             }
 
-            List<ReportField> fields = new List<ReportField>(_columnFields.Values);
             FindObject.FindObject findObj = new FindObject.FindObject(_objectType, _mesaApiUi);
             string fromLinked = _showFromLinked ? "1" : string.Empty;
             ActiveObjects status = _activityFilter != null && _activityFilter.FindInactive ? ActiveObjects.All : ActiveObjects.Active;
@@ -817,12 +839,19 @@ namespace MesaUI {
                 handler(this, e);
         }
 
-        protected override void OnKeyDown(KeyEventArgs e) {
-            base.OnKeyDown(e);
-            if (e.KeyCode == Keys.Enter) {
+        private void OnGridPreviewKeyDown(object sender, PreviewKeyDownEventArgs e) {
+            // the grid takes Enter as a dialog key, so it is seen here rather than in KeyDown
+            if (e.KeyCode == Keys.Enter && e.Modifiers == Keys.None && SelectedRows.Count > 0) {
                 EventHandler handler = EnterKeyPressed;
                 if (handler != null)
                     handler(this, EventArgs.Empty);
+            }
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e) {
+            base.OnKeyDown(e);
+            if (e.KeyCode == Keys.F2) {
+                EditObjectNameCellInFocusRow();
                 e.Handled = true;
             } else if (e.KeyCode == Keys.A && e.Control) {
                 SelectAllRows();
