@@ -13,7 +13,14 @@ namespace Mesa
         FILEREF = MesaUtilities.MesaTypesBase.Attachment,
         Project = MesaUtilities.ObjectType.ProjectType,
         Template = MesaUtilities.ObjectType.TemplateType,
-        Program = MesaUtilities.ObjectType.ProgramType
+        Program = MesaUtilities.ObjectType.ProgramType,
+        Activities = MesaUtilities.MesaTypesBase.Activity,
+        Companies = MesaUtilities.MesaTypesBase.Company,
+        Contacts = MesaUtilities.MesaTypesBase.Contact,
+        Leads = MesaUtilities.MesaTypesBase.Lead,
+        Opportunities = MesaUtilities.MesaTypesBase.Opportunity,
+        // the object type MesaTypesBase names Product, which the form designer's menu offers as Asset
+        Asset = MesaUtilities.MesaTypesBase.Product
     }
 
     /// <summary>
