@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using CBPresenter;
 using Host;
 using Mesa;
+using MesaUtilities;
 using WelnoDex;
 
 namespace ToolboxLibrary
@@ -131,6 +132,38 @@ namespace ToolboxLibrary
 					fields.Add(info);
 			}
 			return fields;
+		}
+
+		/// <summary>
+		/// Asks for the label of a new field of the kind (a text field for the other kinds), adds it
+		/// to the designed object type and returns it; null when cancelled or refused.
+		/// </summary>
+		public CBDesignerFieldInfo AddNewField(IWin32Window owner, FieldType type)
+		{
+			RootControl root = _designerHost == null ? null : _designerHost.RootComponent as RootControl;
+			if (_mesaApiUi == null || root == null) return null;
+			string label = Microsoft.VisualBasic.Interaction.InputBox("Label of the new field:", "New Field", string.Empty, -1, -1).Trim();
+			if (label.Length == 0) return null;
+
+			string ctsType = typeof(string).FullName;
+			int validations = 0;
+			switch (type)
+			{
+				case FieldType.Number: ctsType = typeof(decimal).FullName; break;
+				case FieldType.Date: ctsType = typeof(DateTime).FullName; break;
+				case FieldType.DateTime: ctsType = typeof(DateTime).FullName; validations = (int)MesaItemValueValidation.DateTime; break;
+			}
+			string err = _mesaApiUi.SchemaAddField(root.DesignedForObjectType, label, ctsType, validations);
+			if (err.Length != 0)
+			{
+				MessageBox.Show(owner, err, "New Field", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				return null;
+			}
+			foreach (CBDesignerFieldInfo info in GetUnUsedFields())
+			{
+				if (info.Label == label) return info;
+			}
+			return null;
 		}
 
 		private void OnDrawItem(object sender, DrawItemEventArgs e)

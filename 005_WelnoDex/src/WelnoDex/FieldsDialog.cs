@@ -19,8 +19,8 @@ namespace WelnoDex
 	{
 		private Column colFieldName;
 		private System.ComponentModel.IContainer components;
-		private Button buttonOK;
-		private Button buttonCancel;
+		private System.Windows.Forms.Button buttonOK;
+		private System.Windows.Forms.Button buttonCancel;
 		private VirtualTree vtFields;
 		private Infragistics.Win.Misc.UltraButton btnNewField;
 
@@ -302,7 +302,7 @@ namespace WelnoDex
 		{
 			// Null means no field was created and the list is kept. Otherwise the list is reloaded
 			// so the new field can appear if it matches the filter.
-			DesignerFieldInfo fieldInfo = _toolbox.AddNewField(this, _type);
+			CBDesignerFieldInfo fieldInfo = _toolbox.AddNewField(this, _type);
 			if (fieldInfo != null)
 			{
 				LoadFieldList();

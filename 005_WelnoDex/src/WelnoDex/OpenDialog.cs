@@ -83,7 +83,7 @@ namespace WelnoDex
 					{
 						// The class name is resolved in the MesaUI assembly. Types whose plugin
 						// class cannot be found there are skipped.
-						type = System.Type.GetType(aPluginInfo.ClassName + ", MesaUI");
+						type = System.Type.GetType(aPluginInfo.ClassName + ", Torlaro");
 						if(type != null)
 						{ 
 							list.Add(new PlugInOpenListItem(aObject.SingularName, type, aObject.Id));

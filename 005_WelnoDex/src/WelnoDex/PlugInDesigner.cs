@@ -284,7 +284,7 @@ namespace WelnoDex
 			// A failure creating the component is reported as false, not rethrown.
 			try
 			{
-				if (control is MesaClassSelector)
+				if (control is MesaUI.MesaClassSelector)
 					lbl = (Label)host.CreateComponent(typeof(Selector), label.Name);
 				else
 					lbl = (Label)host.CreateComponent(typeof(Label), label.Name);

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 using Mesa;
-using Designer.Host;
+using Host;
 using MesaUtilities;
 using ToolboxLibrary;
 using Infragistics.Win.UltraWinToolbars;
@@ -79,10 +79,10 @@ namespace WelnoDex
         {
             if (_mesaApiUi != null && objectType > 0 && OpenDialog.CanDesign(objectType))
             {
-                MesaUtilities.PluginInfo info = ((MesaApi) _mesaApiUi).Schema.GetPluginInfoById(objectType);
+                MesaUtilities.PluginInfo info = ((Mesa.MesaApi) _mesaApiUi).Schema.GetPluginInfoById(objectType);
                 if (info != null)
                 {
-					System.Type type = System.Type.GetType(info.ClassName + ", MesaUI");
+					System.Type type = System.Type.GetType(info.ClassName + ", Torlaro");
 					if (type != null)
 					{
 						_initialObjectType = new PlugInOpenListItem(info.SingularName, type, objectType);

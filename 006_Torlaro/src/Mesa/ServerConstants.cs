@@ -113,7 +113,24 @@ namespace Mesa
 		ContactMName = MesaEnums.DataItem.ContactMiddleName,
 		ContactLName = MesaEnums.DataItem.ContactLastName,
 		ContactPrefix = 1501,
-		ContactSuffix = 1502
+		ContactSuffix = 1502,
+		// The selector field a form's Selector control shows (form designer).
+		Selection = 1503,
+		// A forecast's value fields and the rollup fields that sum them (form designer).
+		FC_Percent = 1601,
+		FC_Dollar = 1602,
+		FC_Units = 1603,
+		FC_PriorPercent = 1604,
+		FC_PriorDollar = 1605,
+		FC_PriorUnits = 1606,
+		FC_Flag = 1607,
+		FC_RollupPercent = 1611,
+		FC_RollupDollar = 1612,
+		FC_RollupUnits = 1613,
+		FC_PriorWeekRollupPercent = 1614,
+		FC_PriorWeekRollupDollar = 1615,
+		FC_PriorWeekRollupUnits = 1616,
+		FC_RollupFlag = 1617
 	}
 
 	public static class MesaBase
