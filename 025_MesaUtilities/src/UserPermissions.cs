@@ -65,6 +65,7 @@ namespace MesaUtilities
         System = AdminTool,
         FullyAuthorize = ManageUsers,
         ModifySystemDesign = Customize,
-        Diagnostics = ServerMonitor
+        Diagnostics = ServerMonitor,
+        AllowNewDefinitions = Customize
     }
 }

@@ -342,7 +342,17 @@ namespace MesaUtilities
       cbdftDropdown = Selector,
       cbdftComboValue = Lookup,
       iMESAFIELD_NUMBER = Numeric,
-      iMESAFIELD_BOOLEAN = YesNo
+      iMESAFIELD_BOOLEAN = YesNo,
+      // The import wizard's field kinds: object property fields, dependent (child) objects.
+      ObjectProperty = 30,
+      PersonEmailAddress = 31,
+      ChildAddress = 32,
+      Tag = 33,
+      CompanySet = 34,
+      Score = 35,
+      Rule = 36,
+      Num = Numeric,
+      ObjectSource = 37
    }
 
    /// <summary>

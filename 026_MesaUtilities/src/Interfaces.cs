@@ -343,7 +343,8 @@ namespace MesaUtilities
         CheckBox = AddressStructured,
         MultiCombo = Phone,
         ComboBox = cbctSimpleCombo,
-        ListView = ChildList
+        ListView = ChildList,
+        Reference = ITEMCTRL_DROPDOWNFK
     };
 
     /// <summary>

@@ -308,7 +308,7 @@ namespace Infralution.Controls.VirtualTree
 		{
 			_grid.Columns.Clear();
 			foreach (Column c in Columns)
-				_grid.Columns.Add(new DataGridViewTextBoxColumn { Name = c.Name, HeaderText = c.Caption ?? c.Name, Width = Math.Max(c.Width, 5), MinimumWidth = Math.Max(c.MinWidth, 2), SortMode = DataGridViewColumnSortMode.NotSortable });
+				_grid.Columns.Add(new DataGridViewTextBoxColumn { Name = c.Name, HeaderText = c.Caption ?? c.Name, Width = Math.Max(c.Width, 5), MinimumWidth = Math.Max(c.MinWidth, 2), SortMode = DataGridViewColumnSortMode.NotSortable, Visible = c.Active });
 			RebuildVisible();
 		}
 

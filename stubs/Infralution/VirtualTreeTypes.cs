@@ -132,6 +132,9 @@ namespace Infralution.Controls.VirtualTree
 		public bool Movable { get; set; } = true;
 		public bool Sortable { get; set; } = true;
 		public ColumnAutoSizePolicy AutoSizePolicy { get; set; }
+		public bool Active { get { return active; } set { active = value; if (Tree != null) Tree.RebuildColumns(); } }
+		private bool active = true;
+		public int AutoFitWeight { get; set; } = 1;
 		public CellEditor CellEditor { get; set; }
 		public Style CellStyle { get; } = new Style();
 		public override string ToString() { return Caption ?? Name; }
