@@ -194,7 +194,7 @@ namespace Infragistics.Win.UltraWinEditors
 		}
 		public ValueListItemsCollection Items { get { return valueList.ValueListItems; } }
 		public ValueList ValueList { get { return valueList; } }
-		public int SelectedIndex { get { return combo.SelectedIndex; } set { combo.SelectedIndex = value; } }
+		public int SelectedIndex { get { return combo.SelectedIndex; } set { combo.SelectedIndex = value >= 0 && value < combo.Items.Count ? value : -1; } }
 		public ValueListItem SelectedItem
 		{
 			get { return combo.SelectedIndex >= 0 && combo.SelectedIndex < Items.Count ? Items[combo.SelectedIndex] : null; }

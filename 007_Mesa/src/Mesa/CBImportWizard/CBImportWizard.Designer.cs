@@ -341,8 +341,10 @@ namespace Mesa.CBImportWizard
 
 			// Mapping: the records to create (left), the source columns (middle) and the fields they fill (right).
 			Header(this.ultraTabPageControl7, this.ultraLabel8, "Map the fields", this.ultraLabel9, "Drag the source columns onto the fields of the records to create.");
-			Place(this.ultraTabPageControl7, this.ultraPanel2, 0, 60, 700, 380).Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-			this.ultraPanel2.Controls.Add(this.splitContainer1);
+			this.ultraTabPageControl7.Padding = new Padding(0, 60, 0, 0);
+			this.ultraPanel2.Dock = DockStyle.Fill;
+			this.ultraTabPageControl7.Controls.Add(this.ultraPanel2);
+			this.ultraPanel2.ClientArea.Controls.Add(this.splitContainer1);
 			this.splitContainer1.Dock = DockStyle.Fill;
 			this.splitContainer1.SplitterDistance = 180;
 			this.splitContainer1.Panel1.Controls.Add(this.tvItems);
@@ -364,10 +366,10 @@ namespace Mesa.CBImportWizard
 			this.tvItems.Dock = DockStyle.Fill;
 			this.tvSource.Dock = DockStyle.Fill;
 			this.tvMapping.Dock = DockStyle.Fill;
-			Place(this.ultraTabPageControl7, this.btnSave, 10, 446, 100, 24).Text = "Save";
-			this.btnSave.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+			Place(this.panel6, this.btnSave, 475, 1, 90, 24).Text = "Save";
 			Place(this.ultraTabPageControl7, this.pnlLoading, 250, 200, 200, 40).Visible = false;
 			Place(this.pnlLoading, this.ultraLabel2, 10, 10, 180, 20).Text = "Loading...";
+			this.pnlLoading.BringToFront();
 
 			this.colDefaultName.Name = "colDefaultName";
 			this.colDefaultName.Caption = "Records";
@@ -520,21 +522,18 @@ namespace Mesa.CBImportWizard
 			this.timerGetImportStatus.Interval = 1000;
 			this.timerGetImportStatus.Tick += new EventHandler(this.timerGetImportStatus_Tick);
 
-			// The navigation buttons under the pages.
+			// The navigation buttons under the pages, at the right.
+			this.ClientSize = new Size(720, 540);
 			this.ultraPanel1.Dock = DockStyle.Bottom;
-			this.ultraPanel1.Height = 44;
-			Place(this.ultraPanel1, this.ultraBtnBack, 0, 10, 80, 26).Text = "< Back";
-			Place(this.ultraPanel1, this.ultraBtnNext, 0, 10, 80, 26).Text = "Next";
-			Place(this.ultraPanel1, this.ultraBtnCancel, 0, 10, 80, 26).Text = "Cancel";
+			this.ultraPanel1.Size = new Size(720, 44);
+			Place(this.ultraPanel1, this.ultraBtnBack, 456, 10, 80, 26).Text = "< Back";
+			Place(this.ultraPanel1, this.ultraBtnNext, 540, 10, 80, 26).Text = "Next";
+			Place(this.ultraPanel1, this.ultraBtnCancel, 628, 10, 80, 26).Text = "Cancel";
 			this.ultraBtnBack.Anchor = this.ultraBtnNext.Anchor = this.ultraBtnCancel.Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			this.ultraBtnBack.Click += new EventHandler(this.ultraBtnBack_Click);
 			this.ultraBtnNext.Click += new EventHandler(this.ultraBtnNext_Click);
 			this.ultraBtnCancel.Click += new EventHandler(this.ultraBtnCancel_Click);
 
-			this.ClientSize = new Size(720, 540);
-			this.ultraBtnCancel.Left = this.ClientSize.Width - 92;
-			this.ultraBtnNext.Left = this.ClientSize.Width - 180;
-			this.ultraBtnBack.Left = this.ClientSize.Width - 264;
 			this.Controls.Add(this.tabWizard);
 			this.Controls.Add(this.ultraPanel1);
 			this.MinimumSize = new Size(600, 450);
@@ -565,7 +564,8 @@ namespace Mesa.CBImportWizard
 		private static T Place<T>(Control parent, T control, int x, int y, int width, int height) where T : Control
 		{
 			control.Bounds = new Rectangle(x, y, width, height);
-			parent.Controls.Add(control);
+			Infragistics.Win.Misc.UltraPanel panel = parent as Infragistics.Win.Misc.UltraPanel;
+			(panel != null ? panel.ClientArea : parent).Controls.Add(control);
 			return control;
 		}
 	}
