@@ -19,7 +19,7 @@ namespace MesaUtilities.ConsolidatedBillModels
 	{
 		public Guid ClientId { get; set; }
 		public DateTime IssueDate { get; set; }
-		public string ChildInvoiceIds { get; set; }
+		public List<Guid> ChildInvoiceIds { get; set; }
 		public decimal Amount { get; set; }
 	}
 }

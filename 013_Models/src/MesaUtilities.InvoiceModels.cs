@@ -70,7 +70,7 @@ namespace MesaUtilities.InvoiceModels
 		public bool UseFlatRateSummary { get; set; }
 		public Guid LatestInvoiceId { get; set; }
 		public bool ShowPaymentButton { get; set; }
-		public string PaymentProcessor { get; set; }
+		public PaymentProcessorSettings PaymentProcessor { get; set; }
 		public decimal TotalTrustReplenishmentRequired { get; set; }
 		public decimal TotalRetainerReplenishmentRequired { get; set; }
 		public List<BillPaymentOption> BillPaymentOptions { get; set; }
@@ -102,7 +102,7 @@ namespace MesaUtilities.InvoiceModels
 		public LineItemConfig LineItemConfig { get; set; }
 		public int TotalLineItemCount { get; set; }
 		public bool isTrustReplenishmentChecked { get; set; }
-		public string TrustAccounts { get; set; }
+		public List<InvoiceTrustModel> TrustAccounts { get; set; }
 		public bool IsStatement { get; set; }
 		public DateTime IssueDateAsDate { get; set; }
 		public decimal InvoiceTotal { get; set; }
@@ -167,6 +167,7 @@ namespace MesaUtilities.InvoiceModels
 		public int TrustAccountId { get; set; }
 		public Guid LiabilityAccountId { get; set; }
 		public bool IsDefault { get; set; }
+		public bool UseDefault { get; set; }
 	}
 
 	[Serializable]
@@ -253,13 +254,13 @@ namespace MesaUtilities.InvoiceModels
 		public Guid Invoice { get; set; }
 		public bool IsSplitBillingEntry { get; set; }
 		public int AccountId { get; set; }
-		public string SelectedProduct { get; set; }
-		public string SelectedSecondaryProduct { get; set; }
-		public string SelectedLocationProduct { get; set; }
+		public ProductModel SelectedProduct { get; set; }
+		public ProductModel SelectedSecondaryProduct { get; set; }
+		public LocationCodeModel SelectedLocationProduct { get; set; }
 		public string Description { get; set; }
 		public string NonBillable { get; set; }
 		public bool HideFromInvoice { get; set; }
-		public string Document { get; set; }
+		public TimeExpenseDocument Document { get; set; }
 		public bool SendWithBill { get; set; }
 		public decimal Rate { get; set; }
 		public decimal ActualRate { get; set; }

@@ -80,8 +80,8 @@ namespace MesaUtilities
 		public bool AccountingTurnedOn { get; set; }
 		public int EntryBillableLookup { get; set; }
 		public int BillableObjectClientField { get; set; }
-		public int PaymentClientType { get; set; }
-		public string LineItemFields { get; set; }
+		public PaymentClientTypes PaymentClientType { get; set; }
+		public LineItemFields LineItemFields { get; set; }
 	}
 
 	public enum BillableEventType
@@ -91,7 +91,7 @@ namespace MesaUtilities
 	[Serializable]
 	public class BillHistoryEntryFilter
 	{
-		public string HistoryBillStatementOfAccountSetting { get; set; }
+		public HistoryBillStatementOfAccountSetting HistoryBillStatementOfAccountSetting { get; set; }
 		public DateTime StartEntryDate { get; set; }
 		public DateTime EndEntryDate { get; set; }
 		public bool ShowTimeKeeperSummary { get; set; }
@@ -211,7 +211,14 @@ namespace MesaUtilities
 	[Serializable]
 	public class CBSettingsGroup
 	{
-		public string Settings { get; set; }
+		public List<CBSettingItem> Settings { get; set; }
+	}
+
+	[Serializable]
+	public class CBSettingItem
+	{
+		public string SettingKey { get; set; }
+		public object Value { get; set; }
 	}
 
 	[Serializable]
@@ -345,14 +352,14 @@ namespace MesaUtilities
 		public string GeneralErrorMessage { get; set; }
 		public bool IsValid { get; set; }
 		public List<EBillValidationError> Errors { get; set; }
-		public string DistinctErrors { get; set; }
+		public List<EBillValidationType> DistinctErrors { get; set; }
 		public string FileData { get; set; }
 	}
 
 	[Serializable]
-	public class EBillSetting
+	public class EBillSetting : Models.IEntityObject
 	{
-		public string Format { get; set; }
+		public EBillFormats Format { get; set; }
 		public string Extension { get; set; }
 		public List<EbillSettingsValue> Settings { get; set; }
 	}
@@ -658,10 +665,11 @@ namespace MesaUtilities
 	[Serializable]
 	public class PaymentProcessorSettings
 	{
+		public bool Active { get; set; }
 		public string ActiveProcessor { get; set; }
 		public string PublicKey { get; set; }
 		public bool IsLive { get; set; }
-		public int AccountType { get; set; }
+		public PaymentProcessorAccountType AccountType { get; set; }
 		public string[] RequiredFields { get; set; }
 		public string CompanyInfo { get; set; }
 		public string CompanyLogo { get; set; }

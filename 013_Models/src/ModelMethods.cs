@@ -52,7 +52,7 @@ namespace MesaUtilities
 		/// </summary>
 		public static EBillValidationError Required(int rowIndex, int columnIndex, string key, Guid invoiceId, string invoiceName)
 		{
-			return new EBillValidationError { RowIndex = rowIndex, ColumnIndex = columnIndex, Key = key, InvoiceId = invoiceId, InvoiceName = invoiceName,
+			return new EBillValidationError { ErrorTypeId = EBillValidationType.RequiredTypeId, RowIndex = rowIndex, ColumnIndex = columnIndex, Key = key, InvoiceId = invoiceId, InvoiceName = invoiceName,
 				Message = string.Format("Row {0}: {1} is required.", rowIndex, key) };
 		}
 
@@ -61,7 +61,7 @@ namespace MesaUtilities
 		/// </summary>
 		public static EBillValidationError MaxLength(int rowIndex, int columnIndex, string key, int maxLength, Guid invoiceId, string invoiceName)
 		{
-			return new EBillValidationError { RowIndex = rowIndex, ColumnIndex = columnIndex, Key = key, InvoiceId = invoiceId, InvoiceName = invoiceName,
+			return new EBillValidationError { ErrorTypeId = EBillValidationType.MaxLengthTypeId, RowIndex = rowIndex, ColumnIndex = columnIndex, Key = key, InvoiceId = invoiceId, InvoiceName = invoiceName,
 				Message = string.Format("Row {0}: {1} is longer than {2} characters.", rowIndex, key, maxLength) };
 		}
 	}

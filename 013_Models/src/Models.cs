@@ -523,8 +523,8 @@ namespace Models
 	public class CBInfo
 	{
 		public JobOrderSearchSettings JobOrderSearchSettings { get; set; }
-		public string InvoiceSettings { get; set; }
-		public string VendorBillSettings { get; set; }
+		public CBInvoiceSettings InvoiceSettings { get; set; }
+		public CBVendorBillSettings VendorBillSettings { get; set; }
 	}
 
 	[Serializable]
@@ -668,9 +668,9 @@ namespace Models
 	[Serializable]
 	public class ConsolidatedBillPrintModel
 	{
-		public string Invoices { get; set; }
+		public List<MesaUtilities.InvoiceModels.InvoiceModel> Invoices { get; set; }
 		public bool ShowPaymentButton { get; set; }
-		public string PaymentProcessor { get; set; }
+		public MesaUtilities.PaymentProcessorSettings PaymentProcessor { get; set; }
 		public decimal TotalTrustReplenishment { get; set; }
 		public bool IsPosted { get; set; }
 		public Guid? InvoiceId { get; set; }
@@ -1051,7 +1051,7 @@ namespace Models
 		public string ObjectToCreate { get; set; }
 		public JobsLinkedObject LinkedObject { get; set; }
 		public string LineItemObject { get; set; }
-		public string SearchFields { get; set; }
+		public SearchFields SearchFields { get; set; }
 		public Guid IndeedConversionId { get; set; }
 	}
 
@@ -1527,7 +1527,7 @@ namespace Models
 	[Serializable]
 	public partial class SearchCondition
 	{
-		public string LogicalOperator { get; set; }
+		public LogicalOperator LogicalOperator { get; set; }
 		public SearchOperatorType Operator { get; set; }
 		public string SearchValue { get; set; }
 	}
@@ -1535,7 +1535,7 @@ namespace Models
 	[Serializable]
 	public class SearchFields
 	{
-		public string PublishedField { get; set; }
+		public int PublishedField { get; set; }
 		public int LocationField { get; set; }
 		public int KeywordsField { get; set; }
 		public int CategoryField { get; set; }
@@ -1689,8 +1689,8 @@ namespace Models
 	public class StoredQuery
 	{
 		public int ObjectType { get; set; }
-		public string LogicalOperator { get; set; }
-		public string ActiveStatusFilter { get; set; }
+		public LogicalOperator LogicalOperator { get; set; }
+		public MesaUtilities.ActiveObjects ActiveStatusFilter { get; set; }
 		public List<SearchCondition> Conditions { get; set; }
 	}
 

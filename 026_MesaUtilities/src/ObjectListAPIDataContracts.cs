@@ -8,7 +8,7 @@ namespace MesaUtilities
     /// Class fot OBJECT LIST api request
     /// </summary>
     [Serializable]
-    public class ObjectListRequest
+    public partial class ObjectListRequest
     {
         public int ObjectType { get; set; }
 
@@ -265,7 +265,7 @@ namespace MesaUtilities
     }
 
     [Serializable]
-    public class BasicField
+    public partial class BasicField
     {
         public int ItemType { get; set; }
 

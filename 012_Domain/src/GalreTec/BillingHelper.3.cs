@@ -1,4 +1,5 @@
 using MesaUtilities;
+using InvoiceField = Torlaro.InvoiceField;
 using MesaUtilities.InvoiceModels;
 using System;
 using System.Collections.Generic;
