@@ -1146,12 +1146,12 @@ namespace Domain
             HandleResponse(response);
         }
 
-        public Invoice[] GetInvoicesByMatter(Guid matterId, bool? hasBalance, bool noPrebills = false, DateTime? minDate = null, DateTime? maxDate = null)
+        public Invoice[] GetInvoicesByMatter(Guid matterId, bool? hasBalance, bool creatingSOA = false, DateTime? minDate = null, DateTime? maxDate = null)
         {
             CBAPIRequest request = GetRequest(new RequestMethod() { MethodName = "Get_GetInvoicesByMatter", RequestType = RequestType.Get });
             request.Add(matterId);
             request.Add(hasBalance);
-            request.Add(noPrebills);
+            request.Add(creatingSOA);
             request.Add(minDate);
             request.Add(maxDate);
             CBAPIResponse response = Request(request);

@@ -1181,7 +1181,7 @@ namespace Domain
         /// <summary>
         /// Same parameter list as RetrieveInvoicesByMatter. hasBalance is nullable with no default.
         /// </summary>
-        Invoice[] GetInvoicesByMatter(Guid matterId, bool? hasBalance, bool noPrebills = false, DateTime? minDate = null, DateTime? maxDate = null);
+        Invoice[] GetInvoicesByMatter(Guid matterId, bool? hasBalance, bool creatingSOA = false, DateTime? minDate = null, DateTime? maxDate = null);
         Invoice[] RetrieveInvoicesByMatter(Guid matterId, bool? hasBalance, bool noPrebills = false, DateTime? minDate = null, DateTime? maxDate = null);
         Invoice[] GetInvoicesBalanceForStaticWebCopy(Guid billableId);
         Matter[] Get_Matters(Guid matterId, bool? isBillable);

@@ -57,7 +57,7 @@ namespace MesaUtilities.InvoiceModels
 		public decimal DiscountTotal { get; set; }
 		public decimal Tax { get; set; }
 		public bool IsPosted { get; set; }
-		public string Interest { get; set; }
+		public decimal Interest { get; set; }
 		public decimal Balance { get; set; }
 		public bool IsUsingPrebillTemplate { get; set; }
 		public bool IsPrebill { get; set; }

@@ -490,11 +490,11 @@ namespace MesaUtilities
 		public Guid InvoiceId { get; set; }
 		public decimal TotalAmount { get; set; }
 		public decimal Balance { get; set; }
-		public int PaymentsAmount { get; set; }
+		public decimal PaymentsAmount { get; set; }
 		public bool IsPosted { get; set; }
 		public Guid? MatterId { get; set; }
 		public DateTime IssueDate { get; set; }
-		public int InvoiceNumber { get; set; }
+		public string InvoiceNumber { get; set; }
 	}
 
 	[Serializable]
@@ -814,7 +814,7 @@ namespace MesaUtilities
 	{
 		public decimal CommissionAmount { get; set; }
 		public Guid CommissionUserId { get; set; }
-		public string ProfessionalFeesCollected { get; set; }
+		public decimal? ProfessionalFeesCollected { get; set; }
 		public decimal TotalRevenueAmount { get; set; }
 	}
 

@@ -163,7 +163,7 @@ namespace Models
 	[Serializable]
 	public class ARReportPartialData
 	{
-		public string Rows { get; set; }
+		public List<ARReportPartialRow> Rows { get; set; }
 	}
 
 	[Serializable]
@@ -186,6 +186,10 @@ namespace Models
 		public decimal FeeTotal { get; set; }
 		public decimal ExpenseTotal { get; set; }
 		public decimal BillTotal { get; set; }
+		public string Timekeeper { get; set; }
+		public string Attourney { get; set; }
+		public decimal Trust { get; set; }
+		public decimal Retainer { get; set; }
 	}
 
 	[Serializable]
@@ -510,7 +514,7 @@ namespace Models
 	[Serializable]
 	public class CBGridRowItem
 	{
-		public Guid FieldId { get; set; }
+		public string FieldId { get; set; }
 		public string FieldName { get; set; }
 		public string DataValue { get; set; }
 		public string DisplayValue { get; set; }
@@ -1112,9 +1116,10 @@ namespace Models
 	{
 	}
 
-	public enum Matter
+	/// <summary>The built-in matter object.</summary>
+	public class Matter
 	{
-		OBJECT_TYPE
+		public const int OBJECT_TYPE = 80;
 	}
 
 	[Serializable]

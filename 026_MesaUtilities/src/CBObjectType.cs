@@ -25,6 +25,7 @@ namespace MesaUtilities
 		VendorBillPrepaymentDistribution = 86,
 		LedgerItem = 87,
 		Refund = 88,
-		Deposit = 89
+		Deposit = 89,
+		CreditNote = 90
 	}
 }

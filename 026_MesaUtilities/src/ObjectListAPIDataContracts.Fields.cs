@@ -23,3 +23,48 @@ namespace MesaUtilities
         public bool IsUTC { get; set; }
     }
 }
+
+namespace MesaUtilities
+{
+    public partial class BasicObject
+    {
+        /// <summary>
+        /// The field with the given full id, looked up in Fields and then in AdditionalProperties;
+        /// null when neither holds it.
+        /// </summary>
+        public BasicField GetField(string fieldId)
+        {
+            if (string.IsNullOrEmpty(fieldId))
+                return null;
+            if (!Fields.CollectionIsNullOrEmpty())
+            {
+                foreach (BasicField item in Fields)
+                {
+                    if (item.FieldId == fieldId)
+                        return item;
+                }
+            }
+            if (!AdditionalProperties.CollectionIsNullOrEmpty())
+            {
+                foreach (BasicField item in AdditionalProperties)
+                {
+                    if (item.FieldId == fieldId)
+                        return item;
+                }
+            }
+            return null;
+        }
+
+        public string GetDisplayValue(string fieldId)
+        {
+            var field = GetField(fieldId);
+            return field != null ? field.DisplayValue : null;
+        }
+
+        public string GetDataValue(string fieldId)
+        {
+            var field = GetField(fieldId);
+            return field != null ? field.DataValue : null;
+        }
+    }
+}

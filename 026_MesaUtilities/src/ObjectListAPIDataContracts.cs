@@ -99,7 +99,7 @@ namespace MesaUtilities
 
     #region OBJECTLIST DATA OBJECTS
     [Serializable]
-    public class BasicObject
+    public partial class BasicObject
     {
         public Guid ObjectId { get; set; }
 

@@ -604,9 +604,9 @@ namespace Domain.GalreTec
                         {
                             // One ID may match a payment, a credit note or an invoice, so each
                             // detail is chosen by object type as well.
-                            paymentDetails = detailsInfo.Objects.Where(x => x.ObjectType == (int)Mesa.ObjectType.Payment && x.ObjectId == dataPageRow.InvoicePaymentId).FirstOrDefault();
-                            creditDetails = detailsInfo.Objects.Where(x => x.ObjectType == (int)Mesa.ObjectType.CreditNote && x.ObjectId == dataPageRow.InvoicePaymentId).FirstOrDefault();
-                            invoicesDetails = detailsInfo.Objects.Where(x => x.ObjectType == (int)Mesa.ObjectType.Invoice && x.ObjectId == dataPageRow.InvoicePaymentId).FirstOrDefault();
+                            paymentDetails = detailsInfo.Objects.Where(x => x.ObjectType == (int)CBObjectType.Payment && x.ObjectId == dataPageRow.InvoicePaymentId).FirstOrDefault();
+                            creditDetails = detailsInfo.Objects.Where(x => x.ObjectType == (int)CBObjectType.CreditNote && x.ObjectId == dataPageRow.InvoicePaymentId).FirstOrDefault();
+                            invoicesDetails = detailsInfo.Objects.Where(x => x.ObjectType == (int)CBObjectType.Invoice && x.ObjectId == dataPageRow.InvoicePaymentId).FirstOrDefault();
                         }
 
                         resposneRow.AdditionalFields = ParseAdditionalFields(fields, gridSettings.Columns, paymentDetails, creditDetails, invoicesDetails);
