@@ -184,6 +184,7 @@ namespace MesaUtilities.InvoiceModels
 	[Serializable]
 	public partial class LineItemModel
 	{
+		public string VendorName { get; set; }
 		public decimal Total { get; set; }
 		public decimal FlatRateAdjustment { get; set; }
 		public string Description { get; set; }
@@ -196,7 +197,7 @@ namespace MesaUtilities.InvoiceModels
 		public Guid LocationId { get; set; }
 		public bool IsNonBillable { get; set; }
 		public bool HideFromInvoice { get; set; }
-		public Guid? LinkedObjectId { get; set; }
+		public Guid LinkedObjectId { get; set; }
 		public Guid DocumentId { get; set; }
 		public bool SendWithBill { get; set; }
 		public Guid CategoryId { get; set; }
@@ -275,7 +276,7 @@ namespace MesaUtilities.InvoiceModels
 		public string Client { get; set; }
 		public string Company { get; set; }
 		public Guid BillableEventLinkedObject { get; set; }
-		public Guid? LinkedObject { get; set; }
+		public Guid LinkedObject { get; set; }
 		public bool StartTimer { get; set; }
 		public BillingRateTypes RateType { get; set; }
 		public Guid SourceRateTableId { get; set; }

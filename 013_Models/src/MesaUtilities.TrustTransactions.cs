@@ -22,6 +22,7 @@ namespace MesaUtilities.TrustTransactions
 	[Serializable]
 	public class TransactionsForTrustBankTransfer
 	{
+		public Guid TransactionId { get; set; }
 	}
 
 	[Serializable]

@@ -30,7 +30,7 @@ namespace MesaUtilities.VendorModels
 		public Guid PaymentDistributionId { get; set; }
 		public Guid Id { get; set; }
 		public string BillNumber { get; set; }
-		public Guid? VendorId { get; set; }
+		public Guid VendorId { get; set; }
 		public string VendorName { get; set; }
 		public decimal AmountBalance { get; set; }
 	}
@@ -52,7 +52,7 @@ namespace MesaUtilities.VendorModels
 		public LineItemConfig LineItemConfig { get; set; }
 		public List<LineItemModel> LineItems { get; set; }
 		public int TotalLineItemCount { get; set; }
-		public Guid? BillId { get; set; }
+		public Guid BillId { get; set; }
 		public string DeletedLineItems { get; set; }
 		public decimal Tax { get; set; }
 		public decimal TaxRate { get; set; }
@@ -63,9 +63,9 @@ namespace MesaUtilities.VendorModels
 	{
 		public bool IsCredit { get; set; }
 		public Guid? VendorId { get; set; }
-		public Guid? Id { get; set; }
+		public Guid Id { get; set; }
 		public List<VendorBillPaymentDistribution> Distributions { get; set; }
-		public string ToBeDeleted { get; set; }
+		public List<Guid> ToBeDeleted { get; set; }
 		public bool IsCashBasis { get; set; }
 		public int AccountId { get; set; }
 		public DateTime DateReceived { get; set; }
@@ -104,11 +104,11 @@ namespace MesaUtilities.VendorModels
 		public decimal Amount { get; set; }
 		public bool IsUnallocatedDist { get; set; }
 		public DateTime DistributionDate { get; set; }
-		public Guid VendorBillPaymentUnallocatedId { get; set; }
+		public int? VendorBillPaymentUnallocatedId { get; set; }
 		public bool IsCredit { get; set; }
 		public bool IsManuallyAllocated { get; set; }
 		public Guid Id { get; set; }
-		public string Allocations { get; set; }
+		public List<VendorBillPaymentAllocation> Allocations { get; set; }
 		public Guid VendorBillPaymentId { get; set; }
 		public int TaxAllocation { get; set; }
 		public bool UpdateAllocations { get; set; }
@@ -149,11 +149,32 @@ namespace MesaUtilities.VendorModels
 		public bool IsUnallocationLocked { get; set; }
 	}
 
+	/// <summary>A distribution of a vendor bill refund over an unallocated amount.</summary>
+	[Serializable]
+	public class VendorBillRefundDistribution
+	{
+		public Guid Id { get; set; }
+		public Guid UnallocatedId { get; set; }
+		public decimal Amount { get; set; }
+	}
+
+	/// <summary>A payment (or prepaid amount) a vendor bill refund returns.</summary>
+	[Serializable]
+	public class VendorBillRefundPayment
+	{
+		public Guid Id { get; set; }
+		public int? UnallocatedId { get; set; }
+		public int PrepaidAccountId { get; set; }
+		public string ObjectType { get; set; }
+		public Guid VendorId { get; set; }
+		public decimal Amount { get; set; }
+	}
+
 	[Serializable]
 	public class VendorBillRefund
 	{
 		public Guid RefundId { get; set; }
-		public string ToBeDeleted { get; set; }
+		public List<Guid> ToBeDeleted { get; set; }
 		public Guid VendorId { get; set; }
 		public DateTime RefundDate { get; set; }
 		public decimal RefundAmount { get; set; }
@@ -163,8 +184,8 @@ namespace MesaUtilities.VendorModels
 		public string Notes { get; set; }
 		public Guid CategoryId { get; set; }
 		public bool ToBePrinted { get; set; }
-		public string Distributions { get; set; }
-		public string Payments { get; set; }
+		public List<VendorBillRefundDistribution> Distributions { get; set; }
+		public List<VendorBillRefundPayment> Payments { get; set; }
 		public Guid CheckId { get; set; }
 	}
 

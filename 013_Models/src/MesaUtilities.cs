@@ -624,10 +624,10 @@ namespace MesaUtilities
 		public int ConvenienceFeeAccountId { get; set; }
 		public decimal ConvenienceFeeTax { get; set; }
 		public int ConvenienceFeeTaxAccountId { get; set; }
-		public string PaymentCreditTypeCategory { get; set; }
+		public PaymentTypeCategories PaymentCreditTypeCategory { get; set; }
 		public string TrustAccountId { get; set; }
 		public Guid Id { get; set; }
-		public string Invoices { get; set; }
+		public List<PaymentInvoice> Invoices { get; set; }
 		public int RefundedAmount { get; set; }
 		public Guid ReversalOf { get; set; }
 		public Guid? TrustBankTransferId { get; set; }
@@ -657,6 +657,7 @@ namespace MesaUtilities
 	[Serializable]
 	public class PaymentInvoice
 	{
+		public Guid PaymentDistributionId { get; set; }
 		public decimal AmountBalance { get; set; }
 		public Guid Id { get; set; }
 		public Guid CategoryId { get; set; }
@@ -758,15 +759,15 @@ namespace MesaUtilities
 	public class ProductModel
 	{
 		public Guid ObjectId { get; set; }
-		public string IncomeAccount { get; set; }
-		public string ExpenseAccount { get; set; }
+		public CBKeyValuePair IncomeAccount { get; set; }
+		public CBKeyValuePair ExpenseAccount { get; set; }
 		public string Name { get; set; }
 		public string Description { get; set; }
 		public decimal Price { get; set; }
 		public bool IsTaxable { get; set; }
 		public int ProductType { get; set; }
 		public int ExpenseType { get; set; }
-		public string Category { get; set; }
+		public CBKeyValuePair Category { get; set; }
 		public string LEDESCode { get; set; }
 	}
 
@@ -848,7 +849,7 @@ namespace MesaUtilities
 		public bool IsDefault { get; set; }
 		public string Name { get; set; }
 		public bool IsRetainer { get; set; }
-		public Guid TrustAccountId { get; set; }
+		public int TrustAccountId { get; set; }
 		public Guid MatterId { get; set; }
 	}
 

@@ -591,14 +591,14 @@ namespace Models
 	{
 		public Guid CheckGuid { get; set; }
 		public string Memo { get; set; }
-		public CBKeyValuePair CheckNumber { get; set; }
+		public string CheckNumber { get; set; }
 		public bool? ToBePrinted { get; set; }
 		public string Address { get; set; }
-		public string Payee { get; set; }
+		public CBKeyValuePair Payee { get; set; }
 		public string PlaidTransactionId { get; set; }
-		public Guid? VoidOf { get; set; }
+		public Guid VoidOf { get; set; }
 		public string CheckDate { get; set; }
-		public decimal? Amount { get; set; }
+		public decimal Amount { get; set; }
 		public Guid MatterId { get; set; }
 		public string TrustId { get; set; }
 		public int AccountId { get; set; }
@@ -609,13 +609,13 @@ namespace Models
 		public bool UsesLineItems { get; set; }
 		public List<LineItemModel> LineItems { get; set; }
 		public string[] DeletedLineItems { get; set; }
-		public string ToBeDeleted { get; set; }
-		public string Distributions { get; set; }
+		public List<Guid> ToBeDeleted { get; set; }
+		public List<MesaUtilities.VendorModels.VendorBillPaymentDistribution> Distributions { get; set; }
 		public Guid? VendorId { get; set; }
 		public bool IsTrustBankTransferDeposited { get; set; }
 		public Guid TrustTransactionId { get; set; }
 		public bool IsCheckReconciled { get; set; }
-		public int TrustTransactionType { get; set; }
+		public TrustTransactionTypes TrustTransactionType { get; set; }
 	}
 
 	[Serializable]
@@ -623,8 +623,8 @@ namespace Models
 	{
 		public Guid BillableId { get; set; }
 		public string BillableName { get; set; }
-		public DateTime StartDate { get; set; }
-		public DateTime EndDate { get; set; }
+		public string StartDate { get; set; }
+		public string EndDate { get; set; }
 		public Guid ClientId { get; set; }
 		public string ClientName { get; set; }
 	}
@@ -1441,7 +1441,7 @@ namespace Models
 		public int AccountId { get; set; }
 		public decimal RefundAmount { get; set; }
 		public Guid? ClientId { get; set; }
-		public Guid? RefundId { get; set; }
+		public Guid RefundId { get; set; }
 		public string Notes { get; set; }
 		public string ReferenceNumber { get; set; }
 		public bool? ToBePrinted { get; set; }
@@ -1453,7 +1453,7 @@ namespace Models
 		public bool HasBankAccount { get; set; }
 		public string RefundName { get; set; }
 		public string Payments { get; set; }
-		public string ReversalOf { get; set; }
+		public Guid ReversalOf { get; set; }
 	}
 
 	[Serializable]
@@ -1735,7 +1735,7 @@ namespace Models
 		public string TaxAccount { get; set; }
 		public string TaxAgency { get; set; }
 		public string TaxJurisdiction { get; set; }
-		public string TaxGroupMembers { get; set; }
+		public List<TaxItemModel> TaxGroupMembers { get; set; }
 	}
 
 	[Serializable]
@@ -1813,12 +1813,12 @@ namespace Models
 		public string Operation { get; set; }
 		public decimal Amount { get; set; }
 		public DateTime TransferDate { get; set; }
-		public string TransactionIds { get; set; }
-		public int ReferenceNumber { get; set; }
-		public int PaymentType { get; set; }
-		public Guid PlaidTransactionId { get; set; }
+		public List<Guid> TransactionIds { get; set; }
+		public string ReferenceNumber { get; set; }
+		public string PaymentType { get; set; }
+		public string PlaidTransactionId { get; set; }
 		public bool ToBePrinted { get; set; }
-		public string ReversalOf { get; set; }
+		public Guid ReversalOf { get; set; }
 		public string CheckMemo { get; set; }
 	}
 
@@ -1827,7 +1827,7 @@ namespace Models
 	{
 		public List<CBKeyValuePair> AccountsList { get; set; }
 		public Guid TransferId { get; set; }
-		public DateTime ClosingDate { get; set; }
+		public DateTime? ClosingDate { get; set; }
 		public decimal Amount { get; set; }
 		public string FromAccountId { get; set; }
 		public string ToAccountId { get; set; }
@@ -1847,7 +1847,7 @@ namespace Models
 		public bool Success { get; set; }
 		public string ErrorMessage { get; set; }
 		public string PlaidTransactionId { get; set; }
-		public string Transactions { get; set; }
+		public List<TransactionsForTrustBankTransfer> Transactions { get; set; }
 	}
 
 	[Serializable]

@@ -15,10 +15,10 @@ namespace MesaUtilities
 		{
 		}
 
-		public CBKeyValuePair(string key, string value)
+		public CBKeyValuePair(string key, string val)
 		{
 			Key = key;
-			Value = value;
+			Value = val;
 		}
 
 		[DataMember(Name = "key")]
@@ -32,6 +32,22 @@ namespace MesaUtilities
 	[CollectionDataContract(Namespace = "www.Torlaro.com")]
 	public class CBKeyValuePairCollection : List<CBKeyValuePair>
 	{
+		public CBKeyValuePairCollection()
+		{
+		}
+
+		public CBKeyValuePairCollection(IEnumerable<CBKeyValuePair> pairs) : base(pairs)
+		{
+		}
+
+		/// <summary>
+		/// Adds the value of a field given by its object type and item type.
+		/// </summary>
+		public void Add(int objectType, int itemType, string value)
+		{
+			Add(MesaUtilsBase.GetFieldId(objectType, itemType), value);
+		}
+
 		/// <summary>
 		/// The value of the first pair with the key (case ignored); null when there is none.
 		/// </summary>

@@ -117,7 +117,7 @@ namespace MesaUtilities
 		/// <summary>
 		/// A missing date gives null, or "" when nullIfMissing is false.
 		/// </summary>
-		public static string ToIsoString(this DateTime? date, bool nullIfMissing)
+		public static string ToIsoString(this DateTime? date, bool nullIfMissing = false)
 		{
 			if (!date.HasValue)
 			{

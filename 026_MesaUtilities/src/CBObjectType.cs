@@ -11,7 +11,7 @@ namespace MesaUtilities
 		Invoice = 30,
 		LineItem = 32,
 		TrustTransaction = 35,
-		TrustReceipt = TrustTransaction,
+		TrustReceipt = 36,
 		Payment = 51,
 		Check = 61,
 		ConsolidatedBill = 69,

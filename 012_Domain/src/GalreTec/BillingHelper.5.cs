@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using MesaUtilities;
 using VendorModels = MesaUtilities.VendorModels;
+using LineItemModel = MesaUtilities.InvoiceModels.LineItemModel;
 using Models;
 
 namespace Domain.GalreTec

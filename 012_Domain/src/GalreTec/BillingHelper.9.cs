@@ -307,7 +307,7 @@ namespace Domain.GalreTec
             var printNumber = string.Empty;
             var void_ = false;
             var voidReason = string.Empty;
-            string[] transactionIds = null;
+            string transactionIds = null;
             var postedDate = (Guid?) null;
             var overrideToBePrinted = false;
 

@@ -476,7 +476,7 @@ namespace Domain.GalreTec
                 };
                 var objectInfo = new CBObjectInfo
                 {
-                    ObjectId = MesaUtilsBase.ParseString(invoiceId, removeCr: false),
+                    ObjectId = MesaUtilsBase.ParseString(invoiceId, false),
                     ObjectType = (int)CBObjectTypes.Invoice
                 };
                 // The flag-rate fields are written straight to the invoice object without a parent
@@ -514,7 +514,7 @@ namespace Domain.GalreTec
                 };
                 var objectInfo = new CBObjectInfo
                 {
-                    ObjectId = MesaUtilsBase.ParseString(invoiceId, removeCr: false),
+                    ObjectId = MesaUtilsBase.ParseString(invoiceId, false),
                     ObjectType = (int)CBObjectTypes.Invoice
                 };
                 _requestManager.SaveObject(objectInfo, fieldCollection, false, null, null, false, false, false);
@@ -703,7 +703,7 @@ namespace Domain.GalreTec
             };
             var id = MesaUtilsBase.ParseGuid(lineItem.ID);
             var fieldCollection = GetAllLineItemFields(invoiceId, vendorBillId, checkGuid, lineItem);
-            var result = _requestManager.SaveObject(objectInfo, fieldCollection, pausedCalcResultId: pausedCalcResultId, onlyValidate: onlyValidate);
+            var result = _requestManager.SaveObject(objectInfo, fieldCollection, pausedCalculationResultsId: pausedCalcResultId, onlyValidate: onlyValidate);
             // Follow-up updates are skipped in validate-only mode and when the save returns null.
             // They use the id the server returned, which is needed for new line items.
             if (!onlyValidate && result != null)

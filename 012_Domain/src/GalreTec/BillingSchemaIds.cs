@@ -33,6 +33,13 @@ namespace Domain.GalreTec
         public const int Address = 5;
     }
 
+    /// <summary>Item types of the fields a billing form adds.</summary>
+    public static class ItemType
+    {
+        /// <summary>An additional field read through the address extension (line item) of its object.</summary>
+        public const int AddressExtension = LineItemTypes.Address;
+    }
+
     /// <summary>Parts of an address block.</summary>
     public static class AddressItem
     {
