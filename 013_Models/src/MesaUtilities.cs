@@ -80,8 +80,8 @@ namespace MesaUtilities
 		public bool AccountingTurnedOn { get; set; }
 		public int EntryBillableLookup { get; set; }
 		public int BillableObjectClientField { get; set; }
-		public int PaymentClientType { get; set; }
-		public string LineItemFields { get; set; }
+		public PaymentClientTypes PaymentClientType { get; set; }
+		public LineItemFields LineItemFields { get; set; }
 	}
 
 	public enum BillableEventType
@@ -91,7 +91,7 @@ namespace MesaUtilities
 	[Serializable]
 	public class BillHistoryEntryFilter
 	{
-		public string HistoryBillStatementOfAccountSetting { get; set; }
+		public HistoryBillStatementOfAccountSetting HistoryBillStatementOfAccountSetting { get; set; }
 		public DateTime StartEntryDate { get; set; }
 		public DateTime EndEntryDate { get; set; }
 		public bool ShowTimeKeeperSummary { get; set; }
@@ -211,7 +211,14 @@ namespace MesaUtilities
 	[Serializable]
 	public class CBSettingsGroup
 	{
-		public string Settings { get; set; }
+		public List<CBSettingItem> Settings { get; set; }
+	}
+
+	[Serializable]
+	public class CBSettingItem
+	{
+		public string SettingKey { get; set; }
+		public object Value { get; set; }
 	}
 
 	[Serializable]
@@ -345,14 +352,14 @@ namespace MesaUtilities
 		public string GeneralErrorMessage { get; set; }
 		public bool IsValid { get; set; }
 		public List<EBillValidationError> Errors { get; set; }
-		public string DistinctErrors { get; set; }
+		public List<EBillValidationType> DistinctErrors { get; set; }
 		public string FileData { get; set; }
 	}
 
 	[Serializable]
-	public class EBillSetting
+	public class EBillSetting : Models.IEntityObject
 	{
-		public string Format { get; set; }
+		public EBillFormats Format { get; set; }
 		public string Extension { get; set; }
 		public List<EbillSettingsValue> Settings { get; set; }
 	}
@@ -483,11 +490,11 @@ namespace MesaUtilities
 		public Guid InvoiceId { get; set; }
 		public decimal TotalAmount { get; set; }
 		public decimal Balance { get; set; }
-		public int PaymentsAmount { get; set; }
+		public decimal PaymentsAmount { get; set; }
 		public bool IsPosted { get; set; }
 		public Guid? MatterId { get; set; }
 		public DateTime IssueDate { get; set; }
-		public int InvoiceNumber { get; set; }
+		public string InvoiceNumber { get; set; }
 	}
 
 	[Serializable]
@@ -617,10 +624,10 @@ namespace MesaUtilities
 		public int ConvenienceFeeAccountId { get; set; }
 		public decimal ConvenienceFeeTax { get; set; }
 		public int ConvenienceFeeTaxAccountId { get; set; }
-		public string PaymentCreditTypeCategory { get; set; }
+		public PaymentTypeCategories PaymentCreditTypeCategory { get; set; }
 		public string TrustAccountId { get; set; }
 		public Guid Id { get; set; }
-		public string Invoices { get; set; }
+		public List<PaymentInvoice> Invoices { get; set; }
 		public int RefundedAmount { get; set; }
 		public Guid ReversalOf { get; set; }
 		public Guid? TrustBankTransferId { get; set; }
@@ -650,6 +657,7 @@ namespace MesaUtilities
 	[Serializable]
 	public class PaymentInvoice
 	{
+		public Guid PaymentDistributionId { get; set; }
 		public decimal AmountBalance { get; set; }
 		public Guid Id { get; set; }
 		public Guid CategoryId { get; set; }
@@ -658,10 +666,11 @@ namespace MesaUtilities
 	[Serializable]
 	public class PaymentProcessorSettings
 	{
+		public bool Active { get; set; }
 		public string ActiveProcessor { get; set; }
 		public string PublicKey { get; set; }
 		public bool IsLive { get; set; }
-		public int AccountType { get; set; }
+		public PaymentProcessorAccountType AccountType { get; set; }
 		public string[] RequiredFields { get; set; }
 		public string CompanyInfo { get; set; }
 		public string CompanyLogo { get; set; }
@@ -750,15 +759,15 @@ namespace MesaUtilities
 	public class ProductModel
 	{
 		public Guid ObjectId { get; set; }
-		public string IncomeAccount { get; set; }
-		public string ExpenseAccount { get; set; }
+		public CBKeyValuePair IncomeAccount { get; set; }
+		public CBKeyValuePair ExpenseAccount { get; set; }
 		public string Name { get; set; }
 		public string Description { get; set; }
 		public decimal Price { get; set; }
 		public bool IsTaxable { get; set; }
 		public int ProductType { get; set; }
 		public int ExpenseType { get; set; }
-		public string Category { get; set; }
+		public CBKeyValuePair Category { get; set; }
 		public string LEDESCode { get; set; }
 	}
 
@@ -806,7 +815,7 @@ namespace MesaUtilities
 	{
 		public decimal CommissionAmount { get; set; }
 		public Guid CommissionUserId { get; set; }
-		public string ProfessionalFeesCollected { get; set; }
+		public decimal? ProfessionalFeesCollected { get; set; }
 		public decimal TotalRevenueAmount { get; set; }
 	}
 
@@ -840,7 +849,7 @@ namespace MesaUtilities
 		public bool IsDefault { get; set; }
 		public string Name { get; set; }
 		public bool IsRetainer { get; set; }
-		public Guid TrustAccountId { get; set; }
+		public int TrustAccountId { get; set; }
 		public Guid MatterId { get; set; }
 	}
 

@@ -163,7 +163,7 @@ namespace Models
 	[Serializable]
 	public class ARReportPartialData
 	{
-		public string Rows { get; set; }
+		public List<ARReportPartialRow> Rows { get; set; }
 	}
 
 	[Serializable]
@@ -186,6 +186,10 @@ namespace Models
 		public decimal FeeTotal { get; set; }
 		public decimal ExpenseTotal { get; set; }
 		public decimal BillTotal { get; set; }
+		public string Timekeeper { get; set; }
+		public string Attourney { get; set; }
+		public decimal Trust { get; set; }
+		public decimal Retainer { get; set; }
 	}
 
 	[Serializable]
@@ -510,7 +514,7 @@ namespace Models
 	[Serializable]
 	public class CBGridRowItem
 	{
-		public Guid FieldId { get; set; }
+		public string FieldId { get; set; }
 		public string FieldName { get; set; }
 		public string DataValue { get; set; }
 		public string DisplayValue { get; set; }
@@ -523,8 +527,8 @@ namespace Models
 	public class CBInfo
 	{
 		public JobOrderSearchSettings JobOrderSearchSettings { get; set; }
-		public string InvoiceSettings { get; set; }
-		public string VendorBillSettings { get; set; }
+		public CBInvoiceSettings InvoiceSettings { get; set; }
+		public CBVendorBillSettings VendorBillSettings { get; set; }
 	}
 
 	[Serializable]
@@ -587,14 +591,14 @@ namespace Models
 	{
 		public Guid CheckGuid { get; set; }
 		public string Memo { get; set; }
-		public CBKeyValuePair CheckNumber { get; set; }
+		public string CheckNumber { get; set; }
 		public bool? ToBePrinted { get; set; }
 		public string Address { get; set; }
-		public string Payee { get; set; }
+		public CBKeyValuePair Payee { get; set; }
 		public string PlaidTransactionId { get; set; }
-		public Guid? VoidOf { get; set; }
+		public Guid VoidOf { get; set; }
 		public string CheckDate { get; set; }
-		public decimal? Amount { get; set; }
+		public decimal Amount { get; set; }
 		public Guid MatterId { get; set; }
 		public string TrustId { get; set; }
 		public int AccountId { get; set; }
@@ -605,13 +609,13 @@ namespace Models
 		public bool UsesLineItems { get; set; }
 		public List<LineItemModel> LineItems { get; set; }
 		public string[] DeletedLineItems { get; set; }
-		public string ToBeDeleted { get; set; }
-		public string Distributions { get; set; }
+		public List<Guid> ToBeDeleted { get; set; }
+		public List<MesaUtilities.VendorModels.VendorBillPaymentDistribution> Distributions { get; set; }
 		public Guid? VendorId { get; set; }
 		public bool IsTrustBankTransferDeposited { get; set; }
 		public Guid TrustTransactionId { get; set; }
 		public bool IsCheckReconciled { get; set; }
-		public int TrustTransactionType { get; set; }
+		public TrustTransactionTypes TrustTransactionType { get; set; }
 	}
 
 	[Serializable]
@@ -619,8 +623,8 @@ namespace Models
 	{
 		public Guid BillableId { get; set; }
 		public string BillableName { get; set; }
-		public DateTime StartDate { get; set; }
-		public DateTime EndDate { get; set; }
+		public string StartDate { get; set; }
+		public string EndDate { get; set; }
 		public Guid ClientId { get; set; }
 		public string ClientName { get; set; }
 	}
@@ -668,9 +672,9 @@ namespace Models
 	[Serializable]
 	public class ConsolidatedBillPrintModel
 	{
-		public string Invoices { get; set; }
+		public List<MesaUtilities.InvoiceModels.InvoiceModel> Invoices { get; set; }
 		public bool ShowPaymentButton { get; set; }
-		public string PaymentProcessor { get; set; }
+		public MesaUtilities.PaymentProcessorSettings PaymentProcessor { get; set; }
 		public decimal TotalTrustReplenishment { get; set; }
 		public bool IsPosted { get; set; }
 		public Guid? InvoiceId { get; set; }
@@ -1051,7 +1055,7 @@ namespace Models
 		public string ObjectToCreate { get; set; }
 		public JobsLinkedObject LinkedObject { get; set; }
 		public string LineItemObject { get; set; }
-		public string SearchFields { get; set; }
+		public SearchFields SearchFields { get; set; }
 		public Guid IndeedConversionId { get; set; }
 	}
 
@@ -1112,9 +1116,10 @@ namespace Models
 	{
 	}
 
-	public enum Matter
+	/// <summary>The built-in matter object.</summary>
+	public class Matter
 	{
-		OBJECT_TYPE
+		public const int OBJECT_TYPE = 80;
 	}
 
 	[Serializable]
@@ -1436,7 +1441,7 @@ namespace Models
 		public int AccountId { get; set; }
 		public decimal RefundAmount { get; set; }
 		public Guid? ClientId { get; set; }
-		public Guid? RefundId { get; set; }
+		public Guid RefundId { get; set; }
 		public string Notes { get; set; }
 		public string ReferenceNumber { get; set; }
 		public bool? ToBePrinted { get; set; }
@@ -1448,7 +1453,7 @@ namespace Models
 		public bool HasBankAccount { get; set; }
 		public string RefundName { get; set; }
 		public string Payments { get; set; }
-		public string ReversalOf { get; set; }
+		public Guid ReversalOf { get; set; }
 	}
 
 	[Serializable]
@@ -1527,7 +1532,7 @@ namespace Models
 	[Serializable]
 	public partial class SearchCondition
 	{
-		public string LogicalOperator { get; set; }
+		public LogicalOperator LogicalOperator { get; set; }
 		public SearchOperatorType Operator { get; set; }
 		public string SearchValue { get; set; }
 	}
@@ -1535,7 +1540,7 @@ namespace Models
 	[Serializable]
 	public class SearchFields
 	{
-		public string PublishedField { get; set; }
+		public int PublishedField { get; set; }
 		public int LocationField { get; set; }
 		public int KeywordsField { get; set; }
 		public int CategoryField { get; set; }
@@ -1689,8 +1694,8 @@ namespace Models
 	public class StoredQuery
 	{
 		public int ObjectType { get; set; }
-		public string LogicalOperator { get; set; }
-		public string ActiveStatusFilter { get; set; }
+		public LogicalOperator LogicalOperator { get; set; }
+		public MesaUtilities.ActiveObjects ActiveStatusFilter { get; set; }
 		public List<SearchCondition> Conditions { get; set; }
 	}
 
@@ -1730,7 +1735,7 @@ namespace Models
 		public string TaxAccount { get; set; }
 		public string TaxAgency { get; set; }
 		public string TaxJurisdiction { get; set; }
-		public string TaxGroupMembers { get; set; }
+		public List<TaxItemModel> TaxGroupMembers { get; set; }
 	}
 
 	[Serializable]
@@ -1808,12 +1813,12 @@ namespace Models
 		public string Operation { get; set; }
 		public decimal Amount { get; set; }
 		public DateTime TransferDate { get; set; }
-		public string TransactionIds { get; set; }
-		public int ReferenceNumber { get; set; }
-		public int PaymentType { get; set; }
-		public Guid PlaidTransactionId { get; set; }
+		public List<Guid> TransactionIds { get; set; }
+		public string ReferenceNumber { get; set; }
+		public string PaymentType { get; set; }
+		public string PlaidTransactionId { get; set; }
 		public bool ToBePrinted { get; set; }
-		public string ReversalOf { get; set; }
+		public Guid ReversalOf { get; set; }
 		public string CheckMemo { get; set; }
 	}
 
@@ -1822,7 +1827,7 @@ namespace Models
 	{
 		public List<CBKeyValuePair> AccountsList { get; set; }
 		public Guid TransferId { get; set; }
-		public DateTime ClosingDate { get; set; }
+		public DateTime? ClosingDate { get; set; }
 		public decimal Amount { get; set; }
 		public string FromAccountId { get; set; }
 		public string ToAccountId { get; set; }
@@ -1842,7 +1847,7 @@ namespace Models
 		public bool Success { get; set; }
 		public string ErrorMessage { get; set; }
 		public string PlaidTransactionId { get; set; }
-		public string Transactions { get; set; }
+		public List<TransactionsForTrustBankTransfer> Transactions { get; set; }
 	}
 
 	[Serializable]

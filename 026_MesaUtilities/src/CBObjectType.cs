@@ -11,7 +11,7 @@ namespace MesaUtilities
 		Invoice = 30,
 		LineItem = 32,
 		TrustTransaction = 35,
-		TrustReceipt = TrustTransaction,
+		TrustReceipt = 36,
 		Payment = 51,
 		Check = 61,
 		ConsolidatedBill = 69,
@@ -25,6 +25,7 @@ namespace MesaUtilities
 		VendorBillPrepaymentDistribution = 86,
 		LedgerItem = 87,
 		Refund = 88,
-		Deposit = 89
+		Deposit = 89,
+		CreditNote = 90
 	}
 }
