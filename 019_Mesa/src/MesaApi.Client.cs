@@ -179,7 +179,7 @@ namespace Mesa
             return SaveSchemaChanges(changes);
         }
 
-        private string SaveSchemaChanges(DataTable changes)
+        protected string SaveSchemaChanges(DataTable changes)
         {
             try
             {

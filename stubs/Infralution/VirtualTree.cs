@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 namespace Infralution.Controls.VirtualTree
 {
-	public class VirtualTree : UserControl
+	public class VirtualTree : UserControl, System.ComponentModel.ISupportInitialize
 	{
 		private const int Indent = 16;
 		private readonly DataGridView _grid = new DataGridView();
@@ -18,6 +18,11 @@ namespace Infralution.Controls.VirtualTree
 		private bool _syncing;
 		private int _updating;
 		private bool _showRootRow = true;
+
+		// Designer-generated code brackets its settings with these; the control applies each setting at once.
+		public void BeginInit() { }
+
+		public void EndInit() { }
 		private CellEditor _activeEditor;
 		private CellWidget _activeWidget;
 		private Point _dragStart = Point.Empty;
