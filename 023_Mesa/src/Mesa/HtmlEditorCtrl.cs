@@ -1756,7 +1756,7 @@ namespace Mesa
 		}
 		private void OpenFromServer()
 		{
-			using (OpenTemplateView dlg = new OpenTemplateView(_mesaApiUi))
+			using (MesaUI.OpenTemplateView dlg = new MesaUI.OpenTemplateView(_mesaApiUi))
 			{
 				if (DialogResult.OK == dlg.ShowDialog(this.ParentForm))
 				{
