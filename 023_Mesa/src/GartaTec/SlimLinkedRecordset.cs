@@ -27,7 +27,7 @@ namespace GartaTec
                 if (_mesaApiUi.ShowInactiveObjects)
                     queryMode = 2;
 
-                _mesaApiUi.TabularGetSlimLinkedRecordset(relatedTo, parentChain, queryMode, out _dataSet, out _recordsetID);
+                _mesaApiUi.TabularGetSlimLinkedRecordset(relatedTo, parentChain, queryMode, ref _dataSet, ref _recordsetID);
             }
 		}
 
