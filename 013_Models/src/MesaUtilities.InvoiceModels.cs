@@ -250,7 +250,7 @@ namespace MesaUtilities.InvoiceModels
 		public Guid VendorId { get; set; }
 		public bool IsVendorExpense { get; set; }
 		public int TimeExpenseType { get; set; }
-		public string EntryDate { get; set; }
+		public DateTime EntryDate { get; set; }
 		public string User { get; set; }
 		public Guid Invoice { get; set; }
 		public bool IsSplitBillingEntry { get; set; }

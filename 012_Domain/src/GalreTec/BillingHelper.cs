@@ -119,7 +119,7 @@ namespace Domain.GalreTec
                 new CBKeyValuePair
                 {
                     Key = MesaUtilsBase.GetFieldId(32, 3252), // EntryDate
-                    Value = timeExpenseEntry.EntryDate
+                    Value = timeExpenseEntry.EntryDate.ToIsoString()
                 },
             };
 
