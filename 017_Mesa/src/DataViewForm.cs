@@ -218,15 +218,8 @@ namespace Mesa
 
 		private void Shift(int offset)
 		{
-			int index = lstChosen.SelectedIndex;
-			int target = index + offset;
-			if (index < 0 || target < 0 || target >= lstChosen.Items.Count)
-				return;
-			object item = lstChosen.Items[index];
-			lstChosen.Items.RemoveAt(index);
-			lstChosen.Items.Insert(target, item);
-			lstChosen.SelectedIndex = target;
-			Modified = true;
+			if (MesaUtils.MoveSelectedItem(lstChosen, offset))
+				Modified = true;
 		}
 	}
 }

@@ -83,16 +83,7 @@ namespace Mesa
 
 		private void Shift(int offset)
 		{
-			int index = lstTypes.SelectedIndex;
-			int target = index + offset;
-			if (index < 0 || target < 0 || target >= lstTypes.Items.Count)
-				return;
-			object item = lstTypes.Items[index];
-			bool isChecked = lstTypes.GetItemChecked(index);
-			lstTypes.Items.RemoveAt(index);
-			lstTypes.Items.Insert(target, item);
-			lstTypes.SetItemChecked(target, isChecked);
-			lstTypes.SelectedIndex = target;
+			MesaUtils.MoveSelectedItem(lstTypes, offset);
 		}
 
 		private void btnOK_Click(object sender, EventArgs e)

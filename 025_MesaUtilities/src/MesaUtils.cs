@@ -18,6 +18,27 @@ namespace MesaUtilities
 	public class MesaUtils : MesaUtilsBase
 	{
 		private const string CAPTION = "Torlaro";
+
+		/// <summary>
+		/// Moves the selected item of the list by offset places, keeping its check mark in a checked
+		/// list, and selects it there; false when it cannot move that far.
+		/// </summary>
+		public static bool MoveSelectedItem(ListBox list, int offset)
+		{
+			int index = list.SelectedIndex;
+			int target = index + offset;
+			if (index < 0 || target < 0 || target >= list.Items.Count)
+				return false;
+			object item = list.Items[index];
+			CheckedListBox checkedList = list as CheckedListBox;
+			bool isChecked = checkedList != null && checkedList.GetItemChecked(index);
+			list.Items.RemoveAt(index);
+			list.Items.Insert(target, item);
+			if (checkedList != null)
+				checkedList.SetItemChecked(target, isChecked);
+			list.SelectedIndex = target;
+			return true;
+		}
 		private const string REGISTRYROOT = @"Software\Torlaro\";
 
 		/// <summary>The lowest date SQL Server's datetime holds.</summary>

@@ -83,18 +83,7 @@ namespace MesaUI
 
         private void MoveSelected(int offset)
         {
-            int index = _lstTypes.SelectedIndex;
-            int target = index + offset;
-            if (index < 0 || target < 0 || target >= _lstTypes.Items.Count)
-            {
-                return;
-            }
-            object item = _lstTypes.Items[index];
-            bool isChecked = _lstTypes.GetItemChecked(index);
-            _lstTypes.Items.RemoveAt(index);
-            _lstTypes.Items.Insert(target, item);
-            _lstTypes.SetItemChecked(target, isChecked);
-            _lstTypes.SelectedIndex = target;
+            MesaUtilities.MesaUtils.MoveSelectedItem(_lstTypes, offset);
         }
 
         private void UpdateButtons()

@@ -166,14 +166,7 @@ namespace MesaUI {
         }
 
         private void MoveChosen(int delta) {
-            int index = _lbChosen.SelectedIndex;
-            int target = index + delta;
-            if (index < 0 || target < 0 || target >= _lbChosen.Items.Count)
-                return;
-            object item = _lbChosen.Items[index];
-            _lbChosen.Items.RemoveAt(index);
-            _lbChosen.Items.Insert(target, item);
-            _lbChosen.SelectedIndex = target;
+            MesaUtilities.MesaUtils.MoveSelectedItem(_lbChosen, delta);
         }
 
         private void InitializeComponent() {

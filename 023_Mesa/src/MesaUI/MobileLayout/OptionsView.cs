@@ -192,21 +192,13 @@ namespace MesaUI.MobileLayout
 
         private void MoveSelected(int offset)
         {
-            int index = _lstFields.SelectedIndex;
-            int target = index + offset;
-            if (index < 0 || target < 0 || target >= _lstFields.Items.Count)
-            {
-                return;
-            }
-            object item = _lstFields.Items[index];
-            bool isChecked = _lstFields.GetItemChecked(index);
             _loading = true;
-            _lstFields.Items.RemoveAt(index);
-            _lstFields.Items.Insert(target, item);
-            _lstFields.SetItemChecked(target, isChecked);
+            bool moved = MesaUtils.MoveSelectedItem(_lstFields, offset);
             _loading = false;
-            _lstFields.SelectedIndex = target;
-            SetDirty(true);
+            if (moved)
+            {
+                SetDirty(true);
+            }
         }
 
         /// <summary>Changes of the shown type are saved or dropped, as the user answers, before another type is shown.</summary>
