@@ -14,10 +14,10 @@ namespace Mesa
         public const int TaskWaitInterval = 60000;
     }
 
-    /// <summary>Object types the client names; 18 is the history type the server's mail merge uses.</summary>
+    /// <summary>Object types the client names; the history type is the one the server's mail merge files under.</summary>
     public enum CbObjectTypes
     {
-        History = 18,
+        History = (int)MesaUtilities.MesaObjectType.HISTORY,
         Query = 23,
         Report = 24
     }
