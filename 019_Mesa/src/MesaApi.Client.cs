@@ -210,7 +210,7 @@ namespace Mesa
             if (Request(request, 3, out response))
             {
                 int highestMessageId = MesaUtilsBase.ParseInteger(response.GetRequestParam(ResponseParams_Get_GetProcessStatus.HighestMessageId), -1);
-                if (highestMessageId >= 0)
+                if (highestMessageId > lastMessageId)
                 {
                     lastMessageId = highestMessageId;
                 }
@@ -219,16 +219,19 @@ namespace Mesa
             }
         }
 
-        /// <summary>The same with the newest message's text ("message" of the last row).</summary>
+        /// <summary>The same with the newest non-empty message's text (column "message").</summary>
         public void GetProcessStatus(Guid processId, ref int lastMessageId, out int percentComplete, out string statusMessage)
         {
             DataSet messages;
             GetProcessStatus(processId, ref lastMessageId, out percentComplete, out messages);
             statusMessage = string.Empty;
-            if (MesaUtilsBase.DSHasTableAndRowCount(messages, 0) && messages.Tables[0].Columns.Contains("message"))
+            if (MesaUtilsBase.DSHasTableAndRowCount(messages, 0, 0) && messages.Tables[0].Columns.Contains("message"))
             {
                 DataTable table = messages.Tables[0];
-                statusMessage = MesaUtilsBase.ParseString(table.Rows[table.Rows.Count - 1]["message"]);
+                for (int i = table.Rows.Count - 1; i >= 0 && string.IsNullOrEmpty(statusMessage); i--)
+                {
+                    statusMessage = MesaUtilsBase.ParseString(table.Rows[i]["message"]);
+                }
             }
         }
 
