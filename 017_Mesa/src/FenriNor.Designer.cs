@@ -40,6 +40,7 @@ namespace Mesa
                 RibbonButton("mnuFileSave", "Save"), RibbonButton("mnuFileDelete", "Delete"), RibbonButton("mnuFileProperties", "Properties"),
                 RibbonButton("mnuToolsConfiguration", "Options"), RibbonButton("mnuChangePassword", "Change Password"),
                 RibbonButton("mnuHelpAbout", "About Torlaro"), RibbonButton("mnuFileExit", "Exit"));
+            this.ultraToolbarsManager.Tools["mnuFileConnectRB"].SharedProps.Caption = "Connect";
             foreach (string key in new string[] { "mnuNavigateBack", "mnuNavigateForward", "mnuNavigateRecent", "mnuContextTreeview", "mnuContextSubType",
                 "mnuContextNewRelated", "mnuContextRelationship", "mnuContextAddRelation", "mnuContextSetRelation" })
             {

@@ -791,6 +791,15 @@ namespace Infragistics.Win.UltraWinToolbars
 						FillStrip(qat.Items, Ribbon.QuickAccessToolbar.Tools, true);
 						Place(qat, DockedPosition.Top);
 					}
+					if (Ribbon.ApplicationMenu.Visible && Ribbon.ApplicationMenu.ToolAreaLeft.Tools.Count > 0)
+					{
+						// The application menu: a File menu above the tabs.
+						ToolStripMenuItem file = new ToolStripMenuItem("File");
+						FillStrip(file.DropDownItems, Ribbon.ApplicationMenu.ToolAreaLeft.Tools, false);
+						MenuStrip app = new MenuStrip();
+						app.Items.Add(file);
+						Place(app, DockedPosition.Top);
+					}
 				}
 				foreach (KeyValuePair<Control, string> kv in contextMenus.ToList()) AssignContextMenu(kv.Key, kv.Value);
 			}
