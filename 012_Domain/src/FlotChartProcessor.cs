@@ -17,7 +17,7 @@ namespace Domain
 		{
 			FlotChartModel retVal = new FlotChartModel();
 
-			Mesa.ChartType chartType = chartInformation.ChartSettings.ChartType;
+			ChartType chartType = chartInformation.ChartSettings.ChartType;
 			FlotChartType flotChartType = ConvertCBChartToFlotChart(chartType, chartInformation.ChartSettings.HasSeries);
 			FlotAdditionalInfo flotAdditionalInfo = new FlotAdditionalInfo();
 			flotAdditionalInfo.chartType = flotChartType.ToString();
@@ -383,66 +383,66 @@ namespace Domain
 		/// Maps a source chart type to a Flot layout. Types that are not listed map to None, which
 		/// means no chart data is built. hasSeries changes only the bar and line groups.
 		/// </summary>
-		public FlotChartType ConvertCBChartToFlotChart(Mesa.ChartType chartType, bool hasSeries)
+		public FlotChartType ConvertCBChartToFlotChart(ChartType chartType, bool hasSeries)
 		{
 			FlotChartType retVal = FlotChartType.None;
 
 			switch (chartType)
 			{
-				case Mesa.ChartType.vertBarChart: //Bar_Chart
-				case Mesa.ChartType.vertStackedBarChart: //Stacked_Bar_Chart
-				case Mesa.ChartType.summaryVertBarChart: //Summary_Bar_Chart
-				case Mesa.ChartType.summaryVertStackedBarChart: //Stacked_Summary_Bar_Chart
-				case Mesa.ChartType.horzBarChart: //Horizontal_Bar_Chart
-				case Mesa.ChartType.horzStackedBarChart: //Horizontal_Stacked_Bar_Chart
+				case ChartType.vertBarChart: //Bar_Chart
+				case ChartType.vertStackedBarChart: //Stacked_Bar_Chart
+				case ChartType.summaryVertBarChart: //Summary_Bar_Chart
+				case ChartType.summaryVertStackedBarChart: //Stacked_Summary_Bar_Chart
+				case ChartType.horzBarChart: //Horizontal_Bar_Chart
+				case ChartType.horzStackedBarChart: //Horizontal_Stacked_Bar_Chart
 					retVal = (hasSeries) ? FlotChartType.StackedBar : FlotChartType.Bar;
 					break;
 
-				case Mesa.ChartType.salesFunnelChart: //Sales_Funnel
-				case Mesa.ChartType.salesFunnelStackedChart: //Stacked_Sales_Funnel
-				case Mesa.ChartType.funnelChart: //Funnel_Chart
-				case Mesa.ChartType.funnelStackedChart: //Stacked_Funnel_Chart
-				case Mesa.ChartType.summaryHorzBarChart: //Horizontal_Summary_Bar_Chart
-				case Mesa.ChartType.summaryHorzStackedBarChart: //Horizontal_Stacked_Summary_Bar_Chart
+				case ChartType.salesFunnelChart: //Sales_Funnel
+				case ChartType.salesFunnelStackedChart: //Stacked_Sales_Funnel
+				case ChartType.funnelChart: //Funnel_Chart
+				case ChartType.funnelStackedChart: //Stacked_Funnel_Chart
+				case ChartType.summaryHorzBarChart: //Horizontal_Summary_Bar_Chart
+				case ChartType.summaryHorzStackedBarChart: //Horizontal_Stacked_Summary_Bar_Chart
 					retVal = FlotChartType.StackedBar;
 					break;
 
-				case Mesa.ChartType.lineChart: //Trend_Line
-				case Mesa.ChartType.filledLine: //Filled_Line_Chart
-				case Mesa.ChartType.velocityChart: //Velocity_Line
-				case Mesa.ChartType.filledLineVelocity: //Filled_Line_Velocity
-				case Mesa.ChartType.groupLineChart: //Grouped_Line
-				case Mesa.ChartType.groupFilledLineChart: //Grouped_Filled_Line
-				case Mesa.ChartType.lineAreaChart: //Line_Area_Chart
-				case Mesa.ChartType.lineAreaChartGroup: //Grouped_Line_Area_Chart
+				case ChartType.lineChart: //Trend_Line
+				case ChartType.filledLine: //Filled_Line_Chart
+				case ChartType.velocityChart: //Velocity_Line
+				case ChartType.filledLineVelocity: //Filled_Line_Velocity
+				case ChartType.groupLineChart: //Grouped_Line
+				case ChartType.groupFilledLineChart: //Grouped_Filled_Line
+				case ChartType.lineAreaChart: //Line_Area_Chart
+				case ChartType.lineAreaChartGroup: //Grouped_Line_Area_Chart
 					retVal = (hasSeries) ? FlotChartType.LineArea : FlotChartType.Line;
 					break;
 
-				case Mesa.ChartType.xyScatter: //Scatter_Chart
-				case Mesa.ChartType.xyScatterGroup: //Grouped_Scatter_Chart
-				case Mesa.ChartType.xyLine: //Scatter_Pattern_Line
-				case Mesa.ChartType.xyGroupLine: //Grouped_Scatter_Pattern_Line
+				case ChartType.xyScatter: //Scatter_Chart
+				case ChartType.xyScatterGroup: //Grouped_Scatter_Chart
+				case ChartType.xyLine: //Scatter_Pattern_Line
+				case ChartType.xyGroupLine: //Grouped_Scatter_Pattern_Line
 					retVal = FlotChartType.Scatter;
 					break;
 
-				case Mesa.ChartType.pieChart: //Pie_Chart
-				case Mesa.ChartType.funnelLargeStrongChart: //Sized_Funnel_Chart
+				case ChartType.pieChart: //Pie_Chart
+				case ChartType.funnelLargeStrongChart: //Sized_Funnel_Chart
 					retVal = FlotChartType.Tree;
 					break;
 
-				case Mesa.ChartType.donutChart: //Donut_Chart
-				case Mesa.ChartType.largeStrongDonutChart: //Sized_Donut_Chart
+				case ChartType.donutChart: //Donut_Chart
+				case ChartType.largeStrongDonutChart: //Sized_Donut_Chart
 					retVal = FlotChartType.Donut;
 					break;
 
-				case Mesa.ChartType.pyramidChart: //Pyramid_Chart
-				case Mesa.ChartType.priorityPyramid: //Priority_Pyramid
-				case Mesa.ChartType.waspProductionChart: //Wasp_Funnel
+				case ChartType.pyramidChart: //Pyramid_Chart
+				case ChartType.priorityPyramid: //Priority_Pyramid
+				case ChartType.waspProductionChart: //Wasp_Funnel
 					retVal = FlotChartType.Pyramid;
 					break;
 
-				case Mesa.ChartType.pyramidSectionRounded: //Rounded_Funnel
-				case Mesa.ChartType.priorityPyramidLeak: //Priority_Pyramid_Leak
+				case ChartType.pyramidSectionRounded: //Rounded_Funnel
+				case ChartType.priorityPyramidLeak: //Priority_Pyramid_Leak
 					retVal = FlotChartType.Funnel;
 					break;
 

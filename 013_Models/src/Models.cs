@@ -449,7 +449,7 @@ namespace Models
 	[Serializable]
 	public class CBChartResponse
 	{
-		public string ChartSettings { get; set; }
+		public MesaChartSettingsBase ChartSettings { get; set; }
 		public System.Data.DataTable ChartDataTable { get; set; }
 		public System.Data.DataTable ChartRawDataTable { get; set; }
 	}
@@ -579,6 +579,44 @@ namespace Models
 	[Serializable]
 	public class ChartWizardEditModel
 	{
+	}
+
+	/// <summary>The chart kinds of the web charts (MesaChartSettingsBase.ChartType).</summary>
+	public enum ChartType
+	{
+		vertBarChart,
+		vertStackedBarChart,
+		summaryVertBarChart,
+		summaryVertStackedBarChart,
+		horzBarChart,
+		horzStackedBarChart,
+		salesFunnelChart,
+		salesFunnelStackedChart,
+		funnelChart,
+		funnelStackedChart,
+		summaryHorzBarChart,
+		summaryHorzStackedBarChart,
+		lineChart,
+		filledLine,
+		velocityChart,
+		filledLineVelocity,
+		groupLineChart,
+		groupFilledLineChart,
+		lineAreaChart,
+		lineAreaChartGroup,
+		xyScatter,
+		xyScatterGroup,
+		xyLine,
+		xyGroupLine,
+		pieChart,
+		funnelLargeStrongChart,
+		donutChart,
+		largeStrongDonutChart,
+		pyramidChart,
+		priorityPyramid,
+		waspProductionChart,
+		pyramidSectionRounded,
+		priorityPyramidLeak
 	}
 
 	[Serializable]
@@ -871,8 +909,8 @@ namespace Models
 	public class FlotData
 	{
 		public string label { get; set; }
-		public string curvedLines { get; set; }
-		public object[] data { get; set; }
+		public object curvedLines { get; set; }
+		public object data { get; set; }
 	}
 
 	[Serializable]
@@ -891,7 +929,7 @@ namespace Models
 	public class FlotRawData
 	{
 		public string label { get; set; }
-		public object[] data { get; set; }
+		public object data { get; set; }
 	}
 
 	[Serializable]
@@ -1184,6 +1222,11 @@ namespace Models
 	[Serializable]
 	public class MesaChartSettingsBase
 	{
+		public ChartType ChartType { get; set; }
+		public bool HasSeries { get; set; }
+		public int ObjectType { get; set; }
+		public string ErrorText { get; set; }
+		public string ChartName { get; set; }
 	}
 
 	[Serializable]
