@@ -41,7 +41,7 @@ namespace MesaUtilities.EntityFramework
 	}
 
 	[Serializable]
-	public class PaymentProcessorLogItem
+	public class PaymentProcessorLogItem : IEntityObject
 	{
 		public bool ChargeWasSuccessful { get; set; }
 		public bool TorlaroUpdated { get; set; }

@@ -165,7 +165,7 @@ namespace MesaUtilities.InvoiceModels
 		public decimal TrustReplenishmentRequired { get; set; }
 		public bool IsRetainer { get; set; }
 		public int TrustAccountId { get; set; }
-		public Guid LiabilityAccountId { get; set; }
+		public int LiabilityAccountId { get; set; }
 		public bool IsDefault { get; set; }
 		public bool UseDefault { get; set; }
 	}

@@ -50,7 +50,7 @@ namespace MesaUtilities
 		public string TrustAccountName { get; set; }
 		public string TrustCheckName { get; set; }
 		public bool TrustCheckToBePrinted { get; set; }
-		public string CBPaymentsSettled { get; set; }
+		public DateTime? CBPaymentsSettled { get; set; }
 	}
 
 	[Serializable]
@@ -237,7 +237,7 @@ namespace MesaUtilities
 	[Serializable]
 	public class CBStripePaymentIntent
 	{
-		public Guid Id { get; set; }
+		public string Id { get; set; }
 		public string Status { get; set; }
 		public string LatestChargeId { get; set; }
 	}
@@ -247,20 +247,51 @@ namespace MesaUtilities
 	{
 		public string Type { get; set; }
 		public string Id { get; set; }
-		public string BillingDetails { get; set; }
-		public string Card { get; set; }
-		public string UsBankAccount { get; set; }
+		public CBStripeBillingDetails BillingDetails { get; set; }
+		public CBStripeCard Card { get; set; }
+		public CBStripeCard UsBankAccount { get; set; }
+	}
+
+	/// <summary>Who pays with a Stripe payment method.</summary>
+	[Serializable]
+	public class CBStripeBillingDetails
+	{
+		public string Name { get; set; }
+		public string Email { get; set; }
+		public string Phone { get; set; }
+	}
+
+	/// <summary>The card or bank account of a Stripe payment method, as the receipt shows it.</summary>
+	[Serializable]
+	public class CBStripeCard
+	{
+		public string DisplayBrand { get; set; }
+		public string Last4 { get; set; }
+	}
+
+	/// <summary>What a Stripe setup intent still needs before it can be used.</summary>
+	[Serializable]
+	public class CBStripeNextAction
+	{
+		public string Type { get; set; }
+		public CBStripeMicrodeposits VerifyWithMicrodeposits { get; set; }
+	}
+
+	[Serializable]
+	public class CBStripeMicrodeposits
+	{
+		public string MicrodepositType { get; set; }
 	}
 
 	[Serializable]
 	public class CBStripeSetupIntent
 	{
 		public string Status { get; set; }
-		public string Created { get; set; }
-		public string NextAction { get; set; }
+		public DateTime Created { get; set; }
+		public CBStripeNextAction NextAction { get; set; }
 		public string PaymentMethodId { get; set; }
 		public string CustomerId { get; set; }
-		public string Metadata { get; set; }
+		public Dictionary<string, string> Metadata { get; set; }
 	}
 
 	[Serializable]
@@ -279,7 +310,7 @@ namespace MesaUtilities
 		public decimal Amount { get; set; }
 		public string Currency { get; set; }
 		public string PaymentMethodId { get; set; }
-		public string Metadata { get; set; }
+		public Dictionary<string, string> Metadata { get; set; }
 		public string AccountId { get; set; }
 		public string SelectedPaymentMethod { get; set; }
 		public string Customer { get; set; }
@@ -288,8 +319,8 @@ namespace MesaUtilities
 	[Serializable]
 	public class CreatePaymentMethodRequest
 	{
-		public Guid CustomerId { get; set; }
-		public Guid PaymentMethodId { get; set; }
+		public string CustomerId { get; set; }
+		public string PaymentMethodId { get; set; }
 		public string ConnectedAccountId { get; set; }
 	}
 
@@ -625,7 +656,7 @@ namespace MesaUtilities
 		public decimal ConvenienceFeeTax { get; set; }
 		public int ConvenienceFeeTaxAccountId { get; set; }
 		public PaymentTypeCategories PaymentCreditTypeCategory { get; set; }
-		public string TrustAccountId { get; set; }
+		public int TrustAccountId { get; set; }
 		public Guid Id { get; set; }
 		public List<PaymentInvoice> Invoices { get; set; }
 		public int RefundedAmount { get; set; }
@@ -659,15 +690,27 @@ namespace MesaUtilities
 	{
 		public Guid PaymentDistributionId { get; set; }
 		public decimal AmountBalance { get; set; }
+		public bool IsPosted { get; set; }
+		public DateTime IssueDate { get; set; }
 		public Guid Id { get; set; }
 		public Guid CategoryId { get; set; }
+	}
+
+	/// <summary>The online payment processor a firm uses (server setting "PaymentProcessor").</summary>
+	public enum PaymentProcessor
+	{
+		NoProcessor,
+		Stripe,
+		LawPay,
+		Payrix,
+		CBPayments
 	}
 
 	[Serializable]
 	public class PaymentProcessorSettings
 	{
 		public bool Active { get; set; }
-		public string ActiveProcessor { get; set; }
+		public PaymentProcessor ActiveProcessor { get; set; }
 		public string PublicKey { get; set; }
 		public bool IsLive { get; set; }
 		public PaymentProcessorAccountType AccountType { get; set; }
@@ -675,7 +718,7 @@ namespace MesaUtilities
 		public string CompanyInfo { get; set; }
 		public string CompanyLogo { get; set; }
 		public GeneralPaymentObjectSettings GeneralSettings { get; set; }
-		public string AllowedCountries { get; set; }
+		public string[] AllowedCountries { get; set; }
 		public bool OnlyMakePaymentsFromTrust { get; set; }
 		public string DisburseFundsAccount { get; set; }
 		public string DisburseFundsBankAccount { get; set; }

@@ -666,6 +666,12 @@ namespace MesaUtilities.CommonModels
 			StatusCode = statusCode;
 			ResponseContent = responseContent;
 		}
+
+		/// <summary>The call got no answer: the transport's message and error.</summary>
+		public LawPayException(string action, string errorMessage, Exception innerException)
+			: base(string.Format("An error occurred while {0}: {1}", action, errorMessage), innerException)
+		{
+		}
 	}
 
 	/// <summary>

@@ -770,7 +770,9 @@ namespace Models
 	public enum DefaultAccountSettings
 	{
 		BankAccountId,
-		BillCreditAccountId
+		BillCreditAccountId,
+		ConvenienceFeeAccountId,
+		ConvenienceFeeTaxAccountId
 	}
 
 	[Serializable]

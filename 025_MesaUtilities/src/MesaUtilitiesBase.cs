@@ -20,6 +20,5 @@ namespace MesaUtilities.Extensions { }
 namespace MesaUtilities.Sage { }
 namespace MesaUtilities.Enums { }
 namespace MesaUtilities.WebServices.Enums { }
-namespace MesaUtilities.ObjectExtensions { }
 namespace MesaUtilities.Licensing { }
 namespace MesaUtilities.DataObj { }

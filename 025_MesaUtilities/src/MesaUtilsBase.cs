@@ -773,6 +773,14 @@ namespace MesaUtilities
 		}
 
 		/// <summary>
+		/// True for the 2xx answers of an HTTP call.
+		/// </summary>
+		public static bool IsSuccessStatusCode(System.Net.HttpStatusCode statusCode)
+		{
+			return (int)statusCode >= 200 && (int)statusCode <= 299;
+		}
+
+		/// <summary>
 		/// The type named by a CTS type name such as "System.String"; string when it can't be found.
 		/// </summary>
 		public static Type GetType(string typeName)

@@ -3,6 +3,7 @@ using MesaUtilities.CommonModels;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.InvoiceModels;
 using MesaUtilities.ObjectExtensions;
+using Models;
 using Newtonsoft.Json;
 using RestSharp;
 using RestSharp.Authenticators;
@@ -880,8 +881,8 @@ namespace Domain.GalreTec
                 ProcessedBy = PaymentProcessor.Stripe,
                 Date = dateReceived,
                 BillDescription = details.ChargeDescription,
-                LastFourOfCardNumber = charge.Source?.Card?.Last4,
-                PaymentMethod = charge.Source?.Card?.Brand,
+                LastFourOfCardNumber = charge.PaymentMethodDetails?.Card?.Last4,
+                PaymentMethod = charge.PaymentMethodDetails?.Card?.Brand,
                 CurrentBillId = details.CurrentBillId,
                 Lines = GetLines(details),
                 CompanyLogo = details.Settings.CompanyLogo

@@ -250,7 +250,7 @@ namespace Domain.Infrastructure
         /// <returns>Stripe Payment method object from Payments</returns>
         /// <exception cref="ArgumentNullException">Thrown when the payment method id is null or empty</exception>
         /// <exception cref="PaymentsApiCallException">Thrown when an api call result is not OK</exception>
-        public CBStripePaymentMethod GetPaymentMethod(string paymentMethodId, string accountId)
+        public CBStripePaymentMethod GetPaymentMethod(string paymentMethodId, string accountId = "")
         {
             if (string.IsNullOrEmpty(paymentMethodId))
             {
