@@ -365,7 +365,7 @@ namespace MesaUtilities
 	public class EBillExportRow
 	{
 		public int RowIndex { get; set; }
-		public List<EBillExportColumn> Columns { get; set; }
+		public List<EBillExportColumn> Columns { get; set; } = new List<EBillExportColumn>();
 	}
 
 	[Serializable]
@@ -381,8 +381,9 @@ namespace MesaUtilities
 	{
 		public string FileName { get; set; }
 		public string GeneralErrorMessage { get; set; }
-		public bool IsValid { get; set; }
-		public List<EBillValidationError> Errors { get; set; }
+		/// <summary>Valid until a check fails; the processors only ever set it to false.</summary>
+		public bool IsValid { get; set; } = true;
+		public List<EBillValidationError> Errors { get; set; } = new List<EBillValidationError>();
 		public List<EBillValidationType> DistinctErrors { get; set; }
 		public string FileData { get; set; }
 	}
@@ -413,7 +414,9 @@ namespace MesaUtilities
 		public string FriendlyName { get; set; }
 		public string ToolTip { get; set; }
 		public bool IsRequired { get; set; }
-		public string DisplayedKey { get; set; }
+		string _displayedKey;
+		/// <summary>The column name written to the file: the configured name, else the key.</summary>
+		public string DisplayedKey { get { return string.IsNullOrEmpty(_displayedKey) ? Key : _displayedKey; } set { _displayedKey = value; } }
 		public int? MaxLength { get; set; }
 		public string FormatString { get; set; }
 	}

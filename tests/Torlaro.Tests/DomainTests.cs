@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Domain;
+using Domain.GalreTec;
+using MesaUtilities;
+using MesaUtilities.InvoiceModels;
+using Models;
+using Xunit;
+
+namespace Torlaro.Tests
+{
+    public class DomainTests
+    {
+        [Fact]
+        public void RequestAddStoresEnumsAsNumbersDatesAsIsoTextAndKeepsTheSlotOfAMissingDate()
+        {
+            CBAPIRequestResponseBase request = new CBAPIRequestResponseBase();
+            DateTime? noDate = null;
+            request.Add(DayOfWeek.Friday);
+            request.Add(new DateTime(2026, 3, 31, 14, 5, 9, 250));
+            request.Add(noDate);
+            request.Add("text");
+
+            Assert.Equal(5, request[0]);
+            Assert.Equal("2026-03-31T14:05:09.250", request[1]);
+            Assert.Null(request[2]);
+            Assert.Equal("text", request[3]);
+            Assert.Null(request.Get(4));
+        }
+
+        [Fact]
+        public void GetArrayCastsAnArrayResultAndGivesNullForAnEmptyOrOtherResult()
+        {
+            CBAPIRequestResponseBase response = new CBAPIRequestResponseBase();
+            response.Add(new object[] { "a", "b" });
+            response.Add(new object[0]);
+            response.Add("not an array");
+
+            Assert.Equal(new[] { "a", "b" }, response.GetArray<string>(0));
+            Assert.Null(response.GetArray<string>(1));
+            Assert.Null(response.GetArray<string>(2));
+        }
+
+        [Fact]
+        public void Ledes1998BWritesTheVersionTheHeaderAndOneRowPerItemThenTheDiscount()
+        {
+            InvoiceModel invoice = Invoice(Item(1, 2.5m, 200, 500, 10, "Draft contract"), Item(2, 3, 25, 75, 12, "Copies"));
+            invoice.DiscountTotal = 150;
+
+            EBillResult result = new Ledes98B(false).Export(invoice, "12-3456789");
+
+            Assert.True(result.IsValid);
+            Assert.Equal(new[]
+            {
+                "LEDES1998B[]",
+                "INVOICE_DATE|INVOICE_NUMBER|CLIENT_ID|LAW_FIRM_MATTER_ID|INVOICE_TOTAL|BILLING_START_DATE|BILLING_END_DATE|INVOICE_DESCRIPTION|LINE_ITEM_NUMBER|EXP/FEE/INV_ADJ_TYPE|LINE_ITEM_NUMBER_OF_UNITS|LINE_ITEM_ADJUSTMENT_AMOUNT|LINE_ITEM_TOTAL|LINE_ITEM_DATE|LINE_ITEM_TASK_CODE|LINE_ITEM_EXPENSE_CODE|LINE_ITEM_ACTIVITY_CODE|TIMEKEEPER_ID|LINE_ITEM_DESCRIPTION|LAW_FIRM_ID|LINE_ITEM_UNIT_COST|TIMEKEEPER_NAME|TIMEKEEPER_CLASSIFICATION|CLIENT_MATTER_ID[]",
+                "20260331|1042|C7|M9|425.00|20260301|20260331||1|F|2.50|0.00|500.00|20260310|||||Draft contract|12-3456789|200.00|||[]",
+                "20260331|1042|C7|M9|425.00|20260301|20260331||2|E|3.00|0.00|75.00|20260312|||||Copies|12-3456789|25.00|||[]",
+                "20260331|1042|C7|M9|425.00|20260301|20260331||3|IF|1|0.00|-150.00|20260331|||||Discount|12-3456789||||[]"
+            }, Lines(result));
+        }
+
+        [Fact]
+        public void Ledes1998BFlatFeeWritesTheFlatFeeAndTheExpensesWithTheirSumAsInvoiceTotal()
+        {
+            LineItemModel flatFee = Item(1, 1, 1000, 1000, 10, "Flat fee");
+            flatFee.IsFlatRate = true;
+            InvoiceModel invoice = Invoice(Item(1, 1, 300, 300, 9, "Call"), flatFee, Item(2, 2, 25, 50, 12, "Copies"));
+            invoice.DiscountTotal = 150;
+
+            string[] rows = Lines(new Ledes98B(true).Export(invoice, "12-3456789")).Skip(2).ToArray();
+
+            Assert.Equal(new[] { "Flat fee", "Copies" }, rows.Select(r => r.Split('|')[18]));
+            Assert.All(rows, r => Assert.Equal("1050", r.Split('|')[4]));
+        }
+
+        [Fact]
+        public void Ledes1998BWithholdsTheFileWhenARequiredValueIsEmptyAndRefusesWithoutALawFirmId()
+        {
+            InvoiceModel invoice = Invoice(Item(1, 1, 100, 100, 10, "Call"));
+            invoice.IssueDate = "";
+
+            EBillResult result = new Ledes98B(false).Export(invoice, "12-3456789");
+
+            Assert.False(result.IsValid);
+            Assert.Null(result.FileData);
+            Assert.Equal("INVOICE_DATE", Assert.Single(result.Errors).Key);
+            Assert.Throws<Exception>(() => new Ledes98B(false).Export(Invoice(Item(1, 1, 100, 100, 10, "Call")), ""));
+        }
+
+        [Fact]
+        public void FlotLineChartPlotsColumnOneByRowWithColumnZeroAsTicks()
+        {
+            FlotChartModel model = (FlotChartModel)new FlotChartProcessor().PrepareChartModel(Chart(ChartType.lineChart, "*CBNone*", 3, "Open", 7));
+
+            Assert.Equal("Line", model.flotAdditionalInfo.chartType);
+            FlotData series = Assert.Single(model.flotData);
+            Assert.Equal("Count", series.label);
+            Assert.Equal(new object[] { new object[] { 0, 3 }, new object[] { 1, 7 } }, (object[])series.data);
+            Assert.Equal(new object[] { new object[] { 0, "None" }, new object[] { 1, "Open" } }, model.flotOptions.xaxis.ticks);
+            Assert.True(model.flotOptions.series.lines.show);
+        }
+
+        [Fact]
+        public void FlotFunnelSortsSlicesWidestFirstAndLeavesTheResponseInItsOrder()
+        {
+            CBChartResponse chart = Chart(ChartType.pyramidSectionRounded, "A", 2, "B", 9, "C", 5);
+
+            FlotChartModel model = (FlotChartModel)new FlotChartProcessor().PrepareChartModel(chart);
+
+            Assert.Equal(new[] { "B", "C", "A" }, model.flotData.Select(d => d.label));
+            Assert.Equal(new object[] { 9, 5, 2 }, model.flotData.Select(d => d.data));
+            Assert.Equal("funnel", model.flotOptions.series.pyramids.mode);
+            Assert.Equal("A", chart.ChartDataTable.Rows[0][0]);
+        }
+
+        [Fact]
+        public void FlotChartWithErrorTextHasNoDataAndNoOptions()
+        {
+            CBChartResponse chart = Chart(ChartType.vertBarChart, "A", 2);
+            chart.ChartSettings.ErrorText = "The query failed.";
+
+            FlotChartModel model = (FlotChartModel)new FlotChartProcessor().PrepareChartModel(chart);
+
+            Assert.Equal("The query failed.", model.flotAdditionalInfo.errorText);
+            Assert.Empty(model.flotData);
+            Assert.Null(model.flotOptions);
+        }
+
+        private static CBChartResponse Chart(ChartType type, params object[] groupsAndCounts)
+        {
+            DataTable table = new DataTable();
+            table.Columns.Add("Group", typeof(string));
+            table.Columns.Add("Count", typeof(int));
+            for (int i = 0; i < groupsAndCounts.Length; i += 2)
+                table.Rows.Add(groupsAndCounts[i], groupsAndCounts[i + 1]);
+            return new CBChartResponse
+            {
+                ChartSettings = new MesaChartSettingsBase { ChartType = type, ChartName = "Matters" },
+                ChartDataTable = table,
+                ChartRawDataTable = table.Copy()
+            };
+        }
+
+        private static InvoiceModel Invoice(params LineItemModel[] items)
+        {
+            return new InvoiceModel { IssueDate = "2026-03-31", InvoiceTotal = 425, LineItems = items.ToList() };
+        }
+
+        private static LineItemModel Item(int itemClass, decimal quantity, decimal price, decimal total, int day, string description)
+        {
+            return new LineItemModel { Class = itemClass, Quantity = quantity, Price = price, Total = total, Date = new DateTime(2026, 3, day), Description = description };
+        }
+
+        private static string[] Lines(EBillResult result)
+        {
+            return result.FileData.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        /// <summary>The LEDES 1998B processor given its settings and invoice as GenerateEBill(invoiceId) does after loading them.</summary>
+        private class Ledes98B : Ledes1998BProcessor
+        {
+            public Ledes98B(bool isFlatFee) : base(null, false, false, false, isFlatFee)
+            {
+            }
+
+            public EBillResult Export(InvoiceModel invoice, string lawFirmId)
+            {
+                InitializeSettings(new EBillSetting
+                {
+                    Settings = new List<EbillSettingsValue>
+                    {
+                        Text("INVOICE_NUMBER", "1042"), Text("CLIENT_ID", "C7"), Text("LAW_FIRM_MATTER_ID", "M9"),
+                        Text("BILLING_START_DATE", "2026-03-01"), Text("BILLING_END_DATE", "2026-03-31"), Text("LAW_FIRM_ID", lawFirmId)
+                    }
+                });
+                InvoiceData = invoice;
+                return GenerateEBill();
+            }
+
+            private static EbillSettingsValue Text(string key, string value)
+            {
+                return new EbillSettingsValue { Key = key, TextValue = value };
+            }
+        }
+    }
+}
