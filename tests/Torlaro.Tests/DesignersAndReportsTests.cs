@@ -1,0 +1,72 @@
+using System.ComponentModel;
+using System.ComponentModel.Design.Serialization;
+using System.Data;
+using System.Windows.Forms;
+using GartaTec;
+using Host;
+using MesaUtilities;
+using Xunit;
+
+namespace Torlaro.Tests
+{
+    public class DesignersAndReportsTests
+    {
+        [Theory]
+        [InlineData(MesaTypesBase.Company, true)]
+        [InlineData(MesaTypesBase.Activity, false)]
+        [InlineData(MesaTypesBase.TaskList, false)]
+        public void FormDesignerOffersOnlyPositiveTypesOutsideTheSystemList(int objectType, bool designable)
+        {
+            Assert.Equal(designable, WelnoDex.Designer.CanDesign(objectType));
+        }
+
+        [Fact]
+        public void FormDesignerNamesADroppedControlAfterTheNumbersInUse()
+        {
+            INameCreationService names = new NameCreationService();
+            var container = new Container();
+            Assert.Equal("Button1", names.CreateName(container, typeof(Button)));
+
+            container.Add(new Button(), "Button2");
+            container.Add(new Button(), "Button5");
+            Assert.Equal("Button1", names.CreateName(container, typeof(Button)));
+
+            container.Add(new Button(), "Button1");
+            Assert.Equal("Button6", names.CreateName(container, typeof(Button)));
+        }
+
+        [Fact]
+        public void ReportDesignerCommonFieldIsEvaluatedOnceOnlyWhenMarked()
+        {
+            var report = new C1.C1Report.C1Report();
+            var pages = new C1.C1Report.Field();
+            GaldaBex.CommonFields.SetupField(report, pages, "Page n of m");
+            Assert.Equal("\"Page \" & [Page] & \" of \" & [Pages]", pages.Text);
+            Assert.True(pages.Calculated);
+
+            var created = new C1.C1Report.Field();
+            GaldaBex.CommonFields.SetupField(report, created, "Date Created");
+            Assert.DoesNotContain("Format", created.Text);
+            Assert.False(created.Calculated);
+        }
+
+        [Fact]
+        public void SubreportFindsItsSavedCriteriaByTypeAndName()
+        {
+            var info = new DataSet();
+            DataTable rows = info.Tables.Add();
+            rows.Columns.Add("objecttype", typeof(int));
+            rows.Columns.Add("name", typeof(string));
+            rows.Columns.Add("queryid", typeof(int));
+            rows.Rows.Add(4, "Contacts", 7);
+            rows.Rows.Add(3, "Companies", 9);
+            var subreport = new C1.C1Report.C1Report { Tag = "3", ReportName = "Contacts" };
+
+            SubReportInfo found;
+            Assert.False(Report.GetSubReportInfo(info, subreport, out found));
+            subreport.ReportName = "Companies";
+            Assert.True(Report.GetSubReportInfo(info, subreport, out found));
+            Assert.Equal(9, found.QueryID);
+        }
+    }
+}
