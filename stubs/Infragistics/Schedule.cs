@@ -782,7 +782,8 @@ namespace Infragistics.Win.UltraWinSchedule
 		public void EndInit() { }
 		UltraCalendarInfo info;
 		bool syncing;
-		public UltraCalendarInfo CalendarInfo { get { return info; } set { info = value; } }
+		// Without an assigned calendar info the control keeps its own.
+		public UltraCalendarInfo CalendarInfo { get { return info ?? (info = new UltraCalendarInfo()); } set { info = value; } }
 		public UltraCalendarLook CalendarLook { get; set; }
 		public Month FirstMonth { get { return new Month(SelectionStart); } set { if (value != null) SetDate(value.FirstDay); } }
 		public bool UseAlternateMonthAppearances { get; set; }
