@@ -448,9 +448,9 @@ namespace Mesa {
                     return DataTypeDate.GetOperator(Operator.OperandType.PartialDatesMatch);
                 }
                 if (value.IsCustomDate) {
-                    value1 = value.CustomDateDirection.ToString();
+                    value1 = ((int)value.CustomDateDirection).ToString(CultureInfo.InvariantCulture);
                     value2 = value.CustomDateAmount.ToString(CultureInfo.InvariantCulture);
-                    value3 = value.CustomDateUnit.ToString();
+                    value3 = ((int)value.CustomDateUnit).ToString(CultureInfo.InvariantCulture);
                     return DataTypeDate.GetOperator(Operator.OperandType.CustomRangeWithin);
                 }
                 if (value.IsDateValue && value.DateRange != DateRange.None) {

@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using FindObject;
+using Mesa;
+using MesaUI;
+using MesaUtilities;
+using Xunit;
+
+namespace Torlaro.Tests
+{
+    public class CommandScreensTests : IDisposable
+    {
+        public void Dispose()
+        {
+            MesaSchema.Instance.Clear();
+        }
+
+        private static void SchemaOf(params object[] idsAndNames)
+        {
+            DataTable objects = new DataTable(MesaSchema.SYSOBJECTS);
+            objects.Columns.Add("id", typeof(int));
+            objects.Columns.Add("name", typeof(string));
+            for (int i = 0; i < idsAndNames.Length; i += 2)
+                objects.Rows.Add(idsAndNames[i], idsAndNames[i + 1]);
+            DataSet ds = new DataSet();
+            ds.Tables.Add(objects);
+            MesaSchema.Instance.DSMesaSystem = ds;
+        }
+
+        private static Field TextField(int itemType)
+        {
+            return new Field(2, itemType, typeof(string));
+        }
+
+        [Fact]
+        public void QueryBuilderRowsGiveJoinedConditionsWhoseParenthesesMustPair()
+        {
+            using (QueryBuilder builder = new QueryBuilder(new MesaApiUi()))
+            {
+                DataGridView grid = builder.Controls.OfType<DataGridView>().Single();
+                grid.Rows.Add(QueryBuilderLogCtrl.And, "(", TextField(7), DataTypeString.GetOperator(Operator.OperandType.Contains), new QueryBuilderValue { Text = "smith" }, "");
+                grid.Rows.Add(QueryBuilderLogCtrl.Or, "", TextField(8), Operator.Empty, new QueryBuilderValue { Text = "Berlin" }, ")");
+
+                List<Condition> conditions;
+                Assert.True(builder.GetConditions(out conditions, false));
+                Assert.Equal(new[] { true, false }, conditions.Select(c => c.NarrowResults));
+                Assert.Equal("smith", conditions[0].Value);
+                Assert.Equal(Operator.OperandType.Equals, conditions[1].Operator.Op);
+                Assert.Equal(1, conditions[0].OpenedGroups);
+
+                // Closed before it is opened: the counts match but the order does not.
+                grid.Rows[0].Cells[(int)RowCol.OpenGroups].Value = "";
+                grid.Rows[0].Cells[(int)RowCol.CloseGroups].Value = ")";
+                grid.Rows[1].Cells[(int)RowCol.OpenGroups].Value = "(";
+                grid.Rows[1].Cells[(int)RowCol.CloseGroups].Value = "";
+                Assert.False(builder.GetConditions(out conditions, false));
+                grid.Rows[0].Cells[(int)RowCol.CloseGroups].Value = "";
+                Assert.False(builder.GetConditions(out conditions, false));
+            }
+        }
+
+        [Theory]
+        [InlineData(Operator.OperandType.PartialDatesMatch, "5", "13", "-1")]
+        [InlineData(Operator.OperandType.CustomRangeWithin, "1", "3", "2")] // next 3 days
+        public void AStoredDateConditionOpenedInTheBuilderIsSavedUnchanged(int op, string value1, string value2, string value3)
+        {
+            Field date = new Field(2, 9, typeof(DateTime));
+            Condition stored = new Condition(date, DataTypeDate.GetOperator(op), value1, value2, value3, true);
+
+            string v1, v2, v3;
+            Operator saved = QueryBuilder.ConditionValues(date, stored.Operator, new QueryBuilderValue(null, stored), out v1, out v2, out v3);
+
+            Assert.Equal(op, saved.Op);
+            Assert.Equal(new[] { value1, value2, value3 }, new[] { v1, v2, v3 });
+        }
+
+        [Fact]
+        public void SearchArgumentsKeepSeparatorsInsideValuesEscaped()
+        {
+            Condition first = new Condition(TextField(7), DataTypeString.GetOperator(Operator.OperandType.Contains), "a;b|c", null, null, true) { OpenedGroups = 1 };
+            Condition second = new Condition(TextField(8), DataTypeString.GetOperator(Operator.OperandType.IsEmpty), null, null, null, false) { ClosedGroups = 1 };
+
+            Assert.Equal(@"2,2,-1,7,|2|a\;b\|c|||1|1|0;2,2,-1,8,|6||||0|0|1",
+                FindObjectWorker.BuildArgumentList(2, new List<Condition> { first, second }));
+        }
+
+        private class CapturingLog : AuditLogViewBase
+        {
+            public DateTime Min, Max;
+            public int ObjectType;
+            public AuditLogSortCriteria Sort;
+
+            public CapturingLog() : base("Log") { }
+
+            protected override Guid Filter(Guid userId, int objectType, DateTime minDate, DateTime maxDate, List<AuditLogSortCriteria> sortCriteria, out int totalRowCount)
+            {
+                Min = minDate;
+                Max = maxDate;
+                ObjectType = objectType;
+                Sort = sortCriteria.Single();
+                totalRowCount = 0;
+                return Guid.Empty;
+            }
+
+            protected override DataTable GetPage(Guid resultSetId, int minRow, int pageSize)
+            {
+                return null;
+            }
+
+            public void Search()
+            {
+                OnShown(EventArgs.Empty);
+            }
+        }
+
+        [Fact]
+        public void AuditLogFilterLeavesUncheckedDatesOpenAndTakesTheWholeLastDay()
+        {
+            using (CapturingLog log = new CapturingLog())
+            {
+                // The users as sign-in leaves them loaded (none here).
+                MesaApiUi api = new MesaApiUi();
+                typeof(Mesa.MesaApi).GetField("_users", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(api, FormatterServices.GetUninitializedObject(typeof(UsersObject)));
+                log.Initialize(api);
+                DateTimePicker to = log.Controls.OfType<DateTimePicker>().Last();
+                log.Search();
+                Assert.Equal(DateTime.MinValue, log.Min);
+                Assert.Equal(DateTime.MaxValue, log.Max);
+                Assert.Equal(-1, log.ObjectType);
+                Assert.Equal("modificationdate", log.Sort.SortColumn);
+                Assert.Equal(SortDirection.Descending, log.Sort.SortDirection);
+
+                to.Value = new DateTime(2024, 5, 10, 9, 30, 0);
+                to.Checked = true;
+                log.Search();
+                Assert.Equal(new DateTime(2024, 5, 10, 23, 59, 59, 997), log.Max);
+                Assert.Equal(DateTime.MinValue, log.Min);
+            }
+        }
+
+        private static DataSet Reminders(Guid id, string subject)
+        {
+            DataTable table = new DataTable();
+            table.Columns.Add("objectid", typeof(Guid));
+            table.Columns.Add("subject", typeof(string));
+            table.Rows.Add(id, subject);
+            DataSet ds = new DataSet();
+            ds.Tables.Add(table);
+            return ds;
+        }
+
+        [Fact]
+        public void AFetchedReminderReplacesTheOneHeldAndAnEmptyFetchIsNoUpdate()
+        {
+            Guid call = Guid.NewGuid();
+            AlertsCollection alerts = new AlertsCollection();
+            alerts.Update(Reminders(call, "Call Bob"));
+            alerts.Update(Reminders(call, "Call Bob again"));
+
+            Assert.Equal("Call Bob again", (string)alerts.Alerts.Rows.Cast<DataRow>().Single()["subject"]);
+            Assert.True(alerts.HasUpdates());
+            alerts.Update(new DataSet());
+            Assert.False(alerts.HasUpdates());
+        }
+
+        [Fact]
+        public void TypeViewListStartsWithAllRecordsWhichIsDefaultOnlyWhenNoStoredViewIs()
+        {
+            SchemaOf(1, "Contacts");
+            DataSet views = null;
+            ItemListForm.VerifyAllItemsEntry(new MesaApiUi(), 1, ref views);
+            DataRow all = views.Tables[0].Rows[0];
+            Assert.Equal(-1, all["id"]);
+            Assert.Equal("All Contacts", all["name"]);
+            Assert.Equal(true, all["default"]);
+
+            views.Tables[0].Rows.Clear();
+            views.Tables[0].Rows.Add(5, "Mine", 1, true);
+            ItemListForm.VerifyAllItemsEntry(new MesaApiUi(), 1, ref views);
+            Assert.Equal(new object[] { -1, 5 }, views.Tables[0].Rows.Cast<DataRow>().Select(r => r["id"]));
+            Assert.Equal(false, views.Tables[0].Rows[0]["default"]);
+
+            ItemListForm.VerifyAllItemsEntry(new MesaApiUi(), 1, ref views);
+            Assert.Equal(2, views.Tables[0].Rows.Count);
+        }
+
+        [Fact]
+        public void DataViewOffersOnlyTheFieldsNotChosenAlready()
+        {
+            using (FieldListPicker picker = new FieldListPicker())
+            {
+                picker.SetFields(new List<Field> { TextField(7), TextField(8) }, new List<Field> { TextField(8) });
+                Assert.Equal(new[] { "2:7" }, picker.Controls.OfType<ListBox>().First().Items.Cast<Field>().Select(f => f.FullFieldId));
+                Assert.Equal(new[] { "2:8" }, picker.ChosenFields.Select(f => f.FullFieldId));
+            }
+        }
+
+        [Fact]
+        public void QuickBarListsItsStoredTypesFirstAndSavesTheCheckedOnesInOrder()
+        {
+            SchemaOf(1, "Contacts", 2, "Companies", 3, "Leads");
+            MesaApiUi api = new MesaApiUi();
+            api.RegistrySetKeyValue("RibbonSettings", "QuickBarList", "3,9,1,3");
+            using (QuickBarCustomization form = new QuickBarCustomization(api))
+            {
+                CheckedListBox types = form.Controls.OfType<CheckedListBox>().Single();
+                Assert.Equal(new[] { 3, 1, 2 }, types.Items.Cast<SchemaObject>().Select(o => o.Id));
+                Assert.Equal(new[] { 3, 1 }, types.CheckedItems.Cast<SchemaObject>().Select(o => o.Id));
+
+                types.SetItemChecked(0, false);
+                types.SetItemChecked(2, true);
+                typeof(QuickBarCustomization).GetMethod("btnOK_Click", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { null, EventArgs.Empty });
+                Assert.Equal("1,2", api.RegistryGetKeyValue("RibbonSettings", "QuickBarList"));
+            }
+        }
+    }
+}
