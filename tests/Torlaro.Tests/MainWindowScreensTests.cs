@@ -5,8 +5,11 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using CBPresenter;
+using FindObject;
+using Infragistics.Win.UltraWinToolbars;
 using Mesa;
 using MesaUtilities;
+using SearchType = Mesa.Search.SearchType;
 using Xunit;
 
 namespace Torlaro.Tests
@@ -54,6 +57,35 @@ namespace Torlaro.Tests
             List<int> types = new List<int> { Contacts, Projects, Companies };
             types.Sort(new ObjectTypeNameComparer(new MesaApiUi()));
             Assert.Equal(new[] { Projects, Companies, Contacts }, types);
+        }
+
+        [Fact]
+        public void QuickSearchConditionTakesTheTypedTextOrTheValidValueAndYesNoAsOneOrZero()
+        {
+            RibbonBarSearchMgr mgr = new RibbonBarSearchMgr(SearchType.QuickSearch) { ultraToolbarsManager = new UltraToolbarsManager() };
+            TextBoxTool text = new TextBoxTool("QuickSearch_Text");
+            ComboBoxTool validValues = new ComboBoxTool("QuickSearch_ValidValues");
+            mgr.ultraToolbarsManager.Tools.Add(new ComboBoxTool("QuickSearch_Field"));
+            mgr.ultraToolbarsManager.Tools.Add(text);
+            mgr.ultraToolbarsManager.Tools.Add(validValues);
+            Field field;
+            Operator op;
+            string value, value2, value3;
+
+            mgr.QuickSearch_CurrentField = new Field(Contacts, 1, typeof(string));
+            text.Text = "smith";
+            validValues.Text = "Gold";
+            mgr.Search_GetSearchInfo(SearchType.QuickSearch, out field, out op, out value, out value2, out value3);
+            Assert.Equal(new object[] { OperatorType.Equals, "smith" }, new object[] { (OperatorType)op.Op, value });
+
+            text.SharedProps.Visible = false;   // a field with valid values shows their list instead
+            mgr.Search_GetSearchInfo(SearchType.QuickSearch, out field, out op, out value, out value2, out value3);
+            Assert.Equal("Gold", value);
+
+            mgr.QuickSearch_CurrentField = new Field(Contacts, 2, typeof(bool));
+            validValues.Text = "Yes";
+            mgr.Search_GetSearchInfo(SearchType.QuickSearch, out field, out op, out value, out value2, out value3);
+            Assert.Equal(new object[] { OperatorType.Is, "1" }, new object[] { (OperatorType)op.Op, value });
         }
 
         private class CopyMapView : ICopyMapView
