@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Torlaro.Tests
 {
+    [Collection("MesaSchema")]
     public class CommandScreensTests : IDisposable
     {
         public void Dispose()

@@ -228,7 +228,14 @@ namespace Torlaro
 			int auditedByType = cbRequest.GetRequestParamInt(RequestResponseParameters.RequestParams_Run_AuditLogFilterLog.p_int_AuditedByType);
 			DateTime minDate = cbRequest.GetRequestParamDate(RequestResponseParameters.RequestParams_Run_AuditLogFilterLog.p_date_MinDate);
 			DateTime maxDate = cbRequest.GetRequestParamDate(RequestResponseParameters.RequestParams_Run_AuditLogFilterLog.p_date_MaxDate);
-			DataTable sortCriteria = cbRequest.GetRequestParam(RequestResponseParameters.RequestParams_Run_AuditLogFilterLog.p_tab_SortCriteria) as DataTable;
+			// The client sends its sort criteria as a list; the procedure takes them as a table (column, direction).
+			DataTable sortCriteria = new DataTable();
+			sortCriteria.Columns.Add("sortcolumn", typeof(string));
+			sortCriteria.Columns.Add("sortdirection", typeof(int));
+			foreach (AuditLogSortCriteria sort in cbRequest.GetRequestParam(RequestResponseParameters.RequestParams_Run_AuditLogFilterLog.p_tab_SortCriteria) as List<AuditLogSortCriteria> ?? new List<AuditLogSortCriteria>())
+			{
+				sortCriteria.Rows.Add(sort.SortColumn, (int)sort.SortDirection);
+			}
 
 			SqlParameter[] sqlParams = new SqlParameter[8];
 			sqlParams[0] = MesaDAL.MakeInParam("@auditedbyid", SqlDbType.UniqueIdentifier, 0, auditedById == Guid.Empty ? (object)DBNull.Value : auditedById);
