@@ -52,7 +52,7 @@ namespace MesaUtilities
         None = Invalid,
         UNKNOWN = Invalid,
         Unknown = Invalid,
-        ActAccount = ACT,
+        ActAccount = CSV,
         Csv = CSV,
         SalesperformaCsv = CSV,
         cbfutObjectAttachment = Attachment,

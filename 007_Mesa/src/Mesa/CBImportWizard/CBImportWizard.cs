@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using System.Threading;
 using Infralution.Controls.VirtualTree;
@@ -522,7 +523,7 @@ namespace Mesa.CBImportWizard
         {
             cbo.BeginUpdate();
             cbo.Items.Clear();
-            foreach (UploadFileType enumVal in Enum.GetValues(typeof(UploadFileType)))
+            foreach (UploadFileType enumVal in Enum.GetValues(typeof(UploadFileType)).Cast<UploadFileType>().Distinct())
             {
                 int typeValue = (int)enumVal;
                 // Only enum members with integer values 0, 1, 3 and 4 are offered. Any other
