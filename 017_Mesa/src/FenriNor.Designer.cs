@@ -60,6 +60,9 @@ namespace Mesa
                 RibbonGallery("rbSearchAndLink", "Search and Link"));
             tab.Groups.Add("Home_ShowMy", "Show My");
             AddRibbonTools(tab.Groups.Add("Home_View", "View").Tools, "mnuViewObjectBrowser", "mnuViewInactiveObjects", "mnuViewStatusBar");
+            this.ultraToolbarsManager.Tools["mnuViewObjectBrowser"].SharedProps.Caption = "Object Browser";
+            this.ultraToolbarsManager.Tools["mnuViewInactiveObjects"].SharedProps.Caption = "Inactive Items";
+            this.ultraToolbarsManager.Tools["mnuViewStatusBar"].SharedProps.Caption = "Status Bar";
 
             // Search
             tab = ribbon.Tabs.Add("Search", "Search");
