@@ -51,8 +51,13 @@ namespace Mesa
                 this.ultraToolbarsManager.Tools.Add(new Infragistics.Win.UltraWinToolbars.StateButtonTool(key));
             }
 
+            // shown instead of the other tabs while signed out
+            Infragistics.Win.UltraWinToolbars.RibbonTab tab = ribbon.Tabs.Add("Log In", "Log In");
+            AddRibbonTools(tab.Groups.Add("LogIn_Connect", "Connect").Tools, "mnuFileConnectRB");
+            tab.Visible = false;
+
             // Home
-            Infragistics.Win.UltraWinToolbars.RibbonTab tab = ribbon.Tabs.Add("Main", "Home");
+            tab = ribbon.Tabs.Add("Main", "Home");
             AddRibbonTools(tab.Groups.Add("Home_Navigate", "Navigate").Tools, RibbonGallery("mnuNavigateBack_RB", "Back"), RibbonGallery("mnuNavigateForward_RB", "Forward"), RibbonGallery("mnuNavigateRecent_RB", "Recent"));
             AddRibbonTools(tab.Groups.Add("Home_Show", "Show").Tools, RibbonButton("HomePageShow", "Home Page"), RibbonButton("mnuToolsCalendar", "Calendar"),
                 RibbonButton("mnuToolsTaskList", "Task List"), RibbonButton("mnuFindFind", "Find"));
