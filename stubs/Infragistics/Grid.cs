@@ -1322,7 +1322,8 @@ namespace Infragistics.Win.UltraWinDataSource
 		}
 		public string GetListName(PropertyDescriptor[] listAccessors) { return Band.Key; }
 		public void BeginInit() { }
-		public void EndInit() { }
+		// The designer adds the columns after binding the grid: bound grids take them up here.
+		public void EndInit() { OnRowsChanged(ListChangedType.PropertyDescriptorChanged, -1); }
 
 		#region IBindingList over Rows
 		public object this[int index] { get { return Rows[index]; } set { } }

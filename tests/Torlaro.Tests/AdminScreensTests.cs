@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinDataSource;
+using Mesa;
+using Mesa.Config;
+using MesaAdmin;
+using MesaUI;
+using MesaUtilities;
+using Xunit;
+
+namespace Torlaro.Tests
+{
+    public class AdminScreensTests
+    {
+        private static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+        }
+
+        private static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        private static string[] Column(ListView list, int column)
+        {
+            return list.Items.Cast<ListViewItem>().Select(i => i.SubItems[column].Text).ToArray();
+        }
+
+        [Fact]
+        public void ConfigurationOkSavesOnlyNamedServersSortedWithTheirPorts()
+        {
+            // ClientConfig keeps its file under the user's application data folder: a fresh one here.
+            string old = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            string dir = Path.Combine(Path.GetTempPath(), "cfg" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+            try
+            {
+                using (ConfigurationForm form = new ConfigurationForm())
+                {
+                    UltraDataRowsCollection rows = Field<UltraDataSource>(form, "ultraDataSource1").Rows;
+                    rows.Add(new object[] { "Zeta", "zeta", "sales", 8080, "", "" });
+                    rows.Add(new object[] { "Alpha", "alpha", "", 80, "", "" });
+                    rows.Add(new object[] { "Blank", "", "", 0, "", "" });
+                    Field<Infragistics.Win.UltraWinEditors.UltraCheckEditor>(form, "ultraChkSpecifyPort").Checked = true;
+                    Call(form, "SaveConfigurationInformation");
+                }
+
+                List<CbServerInfo> saved = ClientConfig.Load().ServerList;
+                Assert.Equal(new[] { "Alpha", "Zeta" }, saved.Select(s => s.FriendlyName));
+                Assert.Equal(new[] { 80, 8080 }, saved.Select(s => s.Port));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", old);
+                if (Directory.Exists(dir))
+                    Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void DateRangeMovingTheEndBeforeTheStartMovesTheStartWithIt()
+        {
+            using (GetDateRangeForm form = new GetDateRangeForm { StartDate = new DateTime(2024, 6, 10), EndDate = new DateTime(2024, 6, 20) })
+            {
+                Call(form, "GetDateRangeForm_Load", form, EventArgs.Empty);
+                Field<MonthCalendar>(form, "monthCalendarEnding").SelectionStart = new DateTime(2024, 6, 5);
+                Call(form, "ultrabtnOK_Click", form, EventArgs.Empty);
+
+                Assert.Equal(new DateTime(2024, 6, 5), form.StartDate);
+                Assert.Equal(new DateTime(2024, 6, 5), form.EndDate);
+            }
+        }
+
+        [Fact]
+        public void MaskTypedIntoTheComboIsAppliedOnEnterAndAnEmptyMaskShowsTheNumberAsGiven()
+        {
+            using (MaskEditForm form = new MaskEditForm { PhoneNumber = "5551234567" })
+            {
+                MesaMaskEditor editor = Field<MesaMaskEditor>(form, "mesaMaskEditor1");
+                Control combo = Field<Control>(form, "ultraCboMask");
+                combo.Text = "(###) ###-####";
+
+                Call(form, "ultraCboMask_KeyUp", combo, new KeyEventArgs(Keys.A));
+                Assert.NotEqual("(555) 123-4567", editor.Text);
+                Call(form, "ultraCboMask_KeyUp", combo, new KeyEventArgs(Keys.Return));
+                Assert.Equal("(555) 123-4567", editor.Text);
+
+                combo.Text = "";
+                Call(form, "ultraCboMask_Leave", combo, EventArgs.Empty);
+                Assert.Equal("5551234567", editor.Text);
+            }
+        }
+
+        [Fact]
+        public void ClickingAUserColumnSortsByItAndClickingItAgainReversesIt()
+        {
+            using (UsersForm form = new UsersForm(null))
+            {
+                Call(form, "AddUserToList", new User { FullName = "Ann", UserName = "zed" });
+                Call(form, "AddUserToList", new User { FullName = "Bob", UserName = "alpha" });
+                ListView list = Field<ListView>(form, "listViewUsers");
+                Assert.NotEqual(IntPtr.Zero, list.Handle);
+
+                Call(form, "OnColumnClick", list, new ColumnClickEventArgs(1));
+                Assert.Equal(new[] { "alpha", "zed" }, Column(list, 1));
+                Call(form, "OnColumnClick", list, new ColumnClickEventArgs(1));
+                Assert.Equal(new[] { "zed", "alpha" }, Column(list, 1));
+            }
+        }
+
+        [Fact]
+        public void NewUserIsRefusedOnceActiveUsersReachTheLicenceCount()
+        {
+            using (UsersForm form = new UsersForm(null))
+            {
+                Control newUser = Field<Control>(form, "ultraButtonNewUser");
+                form.GetType().GetField("_licensedUsers", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, 2);
+                Call(form, "AddUserToList", new User { FullName = "Ann", UserName = "ann" });
+                Call(form, "AddUserToList", new User { FullName = "Bob", UserName = "bob", Inactive = true });
+
+                Call(form, "UpdateControls");
+                Assert.True(newUser.Enabled);
+                Call(form, "AddUserToList", new User { FullName = "Cid", UserName = "cid" });
+                Call(form, "UpdateControls");
+                Assert.False(newUser.Enabled);
+            }
+        }
+
+        [Fact]
+        public void PhoneNumberReadsTheColumnsItsRowHasAndWritesThemBack()
+        {
+            DataTable partial = new DataTable();
+            partial.Columns.Add("phonevalue");
+            partial.Columns.Add("phonenumber");
+            PhoneNumber number = new PhoneNumber(partial.Rows.Add("(555) 123-4567", "5551234567"), null);
+
+            Assert.Equal("(555) 123-4567", number.FormattedPhoneNumber);
+            Assert.Equal("5551234567", number.CleanPhoneNumber);
+            Assert.Equal("", number.Extension);
+
+            DataTable full = partial.Clone();
+            full.Columns.Add("extension");
+            full.Columns.Add("maskid", typeof(int));
+            DataRow row = full.NewRow();
+            Assert.True(number.ToDataRow(ref row));
+            Assert.Equal(number, new PhoneNumber(row, null));
+        }
+
+        [Fact]
+        public void DefaultValuesSendAChosenLookupAsItsIdAndAClearedOneAsNull()
+        {
+            using (DefaultValueCustomization form = new DefaultValueCustomization(new MesaApiUi()))
+            {
+                DataTable values = new DataTable("3");
+                values.Columns.Add("itemtype", typeof(int));
+                values.Columns.Add("value", typeof(object));
+                values.Rows.Add(101, "a");
+                values.Rows.Add(102, "b");
+                values.Rows.Add(103, "c");
+                Field<DataSet>(form, "_allValues").Tables.Add(values);
+                values.AcceptChanges();
+                Guid id = Guid.NewGuid();
+                values.Rows[0]["value"] = new NameGuidType("Acme", id, 2);
+                values.Rows[1]["value"] = new NameGuidType("", Guid.Empty, 2);
+
+                DataTable sent = ((DataSet)Call(form, "GetChanges")).Tables["3"];
+                Assert.Equal(2, sent.Rows.Count);
+                Assert.Equal(id, sent.Rows[0]["value"]);
+                Assert.Equal(DBNull.Value, sent.Rows[1]["value"]);
+            }
+        }
+
+        private class NamedField : Control, ICBControl
+        {
+            public string FieldId { get; set; }
+            public int ItemType { get { return 0; } }
+            public object Value { get; set; }
+        }
+
+        [Fact]
+        public void QuickNewFillsTheShownFieldsFromTheLinkedRecordAndHandsOnTheRest()
+        {
+            using (SolvoTro.QuickNew form = new SolvoTro.QuickNew(2, new NameGuidType("Acme", Guid.NewGuid(), 1)))
+            {
+                NamedField name = new NamedField { FieldId = "[2],1026" };
+                CBTableLayout table = Field<CBTableLayout>(form, "tableCtrl");
+                table.Controls.Add(name);
+                CBPresenter.CopyToProcess copy = Field<CBPresenter.CopyToProcess>(form, "_copyToProcess");
+                copy.Values["[2],1026"] = "Acme";
+                copy.Values["[2],150"] = "Gold";
+
+                Call(form, "OnCopyToProcessDataLoaded", copy, EventArgs.Empty);
+                Assert.Equal("Acme", name.Value);
+                Assert.Equal(new[] { "[2],150" }, table.MoreFieldValues.Keys);
+            }
+        }
+    }
+}
