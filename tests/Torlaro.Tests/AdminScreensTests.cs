@@ -176,6 +176,26 @@ namespace Torlaro.Tests
             }
         }
 
+        [Theory]
+        [InlineData(2, "", 1026, true)]
+        [InlineData(2, "", 50, false)]
+        [InlineData(2, "[3],1026", 1026, false)]
+        [InlineData(3, "", 1026, false)]
+        public void GlobalReplaceOffersOnlyTheRecordsOwnReplaceableFields(int fieldObjectType, string chain, int itemType, bool offered)
+        {
+            DataTable fields = new DataTable();
+            fields.Columns.Add("objecttype", typeof(int));
+            fields.Columns.Add("fieldobjecttype", typeof(int));
+            fields.Columns.Add("fielditemtype", typeof(int));
+            fields.Columns.Add("chain");
+            FindObject.Field field = new FindObject.Field(fields.Rows.Add(2, fieldObjectType, itemType, chain));
+
+            using (GlobalReplace form = new GlobalReplace(new MesaApiUi()))
+            {
+                Assert.Equal(offered, (bool)Call(form, "ValidField", field));
+            }
+        }
+
         private class NamedField : Control, ICBControl
         {
             public string FieldId { get; set; }
