@@ -196,6 +196,27 @@ namespace Torlaro.Tests
             }
         }
 
+        [Theory]
+        [InlineData(typeof(DateTime), QueryBuilderOpCtrl.OperatorTypeEnum.Date)]
+        [InlineData(typeof(string), QueryBuilderOpCtrl.OperatorTypeEnum.String)]
+        public void QueryConditionOffersTheOperatorsOfItsFieldsKind(Type valueType, QueryBuilderOpCtrl.OperatorTypeEnum kind)
+        {
+            using (Form form = new Form())
+            using (DataGridView grid = new DataGridView { Parent = form })
+            {
+                grid.Columns.Add(new QueryBuilderLogColumn());
+                grid.Columns.Add(new DataGridViewTextBoxColumn());
+                grid.Columns.Add(new QueryBuilderFieldColumn());
+                grid.Columns.Add(new QueryBuilderOpColumn());
+                grid.Rows.Add("", "", new FindObject.Field(2, 500, valueType), FindObject.Operator.Empty);
+                Assert.NotEqual(IntPtr.Zero, grid.Handle);
+
+                grid.CurrentCell = grid.Rows[0].Cells[3];
+                grid.BeginEdit(true);
+                Assert.Equal(kind, ((QueryBuilderOpCtrl)grid.EditingControl).OperatorType);
+            }
+        }
+
         private class NamedField : Control, ICBControl
         {
             public string FieldId { get; set; }
