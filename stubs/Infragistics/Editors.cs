@@ -80,6 +80,7 @@ namespace Infragistics.Win.UltraWinEditors
 		Appearance appearance = new Appearance();
 		protected TextEditorControlBase(Control box)
 		{
+			SetStyle(ControlStyles.SupportsTransparentBackColor, true);
 			Box = box;
 			box.Dock = DockStyle.Fill;
 			box.KeyDown += (s, e) => OnKeyDown(e);

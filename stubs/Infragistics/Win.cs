@@ -156,7 +156,8 @@ namespace Infragistics.Win
 		internal void ApplyTo(Control c)
 		{
 			if (c == null) return;
-			if (!BackColor.IsEmpty && BackColorAlpha != Alpha.Transparent) c.BackColor = BackColor;
+			// A control that takes no transparent colour (a text box) keeps its own background.
+			if (!BackColor.IsEmpty && BackColorAlpha != Alpha.Transparent) try { c.BackColor = BackColor; } catch (ArgumentException) { }
 			if (!ForeColor.IsEmpty) c.ForeColor = ForeColor;
 			Font f = FontData.ToFont(c.Font);
 			if (f != null) c.Font = f;
