@@ -108,7 +108,7 @@ namespace Infragistics.Win.UltraWinEditors
 		public UIElementBorderStyle BorderStyle { get; set; }
 		public DefaultableBoolean UseOsThemes { get; set; }
 		public ImageList ImageList { get; set; }
-		public override string Text { get { return Box.Text; } set { Box.Text = value; } }
+		public override string Text { get { return Box != null ? Box.Text : string.Empty; } set { Box.Text = value; } }
 		public abstract bool ReadOnly { get; set; }
 		public abstract int SelectionStart { get; set; }
 		public abstract int SelectionLength { get; set; }
