@@ -115,7 +115,9 @@ namespace CBPresenter
                 _loading = false;
                 }
 
-            LoadMap();
+            // With no object types the lists have nothing selected to load a map for.
+            if (first != -1)
+                LoadMap();
             }
 
         public void TargetDidChange()
