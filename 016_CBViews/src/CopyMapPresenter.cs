@@ -115,9 +115,7 @@ namespace CBPresenter
                 _loading = false;
                 }
 
-            // With no object types the lists have nothing selected to load a map for.
-            if (first != -1)
-                LoadMap();
+            LoadMap();
             }
 
         public void TargetDidChange()

@@ -117,6 +117,13 @@ namespace Mesa
             AddRibbonTools(tab.Groups.Add("HomePageDisplayOptions", "Display").Tools, RibbonState("HomePageColumn_Type", "Type", null),
                 RibbonState("HomePageColumn_Contact", "Contact", null), RibbonState("HomePageColumn_Company", "Company", null),
                 RibbonState("HomePageColumn_CompanyPhone", "Company Phone", null));
+            // the record's security, set through RibbonBarMgr.ProcessSecurityChange
+            this.ultraToolbarsManager.Tools.Add(RibbonCombo("Security_Owner"));
+            foreach (string key in new string[] { "Public", "Private", "ReadOnly", "Custom" })
+            {
+                this.ultraToolbarsManager.Tools.Add(RibbonState("Security_" + key, key, "Security_Access"));
+            }
+            this.ultraToolbarsManager.Tools.Add(RibbonButton("Security_SetAccessList", "Access List"));
             foreach (string key in new string[] { "Case", "Chart", "Company", "Contact", "Event", "Forecast", "Lead", "Opportunity", "Rollup", "Collection", "Item Menu" })
             {
                 tab = ribbon.Tabs.Add(key, key);
@@ -124,6 +131,7 @@ namespace Mesa
                 tab.Visible = false;
                 tab.Groups.Add("CurrentItemActions", "Current Item");
                 tab.Groups.Add("Actions", "Actions");
+                AddRibbonTools(tab.Groups.Add("Security", "Security").Tools, "Security_Owner", "Security_Public", "Security_Private", "Security_ReadOnly", "Security_Custom", "Security_SetAccessList");
             }
             ribbon.SelectedTab = ribbon.Tabs["Main"];
         }
