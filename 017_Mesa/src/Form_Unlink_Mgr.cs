@@ -89,7 +89,7 @@ namespace Mesa
 			Key = key;
 
 			//u121107
-			if (key == "rbUnlink")
+			if (key == "RBUnlink")
 				ShowForm_OneParent();
 			else
 			{
