@@ -115,7 +115,9 @@ namespace CBPresenter
                 _loading = false;
                 }
 
-            LoadMap();
+            // With no object types nothing is selected, and the view's lists can't be read.
+            if (first != -1)
+                LoadMap();
             }
 
         public void TargetDidChange()

@@ -69,7 +69,7 @@ namespace Mesa
         internal void UnrelateSelectedFromRelatedList()
         {
             Form_Unlink_Mgr unlinkFrm = new Form_Unlink_Mgr(this);
-            unlinkFrm.ShowForm("RBUnlink");
+            unlinkFrm.ShowForm("rbUnlink");
         }
 
         /// <summary>Shows the change history of the active record window.</summary>

@@ -89,7 +89,7 @@ namespace Mesa
 			Key = key;
 
 			//u121107
-			if (key == "RBUnlink")
+			if (key == "rbUnlink")
 				ShowForm_OneParent();
 			else
 			{

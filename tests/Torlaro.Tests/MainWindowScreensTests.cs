@@ -110,10 +110,11 @@ namespace Torlaro.Tests
             schema.AddField(Field(Companies, 3, "Main contact", ItemCtrlType.Lookup, "System.Guid", Contacts));
             schema.AddField(Field(Companies, 4, "Lead project", ItemCtrlType.Lookup, "System.Guid", Projects));
 
-            // No object types are listed (their icons come from the REST service), and without a server the saved map
-            // reads as none; the source rows are the contact itself, then its fields by label.
+            // No object types are listed (their icons come from the REST service): the map loads when a type is picked,
+            // and without a server the saved map reads as none; the source rows are the contact itself, then its fields.
             CopyMapPresenter presenter = new CopyMapPresenter(new CopyMapView());
             presenter.Initialize(new MesaApiUi());
+            presenter.TargetDidChange();
             Func<int, string[]> targetsFor = row =>
                 presenter.GetTargetFields(presenter.FieldMap[row].Source).Select(f => f.FieldID).ToArray();
 
