@@ -85,7 +85,8 @@ namespace CBViews
             gridFieldMap.SetCellValue += OnVirtualTreeSetCellValue;
             gridFieldMap.GetRowData += OnVirtualTreeGetRowData;
             gridFieldMap.GetCellData += OnVirtualTreeGetCellData;
-          
+            gridFieldMap.GetChildren += OnVirtualTreeGetChildren;
+            gridFieldMap.GetChildPolicy += OnVirtualTreeGetChildPolicy;
 
             _mruPosition = new MRUFormPosition(this, $"CopyMap");
 

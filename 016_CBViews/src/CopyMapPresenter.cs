@@ -84,6 +84,9 @@ namespace CBPresenter
         private MesaApiUi _mesaApiUi;
         private bool _loading;
         private bool _mapExists;
+        // The type pair the shown map was loaded for; its picks are saved under it.
+        private int _targetType = -1;
+        private int _sourceType = -1;
         private List<FieldMapItem> _fieldMap = new List<FieldMapItem>();
 
         public CopyMapPresenter(ICopyMapView view)
@@ -172,8 +175,8 @@ namespace CBPresenter
 
         public void Save()
             {
-            int targetType = _view.GetTargetObjectType();
-            int sourceType = _view.GetSourceObjectType();
+            int targetType = _targetType;
+            int sourceType = _sourceType;
             List<string> targets = new List<string>();
             List<string> sources = new List<string>();
             foreach (FieldMapItem item in _fieldMap)
@@ -198,6 +201,8 @@ namespace CBPresenter
             {
             int targetType = _view.GetTargetObjectType();
             int sourceType = _view.GetSourceObjectType();
+            _targetType = targetType;
+            _sourceType = sourceType;
             _view.SetColumnHeaderSource(ObjectName(sourceType));
             _view.SetColumnHeaderTarget(ObjectName(targetType));
 

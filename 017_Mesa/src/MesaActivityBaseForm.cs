@@ -254,7 +254,7 @@ namespace Mesa
 
 		/// <summary>
 		/// Creates the activity when it has no record yet, then writes subject, type, times and the form's own
-		/// part and saves it. A new activity is linked to the records it is scheduled for.
+		/// part and saves it. A new activity is linked to the records it is scheduled for and gets the default reminder.
 		/// </summary>
 		private string SaveActivity()
 		{
@@ -298,8 +298,25 @@ namespace Mesa
 					if (err.Length > 0)
 						return err;
 				}
+				return SetDefaultReminder(currentActivity);
 			}
 			return string.Empty;
+		}
+
+		/// <summary>
+		/// Gives a new activity the user's default reminder of the calendar options when reminders pop up
+		/// (Calendar/PopupReminder): an appointment the time before its start (Calendar/AppointmentReminder), a task
+		/// the time of day on its due date (Calendar/TaskReminder). Returns the error text, empty on success.
+		/// </summary>
+		internal string SetDefaultReminder(MesaActivity activity)
+		{
+			if (!MesaUtilsBase.ParseBoolean(mesaApiUi.RegistryGetKeyValue("Calendar", "PopupReminder"), false))
+				return string.Empty;
+			TimeSpan defaultReminder = MesaUtilsBase.ParseTimeSpan(mesaApiUi.RegistryGetKeyValue("Calendar", isAppointment ? "AppointmentReminder" : "TaskReminder"));
+			if (defaultReminder == TimeSpan.MinValue)
+				return string.Empty;
+			DateTime reminder = isAppointment ? activity.StartDateTime - defaultReminder : activity.EndDateTime.Date + defaultReminder;
+			return mesaApiUi.ActivityRemindersSetNextReminder(activity.ObjectId.ToString(), reminder.ToUniversalTime());
 		}
 
 		private void btnOK_Click(object sender, EventArgs e)

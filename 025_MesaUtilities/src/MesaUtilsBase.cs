@@ -338,11 +338,14 @@ namespace MesaUtilities
 			return 0;
 		}
 
+		/// <summary>
+		/// A time span from a TimeSpan or text; TimeSpan.MinValue when it can't be read (an empty setting is none).
+		/// </summary>
 		public static TimeSpan ParseTimeSpan(object value)
 		{
 			if (IsNull(value))
 			{
-				return TimeSpan.Zero;
+				return TimeSpan.MinValue;
 			}
 			if (value is TimeSpan)
 			{
@@ -353,7 +356,7 @@ namespace MesaUtilities
 			{
 				return result;
 			}
-			return TimeSpan.Zero;
+			return TimeSpan.MinValue;
 		}
 
 		public static T ParseEnumerator<T>(object value)

@@ -47,8 +47,10 @@ namespace CBPresenter
 
         private static object SourceValue(MesaObject source, string fieldId)
         {
-            int objectType, itemType, subObjectType;
-            MesaSchema.Instance.ParseFieldId(fieldId, out objectType, out itemType, out subObjectType);
+            // The copy map keeps its field ids as "[objectType],itemType" (an address part continues the
+            // path); the item is the path's last element, as DataDictionary.GetCopyFromField reads it.
+            string[] path = fieldId.Split(',');
+            int itemType = MesaUtilsBase.ParseInteger(path[path.Length - 1], -1);
             if (itemType == 1026)
             {
                 return source.Name;

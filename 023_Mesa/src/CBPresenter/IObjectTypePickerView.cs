@@ -11,6 +11,14 @@ namespace CBPresenter
         public string Name { get; set; }
         public Image Image { get; set; }
         public int ObjectType { get; set; }
+
+        /// <summary>
+        /// The name, as the lists that hold the info itself (the copy map's type lists) show it.
+        /// </summary>
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 
     /// <summary>

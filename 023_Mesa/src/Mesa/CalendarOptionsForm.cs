@@ -33,6 +33,8 @@ namespace Mesa
 
 		private void CalendarOptionsForm_Load(object sender, EventArgs e)
 		{
+			LoadAppointmentDropDown(true);
+			LoadOptions();
 		}
 
 		private void  LoadAppointmentDropDown(bool firstTime)
