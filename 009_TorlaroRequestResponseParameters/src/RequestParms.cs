@@ -7,8 +7,9 @@ namespace Torlaro.RequestResponseParameters
 		public const int JobType = 0;
 		public const int Description = 1;
 		public const int JobDestination = 2;
-		public const int ResultSetId = 3;
-		public const int TemplateInfo = 4;
+		/// <summary>The server reads the file merge's template from slot 3.</summary>
+		public const int TemplateInfo = 3;
+		public const int ResultSetId = 4;
 	}
 
 	public static class RequestParams_Crm2_AutoComplete
@@ -377,8 +378,9 @@ namespace Torlaro.RequestResponseParameters
 		public const int JobType = 0;
 		public const int Description = 1;
 		public const int DestinationType = 2;
-		public const int ResultSetId = 3;
-		public const int TemplateId = 4;
+		/// <summary>Slot 3 holds the template (the file merge's MergeTemplateInfo, as the server reads it).</summary>
+		public const int TemplateId = 3;
+		public const int ResultSetId = 4;
 		public const int RecipientAddressField = 5;
 		public const int RecipientNameField = 6;
 		public const int SenderAddress = 7;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using Mesa;
 using MesaUtilities;
@@ -10,9 +11,10 @@ using Field = FindObject.Field;
 namespace CBMailMerge
 {
 	/// <summary>
-	/// E-mail merge: the records (the items given by SetSource, or a stored query's results), an
-	/// e-mail template of their type, the fields holding each recipient's address and name, and the
-	/// sender. The server sends the e-mails as a batch job.
+	/// Mail merge: the records (the items given by SetSource, or a stored query's results) and a
+	/// template of their type, merged by the server as a batch job. To e-mail: the fields holding
+	/// each recipient's address and name, and the sender. To a file: the merged letters, downloaded
+	/// into the file chosen once the server has finished them.
 	/// </summary>
 	public class MailMergeWizard : Form
 	{
@@ -22,6 +24,7 @@ namespace CBMailMerge
 		private int templateId = -1;
 
 		private ComboBox cboObjectType = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+		private ComboBox cboDestination = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
 		private Label lblSource = new Label { AutoSize = true };
 		private ComboBox cboQuery = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
 		private TextBox txtTemplate = new TextBox { ReadOnly = true };
@@ -33,6 +36,10 @@ namespace CBMailMerge
 		private TextBox txtSenderAddress = new TextBox();
 		private Button btnRun = new Button { Text = "Send" };
 		private Button btnClose = new Button { Text = "Close", DialogResult = DialogResult.Cancel };
+		private Label lblStatus = new Label { AutoSize = true };
+		private Timer timerFileMerge = new Timer { Interval = 1000 };
+		private int fileMergeId = -1;
+		private string fileMergePath = string.Empty;
 
 		public MailMergeWizard()
 		{
@@ -71,13 +78,13 @@ namespace CBMailMerge
 
 		private void InitializeComponent()
 		{
-			Text = "E-mail Merge";
+			Text = "Mail Merge";
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			MaximizeBox = false;
 			StartPosition = FormStartPosition.CenterParent;
-			ClientSize = new Size(420, 320);
+			ClientSize = new Size(420, 350);
 
-			string[] labels = { "Item type", "Records", "Template", "Recipient address", "Recipient name", "Subject", "Sender name", "Sender address" };
+			string[] labels = { "Item type", "Records", "Template", "Merge to", "Recipient address", "Recipient name", "Subject", "Sender name", "Sender address" };
 			for (int i = 0; i < labels.Length; i++)
 				Controls.Add(new Label { Text = labels[i], AutoSize = true, Location = new Point(12, 15 + i * 30) });
 			cboObjectType.SetBounds(130, 12, 278, 21);
@@ -85,21 +92,47 @@ namespace CBMailMerge
 			cboQuery.SetBounds(210, 42, 198, 21);
 			txtTemplate.SetBounds(130, 72, 244, 21);
 			btnTemplate.SetBounds(380, 71, 28, 23);
-			cboAddressField.SetBounds(130, 102, 278, 21);
-			cboNameField.SetBounds(130, 132, 278, 21);
-			txtSubject.SetBounds(130, 162, 278, 21);
-			txtSenderName.SetBounds(130, 192, 278, 21);
-			txtSenderAddress.SetBounds(130, 222, 278, 21);
-			btnRun.SetBounds(252, 284, 75, 25);
-			btnClose.SetBounds(333, 284, 75, 25);
-			Controls.AddRange(new Control[] { cboObjectType, lblSource, cboQuery, txtTemplate, btnTemplate, cboAddressField, cboNameField,
-				txtSubject, txtSenderName, txtSenderAddress, btnRun, btnClose });
+			cboDestination.SetBounds(130, 102, 278, 21);
+			cboAddressField.SetBounds(130, 132, 278, 21);
+			cboNameField.SetBounds(130, 162, 278, 21);
+			txtSubject.SetBounds(130, 192, 278, 21);
+			txtSenderName.SetBounds(130, 222, 278, 21);
+			txtSenderAddress.SetBounds(130, 252, 278, 21);
+			lblStatus.Location = new Point(12, 319);
+			btnRun.SetBounds(252, 314, 75, 25);
+			btnClose.SetBounds(333, 314, 75, 25);
+			Controls.AddRange(new Control[] { cboObjectType, lblSource, cboQuery, txtTemplate, btnTemplate, cboDestination, cboAddressField, cboNameField,
+				txtSubject, txtSenderName, txtSenderAddress, lblStatus, btnRun, btnClose });
 			CancelButton = btnClose;
 
+			cboDestination.Items.AddRange(new object[] { "E-mail", "File" });
+			cboDestination.SelectedIndex = 0;
+
 			cboObjectType.SelectedIndexChanged += new EventHandler(cboObjectType_SelectedIndexChanged);
+			cboDestination.SelectedIndexChanged += new EventHandler(cboDestination_SelectedIndexChanged);
 			btnTemplate.Click += new EventHandler(btnTemplate_Click);
 			btnRun.Click += new EventHandler(btnRun_Click);
 			btnClose.Click += (s, e) => Close();
+			timerFileMerge.Tick += new EventHandler(timerFileMerge_Tick);
+		}
+
+		private bool ToEmail
+		{
+			get { return cboDestination.SelectedIndex == 0; }
+		}
+
+		/// <summary>Only an e-mail merge has recipients, a subject and a sender.</summary>
+		private void cboDestination_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			foreach (Control control in new Control[] { cboAddressField, cboNameField, txtSubject, txtSenderName, txtSenderAddress })
+				control.Enabled = ToEmail;
+			btnRun.Text = ToEmail ? "Send" : "Merge";
+		}
+
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			timerFileMerge.Stop();
+			base.OnFormClosed(e);
 		}
 
 		private int ObjectType
@@ -161,19 +194,37 @@ namespace CBMailMerge
 			}
 		}
 
-		/// <summary>The field as the merge reads it: "objecttype,lookupitem,itemtype".</summary>
+		/// <summary>The field as the merge reads it.</summary>
 		private static string MergeFieldId(object item)
 		{
 			Field field = item as Field;
-			return field == null ? string.Empty : string.Format("{0},{1},{2}", field.TopObjectType, field.TopLevelParentItem, field.ItemType);
+			return field == null ? string.Empty : field.ToReportingArgs();
 		}
 
 		private void btnRun_Click(object sender, EventArgs e)
 		{
-			if (ObjectType <= 0 || templateId < 0 || cboAddressField.SelectedItem == null || txtSenderAddress.Text.Trim().Length == 0)
+			if (ObjectType <= 0 || templateId < 0)
 			{
-				MesaUtils.ShowInfoMsg("Choose a template and the recipient address field, and enter the sender's address.");
+				MesaUtils.ShowInfoMsg("Choose a template.");
 				return;
+			}
+			if (ToEmail && (cboAddressField.SelectedItem == null || txtSenderAddress.Text.Trim().Length == 0))
+			{
+				MesaUtils.ShowInfoMsg("Choose the recipient address field, and enter the sender's address.");
+				return;
+			}
+			string filePath = string.Empty;
+			if (!ToEmail)
+			{
+				using (SaveFileDialog dlg = new SaveFileDialog())
+				{
+					dlg.OverwritePrompt = true;
+					dlg.DefaultExt = "html";
+					dlg.Filter = "HTML File (*.htm;*.html)|*.htm;*.html";
+					if (dlg.ShowDialog(this) != DialogResult.OK)
+						return;
+					filePath = dlg.FileName;
+				}
 			}
 
 			Cursor.Current = Cursors.WaitCursor;
@@ -195,17 +246,10 @@ namespace CBMailMerge
 					resultSetId = global::MesaApi.OutlookRequestManager.Instance.RunStoredQueryById(query.QueryID).resultSetId;
 				}
 
-				Guid batchId;
-				int count = mesaApiUi.RunBatchMailMergeEmail(Text, resultSetId, templateId, txtSubject.Text,
-					txtSenderName.Text.Trim(), txtSenderAddress.Text.Trim(),
-					MergeFieldId(cboAddressField.SelectedItem), MergeFieldId(cboNameField.SelectedItem), out batchId);
-				if (count < 0)
-				{
-					MesaUtils.ShowErrMsg("The e-mail merge could not be started.");
-					return;
-				}
-				MesaUtils.ShowInfoMsg(string.Format("The e-mail merge of {0} record(s) has been queued.", count));
-				Close();
+				if (ToEmail)
+					StartEmailMerge(resultSetId);
+				else
+					StartFileMerge(resultSetId, filePath);
 			}
 			catch (Exception ex)
 			{
@@ -215,6 +259,83 @@ namespace CBMailMerge
 			{
 				Cursor.Current = Cursors.Default;
 			}
+		}
+
+		private void StartEmailMerge(Guid resultSetId)
+		{
+			// The server answers with the id of the mail merge it queued.
+			Guid batchId;
+			int mergeId = mesaApiUi.RunBatchMailMergeEmail(Text, resultSetId, templateId, txtSubject.Text,
+				txtSenderName.Text.Trim(), txtSenderAddress.Text.Trim(),
+				MergeFieldId(cboAddressField.SelectedItem), MergeFieldId(cboNameField.SelectedItem), out batchId);
+			if (mergeId < 0)
+			{
+				MesaUtils.ShowErrMsg("The e-mail merge could not be started.");
+				return;
+			}
+			DataRow status = MergeStatus(mergeId);
+			if (status != null && status.Table.Columns.Contains("NumRecords"))
+				MesaUtils.ShowInfoMsg(string.Format("The e-mail merge of {0} record(s) has been queued.", status["NumRecords"]));
+			else
+				MesaUtils.ShowInfoMsg("The e-mail merge has been queued.");
+			Close();
+		}
+
+		private void StartFileMerge(Guid resultSetId, string filePath)
+		{
+			MergeTemplateInfo template = global::MesaApi.OutlookRequestManager.Instance.GetMailMergeTemplate(templateId);
+			Guid batchId;
+			int mergeId = mesaApiUi.RunBatchMailMergeFile(Text, resultSetId, template, out batchId);
+			if (mergeId < 0)
+			{
+				MesaUtils.ShowErrMsg("The merge could not be started.");
+				return;
+			}
+			fileMergeId = mergeId;
+			fileMergePath = filePath;
+			btnRun.Enabled = false;
+			lblStatus.Text = "Merging...";
+			timerFileMerge.Start();
+		}
+
+		/// <summary>The merge's row of its status (table 0), null when the server gives none.</summary>
+		private DataRow MergeStatus(int mergeId)
+		{
+			DataSet ds = mesaApiUi.GetMailMergeStatus(mergeId);
+			return ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0 ? ds.Tables[0].Rows[0] : null;
+		}
+
+		/// <summary>
+		/// Once the server has finished the file merge (its status carries the end date), the merged
+		/// file is downloaded into the file chosen.
+		/// </summary>
+		private void timerFileMerge_Tick(object sender, EventArgs e)
+		{
+			DataRow status = MergeStatus(fileMergeId);
+			if (status == null || !status.Table.Columns.Contains("enddate") || status["enddate"] == DBNull.Value)
+				return;
+			timerFileMerge.Stop();
+			btnRun.Enabled = true;
+			lblStatus.Text = string.Empty;
+
+			string error = status.Table.Columns.Contains("error") ? MesaUtilsBase.ParseString(status["error"]) : string.Empty;
+			if (error.Length > 0)
+			{
+				MesaUtils.ShowFormatedErrMsg("The merge did not finish.", error);
+				return;
+			}
+			using (FileStream file = File.Create(fileMergePath))
+			{
+				long nextByte = 0;
+				MesaFile chunk;
+				while ((chunk = mesaApiUi.MailMergeDownloadFile(fileMergeId, nextByte)) != null && chunk.BytesRead > 0)
+				{
+					file.Write(chunk.FileContents_Bytes, 0, (int)chunk.BytesRead);
+					nextByte += chunk.BytesRead;
+				}
+			}
+			MesaUtils.ShowInfoMsg(string.Format("The merged letters have been saved to {0}.", fileMergePath));
+			Close();
 		}
 	}
 }

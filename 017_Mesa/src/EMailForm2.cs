@@ -34,7 +34,7 @@ namespace Mesa
 		private ListBox lstAttachments;
 		private Button btnAddAttachment;
 		private Button btnRemoveAttachment;
-		private TextBox txtBody;
+		private HtmlEditorCtrl htmlBody;
 		private CheckBox chkRelateRecipients;
 		private Button btnSend;
 		private Button btnCancel;
@@ -43,6 +43,23 @@ namespace Mesa
 		{
 			this.mesaApiUi = mesaApiUi;
 			InitializeComponent();
+			htmlBody.MesaApiUi = mesaApiUi;
+
+			// The sender the user set in the configuration, else the user's own address.
+			string address = string.Empty;
+			string name = string.Empty;
+			if (mesaApiUi != null)
+			{
+				mesaApiUi.GetUserSetting("SMTPFrom", ref address);
+				mesaApiUi.GetUserSetting("SMTPName", ref name);
+			}
+			Models.UserData user = global::MesaApi.OutlookRequestManager.Instance.UserData;
+			if (string.IsNullOrEmpty(address) && user != null)
+			{
+				address = user.EmailAddress;
+				name = user.DisplayName;
+			}
+			SetSender(address, name);
 		}
 
 		/// <summary>
@@ -60,14 +77,17 @@ namespace Mesa
 			set { txtSubject.Text = value ?? string.Empty; }
 		}
 
+		/// <summary>
+		/// The HTML of the message, as the server sends it.
+		/// </summary>
 		public string Body
 		{
-			get { return txtBody.Text; }
-			set { txtBody.Text = value ?? string.Empty; }
+			get { return htmlBody.GetRawHtml(); }
+			set { htmlBody.LoadHtml(value ?? string.Empty); }
 		}
 
 		/// <summary>
-		/// The address and name the message is sent from; without one the server sends it from the user's own.
+		/// The address and name the message is sent from; the server refuses a message without one.
 		/// </summary>
 		public void SetSender(string address, string name)
 		{
@@ -166,7 +186,7 @@ namespace Mesa
 			{
 				AttachmentCollection attachments = UploadAttachments();
 				RelateAction relateAction = chkRelateRecipients.Checked ? RelateAction.RelateRecipients : RelateAction.RelateNone;
-				err = mesaApiUi.SendEmailMessage(txtSubject.Text, txtBody.Text, senderName, senderAddress, senderAddress,
+				err = mesaApiUi.SendEmailMessage(txtSubject.Text, Body, senderName, senderAddress, senderAddress,
 					recipients, attachments, relateAction, objectsToRelate);
 			}
 			catch (Exception ex)
@@ -242,7 +262,7 @@ namespace Mesa
 			this.lstAttachments = new ListBox();
 			this.btnAddAttachment = new Button();
 			this.btnRemoveAttachment = new Button();
-			this.txtBody = new TextBox();
+			this.htmlBody = new HtmlEditorCtrl();
 			this.chkRelateRecipients = new CheckBox();
 			this.btnSend = new Button();
 			this.btnCancel = new Button();
@@ -272,12 +292,13 @@ namespace Mesa
 			this.btnRemoveAttachment.Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			this.btnRemoveAttachment.Click += new EventHandler(this.btnRemoveAttachment_Click);
 
-			this.txtBody.Multiline = true;
-			this.txtBody.AcceptsReturn = true;
-			this.txtBody.ScrollBars = ScrollBars.Both;
-			this.txtBody.Location = new Point(12, 194);
-			this.txtBody.Size = new Size(560, 230);
-			this.txtBody.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+			// The editor's e-mail toolbar without its menu; a message is no template to save.
+			this.htmlBody.HideMainMenu = true;
+			this.htmlBody.HideFieldStyleSheet = true;
+			this.htmlBody.ShowTool("mnuSaveToServer", false);
+			this.htmlBody.Location = new Point(12, 194);
+			this.htmlBody.Size = new Size(560, 230);
+			this.htmlBody.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 
 			this.chkRelateRecipients.Text = "Link the message to the recipients' records";
 			this.chkRelateRecipients.Checked = true;
@@ -299,7 +320,7 @@ namespace Mesa
 			this.ClientSize = new Size(584, 467);
 			this.Controls.AddRange(new Control[] { this.lblFrom, this.txtFrom, this.lblTo, this.txtTo, this.lblCc, this.txtCc,
 				this.lblBcc, this.txtBcc, this.lblSubject, this.txtSubject, this.lblAttachments, this.lstAttachments,
-				this.btnAddAttachment, this.btnRemoveAttachment, this.txtBody, this.chkRelateRecipients, this.btnSend, this.btnCancel });
+				this.btnAddAttachment, this.btnRemoveAttachment, this.htmlBody, this.chkRelateRecipients, this.btnSend, this.btnCancel });
 			this.MinimumSize = new Size(480, 360);
 			this.StartPosition = FormStartPosition.CenterScreen;
 			this.Text = "New E-mail";

@@ -451,10 +451,14 @@ namespace FindObject
 			return FullFieldIdToCSV();
 		}
 
-		/// <summary>The field id reports name their fields by: the field id, then the chain's links.</summary>
+		/// <summary>
+		/// The field as merges and reports read it: "objecttype,parentitem,itemtype" (parentitem -1
+		/// for the object's own fields), then the chain's links.
+		/// </summary>
 		public string ToReportingArgs()
 		{
-			return FullFieldId;
+			string args = string.Format("{0},{1},{2}", _topObjectType, _topLevelParentItem > 0 ? _topLevelParentItem : -1, _itemType);
+			return _chain.Length == 0 ? args : args + "," + _chain;
 		}
 
 		public bool IsLookup()

@@ -840,8 +840,7 @@ namespace Mesa
                 CBResponse response = null;
                 if (this.Request(request, 2, out response))
                 {
-                    // The count defaults to -1 when it is missing, so -1 means failure rather than
-                    // zero recipients.
+                    // Slot 0 is the id of the mail merge the server queued; -1 when it is missing.
                     result = response.GetRequestParamInt(RequestResponseParameters.ResponseParms_Run_RunBatchMailMerge.Count, -1);
                     // The batch id is read from the entry named ImportId in the response.
                     batchId = response.GetRequestParamGuid(RequestResponseParameters.ResponseParms_Run_RunBatchMailMerge.ImportId);

@@ -1200,6 +1200,15 @@ namespace Mesa
                         reqMesaUserLogin.SetRequestParam(3, lastLoginDate);
                     }
 
+                    // The server answers with the user's configuration (slot 2, read by AfterLogin)
+                    // and whether mail is configured on it (slot 6).
+                    CBResponse respMesaUserLogin;
+                    if (Request(reqMesaUserLogin, out respMesaUserLogin))
+                    {
+                        this.dsUserCfg = respMesaUserLogin.GetRequestParam(2) as DataSet;
+                        this.mailConfigured = MesaUtilsBase.ParseBoolean(respMesaUserLogin.GetRequestParam(6), false);
+                    }
+
                     // The session and user ids are taken from the shared request manager's user
                     // data. currentUserId is what later inserts send as the creating user.
                     sessionId = OutlookRequestManager.Instance.UserData.SessionId;

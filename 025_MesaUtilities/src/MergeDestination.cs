@@ -4,9 +4,9 @@ namespace MesaUtilities
     {
         File,
         Email,
-        HardCopy,
 
         // Other names the callers use.
-        Local = File
+        Local = File,
+        HardCopy = File
     }
 }

@@ -442,6 +442,7 @@ namespace Torlaro
         cbEmail.Attachments.AddRange(inlineImages);
 
       cbEmail.Body = body;
+      cbEmail.IsBodyHtml = true;
       GetAttachmentData(loggedInUser, ref cbEmail.Attachments);
 
       cbEmail.Send();

@@ -1768,10 +1768,142 @@ namespace Mesa
 		{
 			if (CheckForSave())
 			{
+				try
+				{
+					LoadTemplate(global::MesaApi.OutlookRequestManager.Instance.GetMailMergeTemplate(templateId));
+					fileName = string.Empty;
+				}
+				catch (Exception ex)
+				{
+					MesaApi.AddinExceptionHandler.HandleException(ex, System.Guid.Empty, string.Format("{0} {1}", "HtmlEditorCtrl", "LoadTemplate"));
+				}
+			}
+		}
+		private void OpenFile()
+		{
+			if (!CheckForSave())
+			{
+				return;
+			}
+			using (OpenFileDialog dlg = new OpenFileDialog())
+			{
+				string path;
+				dlg.Filter = "HTML File (*.htm;*.html)|*.htm;*.html";
+				if (MesaUtils.GetRegistryValue("DefaultPath", "TemplateDirectory", out path))
+				{
+					dlg.InitialDirectory = path;
+				}
+				if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+				{
+					fileName = dlg.FileName;
+					LoadHtml(File.ReadAllText(fileName));
+				}
 			}
 		}
 		#endregion
 		#region Event Handlers
+		private void OnToolClick(object sender, ToolClickEventArgs e)
+		{
+			switch (e.Tool.Key)
+			{
+				case "mnuNew":
+					OpenNewFile();
+					break;
+				case "mnuOpenFromServer":
+					OpenFromServer();
+					break;
+				case "mnuOpen":
+					OpenFile();
+					break;
+				case "mnuSaveToServer":
+					SaveToServer(SaveType.Save);
+					break;
+				case "mnuSaveAsToServer":
+					SaveAsToServer();
+					break;
+				case "mnuSave":
+					SaveFile(false);
+					break;
+				case "mnuSaveAs":
+					SaveFile(true);
+					break;
+				case "mnuPrintPreview":
+					PrintWithPreview();
+					break;
+				case "mnuPrint":
+					Print();
+					break;
+				case "mnuExit":
+					if (ParentForm != null)
+					{
+						ParentForm.Close();
+					}
+					break;
+				case "toolCut":
+					Cut();
+					break;
+				case "toolCopy":
+					Copy();
+					break;
+				case "toolPaste":
+					Paste();
+					break;
+				case "toolUndo":
+					Undo();
+					break;
+				case "toolRedo":
+					Redo();
+					break;
+				case "toolBold":
+					Bold();
+					break;
+				case "toolItalic":
+					Italic();
+					break;
+				case "toolUnderline":
+					Underline();
+					break;
+				case "toolAlignLeft":
+					JustifyLeft();
+					break;
+				case "toolCenter":
+					JustifyCenter();
+					break;
+				case "toolAlignRight":
+					JustifyRight();
+					break;
+				case "toolNumbering":
+					OrderedList();
+					break;
+				case "toolBullets":
+					UnorderedList();
+					break;
+				case "toolOutdent":
+					Outdent();
+					break;
+				case "toolIndent":
+					Indent();
+					break;
+				case "mnuLink":
+					InsertLink();
+					break;
+				case "mnuPictureFile":
+					InsertPictureFile();
+					break;
+				case "mnuPictureLinked":
+					InsertPictureLinked();
+					break;
+				case "mnuField":
+					InsertField();
+					break;
+				case "mnuViewSource":
+					ViewSource();
+					break;
+				case "mnuSingleLine":
+					SingleLine();
+					break;
+			}
+		}
 		/// <summary>
 		/// Changes made by the code while updating is true are ignored. Only changes the user makes
 		/// are applied to the document.
@@ -2208,6 +2340,8 @@ namespace Mesa
 			this.ultraToolbarsManager.ShowFullMenusDelay = 500;
 			this.ultraToolbarsManager.ShowQuickCustomizeButton = false;
 			this.ultraToolbarsManager.Style = ToolbarStyle.Office2003;
+			this.ultraToolbarsManager.ToolClick += new ToolClickEventHandler(this.OnToolClick);
+			this.ultraToolbarsManager.ToolValueChanged += new ToolEventHandler(this.OnToolValueChanged);
 			ultraToolbar1.DockedColumn = 0;
 			ultraToolbar1.DockedRow = 1;
 			ultraToolbar1.FloatingLocation = new System.Drawing.Point(66, 298);

@@ -1,0 +1,292 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using CBMailMerge;
+using FindObject;
+using Mesa;
+using Mesa.Config;
+using MesaUtilities;
+using Torlaro.RequestResponseParameters;
+using Xunit;
+
+namespace Torlaro.Tests
+{
+    [Collection("MesaSchema")]
+    public class MailAndLettersTests : IDisposable
+    {
+        public void Dispose()
+        {
+            MesaSchema.Instance.Clear();
+        }
+
+        /// <summary>A server that records the requests it gets and answers each with Answer.</summary>
+        private class FakeServer : MarshalByRefObject, ICBRequestResponseSvc
+        {
+            public readonly List<CBRequest> Requests = new List<CBRequest>();
+            public Func<CBRequest, CBResponse> Answer = r => new CBResponse();
+
+            public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
+            {
+                Requests.Add(cbRequest);
+                cbResponse = Answer(cbRequest);
+                return true;
+            }
+
+            public string DiscoverServers(ref string xmlText)
+            {
+                return string.Empty;
+            }
+
+            public string SetServerState(ServiceState serviceState)
+            {
+                return string.Empty;
+            }
+        }
+
+        private static CBResponse Reply(params object[] values)
+        {
+            CBResponse response = new CBResponse();
+            response.InitRequestParams(values.Length);
+            for (int i = 0; i < values.Length; i++)
+                response.SetRequestParam(i, values[i]);
+            return response;
+        }
+
+        /// <summary>A signed-in API whose requests go to the fake server.</summary>
+        private static MesaApiUi SignedInTo(FakeServer server)
+        {
+            MesaApiUi api = new MesaApiUi();
+            CBTransport transport = new CBTransport(TransportMode.RemoteHttp);
+            typeof(CBTransport).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(transport, server);
+            typeof(Mesa.MesaApi).GetField("cbTransport", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(api, transport);
+            api.sessionId = Guid.NewGuid();
+            return api;
+        }
+
+        /// <summary>Runs the action and gives the text of the message boxes it shows, closing them.</summary>
+        private static List<string> MessagesOf(Action action)
+        {
+            List<string> messages = new List<string>();
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToArray())
+                    {
+                        messages.Add(Texts(box));
+                        box.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return messages;
+        }
+
+        private static string Texts(Control control)
+        {
+            return string.Join(" ", new[] { control.Text }.Concat(control.Controls.Cast<Control>().Select(Texts)));
+        }
+
+        private static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+        }
+
+        private static Field DataViewField(int objectType, int fieldObjectType, int parentItem, int itemType, string chain)
+        {
+            DataTable view = new DataTable();
+            foreach (string column in new[] { "objecttype", "fieldobjecttype", "fieldparentitem", "fielditemtype", "chain" })
+                view.Columns.Add(column);
+            return new Field(view.Rows.Add(objectType, fieldObjectType, parentItem, itemType, chain));
+        }
+
+        [Fact]
+        public void AFieldPutIntoALetterIsTheFieldTheMergeReads()
+        {
+            Field own = DataViewField(2, 2, -1, 9, "");
+            Field throughLookup = DataViewField(2, 1, 15, 3, "4:7");
+
+            Assert.True(Mesa.HtmlWorker.IsValidField(own.ToReportingArgs()));
+            Assert.True(Mesa.HtmlWorker.IsValidField(throughLookup.ToReportingArgs()));
+
+            // The merge's own reading: the object's own field by its type and item.
+            object merger = FormatterServices.GetUninitializedObject(Type.GetType("MailMergeCore, Torlaro"));
+            object[] parsed = { own.ToReportingArgs(), 0, 0 };
+            merger.GetType().GetMethod("ParseFieldId", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(merger, parsed);
+            Assert.Equal(new object[] { 2, 9 }, parsed.Skip(1));
+
+            // The record reader's column: the lookup field of the record, the field, then the chain.
+            object reader = FormatterServices.GetUninitializedObject(Type.GetType("Mesa.RecordReader, Torlaro"));
+            Assert.Equal("f_2_15_3_f_7_4", Call(reader, "GetColumnName", throughLookup.ToReportingArgs()));
+        }
+
+        [Fact]
+        public void AnEmailGoesFromTheSenderTheUserConfigured()
+        {
+            FakeServer server = new FakeServer();
+            MesaApiUi api = SignedInTo(server);
+            api.SetUserSetting("SMTPFrom", "ann@firm.example");
+            api.SetUserSetting("SMTPName", "Ann Smith");
+
+            List<string> messages = MessagesOf(() =>
+            {
+                using (EMailForm2 form = new EMailForm2(api))
+                {
+                    form.AddRecipient(new EmailRecipient("bob@example.com", "Bob"));
+                    Call(form, "btnSend_Click", null, EventArgs.Empty);
+                }
+            });
+
+            CBRequest sent = server.Requests.Single();
+            Assert.Equal("ann@firm.example", sent.GetRequestParamString(RequestParms_Run_SendEmailMessage.SMTPFromAddress));
+            Assert.Equal("Ann Smith", sent.GetRequestParamString(RequestParms_Run_SendEmailMessage.SMTPFromName));
+        }
+
+        [Fact]
+        public void TheLetterEditorsToolsReachTheirCommands()
+        {
+            MessagesOf(() =>
+            {
+                HtmlEditor letter = new HtmlEditor { MesaApiUi = new MesaApiUi(), UserSingleLineSetting = true };
+                letter.Show();
+                object editor = typeof(HtmlEditor).GetField("editor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(letter);
+                object toolbars = typeof(HtmlEditorCtrl).GetField("ultraToolbarsManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+                Infragistics.Win.UltraWinToolbars.ToolBase exit = ((Infragistics.Win.UltraWinToolbars.UltraToolbarsManager)toolbars).Tools["mnuExit"];
+
+                Call(toolbars, "PerformToolClick", exit);
+
+                Assert.True(letter.IsDisposed);
+            });
+        }
+
+        [Fact]
+        public void TheEmailMergeWizardReportsTheRecordsQueuedNotTheMergeId()
+        {
+            FakeServer server = new FakeServer();
+            DataTable status = new DataTable();
+            status.Columns.Add("NumRecords", typeof(int));
+            status.Rows.Add(3);
+            DataSet statusSet = new DataSet();
+            statusSet.Tables.Add(status);
+            server.Answer = r => r.RequestMethodId == RequestMethodId.RunBatchMailMerge ? Reply(57, Guid.NewGuid()) : Reply(statusSet);
+
+            using (MailMergeWizard wizard = new MailMergeWizard())
+            {
+                typeof(MailMergeWizard).GetField("mesaApiUi", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(wizard, SignedInTo(server));
+                List<string> messages = MessagesOf(() => Call(wizard, "StartEmailMerge", Guid.NewGuid()));
+
+                Assert.Contains("3 record(s)", Assert.Single(messages));
+                Assert.DoesNotContain("57", messages[0]);
+                Assert.Equal(57, server.Requests.Last().GetRequestParamInt(RequestParams_Get_GetMailMergeStatus.MailMergeId));
+            }
+        }
+
+        [Fact]
+        public void AFileMergeSendsTheTemplateAndDestinationTheServerReadsForIt()
+        {
+            FakeServer server = new FakeServer { Answer = r => Reply(12, Guid.NewGuid()) };
+            MergeTemplateInfo template = new MergeTemplateInfo();
+            Guid resultSetId = Guid.NewGuid();
+
+            Guid batchId;
+            Assert.Equal(12, SignedInTo(server).RunBatchMailMergeFile("Letters", resultSetId, template, out batchId));
+
+            // As SubmitMailMergeBatch reads it: the destination, the result set, and the template from slot 3.
+            CBRequest request = server.Requests.Single();
+            Assert.Equal(MergeDestination.HardCopy, request.GetRequestParamEnum(RequestParms_Run_RunBatchMailMerge.MergeDestination, MergeDestination.Email));
+            Assert.Equal(resultSetId, request.GetRequestParamGuid(RequestParms_Run_RunBatchMailMerge.ResultSetId));
+            Assert.IsType<MergeTemplateInfo>(request.GetRequestParam(3));
+        }
+
+        [Fact]
+        public void AFinishedFileMergeIsDownloadedWhole()
+        {
+            FakeServer server = new FakeServer();
+            DataTable status = new DataTable();
+            status.Columns.Add("enddate", typeof(DateTime));
+            status.Columns.Add("error", typeof(string));
+            status.Rows.Add(DateTime.UtcNow, DBNull.Value);
+            DataSet statusSet = new DataSet();
+            statusSet.Tables.Add(status);
+            byte[] merged = System.Text.Encoding.UTF8.GetBytes("<html><body>Dear Ann</body></html>");
+            server.Answer = r =>
+            {
+                if (r.RequestMethodId != RequestMethodId.MailMergeDownloadFile)
+                    return Reply(statusSet);
+                // The server's chunks: at most 10 bytes from the byte asked for.
+                long next = (long)r.GetRequestParam(RequestParams_Get_MailMergeDownloadFile.NextByteToRead);
+                MesaFile chunk = new MesaFile { FileSize = merged.Length };
+                chunk.FileContents_Bytes = merged.Skip((int)next).Take(10).ToArray();
+                chunk.BytesRead = chunk.FileContents_Bytes.Length;
+                return Reply(chunk);
+            };
+            string path = Path.GetTempFileName();
+            try
+            {
+                using (MailMergeWizard wizard = new MailMergeWizard())
+                {
+                    typeof(MailMergeWizard).GetField("mesaApiUi", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(wizard, SignedInTo(server));
+                    typeof(MailMergeWizard).GetField("fileMergeId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(wizard, 12);
+                    typeof(MailMergeWizard).GetField("fileMergePath", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(wizard, path);
+                    MessagesOf(() => Call(wizard, "timerFileMerge_Tick", null, EventArgs.Empty));
+                }
+                Assert.Equal(merged, File.ReadAllBytes(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        private static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        [Fact]
+        public void SignInLearnsWhetherMailIsConfiguredOnTheServer()
+        {
+            FakeServer server = new FakeServer { Answer = r => Reply(Guid.NewGuid(), Guid.NewGuid(), new DataSet(), new DataSet(), false, null, true, null, null, string.Empty, false) };
+            int port = FreePort();
+            IDictionary props = new Hashtable();
+            props["name"] = "MailAndLettersTests";
+            props["port"] = port;
+            // The channel types are in System.Runtime.Remoting, which the tests reach through the program.
+            Assembly remoting = typeof(CBTransport).Assembly.GetReferencedAssemblies().Where(n => n.Name == "System.Runtime.Remoting").Select(Assembly.Load).Single();
+            IServerChannelSinkProvider sink = (IServerChannelSinkProvider)Activator.CreateInstance(remoting.GetType("System.Runtime.Remoting.Channels.BinaryServerFormatterSinkProvider"));
+            sink.GetType().GetProperty("TypeFilterLevel").SetValue(sink, System.Runtime.Serialization.Formatters.TypeFilterLevel.Full);
+            IChannel channel = (IChannel)Activator.CreateInstance(remoting.GetType("System.Runtime.Remoting.Channels.Http.HttpServerChannel"), props, sink);
+            ChannelServices.RegisterChannel(channel, false);
+            RemoteServer remote = new RemoteServer { TorlaroServer = server };
+            RemotingServices.Marshal(remote, CBTransport.RemoteServerUri, typeof(RemoteServer));
+            try
+            {
+                MesaApiUi api = new MesaApiUi();
+                api.Login(false, "ann", "secret", new CbServerInfo { MachineName = "127.0.0.1", Port = port, InstanceName = string.Empty });
+
+                Assert.Equal(RequestMethodId.UserLogin, server.Requests.Single().RequestMethodId);
+                Assert.True(api.MailConfigured);
+            }
+            finally
+            {
+                RemotingServices.Disconnect(remote);
+                ChannelServices.UnregisterChannel(channel);
+            }
+        }
+    }
+}
