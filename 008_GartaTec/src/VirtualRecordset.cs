@@ -146,6 +146,8 @@ namespace GartaTec
 			_cache = (DataPageCache)Activator.CreateInstance(_dataPageCacheType);
 			_count = 0;
 			_cache.Clear();
+			if (_resultsetID == Guid.Empty && _queryID != -1)
+				RunStoredQuery();
 			DataTable page = ReadPage(0);
 			if (page != null)
 				_cache.Add(0, page);
@@ -257,6 +259,34 @@ namespace GartaTec
 				_dataAccess.FindClearResults(_resultsetID);
 			_ownsResultset = false;
 			_count = 0;
+		}
+
+		/// <summary>
+		/// Runs the stored query QueryID (its conditions read from the server) and reads the
+		/// records of its search; the search becomes the result set of this recordset.
+		/// </summary>
+		private void RunStoredQuery()
+		{
+			List<FindObject.Condition> conditions;
+			ActiveObjects status;
+			string classes;
+			string err = _dataAccess.DataViewQueryRead(_queryID, _findFields, out conditions, out status, out classes);
+			if (string.IsNullOrEmpty(err))
+			{
+				string args = FindObject.FindObjectWorker.BuildArgumentList(_objectType, conditions);
+				string filter = FindObject.FindObjectWorker.BuildFilterList(status, classes);
+				Guid searchID = Guid.Empty;
+				int totalPages = 0;
+				err = _dataAccess.Find(args, filter, _cache.PageSize, ref searchID, ref totalPages);
+				if (string.IsNullOrEmpty(err) && searchID != Guid.Empty)
+				{
+					_resultsetID = searchID;
+					_ownsResultset = true;
+					RecordsetReferenceTracker.Tracker.Increment(_resultsetID);
+				}
+			}
+			if (!string.IsNullOrEmpty(err))
+				throw new ApplicationException(err);
 		}
 
 		private DataTable ReadPage(int pageIndex)

@@ -37,6 +37,8 @@ namespace Mesa
         public MaskEditForm()
         {
             InitializeComponent();
+            this.Load += new EventHandler(this.MaskEditForm_Load);
+            this.ultraBtnAdd.Click += new EventHandler(this.ultraBtnAdd_Click);
         }
 
         MesaApiUi mesaApiUi;
@@ -107,6 +109,39 @@ namespace Mesa
         }
 
         #region "control_event_handlers"
+
+        /// <summary>
+        /// The masks table starts empty: no request of the API reads the saved masks. Its rows are
+        /// named as the server's masks table (datavalue, label, countrycode, mask).
+        /// </summary>
+        private void MaskEditForm_Load(object sender, EventArgs e)
+        {
+            curValues = new DataTable("sysmasks");
+            curValues.Columns.Add("datavalue", typeof(string));
+            curValues.Columns.Add("label", typeof(string));
+            curValues.Columns.Add("countrycode", typeof(string));
+            curValues.Columns.Add("mask", typeof(string));
+            this.ultraLvCountry.MainColumn.Sorting = Sorting.Ascending;
+            SetupAdminControls();
+        }
+
+        private void ultraBtnAdd_Click(object sender, EventArgs e)
+        {
+            AddCountryForm addForm = new AddCountryForm();
+            addForm.CountryTable = curValues;
+            addForm.PhoneNumber = this.mesaMaskEditor1.Text;
+            if (addForm.ShowDialog(this) == DialogResult.OK)
+            {
+                MesaUtilities.SchemaMask itm = addForm.CountryInformation;
+                curValues.Rows.Add(itm.DataValue, itm.CountryName, itm.CountryCode, itm.Mask);
+                UltraListViewItem curItem = this.ultraLvCountry.Items.Add(itm.DataValue, itm.ToString());
+                curItem.Tag = itm;
+                curItem.Activate();
+                this.ultraLvCountry.SelectedItems.Clear();
+                this.ultraLvCountry.SelectedItems.Add(curItem);
+                this.mesaMaskEditor1.Text = addForm.PhoneNumber;
+            }
+        }
 
         private void ultraListView1_Resize(object sender, EventArgs e)
         {

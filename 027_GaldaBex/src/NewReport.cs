@@ -71,7 +71,7 @@ namespace GaldaBex
 			}
 			_report = new C1Report();
 			_report.ReportName = _name.Text.Trim();
-			_report.Tag = type.Id.ToString();
+			_report.Tag = type.Id;
 			_report.Layout.Orientation = _landscape ? OrientationEnum.Landscape : OrientationEnum.Portrait;
 		}
 

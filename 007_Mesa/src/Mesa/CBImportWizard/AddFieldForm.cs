@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Windows.Forms;
 using MesaUtilities;
 
@@ -124,8 +125,21 @@ namespace Mesa.CBImportWizard
             }
             try
             {
-                // A plain text field; the schema knows it by its label once the server has added it.
+                // A plain text field; the local schema takes it from the object's fields as the server
+                // now has them, and knows it by its label.
                 global::MesaApi.OutlookRequestManager.Instance.Set_AddField(this.objectType, name, -1, 0, ItemCtrlType.Generic, typeof(string).FullName, 0, false, false);
+                DataTable fields = this.mesaApiUI.GetFieldInformation(this.objectType);
+                if (fields != null)
+                {
+                    foreach (DataRow row in fields.Rows)
+                    {
+                        SchemaItem item = new SchemaItem(row);
+                        if (item.ObjectType == this.objectType && MesaUtilsBase.StringsAreEqual(item.Label, name))
+                        {
+                            MesaSchema.Instance.AddField(item);
+                        }
+                    }
+                }
                 this.FieldName = name;
                 this.ItemType = MesaSchema.Instance.ItemTypeByLabel(this.objectType, 0, name);
                 this.DialogResult = DialogResult.OK;

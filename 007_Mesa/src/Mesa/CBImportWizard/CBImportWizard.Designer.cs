@@ -346,6 +346,8 @@ namespace Mesa.CBImportWizard
 			this.ultraTabPageControl7.Controls.Add(this.ultraPanel2);
 			this.ultraPanel2.ClientArea.Controls.Add(this.splitContainer1);
 			this.splitContainer1.Dock = DockStyle.Fill;
+			this.splitContainer1.Size = new Size(700, 420);
+			this.splitContainer1.Panel1MinSize = 180;
 			this.splitContainer1.SplitterDistance = 180;
 			this.splitContainer1.Panel1.Controls.Add(this.tvItems);
 			this.splitContainer1.Panel2.Controls.Add(this.splitContainer2);
@@ -360,13 +362,14 @@ namespace Mesa.CBImportWizard
 			this.panel6.Height = 26;
 			Place(this.panel6, this.chkShowPreview, 2, 4, 110, 20).Text = "Show preview";
 			Place(this.panel6, this.navActualData, 115, 2, 250, 22);
-			Place(this.panel6, this.lnkViewSource, 370, 4, 100, 20).Text = "View source";
+			Place(this.ultraTabPageControl7, this.lnkViewSource, 495, 34, 100, 20).Text = "View source";
+			this.lnkViewSource.BringToFront();
 			this.splitContainer2.Panel2.Controls.Add(this.tvMapping);
 			this.splitContainer2.Panel2.Controls.Add(this.panel6);
 			this.tvItems.Dock = DockStyle.Fill;
 			this.tvSource.Dock = DockStyle.Fill;
 			this.tvMapping.Dock = DockStyle.Fill;
-			Place(this.panel6, this.btnSave, 475, 1, 90, 24).Text = "Save";
+			Place(this.ultraTabPageControl7, this.btnSave, 600, 30, 90, 24).Text = "Save";
 			Place(this.ultraTabPageControl7, this.pnlLoading, 250, 200, 200, 40).Visible = false;
 			Place(this.pnlLoading, this.ultraLabel2, 10, 10, 180, 20).Text = "Loading...";
 			this.pnlLoading.BringToFront();
@@ -478,6 +481,8 @@ namespace Mesa.CBImportWizard
 			this.ultraToolbarsManager2.SetContextMenuUltra(this.tvItems, "contextItems");
 			this.ultraToolbarsManager2.SetContextMenuUltra(this.tvMapping, "contextMapping");
 			this.ultraToolbarsManager2.SetContextMenuUltra(this.tvSource, "contextSource");
+			this.btnSave.PopupItemKey = this.btnSave2.PopupItemKey = "contextSettings";
+			this.btnSave.PopupItemProvider = this.btnSave2.PopupItemProvider = this.ultraToolbarsManager2;
 			this.ultraToolbarsManager2.ToolClick += new ToolClickEventHandler(this.ToolbarsManager2ToolClick);
 			this.ultraToolbarsManager2.BeforeToolDropdown += new BeforeToolDropdownEventHandler(this.ToolbarsManager2BeforeToolDropdown);
 

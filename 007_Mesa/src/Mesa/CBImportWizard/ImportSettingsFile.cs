@@ -191,7 +191,7 @@ namespace Mesa
 		}
 
 		/// <summary>
-		/// The mapping the server imports with: the objects, the links between two different objects,
+		/// The mapping the server imports with: the objects, their links (an object linked to itself too),
 		/// the class and user fields of the mapped fields and the duplicate checking.
 		/// </summary>
 		public MappingObject ConvertToMappingObject(ImportTables tableList)
@@ -228,7 +228,7 @@ namespace Mesa
 			{
 				ImportObjectNew object1 = GetObject(link.Object1);
 				ImportObjectNew object2 = GetObject(link.Object2);
-				if (object1 != null && object2 != null && object1 != object2)
+				if (object1 != null && object2 != null)
 				{
 					mapping.ObjectLinks.Add(new ObjectLinkNew { Object1 = object1, Object2 = object2 });
 				}

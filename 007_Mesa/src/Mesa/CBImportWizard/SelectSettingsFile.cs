@@ -14,11 +14,14 @@ namespace Mesa.CBImportWizard
 	public class SelectSettingsFile : Form
 	{
 		private readonly DataGridView gridFiles = new DataGridView();
+		private readonly Button btnDelete = new Button();
 		private readonly Button btnOK = new Button();
 		private readonly Button btnCancel = new Button();
+		private readonly MesaApiUi mesaApiUI;
 
 		public SelectSettingsFile(MesaApiUi mesaApiUI, UploadFileType typeOfImport)
 		{
+			this.mesaApiUI = mesaApiUI;
 			Text = "Select Import Settings";
 			StartPosition = FormStartPosition.CenterParent;
 			MinimizeBox = false;
@@ -39,6 +42,10 @@ namespace Mesa.CBImportWizard
 					DialogResult = DialogResult.OK;
 				}
 			};
+			btnDelete.Text = "Delete";
+			btnDelete.Bounds = new Rectangle(12, 264, 75, 25);
+			btnDelete.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+			btnDelete.Click += new EventHandler(btnDelete_Click);
 			btnOK.Text = "OK";
 			btnOK.Bounds = new Rectangle(312, 264, 75, 25);
 			btnOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
@@ -47,7 +54,7 @@ namespace Mesa.CBImportWizard
 			btnCancel.Bounds = new Rectangle(393, 264, 75, 25);
 			btnCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			btnCancel.DialogResult = DialogResult.Cancel;
-			Controls.AddRange(new Control[] { gridFiles, btnOK, btnCancel });
+			Controls.AddRange(new Control[] { gridFiles, btnDelete, btnOK, btnCancel });
 			AcceptButton = btnOK;
 			CancelButton = btnCancel;
 
@@ -63,7 +70,36 @@ namespace Mesa.CBImportWizard
 					}
 				};
 			}
-			btnOK.Enabled = files != null && files.Rows.Count > 0;
+			btnOK.Enabled = btnDelete.Enabled = files != null && files.Rows.Count > 0;
+		}
+
+		/// <summary>Deletes the chosen settings file on the server and takes it off the list.</summary>
+		private void btnDelete_Click(object sender, EventArgs e)
+		{
+			Guid id = ResultId;
+			DataRowView row = gridFiles.CurrentRow == null ? null : gridFiles.CurrentRow.DataBoundItem as DataRowView;
+			if (id == Guid.Empty || row == null
+				|| MessageBox.Show(this, string.Format("Delete the settings file \"{0}\"?", ResultName), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+			{
+				return;
+			}
+			try
+			{
+				mesaApiUI.SettingsFile_Remove(id);
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
+			if (DeletedFiles == null)
+			{
+				DeletedFiles = new List<Guid>();
+			}
+			DeletedFiles.Add(id);
+			row.Row.Delete();
+			row.Row.Table.AcceptChanges();
+			btnOK.Enabled = btnDelete.Enabled = gridFiles.Rows.Count > 0;
 		}
 
 		/// <summary>The id of the chosen settings file (Guid.Empty when none).</summary>

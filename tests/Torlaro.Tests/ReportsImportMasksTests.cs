@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FindObject;
+using GartaTec;
+using Mesa;
+using Mesa.CBImportWizard;
+using MesaUtilities;
+using Xunit;
+
+namespace Torlaro.Tests
+{
+    [Collection("MesaSchema")]
+    public class ReportsImportMasksTests : IDisposable
+    {
+        private const BindingFlags Instance = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+        public void Dispose()
+        {
+            MesaSchema.Instance.Clear();
+        }
+
+        private static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, Instance, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(target, args);
+        }
+
+        private static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, Instance).GetValue(target);
+        }
+
+        /// <summary>Clicks a control as the user does: its Click event, whether or not it is enabled.</summary>
+        private static void Click(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", Instance).Invoke(control, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>Runs action while the message loop runs, once a form of type T is open (a modal dialog).</summary>
+        private static Timer WhenOpen<T>(Action<T> action) where T : Form
+        {
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form != null)
+                {
+                    timer.Stop();
+                    action(form);
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        /// <summary>The server's answers to a report's recordset, and what it was asked.</summary>
+        private class Retriever : IRetrieverDataAccess
+        {
+            public readonly Guid Search = Guid.NewGuid();
+            public int QueryRead = -1;
+            public string FindArgs;
+            public Guid RecordsetAsked = Guid.Empty;
+
+            public string Find(string args, string filter, int pageSize, ref Guid searchid, ref int totalPages)
+            {
+                FindArgs = args;
+                searchid = Search;
+                return string.Empty;
+            }
+
+            public string DataViewQueryRead(int queryid, List<FindObject.Field> findFieldList, out List<Condition> conditions, out ActiveObjects status, out string classes)
+            {
+                QueryRead = queryid;
+                conditions = new List<Condition> { new Condition(new FindObject.Field(2, 7, typeof(string)), Operator.Empty, "Smith", null, null, true) };
+                status = ActiveObjects.Active;
+                classes = string.Empty;
+                return string.Empty;
+            }
+
+            public string ReportingGetRecordset(ref Guid recordsetID, Guid objectID, int objectType, string itemList, int startRow, int pageSize, ref DataSet dsObjects, ref int rowCount, Guid relatedTo, string parentChain, string fromLinked, Guid filterID, Guid filterID2, DateTime startDate, DateTime endDate, ActiveObjects status, string sortByArgs, string sortOrderArgs)
+            {
+                RecordsetAsked = recordsetID;
+                dsObjects = new DataSet();
+                dsObjects.Tables.Add().Columns.Add("objectid", typeof(Guid));
+                return string.Empty;
+            }
+
+            public string ReportingSortResults(Guid recordsetID, int objectType, string sortByArgs, string sortOrderArgs) { return string.Empty; }
+            public string FindClearResults(Guid searchid) { return string.Empty; }
+            public Guid GetMyContactID() { return Guid.Empty; }
+            public NameGuidType MesaObjectGetNameType(Guid mesaObjId) { return null; }
+        }
+
+        [Fact]
+        public void AReportOnAStoredQueryReadsTheRecordsOfTheQuerysSearch()
+        {
+            Retriever server = new Retriever();
+            // As Report.CreateMainReportRecordSet creates it: the report's query and no result set of its own.
+            VirtualRecordset recordset = (VirtualRecordset)Activator.CreateInstance(typeof(VirtualRecordset), server, 2, new List<ReportField>(), 7,
+                new List<FindObject.Field>(), Guid.Empty, Guid.Empty, Guid.Empty, string.Empty, string.Empty,
+                Guid.Empty, Guid.Empty, DateTime.MinValue, DateTime.MaxValue, ActiveObjects.Active, string.Empty, string.Empty);
+
+            recordset.Initialize();
+
+            Assert.Equal(7, server.QueryRead);
+            Assert.Contains("Smith", server.FindArgs);
+            Assert.Equal(server.Search, server.RecordsetAsked);
+        }
+
+        [Fact]
+        public void TheRecordTypeOfANewReportBecomesTheReportsType()
+        {
+            MesaSchema.Instance.AddObject(new SchemaObject(2, "Contacts", "Contact", 0, 0, null, false));
+            MesaSchema.Instance.PopulatePluginMap();
+            using (GaldaBex.ReportDesignerForm designer = new GaldaBex.ReportDesignerForm(new MesaApiUi()))
+            using (WhenOpen<GaldaBex.NewReport>(dialog => dialog.AcceptButton.PerformClick()))
+            {
+                designer.Show();
+                Assert.True((bool)Call(designer, "AddReport"));
+
+                Assert.Equal(2, Field<ReportInfo>(designer, "_reportInfo").ObjectType);
+            }
+        }
+
+        [Fact]
+        public void AnObjectLinkedToItselfStaysInTheMappingTheImportRunsWith()
+        {
+            using (CBImportWizard wizard = new CBImportWizard(new MesaApiUi()))
+            {
+                ImportObjectNew contact = new ImportObjectNew { ObjectType = 2, ObjectNumber = 1, TableName = "Contacts" };
+                Field<List<ImportObjectNew>>(wizard, "objectList").Add(contact);
+                Field<List<SettingsLink>>(wizard, "linkList").Add(new SettingsLink(contact, contact));
+
+                MappingObject mapping = (MappingObject)Call(wizard, "CreateMappingObject");
+
+                ObjectLinkNew link = Assert.Single(mapping.ObjectLinks);
+                Assert.Same(contact, link.Object1);
+                Assert.Same(contact, link.Object2);
+            }
+        }
+
+        [Fact]
+        public void TheCountryAUserAddsIsInTheMaskTable()
+        {
+            // Signed out, the permission check of the form's load refuses ("User not logged in.").
+            Exception refused = null;
+            System.Threading.ThreadExceptionEventHandler onError = (sender, e) => refused = e.Exception;
+            Application.ThreadException += onError;
+            try
+            {
+                using (MaskEditForm form = new MaskEditForm())
+                {
+                    form.SetApi(new MesaApiUi());
+                    form.Show();
+                    Assert.IsType<NotLoggedInException>(refused);
+                    using (WhenOpen<AddCountryForm>(dialog =>
+                    {
+                        Field<Control>(dialog, "ultraTxtName").Text = "France";
+                        Field<Control>(dialog, "ultraTxtCode").Text = "33";
+                        Field<Control>(dialog, "ultraCboMask").Text = "## ## ## ## ##";
+                        Call(dialog, "ultraBtnOk_Click", dialog, EventArgs.Empty);
+                    }))
+                    {
+                        Click(Field<Control>(form, "ultraBtnAdd"));
+                    }
+
+                    DataRow row = Assert.Single(Field<DataTable>(form, "curValues").Rows.Cast<DataRow>());
+                    Assert.Equal(new object[] { "Fr", "France", "33", "## ## ## ## ##" }, row.ItemArray);
+                    Assert.Equal("Fr", form.SelectedCountry);
+                }
+            }
+            finally
+            {
+                Application.ThreadException -= onError;
+            }
+        }
+    }
+}
