@@ -51,6 +51,10 @@ namespace DormeNo
             try
             {
                 Cursor.Current = Cursors.WaitCursor;
+                // The hours start at the "Default worked hours" of the add-in's settings (PropertyPagesForm).
+                string duration = OutlookRequestManager.Instance.GetServerRegistryValue("OLAddin", "BillingDuration");
+                if (!string.IsNullOrEmpty(duration))
+                    numHours.Value = Math.Min(MesaUtilsBase.ParseDecimal(duration), numHours.Maximum);
                 MesaHelper helper = currentConfiguration.CrmHelp;
                 List<string> addresses = helper.GetValidEmailAddresses(mails);
                 cboItem.Items.Clear();
@@ -128,6 +132,7 @@ namespace DormeNo
                 {
                     entry.SelectedProduct = new ProductModel() { ObjectId = MesaUtilsBase.ParseGuid(billingCode.Key), Name = billingCode.Value, Description = billingCode.Description };
                     entry.Rate = helper.GetBillingCodePrice(billingCode.Key);
+                    entry.ActualRate = entry.Rate;
                 }
                 if (locationCode != null && !string.IsNullOrEmpty(locationCode.Key))
                 {

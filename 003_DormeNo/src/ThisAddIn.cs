@@ -115,14 +115,18 @@ namespace DormeNo
             }
 
             // The new item is named after the other party of the first mail: its sender when
-            // incoming, its first recipient when outgoing.
+            // incoming, its first recipient when outgoing. The open window's mail comes marked
+            // outgoing (GetOpenWindowEmail); a received one is told, as GetSelectedEmails does, by ReceivedByName.
             cbMailItem first = mails[0];
+            EMailDirection direction = first.MailDirection;
+            if (fromOpenWindow && !String.IsNullOrEmpty(first.MailItem.ReceivedByName))
+                direction = EMailDirection.Incoming;
             string displayName;
             string emailAddress;
-            if (first.MailDirection == EMailDirection.Incoming)
+            if (direction == EMailDirection.Incoming)
             {
                 displayName = first.MailItem.SenderName;
-                emailAddress = helper.GetSenderEmailAddress(first.MailItem, first.MailDirection);
+                emailAddress = helper.GetSenderEmailAddress(first.MailItem, direction);
             }
             else
             {

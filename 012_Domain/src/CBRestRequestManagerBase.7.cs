@@ -302,9 +302,13 @@ namespace Domain
             return MesaUtilsBase.ParseInteger(response[0]);
         }
 
-        public SchemaObject[] GetObjectTypeList(ObjectVisibility visibility, bool sortByPlural, int[] specificTypes = null, bool getAddressType = false)
+        /// <summary>
+        /// The types of the visibility, less the ones given (ObjectTypePickerPresenter passes the types it leaves out).
+        /// </summary>
+        public SchemaObject[] GetObjectTypeList(ObjectVisibility visibility, bool sortByPlural, int[] excludeTypes = null, bool getAddressType = false)
         {
-            return GetObjectTypeList(sortByPlural, (int)visibility, getAddressType, specificTypes ?? new int[0]);
+            SchemaObject[] types = GetObjectTypeList(sortByPlural, (int)visibility, getAddressType);
+            return excludeTypes == null ? types : types?.Where(t => !excludeTypes.Contains(t.Id)).ToArray();
         }
 
         public SchemaObject[] GetObjectTypeList(bool sortByPlural, params int[] specificTypes)

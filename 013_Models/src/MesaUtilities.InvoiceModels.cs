@@ -259,7 +259,7 @@ namespace MesaUtilities.InvoiceModels
 		public ProductModel SelectedSecondaryProduct { get; set; }
 		public LocationCodeModel SelectedLocationProduct { get; set; }
 		public string Description { get; set; }
-		public string NonBillable { get; set; }
+		public bool NonBillable { get; set; }
 		public bool HideFromInvoice { get; set; }
 		public TimeExpenseDocument Document { get; set; }
 		public bool SendWithBill { get; set; }
@@ -271,10 +271,10 @@ namespace MesaUtilities.InvoiceModels
 		public decimal RawQuantity { get; set; }
 		public decimal ActualQuantity { get; set; }
 		public string Notes { get; set; }
-		public string Taxable { get; set; }
+		public bool Taxable { get; set; }
 		public string StaffCategory { get; set; }
-		public string Client { get; set; }
-		public string Company { get; set; }
+		public Guid Client { get; set; }
+		public Guid Company { get; set; }
 		public Guid BillableEventLinkedObject { get; set; }
 		public Guid LinkedObject { get; set; }
 		public bool StartTimer { get; set; }

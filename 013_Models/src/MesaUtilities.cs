@@ -81,7 +81,7 @@ namespace MesaUtilities
 		public int EntryBillableLookup { get; set; }
 		public int BillableObjectClientField { get; set; }
 		public PaymentClientTypes PaymentClientType { get; set; }
-		public LineItemFields LineItemFields { get; set; }
+		public LineItemFields LineItemFields { get; set; } = new LineItemFields();
 	}
 
 	public enum BillableEventType
