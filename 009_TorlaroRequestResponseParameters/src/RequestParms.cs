@@ -1114,8 +1114,8 @@ namespace Torlaro.RequestResponseParameters
 
 	public static class RequestParms_Set_MergeObjects
 	{
-		public const int SecuritySettings = 0;
-		public const int Merge = 1;
+		public const int SecuritySettings = 2;
+		public const int Merge = 3;
 	}
 
 	public static class RequestParms_Set_MesaObjectDelete

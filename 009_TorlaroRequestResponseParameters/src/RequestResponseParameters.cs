@@ -428,7 +428,7 @@ namespace Torlaro.RequestResponseParameters
 		MesaObjectNameTypeGet = GetMesaObjectGetNameType,
 		MesaObjectsGetByName = GetMesaObjectGetObjectsByName,
 		MesaObjectsNameTypesGetMultiple = GetMesaObjectGetNameTypesMultiple,
-		ObjectGetRelatedObjects = GetMesaObjectGetRelatedObjects,
+		ObjectGetRelatedObjects = GetStringData,
 		ReportObjectsByUser = GetReportObjectsByUser,
 		Common_CBInfo = LoginGetServerVersion,
 		FixDuplicateLinkedFields = SetFixDuplicateRelations,

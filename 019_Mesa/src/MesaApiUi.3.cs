@@ -44,11 +44,11 @@ namespace Mesa
             }
             if (user != null)
             {
+                UserObjects.AddRole(user);
                 if (!string.IsNullOrEmpty(email))
                 {
                     ChangeUserEmail(user.RoleId, email);
                 }
-                UserObjects.AddRole(user);
             }
             return user;
         }
@@ -170,14 +170,22 @@ namespace Mesa
             return SetRequest(RequestMethodId.SetSetContact, userId, contactId);
         }
 
-        public string ChangeUserName(Guid userId, string userName)
+        /// <summary>Changes a user's name; the server's refusal is thrown.</summary>
+        public void ChangeUserName(Guid userId, string userName)
         {
-            return SetRequest(RequestMethodId.ChangeUserName, userId, userName);
+            CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.ChangeUserName, 2);
+            request.SetRequestParam(0, userId);
+            request.SetRequestParam(1, userName);
+            Request(request);
         }
 
-        public string ChangeUserEmail(Guid userId, string emailAddress)
+        /// <summary>Changes a user's e-mail address; the server's refusal is thrown.</summary>
+        public void ChangeUserEmail(Guid userId, string emailAddress)
         {
-            return SetRequest(RequestMethodId.ChangeUserEmail, userId, emailAddress);
+            CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.ChangeUserEmail, 2);
+            request.SetRequestParam(0, userId);
+            request.SetRequestParam(1, emailAddress);
+            Request(request);
         }
 
         public string SetUserAsAdmin(Guid userId, bool isAdmin)

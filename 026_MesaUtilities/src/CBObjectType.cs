@@ -16,7 +16,8 @@ namespace MesaUtilities
 		Check = 61,
 		ConsolidatedBill = 69,
 		TrustBankTransfer = 72,
-		Client = 80,
+		// Numbered above the others: 80 is the matter (CBMatter.OBJECT_TYPE, whose fields are 8001-8004).
+		Client = 91,
 		Vendor = 81,
 		VendorBill = 82,
 		VendorBillPayment = 83,

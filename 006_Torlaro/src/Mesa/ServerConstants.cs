@@ -6,7 +6,7 @@ namespace Mesa
 {
 	/// <summary>
 	/// Item types of the fields every object has, and the activity scheduling fields. The system fields
-	/// carry the numbers of MesaUtilities.ObjectField; activity fields start with the activity object type (2).
+	/// carry the numbers of MesaUtilities.ObjectField; the activity fields those of CBFieldId's activity fields.
 	/// </summary>
 	public enum MesaFieldType
 	{
@@ -23,12 +23,12 @@ namespace Mesa
 		Key = ObjectField.OtherKey,
 		Priority = ObjectField.Priority,
 		PrimaryName = ObjectField.Name,
-		SchedulingActivityStartDate = 201,
-		SchedulingActivityEndDate = 202,
-		SchedulingActivityTargetDate = 203,
-		SchedulingActivityColor = 204,
-		SchedulingActivityAllDayEvent = 205,
-		SchedulingActivityCompletedDatetime = 206,
+		SchedulingActivityStartDate = 1216,
+		SchedulingActivityEndDate = 1217,
+		SchedulingActivityTargetDate = 1215,
+		SchedulingActivityColor = 1231,
+		SchedulingActivityAllDayEvent = 1221,
+		SchedulingActivityCompletedDatetime = 1418,
 		/// <summary>The organization a listing activity links to.</summary>
 		ListingOrganizationId = 207,
 		/// <summary>The file template format a security profile links to.</summary>
@@ -74,10 +74,10 @@ namespace Mesa
 		public static class Phone
 		{
 			/// <summary>The field a phone shows by default.</summary>
-			public const int FormattedPhoneNumber = 1259;
-			public const int CleanPhoneNumber = 1260;
-			public const int Extension = 1261;
-			public const int MaskId = 1262;
+			public const int FormattedPhoneNumber = PhoneFields.FormattedNumber;
+			public const int CleanPhoneNumber = PhoneFields.CleanNumber;
+			public const int Extension = PhoneFields.Extension;
+			public const int MaskId = PhoneFields.PhoneMaskId;
 		}
 	}
 
@@ -159,7 +159,7 @@ namespace Mesa
 	{
 		Phone = SystemObjectTypes.PhoneObjectId,
 		Address = SystemObjectTypes.AddressObjectId,
-		Email = SystemObjectTypes.ObjectXRefObjectId
+		Email = EmailAddressFields.ObjectType
 	}
 
 	/// <summary>The inactive status filter values.</summary>
@@ -304,7 +304,7 @@ namespace MesaUtilities
 	/// <summary>Object types of the child entities (phones, addresses, linked items) and the reserved attribute fields.</summary>
 	public static class SystemObjectTypes
 	{
-		public const int PhoneObjectId = 7;
+		public const int PhoneObjectId = PhoneFields.ObjectType;
 		public const int AddressObjectId = 53;
 		public const int ObjectXRefObjectId = 54;
 

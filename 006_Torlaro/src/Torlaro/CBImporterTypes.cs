@@ -22,7 +22,7 @@ namespace Torlaro
     {
         OBJECT_ADDRESS = AddressFields.ObjectType,
         OBJECT_PHONENUMBERS = PhoneFields.ObjectType,
-        /// <summary>No number in the code; numbered above the billing objects (CBObjectType).</summary>
-        OBJECT_NAICSCODES = 90
+        /// <summary>No number in the code; numbered above the billing objects (CBObjectType, up to 91).</summary>
+        OBJECT_NAICSCODES = 92
     }
 }

@@ -112,18 +112,39 @@ namespace Torlaro
 		}
 
 		/// <summary>
-		/// Response: the calendars (iCal feeds) the user may publish or subscribe to.
+		/// Request: the ids of activities. Response: the activities as iCalendar entries (List of ICal);
+		/// an activity that cannot be read is left out.
 		/// </summary>
 		internal void Get_GetICalList(LoggedInUser loggedInUser, CBRequest cbRequest, ref CBResponse cbResponse)
 		{
-			SqlParameter[] sqlParams = new SqlParameter[1];
-			sqlParams[0] = MesaDAL.MakeInParam("@userid", SqlDbType.UniqueIdentifier, 0, loggedInUser.UserId);
+			if (cbRequest.Count < 1)
+			{
+				cbResponse.ErrorText = ErrMsgInvalidNumberOfRequestParms;
+				return;
+			}
 
-			DataSet ds = null;
-			loggedInUser.mesaDAL.RunProc("cb_ICal_GetList", sqlParams, ref ds, "ICalList");
+			List<ICal> icals = new List<ICal>();
+			foreach (Guid activityId in cbRequest.GetRequestParam(0) as List<Guid> ?? new List<Guid>())
+			{
+				MesaObject mesaObject = null;
+				if (MesaObjectGet(loggedInUser, activityId, ref mesaObject).Length > 0 || mesaObject == null)
+				{
+					continue;
+				}
+				MesaActivity activity = new MesaActivity();
+				activity.Populate(mesaObject);
+				ICal ical = new ICal();
+				ical.ActivityId = activityId;
+				ical.Subject = activity.Subject;
+				ical.AllDayEvent = activity.AllDayEvent;
+				ical.StartDate = activity.StartDateTime;
+				ical.EndDate = activity.EndDateTime;
+				ical.ReminderAbsolute = activity.ReminderDateTime;
+				icals.Add(ical);
+			}
 
 			cbResponse.InitRequestParams(1);
-			cbResponse.SetRequestParam(0, MesaUtilsBase.DSHasTableAndRowCount(ds, "ICalList", 0) ? ds.Tables["ICalList"] : null);
+			cbResponse.SetRequestParam(0, icals);
 		}
 
 		/// <summary>
@@ -483,7 +504,9 @@ namespace Torlaro
 		}
 
 		/// <summary>
-		/// Request: user name, encrypted password. Response: whether they name a valid user.
+		/// Request: user id, user name. Response: whether the user can be made active with that name
+		/// (UserCredentialsValidation): another user of the name, a missing e-mail or password, or a
+		/// licensed user count the activation would exceed.
 		/// </summary>
 		internal void Get_ValidateUserCredentials(LoggedInUser loggedInUser, CBRequest cbRequest, ref CBResponse cbResponse)
 		{
@@ -493,12 +516,69 @@ namespace Torlaro
 				return;
 			}
 
-			string userName = MesaUtilsBase.ParseString(cbRequest.GetRequestParam(0));
-			string encryptedPassword = MesaUtilsBase.ParseString(cbRequest.GetRequestParam(1));
+			Guid userId = MesaUtilsBase.ParseGuid(cbRequest.GetRequestParam(0));
+			string userName = MesaUtilsBase.ParseString(cbRequest.GetRequestParam(1));
 
-			bool valid = !string.IsNullOrEmpty(userName) && IsValidUserLogin(userName, encryptedPassword) != Guid.Empty;
 			cbResponse.InitRequestParams(1);
-			cbResponse.SetRequestParam(0, valid);
+			cbResponse.SetRequestParam(0, ValidateUserCredentials(loggedInUser, userId, userName));
+		}
+
+		private UserCredentialsValidation ValidateUserCredentials(LoggedInUser loggedInUser, Guid userId, string userName)
+		{
+			if (userId == Guid.Empty || string.IsNullOrEmpty(userName))
+			{
+				return UserCredentialsValidation.UserInvalid;
+			}
+
+			DataSet users = new DataSet();
+			string error = UsersGetUser(loggedInUser, Guid.Empty, true, ref users);
+			if (error.Length > 0)
+			{
+				throw new Exception(error);
+			}
+			User target = null;
+			if (users.Tables.Count > 0)
+			{
+				foreach (DataRow row in users.Tables[0].Rows)
+				{
+					User user = new User(row);
+					if (user.RoleId == userId)
+					{
+						target = user;
+					}
+					else if (string.Equals(user.UserName, userName, StringComparison.OrdinalIgnoreCase))
+					{
+						return user.Inactive ? UserCredentialsValidation.DuplicatesInactive : UserCredentialsValidation.DuplicatesActive;
+					}
+				}
+			}
+			if (target == null)
+			{
+				return UserCredentialsValidation.UserInvalid;
+			}
+
+			if (string.IsNullOrEmpty(ServerHelper.GetServerRegistryKeyValue(loggedInUser.mesaDAL, userId, "UserSettings", "Email")))
+			{
+				return UserCredentialsValidation.EmailEmpty;
+			}
+
+			SqlParameter[] sqlParams = new SqlParameter[3];
+			sqlParams[0] = MesaDAL.MakeInParam("@objectid", SqlDbType.UniqueIdentifier, 0, userId);
+			sqlParams[1] = MesaDAL.MakeInParam("@encryptedpwd", SqlDbType.VarChar, 255, string.Empty);
+			sqlParams[2] = MesaDAL.MakeOutParam("@ret", SqlDbType.Int, 0);
+			loggedInUser.mesaDAL.RunProc("cb_Utils_IsUserPassword", sqlParams);
+			if (MesaUtilsBase.ParseBoolean(sqlParams[2].Value, false))
+			{
+				return UserCredentialsValidation.PasswordEmpty;
+			}
+
+			// Activating an inactive user adds one to the active users; the licence allows up to its maximum.
+			int activeUsers = GetCurrentActiveUsers() + (target.Inactive ? 1 : 0);
+			if (serverConfigurationConfig.GetMaximumNamedUser() < activeUsers)
+			{
+				return UserCredentialsValidation.OverMaxCount;
+			}
+			return UserCredentialsValidation.Valid;
 		}
 
 		/// <summary>

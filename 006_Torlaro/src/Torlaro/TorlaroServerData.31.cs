@@ -150,16 +150,20 @@ namespace Torlaro
 				MesaDAL.MakeInParam("@created", SqlDbType.DateTime, 0, created));
 		}
 
+		/// <summary>Sets one object (in)active with the procedure that Set_MesaObjectSetMultipleInactive runs.</summary>
 		internal string MesaObjectSetInactive(LoggedInUser loggedInUser, Guid objectId, bool inactive)
 		{
-			return RunProcForError(loggedInUser, "cb_Objects_SetInactive", GuidParam("@objectid", objectId),
+			return RunProcForError(loggedInUser, "cb_Objects_SetMultipleInactive",
+				MesaDAL.MakeInParam("@objectids", SqlDbType.VarChar, 8000, objectId.ToString()),
 				MesaDAL.MakeInParam("@inactive", SqlDbType.Bit, 0, inactive));
 		}
 
+		/// <summary>Sets one object's subtype (0: none) with the procedure that Set_MesaObjectSetSubTypeMultiple runs.</summary>
 		internal string MesaObjectSetSubType(LoggedInUser loggedInUser, Guid objectId, int subType)
 		{
-			return RunProcForError(loggedInUser, "cb_Objects_SetSubType", GuidParam("@objectid", objectId),
-				MesaDAL.MakeInParam("@subtype", SqlDbType.Int, 0, subType));
+			return RunProcForError(loggedInUser, "cb_Objects_SetSubTypeMultiple",
+				MesaDAL.MakeInParam("@objectids", SqlDbType.VarChar, 8000, objectId.ToString()),
+				MesaDAL.MakeInParam("@newsubtype", SqlDbType.Int, 0, subType > 0 ? (object)subType : DBNull.Value));
 		}
 
 		private string SetPriority(LoggedInUser loggedInUser, Guid objectId, int priority)
@@ -729,13 +733,17 @@ namespace Torlaro
 			loggedInUser.mesaDAL.RunProc("cb_CustomActions_Set", sqlParams);
 		}
 
-		/// <summary>Runs the custom action on the object; true when the action canceled the operation.</summary>
-		private bool ExecuteCustomAction(LoggedInUser loggedInUser, Guid customActionId, int customActionType, int objectId)
+		/// <summary>
+		/// Runs a custom action (the button, CustomActions) on a record; true when the action canceled the
+		/// operation. The request carries what the ribbon's accept button passes: the record's id, its
+		/// object type and the button.
+		/// </summary>
+		private bool ExecuteCustomAction(LoggedInUser loggedInUser, Guid objectId, int objectType, int customAction)
 		{
 			SqlParameter[] sqlParams = new SqlParameter[5];
-			sqlParams[0] = GuidParam("@customactionid", customActionId);
-			sqlParams[1] = MesaDAL.MakeInParam("@customactiontype", SqlDbType.Int, 0, customActionType);
-			sqlParams[2] = MesaDAL.MakeInParam("@objectsqlid", SqlDbType.Int, 0, objectId);
+			sqlParams[0] = GuidParam("@objectid", objectId);
+			sqlParams[1] = MesaDAL.MakeInParam("@objecttype", SqlDbType.Int, 0, objectType);
+			sqlParams[2] = MesaDAL.MakeInParam("@buttonid", SqlDbType.Int, 0, customAction);
 			sqlParams[3] = GuidParam("@userid", loggedInUser.UserId);
 			sqlParams[4] = MesaDAL.MakeOutParam("@canceled", SqlDbType.Bit, 0);
 			loggedInUser.mesaDAL.RunProc("cb_CustomActions_Execute", sqlParams);

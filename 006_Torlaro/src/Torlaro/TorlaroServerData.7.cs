@@ -389,6 +389,7 @@ namespace Torlaro
                 if (mesaObjType > 0) objectTypes = mesaObjType.ToString();
                 dsRelatedObjects = new DataSet("Objects");
                 sErrorMessage = MesaObjectGetRelatedObjects(loggedInUser, mesaObjId.ToString(), objectTypes, loggedInUser.ShowInactiveObjects, replaceUsers, false, ref dsRelatedObjects);
+                addedCount = dsRelatedObjects.Tables.Contains("objects") ? dsRelatedObjects.Tables["objects"].Rows.Count : 0;
                 // An "Owner" column is added to the objects table so that consumers can read it
                 // even when the query did not return one.
                 if (dsRelatedObjects.Tables.Contains("objects") && !dsRelatedObjects.Tables["objects"].Columns.Contains("Owner"))

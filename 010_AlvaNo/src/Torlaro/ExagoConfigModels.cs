@@ -1,5 +1,6 @@
 // The report engine's configuration file (read and written with XmlSerializer by ExagoHelper) and the data
-// the server builds it from: data objects (entities) with keys, columns and parameters, and the joins.
+// the server builds it from: data objects (entities) with keys, columns and parameters, and the joins. The
+// element names are those of the engine's file (webreports, entity, join ...).
 using System;
 using System.Collections.Generic;
 using System.Xml;
@@ -8,14 +9,16 @@ using System.Xml.Serialization;
 namespace Torlaro
 {
 	[Serializable]
+	[XmlRoot("webreports")]
 	public class ExagoConfigModel
 	{
+		[XmlElement("general")]
 		public ExagoConfigGeneralModel General { get; set; }
 
-		[XmlElement("Entity")]
+		[XmlElement("entity")]
 		public ExagoConfigEntityModel[] Entities { get; set; }
 
-		[XmlElement("Join")]
+		[XmlElement("join")]
 		public ExagoConfigJoinModel[] Joins { get; set; }
 
 		/// <summary>Kept as written; a site's configuration takes them from its parent configuration.</summary>
@@ -42,11 +45,16 @@ namespace Torlaro
 	[Serializable]
 	public class ExagoConfigEntityModel
 	{
+		[XmlElement("id")]
 		public string Id { get; set; }
+		[XmlElement("entity_name")]
 		public string EntityName { get; set; }
+		[XmlElement("db_name")]
 		public string DBName { get; set; }
 		public string Affinity { get; set; }
+		[XmlElement("datasource_id")]
 		public int DatasourceId { get; set; }
+		[XmlElement("object_type")]
 		public string ObjectType { get; set; }
 		public string Schema { get; set; }
 		public bool SuppressSortFilter { get; set; }
@@ -58,7 +66,7 @@ namespace Torlaro
 		public bool InheritDescription { get; set; }
 		public string ObjectDescription { get; set; }
 
-		[XmlElement("Key")]
+		[XmlElement("key")]
 		public ExagoConfigEntityKeyModel[] Key { get; set; }
 
 		[XmlElement("ColumnMetadata")]
@@ -79,6 +87,7 @@ namespace Torlaro
 	[Serializable]
 	public class ExagoConfigEntityKeyModel
 	{
+		[XmlElement("col_name")]
 		public string ColumnName { get; set; }
 	}
 
@@ -107,15 +116,20 @@ namespace Torlaro
 	public class ExagoConfigJoinModel
 	{
 		public string Affinity { get; set; }
+		[XmlElement("entity_from_name")]
 		public string EntityFromName { get; set; }
+		[XmlElement("entity_to_name")]
 		public string EntityToName { get; set; }
 		public string EntityFromId { get; set; }
 		public string EntityToId { get; set; }
+		[XmlElement("join_type")]
 		public string JoinType { get; set; }
+		[XmlElement("relation_type")]
 		public string RelationType { get; set; }
+		[XmlElement("weight")]
 		public int Weight { get; set; }
 
-		[XmlElement("JoinColumn")]
+		[XmlElement("joincol")]
 		public ExagoConfigJoinColModel[] JoinColumns { get; set; }
 
 		[XmlElement("JoinClause")]
@@ -125,7 +139,9 @@ namespace Torlaro
 	[Serializable]
 	public class ExagoConfigJoinColModel
 	{
+		[XmlElement("col_from_name")]
 		public string ColumnFromName { get; set; }
+		[XmlElement("col_to_name")]
 		public string ColumnToName { get; set; }
 	}
 

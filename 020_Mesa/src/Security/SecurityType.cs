@@ -8,8 +8,9 @@ namespace Mesa.Security
 		ObjectSecurity,
 		DefaultUserSecurity,
 		ActivitySecurity,
-		// Other names the callers use.
-		Set = ObjectSecurity,
+		// Other names the callers use. The ribbon's access list of a record (Set) is the kind whose list
+		// SecurityControl loads and saves.
+		Set = ActivitySecurity,
 		AllItems = DefaultUserSecurity
 	}
 }

@@ -1,0 +1,267 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters;
+using Mesa;
+using Mesa.Security;
+using MesaUtilities;
+using Torlaro.RequestResponseParameters;
+using Xunit;
+
+namespace Torlaro.Tests
+{
+    /// <summary>
+    /// Requests sent by the client's own methods through CBTransport to a server offered on a Remoting
+    /// HTTP channel in this process, where the translator's dispatch hands them to the real handlers
+    /// (the session and licence checks before it need SQL Server). The handlers' user has no database.
+    /// </summary>
+    public class RequestAgreementTests
+    {
+        private sealed class Server : MarshalByRefObject, ICBRequestResponseSvc
+        {
+            private readonly TorlaroServerTranslator translator = Translator();
+            private readonly LoggedInUser user = new LoggedInUser("tester", Guid.NewGuid(), "tests", null);
+
+            /// <summary>An answer as the server would give it, for requests whose handler needs SQL; null: the handler.</summary>
+            public Func<CBRequest, CBResponse> Canned;
+
+            public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
+            {
+                CBResponse canned = Canned == null ? null : Canned(cbRequest);
+                if (canned != null)
+                {
+                    cbResponse = canned;
+                    return true;
+                }
+                cbResponse = new CBResponse();
+                try
+                {
+                    bool handled;
+                    switch (cbRequest.RequestType)
+                    {
+                        case RequestType.Get: handled = translator.BasicWork_Get(user, cbRequest, ref cbResponse); break;
+                        case RequestType.Set: handled = translator.BasicWork_Set(user, cbRequest, ref cbResponse); break;
+                        case RequestType.Run: handled = translator.BasicWork_Run(user, cbRequest, ref cbResponse); break;
+                        default: handled = translator.BasicWork_Admin(user, cbRequest, ref cbResponse); break;
+                    }
+                    if (!handled)
+                    {
+                        cbResponse.ErrorCode = 102;
+                        cbResponse.ErrorText = "not supported";
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // As TorlaroServer answers a handler's exception.
+                    cbResponse = new CBResponse(9999, ex.Message);
+                }
+                return true;
+            }
+
+            public string DiscoverServers(ref string xmlText) { return string.Empty; }
+
+            public string SetServerState(ServiceState serviceState) { return string.Empty; }
+
+            public override object InitializeLifetimeService() { return null; }
+
+            /// <summary>
+            /// The translator with its server data unconstructed: TorlaroServerData's constructor throws
+            /// the licence stand-in's refusal, so no configuration and no database are there.
+            /// </summary>
+            private static TorlaroServerTranslator Translator()
+            {
+                object translator = FormatterServices.GetUninitializedObject(typeof(TorlaroServerTranslator));
+                typeof(TorlaroServerTranslator).GetField("torlaroServerData", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(translator, FormatterServices.GetUninitializedObject(typeof(TorlaroServerData)));
+                return (TorlaroServerTranslator)translator;
+            }
+        }
+
+        private static Server server;
+        private static int port;
+
+        private static Server Offered()
+        {
+            if (server == null)
+            {
+                TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+                IDictionary props = new Hashtable();
+                props["name"] = "RequestAgreementTests";
+                props["port"] = port;
+                // The HTTP server channel as the server host registers it (the assembly by name: the
+                // test project references no Remoting channels).
+                Assembly remoting = Assembly.Load("System.Runtime.Remoting, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089");
+                object sink = Activator.CreateInstance(remoting.GetType("System.Runtime.Remoting.Channels.BinaryServerFormatterSinkProvider"));
+                sink.GetType().GetProperty("TypeFilterLevel").SetValue(sink, TypeFilterLevel.Full);
+                ChannelServices.RegisterChannel((IChannel)Activator.CreateInstance(
+                    remoting.GetType("System.Runtime.Remoting.Channels.Http.HttpServerChannel"), props, sink), false);
+                server = new Server();
+                RemotingServices.Marshal(new RemoteServer { TorlaroServer = server }, CBTransport.RemoteServerUri, typeof(RemoteServer));
+            }
+            server.Canned = null;
+            return server;
+        }
+
+        private static MesaApiUi client;
+
+        /// <summary>The client signed in to the test server, its users loaded (none).</summary>
+        private static MesaApiUi SignedIn()
+        {
+            Offered();
+            if (client != null)
+                return client;
+            MesaApiUi api = new MesaApiUi();
+            typeof(Mesa.MesaApi).GetField("cbTransport", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(api, new CBTransport(TransportMode.RemoteHttp) { URL = "http://127.0.0.1:" + port + "/" });
+            api.sessionId = Guid.NewGuid();
+            UsersObject users = (UsersObject)FormatterServices.GetUninitializedObject(typeof(UsersObject));
+            users._userList = new UserList();
+            users._groupList = new GroupList();
+            typeof(Mesa.MesaApi).GetField("_users", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(api, users);
+            client = api;
+            return api;
+        }
+
+        [Fact]
+        public void SendToReadsTheActivityIdsAndAnswersTheirICalEntries()
+        {
+            // The activity cannot be read without a database, so it is left out of the list.
+            List<ICal> icals = SignedIn().GetICalList(new List<Guid> { Guid.NewGuid() });
+            Assert.NotNull(icals);
+            Assert.Empty(icals);
+        }
+
+        [Fact]
+        public void ActivatingAUserWithoutIdOrNameIsAnInvalidUserNotACastError()
+        {
+            MesaApiUi api = SignedIn();
+            Assert.Equal(UserCredentialsValidation.UserInvalid, api.ValidateUserCredentials(Guid.Empty, "jdoe"));
+            Assert.Equal(UserCredentialsValidation.UserInvalid, api.ValidateUserCredentials(Guid.NewGuid(), ""));
+        }
+
+        [Fact]
+        public void ARefusedNameOrEmailChangeIsThrownToTheUsersScreens()
+        {
+            // Without a database the server refuses both changes.
+            MesaApiUi api = SignedIn();
+            Assert.ThrowsAny<Exception>(() => api.ChangeUserName(Guid.NewGuid(), "jdoe"));
+            Assert.ThrowsAny<Exception>(() => api.ChangeUserEmail(Guid.NewGuid(), "jdoe@example.com"));
+        }
+
+        [Fact]
+        public void RelatedListRequestReachesTheHandlerOfItsThreeSlots()
+        {
+            DataSet related = null;
+            int count = 0;
+            string error = SignedIn().GetAllRelatedObjects(Guid.NewGuid(), 0, false, ref related, ref count);
+            // Get_GetAllRelatedObjects went on to read the database (which the test user lacks).
+            Assert.Equal("Torlaro DAL has no connection string.", error);
+        }
+
+        [Fact]
+        public void MergeIsReadFromTheSlotTheClientSendsItIn()
+        {
+            // As MesaApiUi.MergeObjects sends it: records, merged values, security settings, merge.
+            CBRequest request = new CBRequest(RequestType.Set, RequestMethodId.SetMergeObjects, 4);
+            request.SetRequestParam(0, new LookupData().DSObjects);
+            request.SetRequestParam(1, new DataTable("items"));
+            request.SetRequestParam(2, string.Empty);
+            request.SetRequestParam(3, true);
+            CBResponse response = null;
+            Offered().Request(request, ref response);
+            Assert.Contains("No items were provided to merge.", response.ErrorText);
+        }
+
+        [Fact]
+        public void RibbonAccessListLoadsTheRecordsSecurity()
+        {
+            MesaApiUi api = SignedIn();
+            Guid recordId = Guid.NewGuid();
+            Guid ownerId = Guid.NewGuid();
+            server.Canned = request =>
+            {
+                if (request.RequestMethodId != RequestMethodId.GetFullObjectWithSecurity || (Guid)request.GetRequestParam(0) != recordId)
+                    return null;
+                // The record (access, owner), its fields, bulk fields and the role rows.
+                DataSet ds = new DataSet();
+                DataTable record = ds.Tables.Add("object");
+                record.Columns.Add("access", typeof(AccessLevel));
+                record.Columns.Add("ownerid", typeof(Guid));
+                record.Rows.Add(AccessLevel.Private, ownerId);
+                ds.Tables.Add("items");
+                ds.Tables.Add("itemsbulk");
+                ds.Tables.Add("roles");
+                CBResponse response = new CBResponse();
+                response.InitRequestParams(1);
+                response.SetRequestParam(0, ds);
+                return response;
+            };
+            // The user and group images the dialog shows, as the image manager keeps them once loaded
+            // (loading asks the REST service, which cannot be reached here).
+            Dictionary<int, CBTypeImage> images = (Dictionary<int, CBTypeImage>)typeof(CBImageManager)
+                .GetField("loadedImages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(api.ImageManager);
+            foreach (int type in new[] { 1, 5 })
+            {
+                if (!images.ContainsKey(type))
+                    images.Add(type, new CBTypeImage(type, new System.Drawing.Bitmap(16, 16)));
+            }
+            using (SecurityForm form = new SecurityForm())
+            {
+                form.SetApi(api, SecurityType.Set, false);
+                form.NameType = new NameGuidType("Acme", recordId, 3);
+                form.Show();
+                Assert.Equal(AccessLevel.Private, form.AccessLevel);
+            }
+        }
+
+        [Fact]
+        public void CalendarFieldsOfAnActivityReachTheirActivitiesColumns()
+        {
+            foreach (string column in new[] { "startdate", "enddate", "duedate", "color", "alldayevent", "completiondate" })
+            {
+                Assert.Equal(column, DataDictionary.GetActivityColumn(MesaActivity.ItemTypeOfColumn(column)));
+            }
+        }
+
+        [Fact]
+        public void ExagoConfigurationFileLoadsItsEntitiesAndJoins()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(path,
+                    "<?xml version=\"1.0\" standalone=\"yes\"?><webreports>" +
+                    "<entity><entity_name>Contacts</entity_name><db_name>cb_Exago_Contacts</db_name><datasource_id>0</datasource_id>" +
+                    "<object_type>procedure</object_type><key><col_name>objectid</col_name></key></entity>" +
+                    "<join><entity_from_name>Contacts</entity_from_name><entity_to_name>Phones</entity_to_name>" +
+                    "<joincol><col_from_name>objectid</col_from_name><col_to_name>contactid</col_to_name></joincol></join>" +
+                    "</webreports>");
+                ExagoConfigModel config = new ExagoHelper().LoadExagoConfigFromXML(path);
+
+                ExagoConfigEntityModel entity = Assert.Single(config.Entities);
+                Assert.Equal("Contacts", entity.EntityName);
+                Assert.Equal("cb_Exago_Contacts", entity.DBName);
+                Assert.Equal("procedure", entity.ObjectType);
+                Assert.Equal("objectid", Assert.Single(entity.Key).ColumnName);
+                ExagoConfigJoinModel join = Assert.Single(config.Joins);
+                Assert.Equal("Phones", join.EntityToName);
+                Assert.Equal("contactid", Assert.Single(join.JoinColumns).ColumnToName);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}
