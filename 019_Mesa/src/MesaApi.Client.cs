@@ -251,6 +251,12 @@ namespace Mesa
             Request(request);
         }
 
+        /// <summary>Saves the changed rows of the phone masks table (sysmasks).</summary>
+        public string SchemaSaveMasks(DataTable masks)
+        {
+            return SaveSchemaChanges(masks);
+        }
+
         /// <summary>The name of the SQL Server the server uses.</summary>
         public string GetSqlServerName()
         {

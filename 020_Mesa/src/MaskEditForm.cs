@@ -39,6 +39,7 @@ namespace Mesa
             InitializeComponent();
             this.Load += new EventHandler(this.MaskEditForm_Load);
             this.ultraBtnAdd.Click += new EventHandler(this.ultraBtnAdd_Click);
+            this.ultraBtnOK.Click += new EventHandler(this.ultraBtnOK_Click);
         }
 
         MesaApiUi mesaApiUi;
@@ -112,7 +113,7 @@ namespace Mesa
 
         /// <summary>
         /// The masks table starts empty: no request of the API reads the saved masks. Its rows are
-        /// named as the server's masks table (datavalue, label, countrycode, mask).
+        /// named as the server's masks table (datavalue, label, countrycode, mask, and its key id).
         /// </summary>
         private void MaskEditForm_Load(object sender, EventArgs e)
         {
@@ -121,6 +122,7 @@ namespace Mesa
             curValues.Columns.Add("label", typeof(string));
             curValues.Columns.Add("countrycode", typeof(string));
             curValues.Columns.Add("mask", typeof(string));
+            curValues.Columns.Add("id", typeof(int));
             this.ultraLvCountry.MainColumn.Sorting = Sorting.Ascending;
             SetupAdminControls();
         }
@@ -140,6 +142,16 @@ namespace Mesa
                 this.ultraLvCountry.SelectedItems.Clear();
                 this.ultraLvCountry.SelectedItems.Add(curItem);
                 this.mesaMaskEditor1.Text = addForm.PhoneNumber;
+            }
+        }
+
+        private void ultraBtnOK_Click(object sender, EventArgs e)
+        {
+            DataTable changes = curValues.GetChanges();
+            string err = changes == null ? string.Empty : mesaApiUi.SchemaSaveMasks(changes);
+            if (err.Length > 0)
+            {
+                global::MesaApi.AddinExceptionHandler.ShowErrMsg(err);
             }
         }
 

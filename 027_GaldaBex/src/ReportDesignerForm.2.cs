@@ -366,9 +366,9 @@ namespace GaldaBex
 		/// </summary>
 		void GetAlign(FieldAlignEnum align, out TextHorzAlign ha, out TextVertAlign va)
 		{
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < 4; i++)
 			{
-				for (int j = 0; j < 2; j++)
+				for (int j = 0; j < 3; j++)
 				{
 					if (s_TextAlignMatrix[j][i] == align)
 					{

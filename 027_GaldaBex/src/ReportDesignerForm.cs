@@ -152,26 +152,15 @@ namespace GaldaBex
         private Dictionary<string, string> _mapFriendlyNameToText = new Dictionary<string, string>();
 
         /// <summary>
-        /// Rows are indexed by reading direction (0 left-to-right, 1 right-to-left) and columns by
-        /// the left, center and right alignment buttons. The right-to-left row swaps left and right
-        /// and keeps center. Every entry aligns to the bottom.
+        /// Rows are indexed by the vertical alignment (top, middle, bottom) and columns by the
+        /// left, center, right and justify alignment buttons.
         /// </summary>
         private static readonly C1.C1Report.FieldAlignEnum[][] s_TextAlignMatrix =
             new C1.C1Report.FieldAlignEnum[][]
             {
-                new C1.C1Report.FieldAlignEnum[3] // left-to-right
-                {
-                    FieldAlignEnum.LeftBottom, 
-                    FieldAlignEnum.CenterBottom,
-                    FieldAlignEnum.RightBottom
-                },
-
-                new C1.C1Report.FieldAlignEnum[3] // right-to-left
-                {
-                    FieldAlignEnum.RightBottom, 
-                    FieldAlignEnum.CenterBottom,
-                    FieldAlignEnum.LeftBottom
-                }
+                new C1.C1Report.FieldAlignEnum[4] { FieldAlignEnum.LeftTop, FieldAlignEnum.CenterTop, FieldAlignEnum.RightTop, FieldAlignEnum.JustTop },
+                new C1.C1Report.FieldAlignEnum[4] { FieldAlignEnum.LeftMiddle, FieldAlignEnum.CenterMiddle, FieldAlignEnum.RightMiddle, FieldAlignEnum.JustMiddle },
+                new C1.C1Report.FieldAlignEnum[4] { FieldAlignEnum.LeftBottom, FieldAlignEnum.CenterBottom, FieldAlignEnum.RightBottom, FieldAlignEnum.JustBottom }
             };
 
         #endregion

@@ -177,9 +177,13 @@ namespace Infragistics.Win.Misc
 		void ShowPopupItem(string key, Control owner, Point screenLocation);
 	}
 
-	// A button that shows the popup item (a toolbars manager menu) named by PopupItemKey.
+	// A button that shows the popup item (a toolbars manager menu) named by PopupItemKey. As a split button (the
+	// default style) its main part raises Click and its arrow part at the right shows the popup; with the
+	// DropDownButtonOnly style the whole button shows the popup.
 	public class UltraDropDownButton : Button, ISupportInitialize
 	{
+		const int ArrowWidth = 16;
+		Point? pressedAt;
 		public void BeginInit() { }
 		public void EndInit() { }
 		public Appearance Appearance { get; set; } = new Appearance();
@@ -188,9 +192,24 @@ namespace Infragistics.Win.Misc
 		public SplitButtonDisplayStyle Style { get; set; }
 		public UIElementButtonStyle ButtonStyle { get; set; }
 		public event CancelEventHandler DroppingDown;
+		bool SplitButton { get { return Style != SplitButtonDisplayStyle.DropDownButtonOnly; } }
+		protected override void OnMouseDown(MouseEventArgs e) { pressedAt = e.Location; base.OnMouseDown(e); }
+		protected override void OnMouseUp(MouseEventArgs e) { base.OnMouseUp(e); pressedAt = null; }
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			int x = Width - ArrowWidth, y = Height / 2 - 1;
+			if (SplitButton)
+				e.Graphics.DrawLine(SystemPens.ControlDark, x, 4, x, Height - 5);
+			e.Graphics.FillPolygon(SystemBrushes.ControlText, new[] { new Point(x + 4, y), new Point(x + 11, y), new Point(x + 7, y + 4) });
+		}
 		protected override void OnClick(EventArgs e)
 		{
-			base.OnClick(e);
+			if (SplitButton && !(pressedAt.HasValue && pressedAt.Value.X >= Width - ArrowWidth))
+			{
+				base.OnClick(e);
+				return;
+			}
 			CancelEventArgs c = new CancelEventArgs();
 			DroppingDown?.Invoke(this, c);
 			if (!c.Cancel && PopupItemProvider != null && !string.IsNullOrEmpty(PopupItemKey))

@@ -125,7 +125,8 @@ namespace Infralution.Controls.VirtualTree
 	{
 		internal VirtualTree Tree;
 		public string Name { get; set; }
-		public string Caption { get; set; }
+		public string Caption { get { return caption; } set { caption = value; if (Tree != null) Tree.RebuildColumns(); } }
+		private string caption;
 		public string DataField { get; set; }
 		public int Width { get; set; } = 100;
 		public int MinWidth { get; set; }

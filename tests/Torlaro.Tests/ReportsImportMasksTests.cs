@@ -9,6 +9,7 @@ using GartaTec;
 using Mesa;
 using Mesa.CBImportWizard;
 using MesaUtilities;
+using Torlaro.RequestResponseParameters;
 using Xunit;
 
 namespace Torlaro.Tests
@@ -126,6 +127,27 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void JustifyKeepsTheFieldsVerticalAlignment()
+        {
+            MesaSchema.Instance.AddObject(new SchemaObject(2, "Contacts", "Contact", 0, 0, null, false));
+            MesaSchema.Instance.PopulatePluginMap();
+            using (GaldaBex.ReportDesignerForm designer = new GaldaBex.ReportDesignerForm(new MesaApiUi()))
+            using (WhenOpen<GaldaBex.NewReport>(dialog => dialog.AcceptButton.PerformClick()))
+            {
+                designer.Show();
+                Assert.True((bool)Call(designer, "AddReport"));
+                C1.Win.C1ReportDesigner.C1ReportDesigner surface = Field<C1.Win.C1ReportDesigner.C1ReportDesigner>(designer, "_designer");
+                C1.C1Report.Field field = surface.Report.Fields.Add("Name", "Name", new System.Drawing.Rectangle(0, 0, 1440, 300));
+                field.Align = C1.C1Report.FieldAlignEnum.CenterMiddle;
+                surface.SelectedFields = new[] { field };
+
+                Call(Field<object>(designer, "rbtnTextAlignJustify"), "OnViewClick");
+
+                Assert.Equal(C1.C1Report.FieldAlignEnum.JustMiddle, field.Align);
+            }
+        }
+
+        [Fact]
         public void AnObjectLinkedToItselfStaysInTheMappingTheImportRunsWith()
         {
             using (CBImportWizard wizard = new CBImportWizard(new MesaApiUi()))
@@ -139,6 +161,40 @@ namespace Torlaro.Tests
                 ObjectLinkNew link = Assert.Single(mapping.ObjectLinks);
                 Assert.Same(contact, link.Object1);
                 Assert.Same(contact, link.Object2);
+            }
+        }
+
+        /// <summary>Presses and releases the left mouse button at x on a control, as a click of the user does.</summary>
+        private static void ClickAt(Control control, int x)
+        {
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, x, control.Height / 2, 0);
+            typeof(Control).GetMethod("OnMouseDown", Instance).Invoke(control, new object[] { e });
+            control.Capture = true;
+            typeof(Control).GetMethod("OnMouseUp", Instance).Invoke(control, new object[] { e });
+        }
+
+        [Fact]
+        public void TheSaveButtonSavesAndItsArrowOpensTheSettingsMenu()
+        {
+            using (CBImportWizard wizard = new CBImportWizard(new MesaApiUi()))
+            {
+                wizard.Show();
+                Control save = Field<Control>(wizard, "btnSave");
+                save.Parent.Show();
+                List<string> menus = new List<string>();
+                Field<Infragistics.Win.UltraWinToolbars.UltraToolbarsManager>(wizard, "ultraToolbarsManager2").BeforeToolDropdown += (sender, e) => menus.Add(e.Tool.Key);
+                int asked = 0;
+                using (WhenOpen<SaveSettingsFileDialog>(dialog => { asked++; dialog.Close(); }))
+                {
+                    ClickAt(save, save.Width - 5);
+                    Assert.Equal(new[] { "contextSettings" }, menus);
+                    Assert.Equal(0, asked);
+
+                    ClickAt(save, 5);
+                    Assert.Equal(1, asked);
+                    Assert.Single(menus);
+                }
+                Field<Infragistics.Win.UltraWinToolbars.UltraToolbarsManager>(wizard, "ultraToolbarsManager2").CloseMenus();
             }
         }
 
@@ -156,25 +212,113 @@ namespace Torlaro.Tests
                     form.SetApi(new MesaApiUi());
                     form.Show();
                     Assert.IsType<NotLoggedInException>(refused);
-                    using (WhenOpen<AddCountryForm>(dialog =>
-                    {
-                        Field<Control>(dialog, "ultraTxtName").Text = "France";
-                        Field<Control>(dialog, "ultraTxtCode").Text = "33";
-                        Field<Control>(dialog, "ultraCboMask").Text = "## ## ## ## ##";
-                        Call(dialog, "ultraBtnOk_Click", dialog, EventArgs.Empty);
-                    }))
-                    {
-                        Click(Field<Control>(form, "ultraBtnAdd"));
-                    }
+                    AddFrance(form);
 
                     DataRow row = Assert.Single(Field<DataTable>(form, "curValues").Rows.Cast<DataRow>());
-                    Assert.Equal(new object[] { "Fr", "France", "33", "## ## ## ## ##" }, row.ItemArray);
+                    Assert.Equal(new object[] { "Fr", "France", "33", "## ## ## ## ##", DBNull.Value }, row.ItemArray);
                     Assert.Equal("Fr", form.SelectedCountry);
                 }
             }
             finally
             {
                 Application.ThreadException -= onError;
+            }
+        }
+
+        [Fact]
+        public void TheCopyMapsColumnHeadersNameThePickedTypes()
+        {
+            MesaSchema.Instance.AddObject(new SchemaObject(2, "Contacts", "Contact", 0, 0, null, false));
+            MesaSchema.Instance.AddObject(new SchemaObject(3, "Companies", "Company", 0, 0, null, false));
+            // The types' images, which the image manager would ask the REST service for.
+            Dictionary<int, CBTypeImage> images = Field<Dictionary<int, CBTypeImage>>(CBImageManager.Instance, "loadedImages");
+            images[2] = images[3] = null;
+            try
+            {
+                using (CBViews.CopyMap map = new CBViews.CopyMap())
+                {
+                    map.Initialize(SignedIn(new Server()));
+                    map.Show();
+                    Infragistics.Win.UltraWinEditors.UltraComboEditor source = Field<Infragistics.Win.UltraWinEditors.UltraComboEditor>(map, "cbxSourceObjType");
+                    source.SelectedIndex = 1 - source.SelectedIndex;     // the other type picked
+
+                    DataGridView grid = (DataGridView)typeof(Infralution.Controls.VirtualTree.VirtualTree).GetField("_grid", Instance).GetValue(Field<object>(map, "gridFieldMap"));
+                    Assert.Equal(new[] { MesaSchema.Instance.ObjectNameGet(map.GetSourceObjectType()), MesaSchema.Instance.ObjectNameGet(map.GetTargetObjectType()) },
+                        grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText));
+                    Assert.NotEqual(map.GetSourceObjectType(), map.GetTargetObjectType());
+                }
+            }
+            finally
+            {
+                images.Remove(2);
+                images.Remove(3);
+            }
+        }
+
+        /// <summary>Adds France through the mask editor's Add dialog, as the user does.</summary>
+        private static void AddFrance(MaskEditForm form)
+        {
+            using (WhenOpen<AddCountryForm>(dialog =>
+            {
+                Field<Control>(dialog, "ultraTxtName").Text = "France";
+                Field<Control>(dialog, "ultraTxtCode").Text = "33";
+                Field<Control>(dialog, "ultraCboMask").Text = "## ## ## ## ##";
+                Call(dialog, "ultraBtnOk_Click", dialog, EventArgs.Empty);
+            }))
+            {
+                Click(Field<Control>(form, "ultraBtnAdd"));
+            }
+        }
+
+        /// <summary>The server's side of the request path: keeps the requests and answers each with no data.</summary>
+        private sealed class Server : ICBRequestResponseSvc
+        {
+            public readonly List<CBRequest> Sent = new List<CBRequest>();
+
+            public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
+            {
+                Sent.Add(cbRequest);
+                cbResponse = new CBResponse();
+                return true;
+            }
+
+            public string DiscoverServers(ref string xmlText) { return string.Empty; }
+
+            public string SetServerState(ServiceState serviceState) { return string.Empty; }
+        }
+
+        /// <summary>A signed-in API whose transport has reached the server given.</summary>
+        private static MesaApiUi SignedIn(Server server)
+        {
+            CBTransport transport = new CBTransport(TransportMode.RemoteHttp);
+            typeof(CBTransport).GetField("server", Instance).SetValue(transport, server);
+            MesaApiUi api = new MesaApiUi();
+            typeof(Mesa.MesaApi).GetField("cbTransport", Instance).SetValue(api, transport);
+            api.sessionId = Guid.NewGuid();
+            return api;
+        }
+
+        [Fact]
+        public void OkSavesTheAddedMaskIntoTheServersMaskTable()
+        {
+            Server server = new Server();
+            using (MaskEditForm form = new MaskEditForm())
+            {
+                form.SetApi(SignedIn(server));
+                form.Show();
+                AddFrance(form);
+                server.Sent.Clear();
+
+                Click(Field<Control>(form, "ultraBtnOK"));
+
+                CBRequest save = Assert.Single(server.Sent);
+                Assert.Equal(RequestMethodId.MesaSchemaSaveSchemaChanges, save.RequestMethodId);
+                DataTable masks = ((DataSet)save.GetRequestParam(0)).Tables["sysmasks"];
+                // The server inserts a row whose key (id) is empty and updates one that has it.
+                Assert.True(masks.Columns.Contains("id"));
+                DataRow row = Assert.Single(masks.Rows.Cast<DataRow>());
+                Assert.Equal(DataRowState.Added, row.RowState);
+                Assert.Equal(new object[] { "Fr", "France", "33", "## ## ## ## ##" }, new[] { row["datavalue"], row["label"], row["countrycode"], row["mask"] });
             }
         }
     }
