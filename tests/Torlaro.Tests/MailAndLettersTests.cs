@@ -249,44 +249,16 @@ namespace Torlaro.Tests
             }
         }
 
-        private static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         [Fact]
         public void SignInLearnsWhetherMailIsConfiguredOnTheServer()
         {
             FakeServer server = new FakeServer { Answer = r => Reply(Guid.NewGuid(), Guid.NewGuid(), new DataSet(), new DataSet(), false, null, true, null, null, string.Empty, false) };
-            int port = FreePort();
-            IDictionary props = new Hashtable();
-            props["name"] = "MailAndLettersTests";
-            props["port"] = port;
-            // The channel types are in System.Runtime.Remoting, which the tests reach through the program.
-            Assembly remoting = typeof(CBTransport).Assembly.GetReferencedAssemblies().Where(n => n.Name == "System.Runtime.Remoting").Select(Assembly.Load).Single();
-            IServerChannelSinkProvider sink = (IServerChannelSinkProvider)Activator.CreateInstance(remoting.GetType("System.Runtime.Remoting.Channels.BinaryServerFormatterSinkProvider"));
-            sink.GetType().GetProperty("TypeFilterLevel").SetValue(sink, System.Runtime.Serialization.Formatters.TypeFilterLevel.Full);
-            IChannel channel = (IChannel)Activator.CreateInstance(remoting.GetType("System.Runtime.Remoting.Channels.Http.HttpServerChannel"), props, sink);
-            ChannelServices.RegisterChannel(channel, false);
-            RemoteServer remote = new RemoteServer { TorlaroServer = server };
-            RemotingServices.Marshal(remote, CBTransport.RemoteServerUri, typeof(RemoteServer));
-            try
-            {
-                MesaApiUi api = new MesaApiUi();
-                api.Login(false, "ann", "secret", new CbServerInfo { MachineName = "127.0.0.1", Port = port, InstanceName = string.Empty });
+            int port = OfferedServer.Offer(server);
+            MesaApiUi api = new MesaApiUi();
+            api.Login(false, "ann", "secret", new CbServerInfo { MachineName = "127.0.0.1", Port = port, InstanceName = string.Empty });
 
-                Assert.Equal(RequestMethodId.UserLogin, server.Requests.Single().RequestMethodId);
-                Assert.True(api.MailConfigured);
-            }
-            finally
-            {
-                RemotingServices.Disconnect(remote);
-                ChannelServices.UnregisterChannel(channel);
-            }
+            Assert.Equal(RequestMethodId.UserLogin, server.Requests.Single().RequestMethodId);
+            Assert.True(api.MailConfigured);
         }
     }
 }

@@ -91,24 +91,8 @@ namespace Torlaro.Tests
         private static Server Offered()
         {
             if (server == null)
-            {
-                TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-                IDictionary props = new Hashtable();
-                props["name"] = "RequestAgreementTests";
-                props["port"] = port;
-                // The HTTP server channel as the server host registers it (the assembly by name: the
-                // test project references no Remoting channels).
-                Assembly remoting = Assembly.Load("System.Runtime.Remoting, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089");
-                object sink = Activator.CreateInstance(remoting.GetType("System.Runtime.Remoting.Channels.BinaryServerFormatterSinkProvider"));
-                sink.GetType().GetProperty("TypeFilterLevel").SetValue(sink, TypeFilterLevel.Full);
-                ChannelServices.RegisterChannel((IChannel)Activator.CreateInstance(
-                    remoting.GetType("System.Runtime.Remoting.Channels.Http.HttpServerChannel"), props, sink), false);
                 server = new Server();
-                RemotingServices.Marshal(new RemoteServer { TorlaroServer = server }, CBTransport.RemoteServerUri, typeof(RemoteServer));
-            }
+            port = OfferedServer.Offer(server);
             server.Canned = null;
             return server;
         }
