@@ -1071,6 +1071,12 @@ namespace Mesa
                             break;
                         }
 
+                    case "Sales_Accept":
+                        {
+                            this.ribbonBarMgr.AcceptActiveItem();
+                            break;
+                        }
+
                     #endregion Sales
 
                     //---- TreeView Selection Control

@@ -1747,7 +1747,7 @@ namespace Mesa
 			}
 		}
 
-		private void AcceptActiveItem()
+		internal void AcceptActiveItem()
 		{
 			NameGuidType active = mainForm.GetActiveNameType();
 			if ((active != null) && (active.GuidId != Guid.Empty))

@@ -2139,7 +2139,7 @@ namespace Mesa
                     break;
             }
             ToolsCollection tools = this.ultraToolbarsManager.Ribbon.Tabs[key].Groups[toolGroupKey].Tools;
-            PopupMenuTool tool = tools[strToolKeyDatePopupMenu] as PopupMenuTool;
+            PopupGalleryTool tool = tools[strToolKeyDatePopupMenu] as PopupGalleryTool;
             tool.SharedProps.Visible = bVisible;
             if (search == SearchType.Search)
             {

@@ -368,6 +368,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 		public event CancelableMdiTabEventHandler TabClosing;
 		public event MdiTabEventHandler TabClosed;
 		public event MdiTabEventHandler TabSelected;
+		public event CancelableMdiTabEventHandler TabSelecting;
 
 		public void BeginInit() { }
 		public void EndInit() { }
@@ -382,6 +383,13 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 				if (value == null) return;
 				value.MdiChildActivate += OnMdiChildActivate;
 				strip = new TabControl { Dock = DockStyle.Top, Height = 24 };
+				strip.Selecting += (s, e) =>
+				{
+					if (syncing || !(e.TabPage?.Tag is MdiTab t)) return;
+					CancelableMdiTabEventArgs c = new CancelableMdiTabEventArgs(t);
+					TabSelecting?.Invoke(this, c);
+					e.Cancel = c.Cancel;
+				};
 				strip.Selected += (s, e) => { if (!syncing && e.TabPage?.Tag is MdiTab t) t.Form.Activate(); };
 				value.Controls.Add(strip);
 			}

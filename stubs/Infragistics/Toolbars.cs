@@ -1,6 +1,8 @@
 // Stand-in for Infragistics' Windows Forms controls (Infragistics.Win.UltraWinToolbars): the toolbars manager keeps
 // its tools, toolbars and ribbon tabs/groups and builds real Windows Forms menus, tool strips and context menus
-// from them; clicks raise ToolClick with the tool.
+// from them; clicks raise ToolClick with the tool, a popup or gallery about to drop down raises BeforeToolDropdown,
+// and a gallery item clicked raises GalleryToolItemClick. Keys are found without regard to case, as Infragistics
+// finds them.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -24,6 +26,15 @@ namespace Infragistics.Win.UltraWinToolbars
 	{
 		public Appearance Appearance { get; set; } = new Appearance();
 		public Appearance HotTrackAppearance { get; set; } = new Appearance();
+	}
+
+	// A keyed collection of the toolbars part: an item is found by its key without regard to case.
+	public class ToolbarsKeyedCollection<T> : KeyedSubObjectsCollectionBase<T> where T : KeyedSubObjectBase
+	{
+		internal T Find(string key) { foreach (T t in this) if (string.Equals(t.Key, key, StringComparison.OrdinalIgnoreCase)) return t; return null; }
+		public new T this[string key] { get { return Find(key); } }
+		public new bool Exists(string key) { return Find(key) != null; }
+		public new int IndexOf(string key) { T t = Find(key); return t == null ? -1 : IndexOf(t); }
 	}
 
 	// Properties shared by every instance of a tool.
@@ -232,7 +243,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		public int Index { get; internal set; }
 	}
 
-	public class ListToolItemsCollection : KeyedSubObjectsCollectionBase<ListToolItem>
+	public class ListToolItemsCollection : ToolbarsKeyedCollection<ListToolItem>
 	{
 		public ListToolItem Add(string key, string text) { ListToolItem i = new ListToolItem(key, text); Add(i); return i; }
 		public ListToolItem Add(string key, string text, bool isFirstInGroup) { ListToolItem i = new ListToolItem(key, text, isFirstInGroup); Add(i); return i; }
@@ -261,12 +272,12 @@ namespace Infragistics.Win.UltraWinToolbars
 
 	public class GalleryToolItemEventArgs : EventArgs
 	{
-		public GalleryToolItemEventArgs(PopupGalleryTool tool, GalleryToolItem item) { Tool = tool; Item = item; }
-		public PopupGalleryTool Tool { get; }
+		public GalleryToolItemEventArgs(PopupGalleryTool tool, GalleryToolItem item) { GalleryTool = tool; Item = item; }
+		public PopupGalleryTool GalleryTool { get; }
 		public GalleryToolItem Item { get; }
 	}
 
-	public class GalleryToolItemCollection : KeyedSubObjectsCollectionBase<GalleryToolItem>
+	public class GalleryToolItemCollection : ToolbarsKeyedCollection<GalleryToolItem>
 	{
 		public GalleryToolItem Add(string key) { GalleryToolItem i = new GalleryToolItem(key); Add(i); return i; }
 		public GalleryToolItem Add(string key, string title) { GalleryToolItem i = new GalleryToolItem(key, title); Add(i); return i; }
@@ -281,7 +292,7 @@ namespace Infragistics.Win.UltraWinToolbars
 	}
 	public delegate void GalleryToolItemEventHandler(object sender, GalleryToolItemEventArgs e);
 
-	public class PopupGalleryTool : ToolBase
+	public class PopupGalleryTool : PopupToolBase
 	{
 		public PopupGalleryTool(string key) : base(key) { }
 		protected PopupGalleryTool(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
@@ -300,6 +311,10 @@ namespace Infragistics.Win.UltraWinToolbars
 	public class PopupToolBase : ToolBase
 	{
 		public PopupToolBase(string key) : base(key) { }
+		protected PopupToolBase(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+		// Segmented: the tool's button raises ToolClick, its arrow drops the popup down.
+		public DropDownArrowStyle DropDownArrowStyle { get; set; }
+		internal bool Segmented { get { DropDownArrowStyle style = (Root as PopupToolBase)?.DropDownArrowStyle ?? DropDownArrowStyle; return style == DropDownArrowStyle.Segmented || style == DropDownArrowStyle.SegmentedStateButton; } }
 	}
 
 	public class PopupMenuTool : PopupToolBase
@@ -307,7 +322,6 @@ namespace Infragistics.Win.UltraWinToolbars
 		readonly ToolsCollection tools;
 		public PopupMenuTool(string key) : base(key) { tools = new ToolsCollection(this); }
 		public ToolsCollection Tools { get { return (Root as PopupMenuTool)?.Tools ?? tools; } }
-		public DropDownArrowStyle DropDownArrowStyle { get; set; }
 		bool isChecked;
 		public bool Checked { get { return (Root as PopupMenuTool)?.Checked ?? isChecked; } set { if (Root is PopupMenuTool r) r.Checked = value; else { isChecked = value; Changed(); } } }
 		public bool IsOpen { get { return ToolbarsManager?.IsOpen(this) ?? false; } }
@@ -323,7 +337,7 @@ namespace Infragistics.Win.UltraWinToolbars
 	}
 
 	// A collection of tools: the manager's root tools, or the tools of a toolbar, menu or ribbon group.
-	public class ToolsCollection : KeyedSubObjectsCollectionBase<ToolBase>
+	public class ToolsCollection : ToolbarsKeyedCollection<ToolBase>
 	{
 		internal UltraToolbarsManager rootManager;
 		internal ToolBase OwnerTool;
@@ -335,7 +349,6 @@ namespace Infragistics.Win.UltraWinToolbars
 		internal ToolsCollection(RibbonGroup owner) { OwnerGroup = owner; }
 		internal bool IsRoot { get { return rootManager != null; } }
 		internal UltraToolbarsManager Manager { get { return rootManager ?? OwnerTool?.ToolbarsManager ?? OwnerToolbar?.Manager ?? OwnerGroup?.Manager; } }
-		internal ToolBase Find(string key) { foreach (ToolBase t in this) if (t.Key == key) return t; return null; }
 
 		public override int Add(ToolBase tool)
 		{
@@ -409,14 +422,14 @@ namespace Infragistics.Win.UltraWinToolbars
 		public ToolbarSettings Settings { get; } = new ToolbarSettings();
 	}
 
-	public class UltraToolbarsCollection : KeyedSubObjectsCollectionBase<UltraToolbar>
+	public class UltraToolbarsCollection : ToolbarsKeyedCollection<UltraToolbar>
 	{
 		readonly UltraToolbarsManager manager;
 		internal UltraToolbarsCollection(UltraToolbarsManager manager) { this.manager = manager; }
 		public override int Add(UltraToolbar t) { t.Manager = manager; int i = base.Add(t); foreach (ToolBase tool in t.Tools) tool.Attach(manager); manager.RequestRebuild(); return i; }
 		public UltraToolbar AddToolbar(string key) { UltraToolbar t = new UltraToolbar(key); Add(t); return t; }
 		public void AddRange(UltraToolbar[] toolbars) { foreach (UltraToolbar t in toolbars) Add(t); }
-		public new UltraToolbar this[string key] { get { foreach (UltraToolbar t in this) if (t.Key == key) return t; throw new KeyNotFoundException(key); } }
+		public new UltraToolbar this[string key] { get { UltraToolbar t = Find(key); if (t == null) throw new KeyNotFoundException(key); return t; } }
 	}
 
 	public class OptionSet : KeyedSubObjectBase
@@ -428,7 +441,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		public ToolBase SelectedTool { get { return Manager?.Tools.OfType<StateButtonTool>().FirstOrDefault(t => t.OptionSetKey == Key && t.Checked); } }
 	}
 
-	public class OptionSetsCollection : KeyedSubObjectsCollectionBase<OptionSet>
+	public class OptionSetsCollection : ToolbarsKeyedCollection<OptionSet>
 	{
 		readonly UltraToolbarsManager manager;
 		internal OptionSetsCollection(UltraToolbarsManager manager) { this.manager = manager; }
@@ -452,7 +465,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		public AppearancesHolder Settings { get; } = new AppearancesHolder();
 	}
 
-	public class RibbonGroupCollection : KeyedSubObjectsCollectionBase<RibbonGroup>
+	public class RibbonGroupCollection : ToolbarsKeyedCollection<RibbonGroup>
 	{
 		readonly RibbonTab tab;
 		internal RibbonGroupCollection(RibbonTab tab) { this.tab = tab; }
@@ -460,7 +473,8 @@ namespace Infragistics.Win.UltraWinToolbars
 		public RibbonGroup Add(string key) { RibbonGroup g = new RibbonGroup(key); Add(g); return g; }
 		public RibbonGroup Add(string key, string caption) { RibbonGroup g = new RibbonGroup(key, caption); Add(g); return g; }
 		public void AddRange(RibbonGroup[] groups) { foreach (RibbonGroup g in groups) Add(g); }
-		public new RibbonGroup this[string key] { get { foreach (RibbonGroup g in this) if (g.Key == key) return g; throw new KeyNotFoundException(key); } }
+		public new RibbonGroup this[string key] { get { RibbonGroup g = Find(key); if (g == null) throw new KeyNotFoundException(key); return g; } }
+		public override void Insert(int index, RibbonGroup g) { g.Tab = tab; base.Insert(index, g); foreach (ToolBase t in g.Tools) t.Attach(tab.Manager); tab.Manager?.RequestRebuild(); }
 		public override void Remove(RibbonGroup g) { base.Remove(g); tab.Manager?.RequestRebuild(); }
 		public override void Clear() { base.Clear(); tab.Manager?.RequestRebuild(); }
 	}
@@ -470,7 +484,8 @@ namespace Infragistics.Win.UltraWinToolbars
 		public ContextualTabGroup(string key) { Key = key; }
 		public ContextualTabGroup(string key, string caption) { Key = key; Caption = caption; }
 		public string Caption { get; set; }
-		public bool Visible { get; set; } = true;
+		bool visible = true;
+		public bool Visible { get { return visible; } set { visible = value; Ribbon?.Manager?.RequestRebuild(); } }
 		internal Ribbon Ribbon;
 		public ContextualTabs Tabs { get { ContextualTabs tabs = new ContextualTabs(); if (Ribbon != null) tabs.AddRange(Ribbon.Tabs.Where(t => t.ContextualTabGroup == this)); return tabs; } }
 	}
@@ -478,10 +493,10 @@ namespace Infragistics.Win.UltraWinToolbars
 	/// <summary>The tabs of a contextual group, also by key.</summary>
 	public class ContextualTabs : List<RibbonTab>
 	{
-		public RibbonTab this[string key] { get { foreach (RibbonTab t in this) if (t.Key == key) return t; throw new KeyNotFoundException(key); } }
+		public RibbonTab this[string key] { get { foreach (RibbonTab t in this) if (string.Equals(t.Key, key, StringComparison.OrdinalIgnoreCase)) return t; throw new KeyNotFoundException(key); } }
 	}
 
-	public class ContextualTabGroupsCollection : KeyedSubObjectsCollectionBase<ContextualTabGroup>
+	public class ContextualTabGroupsCollection : ToolbarsKeyedCollection<ContextualTabGroup>
 	{
 		readonly Ribbon ribbon;
 		internal ContextualTabGroupsCollection(Ribbon ribbon) { this.ribbon = ribbon; }
@@ -489,7 +504,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		public ContextualTabGroup Add(string key) { ContextualTabGroup g = new ContextualTabGroup(key); Add(g); return g; }
 		public ContextualTabGroup Add(string key, string caption) { ContextualTabGroup g = new ContextualTabGroup(key, caption); Add(g); return g; }
 		public void AddRange(ContextualTabGroup[] groups) { foreach (ContextualTabGroup g in groups) Add(g); }
-		public new ContextualTabGroup this[string key] { get { foreach (ContextualTabGroup g in this) if (g.Key == key) return g; throw new KeyNotFoundException(key); } }
+		public new ContextualTabGroup this[string key] { get { ContextualTabGroup g = Find(key); if (g == null) throw new KeyNotFoundException(key); return g; } }
 	}
 
 	public class RibbonTab : KeyedSubObjectBase
@@ -508,7 +523,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		public int Index { get { return Ribbon == null ? -1 : Ribbon.Tabs.IndexOf(this); } }
 	}
 
-	public class RibbonTabCollection : KeyedSubObjectsCollectionBase<RibbonTab>
+	public class RibbonTabCollection : ToolbarsKeyedCollection<RibbonTab>
 	{
 		readonly Ribbon ribbon;
 		internal RibbonTabCollection(Ribbon ribbon) { this.ribbon = ribbon; }
@@ -516,7 +531,8 @@ namespace Infragistics.Win.UltraWinToolbars
 		public RibbonTab Add(string key) { RibbonTab t = new RibbonTab(key); Add(t); return t; }
 		public RibbonTab Add(string key, string caption) { RibbonTab t = new RibbonTab(key, caption); Add(t); return t; }
 		public void AddRange(RibbonTab[] tabs) { foreach (RibbonTab t in tabs) Add(t); }
-		public new RibbonTab this[string key] { get { foreach (RibbonTab t in this) if (t.Key == key) return t; throw new KeyNotFoundException(key); } }
+		public new RibbonTab this[string key] { get { RibbonTab t = Find(key); if (t == null) throw new KeyNotFoundException(key); return t; } }
+		public override void Insert(int index, RibbonTab t) { t.Ribbon = ribbon; base.Insert(index, t); ribbon.Manager?.RequestRebuild(); }
 		public override void Remove(RibbonTab t) { base.Remove(t); ribbon.Manager?.RequestRebuild(); }
 	}
 
@@ -703,6 +719,7 @@ namespace Infragistics.Win.UltraWinToolbars
 		}
 
 		public event ToolClickEventHandler ToolClick;
+		public event GalleryToolItemEventHandler GalleryToolItemClick;
 		public event BeforeToolDropdownEventHandler BeforeToolDropdown;
 		public event ToolDropdownEventHandler AfterToolCloseup;
 		public event ToolDropdownEventHandler ToolDropdown;
@@ -724,6 +741,16 @@ namespace Infragistics.Win.UltraWinToolbars
 		internal void AddDockArea(UltraToolbarsDockArea area) { if (!dockAreas.Contains(area)) dockAreas.Add(area); RequestRebuild(); }
 
 		void OnContainerHandleCreated(object sender, EventArgs e) { dirty = true; Rebuild(); }
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				foreach (Control c in built) ReleaseItems(c);
+				built.Clear();
+			}
+			base.Dispose(disposing);
+		}
 
 		internal void RequestRebuild()
 		{
@@ -749,7 +776,7 @@ namespace Infragistics.Win.UltraWinToolbars
 			try
 			{
 				int selectedRibbon = ribbonTabs != null ? ribbonTabs.SelectedIndex : -1;
-				foreach (Control c in built) { c.Parent?.Controls.Remove(c); c.Dispose(); }
+				foreach (Control c in built) { ReleaseItems(c); c.Parent?.Controls.Remove(c); c.Dispose(); }
 				built.Clear();
 				shownItems.Clear();
 				ribbonTabs = null;
@@ -806,6 +833,37 @@ namespace Infragistics.Win.UltraWinToolbars
 			finally { dockWithin.ResumeLayout(true); }
 		}
 
+		// Mono's tool strips do not dispose their items, and an item left to the finalizer disposes the control it
+		// hosts there (off the UI thread): the items of the built strips are disposed here, except that the
+		// control of a control container tool is taken out, as it outlives the strips that show it.
+		static void ReleaseItems(Control c)
+		{
+			ToolStrip strip = c as ToolStrip;
+			if (strip != null)
+			{
+				foreach (ToolStripItem item in strip.Items.Cast<ToolStripItem>().ToList())
+				{
+					ToolStripControlHost host = item as ToolStripControlHost;
+					if (host != null && host.Tag is ControlContainerTool)
+					{
+						strip.Items.Remove(host);
+						host.Control.Parent?.Controls.Remove(host.Control);
+						GC.SuppressFinalize(host);
+					}
+					else DisposeItem(item);
+				}
+			}
+			foreach (Control child in c.Controls.Cast<Control>().ToList()) ReleaseItems(child);
+		}
+
+		static void DisposeItem(ToolStripItem item)
+		{
+			ToolStripDropDownItem dropDown = item as ToolStripDropDownItem;
+			if (dropDown != null && dropDown.HasDropDownItems)
+				foreach (ToolStripItem sub in dropDown.DropDownItems.Cast<ToolStripItem>().ToList()) DisposeItem(sub);
+			item.Dispose();
+		}
+
 		void Place(Control c, DockedPosition pos)
 		{
 			UltraToolbarsDockArea area = dockAreas.FirstOrDefault(a => a.DockedPosition == pos && !a.IsDisposed && a.Parent != null);
@@ -832,12 +890,24 @@ namespace Infragistics.Win.UltraWinToolbars
 			string caption = tool.CaptionResolved;
 			Image img = large && tool.InstanceProps.PreferredSizeOnRibbon == RibbonToolSize.Large ? tool.LargeImage(ImageListLarge ?? ImageListSmall) : tool.SmallImage(ImageListSmall);
 			ToolStripItem item;
-			if (tool is PopupMenuTool popup)
+			if (tool is PopupToolBase popupBase)
 			{
-				ToolStripDropDownItem dd = onToolbar ? (ToolStripDropDownItem)new ToolStripDropDownButton(caption, img) : new ToolStripMenuItem(caption, img);
+				// A segmented popup or gallery is a split button: its button part raises ToolClick.
+				ToolStripDropDownItem dd = !onToolbar ? new ToolStripMenuItem(caption, img)
+					: popupBase.Segmented ? new ToolStripSplitButton(caption, img) : (ToolStripDropDownItem)new ToolStripDropDownButton(caption, img);
+				if (dd is ToolStripSplitButton split) split.ButtonClick += (s, e) => PerformToolClick(tool);
+				else if (popupBase.Segmented) dd.Click += (s, e) => PerformToolClick(tool);
 				dd.DropDownItems.Add(new ToolStripMenuItem("")); // filled when opening
-				dd.DropDownOpening += (s, e) => FillPopup(popup, dd.DropDownItems, dd.Owner);
-				dd.DropDownClosed += (s, e) => { openMenus.Remove(popup); AfterToolCloseup?.Invoke(this, new ToolDropdownEventArgs(popup)); };
+				if (tool is PopupGalleryTool gallery)
+				{
+					dd.DropDownOpening += (s, e) => FillGallery(gallery, dd.DropDownItems, dd.Owner);
+					dd.DropDownClosed += (s, e) => AfterToolCloseup?.Invoke(this, new ToolDropdownEventArgs(gallery));
+				}
+				else if (tool is PopupMenuTool popup)
+				{
+					dd.DropDownOpening += (s, e) => FillPopup(popup, dd.DropDownItems, dd.Owner);
+					dd.DropDownClosed += (s, e) => { openMenus.Remove(popup); AfterToolCloseup?.Invoke(this, new ToolDropdownEventArgs(popup)); };
+				}
 				item = dd;
 			}
 			else if (tool is ComboBoxTool combo)
@@ -912,6 +982,30 @@ namespace Infragistics.Win.UltraWinToolbars
 			FillStrip(items, popup.Tools, false);
 			openMenus.Add(popup);
 			ToolDropdown?.Invoke(this, new ToolDropdownEventArgs(popup));
+		}
+
+		// A gallery drops down its items, after BeforeToolDropdown (which may fill them or cancel).
+		void FillGallery(PopupGalleryTool gallery, ToolStripItemCollection items, Control source)
+		{
+			BeforeToolDropdownEventArgs e = new BeforeToolDropdownEventArgs(gallery, source);
+			BeforeToolDropdown?.Invoke(this, e);
+			items.Clear();
+			if (e.Cancel) return;
+			foreach (GalleryToolItem galleryItem in gallery.Items.ToList())
+			{
+				GalleryToolItem clicked = galleryItem;
+				ToolStripMenuItem mi = new ToolStripMenuItem(galleryItem.Title ?? galleryItem.Key, galleryItem.Settings.Appearance.GetImage(ImageListSmall)) { Name = galleryItem.Key };
+				mi.Click += (s, a) => PerformGalleryItemClick(gallery, clicked);
+				items.Add(mi);
+			}
+			ToolDropdown?.Invoke(this, new ToolDropdownEventArgs(gallery));
+		}
+
+		// Clicking a gallery item: the gallery's own GalleryToolItemClick, then the manager's.
+		void PerformGalleryItemClick(PopupGalleryTool gallery, GalleryToolItem item)
+		{
+			gallery.OnItemClick(item);
+			GalleryToolItemClick?.Invoke(this, new GalleryToolItemEventArgs(gallery, item));
 		}
 
 		// Clicking a tool: state buttons toggle first, then ToolClick is raised with the tool.
