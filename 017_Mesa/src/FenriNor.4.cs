@@ -249,6 +249,15 @@ namespace Mesa
       return false;
     }
 
+    /// <summary>
+    /// A search of the ribbon, the query builder or the query browser runs in the item explorer's
+    /// current search list.
+    /// </summary>
+    public override void ItemExplorerRunSearch(int objectType, List<FindObject.Condition> conditions, ResultActions refinement)
+    {
+      itemExplorer.RunSearch(objectType, conditions, refinement);
+    }
+
     private void TabControl_Treeview1_SelectedTabChanged(object sender, SelectedTabChangedEventArgs e)
     {
     }

@@ -87,7 +87,7 @@ namespace Mesa
         {
             foreach (ToolBase tool in ultraToolbarsManager.Tools)
             {
-                if (tool.Key.StartsWith("schedule_"))
+                if (tool.Key.ToLower().StartsWith("schedule_"))
                 {
                     tool.SharedProps.Enabled = enable;
                 }

@@ -78,6 +78,10 @@ namespace Mesa
             _alertsWorker.DoWork += new DoWorkEventHandler(Alerts_DoWork);
             _alertsWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(Alerts_RunWorkerCompleted);
             mesaApiUi.MesaApiWork += new MesaApiEventHandler(ApiToMesa);
+            // Menus are filled as they open (history, recent items, context and class menus);
+            // an activated window sets the ribbon's context tab and the history.
+            ultraToolbarsManager.BeforeToolDropdown += new BeforeToolDropdownEventHandler(menuMgr.BeforeToolDropdown);
+            MdiChildActivate += delegate { UpdateUI(); };
 
             if (doLogin)
             {
@@ -157,6 +161,29 @@ namespace Mesa
         }
 
         #endregion
+
+        /// <summary>
+        /// Closing the window hides it to the tray, unless the application exits (File Exit, the
+        /// tray's Exit) or the user's "HideToTrayIcon" setting is off. An exit saves the item
+        /// explorer's layout, the user's settings and recent items, and signs out.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (!ExitingApp && !avoidCloseForTray && e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                NotifyIcon1.Visible = true;
+                Hide();
+                return;
+            }
+            ExitingApp = true;
+            if (mesaApiUi.LoggedIn)
+            {
+                ItemExplorerSaveSettings();
+            }
+            Logout();
+            base.OnFormClosing(e);
+        }
 
         #region Command line
 
@@ -457,7 +484,97 @@ namespace Mesa
                         ItemExplorerDisplayItems(tree.context, list[0].Type, list, ResultActions.Replace, tree.ExpandFirstNode);
                     }
                     break;
+
+                // A record was deleted: raised first with its id (its windows close, the recent
+                // items drop it), then with its name and type (the lists of that type drop its row).
+                case MesaWorkType.ObjectDeleted:
+                    if (work.Data is Guid)
+                    {
+                        foreach (MesaUIForm mesaUIForm in OpenMesaUIForms())
+                        {
+                            mesaUIForm.DeletedObject((Guid)work.Data);
+                        }
+                        if (mesaMruHistory != null)
+                        {
+                            mesaMruHistory.Remove((Guid)work.Data);
+                        }
+                    }
+                    else if (work.Data is NameGuidType)
+                    {
+                        itemExplorer.RemoveObject((NameGuidType)work.Data);
+                        foreach (MesaUIForm mesaUIForm in OpenMesaUIForms())
+                        {
+                            mesaUIForm.RemoveFromRelatedTabs((NameGuidType)work.Data);
+                        }
+                    }
+                    break;
+
+                case MesaWorkType.ObjectModified:
+                    foreach (MesaUIForm mesaUIForm in OpenMesaUIForms())
+                    {
+                        mesaUIForm.ObjectModified(MesaUtilsBase.ParseGuid(work.Data));
+                    }
+                    break;
+
+                case MesaWorkType.ObjectAdded:
+                    NameGuidTypeChange added = work.Data as NameGuidTypeChange;
+                    if (added != null && added.NameType != null)
+                    {
+                        foreach (MesaUIForm mesaUIForm in OpenMesaUIForms())
+                        {
+                            mesaUIForm.ObjectAdded(added.NameType.GuidId);
+                        }
+                    }
+                    break;
+
+                // A rename, class or active change: the lists, the recent items and the record
+                // windows show it.
+                case MesaWorkType.ObjectUpdated:
+                    NameGuidTypeChange updated = work.Data as NameGuidTypeChange;
+                    if (updated != null && updated.NameType != null)
+                    {
+                        UpdateObject(updated);
+                        foreach (MesaUIForm mesaUIForm in OpenMesaUIForms())
+                        {
+                            mesaUIForm.ObjectUpdated(updated);
+                        }
+                    }
+                    break;
+
+                // An activity's class or type changed in its dialog: the other views follow.
+                case MesaWorkType.objectTypeChanged:
+                    NameGuidTypeChange typeChange = work.Data as NameGuidTypeChange;
+                    if (typeChange != null && typeChange.NameType != null)
+                    {
+                        UpdateObject(typeChange);
+                        FireToSpecificUiForm(work);
+                    }
+                    break;
+
+                // Records of the type were created or deleted: the lists of the type pack their results.
+                case MesaWorkType.PackResults:
+                    int packType = MesaUtilsBase.ParseInteger(work.Data);
+                    itemExplorer.PackResults(packType);
+                    foreach (MesaUIForm mesaUIForm in OpenMesaUIForms())
+                    {
+                        mesaUIForm.PackResults(packType);
+                    }
+                    break;
             }
+        }
+
+        /// <summary>The record windows open in the main window.</summary>
+        private List<MesaUIForm> OpenMesaUIForms()
+        {
+            List<MesaUIForm> forms = new List<MesaUIForm>();
+            foreach (Form child in MdiChildren)
+            {
+                if (child is MesaUIForm)
+                {
+                    forms.Add((MesaUIForm)child);
+                }
+            }
+            return forms;
         }
 
         #endregion

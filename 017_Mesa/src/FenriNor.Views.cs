@@ -37,11 +37,13 @@ namespace Mesa
         }
 
         /// <summary>
-        /// The home page is the first window of a session.
+        /// The home page is the first window of a session, unless the user checked its "Do not
+        /// show on startup".
         /// </summary>
         internal void ShowHomePageAtStartUp()
         {
-            if (HomePageForm.NotShownBefore && ValidAPI)
+            if (HomePageForm.NotShownBefore && ValidAPI
+                && !MesaUtilsBase.ParseBoolean(mesaApiUi.RegistryGetKeyValue("DefaultHomePage", "DontAutoShow"), false))
             {
                 ShowHomePage();
             }
@@ -54,11 +56,14 @@ namespace Mesa
             if (dashboard == null)
             {
                 dashboard = new DashboardForm();
+                dashboard.Initialize(this, mesaApiUi);
                 dashboard.MdiParent = this;
                 dashboard.Show();
             }
-            else
+            else if (dashboard != ActiveMdiChild)
             {
+                // Activating the active window again would set the ribbon's dashboard tab again,
+                // which shows the dashboard again.
                 dashboard.Activate();
             }
         }

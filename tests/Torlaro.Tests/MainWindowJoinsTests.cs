@@ -1,0 +1,371 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Domain;
+using FindObject;
+using Infragistics.Win.UltraWinToolbars;
+using Mesa;
+using MesaUtilities;
+using Models;
+using Torlaro;
+using Torlaro.RequestResponseParameters;
+using Xunit;
+
+namespace Torlaro.Tests
+{
+    // The main window signed in over stand-ins: the request/response path's server answers every
+    // request with an empty reply, the REST path's request manager with an empty DataSet (the roles
+    // as sign-in loads them) or what a test answers; both keep what they were asked.
+    [Collection("MesaSchema")]
+    public class MainWindowJoinsTests : IDisposable
+    {
+        private const int Contacts = 9120;
+        private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+
+        private class StandInServer : ICBRequestResponseSvc
+        {
+            public readonly List<CBRequest> Requests = new List<CBRequest>();
+
+            public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
+            {
+                lock (Requests)
+                {
+                    Requests.Add(cbRequest);
+                }
+                cbResponse = new CBResponse();
+                return true;
+            }
+
+            public CBRequest[] Sent()
+            {
+                lock (Requests)
+                {
+                    return Requests.ToArray();
+                }
+            }
+
+            public string DiscoverServers(ref string xmlText) { return string.Empty; }
+            public string SetServerState(ServiceState serviceState) { return string.Empty; }
+        }
+
+        private class StandInRest : CBRestRequestManager
+        {
+            public readonly List<CBAPIRequest> Requests = new List<CBAPIRequest>();
+            public Func<CBAPIRequest, CBAPIResponse> Answer = r => r.RequestMethod == "Get_UsersGetRoles" ? Reply(Roles()) : Reply(new DataSet { Tables = { new DataTable() } });
+
+            public StandInRest() : base(new UserData()) { }
+
+            public override CBAPIResponse Request(CBAPIRequest request)
+            {
+                lock (Requests)
+                {
+                    Requests.Add(request);
+                }
+                return Answer(request);
+            }
+
+            /// <summary>The requests so far (lists read their rows on a worker thread).</summary>
+            public CBAPIRequest[] Sent()
+            {
+                lock (Requests)
+                {
+                    return Requests.ToArray();
+                }
+            }
+        }
+
+        /// <summary>The roles as sign-in loads them: no users or groups, one licensed user.</summary>
+        private static DataSet Roles()
+        {
+            DataTable licensed = new DataTable("LicensedUsers");
+            licensed.Columns.Add("UserCount", typeof(int));
+            licensed.Rows.Add(1);
+            return new DataSet { Tables = { new DataTable("Users"), new DataTable("Groups"), licensed, new DataTable("MyGroups") } };
+        }
+
+        private static CBAPIResponse Reply(object value)
+        {
+            CBAPIResponse response = new CBAPIResponse();
+            response.Add(value);
+            return response;
+        }
+
+        private readonly MesaApiUi api = AppMain.mesaApiUi;
+        private readonly StandInServer server = new StandInServer();
+        private readonly StandInRest rest = new StandInRest();
+        private readonly FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", Any);
+        private readonly FieldInfo imagesRestField = typeof(CBImageManager).GetField("_requestManager", Any);
+        private readonly object restBefore;
+        private FenriNor main;
+
+        public MainWindowJoinsTests()
+        {
+            MesaSchema.Instance.AddObject(new SchemaObject(Contacts, "Contacts", "Contact", 0, 0, null, false));
+            restBefore = restField.GetValue(null);
+            restField.SetValue(null, rest);
+            imagesRestField.SetValue(CBImageManager.Instance, rest);
+            CBTransport transport = new CBTransport(TransportMode.Http);
+            typeof(CBTransport).GetField("server", Any).SetValue(transport, server);
+            typeof(Mesa.MesaApi).GetField("cbTransport", Any).SetValue(api, transport);
+            api.sessionId = Guid.NewGuid();
+        }
+
+        public void Dispose()
+        {
+            if (main != null && !main.IsDisposed)
+            {
+                FenriNor.ExitingApp = true;
+                main.Dispose();
+            }
+            FenriNor.ExitingApp = false;
+            api.sessionId = Guid.Empty;
+            typeof(Mesa.MesaApi).GetField("cbTransport", Any).SetValue(api, null);
+            restField.SetValue(null, restBefore);
+            imagesRestField.SetValue(CBImageManager.Instance, restBefore);
+            MesaSchema.Instance.Clear();
+        }
+
+        /// <summary>The main window as AppMain opens it once signed in, shown, with the session's
+        /// history joined to it and its explorer as PostLoginSetUp_Connected joins them.</summary>
+        private FenriNor ShowMain()
+        {
+            main = new FenriNor(false);
+            main.mesaMruHistory = new MesaMruHistory(20);
+            main.mesaMruHistory.SelectedObject += new SelectedObjectEventHandler(main.mesaMruHistory_SelectedObject);
+            main.itemExplorer.MruHistory = main.mesaMruHistory;
+            main.Show();
+            Application.DoEvents();
+            return main;
+        }
+
+        /// <summary>The schema's plug-in of the test type (the generic list form), as a record window opens it.</summary>
+        private static void PlugInOfContacts()
+        {
+            typeof(MesaSchema).GetField("_plugins", Any).SetValue(MesaSchema.Instance, new Dictionary<int, PluginInfo>
+            {
+                { Contacts, new PluginInfo("MesaUI.dll", "MesaUI.Plugin_ObjectList", Contacts, "Contacts", "Contact", string.Empty, 0) }
+            });
+        }
+
+        /// <summary>A record window of the main window showing the record, its view loaded.</summary>
+        private MesaUIForm OpenRecordWindow(NameGuidType record)
+        {
+            MesaUIForm form = new MesaUIForm(main) { ShowingNameType = record, MdiParent = main };
+            form.newPlugIn = new WinViewBase { DesignedForObjectType = record.Type };
+            form.Show();
+            return form;
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; )
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public void RibbonSearchRunsInTheExplorersSearchListWithItsConditions()
+        {
+            Guid found = Guid.NewGuid();
+            Func<CBAPIRequest, CBAPIResponse> answer = rest.Answer;
+            rest.Answer = r => r.RequestMethod == "Get_RunStoredQueryForOutlook"
+                ? Reply(new CBChartFindResultsResponse { resultSetId = found, resultsCount = 1 }) : answer(r);
+            FenriNor form = ShowMain();
+            List<Condition> conditions = new List<Condition>
+            {
+                new Condition(new Field(Contacts, 1, typeof(string)), DataTypeString.GetOperator(0), "smith", string.Empty, string.Empty, false)
+            };
+
+            form.ItemExplorerRunSearch(Contacts, conditions, ResultActions.Replace);
+
+            CBAPIRequest find = rest.Sent().Single(r => r.RequestMethod == "Get_RunStoredQueryForOutlook");
+            Assert.Equal(FindObjectWorker.BuildArgumentList(Contacts, conditions), find[0]);
+            MesaUI.ItemListForm list = form.ItemExplorerGetCurrentSearchList();
+            Assert.Equal(new object[] { Contacts, found }, new object[] { list.ObjectType, list.TabularVirtualTree.SearchID });
+        }
+
+        [Fact]
+        public void ChoosingARecentItemBringsUpTheRecordItNames()
+        {
+            PlugInOfContacts();
+            FenriNor form = ShowMain();
+            NameGuidType ann = new NameGuidType("Ann", Guid.NewGuid(), Contacts, 0);
+            NameGuidType bob = new NameGuidType("Bob", Guid.NewGuid(), Contacts, 0);
+            OpenRecordWindow(ann);
+            OpenRecordWindow(bob);
+            Assert.Equal(bob.GuidId, ((MesaUIForm)form.ActiveMdiChild).ShowingObjectId);
+
+            form.mesaMruHistory.SelectedMRU(ann, true);
+            Application.DoEvents();
+
+            Assert.Equal(ann.GuidId, ((MesaUIForm)form.ActiveMdiChild).ShowingObjectId);
+        }
+
+        [Fact]
+        public void TheBackMenuListsTheRecordWindowActivatedBefore()
+        {
+            FenriNor form = ShowMain();
+            OpenRecordWindow(new NameGuidType("Ann", Guid.NewGuid(), Contacts, 0));
+            OpenRecordWindow(new NameGuidType("Bob", Guid.NewGuid(), Contacts, 0));
+
+            form.ultraToolbarsManager.ShowPopup("mnuNavigateBack", form);
+
+            PopupMenuTool back = (PopupMenuTool)form.ultraToolbarsManager.Tools["mnuNavigateBack"];
+            Assert.Equal(new[] { "Ann" }, back.Tools.Cast<ToolBase>().Where(t => t.SharedProps.Visible).Select(t => t.SharedProps.Caption));
+        }
+
+        /// <summary>
+        /// A search in the explorer's search list whose results are the records the stand-in
+        /// server holds (onServer, read again at each refresh); returns once the rows are shown.
+        /// </summary>
+        private MesaUI.ItemListForm SearchListOf(List<NameGuidType> onServer)
+        {
+            Guid found = Guid.NewGuid();
+            Func<CBAPIRequest, CBAPIResponse> answer = rest.Answer;
+            rest.Answer = r =>
+            {
+                if (r.RequestMethod == "Get_RunStoredQueryForOutlook")
+                {
+                    return Reply(new CBChartFindResultsResponse { resultSetId = found, resultsCount = onServer.Count });
+                }
+                if (r.RequestMethod != "Get_Recordset")
+                {
+                    return answer(r);
+                }
+                DataTable rows = new DataTable(Contacts.ToString());
+                rows.Columns.Add("objectid", typeof(Guid));
+                rows.Columns.Add("name", typeof(string));
+                foreach (NameGuidType record in onServer.ToList())
+                {
+                    rows.Rows.Add(record.GuidId, record.Name);
+                }
+                CBAPIResponse response = Reply(new DataSet { Tables = { rows } });
+                response.Add(found);
+                response.Add(rows.Rows.Count);
+                return response;
+            };
+            main.ItemExplorerRunSearch(Contacts, new List<Condition>(), ResultActions.Replace);
+            MesaUI.ItemListForm list = main.ItemExplorerGetCurrentSearchList();
+            WaitFor(() => list.RowCount == onServer.Count);
+            return list;
+        }
+
+        [Fact]
+        public void TheListsOpenCommandBringsUpTheRecord()
+        {
+            NameGuidType ann = new NameGuidType("Ann", Guid.NewGuid(), Contacts, 0);
+            NameGuidType bob = new NameGuidType("Bob", Guid.NewGuid(), Contacts, 0);
+            PlugInOfContacts();
+            FenriNor form = ShowMain();
+            OpenRecordWindow(ann);
+            OpenRecordWindow(bob);
+
+            // What a list's Open (TabularViewBase.OpenItem) hands the item explorer for its selected row.
+            LookupRequest open = new LookupRequest { ShowObject = ann.GuidId };
+            open.LookupDataRet.PopulateWithSingleObject(ann.GuidId, Contacts, ann.Name, 0);
+            form.ItemExplorer.FormToMesaUI(null, new MesaWorkEventArgs(MesaWorkType.ObjectOpen, open));
+
+            Assert.Equal(ann.GuidId, ((MesaUIForm)form.ActiveMdiChild).ShowingObjectId);
+        }
+
+        [Fact]
+        public void ADeletedRecordLeavesTheOpenListsAndItsWindowGoes()
+        {
+            NameGuidType ann = new NameGuidType("Ann", Guid.NewGuid(), Contacts, 0);
+            NameGuidType bob = new NameGuidType("Bob", Guid.NewGuid(), Contacts, 0);
+            List<NameGuidType> onServer = new List<NameGuidType> { ann, bob };
+            ShowMain();
+            MesaUI.ItemListForm list = SearchListOf(onServer);
+            MesaUIForm annWindow = OpenRecordWindow(ann);
+
+            // What MesaApi.MesaObjectDelete raises once the server deleted the record.
+            onServer.Remove(ann);
+            api.FireObjectDeleted(ann.GuidId);
+            api.FireObjectDeleted(ann);
+
+            Assert.False(annWindow.Visible);   // the last window of its type hides (for reuse) rather than closes
+            Assert.Equal(1, list.RowCount);
+        }
+
+        [Fact]
+        public void ARenameReachesTheRecentItems()
+        {
+            FenriNor form = ShowMain();
+            NameGuidType ann = new NameGuidType("Ann", Guid.NewGuid(), Contacts, 0);
+            form.mesaMruHistory.AddHistory(ann);
+
+            // What MesaApi raises once the server saved the new name.
+            api.FireObjectUpdated(new NameGuidTypeChange(new NameGuidType("Anna", ann.GuidId, Contacts, 0), NameGuidTypeChanges.Name));
+
+            Assert.Equal("Anna", form.mesaMruHistory.LookupDataMru[0].Name);
+        }
+
+        [Fact]
+        public void ClosingHidesToTheTrayAndExitSavesLayoutSettingsAndRecentItemsAndSignsOut()
+        {
+            FenriNor form = ShowMain();
+            form.mesaMruHistory.AddHistory(new NameGuidType("Ann", Guid.NewGuid(), Contacts, 0));
+            string layout = Path.Combine(MesaUtils.GetAppDataDirectory(), string.Format("ItemExplorerSettings_{0}.xml", api.MyInformation.UserId));
+            File.Delete(layout);
+            try
+            {
+                form.Close();
+                Assert.Equal(new[] { false, false, true }, new[] { form.IsDisposed, form.Visible, api.LoggedIn });
+
+                form.mnuTrayExit_Click(null, EventArgs.Empty);
+                Assert.True(form.IsDisposed);
+                Assert.False(api.LoggedIn);
+                Assert.True(File.Exists(layout));
+                Assert.Equal(new[] { SettingsType.UserSetting, SettingsType.LastSeen },
+                    server.Sent().Where(r => r.RequestMethodId == RequestMethodId.SetUserSettings).Select(r => (SettingsType)r.GetRequestParam(0)).ToArray());
+            }
+            finally
+            {
+                File.Delete(layout);
+            }
+        }
+
+        [Fact]
+        public void TheDashboardsChartsHaveTheirPresenter()
+        {
+            FenriNor form = ShowMain();
+            form.ShowDashboard();
+            DashboardForm dashboard = form.GetDashboardForm();
+
+            dashboard.Close();   // saves its pages through the presenter
+
+            Assert.True(dashboard.IsDisposed);
+        }
+
+        [Fact]
+        public void TheHomePageDoesNotOpenAtStartUpWhenTheUserAskedNotTo()
+        {
+            FenriNor form = ShowMain();
+            api.RegistrySetKeyValue("DefaultHomePage", "DontAutoShow", true.ToString());
+            HomePageForm.NotShownBefore = true;
+            try
+            {
+                form.ShowHomePageAtStartUp();
+                Assert.Null(form.HomePageForm);
+            }
+            finally
+            {
+                api.RegistrySetKeyValue("DefaultHomePage", "DontAutoShow", false.ToString());
+            }
+        }
+
+        [Fact]
+        public void TheTaskListsLoadingEnablesTheCalendarDateFilter()
+        {
+            FenriNor form = ShowMain();
+            form.EnableActivityFilter(true);
+            Assert.True(form.ToolBaseIsEnabled("Schedule_DateFilter"));
+        }
+    }
+}
