@@ -78,9 +78,7 @@ namespace Mesa
             _alertsWorker.DoWork += new DoWorkEventHandler(Alerts_DoWork);
             _alertsWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(Alerts_RunWorkerCompleted);
             mesaApiUi.MesaApiWork += new MesaApiEventHandler(ApiToMesa);
-            // Menus are filled as they open (history, recent items, context and class menus);
-            // an activated window sets the ribbon's context tab and the history.
-            ultraToolbarsManager.BeforeToolDropdown += new BeforeToolDropdownEventHandler(menuMgr.BeforeToolDropdown);
+            // An activated window sets the ribbon's context tab and the history.
             MdiChildActivate += delegate { UpdateUI(); };
 
             if (doLogin)
