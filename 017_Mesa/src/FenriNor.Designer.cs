@@ -407,6 +407,7 @@ namespace Mesa
             //
             // NotifyIcon1
             //
+            this.NotifyIcon1.Icon = global::Mesa.Properties.Resources.AppIcon;
             this.NotifyIcon1.Text = "Torlaro";
             this.NotifyIcon1.ContextMenuStrip = this.mnuTray;
             //

@@ -549,6 +549,11 @@ namespace Mesa
                     }
                     break;
 
+                // An item type was added: the ribbon's galleries offer it.
+                case MesaWorkType.RefreshSchemaObjectTypeAdd:
+                    OnObjectTypeAdded(MesaUtilsBase.ParseInteger(work.Data));
+                    break;
+
                 // Records of the type were created or deleted: the lists of the type pack their results.
                 case MesaWorkType.PackResults:
                     int packType = MesaUtilsBase.ParseInteger(work.Data);

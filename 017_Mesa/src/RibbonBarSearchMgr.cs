@@ -12,6 +12,7 @@ namespace Mesa
     using System.Collections;
     using System.Collections.Generic;
     using System.Drawing;
+    using System.Linq;
     using System.Windows.Forms;
     using static Mesa.Search;
     using static Mesa.LeftNav;
@@ -1895,7 +1896,8 @@ namespace Mesa
             PopupGalleryTool tool2 = this.ultraToolbarsManager.Tools[strToolKey] as PopupGalleryTool;
             tool2.Items.Clear();
             tool2.Groups.Clear();
-            tool2.Items.AddRange(allTools);
+            // The enum's other names (FutureWeek, PastWeek, FutureMonth, PastMonth) repeat a range, and its key; each range is listed once.
+            tool2.Items.AddRange(allTools.GroupBy(item => item.Key).Select(items => items.First()).ToArray());
             tool2.SharedProps.Caption = this.Search_DateRange_Description(DateRange.ThisMonth);
             tool2.SharedProps.ToolTipTextFormatted = tool2.SharedProps.Caption;
             switch (search)

@@ -10,10 +10,11 @@ namespace MesaUtilities
 		/// <summary>Fixed key of the system admin user in the central database.</summary>
 		public static readonly Guid SysAdminId = new Guid("a3f13d51-9f5a-4088-bf5e-f701cd31bc59");
 
-		// Object types. Negative numbers are client views that are not stored objects.
-		public const int TaskList = -3;
-		public const int Calendar = -2;
-		public const int HomePage = -1;
+		// Object types. The client views that are not stored objects (home page, calendar, task list)
+		// have numbers above 0 (the ribbon's context tabs take no other) apart from every stored type.
+		public const int TaskList = 29;
+		public const int Calendar = 28;
+		public const int HomePage = 27;
 		public const int Activity = 2;
 		public const int Company = 3;
 		public const int Contact = 4;

@@ -29,6 +29,7 @@ namespace Torlaro.Tests
         private class StandInServer : ICBRequestResponseSvc
         {
             public readonly List<CBRequest> Requests = new List<CBRequest>();
+            public Func<CBRequest, CBResponse> Answer = r => new CBResponse();
 
             public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
             {
@@ -36,7 +37,7 @@ namespace Torlaro.Tests
                 {
                     Requests.Add(cbRequest);
                 }
-                cbResponse = new CBResponse();
+                cbResponse = Answer(cbRequest);
                 return true;
             }
 
@@ -366,6 +367,85 @@ namespace Torlaro.Tests
             FenriNor form = ShowMain();
             form.EnableActivityFilter(true);
             Assert.True(form.ToolBaseIsEnabled("Schedule_DateFilter"));
+        }
+
+        [Fact]
+        public void TheHomePageAndTheCalendarShowTheirContextTabs()
+        {
+            FenriNor form = ShowMain();
+
+            // What the main window's activation (UpdateUIWithActiveMesaUIForm) hands the ribbon for them.
+            form.ribbonBarMgr.RibbonBar_Tabs_SetContextTab((int)MesaTypes.Calendar);
+            Assert.Equal("Calendar", form.ribbonBarMgr.currentContextTab?.Key);
+            form.ribbonBarMgr.RibbonBar_Tabs_SetContextTab((int)MesaTypes.HomePage);
+            Assert.Equal("Home Page", form.ribbonBarMgr.currentContextTab?.Key);
+        }
+
+        [Fact]
+        public void TheQuickSearchDateGalleryListsEachRangeOnce()
+        {
+            FenriNor form = ShowMain();
+            form.RebuildPluginInfo();   // the ribbon as sign-in builds it
+
+            string[] items = ((PopupGalleryTool)form.ultraToolbarsManager.Tools["QuickSearch_DateSelector"]).Items.Cast<GalleryToolItem>().Select(i => i.Key).ToArray();
+            Assert.NotEmpty(items);
+            Assert.Equal(items.Distinct(), items);
+        }
+
+        [Fact]
+        public void AListsNewAsksForTheActivityItsHandlersSchedule()
+        {
+            MesaWorkEventArgs asked = null;
+            MesaUI.TabularView list = new MesaUI.TabularView(api, Mesa.MesaApi.TabularViewType.ItemExplorer, Contacts, null, null, null,
+                (sender, e) => asked = (MesaWorkEventArgs)e);
+
+            list.New();
+
+            // The item explorer's and the task list's handlers read the data as an activity subtype.
+            Assert.Equal(MesaWorkType.ObjectCreate, asked.WorkType);
+            Assert.Equal((int)OutlookCommon.OutlookSubTypeKeys.TASK_TASK, MesaUtilsBase.ParseInteger(asked.Data, 1));
+        }
+
+        [Fact]
+        public void AnItemTypeCreatedForTheImportWizardIsOfferedByTheRibbon()
+        {
+            const int added = 9130;
+            server.Answer = r =>
+            {
+                CBResponse response = new CBResponse();
+                if (r.RequestMethodId == RequestMethodId.SetSaveItemChanges)
+                {
+                    DataTable saved = ((DataTable)r.GetRequestParam(0)).Copy();
+                    saved.Rows[0]["id"] = added;
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, saved);
+                }
+                return response;
+            };
+            FenriNor form = ShowMain();
+            form.RebuildPluginInfo();
+
+            // The import wizard's Pick Item dialog creates the type at once (PickItemDialog.ButtonNewItemClick).
+            using (AddObjectForm add = new AddObjectForm(true, api))
+            {
+                add.Show();
+                add.Controls.OfType<TextBox>().ToList().ForEach(box => box.Text = "Matters");
+                add.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                Assert.Equal(added, add.ObjectType);
+            }
+            Application.DoEvents();
+
+            Assert.True(((PopupGalleryTool)form.ultraToolbarsManager.Tools["rbNewItem"]).Items.Exists("rbFileNew_" + added));
+            Assert.True(((PopupGalleryTool)form.ultraToolbarsManager.Tools["Admin_ItemToCustomize"]).Items.Exists("Admin_ItemToCustomize_" + added));
+        }
+
+        [Fact]
+        public void ClosingToTheTrayShowsTheAppsIcon()
+        {
+            FenriNor form = ShowMain();
+            form.Close();
+            Assert.True(form.NotifyIcon1.Visible);
+            Assert.NotNull(form.NotifyIcon1.Icon);
         }
     }
 }

@@ -139,6 +139,9 @@ namespace Mesa
                     MesaUtils.ShowErrMsg("The item type was not created.");
                     return;
                 }
+                // The schema holds the new type (as the server's does once it adds it) and the main window offers it.
+                _mesaApiUi.Schema.AddObject(new SchemaObject(ObjectType, NamePlural, NameSingular, HideMode, ShowMode, ImageKey, TrackDeletion));
+                _mesaApiUi.FireObjectTypeAdded(ObjectType);
             }
             DialogResult = DialogResult.OK;
             Close();

@@ -288,9 +288,9 @@ namespace MesaUI {
             return _tabularViewBase.DeleteItem();
         }
 
-        /// <summary>Asks the main window for a new record of the list's type, related to RelatedTo.</summary>
+        /// <summary>Asks the main window to schedule a new activity: ObjectCreate carries the activity's subtype (a task), as the list's AddTask sends it.</summary>
         public void New() {
-            MesaWorkEventArgs ev = new MesaWorkEventArgs(MesaWorkType.ObjectCreate, _objectType);
+            MesaWorkEventArgs ev = new MesaWorkEventArgs(MesaWorkType.ObjectCreate, (int)OutlookCommon.OutlookSubTypeKeys.TASK_TASK);
             if (_mesaObjectAction != null)
                 _mesaObjectAction(this, ev);
             _tabularViewBase.ScheduleHardRefresh();
