@@ -1029,7 +1029,15 @@ namespace MesaUtilities
 				case DateRange.All: return "All Dates";
 				case DateRange.Invalid: return string.Empty;
 			}
-			return Regex.Replace(dateRange.ToString(), "(?<=[a-z])(?=[A-Z])", " ");
+			// The range's first name: the enum's other names for a value are aliases, which ToString may give.
+			foreach (FieldInfo field in typeof(DateRange).GetFields(BindingFlags.Public | BindingFlags.Static))
+			{
+				if ((DateRange)field.GetValue(null) == dateRange)
+				{
+					return Regex.Replace(field.Name, "(?<=[a-z])(?=[A-Z])", " ");
+				}
+			}
+			return dateRange.ToString();
 		}
 
 		/// <summary>

@@ -14,7 +14,7 @@ namespace Torlaro.Tests
         [Theory]
         [InlineData(MesaTypesBase.Company, true)]
         [InlineData(MesaTypesBase.Activity, false)]
-        [InlineData(MesaTypesBase.TaskList, false)]
+        [InlineData(0, false)]
         public void FormDesignerOffersOnlyPositiveTypesOutsideTheSystemList(int objectType, bool designable)
         {
             Assert.Equal(designable, WelnoDex.Designer.CanDesign(objectType));

@@ -387,9 +387,13 @@ namespace Torlaro.Tests
             FenriNor form = ShowMain();
             form.RebuildPluginInfo();   // the ribbon as sign-in builds it
 
-            string[] items = ((PopupGalleryTool)form.ultraToolbarsManager.Tools["QuickSearch_DateSelector"]).Items.Cast<GalleryToolItem>().Select(i => i.Key).ToArray();
+            GalleryToolItem[] gallery = ((PopupGalleryTool)form.ultraToolbarsManager.Tools["QuickSearch_DateSelector"]).Items.Cast<GalleryToolItem>().ToArray();
+            string[] items = gallery.Select(i => i.Key).ToArray();
             Assert.NotEmpty(items);
             Assert.Equal(items.Distinct(), items);
+            // Each range under its own name, not one of the enum's other names for it.
+            Assert.Contains("Last Week", gallery.Select(i => i.Title));
+            Assert.Contains("This Month", gallery.Select(i => i.Title));
         }
 
         [Fact]
