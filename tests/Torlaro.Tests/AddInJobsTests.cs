@@ -206,11 +206,13 @@ namespace Torlaro.Tests
         private static List<string> AnswerDialogs(System.Action job, Action<Form> look = null)
         {
             List<string> dialogs = new List<string>();
+            // Only the forms the job opens (other tests' windows may still be open).
+            List<Form> open = System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList();
             using (Timer timer = new Timer { Interval = 200 })
             {
                 timer.Tick += (sender, e) =>
                 {
-                    foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
+                    foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Visible && !open.Contains(f)).ToList())
                     {
                         dialogs.Add(form.Text + ": " + string.Join(" | ", form.Controls.Cast<Control>().Select(c => c.Text)));
                         look?.Invoke(form);
