@@ -201,7 +201,7 @@ namespace Mesa
                         // assembly is configured, or when the user has chosen "object list form
                         // only". The plural object name is used for both name arguments.
                         if (pluginAssemblyExists || this.ToolBaseIsChecked("mnuToolsObjectListFormOnly"))
-                            pluginInfo = new PluginInfo("MesaUI.dll", "MesaUI.Plugin_ObjectList", nameType.Type, objName, objName, string.Empty, 0);  //if plugin assembly does not exist OR 'show object list form only'
+                            pluginInfo = new PluginInfo("Torlaro.exe", "MesaUI.Plugin_ObjectList", nameType.Type, objName, objName, string.Empty, 0);  //if plugin assembly does not exist OR 'show object list form only'
 
                         if (mesaUIForm.LoadUI(pluginInfo, this.GetIntialMdiChildSize()))
                         {

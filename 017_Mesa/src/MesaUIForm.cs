@@ -858,13 +858,13 @@ namespace Mesa
 
             this.relatedListsMode = plugInfo.RelatedListsMode;
 
-            // The path is taken relative to the startup folder. The load sits outside the try, so
-            // a missing or unloadable file throws to the caller.
-            Assembly asm = Assembly.LoadFrom(Application.StartupPath + "\\" + pluginLocation);
-            // When the class is not found, or is not a WinViewBase, the generic custom view in the
-            // same library is tried next.
+            // The path is taken relative to the folder of the program, whose assembly holds the
+            // views. When the class is not found, or is not a WinViewBase, the generic custom view in
+            // the same library is tried next.
+            Assembly asm = null;
             try
             {
+                asm = Assembly.LoadFrom(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(WinViewBase).Assembly.Location), pluginLocation));
                 //get most traditional way, the configured way, to create the new plugin
                 newPlugIn = asm.CreateInstance(pluginClass) as WinViewBase;
                 //if that doesn't work try to create it as a custom plugin

@@ -156,7 +156,13 @@ namespace Mesa
             changes.Columns.Add("objecttype", typeof(int));
             changes.Columns.Add("type", typeof(int));
             changes.Columns.Add("label", typeof(string));
-            changes.Rows.Add(objectType, itemType, label);
+            // The server checks a changed field's "required" flag (a field newly required joins the
+            // default view); the row is a change of the stored field, not a new one.
+            changes.Columns.Add("required", typeof(bool));
+            SchemaItem stored = Schema.ItemGet(objectType, itemType);
+            changes.Rows.Add(objectType, itemType, label, stored != null && stored.IsRequired);
+            changes.AcceptChanges();
+            changes.Rows[0].SetModified();
             string err = SaveSchemaChanges(changes);
             if (err.Length == 0)
             {
@@ -176,6 +182,9 @@ namespace Mesa
             changes.Columns.Add("id", typeof(int));
             changes.Columns.Add("color1", typeof(int));
             changes.Rows.Add(objectType, color.ToArgb());
+            // A change of the stored object type, not a new one.
+            changes.AcceptChanges();
+            changes.Rows[0].SetModified();
             return SaveSchemaChanges(changes);
         }
 

@@ -332,9 +332,10 @@ namespace Mesa
         {
             try
             {
-                CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.LockCustomPlugIn, 2);
+                CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.LockCustomPlugIn, 3);
                 request.SetRequestParam(0, customPlugInId);
                 request.SetRequestParam(1, lockIt);
+                request.SetRequestParam(2, GetCurrentUserId());
                 Request(request);
                 return string.Empty;
             }

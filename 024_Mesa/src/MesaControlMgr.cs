@@ -185,6 +185,13 @@ namespace Mesa
 					{
 						CustomExceptionHandler.HandleException(err);
 					}
+
+					// Each control shows the object's value of its item (a record it refers to
+					// by the related record's name).
+					for (int i = 0; i < arlstMesaCtrls.Count; i++)
+					{
+						((MesaControlBase)arlstMesaCtrls[i]).ShowData(mesaObj, lkpData);
+					}
 				}//end if mesaObj != null
 			}
 		}//end Show

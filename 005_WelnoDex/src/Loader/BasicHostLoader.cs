@@ -166,7 +166,7 @@ namespace Loader
 			if (control is System.Windows.Forms.Button || control is Infragistics.Win.Misc.UltraButton) return typeof(WelnoDex.Button);
 			if (control is CBNumberControl || control is NumericUpDown) return typeof(Numeric);
 			if (control is DateTimePicker) return typeof(Date);
-			if (control is TextBoxBase || control is Infragistics.Win.UltraWinEditors.UltraTextEditor) return typeof(WelnoDex.Text);
+			if (control is TextBoxBase || control is Infragistics.Win.UltraWinEditors.UltraTextEditor || control is MesaControlBase) return typeof(WelnoDex.Text);
 			return null;
 		}
 

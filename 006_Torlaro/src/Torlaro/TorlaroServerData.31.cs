@@ -402,6 +402,30 @@ namespace Torlaro
 		}
 
 		/// <summary>
+		/// The objects related to the comma-separated objects: [0] object ids, [1] object types (all
+		/// when empty), [2] 1 to find inactive objects too, [3] replace users; the response's [0] is
+		/// the DataSet of the objects.
+		/// </summary>
+		[RequestResponse("get")]
+		internal void Get_SpecifiedObjectsAndTheirParentsAndGrandparents(LoggedInUser loggedInUser, CBRequest cbRequest, ref CBResponse cbResponse)
+		{
+			if (cbRequest.Count < 4)
+			{
+				cbResponse.ErrorText = ErrMsgInvalidNumberOfRequestParms;
+				return;
+			}
+			DataSet ds = new DataSet();
+			cbResponse.ErrorText = MesaObjectGetRelatedObjects(loggedInUser, MesaUtilsBase.ParseString(cbRequest.GetRequestParam(0)),
+				MesaUtilsBase.ParseString(cbRequest.GetRequestParam(1)), MesaUtilsBase.ParseInteger(cbRequest.GetRequestParam(2), 0) != 0,
+				MesaUtilsBase.ParseBoolean(cbRequest.GetRequestParam(3), false), false, ref ds);
+			if (string.IsNullOrEmpty(cbResponse.ErrorText))
+			{
+				cbResponse.InitRequestParams(1);
+				cbResponse.SetRequestParam(0, ds);
+			}
+		}
+
+		/// <summary>
 		/// The objects related to the comma-separated objects, of the comma-separated types (all when empty).
 		/// </summary>
 		private string MesaObjectGetRelatedObjects(LoggedInUser loggedInUser, string objectIds, string objectTypes, bool showInactive,

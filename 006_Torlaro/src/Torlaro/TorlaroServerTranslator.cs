@@ -611,6 +611,11 @@ namespace Torlaro
                         requestIsValid = true;
                         break;
 
+                    case RequestMethodId.GetSpecifiedObjectsAndTheirParentsAndGrandparents:
+                        this.torlaroServerData.Get_SpecifiedObjectsAndTheirParentsAndGrandparents(loggedInUser, cbRequest, ref cbResponse);
+                        requestIsValid = true;
+                        break;
+
                     case RequestMethodId.GetMesaObjectsAreRelated:
                         this.torlaroServerData.Get_MesaObjectsAreRelated(loggedInUser, cbRequest, ref cbResponse);
                         requestIsValid = true;

@@ -226,14 +226,28 @@ namespace Mesa
 		}
 
 		/// <summary>
-		/// One object-list plugin per object type, named after the object type.
+		/// One plugin per object type, named after the object type: the object-list view of the
+		/// program (Torlaro.exe holds the views) unless the type's schema row names its own view,
+		/// colour and modes.
 		/// </summary>
 		public void PopulatePluginMap()
 		{
 			Dictionary<int, PluginInfo> plugins = new Dictionary<int, PluginInfo>();
 			foreach (SchemaObject obj in ObjectListGet())
 			{
-				plugins[obj.Id] = new PluginInfo("MesaUI.dll", "MesaUI.Plugin_ObjectList", obj.Id, obj.Name, obj.SingularName, string.Empty, 0);
+				plugins[obj.Id] = new PluginInfo("Torlaro.exe", "MesaUI.Plugin_ObjectList", obj.Id, obj.Name, obj.SingularName, string.Empty, 0);
+			}
+			DataTable table = datTblSysObjects;
+			if (table != null)
+			{
+				foreach (DataRow row in table.Rows)
+				{
+					PluginInfo info;
+					if (!IsDeleted(row) && plugins.TryGetValue(new SchemaObject(row).Id, out info))
+					{
+						info.Initialize(row);
+					}
+				}
 			}
 			lock (_sync)
 			{

@@ -29,9 +29,15 @@ namespace MesaUI
             get { return DesignedForObjectType == MesaTypesBase.Rollup ? MesaTypesBase.Forecast : MesaTypesBase.Opportunity; }
         }
 
-        protected override void LoadRecord()
+        public override void SetCurrentItem(Guid objectId)
         {
-            base.LoadRecord();
+            base.SetCurrentItem(objectId);
+            RefreshList();
+        }
+
+        public override void RefreshMesaObject()
+        {
+            base.RefreshMesaObject();
             RefreshList();
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using CBPresenter;
 using Mesa;
 using MesaUtilities;
 
@@ -8,39 +9,29 @@ namespace MesaUI
 {
     /// <summary>
     /// Shows the fields of the record (label and value) for an object type the form designer has
-    /// no layout of its own for. The detail and type views below show a part of the fields or add
-    /// the commands of their type.
+    /// no layout of its own for: a row of a field label and a MesaTextCtrl per form field of the
+    /// type, which the view's presenter fills, applies and saves. The detail and type views below
+    /// show a part of the fields or add the commands of their type.
     /// </summary>
     public class Plugin_Generic : WinViewBase
     {
-        private readonly Label lblName;
-        private readonly ListView lvFields;
-
-        public Plugin_Generic()
-        {
-            lblName = new Label { Dock = DockStyle.Top, Height = 24, Font = new Font(Font, FontStyle.Bold), TextAlign = ContentAlignment.MiddleLeft };
-            lvFields = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, HeaderStyle = ColumnHeaderStyle.Nonclickable };
-            lvFields.Columns.Add("Field", 180);
-            lvFields.Columns.Add("Value", 320);
-            Controls.Add(lvFields);
-            Controls.Add(lblName);
-        }
+        private const int RowHeight = 24;
+        private const int LabelWidth = 150;
 
         /// <summary>
-        /// The record shown; null before one is set or when it can't be read.
+        /// The object type of the view; setting another one lays out the fields of that type.
         /// </summary>
-        protected MesaObject Record { get; private set; }
-
-        public override void SetCurrentItem(Guid objectId)
+        public override int DesignedForObjectType
         {
-            base.SetCurrentItem(objectId);
-            LoadRecord();
-        }
-
-        public override void RefreshMesaObject()
-        {
-            base.RefreshMesaObject();
-            LoadRecord();
+            get { return base.DesignedForObjectType; }
+            set
+            {
+                if (value != base.DesignedForObjectType)
+                {
+                    base.DesignedForObjectType = value;
+                    AddFieldRows();
+                }
+            }
         }
 
         /// <summary>
@@ -52,54 +43,39 @@ namespace MesaUI
         }
 
         /// <summary>
-        /// Reads the record and lists its fields; a lookup or user field shows the name it points
-        /// to, a long text its text.
+        /// One row per shown form field of the type: its label ("lbl" and the item type) and its
+        /// value ("fld" and the item type), the names the designer stores a layout under.
         /// </summary>
-        protected virtual void LoadRecord()
+        private void AddFieldRows()
         {
-            lvFields.Items.Clear();
-            lblName.Text = string.Empty;
-            Record = null;
-            if (MesaApiUi == null || CurrentItem == Guid.Empty)
-                return;
-
-            MesaObject record = null;
-            string error = MesaApiUi.MesaObjectGet(CurrentItem, ref record);
-            if (error.Length > 0 || record == null)
+            SuspendLayout();
+            for (int i = Controls.Count - 1; i >= 0; i--)
             {
-                lblName.Text = error;
-                return;
+                if (Controls[i] is FieldLabel || Controls[i] is MesaControlBase)
+                {
+                    Controls[i].Dispose();
+                }
             }
-
-            Record = record;
-            lblName.Text = record.Name;
-            foreach (SchemaItem item in MesaApiUi.Schema.GetObjectFormItems(record.ObjectType))
+            // Room for a label and a value of some width, which grows with the view.
+            Width = Math.Max(Width, LabelWidth + 342);
+            int top = 8;
+            foreach (SchemaItem item in MesaSchema.Instance.GetObjectFormItems(DesignedForObjectType))
             {
-                if (!ShowsField(item) || !record.ContainsItem(item.ItemType))
+                if (!ShowsField(item))
+                {
                     continue;
-
-                ListViewItem row = new ListViewItem(item.Label);
-                row.SubItems.Add(FieldText(record, item));
-                lvFields.Items.Add(row);
+                }
+                string fieldId = MesaSchema.Instance.BuildFieldId(DesignedForObjectType, item.ItemType);
+                FieldLabel label = new FieldLabel { Name = "lbl" + item.ItemType, Location = new Point(8, top + 3), Size = new Size(LabelWidth, RowHeight - 6), AutoEllipsis = true };
+                label.FieldId = fieldId;
+                MesaTextCtrl field = new MesaTextCtrl { Name = "fld" + item.ItemType, FieldId = fieldId, ItemValueType = item.ItemType, TabIndex = Controls.Count };
+                field.SetBounds(LabelWidth + 14, top, ClientSize.Width - LabelWidth - 22, field.Height);
+                field.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+                Controls.Add(label);
+                Controls.Add(field);
+                top += RowHeight + 2;
             }
-        }
-
-        private string FieldText(MesaObject record, SchemaItem item)
-        {
-            object value = record.GetDataRowVal(item.ItemType);
-            if (value == null || value == DBNull.Value)
-                return record.GetDataRowBulkValText(item.ItemType);
-            if (value is Guid)
-            {
-                Guid id = (Guid)value;
-                if (id == Guid.Empty)
-                    return string.Empty;
-                if (item.ItemType == (int)ObjectField.Owner || item.ItemType == (int)ObjectField.Creator)
-                    return MesaApiUi.GetRoleName(id);
-                NameGuidType target = MesaApiUi.GetNameGuidType(id);
-                return target == null ? id.ToString() : target.Name;
-            }
-            return Convert.ToString(value);
+            ResumeLayout();
         }
     }
 

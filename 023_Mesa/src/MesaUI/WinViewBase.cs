@@ -19,6 +19,7 @@ namespace Mesa
         private bool _pagerControl = false;
         private bool _manualUpdates = false;
         private Guid _currentItem = Guid.Empty;
+        private CBPresenter.IFormPresenter _controller = null;
 
         /// <summary>
         /// The MesaApiUi the view works with, set by Initialize.
@@ -40,7 +41,7 @@ namespace Mesa
         /// <summary>
         /// The object type the view shows; 0 for a view of any type.
         /// </summary>
-        public int DesignedForObjectType
+        public virtual int DesignedForObjectType
         {
             get { return _designedForObjectType; }
             set { _designedForObjectType = value; }
@@ -95,11 +96,11 @@ namespace Mesa
         }
 
         /// <summary>
-        /// The presenter that loads and saves the record the view shows.
+        /// The presenter that loads and saves the record the view shows (made by Initialize).
         /// </summary>
         public virtual CBPresenter.IFormPresenter Controller
         {
-            get { return null; }
+            get { return _controller; }
         }
 
         /// <summary>
@@ -123,11 +124,22 @@ namespace Mesa
 
         #region record form to view
         /// <summary>
-        /// Called once by the record form after the view is placed.
+        /// Called once by the record form after the view is placed: the view gets its presenter
+        /// and the layout the form designer stored for it.
         /// </summary>
         public virtual void Initialize(MesaApiUi mesaApiUi)
         {
             _mesaApiUi = mesaApiUi;
+            _controller = new CBPresenter.FormPresenter(this, mesaApiUi);
+            try
+            {
+                WelnoDex.Designer.Customize(this, mesaApiUi, new CustomPlugInList(mesaApiUi));
+            }
+            catch (Exception ex)
+            {
+                // Without its stored layout the view still shows the record.
+                CustomExceptionHandler.HandleException(ex);
+            }
         }
 
         /// <summary>
@@ -141,12 +153,15 @@ namespace Mesa
         }
 
         /// <summary>
-        /// Reads the shown record again.
+        /// Reads the shown record again, after saving what the user changed in it.
         /// </summary>
         public virtual void RefreshMesaObject()
         {
             if (Controller != null)
+            {
+                Controller.Save();
                 Controller.Open();
+            }
         }
 
         /// <summary>

@@ -1,0 +1,409 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters;
+using System.Windows.Forms;
+using Domain;
+using Mesa;
+using Mesa.Config;
+using MesaUI;
+using MesaUtilities;
+using Torlaro.RequestResponseParameters;
+using Xunit;
+
+namespace Torlaro.Tests
+{
+    // The record window's record comes from the API's REST request manager (GetObjectData) and goes
+    // back through the request/response transport (MesaObjectSave): both are answered here in the
+    // process, the transport by a server object on a Remoting channel as CBTransport reaches it (TCP:
+    // Mono's HTTP client channel holds each connection, so a third request waits for its timeout).
+    [Collection("MesaSchema")]
+    public class RecordWindowTests : IDisposable
+    {
+        private const int Contacts = 9120, Name = 1026, City = 5001, Phone = 5002, Company = 5003;
+        private static readonly Guid RecordId = Guid.NewGuid(), CompanyId = Guid.NewGuid();
+
+        private static RecordServer server;
+        private static int port;
+        private static readonly FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Static);
+        private static readonly FieldInfo imageRestField = typeof(CBImageManager).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Instance);
+        private readonly object restBefore = restField.GetValue(null);
+        private readonly object imageRestBefore = imageRestField.GetValue(CBImageManager.Instance);
+        private readonly RecordRest rest = new RecordRest();
+        private readonly TestApi api;
+
+        public RecordWindowTests()
+        {
+            DataTable objects = new DataTable(MesaSchema.SYSOBJECTS);
+            objects.Columns.Add("id", typeof(int));
+            objects.Columns.Add("name", typeof(string));
+            objects.Columns.Add("singularname", typeof(string));
+            objects.Columns.Add("color1", typeof(int));
+            objects.Rows.Add(Contacts, "Contacts", "Contact", System.Drawing.Color.LightYellow.ToArgb());
+            DataTable items = new DataTable(MesaSchema.SYSITEMS);
+            items.Columns.Add("objecttype", typeof(int));
+            items.Columns.Add("type", typeof(int));
+            items.Columns.Add("label", typeof(string));
+            items.Columns.Add("lookuptype", typeof(int));
+            items.Columns.Add("ctsdatatype", typeof(string));
+            items.Rows.Add(Contacts, Name, "Name", -1, "System.String");
+            items.Rows.Add(Contacts, City, "City", -1, "System.String");
+            items.Rows.Add(Contacts, Phone, "Phone", -1, "System.String");
+            items.Rows.Add(Contacts, Company, "Company", 9121, "System.Guid");
+            DataSet schema = new DataSet();
+            schema.Tables.Add(objects);
+            schema.Tables.Add(items);
+            MesaSchema.Instance.DSMesaSystem = schema;
+
+            if (server == null)
+            {
+                TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+                free.Start();
+                port = ((IPEndPoint)free.LocalEndpoint).Port;
+                free.Stop();
+                BinaryServerFormatterSinkProvider sink = new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full };
+                ChannelServices.RegisterChannel(new TcpServerChannel(new Hashtable { { "name", "RecordWindowTests" }, { "port", port }, { "machineName", "127.0.0.1" } }, sink), false);
+                server = new RecordServer();
+                RemotingServices.Marshal(new RemoteServer { TorlaroServer = server }, CBTransport.RemoteServerUri, typeof(RemoteServer));
+            }
+            server.Requests.Clear();
+            server.CustomPlugIns = null;
+            server.RecordDeleted = false;
+            restField.SetValue(null, rest);
+            imageRestField.SetValue(CBImageManager.Instance, rest);
+            api = new TestApi(port);
+        }
+
+        public void Dispose()
+        {
+            restField.SetValue(null, restBefore);
+            imageRestField.SetValue(CBImageManager.Instance, imageRestBefore);
+            MesaSchema.Instance.Clear();
+        }
+
+        /// <summary>A contact as GetObjectData hands it: Properties, Fields, BulkFields, Lookups.</summary>
+        private static DataSet ContactData()
+        {
+            DataSet data = new DataSet();
+            DataTable properties = data.Tables.Add("Properties");
+            properties.Columns.Add("objectid", typeof(Guid));
+            properties.Columns.Add("type", typeof(int));
+            properties.Columns.Add("subtype", typeof(int));
+            properties.Columns.Add("name", typeof(string));
+            properties.Columns.Add("ownerid", typeof(Guid));
+            properties.Columns.Add("access", typeof(int));
+            properties.Rows.Add(RecordId, Contacts, 0, "Ann Berg", Guid.NewGuid(), (int)AccessLevel.Private);
+            DataTable fields = data.Tables.Add("Fields");
+            fields.Columns.Add("type", typeof(int));
+            fields.Columns.Add("val", typeof(object));
+            fields.Rows.Add(City, "Oslo");
+            fields.Rows.Add(Phone, "555 0100");
+            DataTable bulk = data.Tables.Add("BulkFields");
+            bulk.Columns.Add("type", typeof(int));
+            bulk.Columns.Add("valtext", typeof(string));
+            DataTable lookups = data.Tables.Add("Lookups");
+            lookups.Columns.Add("itemtype", typeof(int));
+            lookups.Columns.Add("objectid", typeof(Guid));
+            lookups.Rows.Add(Company, CompanyId);
+            return data;
+        }
+
+        /// <summary>The record view as the record form makes it (LoadUI, Init), showing the contact.</summary>
+        private WinViewBase OpenContact(bool canEdit)
+        {
+            rest.ObjectData = ContactData();
+            rest.CanEdit = canEdit;
+            Plugin_ObjectList view = new Plugin_ObjectList { DesignedForObjectType = Contacts };
+            view.Initialize(api);
+            view.SetCurrentItem(RecordId);
+            return view;
+        }
+
+        private static TextBox Field(WinViewBase view, int itemType)
+        {
+            return (TextBox)view.Controls["fld" + itemType].Controls[0];
+        }
+
+        // The server's request handling without its start (the licence stand-in refuses it here):
+        // a handler then fails on the missing session and database, after it has taken the request.
+        private static TorlaroServerData ServerData()
+        {
+            return (TorlaroServerData)FormatterServices.GetUninitializedObject(typeof(TorlaroServerData));
+        }
+
+        private static TorlaroServerTranslator Server()
+        {
+            TorlaroServerTranslator translator = (TorlaroServerTranslator)FormatterServices.GetUninitializedObject(typeof(TorlaroServerTranslator));
+            typeof(TorlaroServerTranslator).GetField("torlaroServerData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(translator, ServerData());
+            return translator;
+        }
+
+        private CBRequest[] Sent(RequestMethodId method)
+        {
+            return server.Requests.Where(r => r.RequestMethodId == method).ToArray();
+        }
+
+        [Fact]
+        public void SavingAnEditSendsTheRecordWithOnlyTheChangedField()
+        {
+            WinViewBase view = OpenContact(true);
+            Assert.Equal("Oslo", Field(view, City).Text);
+            Assert.Equal("Acme", Field(view, Company).Text);
+
+            Field(view, City).Text = "Bergen";
+            view.Controller.Save();
+
+            CBRequest save = Assert.Single(Sent(RequestMethodId.ChangeOnlyMesaObject));
+            MesaObjectUpdateResults update = (MesaObjectUpdateResults)save.GetRequestParam(0);
+            Assert.Equal(RecordId, update.MesaObjId);
+            DataRow changed = Assert.Single(update.GetChangesToApply().Tables["items"].Rows.Cast<DataRow>());
+            Assert.Equal(City, changed["type"]);
+            Assert.Equal("Bergen", changed["val"]);
+            Assert.Equal("Bergen", view.Controller.GetValue(City));
+        }
+
+        [Fact]
+        public void ResetShowsTheLoadedValueAgainAndLeavesNothingToSave()
+        {
+            WinViewBase view = OpenContact(true);
+            Field(view, City).Text = "Bergen";
+
+            view.Controller.Reset();
+            view.Controller.Save();
+
+            Assert.Equal("Oslo", Field(view, City).Text);
+            Assert.Empty(Sent(RequestMethodId.ChangeOnlyMesaObject));
+        }
+
+        [Fact]
+        public void RecordWithoutTheRightToEditStaysReadOnly()
+        {
+            WinViewBase view = OpenContact(false);
+            Assert.True(Field(view, City).ReadOnly);
+
+            Field(view, City).Text = "Bergen";
+            view.Controller.Save();
+
+            Assert.Empty(Sent(RequestMethodId.ChangeOnlyMesaObject));
+        }
+
+        [Fact]
+        public void RefreshingTheRecordSavesTheEditBeforeReadingItAgain()
+        {
+            WinViewBase view = OpenContact(true);
+            Field(view, City).Text = "Bergen";
+
+            view.MesaToPlugin(new MesaWorkEventArgs(MesaWorkType.MAWT_Refresh, null));
+
+            Assert.Single(Sent(RequestMethodId.ChangeOnlyMesaObject));
+            Assert.Equal(2, rest.ObjectDataReads);
+        }
+
+        [Fact]
+        public void ADeleteNoticeLetsTheRecordGoOnlyWhenTheServerNoLongerHasIt()
+        {
+            WinViewBase view = OpenContact(true);
+            Field(view, City).Text = "Bergen";
+
+            view.Controller.Delete();
+            Assert.Equal("Bergen", Field(view, City).Text);
+
+            server.RecordDeleted = true;
+            view.Controller.Delete();
+            view.Controller.Save();
+
+            Assert.Equal(string.Empty, Field(view, City).Text);
+            Assert.Empty(Sent(RequestMethodId.ChangeOnlyMesaObject));
+        }
+
+        [Fact]
+        public void TheDesignedLayoutIsAppliedWhenTheViewIsInitialized()
+        {
+            server.CustomPlugIns = new DataTable();
+            server.CustomPlugIns.Columns.Add("id", typeof(int));
+            server.CustomPlugIns.Columns.Add("objecttype", typeof(int));
+            server.CustomPlugIns.Columns.Add("isdefault", typeof(bool));
+            server.CustomPlugIns.Rows.Add(7, Contacts, true);
+            server.DesignFile = "<PlugIn name=\"9120\" width=\"600\" height=\"400\"><Control name=\"fld5001\" x=\"320\" y=\"90\" width=\"140\" height=\"20\" visible=\"True\" tabIndex=\"0\" /></PlugIn>";
+
+            WinViewBase view = OpenContact(true);
+
+            Assert.Equal(new System.Drawing.Rectangle(320, 90, 140, 20), view.Controls["fld" + City].Bounds);
+            Assert.Equal(7, Assert.Single(Sent(RequestMethodId.RetrieveCustomPlugIn)).GetRequestParam(0));
+        }
+
+        [Fact]
+        public void TheMainWindowOpensTheRecordInARecordWindowOfItsType()
+        {
+            rest.ObjectData = ContactData();
+            rest.CanEdit = true;
+            MesaApiUi apiBefore = AppMain.mesaApiUi;
+            AppMain.mesaApiUi = api;
+            try
+            {
+                using (FenriNor main = new FenriNor(false))
+                {
+                    main.Show();
+                    Assert.True(main.ActivateFormWithObject(new NameGuidType("Ann Berg", RecordId, Contacts, 0, false), true));
+
+                    MesaUIForm form = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());
+                    Assert.IsType<Plugin_ObjectList>(form.newPlugIn);
+                    Assert.Equal("Oslo", Field(form.newPlugIn, City).Text);
+                    Assert.Equal(System.Drawing.Color.LightYellow.ToArgb(), form.PluginColor.ToArgb());
+                }
+            }
+            finally
+            {
+                AppMain.mesaApiUi = apiBefore;
+            }
+        }
+
+        [Fact]
+        public void TheServerServesTheViewsRequestForTheRecordsRelatedObjects()
+        {
+            OpenContact(true);
+            CBRequest related = Assert.Single(Sent(RequestMethodId.GetSpecifiedObjectsAndTheirParentsAndGrandparents));
+            CBResponse response = new CBResponse();
+
+            Assert.True(Server().BasicWork_Get(null, related, ref response));
+        }
+
+        [Fact]
+        public void TheDesignersEditLockPassesTheServersParameterCheck()
+        {
+            Assert.Equal(string.Empty, api.LockCustomPlugIn(7, true));
+            CBRequest lockRequest = Assert.Single(Sent(RequestMethodId.LockCustomPlugIn));
+            CBResponse response = new CBResponse();
+
+            ServerData().Set_LockCustomPlugIn((LoggedInUser)FormatterServices.GetUninitializedObject(typeof(LoggedInUser)), lockRequest, ref response);
+            Assert.NotEqual("Invalid number of request parameters.", response.ErrorText);
+        }
+
+        [Fact]
+        public void DesignerLabelAndColourChangesGoAsChangesOfTheStoredSchemaRows()
+        {
+            Assert.Equal(string.Empty, api.SchemaSetItemLabel(Contacts, City, "Town"));
+            Assert.Equal(string.Empty, api.SchemaSetPluginColor(Contacts, System.Drawing.Color.Azure));
+
+            DataRow[] rows = Sent(RequestMethodId.MesaSchemaSaveSchemaChanges).Select(r => ((DataSet)r.GetRequestParam(0)).Tables[0].Rows[0]).ToArray();
+            Assert.Equal(new[] { DataRowState.Modified, DataRowState.Modified }, rows.Select(r => r.RowState).ToArray());
+            Assert.Equal(new[] { MesaSchema.SYSITEMS, MesaSchema.SYSOBJECTS }, rows.Select(r => r.Table.TableName).ToArray());
+            Assert.True(rows[0].Table.Columns.Contains("required"));
+        }
+
+        private class TestApi : MesaApiUi
+        {
+            public TestApi(int port)
+            {
+                TransportMode = MesaUtilities.TransportMode.RemoteTcp;
+                ConnectToServer(new CbServerInfo { MachineName = "127.0.0.1", InstanceName = string.Empty, Port = port });
+                sessionId = Guid.NewGuid();
+            }
+        }
+
+        /// <summary>The REST request manager: the record's data and the schema's fields.</summary>
+        private class RecordRest : CBRestRequestManager
+        {
+            public DataSet ObjectData;
+            public bool CanEdit;
+            public int ObjectDataReads;
+
+            public RecordRest() : base(new Models.UserData())
+            {
+            }
+
+            public override CBAPIResponse Request(CBAPIRequest request)
+            {
+                CBAPIResponse response = new CBAPIResponse();
+                switch (request.RequestMethod)
+                {
+                    case "Get_GetObjectData":
+                        ObjectDataReads++;
+                        response.Add(ObjectData);
+                        response.Add(CanEdit);
+                        break;
+                    case "Get_GetSchemaObject":
+                        response.Add(MesaSchema.Instance.ObjectGet((int)request[0]));
+                        break;
+                    case "Get_ItemGet":
+                        response.Add(MesaSchema.Instance.ItemGet((int)request[0], (int)request[1]));
+                        break;
+                }
+                return response;
+            }
+        }
+
+        /// <summary>The server on the transport: keeps the requests and answers the record window's ones.</summary>
+        private class RecordServer : MarshalByRefObject, ICBRequestResponseSvc
+        {
+            public readonly List<CBRequest> Requests = new List<CBRequest>();
+            public DataTable CustomPlugIns;
+            public string DesignFile;
+            public bool RecordDeleted;
+
+            public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
+            {
+                Requests.Add(cbRequest);
+                cbResponse = new CBResponse();
+                cbResponse.InitRequestParams(1);
+                switch (cbRequest.RequestMethodId)
+                {
+                    case RequestMethodId.GetSpecifiedObjectsAndTheirParentsAndGrandparents:
+                        DataSet related = new DataSet();
+                        DataTable objects = related.Tables.Add("objects");
+                        objects.Columns.Add("objectid", typeof(Guid));
+                        objects.Columns.Add("type", typeof(int));
+                        objects.Columns.Add("name", typeof(string));
+                        objects.Columns.Add("subtype", typeof(int));
+                        objects.Columns.Add("inactive", typeof(bool));
+                        objects.Rows.Add(CompanyId, 9121, "Acme", 0, false);
+                        cbResponse.SetRequestParam(0, related);
+                        break;
+                    case RequestMethodId.GetCustomPlugInList:
+                        DataSet list = new DataSet();
+                        list.Tables.Add(CustomPlugIns == null ? new DataTable() : CustomPlugIns.Copy());
+                        cbResponse.SetRequestParam(0, list);
+                        break;
+                    case RequestMethodId.MesaObjectNameTypeGet:
+                        cbResponse.InitRequestParams(4);
+                        cbResponse.SetRequestParam(0, "Ann Berg");
+                        cbResponse.SetRequestParam(1, RecordDeleted ? 0 : Contacts);
+                        cbResponse.SetRequestParam(2, 0);
+                        cbResponse.SetRequestParam(3, false);
+                        break;
+                    case RequestMethodId.RetrieveCustomPlugIn:
+                        cbResponse.SetRequestParam(0, DesignFile);
+                        break;
+                    default:
+                        cbResponse.SetRequestParam(0, cbRequest.Count > 0 ? cbRequest.GetRequestParam(0) : null);
+                        break;
+                }
+                return true;
+            }
+
+            public string DiscoverServers(ref string xmlText)
+            {
+                return string.Empty;
+            }
+
+            public string SetServerState(ServiceState serviceState)
+            {
+                return string.Empty;
+            }
+
+            public override object InitializeLifetimeService()
+            {
+                return null;
+            }
+        }
+    }
+}
