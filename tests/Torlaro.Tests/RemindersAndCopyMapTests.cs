@@ -38,34 +38,6 @@ namespace Torlaro.Tests
                 string.Empty, string.Empty, string.Empty, 0, 0, false, false, string.Empty, string.Empty);
         }
 
-        /// <summary>The server's side of the request path: keeps the requests and answers each with no data.</summary>
-        private sealed class Server : ICBRequestResponseSvc
-        {
-            public readonly List<CBRequest> Sent = new List<CBRequest>();
-
-            public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
-            {
-                Sent.Add(cbRequest);
-                cbResponse = new CBResponse();
-                return true;
-            }
-
-            public string DiscoverServers(ref string xmlText) { return string.Empty; }
-
-            public string SetServerState(ServiceState serviceState) { return string.Empty; }
-        }
-
-        /// <summary>A signed-in API whose transport has reached the server given.</summary>
-        private static MesaApiUi SignedIn(Server server)
-        {
-            CBTransport transport = new CBTransport(TransportMode.RemoteHttp);
-            typeof(CBTransport).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(transport, server);
-            MesaApiUi api = new MesaApiUi();
-            typeof(Mesa.MesaApi).GetField("cbTransport", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(api, transport);
-            api.sessionId = Guid.NewGuid();
-            return api;
-        }
-
         private static MesaActivity Activity(DateTime start, DateTime end)
         {
             MesaActivity activity = new MesaActivity();
@@ -96,8 +68,8 @@ namespace Torlaro.Tests
         [Fact]
         public void ANewActivitysReminderIsTheCalendarOptionsDefaultWhenRemindersPopUp()
         {
-            Server server = new Server();
-            MesaApiUi api = SignedIn(server);
+            RecordingServer server = new RecordingServer();
+            MesaApiUi api = server.SignedIn();
             api.RegistrySetKeyValue("Calendar", "AppointmentReminder", "00:15:00");
             api.RegistrySetKeyValue("Calendar", "TaskReminder", "08:00:00");
             api.RegistrySetKeyValue("Calendar", "PopupReminder", "True");
@@ -151,10 +123,10 @@ namespace Torlaro.Tests
         {
             MesaSchema.Instance.AddField(Item(Contacts, 1, "Name", ItemCtrlType.Generic, "System.String"));
             MesaSchema.Instance.AddField(Item(Companies, 1, "Title", ItemCtrlType.Generic, "System.String"));
-            Server server = new Server();
+            RecordingServer server = new RecordingServer();
             TypesView view = new TypesView();
             CopyMapPresenter presenter = new CopyMapPresenter(view);
-            presenter.Initialize(SignedIn(server));
+            presenter.Initialize(server.SignedIn());
             presenter.TargetDidChange();                    // the map of companies from contacts
             presenter.FieldMap[1].Target = presenter.GetTargetFields(presenter.FieldMap[1].Source)[1];   // Name to Title
 

@@ -237,7 +237,7 @@ namespace Torlaro.Tests
             {
                 using (CBViews.CopyMap map = new CBViews.CopyMap())
                 {
-                    map.Initialize(SignedIn(new Server()));
+                    map.Initialize(new RecordingServer().SignedIn());
                     map.Show();
                     Infragistics.Win.UltraWinEditors.UltraComboEditor source = Field<Infragistics.Win.UltraWinEditors.UltraComboEditor>(map, "cbxSourceObjType");
                     source.SelectedIndex = 1 - source.SelectedIndex;     // the other type picked
@@ -270,41 +270,13 @@ namespace Torlaro.Tests
             }
         }
 
-        /// <summary>The server's side of the request path: keeps the requests and answers each with no data.</summary>
-        private sealed class Server : ICBRequestResponseSvc
-        {
-            public readonly List<CBRequest> Sent = new List<CBRequest>();
-
-            public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
-            {
-                Sent.Add(cbRequest);
-                cbResponse = new CBResponse();
-                return true;
-            }
-
-            public string DiscoverServers(ref string xmlText) { return string.Empty; }
-
-            public string SetServerState(ServiceState serviceState) { return string.Empty; }
-        }
-
-        /// <summary>A signed-in API whose transport has reached the server given.</summary>
-        private static MesaApiUi SignedIn(Server server)
-        {
-            CBTransport transport = new CBTransport(TransportMode.RemoteHttp);
-            typeof(CBTransport).GetField("server", Instance).SetValue(transport, server);
-            MesaApiUi api = new MesaApiUi();
-            typeof(Mesa.MesaApi).GetField("cbTransport", Instance).SetValue(api, transport);
-            api.sessionId = Guid.NewGuid();
-            return api;
-        }
-
         [Fact]
         public void OkSavesTheAddedMaskIntoTheServersMaskTable()
         {
-            Server server = new Server();
+            RecordingServer server = new RecordingServer();
             using (MaskEditForm form = new MaskEditForm())
             {
-                form.SetApi(SignedIn(server));
+                form.SetApi(server.SignedIn());
                 form.Show();
                 AddFrance(form);
                 server.Sent.Clear();

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Mesa;
+using MesaUtilities;
+using Torlaro.RequestResponseParameters;
+
+namespace Torlaro.Tests
+{
+    /// <summary>The server's side of the request path: keeps the requests and answers each with no data.</summary>
+    internal sealed class RecordingServer : ICBRequestResponseSvc
+    {
+        public readonly List<CBRequest> Sent = new List<CBRequest>();
+
+        public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
+        {
+            Sent.Add(cbRequest);
+            cbResponse = new CBResponse();
+            return true;
+        }
+
+        public string DiscoverServers(ref string xmlText) { return string.Empty; }
+
+        public string SetServerState(ServiceState serviceState) { return string.Empty; }
+
+        /// <summary>A signed-in API whose transport has reached this server.</summary>
+        public MesaApiUi SignedIn()
+        {
+            CBTransport transport = new CBTransport(TransportMode.RemoteHttp);
+            typeof(CBTransport).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(transport, this);
+            MesaApiUi api = new MesaApiUi();
+            typeof(Mesa.MesaApi).GetField("cbTransport", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(api, transport);
+            api.sessionId = Guid.NewGuid();
+            return api;
+        }
+    }
+}
