@@ -613,7 +613,7 @@ namespace Mesa
 
 		private void ConvertObjectDates(ref MesaUtilities.MesaObject mesaObj, bool local)
 		{
-			// Dates are converted only when the object has an "items" table with at least 2 rows,
+			// Dates are converted only when the object has an "items" table with rows and its 2 columns,
 			// as checked by DSHasTableAndRowCount.
 			if (mesaObj != null && MesaUtilities.MesaUtilsBase.DSHasTableAndRowCount(mesaObj.DSMesaObject, "items", 2))
 			{

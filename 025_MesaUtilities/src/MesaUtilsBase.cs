@@ -456,16 +456,17 @@ namespace MesaUtilities
 		}
 
 		/// <summary>
-		/// True when the DataSet has the table and it holds at least minRows rows.
+		/// True when the DataSet has the table, it holds a row and it has at least minColumns columns
+		/// (the callers then read the first row or every row by column position).
 		/// </summary>
-		public static bool DSHasTableAndRowCount(DataSet ds, int tableIndex, int minRows)
+		public static bool DSHasTableAndRowCount(DataSet ds, int tableIndex, int minColumns)
 		{
-			return ds != null && tableIndex >= 0 && ds.Tables.Count > tableIndex && ds.Tables[tableIndex].Rows.Count >= minRows;
+			return ds != null && tableIndex >= 0 && ds.Tables.Count > tableIndex && ds.Tables[tableIndex].Rows.Count > 0 && ds.Tables[tableIndex].Columns.Count >= minColumns;
 		}
 
-		public static bool DSHasTableAndRowCount(DataSet ds, string tableName, int minRows)
+		public static bool DSHasTableAndRowCount(DataSet ds, string tableName, int minColumns)
 		{
-			return ds != null && tableName != null && ds.Tables.Contains(tableName) && ds.Tables[tableName].Rows.Count >= minRows;
+			return ds != null && tableName != null && ds.Tables.Contains(tableName) && ds.Tables[tableName].Rows.Count > 0 && ds.Tables[tableName].Columns.Count >= minColumns;
 		}
 
 		/// <summary>

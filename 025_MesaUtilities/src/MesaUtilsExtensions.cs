@@ -16,9 +16,9 @@ namespace MesaUtilities
 			return MesaUtils.DataSetToXmlWithSchema(ds);
 		}
 
-		public static bool DSHasTableAndRowCount(this DataSet ds, int tableIndex, int minRows)
+		public static bool DSHasTableAndRowCount(this DataSet ds, int tableIndex, int minColumns)
 		{
-			return MesaUtilsBase.DSHasTableAndRowCount(ds, tableIndex, minRows);
+			return MesaUtilsBase.DSHasTableAndRowCount(ds, tableIndex, minColumns);
 		}
 
 		public static string ParseName(this string name, out string firstName, out string middleName, out string lastName)

@@ -539,8 +539,7 @@ namespace Torlaro
                     if (hasDSChanges && dsChanges.Tables.Count > 0)
                     {
                         #region Items
-                        // Only tables with at least two rows are processed here, so a change set
-                        // with a single item row is not applied by this loop.
+                        // Only an Items table with rows and its two columns (type, val) is processed here.
                         if (MesaUtilsBase.DSHasTableAndRowCount(dsChanges, "Items", 2))
                         {
                             // Incoming table names are normalized first, so a table sent as

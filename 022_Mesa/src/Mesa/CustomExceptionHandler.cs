@@ -226,9 +226,6 @@ namespace Mesa
 
         private static void WriteToDatabaseOnce(string message, string stackTrace, Guid userId, string category, string procedure, string sourceProgram)
         {
-            // A new configuration object is built on every call to get the connection string.
-            ServerConfigurationConfig serverConfig = new ServerConfigurationConfig(true);
-
             // Category and procedure are cut to 255 characters to fit the 255-length parameters
             // below; e.g. a 300-character category keeps its first 255.
             if (!string.IsNullOrEmpty(category) && category.Length > 255  )
@@ -243,6 +240,9 @@ namespace Mesa
 
             try
             {
+                // A new configuration object is built on every call to get the connection string; its
+                // refusal (no licence) is a failure to log like a failed connection.
+                ServerConfigurationConfig serverConfig = new ServerConfigurationConfig(true);
                 using (MesaDAL mesaAccess = new MesaDAL() { ConnectionString = serverConfig.Config.GetConnectionString() })
                 {
                     SqlParameter[] parameters = new SqlParameter[6];

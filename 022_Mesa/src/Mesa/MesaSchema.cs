@@ -750,7 +750,9 @@ namespace Mesa
 
 		/// <summary>
 		/// Splits a field id: the first pair gives the object type and item type; a linked id's
-		/// second pair gives the linked object type. Missing parts are -1.
+		/// second pair gives the linked object type. Missing parts are -1. The bracketed form
+		/// "[objectType],itemType" (a linked field "[objectType],parentItem,itemType"), as QuickNew
+		/// and the copy map write field ids, is read the same way.
 		/// </summary>
 		public void ParseFieldId(string fieldId, out int objectType, out int itemType, out int subObjectType)
 		{
@@ -762,6 +764,13 @@ namespace Mesa
 				return;
 			}
 			string[] pairs = fieldId.Split(',');
+			if (pairs[0].StartsWith("["))
+			{
+				objectType = MesaUtilsBase.ParseInteger(pairs[0].Trim('[', ']'), -1);
+				itemType = pairs.Length > 1 ? MesaUtilsBase.ParseInteger(pairs[1], -1) : -1;
+				subObjectType = pairs.Length > 2 ? ItemGetLookupType(objectType, itemType) : -1;
+				return;
+			}
 			string[] first = pairs[0].Split(':');
 			objectType = MesaUtilsBase.ParseInteger(first[0], -1);
 			if (first.Length > 1)

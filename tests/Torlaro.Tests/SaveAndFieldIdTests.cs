@@ -1,0 +1,225 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Domain;
+using Mesa;
+using MesaUI;
+using MesaUtilities;
+using Torlaro.RequestResponseParameters;
+using Xunit;
+
+namespace Torlaro.Tests
+{
+    // The QuickNew test fills the shared MesaSchema.Instance; the collection keeps the tests from running beside each other.
+    [Collection("MesaSchema")]
+    public class SaveAndFieldIdTests : IDisposable
+    {
+        private const int Contacts = 9140, Companies = 9141, Name = 1026, City = 5140;
+        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+        public void Dispose()
+        {
+            MesaSchema.Instance.Clear();
+        }
+
+        [Fact]
+        public void AChangeOfOneFieldPassesTheChecksOfTheServersSave()
+        {
+            MesaObject record = new MesaObject(Guid.NewGuid(), "Ann", Contacts, 0);
+            MesaObjectWorker.SetItem(ref record, City, "Bergen");
+            DataSet changes = record.GetNewUpdateResults().GetChangesToApply();
+
+            Assert.Single(changes.Tables["items"].Rows.Cast<DataRow>());
+            // As MesaObjectSave checks the items before it applies them (their type and val columns).
+            Assert.True(MesaUtilsBase.DSHasTableAndRowCount(changes, "Items", 2));
+        }
+
+        [Fact]
+        public void ALookupsOneConfiguredItemIsFound()
+        {
+            Guid id = Guid.NewGuid();
+            DataSet found = new DataSet();
+            DataTable configured = found.Tables.Add("configureditems");
+            configured.Columns.Add("objectid", typeof(Guid));
+            configured.Columns.Add("type", typeof(int));
+            configured.Columns.Add("val", typeof(object));
+            configured.Columns.Add("label", typeof(string));
+            configured.Rows.Add(id, City, "Oslo", "City");
+            LookupData lookup = new LookupData(found);
+
+            object value;
+            Assert.True(lookup.HasItems);
+            Assert.True(lookup.GetItem(id, City, out value));
+            Assert.Equal("Oslo", value);
+        }
+
+        [Fact]
+        public void AHandledErrorIsShownToTheUserAndNotThrown()
+        {
+            // Its logging reads the server configuration, which the licence stand-in refuses.
+            List<string> dialogs = AnswerDialogs(() => CustomExceptionHandler.HandleException(new Exception("The list could not be read."), false, true));
+
+            Assert.Contains(dialogs, d => d.Contains("ERROR: The list could not be read."));
+        }
+
+        [Fact]
+        public void ANewLinkedItemSavesTheValuesAndTheNameTheCopyMapCopied()
+        {
+            MesaSchema.Instance.AddObject(new SchemaObject(Contacts, "Contacts", "Contact", 0, 0, null, false));
+            MesaSchema.Instance.AddObject(new SchemaObject(Companies, "Companies", "Company", 0, 0, null, false));
+            foreach (int type in new[] { Contacts, Companies })
+            {
+                MesaSchema.Instance.AddField(new SchemaItem(Name, type, "Name", -1));
+                MesaSchema.Instance.AddField(new SchemaItem(City, type, "City", -1));
+            }
+            Guid company = Guid.NewGuid(), created = Guid.NewGuid();
+            MesaObject source = new MesaObject(company, "Acme", Companies, 0);
+            MesaObjectWorker.SetItem(ref source, City, "Oslo");
+            Rest rest = new Rest();
+            rest.Answers["Get_GetObjectTypeList"] = r => new object[] { MesaSchema.Instance.ObjectGet(Contacts) };
+            rest.Answers["Get_GetSchemaObject"] = r => MesaSchema.Instance.ObjectGet((int)r[0]);
+            rest.Answers["Get_ItemGetFromFieldId"] = r => MesaSchema.Instance.ItemGet(Contacts, City);
+            rest.Answers["Set_QuickViewOperation"] = r => Table("fieldid", "[" + Contacts + "],1026", "[" + Contacts + "]," + City);
+            rest.Answers["Get_GetDefaultValues"] = r => Table("value");
+            rest.Answers["Get_MesaObjectGetCompleteObject"] = r => source.DSMesaObject;
+            rest.Answers["Get_AllowedToCreate"] = r => true;
+            rest.Answers["Set_MesaObjectInsertUpdate"] = r => created;
+            Server server = new Server();
+            server.CopyMap = Table("sourcefieldid", "[" + Companies + "],1026", "[" + Companies + "]," + City).Tables[0];
+            server.CopyMap.Columns.Add("targetfieldid");
+            server.CopyMap.Rows[0]["targetfieldid"] = "[" + Contacts + "],1026";
+            server.CopyMap.Rows[1]["targetfieldid"] = "[" + Contacts + "]," + City;
+
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Static);
+            FieldInfo imageRestField = typeof(CBImageManager).GetField("_requestManager", Private);
+            object restBefore = restField.GetValue(null), imageRestBefore = imageRestField.GetValue(CBImageManager.Instance);
+            restField.SetValue(null, rest);
+            imageRestField.SetValue(CBImageManager.Instance, rest);
+            try
+            {
+                // As FenriNor.LinkNewItem creates it; the form's own REST manager is the test's.
+                using (SolvoTro.QuickNew form = new SolvoTro.QuickNew(Contacts, new NameGuidType("Acme", company, Companies)))
+                {
+                    typeof(SolvoTro.QuickNew).GetField("_requestManager", Private).SetValue(form, rest);
+                    form.Initialize(SignedIn(server));
+                    form.GetType().GetMethod("OnSave", Private).Invoke(form, new object[] { null, EventArgs.Empty });
+                }
+            }
+            finally
+            {
+                restField.SetValue(null, restBefore);
+                imageRestField.SetValue(CBImageManager.Instance, imageRestBefore);
+            }
+
+            Assert.Equal("Acme", rest.Requests.Single(r => r.RequestMethod == "Set_MesaObjectInsertUpdate")[1]);
+            CBRequest item = server.Sent.Single(r => r.RequestMethodId == RequestMethodId.ItemAddUpdate);
+            Assert.Equal(new object[] { City, "Oslo", created }, new[] { item.GetRequestParam(0), item.GetRequestParam(1), item.GetRequestParam(2) });
+        }
+
+        private static DataSet Table(string column, params string[] values)
+        {
+            DataSet ds = new DataSet();
+            DataTable table = ds.Tables.Add();
+            table.Columns.Add(column);
+            foreach (string value in values)
+                table.Rows.Add(value);
+            return ds;
+        }
+
+        /// <summary>A signed-in API whose transport has reached the server given.</summary>
+        private static MesaApiUi SignedIn(Server server)
+        {
+            CBTransport transport = new CBTransport(TransportMode.RemoteHttp);
+            typeof(CBTransport).GetField("server", Private).SetValue(transport, server);
+            MesaApiUi api = new MesaApiUi();
+            typeof(Mesa.MesaApi).GetField("cbTransport", Private).SetValue(api, transport);
+            typeof(Mesa.MesaApi).GetField("currentUserId", Private).SetValue(api, Guid.NewGuid());
+            api.sessionId = Guid.NewGuid();
+            return api;
+        }
+
+        /// <summary>The REST request manager: keeps the requests and answers them by method name.</summary>
+        private sealed class Rest : CBRestRequestManager
+        {
+            public readonly List<CBAPIRequest> Requests = new List<CBAPIRequest>();
+            public readonly Dictionary<string, Func<CBAPIRequest, object>> Answers = new Dictionary<string, Func<CBAPIRequest, object>>();
+
+            public Rest() : base(new Models.UserData())
+            {
+            }
+
+            public override CBAPIResponse Request(CBAPIRequest request)
+            {
+                Requests.Add(request);
+                CBAPIResponse response = new CBAPIResponse();
+                Func<CBAPIRequest, object> answer;
+                if (Answers.TryGetValue(request.RequestMethod, out answer))
+                    response.Add(answer(request));
+                return response;
+            }
+        }
+
+        /// <summary>The server's side of the request path: keeps the requests and answers the copy map's.</summary>
+        private sealed class Server : ICBRequestResponseSvc
+        {
+            public readonly List<CBRequest> Sent = new List<CBRequest>();
+            public DataTable CopyMap;
+
+            public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
+            {
+                Sent.Add(cbRequest);
+                cbResponse = new CBResponse();
+                if (cbRequest.RequestMethodId == RequestMethodId.CopyMapOperation)
+                {
+                    DataSet map = new DataSet();
+                    map.Tables.Add(CopyMap.Copy());
+                    cbResponse.InitRequestParams(1);
+                    cbResponse.SetRequestParam(0, map);
+                }
+                return true;
+            }
+
+            public string DiscoverServers(ref string xmlText) { return string.Empty; }
+
+            public string SetServerState(ServiceState serviceState) { return string.Empty; }
+        }
+
+        /// <summary>
+        /// The stand-in user: runs the job and closes every dialog it opens; returns their texts.
+        /// </summary>
+        private static List<string> AnswerDialogs(System.Action job)
+        {
+            List<string> dialogs = new List<string>();
+            // Only the forms the job opens (other tests' windows may still be open).
+            List<Form> open = Application.OpenForms.Cast<Form>().ToList();
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !open.Contains(f)).ToList())
+                    {
+                        dialogs.Add(form.Text + ": " + string.Join(" | ", Texts(form)));
+                        form.DialogResult = DialogResult.Cancel;
+                        form.Close();
+                    }
+                };
+                timer.Start();
+                job();
+            }
+            return dialogs;
+        }
+
+        private static IEnumerable<string> Texts(Control parent)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                yield return control.Text;
+                foreach (string text in Texts(control))
+                    yield return text;
+            }
+        }
+    }
+}
