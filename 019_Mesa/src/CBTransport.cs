@@ -1,10 +1,12 @@
 using System;
 using System.Collections;
 using System.Diagnostics;
+using System.IO;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Http;
 using System.Runtime.Remoting.Channels.Tcp;
+using System.Runtime.Remoting.Messaging;
 using MesaUtilities;
 using Torlaro;
 
@@ -154,9 +156,62 @@ namespace Mesa
                 else if (httpChannel == null)
                 {
                     props["name"] = "CBTransportHttp";
+                    clientSink.Next = new ResponseReader();
                     httpChannel = new HttpClientChannel(props, clientSink);
                     ChannelServices.RegisterChannel(httpChannel, false);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Sits between the formatter and Mono's HTTP transport. That transport hands the formatter the
+        /// HTTP response stream, which the formatter reads to the end of the message but never closes;
+        /// Mono keeps the connection busy until the stream is closed, so after two requests (the
+        /// connection limit per host) every request would wait for its timeout. Here the response is read
+        /// into memory and the HTTP stream closed, which frees the connection for the next request.
+        /// </summary>
+        private sealed class ResponseReader : IClientChannelSinkProvider, IClientChannelSink
+        {
+            private IClientChannelSink next;
+
+            public IClientChannelSinkProvider Next { get; set; }
+
+            public IClientChannelSink NextChannelSink { get { return next; } }
+
+            public IDictionary Properties { get { return null; } }
+
+            public IClientChannelSink CreateSink(IChannelSender channel, string url, object remoteChannelData)
+            {
+                return new ResponseReader { next = Next.CreateSink(channel, url, remoteChannelData) };
+            }
+
+            public void ProcessMessage(IMessage msg, ITransportHeaders requestHeaders, Stream requestStream,
+                out ITransportHeaders responseHeaders, out Stream responseStream)
+            {
+                Stream httpStream;
+                next.ProcessMessage(msg, requestHeaders, requestStream, out responseHeaders, out httpStream);
+                responseStream = new MemoryStream();
+                using (httpStream)
+                {
+                    httpStream.CopyTo(responseStream);
+                }
+                responseStream.Position = 0;
+            }
+
+            public void AsyncProcessRequest(IClientChannelSinkStack sinkStack, IMessage msg, ITransportHeaders headers, Stream stream)
+            {
+                // Mono's transport closes the response of an asynchronous call itself.
+                next.AsyncProcessRequest(sinkStack, msg, headers, stream);
+            }
+
+            public void AsyncProcessResponse(IClientResponseChannelSinkStack sinkStack, object state, ITransportHeaders headers, Stream stream)
+            {
+                throw new NotSupportedException();
+            }
+
+            public Stream GetRequestStream(IMessage msg, ITransportHeaders headers)
+            {
+                return null;
             }
         }
     }
