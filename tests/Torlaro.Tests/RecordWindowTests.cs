@@ -4,13 +4,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization;
-using System.Runtime.Serialization.Formatters;
 using System.Windows.Forms;
 using Domain;
 using Mesa;
@@ -24,8 +21,7 @@ namespace Torlaro.Tests
 {
     // The record window's record comes from the API's REST request manager (GetObjectData) and goes
     // back through the request/response transport (MesaObjectSave): both are answered here in the
-    // process, the transport by a server object on a Remoting channel as CBTransport reaches it (TCP:
-    // Mono's HTTP client channel holds each connection, so a third request waits for its timeout).
+    // process, the transport by a server object on the Remoting channel as CBTransport reaches it.
     [Collection("MesaSchema")]
     public class RecordWindowTests : IDisposable
     {
@@ -66,16 +62,9 @@ namespace Torlaro.Tests
 
             if (server == null)
             {
-                TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-                free.Start();
-                port = ((IPEndPoint)free.LocalEndpoint).Port;
-                free.Stop();
-                BinaryServerFormatterSinkProvider sink = new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full };
-                ChannelServices.RegisterChannel(new TcpServerChannel(new Hashtable { { "name", "RecordWindowTests" }, { "port", port }, { "machineName", "127.0.0.1" } }, sink), false);
                 server = new RecordServer();
             }
-            // The process's one RemoteServer (OfferedServer), reached here over TCP.
-            OfferedServer.Offer(server);
+            port = OfferedServer.Offer(server);
             server.Requests.Clear();
             server.CustomPlugIns = null;
             server.RecordDeleted = false;
@@ -308,7 +297,7 @@ namespace Torlaro.Tests
         {
             public TestApi(int port)
             {
-                TransportMode = MesaUtilities.TransportMode.RemoteTcp;
+                TransportMode = MesaUtilities.TransportMode.RemoteHttp;
                 ConnectToServer(new CbServerInfo { MachineName = "127.0.0.1", InstanceName = string.Empty, Port = port });
                 sessionId = Guid.NewGuid();
             }
