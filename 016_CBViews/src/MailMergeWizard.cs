@@ -302,7 +302,7 @@ namespace CBMailMerge
 		private DataRow MergeStatus(int mergeId)
 		{
 			DataSet ds = mesaApiUi.GetMailMergeStatus(mergeId);
-			return ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0 ? ds.Tables[0].Rows[0] : null;
+			return MesaUtilsBase.DSHasTableAndRowCount(ds, 0, 0) ? ds.Tables[0].Rows[0] : null;
 		}
 
 		/// <summary>

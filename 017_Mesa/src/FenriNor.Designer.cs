@@ -257,19 +257,17 @@ namespace Mesa
         /// <summary>A gallery; a segmented one's button is a command of its own (MenuMgr dispatches its key).</summary>
         private Infragistics.Win.UltraWinToolbars.PopupGalleryTool RibbonGallery(string key, string caption, bool segmented)
         {
-            Infragistics.Win.UltraWinToolbars.PopupGalleryTool tool = new Infragistics.Win.UltraWinToolbars.PopupGalleryTool(key);
-            tool.SharedProps.Caption = caption;
-            if (segmented)
-            {
-                tool.DropDownArrowStyle = Infragistics.Win.UltraWinToolbars.DropDownArrowStyle.Segmented;
-            }
-            return tool;
+            return Popup(new Infragistics.Win.UltraWinToolbars.PopupGalleryTool(key), caption, segmented);
         }
 
         /// <summary>A menu that MenuMgr fills when it drops down; a segmented one's button is a command of its own.</summary>
         private Infragistics.Win.UltraWinToolbars.PopupMenuTool RibbonPopup(string key, string caption, bool segmented)
         {
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool tool = new Infragistics.Win.UltraWinToolbars.PopupMenuTool(key);
+            return Popup(new Infragistics.Win.UltraWinToolbars.PopupMenuTool(key), caption, segmented);
+        }
+
+        private static T Popup<T>(T tool, string caption, bool segmented) where T : Infragistics.Win.UltraWinToolbars.PopupToolBase
+        {
             tool.SharedProps.Caption = caption;
             if (segmented)
             {
