@@ -127,6 +127,9 @@ namespace DormeNo
                 entry.ActualQuantity = numHours.Value;
                 entry.Description = txtDescription.Text;
                 entry.LinkedObject = billable.GuidId;
+                // The line item's client and company: the item's client and its bill-to company.
+                entry.Client = OutlookRequestManager.Instance.GetClientFromMatterId(billable.GuidId)?.GuidId ?? Guid.Empty;
+                entry.Company = OutlookRequestManager.Instance.GetLookupValue(billable.GuidId, BillableObject.BILL_TO_COMPANY_FIELD)?.GuidId ?? Guid.Empty;
                 // The "Select..." entries have an empty key and choose no code.
                 if (billingCode != null && !string.IsNullOrEmpty(billingCode.Key))
                 {

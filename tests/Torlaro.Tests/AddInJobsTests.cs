@@ -70,11 +70,15 @@ namespace Torlaro.Tests
         public void ATimeEntryCarriesTheClientAndCompanyFieldsTheBillingSettingsTurnOn()
         {
             service.Answers["Get_GetServerSettings"] = r => new object[] { new AllBillingSettings { LineItemFields = new LineItemFields { Client = 3400, Company = 3401 } } };
+            Guid matter = Guid.NewGuid(), client = Guid.NewGuid(), company = Guid.NewGuid();
+            // The matter's client, and its bill-to company as the billable's lookup.
+            service.Answers["Get_GetClientFromMatterId"] = r => new object[] { new NameGuidType("Smith Holdings", (Guid)r[0] == matter ? client : Guid.Empty, 3) };
+            service.Answers["Get_GetLookupValue"] = r => new object[] { new NameGuidType("Acme Inc.", (Guid)r[0] == matter && (int)r[1] == Domain.GalreTec.BillableObject.BILL_TO_COMPANY_FIELD ? company : Guid.Empty, 3) };
 
-            CBKeyValuePairCollection fields = (CBKeyValuePairCollection)SaveTimeEntry(Guid.NewGuid())[1];
+            CBKeyValuePairCollection fields = (CBKeyValuePairCollection)SaveTimeEntry(matter)[1];
 
-            Assert.NotNull(fields.GetValueByKey("32:3400"));
-            Assert.NotNull(fields.GetValueByKey("32:3401"));
+            Assert.Equal(client.ToString(), fields.GetValueByKey("32:3400"));
+            Assert.Equal(company.ToString(), fields.GetValueByKey("32:3401"));
         }
 
         /// <summary>
