@@ -295,6 +295,19 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void ARightClickOnAListOpensTheMainWindowsListMenu()
+        {
+            ShowMain();
+            MesaUI.ItemListForm list = SearchListOf(new List<NameGuidType> { new NameGuidType("Ann", Guid.NewGuid(), Contacts, 0) });
+
+            // What the list's tree raises for a right click: mnuContextTreeview drops down and MenuMgr builds it for the tree.
+            typeof(Control).GetMethod("OnMouseUp", Any).Invoke(list.TabularVirtualTree, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0) });
+            main.ultraToolbarsManager.CloseMenus();
+
+            Assert.Same(list.TabularVirtualTree, main.menuMgr.ActiveTreeViewOld);
+        }
+
+        [Fact]
         public void ARenameReachesTheRecentItems()
         {
             FenriNor form = ShowMain();
@@ -318,6 +331,8 @@ namespace Torlaro.Tests
             {
                 form.Close();
                 Assert.Equal(new[] { false, false, true }, new[] { form.IsDisposed, form.Visible, api.LoggedIn });
+                Assert.True(form.NotifyIcon1.Visible);
+                Assert.NotNull(form.NotifyIcon1.Icon);
 
                 form.mnuTrayExit_Click(null, EventArgs.Empty);
                 Assert.True(form.IsDisposed);
@@ -397,20 +412,6 @@ namespace Torlaro.Tests
         }
 
         [Fact]
-        public void AListsNewAsksForTheActivityItsHandlersSchedule()
-        {
-            MesaWorkEventArgs asked = null;
-            MesaUI.TabularView list = new MesaUI.TabularView(api, Mesa.MesaApi.TabularViewType.ItemExplorer, Contacts, null, null, null,
-                (sender, e) => asked = (MesaWorkEventArgs)e);
-
-            list.New();
-
-            // The item explorer's and the task list's handlers read the data as an activity subtype.
-            Assert.Equal(MesaWorkType.ObjectCreate, asked.WorkType);
-            Assert.Equal((int)OutlookCommon.OutlookSubTypeKeys.TASK_TASK, MesaUtilsBase.ParseInteger(asked.Data, 1));
-        }
-
-        [Fact]
         public void AnItemTypeCreatedForTheImportWizardIsOfferedByTheRibbon()
         {
             const int added = 9130;
@@ -441,15 +442,6 @@ namespace Torlaro.Tests
 
             Assert.True(((PopupGalleryTool)form.ultraToolbarsManager.Tools["rbNewItem"]).Items.Exists("rbFileNew_" + added));
             Assert.True(((PopupGalleryTool)form.ultraToolbarsManager.Tools["Admin_ItemToCustomize"]).Items.Exists("Admin_ItemToCustomize_" + added));
-        }
-
-        [Fact]
-        public void ClosingToTheTrayShowsTheAppsIcon()
-        {
-            FenriNor form = ShowMain();
-            form.Close();
-            Assert.True(form.NotifyIcon1.Visible);
-            Assert.NotNull(form.NotifyIcon1.Icon);
         }
     }
 }

@@ -275,6 +275,7 @@ namespace MesaUI
 
             _tabularView = new TabularView(_mesaApiUi, (Mesa.MesaApi.TabularViewType)_viewType, _objectType, _relatedTo, string.Empty, _tabularViewInfo, _formToMesaUI);
             _tabularView.ViewSize = _viewSize;
+            _tabularView.ToolbarManager = _toolbarMgr;
             _tabularView.Dock = DockStyle.Fill;
             _tabularView.ProcessItem += new TabularVirtualTree.ProcessItemEventHandler(OnViewProcessItem);
             _tabularView.LoadCompleted += new EventHandler(OnViewLoadCompleted);

@@ -7,6 +7,7 @@ using Mesa;
 using MesaUtilities;
 
 using Infralution.Controls.VirtualTree;
+using Infragistics.Win.UltraWinToolbars;
 
 using TabularViewType = Mesa.MesaApi.TabularViewType;
 using TabularViewSize = Mesa.MesaApi.TabularViewSize;
@@ -99,6 +100,12 @@ namespace MesaUI {
 
         public int ObjectType {
             get { return _objectType; }
+        }
+
+        /// <summary>The toolbars manager whose mnuContextTreeview the list shows on a right click.</summary>
+        public UltraToolbarsManager ToolbarManager {
+            get { return _tabularViewBase.ToolbarManager; }
+            set { _tabularViewBase.ToolbarManager = value; }
         }
 
         /// <summary>The record whose related records are listed.</summary>
