@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
 using MesaUtilities;
@@ -65,11 +66,24 @@ namespace Mesa
             itemExplorer.DeleteSelectedItems();
         }
 
-        /// <summary>Unlinks the records selected in a related list from the record of the window.</summary>
+        /// <summary>Unlinks each record selected in the active list from the record it is listed under.</summary>
         internal void UnrelateSelectedFromRelatedList()
         {
-            Form_Unlink_Mgr unlinkFrm = new Form_Unlink_Mgr(this);
-            unlinkFrm.ShowForm("rbUnlink");
+            MesaUI.TabularVirtualTree tree = ActiveTabularVirtualTree;
+            if (tree == null || !ValidAPI)
+            {
+                return;
+            }
+            foreach (DataRow row in tree.SelectedItems)
+            {
+                string err = mesaApiUi.MesaObjectRelateManyToMany(MesaUtilsBase.ParseGuid(row["parentobjectid"]).ToString(), MesaUtilsBase.ParseGuid(row["objectid"]).ToString(), false);
+                if (err.Length > 0)
+                {
+                    MesaUtils.ShowErrMsg(err);
+                    break;
+                }
+            }
+            tree.UpdateRows();
         }
 
         /// <summary>Shows the change history of the active record window.</summary>
@@ -115,7 +129,8 @@ namespace Mesa
                 return;
             }
             bool allSelected = tree.IsAllSelected;
-            Guid resultsID = allSelected ? mesaApiUi.FindResultsClone(tree.ResultsetID) : mesaApiUi.ReportingUploadResults(tree.SelectedObjectType, selected);
+            // The whole list is sent as its own result set: the server works on a copy when allSelected is set.
+            Guid resultsID = allSelected ? tree.ResultsetID : mesaApiUi.ReportingUploadResults(tree.SelectedObjectType, selected);
             if (resultsID == Guid.Empty)
             {
                 return;

@@ -376,8 +376,8 @@ namespace MesaUI
         #endregion
 
         /// <summary>
-        /// A result set of the selected records: the list's own results cloned when all are
-        /// selected, else the selected ids uploaded.
+        /// A result set of the selected records: the list's own results when all are selected,
+        /// else the selected ids uploaded.
         /// </summary>
         public Guid GetSelectedItemsResultsID()
         {
@@ -387,7 +387,7 @@ namespace MesaUI
             }
             if (_tabularView.IsAllSelected && _tabularView.SelectedCount == _tabularView.RowCount)
             {
-                return _mesaApiUi.FindResultsClone(_tabularView.ResultsetID);
+                return _tabularView.ResultsetID;
             }
             return _mesaApiUi.ReportingUploadResults(_objectType, _tabularView.GetSelectedItemsList());
         }
