@@ -157,17 +157,11 @@ namespace Torlaro
         }
 
         /// <summary>
-        /// The slot as a date (a DateTime or its text); DateTime.MinValue otherwise.
+        /// The slot as a date (a DateTime, or its text as the client's culture writes it); DateTime.MinValue otherwise.
         /// </summary>
         public DateTime GetRequestParamDate(int index)
         {
-            object value = GetRequestParam(index);
-            if (value is DateTime)
-            {
-                return (DateTime)value;
-            }
-            DateTime result;
-            return value != null && DateTime.TryParse(value.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out result) ? result : DateTime.MinValue;
+            return MesaUtilities.MesaUtilsBase.ParseDate(GetRequestParam(index));
         }
 
         /// <summary>

@@ -5,12 +5,15 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Domain;
 using Infragistics.Win.UltraWinDataSource;
+using Infragistics.Win.UltraWinEditors;
 using Mesa;
 using Mesa.Config;
 using MesaAdmin;
 using MesaUI;
 using MesaUtilities;
+using Torlaro.RequestResponseParameters;
 using Xunit;
 
 namespace Torlaro.Tests
@@ -130,6 +133,84 @@ namespace Torlaro.Tests
                 Call(form, "UpdateControls");
                 Assert.False(newUser.Enabled);
             }
+        }
+
+        /// <summary>The REST path's side: the roles as UsersReload reads them (no users, two licences).</summary>
+        private sealed class RolesRest : CBRestRequestManager
+        {
+            public RolesRest() : base(new Models.UserData()) { }
+
+            public override CBAPIResponse Request(CBAPIRequest request)
+            {
+                CBAPIResponse response = new CBAPIResponse();
+                if (request.RequestMethod == "Get_UsersGetRoles")
+                {
+                    DataTable licensed = new DataTable("LicensedUsers");
+                    licensed.Columns.Add("UserCount", typeof(int));
+                    licensed.Rows.Add(2);
+                    response.Add(new DataSet { Tables = { new DataTable("Users"), new DataTable("Groups"), licensed, new DataTable("MyGroups") } });
+                }
+                return response;
+            }
+        }
+
+        /// <summary>The request path's side: the server's answer to ValidateUserCredentials, none to the rest.</summary>
+        private sealed class CredentialsServer : ICBRequestResponseSvc
+        {
+            public UserCredentialsValidation Validation;
+
+            public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
+            {
+                cbResponse = new CBResponse();
+                if (cbRequest.RequestMethodId == RequestMethodId.ValidateUserCredentials)
+                    cbResponse.SetRequestParam(0, Validation);
+                return true;
+            }
+
+            public string DiscoverServers(ref string xmlText) { return string.Empty; }
+
+            public string SetServerState(ServiceState serviceState) { return string.Empty; }
+        }
+
+        [Fact]
+        public void ActivatingAUserWithoutAPasswordOpensTheUserFormForIt()
+        {
+            CBTransport transport = new CBTransport(TransportMode.RemoteHttp);
+            typeof(CBTransport).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(transport, new CredentialsServer { Validation = UserCredentialsValidation.PasswordEmpty });
+            MesaApiUi api = new MesaApiUi { sessionId = Guid.NewGuid() };
+            typeof(Mesa.MesaApi).GetField("cbTransport", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(api, transport);
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.Static | BindingFlags.NonPublic);
+            object restBefore = restField.GetValue(null);
+            restField.SetValue(null, new RolesRest());
+            List<UserCredentialsValidation> opened = new List<UserCredentialsValidation>();
+            try
+            {
+                // As FenriNor opens Manage Users; the user picked, then its Active box ticked.
+                using (UsersForm form = new UsersForm(api))
+                using (Timer timer = new Timer { Interval = 50 })
+                {
+                    timer.Tick += delegate
+                    {
+                        foreach (NewUserForm dialog in Application.OpenForms.OfType<NewUserForm>().Where(f => f.Visible).ToList())
+                        {
+                            opened.Add(dialog.Validation);
+                            dialog.Close();
+                        }
+                    };
+                    timer.Start();
+                    User user = new User { RoleId = Guid.NewGuid(), UserName = "ann", Email = "ann@example.com" };
+                    ((ListViewItem)Call(form, "AddUserToList", user)).Selected = true;
+                    UltraCheckEditor active = Field<UltraCheckEditor>(form, "checkboxActive");
+                    active.Checked = true;
+                    Assert.False(active.Checked);
+                }
+            }
+            finally
+            {
+                restField.SetValue(null, restBefore);
+            }
+            Assert.Equal(UserCredentialsValidation.MissingPassword, Assert.Single(opened));
         }
 
         [Fact]

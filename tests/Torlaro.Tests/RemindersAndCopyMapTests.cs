@@ -94,6 +94,25 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void AReminderRefreshFromAGermanClientReachesTheHandlerWithItsDate()
+        {
+            DateTime last = new DateTime(2030, 5, 20, 14, 30, 0);   // day above 12
+            RecordingServer server = new RecordingServer();
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");   // client and server of one program
+            try
+            {
+                server.SignedIn().ActvitiesRefreshReminders(last);
+                // The date as Get_ActvitiesRefreshReminders reads it.
+                Assert.Equal(last, server.Sent[0].GetRequestParamDate(RequestParms_Get_NotifActvitiesRefreshReminders.LastRetreivalTime));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void CopyMapTypeListsShowTheTypesNames()
         {
             using (CopyMap map = new CopyMap())

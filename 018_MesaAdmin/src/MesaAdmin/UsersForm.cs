@@ -1103,6 +1103,7 @@ namespace MesaAdmin
                 case UserCredentialsValidation.DuplicatesActive:
                 case UserCredentialsValidation.DuplicatesInactive:
                 case UserCredentialsValidation.BlankEmail:
+                case UserCredentialsValidation.MissingPassword:
 
                     //resets the checkbox state, so it is unchanged in the form
                     ToggleCheckbox(checkbox);
@@ -1115,6 +1116,13 @@ namespace MesaAdmin
                     //resets the checkbox state, so it is unchanged in the form
                     ToggleCheckbox(checkbox);
                     MesaUtils.ShowInfoMsg("Cannot perform action as this will set the users over maximum count");
+                    break;
+
+                case UserCredentialsValidation.UserInvalid:
+
+                    //resets the checkbox state, so it is unchanged in the form
+                    ToggleCheckbox(checkbox);
+                    MesaUtils.ShowInfoMsg("Cannot perform action as this user is not valid");
                     break;
             }
         }
