@@ -1207,6 +1207,13 @@ namespace Mesa
                     {
                         this.dsUserCfg = respMesaUserLogin.GetRequestParam(2) as DataSet;
                         this.mailConfigured = MesaUtilsBase.ParseBoolean(respMesaUserLogin.GetRequestParam(6), false);
+
+                        // That login opened a server session of its own (slot 0). The client keeps
+                        // the session below, so this one is ended: the server's logout ends the
+                        // session its request carries.
+                        CBRequest reqMesaUserLogout = new CBRequest(RequestType.LoginLogoff, RequestMethodId.UserLogin, 0);
+                        reqMesaUserLogout.SessionId = respMesaUserLogin.GetRequestParamGuid(0);
+                        Request(reqMesaUserLogout);
                     }
 
                     // The session and user ids are taken from the shared request manager's user

@@ -13,9 +13,11 @@ namespace Mesa
     {
         /// <summary>
         /// The activities of the given users (comma-separated ids, or "CurrentUser"), subtypes and
-        /// priorities (comma-separated, empty for all) starting between the two dates.
+        /// priorities (comma-separated, empty for all) starting between the two dates, of every kind
+        /// (not only tasks and events). The server's request has no slot for findCompleted; the
+        /// calendar itself hides completed activities unless they are to be shown.
         /// </summary>
-        public string ActivitiesGet(out DataSet activities, bool findInactive, bool onlyTasksEvents, string userIds,
+        public string ActivitiesGet(out DataSet activities, bool findInactive, bool findCompleted, string userIds,
             string subtypes, string priorities, DateTime minStartDate, DateTime maxStartDate)
         {
             activities = null;
@@ -23,7 +25,7 @@ namespace Mesa
             {
                 CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.CrmActivitiesGet, RequestParms_Get_ActivitiesGet.NumParms);
                 request.SetRequestParam(RequestParms_Get_ActivitiesGet.Find_Inactive, findInactive);
-                request.SetRequestParam(RequestParms_Get_ActivitiesGet.OnlyTasksEvents, onlyTasksEvents);
+                request.SetRequestParam(RequestParms_Get_ActivitiesGet.OnlyTasksEvents, false);
                 request.SetRequestParam(RequestParms_Get_ActivitiesGet.Subtypes, subtypes);
                 request.SetRequestParam(RequestParms_Get_ActivitiesGet.Priorities, priorities);
                 request.SetRequestParam(RequestParms_Get_ActivitiesGet.UserIds, userIds);

@@ -250,15 +250,18 @@ namespace Torlaro.Tests
         }
 
         [Fact]
-        public void SignInLearnsWhetherMailIsConfiguredOnTheServer()
+        public void SignInLearnsWhetherMailIsConfiguredOnTheServerAndEndsTheSessionItsLoginOpened()
         {
-            FakeServer server = new FakeServer { Answer = r => Reply(Guid.NewGuid(), Guid.NewGuid(), new DataSet(), new DataSet(), false, null, true, null, null, string.Empty, false) };
+            Guid loginSession = Guid.NewGuid();
+            FakeServer server = new FakeServer { Answer = r => Reply(loginSession, Guid.NewGuid(), new DataSet(), new DataSet(), false, null, true, null, null, string.Empty, false) };
             int port = OfferedServer.Offer(server);
             MesaApiUi api = new MesaApiUi();
             api.Login(false, "ann", "secret", new CbServerInfo { MachineName = "127.0.0.1", Port = port, InstanceName = string.Empty });
 
-            Assert.Equal(RequestMethodId.UserLogin, server.Requests.Single().RequestMethodId);
+            Assert.Equal(RequestMethodId.UserLogin, server.Requests[0].RequestMethodId);
             Assert.True(api.MailConfigured);
+            // The client keeps the REST session: the login's own server session is logged out at once.
+            Assert.Equal(new object[] { 2, RequestType.Logout, loginSession }, new object[] { server.Requests.Count, server.Requests[1].RequestType, server.Requests[1].SessionId });
         }
     }
 }

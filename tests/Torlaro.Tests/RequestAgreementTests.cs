@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -10,7 +11,9 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters;
+using System.Windows.Forms;
 using Mesa;
+using Mesa.Config;
 using Mesa.Security;
 using MesaUtilities;
 using Torlaro.RequestResponseParameters;
@@ -156,15 +159,48 @@ namespace Torlaro.Tests
         [Fact]
         public void MergeIsReadFromTheSlotTheClientSendsItIn()
         {
-            // As MesaApiUi.MergeObjects sends it: records, merged values, security settings, merge.
-            CBRequest request = new CBRequest(RequestType.Set, RequestMethodId.SetMergeObjects, 4);
-            request.SetRequestParam(0, new LookupData().DSObjects);
-            request.SetRequestParam(1, new DataTable("items"));
-            request.SetRequestParam(2, string.Empty);
-            request.SetRequestParam(3, true);
+            MesaApiUi api = SignedIn();
+            CBRequest sent = null;
+            server.Canned = r =>
+            {
+                if (r.RequestMethodId != RequestMethodId.SetMergeObjects)
+                    return null;
+                sent = r;
+                return new CBResponse();
+            };
+            LookupData records = new LookupData();
+            records.Add(Guid.NewGuid(), 3, "Acme", 0);
+            records.Add(Guid.NewGuid(), 3, "Acme Inc", 0);
+            AnswerYes(() => api.MergeObjects(true, ref records));
+
+            // Set_MergeObjects finds the records in slot 0 and goes on to the delete right (which needs the database).
             CBResponse response = null;
-            Offered().Request(request, ref response);
-            Assert.Contains("No items were provided to merge.", response.ErrorText);
+            Offered().Request(sent, ref response);
+            Assert.Equal("Torlaro DAL has no connection string.", response.ErrorText);
+            Assert.True(sent.GetRequestParamBool(RequestParms_Set_MergeObjects.Merge, false));
+        }
+
+        [Fact]
+        public void ShowingCompletedActivitiesAsksForActivitiesOfEveryKind()
+        {
+            MesaApiUi api = SignedIn();
+            CBRequest sent = null;
+            server.Canned = r =>
+            {
+                if (r.RequestMethodId != RequestMethodId.CrmActivitiesGet)
+                    return null;
+                sent = r;
+                return Reply(new DataSet());
+            };
+            // The task image, as the image manager keeps it once loaded (loading asks the REST service).
+            ((Dictionary<int, CBTypeImage>)typeof(CBImageManager).GetField("loadedImages", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(api.ImageManager))[(int)MesaSchema.ReservedSubType.Task] = new CBTypeImage(2, new System.Drawing.Bitmap(16, 16));
+            using (ActivityFilterCtrl filter = new ActivityFilterCtrl())
+            {
+                // Without a database the open tasks are not rolled forward and no activities come back: messages, answered.
+                AnswerYes(() => { filter.SetMesaApi(api); filter.ShowCompleted = true; });
+            }
+            Assert.False(sent.GetRequestParamBool(RequestParms_Get_ActivitiesGet.OnlyTasksEvents, true));
         }
 
         [Fact]
@@ -245,6 +281,32 @@ namespace Torlaro.Tests
             finally
             {
                 File.Delete(path);
+            }
+        }
+
+        /// <summary>An answer with the values given.</summary>
+        private static CBResponse Reply(params object[] values)
+        {
+            CBResponse response = new CBResponse();
+            response.InitRequestParams(values.Length);
+            for (int i = 0; i < values.Length; i++)
+                response.SetRequestParam(i, values[i]);
+            return response;
+        }
+
+        /// <summary>The stand-in user: runs the job, answering Yes to every dialog it opens.</summary>
+        private static void AnswerYes(Action job)
+        {
+            List<Form> open = Application.OpenForms.Cast<Form>().ToList();
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !open.Contains(f)).ToList())
+                        form.DialogResult = DialogResult.Yes;
+                };
+                timer.Start();
+                job();
             }
         }
     }
