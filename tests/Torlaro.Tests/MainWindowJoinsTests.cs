@@ -307,6 +307,59 @@ namespace Torlaro.Tests
             Assert.Same(list.TabularVirtualTree, main.menuMgr.ActiveTreeViewOld);
         }
 
+        private void Click(string key)
+        {
+            typeof(UltraToolbarsManager).GetMethod("PerformToolClick", Any).Invoke(main.ultraToolbarsManager, new object[] { main.ultraToolbarsManager.Tools[key] });
+        }
+
+        [Fact]
+        public void BatchDeleteOfTheWholeListSendsTheListsResultSet()
+        {
+            ShowMain();
+            MesaUI.TabularVirtualTree tree = SearchListOf(new List<NameGuidType> { new NameGuidType("Ann", Guid.NewGuid(), Contacts, 0), new NameGuidType("Bob", Guid.NewGuid(), Contacts, 0) }).TabularVirtualTree;
+            tree.SelectAllRows();
+
+            // The user answers Yes to "Delete the 2 selected items?".
+            using (Timer yes = new Timer { Interval = 100 })
+            {
+                yes.Tick += (s, e) => Application.OpenForms.OfType<Form_MessageBox>().ToList().ForEach(box => box.DialogResult = DialogResult.Yes);
+                yes.Start();
+                Click("mnuBatchDelete");
+            }
+
+            CBRequest delete = server.Sent().Single(r => r.RequestMethodId == RequestMethodId.BatchDelete);
+            Assert.Equal(new object[] { tree.ResultsetID, true }, new[] { delete.GetRequestParam(1), delete.GetRequestParam(2) });
+        }
+
+        [Fact]
+        public void UnlinkSendsTheSelectedRowAndTheRowItIsListedUnder()
+        {
+            NameGuidType ann = new NameGuidType("Ann", Guid.NewGuid(), Contacts, 0);
+            Guid carl = Guid.NewGuid();
+            server.Answer = r =>
+            {
+                CBResponse response = new CBResponse();
+                if (r.RequestMethodId == RequestMethodId.TabularGetSlimLinkedRecordset && (Guid)r.GetRequestParam(0) == ann.GuidId)
+                {
+                    DataTable rows = new DataTable("slimlinked") { Columns = { { "objectid", typeof(Guid) }, { "parentobjectid", typeof(Guid) }, { "name", typeof(string) }, { "type", typeof(int) } } };
+                    rows.Rows.Add(carl, ann.GuidId, "Carl", Contacts);
+                    response.InitRequestParams(2);
+                    response.SetRequestParam(0, new DataSet { Tables = { rows } });
+                    response.SetRequestParam(1, Guid.NewGuid());
+                }
+                return response;
+            };
+            ShowMain();
+            MesaUI.ItemListForm list = SearchListOf(new List<NameGuidType> { ann });
+            list.Detail = true;   // the rows open to their related records
+            list.TabularVirtualTree.RootRow.ChildRowByIndex(0).ChildRowByIndex(0).Selected = true;
+
+            Click("Context_Unlink");
+
+            CBRequest unlink = server.Sent().Single(r => r.RequestMethodId == RequestMethodId.MesaObjectRelateManyToMany);
+            Assert.Equal(new object[] { ann.GuidId.ToString(), carl.ToString(), false }, new[] { unlink.GetRequestParam(0), unlink.GetRequestParam(1), unlink.GetRequestParam(2) });
+        }
+
         [Fact]
         public void ARenameReachesTheRecentItems()
         {
