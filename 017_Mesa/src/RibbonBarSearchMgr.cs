@@ -663,6 +663,10 @@ namespace Mesa
             {
                 this.ultraToolbarsManager.Ribbon.Tabs["Search"].Visible = false;
             }
+            this.Search_ObjectTypesInit(SearchType.Search);
+            this.Search_GetLastObjType(SearchType.Search);
+            this.Search_OperatorsInit();
+            this.Search_DateRange_Init(SearchType.Search);
         }
 
         /// <summary>
@@ -2476,8 +2480,8 @@ namespace Mesa
         }
 
         /// <summary>
-        /// Only DualSearch sets anything up; the Search tab is hidden and quick search is
-        /// initialised.
+        /// Only DualSearch sets anything up; the Search tab is initialised and hidden (until the
+        /// find window shows it), and quick search is initialised.
         /// </summary>
         internal void Init()
         {

@@ -179,6 +179,65 @@ namespace Torlaro.Tests
             }
         }
 
+        /// <summary>The REST request manager as the search reads a type's fields: its data view lists the name field.</summary>
+        private class DataViewRest : Domain.CBRestRequestManager
+        {
+            public DataViewRest() : base(new Models.UserData()) { }
+
+            public override Domain.CBAPIResponse Request(Domain.CBAPIRequest request)
+            {
+                Domain.CBAPIResponse response = new Domain.CBAPIResponse();
+                if (request.RequestMethod == "Get_DataView")
+                {
+                    System.Data.DataTable view = new System.Data.DataTable();
+                    view.Columns.Add("fieldobjecttype", typeof(int));
+                    view.Columns.Add("fielditemtype", typeof(int));
+                    view.Rows.Add((int)request[0], 1026);
+                    response.Add(new System.Data.DataSet { Tables = { view } });
+                    response.Add(true);
+                }
+                return response;
+            }
+        }
+
+        [Fact]
+        public void TheFindWindowsSearchTabListsTheTypesAndATextConditionCarriesItsOperator()
+        {
+            MesaSchema.Instance.AddObject(new SchemaObject(9120, "Contacts", "Contact", 0, 0, null, false));
+            MesaSchema.Instance.AddObject(new SchemaObject(9121, "Companies", "Company", 0, 0, null, false));
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Static);
+            FieldInfo imageRestField = typeof(CBImageManager).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Instance);
+            object restBefore = restField.GetValue(null), imageRestBefore = imageRestField.GetValue(CBImageManager.Instance);
+            MesaApiUi apiBefore = AppMain.mesaApiUi;
+            restField.SetValue(null, new DataViewRest());
+            imageRestField.SetValue(CBImageManager.Instance, restField.GetValue(null));
+            AppMain.mesaApiUi = new RecordingServer().SignedIn();
+            try
+            {
+                using (FenriNor form = new FenriNor(false))
+                {
+                    RibbonBarSearchMgr search = InitSearchAsAtSignIn(form);
+                    Assert.True(form.ShowFindWindow(9121));   // as the tray's Find Company
+
+                    PopupGalleryTool types = (PopupGalleryTool)form.ultraToolbarsManager.Tools["Search_ObjectType"];
+                    Assert.Equal(new[] { "Company", "Contact" }, types.Items.Cast<GalleryToolItem>().Select(i => i.Title).OrderBy(t => t));
+                    Assert.Equal("Company", types.SharedProps.Caption);
+                    ((TextBoxTool)form.ultraToolbarsManager.Tools["Search_Text"]).Text = "Acme";
+                    FindObject.Field field;
+                    FindObject.Operator op;
+                    string value, value2, value3;
+                    search.Search_GetSearchInfo(SearchType.Search, out field, out op, out value, out value2, out value3);   // as Search_Go builds its condition
+                    Assert.Equal(new object[] { 9121, 1026, 0, "Acme" }, new object[] { field.ObjectType, field.ItemType, op.Op, value });
+                }
+            }
+            finally
+            {
+                AppMain.mesaApiUi = apiBefore;
+                restField.SetValue(null, restBefore);
+                imageRestField.SetValue(CBImageManager.Instance, imageRestBefore);
+            }
+        }
+
         [Fact]
         public void TheAdministrationTabGetsItsGroupsOnceAndKeepsTheItemToCustomize()
         {

@@ -261,6 +261,33 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void ASecondRecordOpenedInTheSameRecordWindowTakesItsCaption()
+        {
+            rest.ObjectData = ContactData();
+            rest.CanEdit = true;
+            MesaApiUi apiBefore = AppMain.mesaApiUi;
+            AppMain.mesaApiUi = api;
+            try
+            {
+                using (FenriNor main = new FenriNor(false))
+                {
+                    main.mesaMruHistory = new MesaMruHistory(20);
+                    main.itemExplorer.MruHistory = main.mesaMruHistory;
+                    main.Show();
+                    main.ActivateFormWithObject(new NameGuidType("Ann Berg", RecordId, Contacts, 0, false), true);
+                    Assert.True(main.ActivateFormWithObject(new NameGuidType("Bob Lund", Guid.NewGuid(), Contacts, 0, false), true));
+
+                    MesaUIForm form = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());   // the window of the type, reused
+                    Assert.Equal("Contacts - Bob Lund", form.Text);
+                }
+            }
+            finally
+            {
+                AppMain.mesaApiUi = apiBefore;
+            }
+        }
+
+        [Fact]
         public void TheServerServesTheViewsRequestForTheRecordsRelatedObjects()
         {
             OpenContact(true);
@@ -329,6 +356,13 @@ namespace Torlaro.Tests
                         break;
                     case "Get_ItemGet":
                         response.Add(MesaSchema.Instance.ItemGet((int)request[0], (int)request[1]));
+                        break;
+                    case "Get_UsersGetRoles":
+                        // The roles as sign-in loads them (the ribbon's security for an opened record reads them): no users or groups, one licensed user.
+                        DataTable licensed = new DataTable("LicensedUsers");
+                        licensed.Columns.Add("UserCount", typeof(int));
+                        licensed.Rows.Add(1);
+                        response.Add(new DataSet { Tables = { new DataTable("Users"), new DataTable("Groups"), licensed, new DataTable("MyGroups") } });
                         break;
                     case "Get_TabularViews":
                         // No stored list views (the explorer's recent items list its records when a window activates).

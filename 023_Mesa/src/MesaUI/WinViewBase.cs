@@ -143,13 +143,15 @@ namespace Mesa
         }
 
         /// <summary>
-        /// Shows the record; the presenter (when there is one) loads it.
+        /// Shows the record; the presenter (when there is one) loads it, and the record form is
+        /// told that it is open (MAWT_OrderData_AfterOpen).
         /// </summary>
         public virtual void SetCurrentItem(Guid objectId)
         {
             _currentItem = objectId;
             if (Controller != null)
                 Controller.Open();
+            FirePluginWork(new MesaWorkEventArgs(MesaWorkType.MAWT_OrderData_AfterOpen, objectId));
         }
 
         /// <summary>
