@@ -31,6 +31,8 @@ namespace Mesa
             RibbonTab searchTab = GetToolRibbonTab("Search");
             if (searchTab != null)
             {
+                // The tab stays hidden (Init_Search) until the find window is asked for.
+                searchTab.Visible = true;
                 ultraToolbarsManager.Ribbon.SelectedTab = searchTab;
             }
             if (objectType > 0)

@@ -218,6 +218,7 @@ namespace Torlaro.Tests
                 {
                     RibbonBarSearchMgr search = InitSearchAsAtSignIn(form);
                     Assert.True(form.ShowFindWindow(9121));   // as the tray's Find Company
+                    Assert.True(form.ultraToolbarsManager.Ribbon.Tabs["Search"].Visible);
 
                     PopupGalleryTool types = (PopupGalleryTool)form.ultraToolbarsManager.Tools["Search_ObjectType"];
                     Assert.Equal(new[] { "Company", "Contact" }, types.Items.Cast<GalleryToolItem>().Select(i => i.Title).OrderBy(t => t));
