@@ -1,6 +1,8 @@
 using System;
 using System.Data;
 using Infragistics.Win.UltraWinEditors;
+using Torlaro;
+using Torlaro.RequestResponseParameters;
 
 namespace Mesa
 {
@@ -29,24 +31,28 @@ namespace Mesa
         }
 
         /// <summary>
-        /// The stored query with the given id, or null.
+        /// The stored query with the given id, read from the server by its id (also one that is
+        /// not in the type's list), or null.
         /// </summary>
         public QueryObject DataViewQueryGet(int objectType, int queryId)
         {
-            DataSet queries = null;
-            if (!LoggedIn || DataViewQueryList(objectType, true, ref queries).Length > 0 || queries == null || queries.Tables.Count == 0)
+            if (!LoggedIn)
             {
                 return null;
             }
-            foreach (DataRow row in queries.Tables[0].Rows)
+            try
             {
-                QueryObject query = new QueryObject(this, objectType, row);
-                if (query.ID == queryId)
-                {
-                    return query;
-                }
+                CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.DataViewQueryGet, 1);
+                request.SetRequestParam(RequestParams_Get_DataViewQueryGet.queryId, queryId);
+                CBResponse response;
+                DataTable query = Request(request, 1, out response) ? response.GetRequestParam(ResponseParms_Get_DataViewQueryGet.query) as DataTable : null;
+                return query != null && query.Rows.Count > 0 ? new QueryObject(this, objectType, query.Rows[0]) : null;
             }
-            return null;
+            catch (Exception ex)
+            {
+                AddinExceptionHandler.HandleException(ex, Guid.Empty, "MesaApiUi DataViewQueryGet");
+                return null;
+            }
         }
     }
 }

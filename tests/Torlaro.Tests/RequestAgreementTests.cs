@@ -204,6 +204,27 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void AChartsStoredQueryMissingFromItsTypesListIsReadByItsId()
+        {
+            MesaApiUi api = SignedIn();
+            server.Canned = r =>
+            {
+                if (r.RequestMethodId != RequestMethodId.DataViewQueryGet || r.GetRequestParamInt(RequestParams_Get_DataViewQueryGet.queryId, -1) != 42)
+                    return null;
+                DataTable query = new DataTable("Queries");
+                query.Columns.Add("id", typeof(int));
+                query.Columns.Add("description", typeof(string));
+                query.Columns.Add("public", typeof(bool));
+                query.Rows.Add(42, "Open cases", false);
+                return Reply(query);
+            };
+            // As the chart settings ask for a query that the combo of the type's queries lacks.
+            QueryObject found = api.DataViewQueryGet(3, 42);
+            Assert.NotNull(found);
+            Assert.Equal("Open cases", found.Description);
+        }
+
+        [Fact]
         public void RibbonAccessListLoadsTheRecordsSecurity()
         {
             MesaApiUi api = SignedIn();
