@@ -53,7 +53,6 @@ namespace MesaUtilities
         WorkComplete,
         UpdateHomePage,
         ApproveTimeCard,
-        MAWT_NavMove_FirstRecord,
         MAWT_Cancel,
 
         // Other names the callers use.
@@ -85,6 +84,7 @@ namespace MesaUtilities
         ActivityUpdated = Updated,
         ActivityModified = Modified,
         BatchDelete = TaskListBatchDelete,
+        MAWT_NavMove_FirstRecord = OpenObject,
         MAWT_Save = Save,
         MAWT_Reset = Reset,
         MAWT_Refresh = Refresh,

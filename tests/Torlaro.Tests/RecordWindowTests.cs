@@ -288,6 +288,36 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void ARecordOpenedFromARelatedListOfARecordWindowIsShown()
+        {
+            rest.ObjectData = ContactData();
+            rest.CanEdit = true;
+            MesaApiUi apiBefore = AppMain.mesaApiUi;
+            AppMain.mesaApiUi = api;
+            try
+            {
+                using (FenriNor main = new FenriNor(false))
+                {
+                    main.mesaMruHistory = new MesaMruHistory(20);
+                    main.itemExplorer.MruHistory = main.mesaMruHistory;
+                    main.Show();
+                    main.ActivateFormWithObject(new NameGuidType("Ann Berg", RecordId, Contacts, 0, false), true);
+                    MesaUIForm form = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());
+                    MesaObjectActionEventHandler relatedListAction = (MesaObjectActionEventHandler)typeof(RelatedTabsCtrl).GetField("MesaObjAction", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form.RelatedTabsCtrl);
+
+                    // As a related list's OpenActivity asks for its row's record.
+                    relatedListAction(form.RelatedTabsCtrl, new MesaWorkEventArgs(MesaWorkType.ObjectOpen, new NameGuidType("Bob Lund", Guid.NewGuid(), Contacts, 0, false)));
+
+                    Assert.Equal("Contacts - Bob Lund", form.Text);
+                }
+            }
+            finally
+            {
+                AppMain.mesaApiUi = apiBefore;
+            }
+        }
+
+        [Fact]
         public void TheServerServesTheViewsRequestForTheRecordsRelatedObjects()
         {
             OpenContact(true);
