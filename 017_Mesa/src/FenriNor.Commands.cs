@@ -49,7 +49,10 @@ namespace Mesa
             {
                 return;
             }
-            NameGuidType_List list = lookupRequest.LookupDataRet.NameGuidTypes;
+            // Users are listed as their contacts (the Users dialog's "Go to Contacts...").
+            LookupData contacts;
+            mesaApiUi.UserObjects.UserLoginsToContacts(lookupRequest.LookupDataRet, out contacts);
+            NameGuidType_List list = contacts.NameGuidTypes;
             ItemExplorerDisplayItems(string.Empty, list[0].Type, list, ResultActions.Replace, false);
         }
 

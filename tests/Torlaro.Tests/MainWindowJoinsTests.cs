@@ -361,6 +361,34 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void UsersGoToContactsListsTheContactsOfTheUsers()
+        {
+            Guid contact = Guid.NewGuid();
+            Func<CBAPIRequest, CBAPIResponse> answer = rest.Answer;
+            rest.Answer = r =>
+            {
+                if (r.RequestMethod != "Get_UsersGetRoles")
+                {
+                    return answer(r);
+                }
+                DataSet roles = Roles();
+                roles.Tables["Users"].Columns.AddRange(new[] { new DataColumn("roleid", typeof(Guid)), new DataColumn("name"), new DataColumn("username"), new DataColumn("contactid", typeof(Guid)) });
+                roles.Tables["Users"].Rows.Add(Guid.NewGuid(), "Ann Smith", "ann", contact);
+                return Reply(roles);
+            };
+            FenriNor form = ShowMain();
+            api.UsersReload();
+
+            // What the Users dialog's "Go to Contacts..." hands ManageUsers (UsersForm.LookupRequest: its users by full name).
+            LookupRequest users = new LookupRequest();
+            users.LookupDataRet.Add(api.GetUserList()[0].ToNameGuidType(UserNameType.FullName));
+            form.ShowObjects(users, 0);
+
+            CBRequest upload = server.Sent().Single(r => r.RequestMethodId == RequestMethodId.ReportingUploadResults);
+            Assert.Equal(contact.ToString(), upload.GetRequestParam(1));
+        }
+
+        [Fact]
         public void ARenameReachesTheRecentItems()
         {
             FenriNor form = ShowMain();
