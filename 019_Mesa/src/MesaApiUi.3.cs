@@ -48,6 +48,7 @@ namespace Mesa
                 if (!string.IsNullOrEmpty(email))
                 {
                     ChangeUserEmail(user.RoleId, email);
+                    user.Email = email;
                 }
             }
             return user;

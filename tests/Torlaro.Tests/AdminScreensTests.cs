@@ -135,7 +135,7 @@ namespace Torlaro.Tests
             }
         }
 
-        /// <summary>The REST path's side: the roles as UsersReload reads them (no users, two licences).</summary>
+        /// <summary>The REST path's side: the roles as UsersReload reads them (no users, two licences), every right, no settings.</summary>
         private sealed class RolesRest : CBRestRequestManager
         {
             public RolesRest() : base(new Models.UserData()) { }
@@ -150,20 +150,27 @@ namespace Torlaro.Tests
                     licensed.Rows.Add(2);
                     response.Add(new DataSet { Tables = { new DataTable("Users"), new DataTable("Groups"), licensed, new DataTable("MyGroups") } });
                 }
+                else if (request.RequestMethod == "Get_HasPermissions")
+                    response.Add(true);
+                else if (request.RequestMethod == "Get_GetServerSetting")
+                    response.Add(string.Empty);
                 return response;
             }
         }
 
-        /// <summary>The request path's side: the server's answer to ValidateUserCredentials, none to the rest.</summary>
+        /// <summary>The request path's side: the server's answer to ValidateUserCredentials and CreateNewUsers, none to the rest.</summary>
         private sealed class CredentialsServer : ICBRequestResponseSvc
         {
             public UserCredentialsValidation Validation;
+            public User Created;
 
             public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
             {
                 cbResponse = new CBResponse();
                 if (cbRequest.RequestMethodId == RequestMethodId.ValidateUserCredentials)
                     cbResponse.SetRequestParam(0, Validation);
+                else if (cbRequest.RequestMethodId == RequestMethodId.CreateNewUsers)
+                    cbResponse.SetRequestParam(0, Created);
                 return true;
             }
 
@@ -211,6 +218,50 @@ namespace Torlaro.Tests
                 restField.SetValue(null, restBefore);
             }
             Assert.Equal(UserCredentialsValidation.MissingPassword, Assert.Single(opened));
+        }
+
+        [Fact]
+        public void ANewUserShowsTheEmailItWasCreatedWith()
+        {
+            CBTransport transport = new CBTransport(TransportMode.RemoteHttp);
+            typeof(CBTransport).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(transport, new CredentialsServer { Created = new User { RoleId = Guid.NewGuid(), SqlId = 9, UserName = "bob" } });
+            MesaApiUi api = new MesaApiUi { sessionId = Guid.NewGuid() };
+            typeof(Mesa.MesaApi).GetField("cbTransport", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(api, transport);
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.Static | BindingFlags.NonPublic);
+            object restBefore = restField.GetValue(null);
+            restField.SetValue(null, new RolesRest());
+            try
+            {
+                // As the New User button does: the dialog filled in and confirmed, its message closed.
+                using (UsersForm form = new UsersForm(api))
+                using (Timer timer = new Timer { Interval = 50 })
+                {
+                    Assert.NotEqual(IntPtr.Zero, Field<ListView>(form, "listViewUsers").Handle);
+                    bool confirmed = false;
+                    timer.Tick += delegate
+                    {
+                        Application.OpenForms.OfType<Form_MessageBox>().ToList().ForEach(box => box.Close());
+                        NewUserForm dialog = Application.OpenForms.OfType<NewUserForm>().FirstOrDefault(f => f.Visible);
+                        if (dialog == null || confirmed)
+                            return;
+                        confirmed = true;
+                        Field<UltraTextEditor>(dialog, "textboxUserName").Text = "bob";
+                        Field<UltraTextEditor>(dialog, "textboxEmail").Text = "bob@example.com";
+                        Field<UltraTextEditor>(dialog, "textboxPassword").Text = "secret";
+                        Field<UltraTextEditor>(dialog, "textboxConfirmPassword").Text = "secret";
+                        dialog.BeginInvoke((Action)(() => Call(dialog, "buttonConfirm_Click_1", dialog, EventArgs.Empty)));
+                    };
+                    timer.Start();
+                    Call(form, "CreateNewUser", UserCredentialsValidation.Success, "", "", false);
+                    Assert.True(confirmed);
+                    Assert.Equal("bob@example.com", Field<UltraTextEditor>(form, "textboxEmail").Text);
+                }
+            }
+            finally
+            {
+                restField.SetValue(null, restBefore);
+            }
         }
 
         [Fact]
