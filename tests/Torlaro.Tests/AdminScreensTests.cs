@@ -180,7 +180,7 @@ namespace Torlaro.Tests
         }
 
         [Fact]
-        public void ActivatingAUserWithoutAPasswordOpensTheUserFormForIt()
+        public void ActivatingAUserWithoutAPasswordOpensTheUserFormAndTakesWhatItSaves()
         {
             CBTransport transport = new CBTransport(TransportMode.RemoteHttp);
             typeof(CBTransport).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic)
@@ -197,20 +197,31 @@ namespace Torlaro.Tests
                 using (UsersForm form = new UsersForm(api))
                 using (Timer timer = new Timer { Interval = 50 })
                 {
+                    // The password typed in and confirmed; a dialog still open after that is cancelled.
                     timer.Tick += delegate
                     {
                         foreach (NewUserForm dialog in Application.OpenForms.OfType<NewUserForm>().Where(f => f.Visible).ToList())
                         {
+                            if (opened.Count > 0)
+                            {
+                                dialog.Close();
+                                continue;
+                            }
                             opened.Add(dialog.Validation);
-                            dialog.Close();
+                            Field<UltraTextEditor>(dialog, "textboxEmail").Text = "ann@new.example.com";
+                            Field<UltraTextEditor>(dialog, "textboxPassword").Text = "secret";
+                            Field<UltraTextEditor>(dialog, "textboxConfirmPassword").Text = "secret";
+                            dialog.BeginInvoke((Action)(() => Call(dialog, "buttonConfirm_Click_1", dialog, EventArgs.Empty)));
                         }
                     };
                     timer.Start();
-                    User user = new User { RoleId = Guid.NewGuid(), UserName = "ann", Email = "ann@example.com" };
+                    Assert.NotEqual(IntPtr.Zero, Field<ListView>(form, "listViewUsers").Handle);
+                    User user = new User { RoleId = Guid.NewGuid(), UserName = "ann", Email = "ann@example.com", Inactive = true };
                     ((ListViewItem)Call(form, "AddUserToList", user)).Selected = true;
                     UltraCheckEditor active = Field<UltraCheckEditor>(form, "checkboxActive");
                     active.Checked = true;
                     Assert.False(active.Checked);
+                    Assert.Equal("ann@new.example.com", Field<UltraTextEditor>(form, "textboxEmail").Text);   // the row takes the saved credentials
                 }
             }
             finally

@@ -96,8 +96,8 @@ namespace MesaAdmin
 
 
 		/// <summary>
-		/// In create mode the dialog closes only after a successful create. In update mode it
-		/// closes only from the unsupported-email path in the catch.
+		/// The dialog closes with OK after a successful create or update (also when the server
+		/// cannot update the e-mail).
 		/// </summary>
 		private void buttonConfirm_Click_1(object sender, EventArgs e)
         {
@@ -182,6 +182,8 @@ namespace MesaAdmin
                     {
                         MesaUtils.ShowInfoMsg(result);
                     }
+                    this.DialogResult = System.Windows.Forms.DialogResult.OK;
+                    this.Close();
                 }
             }
             catch (Exception exception)
