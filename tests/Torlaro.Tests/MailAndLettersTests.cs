@@ -18,6 +18,7 @@ using Mesa.Config;
 using MesaUtilities;
 using Torlaro.RequestResponseParameters;
 using Xunit;
+using static Torlaro.Tests.RecordingServer;
 
 namespace Torlaro.Tests
 {
@@ -51,15 +52,6 @@ namespace Torlaro.Tests
             {
                 return string.Empty;
             }
-        }
-
-        private static CBResponse Reply(params object[] values)
-        {
-            CBResponse response = new CBResponse();
-            response.InitRequestParams(values.Length);
-            for (int i = 0; i < values.Length; i++)
-                response.SetRequestParam(i, values[i]);
-            return response;
         }
 
         /// <summary>A signed-in API whose requests go to the fake server.</summary>

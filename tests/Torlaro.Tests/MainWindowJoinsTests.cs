@@ -338,16 +338,13 @@ namespace Torlaro.Tests
             Guid carl = Guid.NewGuid();
             server.Answer = r =>
             {
-                CBResponse response = new CBResponse();
-                if (r.RequestMethodId == RequestMethodId.TabularGetSlimLinkedRecordset && (Guid)r.GetRequestParam(0) == ann.GuidId)
+                if (r.RequestMethodId != RequestMethodId.TabularGetSlimLinkedRecordset || (Guid)r.GetRequestParam(0) != ann.GuidId)
                 {
-                    DataTable rows = new DataTable("slimlinked") { Columns = { { "objectid", typeof(Guid) }, { "parentobjectid", typeof(Guid) }, { "name", typeof(string) }, { "type", typeof(int) } } };
-                    rows.Rows.Add(carl, ann.GuidId, "Carl", Contacts);
-                    response.InitRequestParams(2);
-                    response.SetRequestParam(0, new DataSet { Tables = { rows } });
-                    response.SetRequestParam(1, Guid.NewGuid());
+                    return new CBResponse();
                 }
-                return response;
+                DataTable rows = new DataTable("slimlinked") { Columns = { { "objectid", typeof(Guid) }, { "parentobjectid", typeof(Guid) }, { "name", typeof(string) }, { "type", typeof(int) } } };
+                rows.Rows.Add(carl, ann.GuidId, "Carl", Contacts);
+                return RecordingServer.Reply(new DataSet { Tables = { rows } }, Guid.NewGuid());
             };
             ShowMain();
             MesaUI.ItemListForm list = SearchListOf(new List<NameGuidType> { ann });

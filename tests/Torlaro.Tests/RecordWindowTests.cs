@@ -231,8 +231,11 @@ namespace Torlaro.Tests
             Assert.Equal(7, Assert.Single(Sent(RequestMethodId.RetrieveCustomPlugIn)).GetRequestParam(0));
         }
 
-        [Fact]
-        public void TheMainWindowOpensTheRecordInARecordWindowOfItsType()
+        /// <summary>
+        /// The main window as the sign-in joins it (its session's history, PostLoginSetUp_Connected),
+        /// shown, with Ann Berg opened in a record window of her type; then the test.
+        /// </summary>
+        private void WithAnnOpenInTheMainWindow(Action<FenriNor> test)
         {
             rest.ObjectData = ContactData();
             rest.CanEdit = true;
@@ -242,79 +245,56 @@ namespace Torlaro.Tests
             {
                 using (FenriNor main = new FenriNor(false))
                 {
-                    // The session's history, as the sign-in joins it (PostLoginSetUp_Connected).
                     main.mesaMruHistory = new MesaMruHistory(20);
                     main.itemExplorer.MruHistory = main.mesaMruHistory;
                     main.Show();
                     Assert.True(main.ActivateFormWithObject(new NameGuidType("Ann Berg", RecordId, Contacts, 0, false), true));
-
-                    MesaUIForm form = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());
-                    Assert.IsType<Plugin_ObjectList>(form.newPlugIn);
-                    Assert.Equal("Oslo", Field(form.newPlugIn, City).Text);
-                    Assert.Equal(System.Drawing.Color.LightYellow.ToArgb(), form.PluginColor.ToArgb());
+                    test(main);
                 }
             }
             finally
             {
                 AppMain.mesaApiUi = apiBefore;
             }
+        }
+
+        [Fact]
+        public void TheMainWindowOpensTheRecordInARecordWindowOfItsType()
+        {
+            WithAnnOpenInTheMainWindow(main =>
+            {
+                MesaUIForm form = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());
+                Assert.IsType<Plugin_ObjectList>(form.newPlugIn);
+                Assert.Equal("Oslo", Field(form.newPlugIn, City).Text);
+                Assert.Equal(System.Drawing.Color.LightYellow.ToArgb(), form.PluginColor.ToArgb());
+            });
         }
 
         [Fact]
         public void ASecondRecordOpenedInTheSameRecordWindowTakesItsCaption()
         {
-            rest.ObjectData = ContactData();
-            rest.CanEdit = true;
-            MesaApiUi apiBefore = AppMain.mesaApiUi;
-            AppMain.mesaApiUi = api;
-            try
+            WithAnnOpenInTheMainWindow(main =>
             {
-                using (FenriNor main = new FenriNor(false))
-                {
-                    main.mesaMruHistory = new MesaMruHistory(20);
-                    main.itemExplorer.MruHistory = main.mesaMruHistory;
-                    main.Show();
-                    main.ActivateFormWithObject(new NameGuidType("Ann Berg", RecordId, Contacts, 0, false), true);
-                    Assert.True(main.ActivateFormWithObject(new NameGuidType("Bob Lund", Guid.NewGuid(), Contacts, 0, false), true));
+                Assert.True(main.ActivateFormWithObject(new NameGuidType("Bob Lund", Guid.NewGuid(), Contacts, 0, false), true));
 
-                    MesaUIForm form = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());   // the window of the type, reused
-                    Assert.Equal("Contacts - Bob Lund", form.Text);
-                }
-            }
-            finally
-            {
-                AppMain.mesaApiUi = apiBefore;
-            }
+                MesaUIForm form = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());   // the window of the type, reused
+                Assert.Equal("Contacts - Bob Lund", form.Text);
+            });
         }
 
         [Fact]
         public void ARecordOpenedFromARelatedListOfARecordWindowIsShown()
         {
-            rest.ObjectData = ContactData();
-            rest.CanEdit = true;
-            MesaApiUi apiBefore = AppMain.mesaApiUi;
-            AppMain.mesaApiUi = api;
-            try
+            WithAnnOpenInTheMainWindow(main =>
             {
-                using (FenriNor main = new FenriNor(false))
-                {
-                    main.mesaMruHistory = new MesaMruHistory(20);
-                    main.itemExplorer.MruHistory = main.mesaMruHistory;
-                    main.Show();
-                    main.ActivateFormWithObject(new NameGuidType("Ann Berg", RecordId, Contacts, 0, false), true);
-                    MesaUIForm form = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());
-                    MesaObjectActionEventHandler relatedListAction = (MesaObjectActionEventHandler)typeof(RelatedTabsCtrl).GetField("MesaObjAction", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form.RelatedTabsCtrl);
+                MesaUIForm form = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());
+                MesaObjectActionEventHandler relatedListAction = (MesaObjectActionEventHandler)typeof(RelatedTabsCtrl).GetField("MesaObjAction", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form.RelatedTabsCtrl);
 
-                    // As a related list's OpenActivity asks for its row's record.
-                    relatedListAction(form.RelatedTabsCtrl, new MesaWorkEventArgs(MesaWorkType.ObjectOpen, new NameGuidType("Bob Lund", Guid.NewGuid(), Contacts, 0, false)));
+                // As a related list's OpenActivity asks for its row's record.
+                relatedListAction(form.RelatedTabsCtrl, new MesaWorkEventArgs(MesaWorkType.ObjectOpen, new NameGuidType("Bob Lund", Guid.NewGuid(), Contacts, 0, false)));
 
-                    Assert.Equal("Contacts - Bob Lund", form.Text);
-                }
-            }
-            finally
-            {
-                AppMain.mesaApiUi = apiBefore;
-            }
+                Assert.Equal("Contacts - Bob Lund", form.Text);
+            });
         }
 
         [Fact]

@@ -23,6 +23,16 @@ namespace Torlaro.Tests
 
         public string SetServerState(ServiceState serviceState) { return string.Empty; }
 
+        /// <summary>An answer carrying the values given, slot by slot.</summary>
+        public static CBResponse Reply(params object[] values)
+        {
+            CBResponse response = new CBResponse();
+            response.InitRequestParams(values.Length);
+            for (int i = 0; i < values.Length; i++)
+                response.SetRequestParam(i, values[i]);
+            return response;
+        }
+
         /// <summary>A signed-in API whose transport has reached this server.</summary>
         public MesaApiUi SignedIn()
         {

@@ -18,6 +18,7 @@ using Mesa.Security;
 using MesaUtilities;
 using Torlaro.RequestResponseParameters;
 using Xunit;
+using static Torlaro.Tests.RecordingServer;
 
 namespace Torlaro.Tests
 {
@@ -303,16 +304,6 @@ namespace Torlaro.Tests
             {
                 File.Delete(path);
             }
-        }
-
-        /// <summary>An answer with the values given.</summary>
-        private static CBResponse Reply(params object[] values)
-        {
-            CBResponse response = new CBResponse();
-            response.InitRequestParams(values.Length);
-            for (int i = 0; i < values.Length; i++)
-                response.SetRequestParam(i, values[i]);
-            return response;
         }
 
         /// <summary>The stand-in user: runs the job, answering Yes to every dialog it opens.</summary>
