@@ -111,8 +111,8 @@ namespace Torlaro.Tests
             Assert.Equal(server.Search, server.RecordsetAsked);
         }
 
-        [Fact]
-        public void TheRecordTypeOfANewReportBecomesTheReportsType()
+        /// <summary>The report designer, shown, with a new report of the Contacts type added through its New Report dialog; then the test.</summary>
+        private static void WithANewContactsReport(Action<GaldaBex.ReportDesignerForm> test)
         {
             MesaSchema.Instance.AddObject(new SchemaObject(2, "Contacts", "Contact", 0, 0, null, false));
             MesaSchema.Instance.PopulatePluginMap();
@@ -121,21 +121,21 @@ namespace Torlaro.Tests
             {
                 designer.Show();
                 Assert.True((bool)Call(designer, "AddReport"));
-
-                Assert.Equal(2, Field<ReportInfo>(designer, "_reportInfo").ObjectType);
+                test(designer);
             }
+        }
+
+        [Fact]
+        public void TheRecordTypeOfANewReportBecomesTheReportsType()
+        {
+            WithANewContactsReport(designer => Assert.Equal(2, Field<ReportInfo>(designer, "_reportInfo").ObjectType));
         }
 
         [Fact]
         public void JustifyKeepsTheFieldsVerticalAlignment()
         {
-            MesaSchema.Instance.AddObject(new SchemaObject(2, "Contacts", "Contact", 0, 0, null, false));
-            MesaSchema.Instance.PopulatePluginMap();
-            using (GaldaBex.ReportDesignerForm designer = new GaldaBex.ReportDesignerForm(new MesaApiUi()))
-            using (WhenOpen<GaldaBex.NewReport>(dialog => dialog.AcceptButton.PerformClick()))
+            WithANewContactsReport(designer =>
             {
-                designer.Show();
-                Assert.True((bool)Call(designer, "AddReport"));
                 C1.Win.C1ReportDesigner.C1ReportDesigner surface = Field<C1.Win.C1ReportDesigner.C1ReportDesigner>(designer, "_designer");
                 C1.C1Report.Field field = surface.Report.Fields.Add("Name", "Name", new System.Drawing.Rectangle(0, 0, 1440, 300));
                 field.Align = C1.C1Report.FieldAlignEnum.CenterMiddle;
@@ -144,7 +144,7 @@ namespace Torlaro.Tests
                 Call(Field<object>(designer, "rbtnTextAlignJustify"), "OnViewClick");
 
                 Assert.Equal(C1.C1Report.FieldAlignEnum.JustMiddle, field.Align);
-            }
+            });
         }
 
         [Fact]
