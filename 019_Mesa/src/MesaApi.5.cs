@@ -782,12 +782,15 @@ namespace Mesa
             {
                 return "User has read-only permission.";
             }
+            MesaObjectWorker.SetItem(ref mesaObj, itemType, itemValue);
             return "";
         }
 
         public string GetItemText(MesaObject mesaObj, int itemType)
         {
-            return string.Empty;
+            string itemText;
+            MesaObjectWorker.GetItemText(mesaObj, itemType, out itemText, 0);
+            return itemText;
         }
 
         public void FireObjectModified(Guid mesaObjId)

@@ -119,6 +119,44 @@ namespace Torlaro.Tests
             Assert.Equal(new object[] { City, "Oslo", created }, new[] { item.GetRequestParam(0), item.GetRequestParam(1), item.GetRequestParam(2) });
         }
 
+        [Fact]
+        public void AUsersFullNameTypedInTheUsersScreenSavesItsNamePartsToItsContact()
+        {
+            Rest rest = new Rest();
+            // The roles as UsersReload reads them (no users, one licence), every right; no schema for the fields.
+            DataTable licensed = new DataTable("LicensedUsers");
+            licensed.Columns.Add("UserCount", typeof(int));
+            licensed.Rows.Add(1);
+            rest.Answers["Get_UsersGetRoles"] = r => new DataSet { Tables = { new DataTable("Users"), new DataTable("Groups"), licensed, new DataTable("MyGroups") } };
+            rest.Answers["Get_HasPermissions"] = r => true;
+            rest.Answers["Get_ItemGet"] = r => null;
+            Server server = new Server();
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Static);
+            object restBefore = restField.GetValue(null);
+            restField.SetValue(null, rest);
+            try
+            {
+                // As FenriNor opens Manage Users; a user with a contact picked, its full name typed in and left.
+                using (MesaAdmin.UsersForm form = new MesaAdmin.UsersForm(SignedIn(server)))
+                {
+                    Assert.NotEqual(IntPtr.Zero, ((ListView)typeof(MesaAdmin.UsersForm).GetField("listViewUsers", Private).GetValue(form)).Handle);
+                    User ann = new User { RoleId = Guid.NewGuid(), ContactId = Guid.NewGuid(), UserName = "ann", FirstName = "Ann", LastName = "Berg", FullName = "Ann Berg" };
+                    ((ListViewItem)typeof(MesaAdmin.UsersForm).GetMethod("AddUserToList", Private).Invoke(form, new object[] { ann })).Selected = true;
+                    ((Control)typeof(MesaAdmin.UsersForm).GetField("texboxFullName", Private).GetValue(form)).Text = "Ann Marie Berg";
+                    typeof(MesaAdmin.UsersForm).GetMethod("OnFullNameLeave", Private).Invoke(form, new object[] { form, EventArgs.Empty });
+                }
+            }
+            finally
+            {
+                restField.SetValue(null, restBefore);
+            }
+
+            MesaObjectUpdateResults update = (MesaObjectUpdateResults)server.Sent.Single(r => r.RequestMethodId == RequestMethodId.ChangeOnlyMesaObject).GetRequestParam(0);
+            Dictionary<int, object> items = update.GetChangesToApply().Tables["items"].Rows.Cast<DataRow>().ToDictionary(r => (int)r["type"], r => r["val"]);
+            Assert.Equal("Marie", items[MesaAdmin.DDItemType.MiddleName]);
+            Assert.Equal("Ann Marie Berg", items[MesaAdmin.DDItemType.FullName]);
+        }
+
         private static DataSet Table(string column, params string[] values)
         {
             DataSet ds = new DataSet();

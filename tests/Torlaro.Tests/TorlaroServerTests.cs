@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.Serialization;
+using Mesa;
 using Torlaro.RequestResponseParameters;
 using Xunit;
 
@@ -13,6 +18,29 @@ namespace Torlaro.Tests
             Assert.False(new TorlaroServer(true).Request(new CBRequest(RequestType.Get, RequestMethodId.GetMesaStatistics, 0), ref response));
             Assert.Equal(9999, response.ErrorCode);
             Assert.Contains("licence", response.ErrorText);
+        }
+
+        [Fact]
+        public void ARecordsViewChangesAsksTheUsersReadRightWhileTheDeleteLogStaysForAdministrators()
+        {
+            RecordingServer client = new RecordingServer();
+            MesaApiUi api = client.SignedIn();
+            // As a record window's View Changes (MesaUIForm.ViewChanges) and the Delete Log's filter (DeleteLogForm) ask.
+            using (MesaUI.ChangeTrackingForm form = new MesaUI.ChangeTrackingForm())
+                form.Initialize(api, Guid.NewGuid());
+            int rows;
+            api.AuditLogFilterDeleteLog(Guid.Empty, 0, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out rows);
+
+            // The server's handlers behind its licence check, for a user who is no administrator (and has no database).
+            TorlaroServerData server = (TorlaroServerData)FormatterServices.GetUninitializedObject(typeof(TorlaroServerData));
+            LoggedInUser user = new LoggedInUser("ann", Guid.NewGuid(), "tests", null);
+            CBResponse response = new CBResponse();
+
+            Exception record = Assert.ThrowsAny<Exception>(() => server.Run_AuditLogFilterLog(user, client.Sent.Single(r => r.RequestMethodId == RequestMethodId.RunAuditLogFilterLog), ref response));
+            Assert.Equal("Torlaro DAL has no connection string.", record.Message);   // the read right on the record is read from the database
+            Assert.Contains("IsAuthorized", record.StackTrace);
+            Exception deleted = Assert.ThrowsAny<Exception>(() => server.Run_AuditLogFilterDeleteLog(user, client.Sent.Single(r => r.RequestMethodId == RequestMethodId.RunAuditLogFilterDeleteLog), ref response));
+            Assert.Equal("Only administrators are authorized to view the logs.", deleted.Message);
         }
     }
 }

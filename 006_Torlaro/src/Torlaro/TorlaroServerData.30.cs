@@ -232,19 +232,27 @@ namespace Torlaro
 
 		/// <summary>
 		/// Request: audited object id, user id, audited object type, date range, sort criteria.
-		/// Response: the id of the result set that the page requests read, and its row count. Only
-		/// administrators read the logs.
+		/// Response: the id of the result set that the page requests read, and its row count. A
+		/// record's own change log needs the read right on the record; the delete log and the change
+		/// log of no record only administrators read.
 		/// </summary>
 		private void AuditLogFilter(LoggedInUser loggedInUser, CBRequest cbRequest, ref CBResponse cbResponse, string procName)
 		{
 			CBRequestBase.ValidateRequest(cbRequest, RequestResponseParameters.RequestParams_Run_AuditLogFilterLog.InputParmCount);
 
-			if (!loggedInUser.UserIsAdmin)
+			Guid auditedById = cbRequest.GetRequestParamGuid(RequestResponseParameters.RequestParams_Run_AuditLogFilterLog.p_idth_AuditedById);
+			if (procName == "cb_AuditLog_FilterLog" && auditedById != Guid.Empty)
+			{
+				if (!IsAuthorized(loggedInUser, auditedById, SecurityRights.Read))
+				{
+					throw new SecurityException("You are not authorized to view this item.");
+				}
+			}
+			else if (!loggedInUser.UserIsAdmin)
 			{
 				throw new SecurityException("Only administrators are authorized to view the logs.");
 			}
 
-			Guid auditedById = cbRequest.GetRequestParamGuid(RequestResponseParameters.RequestParams_Run_AuditLogFilterLog.p_idth_AuditedById);
 			Guid userId = cbRequest.GetRequestParamGuid(RequestResponseParameters.RequestParams_Run_AuditLogFilterLog.p_idth_UserId);
 			int auditedByType = cbRequest.GetRequestParamInt(RequestResponseParameters.RequestParams_Run_AuditLogFilterLog.p_int_AuditedByType);
 			DateTime minDate = cbRequest.GetRequestParamDate(RequestResponseParameters.RequestParams_Run_AuditLogFilterLog.p_date_MinDate);
