@@ -34,6 +34,7 @@ namespace Mesa
             homePage.MainForm = this;
             homePage.MdiParent = this;
             homePage.Show();
+            homePage.SetSplitterPosition();
         }
 
         /// <summary>

@@ -1007,6 +1007,12 @@ namespace Mesa
             if (csvParams.Length == 0)
                 return string.Empty;    // short-circuit here nothing to send
 
+            CBRequest req = null;
+            CBResponse resp = null;
+            BuildRequest(ref req, RequestType.Set, RequestMethodId.Set_ServerRegistryKeyValue, 1);
+            req.SetRequestParam(0, csvParams);
+            this.Request(req, out resp);
+
             return string.Empty;
         }
 

@@ -179,16 +179,13 @@ namespace MesaUtilities
 		}
 
 		/// <summary>
-		/// The reminder sound chosen by the user, else CBReminder.wav beside the program.
+		/// The reminder sound chosen in Options (the .Current sound of the CBReminder event; empty
+		/// for none), else CBReminder.wav beside the program.
 		/// </summary>
 		public static string GetReminderSoundPath()
 		{
-			string path;
-			if (GetRegistryValue("Reminders", "Sound", out path) && File.Exists(path))
-			{
-				return path;
-			}
-			return GetAssemblyDirectory("CBReminder.wav");
+			string path = Registry.GetValue(@"HKEY_CURRENT_USER\AppEvents\Schemes\Apps\Torlaro\CBReminder\.Current", string.Empty, null) as string;
+			return path ?? GetAssemblyDirectory("CBReminder.wav");
 		}
 
 		/// <summary>

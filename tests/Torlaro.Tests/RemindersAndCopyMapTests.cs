@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Windows.Forms;
 using CBMailMerge;
 using CBPresenter;
@@ -10,6 +12,7 @@ using CBViews;
 using Infragistics.Win.UltraWinEditors;
 using Infralution.Controls.VirtualTree;
 using Mesa;
+using Microsoft.Win32;
 using MesaUtilities;
 using Torlaro.RequestResponseParameters;
 using Xunit;
@@ -109,6 +112,92 @@ namespace Torlaro.Tests
             finally
             {
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void TheSavedRegistryReachesTheServersRegistryHandlerAsOneBatch()
+        {
+            RecordingServer server = new RecordingServer();
+            MesaApiUi api = server.SignedIn();
+            api.RegistrySetKeyValue("DefaultHomePage", "DontAutoShow", "True");
+            Assert.Equal("", api.SaveAppRegistry());
+
+            CBRequest sent = Assert.Single(server.Sent);
+            Assert.Equal("DefaultHomePage,DontAutoShow,True;", sent.GetRequestParam(0));
+            // The translator's handler takes the batch and goes on to the database (which the test user lacks).
+            TorlaroServerTranslator translator = (TorlaroServerTranslator)FormatterServices.GetUninitializedObject(typeof(TorlaroServerTranslator));
+            typeof(TorlaroServerTranslator).GetField("torlaroServerData", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(translator, FormatterServices.GetUninitializedObject(typeof(TorlaroServerData)));
+            CBResponse response = new CBResponse();
+            Assert.True(translator.BasicWork_Set(new LoggedInUser("tester", Guid.NewGuid(), "tests", null), sent, ref response));
+            Assert.Equal("Torlaro DAL has no connection string.", response.ErrorText);
+        }
+
+        [Fact]
+        public void TheReminderSoundOptionsSavesIsTheOneReadBack()
+        {
+            string sound = Path.Combine(Path.GetTempPath(), "chime.wav").ToLower();
+            try
+            {
+                using (ConfigurationForm form = new ConfigurationForm())
+                {
+                    form.Show();
+                    Field<UltraComboEditor>(form, "ultraCboReminderSound").Value = sound;   // as Browse picks it
+                    form.GetType().GetMethod("SaveReminderSound", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null);
+                }
+                Assert.Equal(sound, MesaUtils.GetReminderSoundPath());
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(@"AppEvents\Schemes\Apps\Torlaro", false);
+                Registry.CurrentUser.DeleteSubKeyTree(@"AppEvents\EventLabels\CBReminder", false);
+            }
+        }
+
+        /// <summary>The REST path's server: the user has every right.</summary>
+        private sealed class EmptyRest : Domain.CBRestRequestManager
+        {
+            public EmptyRest() : base(new Models.UserData()) { }
+
+            public override Domain.CBAPIResponse Request(Domain.CBAPIRequest request)
+            {
+                Domain.CBAPIResponse response = new Domain.CBAPIResponse();
+                response.Add(true);
+                return response;
+            }
+        }
+
+        [Fact]
+        public void TheHomePageOpensWithItsSavedSplitterPosition()
+        {
+            TorlaroUserRegistry homePage = new TorlaroUserRegistry("HomePage");
+            homePage.SetRegistryKeyValue("Splitter", 200);
+            // The main window's session (AppMain's API) on the request path.
+            FieldInfo transport = typeof(Mesa.MesaApi).GetField("cbTransport", BindingFlags.Instance | BindingFlags.NonPublic);
+            MesaApiUi session = new RecordingServer().SignedIn();
+            transport.SetValue(AppMain.mesaApiUi, transport.GetValue(session));
+            AppMain.mesaApiUi.sessionId = session.sessionId;
+            FieldInfo rest = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.Static | BindingFlags.NonPublic);
+            object restBefore = rest.GetValue(null);
+            rest.SetValue(null, new EmptyRest());
+            try
+            {
+                using (FenriNor main = new FenriNor(false))
+                {
+                    main.Show();
+                    main.ShowHomePage();
+                    Assert.Equal(200, Field<SplitContainer>(main.HomePageForm, "splitContainer1").SplitterDistance);
+                    FenriNor.ExitingApp = true;
+                }
+            }
+            finally
+            {
+                FenriNor.ExitingApp = false;
+                AppMain.mesaApiUi.sessionId = Guid.Empty;
+                transport.SetValue(AppMain.mesaApiUi, null);
+                rest.SetValue(null, restBefore);
+                Registry.CurrentUser.DeleteSubKeyTree(@"Software\Torlaro\HomePage", false);
             }
         }
 
