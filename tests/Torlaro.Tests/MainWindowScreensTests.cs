@@ -1,14 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using CBPresenter;
 using FindObject;
 using Infragistics.Win.UltraWinToolbars;
 using Mesa;
+using MesaUI;
 using MesaUtilities;
+using Torlaro.RequestResponseParameters;
 using SearchType = Mesa.Search.SearchType;
 using Xunit;
 
@@ -169,6 +173,187 @@ namespace Torlaro.Tests
             Assert.Equal("Bergen", value);
             Assert.False(MesaObjectWorker.GetItem(record, 5, out value, null));
             Assert.False(city.Modified);
+        }
+
+        private static readonly Guid ChartId = Guid.NewGuid();
+
+        /// <summary>The server's side of the charts: one dashboard page showing one stored chart, whose settings hide
+        /// the group Lost; the chart's data without them has Lost too. Every other request gets no data.</summary>
+        private class ChartServer : ICBRequestResponseSvc
+        {
+            public readonly List<CBRequest> Sent = new List<CBRequest>();
+
+            public bool Request(CBRequest r, ref CBResponse response)
+            {
+                Sent.Add(r);
+                string xml = MesaUtilsBase.Serialize(new MesaChartSettings { ChartName = "Stages", ObjectType = 10, GroupItemType = 5, HiddenGroups = new List<string> { "Lost" } });
+                response = r.RequestMethodId == RequestMethodId.AddChart ? RecordingServer.Reply(new List<ChartPage> { new ChartPage { ID = 1, Name = "Sales", PageType = ChartPageType.Dashboard } })
+                    : r.RequestMethodId == RequestMethodId.GetChartPageContents ? RecordingServer.Reply(new List<Guid> { ChartId })
+                    : r.RequestMethodId == RequestMethodId.GetChartDataById ? RecordingServer.Reply(Stages("Open", "Won"), "Stages", xml, true)
+                    : r.RequestMethodId == RequestMethodId.GetChartData ? RecordingServer.Reply(Stages("Open", "Won", "Lost")) : new CBResponse();
+                return true;
+            }
+
+            private static DataTable Stages(params string[] groups)
+            {
+                DataTable table = new DataTable("chart");
+                table.Columns.Add("category", typeof(string));
+                table.Columns.Add("Count", typeof(int));
+                for (int i = 0; i < groups.Length; i++)
+                    table.Rows.Add(groups[i], 3 + 4 * i);
+                return table;
+            }
+
+            public string DiscoverServers(ref string xmlText) { return string.Empty; }
+            public string SetServerState(ServiceState serviceState) { return string.Empty; }
+        }
+
+        /// <summary>The REST request manager: every answer is a table with no rows.</summary>
+        private class EmptyRest : Domain.CBRestRequestManager
+        {
+            public EmptyRest() : base(new Models.UserData()) { }
+
+            public override Domain.CBAPIResponse Request(Domain.CBAPIRequest request)
+            {
+                Domain.CBAPIResponse response = new Domain.CBAPIResponse();
+                response.Add(new DataSet { Tables = { new DataTable() } });
+                return response;
+            }
+        }
+
+        /// <summary>An API signed in to the chart server.</summary>
+        private static MesaApiUi SignedIn(ChartServer server)
+        {
+            CBTransport transport = new CBTransport(TransportMode.RemoteHttp);
+            typeof(CBTransport).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(transport, server);
+            MesaApiUi api = new MesaApiUi { sessionId = Guid.NewGuid() };
+            typeof(Mesa.MesaApi).GetField("cbTransport", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(api, transport);
+            return api;
+        }
+
+        /// <summary>The main window signed in to the chart server, with its session's history, its dashboard
+        /// opened from the ribbon and shown with its page's chart; then the test, given both.</summary>
+        private static void WithTheDashboard(ChartServer server, Action<FenriNor, ChartView> test)
+        {
+            MesaApiUi apiBefore = AppMain.mesaApiUi;
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Static);
+            FieldInfo imagesRestField = typeof(CBImageManager).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Instance);
+            object restBefore = restField.GetValue(null), imagesRestBefore = imagesRestField.GetValue(CBImageManager.Instance);
+            restField.SetValue(null, new EmptyRest());
+            imagesRestField.SetValue(CBImageManager.Instance, restField.GetValue(null));
+            AppMain.mesaApiUi = SignedIn(server);
+            try
+            {
+                using (FenriNor main = new FenriNor(false))
+                {
+                    main.mesaMruHistory = new MesaMruHistory(20);
+                    main.itemExplorer.MruHistory = main.mesaMruHistory;
+                    main.Show();
+                    main.ribbonBarMgr.ProcessKey_Dashboard("Dashboard_Show");
+                    Application.DoEvents();
+                    test(main, Descendants(main.GetDashboardForm()).OfType<ChartView>().Single());
+                }
+            }
+            finally
+            {
+                AppMain.mesaApiUi = apiBefore;
+                restField.SetValue(null, restBefore);
+                imagesRestField.SetValue(CBImageManager.Instance, imagesRestBefore);
+            }
+        }
+
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        /// <summary>What the chart shows: its picture, as a string of its pixels.</summary>
+        private static string Picture(Control chart)
+        {
+            using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+            {
+                chart.DrawToBitmap(bitmap, chart.ClientRectangle);
+                StringBuilder pixels = new StringBuilder();
+                for (int x = 0; x < bitmap.Width; x++)
+                    for (int y = 0; y < bitmap.Height; y++)
+                        pixels.Append(bitmap.GetPixel(x, y).ToArgb());
+                return pixels.ToString();
+            }
+        }
+
+        [Fact]
+        public void TheDashboardsShowColumnValuesWritesEachColumnsValueOnTheChart()
+        {
+            WithTheDashboard(new ChartServer(), (main, chart) =>
+            {
+                string before = Picture(chart);
+                main.ribbonBarMgr.ProcessKey_Dashboard("Dashboard_ShowColumnValues");
+                Assert.NotEqual(before, Picture(chart));
+            });
+        }
+
+        [Fact]
+        public void TheDashboardsShowAllColumnsShowsTheGroupsTheChartsSettingsHide()
+        {
+            ChartServer server = new ChartServer();
+            WithTheDashboard(server, (main, chart) =>
+            {
+                string before = Picture(chart);
+                main.ribbonBarMgr.ProcessKey_Dashboard("Dashboard_ShowAllColumns");
+                MesaChartSettings asked = (MesaChartSettings)server.Sent.Single(r => r.RequestMethodId == RequestMethodId.GetChartData).GetRequestParam(0);
+                Assert.Equal(new object[] { "Stages", 10, 0 }, new object[] { asked.ChartName, asked.ObjectType, asked.HiddenGroups.Count });
+                Assert.NotEqual(before, Picture(chart));
+            });
+        }
+
+        [Fact]
+        public void TheDashboardsReplaceChoosesTheChartInTheChartCustomization()
+        {
+            WithTheDashboard(new ChartServer(), (main, chart) =>
+            {
+                string chosen = null;
+                using (Timer timer = new Timer { Interval = 100 })
+                {
+                    timer.Tick += (sender, e) => Application.OpenForms.OfType<ChartCustomizationForm>().ToList().ForEach(form => { chosen = form.Chart_Title; form.Close(); });
+                    timer.Start();
+                    main.ribbonBarMgr.ProcessKey_Dashboard("Dashboard_Replace");
+                }
+                Assert.Equal("Stages", chosen);
+            });
+        }
+
+        [Fact]
+        public void TheDashboardsMaximizeShowsTheChartByItselfInItsRecordWindow()
+        {
+            DataTable objects = new DataTable(MesaSchema.SYSOBJECTS);   // the chart type's view, as the schema names it
+            foreach (string column in new[] { "objecttype", "name", "singularname", "assembly", "classname" })
+                objects.Columns.Add(column);
+            objects.Rows.Add(63, "Charts", "Chart", "Torlaro.exe", "MesaUI.Plugin_Chart");
+            MesaSchema.Instance.DSMesaSystem = new DataSet { Tables = { objects } };
+            WithTheDashboard(new ChartServer(), (main, chart) =>
+            {
+                main.ribbonBarMgr.ProcessKey_Dashboard("Dashboard_Maximize");
+
+                MesaUIForm window = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());
+                ChartView shown = Descendants(Assert.IsType<Plugin_Chart>(window.newPlugIn)).OfType<ChartView>().Single();
+                Assert.Equal(new object[] { ChartId, "Stages" }, new object[] { shown.ChartId, shown.ChartName });
+            });
+        }
+
+        [Fact]
+        public void TheChartTabsShowColumnValuesWritesEachColumnsValueOnAChartRecord()
+        {
+            using (Plugin_Chart view = new Plugin_Chart { Size = new Size(400, 300) })   // as the record window makes it
+            {
+                view.Initialize(SignedIn(new ChartServer()));
+                view.SetCurrentItem(ChartId);
+                ChartView chart = Descendants(view).OfType<ChartView>().Single();
+                string before = Picture(chart);
+
+                view.DoAction(ChartActionType.cgTreeListView_ShowColumnValues);
+
+                Assert.NotEqual(before, Picture(chart));
+            }
         }
     }
 }

@@ -128,8 +128,10 @@ namespace Mesa
 		}
 
 		/// <summary>
-		/// Find and Customize edit the chart (a blank chart becomes a new one); Remove leaves its
-		/// place blank.
+		/// Find, Search, Replace and Customize edit the chart (a blank chart becomes a new one); Remove
+		/// leaves its place blank. Show Column Values writes (or no longer writes) each column's value,
+		/// Show Hidden/All Columns shows the chart with the groups its settings hide, and Maximize opens
+		/// the chart by itself in its record window. The Chart tab's commands do the same.
 		/// </summary>
 		public void DoAction(IChartView chart, ChartActionType action)
 		{
@@ -141,7 +143,10 @@ namespace Mesa
 			switch (action)
 			{
 				case ChartActionType.Find:
+				case ChartActionType.Search:
+				case ChartActionType.Replace:
 				case ChartActionType.Customize:
+				case ChartActionType.cgTreeListView_CustomizeList:
 					if (!CanEditPage())
 					{
 						MesaUtils.ShowInfoMsg("You are not authorized to edit this chart page.");
@@ -159,6 +164,21 @@ namespace Mesa
 					chartView.ChartName = string.Empty;
 					AddChange(ChartPageChange.Contents);
 					LoadChart(chartView);
+					break;
+				case ChartActionType.ShowColumnValues:
+				case ChartActionType.cgTreeListView_ShowColumnValues:
+					chartView.ShowValues = !chartView.ShowValues;
+					chartView.Invalidate();
+					break;
+				case ChartActionType.ShowHiddenColumns:
+				case ChartActionType.ShowAllColumns:
+				case ChartActionType.cgTreeListView_ShowAllColumns:
+					MesaChartSettings settings = new MesaChartSettings(chartView.ChartXml) { HiddenGroups = new List<string>() };
+					chartView.ShowResults(new ChartResults { Chart = chartView, DataSource = _mesaApi.GetChartData(settings) });
+					break;
+				case ChartActionType.Maximize:
+					// 63: the object type of a stored chart (MesaApi.AddChart).
+					((FenriNor)_mesaApi.MainForm).ShowMesaObject(new NameGuidType(chartView.ChartName, chartView.ChartId, 63, 0));
 					break;
 			}
 		}

@@ -43,6 +43,9 @@ namespace Mesa
 
 		public MesaChartSettings ChartSettings { get; private set; }
 
+		/// <summary>Each column (bar or slice) is drawn with its value.</summary>
+		public bool ShowValues { get; set; }
+
 		public bool Selected
 		{
 			get { return this.selected; }
@@ -189,6 +192,10 @@ namespace Mesa
 						{
 							g.FillRectangle(brush, plot.X + offset, plot.Bottom - labelSpace - size, barSize, size);
 						}
+						if (this.ShowValues)
+						{
+							g.DrawString(Value(row, s).ToString(), this.Font, Brushes.Black, horizontal ? plot.X + plot.Width * 0.3f + size : plot.X + offset, horizontal ? plot.Y + offset : plot.Bottom - 2 * labelSpace - size);
+						}
 					}
 				}
 				RectangleF labelBox = horizontal
@@ -223,7 +230,7 @@ namespace Mesa
 					g.FillPie(brush, pie, start, sweep);
 					g.FillRectangle(brush, pie.Right + 8, legendY + 2, 10, 10);
 				}
-				g.DrawString(Convert.ToString(row[0]), this.Font, Brushes.Black, pie.Right + 22, legendY);
+				g.DrawString(Convert.ToString(row[0]) + (this.ShowValues ? ": " + Value(row, 1) : string.Empty), this.Font, Brushes.Black, pie.Right + 22, legendY);
 				legendY += this.Font.Height + 2;
 				start += sweep;
 			}

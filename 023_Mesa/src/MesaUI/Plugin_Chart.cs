@@ -40,16 +40,13 @@ namespace MesaUI
         }
 
         /// <summary>
-        /// Customizing edits the chart; the other chart commands show it again.
+        /// The Chart tab's commands act on the chart as on a chart page's.
         /// </summary>
         public void DoAction(ChartActionType action)
         {
             if (page == null)
                 return;
-            if (action == ChartActionType.cgTreeListView_CustomizeList || action == ChartActionType.Customize)
-                page.Presenter.DoAction(chart, ChartActionType.Customize);
-            else
-                page.ReloadCharts();
+            page.Presenter.DoAction(chart, action);
         }
     }
 }
