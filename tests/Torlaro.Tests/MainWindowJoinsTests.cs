@@ -223,7 +223,7 @@ namespace Torlaro.Tests
 
         /// <summary>
         /// A search in the explorer's search list whose results are the records the stand-in
-        /// server holds (onServer, read again at each refresh); returns once the rows are shown.
+        /// server holds (onServer, of the first one's type, read again at each refresh); returns once the rows are shown.
         /// </summary>
         private MesaUI.ItemListForm SearchListOf(List<NameGuidType> onServer)
         {
@@ -239,19 +239,20 @@ namespace Torlaro.Tests
                 {
                     return answer(r);
                 }
-                DataTable rows = new DataTable(Contacts.ToString());
+                DataTable rows = new DataTable(onServer[0].Type.ToString());
                 rows.Columns.Add("objectid", typeof(Guid));
                 rows.Columns.Add("name", typeof(string));
+                rows.Columns.Add("subtypecode", typeof(int));
                 foreach (NameGuidType record in onServer.ToList())
                 {
-                    rows.Rows.Add(record.GuidId, record.Name);
+                    rows.Rows.Add(record.GuidId, record.Name, record.SubType);
                 }
                 CBAPIResponse response = Reply(new DataSet { Tables = { rows } });
                 response.Add(found);
                 response.Add(rows.Rows.Count);
                 return response;
             };
-            main.ItemExplorerRunSearch(Contacts, new List<Condition>(), ResultActions.Replace);
+            main.ItemExplorerRunSearch(onServer[0].Type, new List<Condition>(), ResultActions.Replace);
             MesaUI.ItemListForm list = main.ItemExplorerGetCurrentSearchList();
             WaitFor(() => list.RowCount == onServer.Count);
             return list;
@@ -355,6 +356,58 @@ namespace Torlaro.Tests
 
             CBRequest unlink = server.Sent().Single(r => r.RequestMethodId == RequestMethodId.MesaObjectRelateManyToMany);
             Assert.Equal(new object[] { ann.GuidId.ToString(), carl.ToString(), false }, new[] { unlink.GetRequestParam(0), unlink.GetRequestParam(1), unlink.GetRequestParam(2) });
+        }
+
+        [Fact]
+        public void AnAppointmentOpenedFromAListOpensTheAppointmentForm()
+        {
+            MesaSchema.Instance.AddObject(new SchemaObject(MesaTypesBase.Activity, "Activities", "Activity", 0, 0, null, false));
+            MesaObject meeting = new MesaObject(Guid.NewGuid(), "Meeting", MesaTypesBase.Activity, (int)MesaSchema.ReservedSubType.Appointment);
+            Func<CBAPIRequest, CBAPIResponse> answer = rest.Answer;
+            rest.Answer = r => r.RequestMethod == "Get_MesaObjectGetCompleteObject" ? Reply(meeting.DSMesaObject) : answer(r);
+            ShowMain();
+            MesaUI.TabularVirtualTree tree = SearchListOf(new List<NameGuidType> { meeting.GetNameGuidType() }).TabularVirtualTree;
+            tree.SelectedRow = tree.RootRow.ChildRowByIndex(0);
+
+            // The user presses Enter on the row; the dialog that opens is closed.
+            List<Form> opened = new List<Form>();
+            using (Timer close = new Timer { Interval = 100 })
+            {
+                close.Tick += (s, e) => Application.OpenForms.OfType<MesaActivityBaseForm>().ToList().ForEach(f => { opened.Add(f); f.DialogResult = DialogResult.Cancel; });
+                close.Start();
+                typeof(MesaUI.TabularVirtualTree).GetMethod("OnGridPreviewKeyDown", Any).Invoke(tree, new object[] { null, new PreviewKeyDownEventArgs(Keys.Enter) });
+            }
+
+            Assert.IsType<MesaAppointmentForm>(opened.First());
+        }
+
+        [Fact]
+        public void RefreshFromTheListMenuShowsAValueChangedOnTheServer()
+        {
+            NameGuidType ann = new NameGuidType("Ann", Guid.NewGuid(), Contacts, 0);
+            List<NameGuidType> onServer = new List<NameGuidType> { ann };
+            ShowMain();
+            MesaUI.TabularVirtualTree tree = SearchListOf(onServer).TabularVirtualTree;
+            tree.SelectedRow = tree.RootRow.ChildRowByIndex(0);
+            onServer[0] = new NameGuidType("Anna", ann.GuidId, Contacts, 0);
+
+            Click("Context_Refresh");
+
+            WaitFor(() => "Anna".Equals(((DataRow)tree.RootRow.ChildRowByIndex(0).Item)["name"]));
+            Assert.Equal("Anna", ((DataRow)tree.RootRow.ChildRowByIndex(0).Item)["name"]);
+        }
+
+        [Fact]
+        public void ADeleteInARecordWindowPacksTheResultSetOfTheListsOfItsType()
+        {
+            ShowMain();
+            MesaUI.TabularVirtualTree tree = SearchListOf(new List<NameGuidType> { new NameGuidType("Ann", Guid.NewGuid(), Contacts, 0) }).TabularVirtualTree;
+
+            // What a record window's Delete raises (MesaUIForm.deleteToolStripMenuItem_Click).
+            api.FirePackResults(Contacts);
+
+            CBRequest pack = server.Sent().Single(r => r.RequestMethodId == RequestMethodId.ReportingPackResults);
+            Assert.Equal(tree.ResultsetID, pack.GetRequestParam(0));
         }
 
         [Fact]

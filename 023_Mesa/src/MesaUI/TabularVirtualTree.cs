@@ -27,6 +27,7 @@ namespace MesaUI {
 
         /// <summary>Table name of the linked records under a record (tree style).</summary>
         const string SLIMLINKED_TABLE = "slimlinked";
+        const string FIELD_ACTIVITIES_TYPE = "subtypecode";
         const int FIELD_NAME = 1026;
         const int BATCH_DELETION_THRESHOLD = 200;
         const int MIN_FONT_SIZE = 6;
@@ -253,7 +254,7 @@ namespace MesaUI {
             return MesaUtilsBase.ParseInteger(dataRow.Table.TableName, -1);
         }
 
-        /// <summary>Name, id and type of a row's record; null when the row has no record.</summary>
+        /// <summary>Name, id, type and subtype (an activity's) of a row's record; null when the row has no record.</summary>
         public static NameGuidType GetNameGuidTypeFromRow(Row row) {
             DataRow dataRow = row == null ? null : row.Item as DataRow;
             if (dataRow == null || !dataRow.Table.Columns.Contains("objectid"))
@@ -262,7 +263,8 @@ namespace MesaUI {
             if (objectId == Guid.Empty)
                 return null;
             string name = dataRow.Table.Columns.Contains("name") ? MesaUtilsBase.ParseString(dataRow["name"], false) : string.Empty;
-            return new NameGuidType(name, objectId, GetObjectTypeFromRow(row));
+            int subType = dataRow.Table.Columns.Contains(FIELD_ACTIVITIES_TYPE) ? MesaUtilsBase.ParseInteger(dataRow[FIELD_ACTIVITIES_TYPE]) : 0;
+            return new NameGuidType(name, objectId, GetObjectTypeFromRow(row), subType);
         }
 
         /// <summary>The recordset class that reads records of the object type; null for no records.</summary>
@@ -742,12 +744,11 @@ namespace MesaUI {
                 UpdateRows();
         }
 
-        /// <summary>Drops the cached pages of the result set; the rows listed stay.</summary>
+        /// <summary>Packs the list's result set on the server; true when the server changed it.</summary>
         public bool PackResults() {
-            if (_recordset == null)
-                return false;
-            _recordset.ClearCache();
-            return true;
+            bool modified;
+            _mesaApiUi.ReportingPackResults(_resultsetID, out modified);
+            return modified;
         }
 
         public int GetRowCount() {
@@ -774,10 +775,9 @@ namespace MesaUI {
             return removed > 0;
         }
 
-        /// <summary>Redraws the selected rows.</summary>
+        /// <summary>Reads the list's rows, the selected ones with them, again from its result set; linked records are read again when a row is opened.</summary>
         public void UpdateSelRows() {
-            foreach (Row row in SelectedRows)
-                UpdateRowData(row);
+            SoftRefresh();
         }
 
         /// <summary>Shows a record's new name wherever it is listed.</summary>
