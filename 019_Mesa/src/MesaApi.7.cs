@@ -1200,13 +1200,17 @@ namespace Mesa
                         reqMesaUserLogin.SetRequestParam(3, lastLoginDate);
                     }
 
-                    // The server answers with the user's configuration (slot 2, read by AfterLogin)
-                    // and whether mail is configured on it (slot 6).
+                    // The server answers with the user's configuration (slot 2, read by AfterLogin),
+                    // the schema tables for the client (slot 3), whether the user is an administrator
+                    // (slot 4), whether mail is configured on it (slot 6) and the licence's expiry (slot 7).
                     CBResponse respMesaUserLogin;
                     if (Request(reqMesaUserLogin, out respMesaUserLogin))
                     {
                         this.dsUserCfg = respMesaUserLogin.GetRequestParam(2) as DataSet;
+                        this.Schema.DSMesaSystem = respMesaUserLogin.GetRequestParam(3) as DataSet;
+                        this.isUserAdmin = MesaUtilsBase.ParseBoolean(respMesaUserLogin.GetRequestParam(4), false);
                         this.mailConfigured = MesaUtilsBase.ParseBoolean(respMesaUserLogin.GetRequestParam(6), false);
+                        this.serverExpirationDate = MesaUtilsBase.ParseDate(respMesaUserLogin.GetRequestParam(7));
 
                         // That login opened a server session of its own (slot 0). The client keeps
                         // the session below, so this one is ended: the server's logout ends the

@@ -317,7 +317,7 @@ namespace Mesa
 
         /// <summary>
         /// Stores the changed rows of the item manager (object types); changes comes back as the
-        /// server saved it, with the ids of new rows.
+        /// server saved it, with the ids of new rows, and is applied to the client's schema.
         /// </summary>
         public void SaveItemChanges(ref DataTable changes)
         {
@@ -331,6 +331,8 @@ namespace Mesa
                 {
                     changes = saved;
                 }
+                Schema.ApplySchemaChanges(changes, false);
+                Schema.InitMesaObjectList();
             }
         }
 

@@ -18,9 +18,9 @@ namespace MesaUtilities
         EmailAlertTemplate,
         EmailAlertSubject,
         FormDesignerCacheEnabled,
-        Miscellaneous,
 
-        // Other names the callers use.
+        // Other names the callers use. The Options' settings are the configuration sign-in reads.
+        Miscellaneous = MesaConfiguration,
         UserSetting = Miscellaneous,
         TaskList = MesaTaskListSettings,
         CalendarInfo = MesaCalendarSettings,

@@ -18,6 +18,7 @@ using Mesa.Config;
 using MesaUtilities;
 using Torlaro.RequestResponseParameters;
 using Xunit;
+using OutlookRequestManager = MesaApi.OutlookRequestManager;
 using static Torlaro.Tests.RecordingServer;
 
 namespace Torlaro.Tests
@@ -254,6 +255,79 @@ namespace Torlaro.Tests
             Assert.True(api.MailConfigured);
             // The client keeps the REST session: the login's own server session is logged out at once.
             Assert.Equal(new object[] { 2, RequestType.Logout, loginSession }, new object[] { server.Requests.Count, server.Requests[1].RequestType, server.Requests[1].SessionId });
+        }
+
+        [Fact]
+        public void SignInTakesTheSchemaTheLoginAnswers()
+        {
+            DataSet schema = new DataSet("MesaSystemForClient");
+            DataTable objects = schema.Tables.Add(MesaSchema.SYSOBJECTS);
+            objects.Columns.Add("id", typeof(int));
+            objects.Columns.Add("name", typeof(string));
+            objects.Rows.Add(9120, "Matters");
+            // As AfterGetLoggedInUser answers: the schema tables for the client in slot 3.
+            FakeServer server = new FakeServer { Answer = r => Reply(Guid.NewGuid(), Guid.NewGuid(), new DataSet(), schema, false, null, false, null, null, string.Empty, false) };
+            new MesaApiUi().Login(false, "ann", "secret", new CbServerInfo { MachineName = "127.0.0.1", Port = OfferedServer.Offer(server), InstanceName = string.Empty });
+
+            Assert.Equal("Matters", MesaSchema.Instance.ObjectGet(9120).Name);
+        }
+
+        [Fact]
+        public void SignInTakesTheAdministratorFlagAndLicenceExpiryTheLoginAnswers()
+        {
+            FakeServer server = new FakeServer { Answer = r => Reply(Guid.NewGuid(), Guid.NewGuid(), new DataSet(), new DataSet(), true, null, false, "2031-03-01", null, string.Empty, false) };
+            MesaApiUi api = new MesaApiUi();
+            // The session the REST sign-in gives, which Mono's WCF client can't fetch here.
+            OutlookRequestManager.Instance.UserData.SessionId = Guid.NewGuid();
+            try
+            {
+                api.Login(false, "ann", "secret", new CbServerInfo { MachineName = "127.0.0.1", Port = OfferedServer.Offer(server), InstanceName = string.Empty });
+            }
+            finally
+            {
+                OutlookRequestManager.Instance.UserData.SessionId = Guid.Empty;
+            }
+
+            Assert.True(api.IsUserAdmin());
+            Assert.Equal(new DateTime(2031, 3, 1), api.ExpirationDate);
+        }
+
+        [Fact]
+        public void AnItemTypeRenamedInCustomizeTakesItsNewNameInTheClientsSchema()
+        {
+            DataTable objects = new DataTable(MesaSchema.SYSOBJECTS);
+            objects.Columns.Add("id", typeof(int));
+            objects.Columns.Add("name", typeof(string));
+            objects.Columns.Add("singularname", typeof(string));
+            objects.Rows.Add(9120, "Matters", "Matter");
+            MesaSchema.Instance.DSMesaSystem = new DataSet { Tables = { objects } };
+            FakeServer server = new FakeServer { Answer = r => Reply(((DataTable)r.GetRequestParam(0)).Copy()) };
+            MesaApiUi api = SignedInTo(server);
+
+            using (MesaSystemManager manager = new MesaSystemManager(ref api) { InitialObjectType = 9120 })
+            {
+                manager.Show();
+                ((TextBox)typeof(MesaSystemManager).GetField("txtPlural", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager)).Text = "Cases";
+                manager.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            }
+
+            Assert.Equal(RequestMethodId.SetSaveItemChanges, server.Requests.Single().RequestMethodId);
+            Assert.Equal("Cases", MesaSchema.Instance.ObjectGet(9120).Name);
+        }
+
+        [Fact]
+        public void OptionsAreSavedUnderTheSettingsTypeSignInReads()
+        {
+            FakeServer server = new FakeServer();
+            MesaApiUi api = SignedInTo(server);
+            api.SetUserSetting("MailSignature", "Ann");
+
+            Assert.Empty(api.SaveUserSettings());   // what the Options screen's OK calls
+            // Set_SaveUserSettings stores the XML under the number in slot 0; sign-in
+            // (AfterGetLoggedInUser) reads the configuration from number 0.
+            CBRequest sent = server.Requests.Single();
+            Assert.Equal(0, MesaUtilsBase.ParseInteger(sent.GetRequestParam(0), -1));
+            Assert.Contains("<value>Ann</value>", (string)sent.GetRequestParam(1));
         }
     }
 }
