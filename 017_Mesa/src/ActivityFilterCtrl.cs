@@ -815,6 +815,29 @@ namespace Mesa
 		}//PriorityNeedsRefresh
 
 		/// <summary>
+		/// The priority flags were switched (the ribbon's buttons): the live filter takes the
+		/// priorities switched on, then the data is fetched again or filtered, as for a subtype.
+		/// </summary>
+		internal void PrioritiesChanged()
+		{
+			this.priorityFilter = new List<int>();
+			if (_lowPriority)
+				this.priorityFilter.Add((int)MesaSchema.Priority.Low);
+			if (_mediumPriority)
+				this.priorityFilter.Add((int)MesaSchema.Priority.Medium);
+			if (_highPriority)
+				this.priorityFilter.Add((int)MesaSchema.Priority.High);
+			if (this.AllPriorities)
+				this.priorityFilter = null;
+
+			this.changedSettings = true;
+			if (this.PriorityNeedsRefresh())
+				this.RefreshData();
+			else
+				this.FilterData();
+		}//PrioritiesChanged
+
+		/// <summary>
 		/// Same rule as for priorities: a null dataHasSubTypes means all subtypes were fetched.
 		/// Only a return to all, or a newly selected subtype missing from the fetch, needs a round
 		/// trip.

@@ -172,7 +172,7 @@ namespace Mesa
 
         /// <summary>
         /// An activity filter button (key "schedule_...") was switched: the active calendar's or
-        /// task list's filter follows it and filters its activities again.
+        /// task list's filter follows it and filters (or fetches) its activities again.
         /// </summary>
         internal void ActivityFilterChanged(StateButtonTool tool)
         {
@@ -186,13 +186,16 @@ namespace Mesa
             {
                 case "schedule_highpriority":
                     filterCtrl.HighPriority = check;
-                    break;
+                    filterCtrl.PrioritiesChanged();
+                    return;
                 case "schedule_mediumpriority":
                     filterCtrl.MediumPriority = check;
-                    break;
+                    filterCtrl.PrioritiesChanged();
+                    return;
                 case "schedule_lowpriority":
                     filterCtrl.LowPriority = check;
-                    break;
+                    filterCtrl.PrioritiesChanged();
+                    return;
                 case "schedule_appointments":
                     filterCtrl.Appointments = check;
                     break;

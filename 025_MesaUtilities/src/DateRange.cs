@@ -53,8 +53,6 @@ namespace MesaUtilities
         LastMonthToNextWeek = 46,
         LastToThisWeek = 47,
         LastToNextWeek = 48,
-        /// <summary>The month shown by the calendar; its dates are given by the caller.</summary>
-        CurrentMonthsView = 49,
         /// <summary>A range counted back or forward from today by an amount of units (query builder).</summary>
         CustomWithin = 50,
         /// <summary>Any date: no date filter, listed apart from All.</summary>
@@ -115,10 +113,11 @@ namespace MesaUtilities
         dateRange = DateRange,
         SelectedRange = DateRange,
         SelectDates = DateRange,
+        CurrentMonthsView = DateRange,
         SelectedStartEndDate = DateRange,
         DateToDate = DateRange,
         CustomDateRange = DateRange,
-        CustomRange = DateRange,
+        CustomRange = Custom,
         ALL = All,
         AllTime = All,
         AllDates = All,

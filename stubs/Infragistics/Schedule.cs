@@ -195,11 +195,13 @@ namespace Infragistics.Win.UltraWinSchedule
 		public object DataSource { get { return dataSource; } set { dataSource = value; RefreshData(); } }
 		public string DataMember { get; set; }
 		public Control BindingContextControl { get; set; }
-		public string SubjectMember { get; set; }
-		public string StartDateTimeMember { get; set; }
-		public string EndDateTimeMember { get; set; }
-		public string AllDayEventMember { get; set; }
-		public string OwnerKeyMember { get; set; }
+		// The appointments are bound again as each member is named, as the control binds them.
+		string subjectMember, startDateTimeMember, endDateTimeMember, allDayEventMember, ownerKeyMember;
+		public string SubjectMember { get { return subjectMember; } set { subjectMember = value; RefreshData(); } }
+		public string StartDateTimeMember { get { return startDateTimeMember; } set { startDateTimeMember = value; RefreshData(); } }
+		public string EndDateTimeMember { get { return endDateTimeMember; } set { endDateTimeMember = value; RefreshData(); } }
+		public string AllDayEventMember { get { return allDayEventMember; } set { allDayEventMember = value; RefreshData(); } }
+		public string OwnerKeyMember { get { return ownerKeyMember; } set { ownerKeyMember = value; RefreshData(); } }
 		public string RecurrenceMember { get; set; }
 		public string DescriptionMember { get; set; }
 		public string LocationMember { get; set; }
@@ -636,6 +638,9 @@ namespace Infragistics.Win.UltraWinSchedule
 			base.OnPaint(e);
 			hits.Clear();
 			if (info == null || updateLevel > 0) return;
+			// The draw filter sees each paint first, as the control's elements are drawn.
+			UIElementDrawParams drawParams = new UIElementDrawParams(new UIElement(null, null, this, ClientRectangle), e.Graphics, new AppearanceData());
+			if (DrawFilter != null && DrawFilter.DrawElement(DrawPhase.BeforeDrawElement, ref drawParams)) return;
 			IList<DateTime> dates = ShownDates;
 			if (dates.Count == 0) return;
 			int cols = dates.Count <= 7 ? dates.Count : 7;

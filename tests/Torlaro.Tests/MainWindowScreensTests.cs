@@ -150,6 +150,20 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void ACustomDateRangeChosenOnTheRibbonIsTheRangeTheTaskListIsGiven()
+        {
+            using (ActivityFilterCtrl filter = new ActivityFilterCtrl())
+            {
+                filter.SetMesaApi(new MesaApiUi());
+                // As the ribbon's date filter sets "the last 3 days", then the task list reads the range.
+                filter.SetDateFilterCustom(CustomDateDirection.Last, 3, DateUnits.Days);
+                DateTime start, end;
+                filter.GetDateRangeEx(out start, out end);
+                Assert.Equal(new[] { DateTime.Today.AddDays(-3), DateTime.Today.AddSeconds(-1) }, new[] { start, end });
+            }
+        }
+
+        [Fact]
         public void PlugInViewWritesOnlyModifiedControlsIncludingNestedOnesIntoTheRecord()
         {
             WinViewBase view = new WinViewBase();

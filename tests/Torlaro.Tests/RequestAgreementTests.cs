@@ -15,6 +15,7 @@ using System.Windows.Forms;
 using Mesa;
 using Mesa.Config;
 using Mesa.Security;
+using Infragistics.Win.UltraWinToolbars;
 using MesaUtilities;
 using Torlaro.RequestResponseParameters;
 using Xunit;
@@ -103,13 +104,18 @@ namespace Torlaro.Tests
 
         private static MesaApiUi client;
 
-        /// <summary>The client signed in to the test server, its users loaded (none).</summary>
+        /// <summary>A client signed in to the test server.</summary>
         private static MesaApiUi SignedIn()
         {
             Offered();
-            if (client != null)
-                return client;
-            MesaApiUi api = new MesaApiUi();
+            if (client == null)
+                client = SignIn(new MesaApiUi());
+            return client;
+        }
+
+        /// <summary>Signs the client in to the test server, its users loaded (none).</summary>
+        private static MesaApiUi SignIn(MesaApiUi api)
+        {
             typeof(Mesa.MesaApi).GetField("cbTransport", BindingFlags.NonPublic | BindingFlags.Instance)
                 .SetValue(api, new CBTransport(TransportMode.RemoteHttp) { URL = "http://127.0.0.1:" + port + "/" });
             api.sessionId = Guid.NewGuid();
@@ -117,8 +123,96 @@ namespace Torlaro.Tests
             users._userList = new UserList();
             users._groupList = new GroupList();
             typeof(Mesa.MesaApi).GetField("_users", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(api, users);
-            client = api;
             return api;
+        }
+
+        /// <summary>
+        /// The session's main window signed in to the test server and shown, its calendar opened as the Calendar
+        /// command opens it. The server answers as one with no saved settings whose activities are those given
+        /// (name, priority), on Wednesday of this week at ten; the test gets the activity requests.
+        /// </summary>
+        private static void WithCalendar(Action<FenriNor, CalendarForm, List<CBRequest>> test, params object[] activities)
+        {
+            Offered();
+            List<CBRequest> fetches = new List<CBRequest>();
+            DateTime wednesday = DateTime.Today.AddDays(3 - (int)DateTime.Today.DayOfWeek).AddHours(10);
+            server.Canned = r =>
+            {
+                DataSet ds = new DataSet();
+                switch (r.RequestMethodId)
+                {
+                    case RequestMethodId.GetUserSettings:
+                        return Reply(string.Empty, DateTime.MinValue);
+                    case RequestMethodId.CrmActivitiesGet:
+                        fetches.Add(r);
+                        DataTable table = ds.Tables.Add("activities");
+                        foreach (string c in "objectid name subtype priority inactive completiondate alldayevent color duedate creatorid ownerid startdate enddate".Split(' '))
+                            table.Columns.Add(c, c == "objectid" ? typeof(Guid) : c.EndsWith("date") ? typeof(DateTime) : c == "name" ? typeof(string) : typeof(int));
+                        for (int i = 0; i < activities.Length; i += 2)
+                            table.Rows.Add(Guid.NewGuid(), activities[i], 1, activities[i + 1], 0, null, 0, null, null, null, null, wednesday, wednesday.AddHours(1));
+                        return Reply(ds);
+                    case RequestMethodId.CrmSetFloatActivities:
+                    case RequestMethodId.CrmActivitiesMoreInfo:
+                    case RequestMethodId.CrmActivitiesMultiMonthInfo:
+                        ds.Tables.Add();
+                        return Reply(ds);
+                }
+                return null;
+            };
+            MesaApiUi api = AppMain.mesaApiUi;
+            object users = typeof(Mesa.MesaApi).GetField("_users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(api);
+            SignIn(api);
+            ((Dictionary<int, CBTypeImage>)typeof(CBImageManager).GetField("loadedImages", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(api.ImageManager))[(int)MesaSchema.ReservedSubType.Task] = new CBTypeImage(2, new System.Drawing.Bitmap(16, 16));
+            FenriNor main = new FenriNor(false);
+            try
+            {
+                main.Show();
+                main.ShowCalendar();
+                test(main, main.MdiChildren.OfType<CalendarForm>().Single(), fetches);
+            }
+            finally
+            {
+                FenriNor.ExitingApp = true;
+                main.Dispose();
+                FenriNor.ExitingApp = false;
+                api.sessionId = Guid.Empty;
+                typeof(Mesa.MesaApi).GetField("cbTransport", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(api, null);
+                typeof(Mesa.MesaApi).GetField("_users", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(api, users);
+            }
+        }
+
+        /// <summary>The subjects the calendar's day view shows once it has copied them in (it does so each second).</summary>
+        private static string[] Shown(CalendarForm calendar, int count)
+        {
+            var view = (Infragistics.Win.UltraWinSchedule.UltraDayView)typeof(CalendarForm).GetField("ultraDayView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(calendar);
+            Func<string[]> shown = () => view.CalendarInfo.Appointments.Cast<Infragistics.Win.UltraWinSchedule.Appointment>().Select(a => a.Subject).OrderBy(n => n).ToArray();
+            for (DateTime end = DateTime.Now.AddSeconds(5); shown().Length != count && DateTime.Now < end; )
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return shown();
+        }
+
+        [Fact]
+        public void TheCalendarShowsTheActivitiesItsFilterFetched()
+        {
+            WithCalendar((main, calendar, fetches) => Assert.Equal(new[] { "Budget review" }, Shown(calendar, 1)), "Budget review", 1);
+        }
+
+        [Fact]
+        public void UncheckingHighPriorityOnTheRibbonHidesThoseActivitiesAndTheNextFetchAsksForTheOthers()
+        {
+            WithCalendar((main, calendar, fetches) =>
+            {
+                Assert.Equal(new[] { "Budget review", "Client call" }, Shown(calendar, 2));
+                typeof(UltraToolbarsManager).GetMethod("PerformToolClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(main.ultraToolbarsManager, new object[] { main.ultraToolbarsManager.Tools["Schedule_HighPriority"] });
+                Assert.Equal(new[] { "Client call" }, Shown(calendar, 1));
+                main.RefreshCurrentObject();
+                Assert.Equal("0,1", fetches.Last().GetRequestParam((int)RequestParms_Get_ActivitiesGet.Priorities));
+            }, "Budget review", 2, "Client call", 0);
         }
 
         [Fact]
