@@ -58,6 +58,7 @@ namespace Mesa
             {
                 this.ultraToolbarsManager.Tools.Add(new Infragistics.Win.UltraWinToolbars.StateButtonTool(key));
             }
+            ((Infragistics.Win.UltraWinToolbars.StateButtonTool)this.ultraToolbarsManager.Tools["mnuViewStatusBar"]).InitializeChecked(true);   // the status bar shows from the start
             // new activities by activity sub-type (1 appointments, 2 tasks); their drop-downs list the child sub-types
             this.ultraToolbarsManager.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] { RibbonPopup("NewActivity_1", "Appointment", true),
                 RibbonPopup("NewActivity_2", "Task", true), RibbonPopup("ContextNewActivity_1", "Schedule Appointment", true), RibbonPopup("ContextNewActivity_2", "Schedule Task", true) });

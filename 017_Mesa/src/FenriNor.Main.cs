@@ -78,8 +78,8 @@ namespace Mesa
             _alertsWorker.DoWork += new DoWorkEventHandler(Alerts_DoWork);
             _alertsWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(Alerts_RunWorkerCompleted);
             mesaApiUi.MesaApiWork += new MesaApiEventHandler(ApiToMesa);
-            // An activated window sets the ribbon's context tab and the history.
-            MdiChildActivate += delegate { UpdateUI(); };
+            // An activated window sets the ribbon's context tab and the history; a record window the Related Tabs tool.
+            MdiChildActivate += delegate { UpdateUI(); if (ActiveMdiChild is MesaUIForm record) ToolBaseCheck("mnuViewRelatedTabs", record.RelatedTabsVisible); };
 
             if (doLogin)
             {
@@ -304,16 +304,19 @@ namespace Mesa
             }
         }
 
-        /// <summary>Checks or unchecks a state button; fireEvent false sets it without raising its events.</summary>
-        internal void ToolBaseCheck(string key, bool check, bool fireEvent)
+        /// <summary>Checks or unchecks a state button; silent sets it without raising its events, else its command runs as on a click.</summary>
+        internal void ToolBaseCheck(string key, bool check, bool silent)
         {
             StateButtonTool tool;
-            if (!fireEvent && GetToolStateButton(key, out tool))
+            if (!GetToolStateButton(key, out tool))
+                return;
+            if (silent)
             {
                 tool.InitializeChecked(check);
                 return;
             }
-            ToolBaseCheck(key, check);
+            tool.Checked = check;
+            menuMgr.EventHandler_MenuKey(ultraToolbarsManager, new ToolEventArgs(tool), key);
         }
 
         internal bool ToolBaseIsChecked(string key)

@@ -650,6 +650,7 @@ namespace Mesa
                 }
 
                 splitContainer.Panel2Collapsed = !showTabs;
+                mainApp.ToolBaseCheck("mnuViewRelatedTabs", showTabs);
 
                 //let the new plugin run through its initialization
                 newPlugIn.Initialize(this.mesaApiUI);

@@ -79,8 +79,7 @@ namespace Mesa
             }
             using (ObjectPropertiesForm form = new ObjectPropertiesForm(this, mesaObjId))
             {
-                form.ShowDialog(ParentWindow);
-                return form.NameTypeToOpen;
+                return form.ShowDialog(ParentWindow) == DialogResult.OK ? form.NameTypeToOpen : null;
             }
         }
 

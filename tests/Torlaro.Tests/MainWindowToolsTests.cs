@@ -240,6 +240,17 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void TheViewTabsStatusBarToolStartsCheckedAsTheStatusBarShows()
+        {
+            using (FenriNor form = new FenriNor(false))
+            {
+                form.Show();
+                Assert.True(form.statusBar.Visible);
+                Assert.True(form.ToolBaseIsChecked("mnuViewStatusBar"));
+            }
+        }
+
+        [Fact]
         public void TheAdministrationTabGetsItsGroupsOnceAndKeepsTheItemToCustomize()
         {
             using (FenriNor form = new FenriNor(false))

@@ -25,7 +25,7 @@ namespace Torlaro.Tests
     [Collection("MesaSchema")]
     public class RecordWindowTests : IDisposable
     {
-        private const int Contacts = 9120, Name = 1026, City = 5001, Phone = 5002, Company = 5003;
+        private const int Contacts = 9120, Companies = 9121, Name = 1026, City = 5001, Phone = 5002, Company = 5003;
         private static readonly Guid RecordId = Guid.NewGuid(), CompanyId = Guid.NewGuid();
 
         private static RecordServer server;
@@ -44,7 +44,9 @@ namespace Torlaro.Tests
             objects.Columns.Add("name", typeof(string));
             objects.Columns.Add("singularname", typeof(string));
             objects.Columns.Add("color1", typeof(int));
-            objects.Rows.Add(Contacts, "Contacts", "Contact", System.Drawing.Color.LightYellow.ToArgb());
+            objects.Columns.Add("relatedlistsmode", typeof(int));
+            objects.Rows.Add(Contacts, "Contacts", "Contact", System.Drawing.Color.LightYellow.ToArgb(), (int)RelatedListsType.Supported);
+            objects.Rows.Add(Companies, "Companies", "Company", System.Drawing.Color.LightBlue.ToArgb(), (int)RelatedListsType.NotSupported);
             DataTable items = new DataTable(MesaSchema.SYSITEMS);
             items.Columns.Add("objecttype", typeof(int));
             items.Columns.Add("type", typeof(int));
@@ -297,6 +299,68 @@ namespace Torlaro.Tests
             });
         }
 
+        /// <summary>The record's Properties, as the main window's command shows them, left by the button named.</summary>
+        private static void PropertiesLeftBy(FenriNor main, string button)
+        {
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += delegate
+                {
+                    ObjectPropertiesForm dialog = Application.OpenForms.OfType<ObjectPropertiesForm>().FirstOrDefault(f => f.Visible);
+                    if (dialog != null)
+                        ((Button)dialog.Controls[button]).PerformClick();
+                };
+                timer.Start();
+                main.ShowObjectProperties(RecordId);
+            }
+        }
+
+        [Fact]
+        public void ClosingARecordsPropertiesOpensNothingWhileOpenOpensTheRecord()
+        {
+            WithAnnOpenInTheMainWindow(main =>
+            {
+                main.MdiChildren.OfType<MesaUIForm>().Single().Close();
+
+                PropertiesLeftBy(main, "ultrabtnClose");
+                Assert.Empty(main.MdiChildren.OfType<MesaUIForm>().Where(f => f.Visible));   // the last window of its type is hidden on close
+
+                PropertiesLeftBy(main, "ultrabtnOpen");
+                Assert.Equal("Contacts - Ann Berg", Assert.Single(main.MdiChildren.OfType<MesaUIForm>().Where(f => f.Visible)).Text);
+            });
+        }
+
+        [Fact]
+        public void TheRelatedTabsToolFollowsTheTabsOfTheActiveRecordWindow()
+        {
+            WithAnnOpenInTheMainWindow(main =>
+            {
+                MesaUIForm ann = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());
+                Assert.True(ann.RelatedTabsVisible);
+                Assert.True(main.ToolBaseIsChecked("mnuViewRelatedTabs"));
+
+                Assert.True(main.ActivateFormWithObject(new NameGuidType("Acme", CompanyId, Companies, 0, false), true));   // a type without related tabs
+                Assert.False(main.ToolBaseIsChecked("mnuViewRelatedTabs"));
+
+                ann.Activate();
+                Assert.True(main.ToolBaseIsChecked("mnuViewRelatedTabs"));
+            });
+        }
+
+        [Fact]
+        public void TheRelatedTabsCloseHidesThemAndUnchecksTheirTool()
+        {
+            WithAnnOpenInTheMainWindow(main =>
+            {
+                MesaUIForm form = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());
+
+                form.ToolBaseCheck("mnuViewRelatedTabs", false);   // as the related tabs' close case asks
+
+                Assert.False(form.RelatedTabsVisible);
+                Assert.False(main.ToolBaseIsChecked("mnuViewRelatedTabs"));
+            });
+        }
+
         [Fact]
         public void TheServerServesTheViewsRequestForTheRecordsRelatedObjects()
         {
@@ -360,6 +424,9 @@ namespace Torlaro.Tests
                         ObjectDataReads++;
                         response.Add(ObjectData);
                         response.Add(CanEdit);
+                        break;
+                    case "Get_MesaObjectGetCompleteObject":   // the record's Properties
+                        response.Add(ContactData());
                         break;
                     case "Get_GetSchemaObject":
                         response.Add(MesaSchema.Instance.ObjectGet((int)request[0]));
