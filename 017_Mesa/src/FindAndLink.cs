@@ -8,7 +8,7 @@ namespace Mesa
 {
 	/// <summary>
 	/// Finds items of a type by name and links the ones checked to every item of ParentObjectList.
-	/// With no type given (0) the user picks the type first.
+	/// A given type is chosen first and the user may choose another; with none given (0) the user picks one.
 	/// </summary>
 	public class FindAndLink : Form
 	{
@@ -32,8 +32,6 @@ namespace Mesa
 				if (obj.Id == objectType)
 					cboObjectType.SelectedIndex = index;
 			}
-			// A given type is fixed; otherwise the user chooses one.
-			cboObjectType.Enabled = cboObjectType.SelectedIndex < 0;
 		}
 
 		/// <summary>The items the found items are linked to.</summary>

@@ -3,7 +3,8 @@ using System;
 namespace MesaUtilities
 {
 	/// <summary>
-	/// CRC-32 of a byte buffer as an int (System.IO.Hashing computes it).
+	/// CRC-32 of a byte buffer without its top bit, so never negative (System.IO.Hashing computes it):
+	/// the add-in names its queue files after it and takes only positive ids.
 	/// </summary>
 	public class CRC32
 	{
@@ -12,7 +13,7 @@ namespace MesaUtilities
 		{
 			if (data == null || data.Length == 0)
 				return false;
-			crc = BitConverter.ToInt32(System.IO.Hashing.Crc32.Hash(data), 0);
+			crc = BitConverter.ToInt32(System.IO.Hashing.Crc32.Hash(data), 0) & int.MaxValue;
 			return true;
 		}
 	}

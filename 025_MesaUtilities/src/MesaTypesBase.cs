@@ -19,15 +19,17 @@ namespace MesaUtilities
 		public const int Company = 3;
 		public const int Contact = 4;
 		public const int Event = 5;
-		public const int Notes = 6;
-		public const int Attachment = 8;
+		// Notes and attachments as the record window's tabs and the server's attachment reads name them.
+		public const int Notes = 14;
+		public const int Attachment = 17;
 		public const int Lead = 9;
 		public const int Opportunity = 10;
 		public const int Case = 11;
 		public const int Product = 12;
 		public const int Collection = 13;
-		public const int Forecast = 19;
-		public const int Rollup = 20;
+		// Forecast and Rollup as the form designer names them (PlugInDesigner.GetObjectDesignerName).
+		public const int Forecast = 44;
+		public const int Rollup = 66;
 		public const int Graph = 21;
 		public const int Dashboard = 22;
 

@@ -2,7 +2,8 @@ namespace MesaUtilities
 {
 	/// <summary>
 	/// Object type numbers the client's screens name. Types with a MesaTypesBase number take it; the
-	/// others have numbers of their own from 60 up, below the first custom object type (1000).
+	/// others have numbers of their own, 60 to 65 and from 120 up (the form designer names 44 and 66
+	/// to 88, the server 100 up), below the first custom object type (1000).
 	/// </summary>
 	public static partial class ObjectType
 	{
@@ -16,24 +17,24 @@ namespace MesaUtilities
 		public const int Association = 63;
 		public const int OptimizationStage = 64;
 		public const int SchemaLevel = 65;
-		public const int PriceScenario = 66;
-		public const int RuleSet = 67;
-		public const int SplitScenario = 68;
-		public const int ActionPlanType = 69;
-		public const int AgreementType = 70;
-		public const int InventoryType = 71;
-		public const int RequestForProposalType = 72;
-		public const int GeneralEventType = 73;
-		public const int ExpenditureType = 74;
-		public const int ExpenditureBudgetType = 75;
-		public const int RevenueBudgetType = 76;
-		public const int TallyType = 77;
-		public const int WorkflowInstanceType = 78;
-		public const int ItemCounterType = 79;
-		public const int DeliverableGroupType = 80;
-		public const int ProjectType = 81;
-		public const int TemplateType = 82;
-		public const int ProgramType = 83;
+		public const int PriceScenario = 120;
+		public const int RuleSet = 121;
+		public const int SplitScenario = 122;
+		public const int ActionPlanType = 123;
+		public const int AgreementType = 124;
+		public const int InventoryType = 125;
+		public const int RequestForProposalType = 126;
+		public const int GeneralEventType = 127;
+		public const int ExpenditureType = 128;
+		public const int ExpenditureBudgetType = 129;
+		public const int RevenueBudgetType = 130;
+		public const int TallyType = 131;
+		public const int WorkflowInstanceType = 132;
+		public const int ItemCounterType = 133;
+		public const int DeliverableGroupType = 134;
+		public const int ProjectType = 135;
+		public const int TemplateType = 136;
+		public const int ProgramType = 137;
 	}
 
 	/// <summary>Object types the user and group screens name.</summary>

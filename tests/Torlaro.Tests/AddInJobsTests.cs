@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using Domain;
 using DormeNo;
 using ZenreZo.Models;
+using Mesa;
 using Mesa.Config;
 using MesaApi;
 using MesaUtilities;
@@ -159,6 +160,59 @@ namespace Torlaro.Tests
             Assert.Equal(new[] { "New Contacts" }, dialogs.Select(d => d.Split(':')[0]));
             Assert.Equal("Ann Client", name);
             Assert.Equal("ann@client.example", address);
+        }
+
+        [Fact]
+        public void AMailWhoseChecksumHasTheTopBitSetIsQueuedUnderAPositiveIdAndUploads()
+        {
+            MesaConfiguration configuration = addIn.CurrentConfiguration;
+            configuration.WorkOffline = true;
+            if (System.IO.Directory.Exists(configuration.OfflineMailPath))
+                System.IO.Directory.Delete(configuration.OfflineMailPath, true);
+            // The CRC-32 of its sender, date and body length has the top bit set.
+            MailItem mail = Mail("Contract draft");
+            mail.SenderEmailAddress = "hana@client.example";
+            mail.SentOn = new DateTime(2024, 11, 12, 13, 45, 10);
+            mail.Body = "Please sign it today";
+            configuration.CrmHelp.QueueMessageForUpload(mail, EMailDirection.Incoming, Guid.Empty);
+
+            string queued = System.IO.Directory.GetFiles(configuration.OfflineMailPath, "*" + MesaHelper.EmailOffLineExtension).Single();
+            int id = int.Parse(System.IO.Path.GetFileNameWithoutExtension(queued));
+            Assert.True(id > 0, queued);
+
+            // Online again and signed in (the login prompt while queueing repointed the request manager), the
+            // queued mail is uploaded under that id.
+            configuration.WorkOffline = false;
+            service.Plug();
+            SignIn(configuration.CrmHelp.Worker.MesaApiUi);
+            service.Answers["Set_AddEmailMessage"] = r => new object[] { Guid.NewGuid() };
+            Assert.NotEqual(Guid.Empty, configuration.CrmHelp.UploadCrmMessage(queued, true, null));
+            Assert.Equal(id, service.Requests.Single(r => r.RequestMethod == "Set_AddEmailMessage")[1]);
+        }
+
+        [Fact]
+        public void AttachFindLetsTheUserLinkTheFiledMailsToAContact()
+        {
+            // The schema as sign-in loads it.
+            MesaSchema.Instance.AddObject(Type(16, "E-mails"));
+            MesaSchema.Instance.AddObject(Type(2, "Contacts"));
+            List<string> dialogs;
+            try
+            {
+                // Find... files the mails, then the add-in lets the user pick the items to link them to.
+                dialogs = AnswerDialogs(() => addIn.CurrentConfiguration.CrmHelp.RelateMessages(new List<Guid> { Guid.NewGuid() }), form =>
+                {
+                    ComboBox types = Field<ComboBox>(form, "cboObjectType");
+                    Assert.Equal(16, ((SchemaObject)types.SelectedItem).Id);
+                    Assert.True(types.Enabled);
+                    Assert.Contains(types.Items.Cast<SchemaObject>(), t => t.Id == 2);
+                });
+            }
+            finally
+            {
+                MesaSchema.Instance.Clear();
+            }
+            Assert.Equal(new[] { "Find and Link" }, dialogs.Select(d => d.Split(':')[0]));
         }
 
         /// <summary>

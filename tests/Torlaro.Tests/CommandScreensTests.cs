@@ -5,10 +5,13 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
+using Domain;
 using FindObject;
+using Infragistics.Win.UltraWinToolbars;
 using Mesa;
 using MesaUI;
 using MesaUtilities;
+using Torlaro.RequestResponseParameters;
 using Xunit;
 
 namespace Torlaro.Tests
@@ -219,6 +222,84 @@ namespace Torlaro.Tests
                 typeof(QuickBarCustomization).GetMethod("btnOK_Click", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(form, new object[] { null, EventArgs.Empty });
                 Assert.Equal("1,2", api.RegistryGetKeyValue("RibbonSettings", "QuickBarList"));
+            }
+        }
+
+        /// <summary>The REST path's service: keeps the requests and answers each with the value given.</summary>
+        private class Rest : CBRestRequestManager
+        {
+            public readonly List<CBAPIRequest> Sent = new List<CBAPIRequest>();
+            private readonly object value;
+
+            public Rest(object value) : base(new Models.UserData())
+            {
+                this.value = value;
+            }
+
+            public override CBAPIResponse Request(CBAPIRequest request)
+            {
+                Sent.Add(request);
+                CBAPIResponse response = new CBAPIResponse();
+                response.Add(value);
+                return response;
+            }
+        }
+
+        [Fact]
+        public void NewRollupCreatesARecordOfTheRollupTypeTheSalesTabsNewRollupNames()
+        {
+            const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", Any);
+            object restBefore = restField.GetValue(null);
+            Rest rest = new Rest(true);
+            restField.SetValue(null, rest);
+            MesaApiUi api = AppMain.mesaApiUi;
+            CBTransport transport = new CBTransport(TransportMode.Http);
+            typeof(CBTransport).GetField("server", Any).SetValue(transport, new RecordingServer());
+            typeof(Mesa.MesaApi).GetField("cbTransport", Any).SetValue(api, transport);
+            api.sessionId = Guid.NewGuid();
+            try
+            {
+                using (FenriNor main = new FenriNor(false))
+                {
+                    main.Show();
+                    typeof(UltraToolbarsManager).GetMethod("PerformToolClick", Any).Invoke(main.ultraToolbarsManager, new object[] { main.ultraToolbarsManager.Tools["mnuContextNewRollup"] });
+                }
+            }
+            finally
+            {
+                api.sessionId = Guid.Empty;
+                typeof(Mesa.MesaApi).GetField("cbTransport", Any).SetValue(api, null);
+                restField.SetValue(null, restBefore);
+            }
+            // Sales_NewRollUp asks for a new item of type 66 (MenuMgr: NewItemByKey("66")).
+            Assert.Equal(66, rest.Sent.Single(r => r.RequestMethod == "Set_MesaObjectInsertUpdate")[0]);
+        }
+
+        [Fact]
+        public void UncheckingNotesHidesTheNotesOfTheRecord()
+        {
+            // The type icons come from the REST path (no schema object: the embedded icon).
+            FieldInfo images = typeof(CBImageManager).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Instance);
+            object imagesBefore = images.GetValue(CBImageManager.Instance);
+            images.SetValue(CBImageManager.Instance, new Rest(null));
+            try
+            {
+                using (RelatedNotes notes = new RelatedNotes())
+                {
+                    notes.Init(new MesaApiUi(), null);
+                    DataTable related = new DataTable { Columns = { { "objectid", typeof(Guid) }, { "type", typeof(int) }, { "Regarding", typeof(string) } } };
+                    related.Rows.Add(Guid.NewGuid(), 14, "Called back");   // a note, as the list counts them
+                    notes.SetData(related);
+
+                    ((Infragistics.Win.UltraWinEditors.UltraCheckEditor)typeof(RelatedNotes).GetField("ultraChkNotes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(notes)).Checked = false;
+
+                    Assert.True(((Infragistics.Win.UltraWinGrid.UltraGrid)typeof(RelatedNotes).GetField("ultraGridRelated", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(notes)).Rows[0].Hidden);
+                }
+            }
+            finally
+            {
+                images.SetValue(CBImageManager.Instance, imagesBefore);
             }
         }
     }

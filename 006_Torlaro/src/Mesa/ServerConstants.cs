@@ -273,10 +273,10 @@ namespace MesaUtilities
 		public const int cbotevent = MesaTypesBase.Event;
 		public const int cbotnotepad = MesaTypesBase.Notes;
 		public const int cbotAbstractAttachment = MesaTypesBase.Attachment;
-		public const int Group = 14;
+		public const int Group = 19;
 		public const int KnowledgeBase = 15;
 		public const int Action = 26;
-		public const int RmaAction = 17;
+		public const int RmaAction = 20;
 		public const int cbotEmail = (int)MesaObjectType.Email;
 		public const int cbotLetterTemplate = 23;
 		public const int cbotURL_REFERENCEDOCUMENT = 24;

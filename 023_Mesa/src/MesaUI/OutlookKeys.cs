@@ -8,8 +8,8 @@ namespace OutlookCommon
     {
         OBJTYPE_ACTIVITY = MesaUtilities.MesaTypesBase.Activity,
         OBJTYPE_COMPANY = MesaUtilities.MesaTypesBase.Company,
-        /// <summary>The notes linked to a record, as its notes tab lists them.</summary>
-        OBJTYPE_NOTELINK = MesaUtilities.MesaTypesBase.Notes,
+        /// <summary>The notes linked to a record, as its notes tab lists them (a number chosen apart from the notes type).</summary>
+        OBJTYPE_NOTELINK = 6,
         OBJTYPE_NOTES = 14,
         TYPE_NOTE = OBJTYPE_NOTES,
         TYPE_ATTACH = 17,
