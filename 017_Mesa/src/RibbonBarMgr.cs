@@ -117,11 +117,11 @@ namespace Mesa
 			}
 			else if (key == "Chart_ShowAllColumns")
 			{
-				chartForm.DoAction(ChartActionType.cgTreeListView_ShowColumnValues);
+				chartForm.DoAction(ChartActionType.cgTreeListView_ShowAllColumns);
 			}
 			else if (key == "Chart_ShowColumnValues")
 			{
-				chartForm.DoAction(ChartActionType.cgTreeListView_ShowAllColumns);
+				chartForm.DoAction(ChartActionType.cgTreeListView_ShowColumnValues);
 			}
 		}
 

@@ -30,7 +30,8 @@ namespace MesaUtilities
 		// Forecast and Rollup as the form designer names them (PlugInDesigner.GetObjectDesignerName).
 		public const int Forecast = 44;
 		public const int Rollup = 66;
-		public const int Graph = 21;
+		// A stored chart, as MesaApi.AddChart and SaveChart store it.
+		public const int Graph = 63;
 		public const int Dashboard = 22;
 
 		/// <summary>

@@ -2,8 +2,8 @@ namespace MesaUtilities
 {
 	/// <summary>
 	/// Object type numbers the client's screens name. Types with a MesaTypesBase number take it; the
-	/// others have numbers of their own, 60 to 65 and from 120 up (the form designer names 44 and 66
-	/// to 88, the server 100 up), below the first custom object type (1000).
+	/// others have numbers of their own, 60 to 65 but 63 (a chart) and from 120 up (the form designer
+	/// names 44 and 66 to 88, the server 100 up), below the first custom object type (1000).
 	/// </summary>
 	public static partial class ObjectType
 	{
@@ -14,7 +14,7 @@ namespace MesaUtilities
 		public const int FileObject = 60;
 		public const int GroupTask = 61;
 		public const int WorkSpace = 62;
-		public const int Association = 63;
+		public const int Association = 138;
 		public const int OptimizationStage = 64;
 		public const int SchemaLevel = 65;
 		public const int PriceScenario = 120;

@@ -337,37 +337,29 @@ namespace Torlaro.Tests
         }
 
         [Fact]
-        public void TheDashboardsMaximizeShowsTheChartByItselfInItsRecordWindow()
+        public void TheDashboardsMaximizeShowsTheChartInItsRecordWindowWithTheChartTabWhoseShowColumnValuesWritesTheValues()
         {
             DataTable objects = new DataTable(MesaSchema.SYSOBJECTS);   // the chart type's view, as the schema names it
             foreach (string column in new[] { "objecttype", "name", "singularname", "assembly", "classname" })
                 objects.Columns.Add(column);
             objects.Rows.Add(63, "Charts", "Chart", "Torlaro.exe", "MesaUI.Plugin_Chart");
             MesaSchema.Instance.DSMesaSystem = new DataSet { Tables = { objects } };
-            WithTheDashboard(new ChartServer(), (main, chart) =>
+            ChartServer server = new ChartServer();
+            WithTheDashboard(server, (main, chart) =>
             {
                 main.ribbonBarMgr.ProcessKey_Dashboard("Dashboard_Maximize");
 
                 MesaUIForm window = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());
                 ChartView shown = Descendants(Assert.IsType<Plugin_Chart>(window.newPlugIn)).OfType<ChartView>().Single();
                 Assert.Equal(new object[] { ChartId, "Stages" }, new object[] { shown.ChartId, shown.ChartName });
+                Assert.True(main.ultraToolbarsManager.Ribbon.ContextualTabGroups["Context"].Tabs["Chart"].Visible);
+
+                string before = Picture(shown);
+                int fetched = server.Sent.Count(r => r.RequestMethodId == RequestMethodId.GetChartData);
+                main.ribbonBarMgr.ProcessKey_Charts("Chart_ShowColumnValues");
+                Assert.NotEqual(before, Picture(shown));
+                Assert.Equal(fetched, server.Sent.Count(r => r.RequestMethodId == RequestMethodId.GetChartData));   // values, not the hidden groups
             });
-        }
-
-        [Fact]
-        public void TheChartTabsShowColumnValuesWritesEachColumnsValueOnAChartRecord()
-        {
-            using (Plugin_Chart view = new Plugin_Chart { Size = new Size(400, 300) })   // as the record window makes it
-            {
-                view.Initialize(SignedIn(new ChartServer()));
-                view.SetCurrentItem(ChartId);
-                ChartView chart = Descendants(view).OfType<ChartView>().Single();
-                string before = Picture(chart);
-
-                view.DoAction(ChartActionType.cgTreeListView_ShowColumnValues);
-
-                Assert.NotEqual(before, Picture(chart));
-            }
         }
     }
 }

@@ -177,8 +177,7 @@ namespace Mesa
 					chartView.ShowResults(new ChartResults { Chart = chartView, DataSource = _mesaApi.GetChartData(settings) });
 					break;
 				case ChartActionType.Maximize:
-					// 63: the object type of a stored chart (MesaApi.AddChart).
-					((FenriNor)_mesaApi.MainForm).ShowMesaObject(new NameGuidType(chartView.ChartName, chartView.ChartId, 63, 0));
+					((FenriNor)_mesaApi.MainForm).ShowMesaObject(new NameGuidType(chartView.ChartName, chartView.ChartId, MesaTypes.Graph, 0));
 					break;
 			}
 		}
