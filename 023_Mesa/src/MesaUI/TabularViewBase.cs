@@ -45,7 +45,7 @@ namespace MesaUI {
 
         const string FIELD_ACTIVITIES_STARTDATE = "startdate";
         const string FIELD_ACTIVITIES_ENDDATE = "enddate";
-        const string FIELD_ACTIVITIES_TYPE = "subtypecode";
+        internal const string FIELD_ACTIVITIES_TYPE = "subtypecode";
         const string FIELD_ACTIVITIES_FROMLINKED = "fromlinked";
         const string FIELD_ACTIVITIES_OWNER = "ownerid";
         const string FIELD_ACTIVITIES_SCHEDULEDBY = "scheduledby";

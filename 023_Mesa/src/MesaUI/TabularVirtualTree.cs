@@ -27,7 +27,6 @@ namespace MesaUI {
 
         /// <summary>Table name of the linked records under a record (tree style).</summary>
         const string SLIMLINKED_TABLE = "slimlinked";
-        const string FIELD_ACTIVITIES_TYPE = "subtypecode";
         const int FIELD_NAME = 1026;
         const int BATCH_DELETION_THRESHOLD = 200;
         const int MIN_FONT_SIZE = 6;
@@ -263,7 +262,7 @@ namespace MesaUI {
             if (objectId == Guid.Empty)
                 return null;
             string name = dataRow.Table.Columns.Contains("name") ? MesaUtilsBase.ParseString(dataRow["name"], false) : string.Empty;
-            int subType = dataRow.Table.Columns.Contains(FIELD_ACTIVITIES_TYPE) ? MesaUtilsBase.ParseInteger(dataRow[FIELD_ACTIVITIES_TYPE]) : 0;
+            int subType = dataRow.Table.Columns.Contains(TabularViewBase.FIELD_ACTIVITIES_TYPE) ? MesaUtilsBase.ParseInteger(dataRow[TabularViewBase.FIELD_ACTIVITIES_TYPE]) : 0;
             return new NameGuidType(name, objectId, GetObjectTypeFromRow(row), subType);
         }
 
