@@ -225,33 +225,13 @@ namespace Torlaro.Tests
             }
         }
 
-        /// <summary>The REST path's service: keeps the requests and answers each with the value given.</summary>
-        private class Rest : CBRestRequestManager
-        {
-            public readonly List<CBAPIRequest> Sent = new List<CBAPIRequest>();
-            private readonly object value;
-
-            public Rest(object value) : base(new Models.UserData())
-            {
-                this.value = value;
-            }
-
-            public override CBAPIResponse Request(CBAPIRequest request)
-            {
-                Sent.Add(request);
-                CBAPIResponse response = new CBAPIResponse();
-                response.Add(value);
-                return response;
-            }
-        }
-
         [Fact]
         public void NewRollupCreatesARecordOfTheRollupTypeTheSalesTabsNewRollupNames()
         {
             const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
             FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", Any);
             object restBefore = restField.GetValue(null);
-            Rest rest = new Rest(true);
+            RecordingRest rest = new RecordingRest(true);
             restField.SetValue(null, rest);
             MesaApiUi api = AppMain.mesaApiUi;
             CBTransport transport = new CBTransport(TransportMode.Http);
@@ -282,7 +262,7 @@ namespace Torlaro.Tests
             // The type icons come from the REST path (no schema object: the embedded icon).
             FieldInfo images = typeof(CBImageManager).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Instance);
             object imagesBefore = images.GetValue(CBImageManager.Instance);
-            images.SetValue(CBImageManager.Instance, new Rest(null));
+            images.SetValue(CBImageManager.Instance, new RecordingRest(null));
             try
             {
                 using (RelatedNotes notes = new RelatedNotes())

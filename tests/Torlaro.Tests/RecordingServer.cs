@@ -44,4 +44,24 @@ namespace Torlaro.Tests
             return api;
         }
     }
+
+    /// <summary>The REST path's service: keeps the requests and answers each with the value given.</summary>
+    internal sealed class RecordingRest : Domain.CBRestRequestManager
+    {
+        public readonly List<Domain.CBAPIRequest> Sent = new List<Domain.CBAPIRequest>();
+        private readonly object value;
+
+        public RecordingRest(object value) : base(new Models.UserData())
+        {
+            this.value = value;
+        }
+
+        public override Domain.CBAPIResponse Request(Domain.CBAPIRequest request)
+        {
+            Sent.Add(request);
+            Domain.CBAPIResponse response = new Domain.CBAPIResponse();
+            response.Add(value);
+            return response;
+        }
+    }
 }

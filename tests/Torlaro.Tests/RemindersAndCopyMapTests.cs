@@ -155,19 +155,6 @@ namespace Torlaro.Tests
             }
         }
 
-        /// <summary>The REST path's server: the user has every right.</summary>
-        private sealed class EmptyRest : Domain.CBRestRequestManager
-        {
-            public EmptyRest() : base(new Models.UserData()) { }
-
-            public override Domain.CBAPIResponse Request(Domain.CBAPIRequest request)
-            {
-                Domain.CBAPIResponse response = new Domain.CBAPIResponse();
-                response.Add(true);
-                return response;
-            }
-        }
-
         [Fact]
         public void TheHomePageOpensWithItsSavedSplitterPosition()
         {
@@ -180,7 +167,7 @@ namespace Torlaro.Tests
             AppMain.mesaApiUi.sessionId = session.sessionId;
             FieldInfo rest = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.Static | BindingFlags.NonPublic);
             object restBefore = rest.GetValue(null);
-            rest.SetValue(null, new EmptyRest());
+            rest.SetValue(null, new RecordingRest(true));   // the user has every right
             try
             {
                 using (FenriNor main = new FenriNor(false))
