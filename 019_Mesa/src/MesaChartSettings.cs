@@ -13,8 +13,9 @@ namespace Mesa
 		Count,
 		Sum,
 		Average,
-		FieldSubtotal,
-		FieldAverage
+		// The customization form's names for Sum and Average.
+		FieldSubtotal = Sum,
+		FieldAverage = Average
 	}
 
 	/// <summary>
@@ -95,17 +96,7 @@ namespace Mesa
 		/// </summary>
 		public ChartAggregate FunctionType
 		{
-			get
-			{
-				switch (ValueFunction)
-				{
-					case ChartAggregate.FieldSubtotal:
-						return ChartAggregate.Sum;
-					case ChartAggregate.FieldAverage:
-						return ChartAggregate.Average;
-				}
-				return ValueFunction;
-			}
+			get { return ValueFunction; }
 		}
 
 		/// <summary>

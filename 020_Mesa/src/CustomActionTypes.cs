@@ -13,7 +13,7 @@ namespace Mesa
 	/// <summary>The fields a custom action sets.</summary>
 	public enum MesaItems
 	{
-		Status = ObjectField.Status,
+		Status = GenericFields.Status,
 		AssignedToKey = ObjectField.AssignedTo
 	}
 
@@ -27,6 +27,6 @@ namespace Mesa
 		/// <summary>The row's item type is set to the row's value.</summary>
 		SetValue = 3,
 		/// <summary>The record is closed (set inactive).</summary>
-		Close = 4
+		Close = 5
 	}
 }

@@ -116,7 +116,7 @@ namespace MesaUtilities
         CurrentMonthsView = DateRange,
         SelectedStartEndDate = DateRange,
         DateToDate = DateRange,
-        CustomDateRange = DateRange,
+        CustomDateRange = Custom,
         CustomRange = Custom,
         ALL = All,
         AllTime = All,

@@ -282,5 +282,120 @@ namespace Torlaro.Tests
                 images.SetValue(CBImageManager.Instance, imagesBefore);
             }
         }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        [Fact]
+        public void AChartsSumChosenInTheCustomizationAsksTheServerForTheSumOfTheValueField()
+        {
+            // Type 10's data view lists a text field 5 and a number field 30.
+            DataTable items = new DataTable(MesaSchema.SYSITEMS) { Columns = { { "objecttype", typeof(int) }, { "type", typeof(int) }, { "label", typeof(string) }, { "ctsdatatype", typeof(string) } } };
+            items.Rows.Add(10, 5, "Stage", "System.String");
+            items.Rows.Add(10, 30, "Amount", "System.Decimal");
+            SchemaOf(10, "Sales");
+            MesaSchema.Instance.DSMesaSystem = new DataSet { Tables = { MesaSchema.Instance.DSMesaSystem.Tables[0].Copy(), items } };
+            DataTable view = new DataTable { Columns = { { "fieldobjecttype", typeof(int) }, { "fielditemtype", typeof(int) } } };
+            view.Rows.Add(10, 5);
+            view.Rows.Add(10, 30);
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Static);
+            object restBefore = restField.GetValue(null);
+            restField.SetValue(null, new RecordingRest(new DataSet { Tables = { view } }));
+            RecordingServer server = new RecordingServer();
+            string xml = MesaUtilsBase.Serialize(new MesaChartSettings { ChartName = "Sales", ObjectType = 10, GroupItemType = 5, ValueField = 30 });
+            try
+            {
+                using (ChartCustomizationForm form = new ChartCustomizationForm(xml, server.SignedIn()))
+                {
+                    form.Show();
+                    Infragistics.Win.UltraWinEditors.UltraOptionSet functions = Field<Infragistics.Win.UltraWinEditors.UltraOptionSet>(form, "optChartFunction");
+                    functions.Value = functions.Items.Cast<Infragistics.Win.ValueListItem>().Single(i => i.DisplayText == "Sum").DataValue;
+                }
+            }
+            finally
+            {
+                restField.SetValue(null, restBefore);
+            }
+            MesaChartSettings asked = (MesaChartSettings)server.Sent.Last(r => r.RequestMethodId == RequestMethodId.GetChartData).GetRequestParam(0);
+            // The server's chart source takes SUM for Sum (ChartDataSource.GetCommandTextDate/Value).
+            Assert.Equal(new object[] { ChartAggregate.Sum, 30 }, new object[] { asked.ValueFunction, asked.ValueField });
+        }
+
+        [Fact]
+        public void TheActionButtonsListTheStatusFieldsValuesAndSaveSetStatusAndSetInactiveAsTheServerNumbersThem()
+        {
+            RecordingServer server = new RecordingServer();
+            DataTable actions = new DataTable("customaction") { Columns = { { "buttonid", typeof(int) }, { "action", typeof(int) }, { "itemtype", typeof(int) }, { "value", typeof(string) } } };
+            server.Answer = r => r.RequestMethodId == RequestMethodId.VerifyUserPermissions ? RecordingServer.Reply(true)
+                : r.RequestMethodId == RequestMethodId.GetCustomActionInformation ? RecordingServer.Reply(actions)
+                : r.RequestMethodId == RequestMethodId.GetDropDownValues && (int)r.GetRequestParam(1) == GenericFields.Status
+                    ? RecordingServer.Reply(new List<SchemaItemValue> { new SchemaItemValue { Label = "Working" }, new SchemaItemValue { Label = "Won" } })
+                : new CBResponse();
+            FieldInfo images = typeof(CBImageManager).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Instance);
+            object imagesBefore = images.GetValue(CBImageManager.Instance);
+            images.SetValue(CBImageManager.Instance, new RecordingRest(null));
+            try
+            {
+                using (CustomActionForm form = new CustomActionForm(server.SignedIn()))
+                {
+                    form.Show();
+                    Infragistics.Win.UltraWinEditors.UltraComboEditor status = Field<Infragistics.Win.UltraWinEditors.UltraComboEditor>(form, "ultraCboStatus");
+                    Assert.Equal(new[] { "Working", "Won" }, status.Items.Cast<Infragistics.Win.ValueListItem>().Select(i => i.DisplayText));
+                    Field<Infragistics.Win.UltraWinEditors.UltraCheckEditor>(form, "ultraChkSetStatus").Checked = true;
+                    status.Text = "Won";
+                    Field<Infragistics.Win.UltraWinEditors.UltraComboEditor>(form, "ultraCboAction").Value = 3;   // Complete
+                    Field<Infragistics.Win.UltraWinEditors.UltraCheckEditor>(form, "ultraChkCloseSetInactive").Checked = true;
+                    typeof(CustomActionForm).GetMethod("ultraBtnOK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+                }
+            }
+            finally
+            {
+                images.SetValue(CBImageManager.Instance, imagesBefore);
+            }
+            DataTable saved = (DataTable)server.Sent.Single(r => r.RequestMethodId == RequestMethodId.SetCustomActionInformation).GetRequestParam(0);
+            Assert.Equal(new[] { "3,3,1245,Won", "6,5,," }, saved.Rows.Cast<DataRow>().Select(r => string.Join(",", r.ItemArray)));
+        }
+
+        [Fact]
+        public void TheHomePagesCustomRangeFetchesTheActivitiesOfItsOwnDates()
+        {
+            FieldInfo transport = typeof(Mesa.MesaApi).GetField("cbTransport", BindingFlags.Instance | BindingFlags.NonPublic);
+            RecordingServer server = new RecordingServer();
+            MesaApiUi session = server.SignedIn();
+            transport.SetValue(AppMain.mesaApiUi, transport.GetValue(session));
+            AppMain.mesaApiUi.sessionId = session.sessionId;
+            FieldInfo rest = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.Static | BindingFlags.NonPublic);
+            object restBefore = rest.GetValue(null);
+            rest.SetValue(null, new RecordingRest(true));
+            Func<List<CBRequest>> fetches = () => { lock (server.Sent) return server.Sent.Where(r => r.RequestMethodId == RequestMethodId.CrmActivitiesGet).ToList(); };
+            Action<int> waitFor = n => { DateTime until = DateTime.Now.AddSeconds(10); while (fetches().Count < n && DateTime.Now < until) Application.DoEvents(); };
+            try
+            {
+                using (FenriNor main = new FenriNor(false))
+                {
+                    main.Show();
+                    main.ShowHomePage();
+                    waitFor(1);
+                    // As the ribbon's home page date filter sets "the last 3 days".
+                    main.HomePageForm.SetDateFilter(CustomDateDirection.Last, 3, DateUnits.Days);
+                    waitFor(2);
+                    FenriNor.ExitingApp = true;
+                }
+            }
+            finally
+            {
+                FenriNor.ExitingApp = false;
+                AppMain.mesaApiUi.RegistrySetKeyValue("HomePage", "daterange", string.Empty);
+                AppMain.mesaApiUi.sessionId = Guid.Empty;
+                transport.SetValue(AppMain.mesaApiUi, null);
+                rest.SetValue(null, restBefore);
+            }
+            // The last 3 days, widened by a day each side as the list asks for them.
+            CBRequest fetch = fetches()[1];
+            Assert.Equal(new object[] { DateTime.Today.AddDays(-4), DateTime.Today.AddDays(1).AddSeconds(-1) },
+                new[] { fetch.GetRequestParam((int)RequestParms_Get_ActivitiesGet.minStartDate), fetch.GetRequestParam((int)RequestParms_Get_ActivitiesGet.maxStartDate) });
+        }
     }
 }

@@ -7,15 +7,16 @@ using Torlaro.RequestResponseParameters;
 
 namespace Torlaro.Tests
 {
-    /// <summary>The server's side of the request path: keeps the requests and answers each with no data.</summary>
+    /// <summary>The server's side of the request path: keeps the requests and answers each as Answer says (no data unless set).</summary>
     internal sealed class RecordingServer : ICBRequestResponseSvc
     {
         public readonly List<CBRequest> Sent = new List<CBRequest>();
+        public Func<CBRequest, CBResponse> Answer = r => new CBResponse();
 
         public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
         {
-            Sent.Add(cbRequest);
-            cbResponse = new CBResponse();
+            lock (Sent) Sent.Add(cbRequest);
+            cbResponse = Answer(cbRequest);
             return true;
         }
 
