@@ -327,7 +327,7 @@ namespace Mesa
                             continue;
                         }
                         int itemType = MesaUtilsBase.ParseInteger(row["type"], -1);
-                        object val = row["val"];
+                        object val = row[table == "items" ? "val" : "valtext"];
                         if (itemType < 0 || typesTaken.ContainsKey(itemType) || val == null || val == DBNull.Value || val.ToString().Length == 0)
                         {
                             continue;

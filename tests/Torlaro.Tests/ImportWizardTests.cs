@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -9,6 +10,8 @@ using Infragistics.Win.UltraWinEditors;
 using Mesa;
 using Mesa.CBImportWizard;
 using MesaUtilities;
+using Torlaro.Import;
+using Torlaro.RequestResponseParameters;
 using Xunit;
 
 namespace Torlaro.Tests
@@ -36,6 +39,109 @@ namespace Torlaro.Tests
             Control<UltraComboEditor>(wizard, "ultraCboImportType").Value = type;
             Control<RadioButton>(wizard, local ? "radioLocal" : "radioServer").Checked = true;
             return wizard;
+        }
+
+        /// <summary>Runs test on a wizard signed in to a server giving answer; the REST path grants every right.</summary>
+        private static void WithWizard(Func<CBRequest, CBResponse> answer, Action<CBImportWizard> test)
+        {
+            FieldInfo rest = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.Static | BindingFlags.NonPublic);
+            object restBefore = rest.GetValue(null);
+            rest.SetValue(null, new RecordingRest(true));
+            MesaApiUi api = new RecordingServer { Answer = answer }.SignedIn();
+            try
+            {
+                using (var wizard = new CBImportWizard(api))
+                {
+                    wizard.Show();
+                    test(wizard);
+                }
+            }
+            finally
+            {
+                rest.SetValue(null, restBefore);
+            }
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; )
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public void ACsvWithABlankAndARepeatedHeaderShowsTheColumnErrorsTheServerFound()
+        {
+            List<ImportColumnError> errors;   // as the server's SQL load checks the CSV's header row
+            ImportValidation.ValidateCsvColumns(new List<string> { "Name", "", "Email", "Email" }, out errors);
+            WithWizard(r => r.RequestMethodId == RequestMethodId.ImportToSQL ? RecordingServer.Reply(new ImportUploadResults { ColumnErrors = errors }) : null, wizard =>
+            {
+                // A CSV file on the server chosen, then Next.
+                Control<UltraComboEditor>(wizard, "ultraCboImportType").Value = UploadFileType.CSV;
+                Control<RadioButton>(wizard, "radioServer").Checked = true;
+                Control<TextBox>(wizard, "txtServerFile").Tag = Guid.NewGuid();
+                Call(wizard, "MoveWizardForward");
+
+                UltraTextEditor text = Control<UltraTextEditor>(wizard, "txtSchemaErrors");
+                WaitFor(() => text.Text.Length > 0);
+                Assert.Equal("Column 2 does not have a name." + Environment.NewLine + "Columns 3 and 4 have the same name: Email." + Environment.NewLine, text.Text);
+            });
+        }
+
+        [Fact]
+        public void DataValidationListsTheDatesTheServerFoundInvalid()
+        {
+            // As ImportValidation reports a column's unreadable dates.
+            var error = new ImportDataError { ErrorType = ImportDataErrorType.InvalidDate, ColumnName = "Born", RecordIDs = { 3 } };
+            WithWizard(r => r.RequestMethodId == RequestMethodId.ValidateImport ? RecordingServer.Reply(new List<ImportDataError> { error }) : null, wizard =>
+            {
+                Call(wizard, "MoveWizard", "DataValidation");
+
+                var rows = Control<Infragistics.Win.UltraWinDataSource.UltraDataSource>(wizard, "dataValidation").Rows;
+                WaitFor(() => Control<Control>(wizard, "lblDataValidationStatus").Text == "Validation Complete");
+                Assert.Equal("1 row for the column \"Born\" has an invalid date format.", Assert.Single(rows.Cast<Infragistics.Win.UltraWinDataSource.UltraDataRow>())["Summary"]);
+            });
+        }
+
+        /// <summary>The permissions XML the Users screen sends for a user given Export, and Import and Customize or not.</summary>
+        private static string SavedPermissions(bool importAndCustomize)
+        {
+            var server = new RecordingServer();
+            using (var form = new MesaAdmin.UsersForm(server.SignedIn()))
+            {
+                typeof(MesaAdmin.UsersForm).GetField("_selectedUserId", Private).SetValue(form, Guid.NewGuid());
+                typeof(MesaAdmin.UsersForm).GetField("_bUserPermissionSet", Private).SetValue(form, true);   // as a user's loaded rights leave it
+                foreach (string box in importAndCustomize ? new[] { "ultraChkExportRights", "ultraChkImportRights", "ultraChkCustomizeRights" } : new[] { "ultraChkExportRights" })
+                    ((UltraCheckEditor)typeof(MesaAdmin.UsersForm).GetField(box, Private).GetValue(form)).Checked = true;
+                typeof(MesaAdmin.UsersForm).GetMethod("SaveUserPermissions", Private).Invoke(form, null);
+            }
+            return (string)server.Sent.Single(r => r.RequestMethodId == RequestMethodId.SetUserPermissions).GetRequestParam(1);
+        }
+
+        [Fact]
+        public void TheImportAndCustomizeRightsTheUsersScreenSavesPassTheImportAndItemManagerChecks()
+        {
+            string granted = SavedPermissions(true), refused = SavedPermissions(false);
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.Static | BindingFlags.NonPublic);
+            object restBefore = restField.GetValue(null);
+            var rest = new RecordingRest(true);
+            restField.SetValue(null, rest);
+            try
+            {
+                new RecordingServer().SignedIn().Import_GetServerDataFiles(UploadFileType.CSV);
+            }
+            finally
+            {
+                restField.SetValue(null, restBefore);
+            }
+            // The client asks the service for a right, which reads it from the user's saved XML as MesaUtils does.
+            var asked = (UserPermissions)rest.Sent.Single(r => r.RequestMethod == "Get_HasPermissions")[0];
+            Assert.Equal(new[] { true, false }, new[] { granted, refused }.Select(xml => MesaUtils.HasSecurityRights(xml, asked, false)));
+            // The server's import handlers and SaveItemChanges check the stored XML (SecurityHelper) for these.
+            Assert.Equal(new[] { true, false }, new[] { granted, refused }.Select(xml => MesaUtils.HasSecurityRights(xml, UserPermissions.StandardUser, false)));
+            Assert.Equal(new[] { true, false }, new[] { granted, refused }.Select(xml => MesaUtils.HasSecurityRights(xml, UserPermissions.ItemManagerRights, false)));
         }
 
         [Fact]

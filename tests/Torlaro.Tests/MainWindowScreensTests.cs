@@ -26,16 +26,18 @@ namespace Torlaro.Tests
 
         public MainWindowScreensTests()
         {
-            // Activity (object type 2) subtypes: appointment 1, task 2 with a child call 3, e-mail 4.
+            // Activity (object type 2) subtypes: appointment 1, task 2 with a child call 3 (whose child is
+            // conference call 5), e-mail 4; the columns of MesaSysSubTypes, as the server reads them.
             DataTable subTypes = new DataTable(MesaSchema.SYSSUBTYPES);
             subTypes.Columns.Add("objecttype", typeof(int));
             subTypes.Columns.Add("subtype", typeof(int));
-            subTypes.Columns.Add("parentid", typeof(int));
-            subTypes.Columns.Add("name", typeof(string));
+            subTypes.Columns.Add("parentsubtype", typeof(int));
+            subTypes.Columns.Add("label", typeof(string));
             subTypes.Rows.Add(2, 1, 0, "Appointment");
             subTypes.Rows.Add(2, 2, 0, "Task");
             subTypes.Rows.Add(2, 3, 2, "Call");
             subTypes.Rows.Add(2, 4, 0, "E-mail");
+            subTypes.Rows.Add(2, 5, 3, "Conference call");
             DataSet ds = new DataSet();
             ds.Tables.Add(subTypes);
             MesaSchema.Instance.DSMesaSystem = ds;
@@ -146,6 +148,95 @@ namespace Torlaro.Tests
                     activities.Rows.Add(subType);
                 DataView shown = new DataView(activities, sb.ToString(), "subtype", DataViewRowState.CurrentRows);
                 Assert.Equal(new[] { 1, 4 }, shown.Cast<DataRowView>().Select(r => (int)r["subtype"]));
+            }
+        }
+
+        [Fact]
+        public void NewTaskOnTheRibbonListsTheTasksSubtypesByLabelEachChildUnderItsParent()
+        {
+            // The menu's icons come from the REST path (no schema object: the embedded icon).
+            FieldInfo images = typeof(CBImageManager).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Instance);
+            object imagesBefore = images.GetValue(CBImageManager.Instance);
+            images.SetValue(CBImageManager.Instance, new RecordingRest(null));
+            try
+            {
+                using (FenriNor main = new FenriNor(false))
+                {
+                    main.Show();
+                    Func<ToolStripItemCollection, IEnumerable<ToolStripItem>> all = null;
+                    all = items => items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem d ? all(d.DropDownItems) : new ToolStripItem[0]));
+                    ToolStripDropDownItem task = (ToolStripDropDownItem)Descendants(main).OfType<ToolStrip>().SelectMany(t => all(t.Items)).First(i => i.Name == "NewActivity_2");
+                    task.ShowDropDown();   // MenuMgr.BeforeToolDropdown builds the task's children
+                    ToolStripDropDownItem call = Assert.IsAssignableFrom<ToolStripDropDownItem>(Assert.Single(task.DropDownItems.Cast<ToolStripItem>()));
+                    call.ShowDropDown();
+                    Assert.Equal(new[] { "Call", "Conference call" }, new[] { call.Text, Assert.Single(call.DropDownItems.Cast<ToolStripItem>()).Text });
+                    task.HideDropDown();
+                }
+            }
+            finally
+            {
+                images.SetValue(CBImageManager.Instance, imagesBefore);
+            }
+        }
+
+        [Fact]
+        public void MergingRecordsSendsTheirLongTextValues()
+        {
+            MesaObject record = new MesaObject(Guid.NewGuid(), "Acme", Companies, 0);
+            record.VerifyTables();
+            record.DSMesaObject.Tables["itemsbulk"].Rows.Add(150, null, "Account history, many pages");
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Static);
+            object restBefore = restField.GetValue(null);
+            restField.SetValue(null, new RecordingRest(record.DSMesaObject));   // each record, as the REST path reads it
+            RecordingServer server = new RecordingServer();
+            LookupData records = new LookupData();
+            records.Add(Guid.NewGuid(), Companies, "Acme", 0);
+            records.Add(Guid.NewGuid(), Companies, "Acme Inc", 0);
+            try
+            {
+                using (Timer yes = new Timer { Interval = 200 })   // the user answers Yes to "Merge the 2 selected items"
+                {
+                    yes.Tick += (sender, e) => Application.OpenForms.OfType<Form_MessageBox>().ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+                    yes.Start();
+                    server.SignedIn().MergeObjects(true, ref records);
+                }
+            }
+            finally
+            {
+                restField.SetValue(null, restBefore);
+            }
+            DataTable values = (DataTable)server.Sent.Single(r => r.RequestMethodId == RequestMethodId.SetMergeObjects).GetRequestParam(1);
+            Assert.Equal(new object[] { 150, "Account history, many pages" }, Assert.Single(values.Rows.Cast<DataRow>()).ItemArray);
+        }
+
+        [Fact]
+        public void TheNewItemDialogTakesTheLongTextValuesOfTheLinkedRecordAndOfTheRecordItEdits()
+        {
+            MesaObject contact = new MesaObject(Guid.NewGuid(), "Ann", Contacts, 0);
+            contact.VerifyTables();
+            contact.DSMesaObject.Tables["itemsbulk"].Rows.Add(150, null, "Met at the fair; long notes");
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Static);
+            object restBefore = restField.GetValue(null);
+            restField.SetValue(null, new RecordingRest(contact.DSMesaObject));   // the record, as the REST path reads it
+            try
+            {
+                DataTable map = new DataTable { Columns = { "sourcefieldid", "targetfieldid" } };   // contacts' item 150 goes to companies' 160
+                map.Rows.Add("[9110],150", "[9111],160");
+                MesaApiUi api = new RecordingServer { Answer = r => r.RequestMethodId == RequestMethodId.CopyMapOperation ? RecordingServer.Reply(new DataSet { Tables = { map } }) : null }.SignedIn();
+                CopyToProcess copy = new CopyToProcess();   // New Linked: a company from the contact, by the copy map
+                copy.Initialize(api, Companies, new NameGuidType("Ann", contact.ObjectId, Contacts));
+                Assert.Equal("Met at the fair; long notes", copy.Values["[9111],160"]);
+
+                using (CBTableLayout table = new CBTableLayout())   // the dialog editing the stored contact
+                {
+                    table.Initialize(api);
+                    table.SetCurrentItem(contact.ObjectId);
+                    Assert.Equal("Met at the fair; long notes", table.Controller.GetValue("[9110],150"));
+                }
+            }
+            finally
+            {
+                restField.SetValue(null, restBefore);
             }
         }
 

@@ -16,7 +16,7 @@ namespace Torlaro.Tests
         public bool Request(CBRequest cbRequest, ref CBResponse cbResponse)
         {
             lock (Sent) Sent.Add(cbRequest);
-            cbResponse = Answer(cbRequest);
+            cbResponse = Answer(cbRequest) ?? new CBResponse();
             return true;
         }
 

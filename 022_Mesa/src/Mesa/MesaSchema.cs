@@ -207,8 +207,8 @@ namespace Mesa
 					{
 						ObjectType = MesaUtilsBase.ParseInteger(row["objecttype"], 0),
 						Id = MesaUtilsBase.ParseInteger(cols.Contains("subtype") ? row["subtype"] : row["id"], 0),
-						ParentId = cols.Contains("parentid") ? MesaUtilsBase.ParseInteger(row["parentid"], 0) : cols.Contains("parent") ? MesaUtilsBase.ParseInteger(row["parent"], 0) : 0,
-						Name = cols.Contains("name") ? MesaUtilsBase.ParseString(row["name"]) : string.Empty
+						ParentId = cols.Contains("parentsubtype") ? MesaUtilsBase.ParseInteger(row["parentsubtype"], 0) : 0,
+						Name = cols.Contains("label") ? MesaUtilsBase.ParseString(row["label"]) : string.Empty
 					};
 					List<SchemaSubType> list;
 					if (!subTypes.TryGetValue(subType.ObjectType, out list))
@@ -218,6 +218,10 @@ namespace Mesa
 					}
 					list.Add(subType);
 				}
+			}
+			foreach (List<SchemaSubType> list in subTypes.Values)
+			{
+				list.ForEach(st => st.HasChildren = list.Exists(c => c.ParentId == st.Id && c.Id != st.Id));
 			}
 			lock (_sync)
 			{

@@ -57,13 +57,14 @@ namespace CBPresenter
             }
             foreach (string table in new string[] { "items", "itemsbulk" })
             {
-                if (source.DSMesaObject.Tables.Contains(table) && source.DSMesaObject.Tables[table].Columns.Contains("val"))
+                string column = table == "items" ? "val" : "valtext";
+                if (source.DSMesaObject.Tables.Contains(table) && source.DSMesaObject.Tables[table].Columns.Contains(column))
                 {
                     foreach (DataRow row in source.DSMesaObject.Tables[table].Rows)
                     {
                         if (row.RowState != DataRowState.Deleted && MesaUtilsBase.ParseInteger(row["type"], -1) == itemType)
                         {
-                            return row["val"];
+                            return row[column];
                         }
                     }
                 }

@@ -118,11 +118,12 @@ namespace MesaUI
                 {
                     continue;
                 }
+                string column = table == "items" ? "val" : "valtext";
                 foreach (DataRow row in mesaObj.DSMesaObject.Tables[table].Rows)
                 {
-                    if (row.RowState != DataRowState.Deleted && row.Table.Columns.Contains("val"))
+                    if (row.RowState != DataRowState.Deleted && row.Table.Columns.Contains(column))
                     {
-                        values[MesaUtilsBase.ParseInteger(row["type"], -1)] = row["val"];
+                        values[MesaUtilsBase.ParseInteger(row["type"], -1)] = row[column];
                     }
                 }
             }

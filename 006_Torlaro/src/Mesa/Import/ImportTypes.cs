@@ -604,9 +604,9 @@ namespace Mesa
 	public enum ImportDataErrorType
 	{
 		Date,
-		InvalidDate,
+		InvalidDate = Date,
 		YesNo,
-		ImportValueIsNo
+		ImportValueIsNo = YesNo
 	}
 
 	/// <summary>
@@ -644,8 +644,8 @@ namespace Mesa
 	{
 		EmptyName,
 		DuplicateName,
-		EmptyColumns,
-		DuplicateColumnName
+		EmptyColumns = EmptyName,
+		DuplicateColumnName = DuplicateName
 	}
 
 	/// <summary>

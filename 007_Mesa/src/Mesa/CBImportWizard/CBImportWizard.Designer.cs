@@ -505,6 +505,7 @@ namespace Mesa.CBImportWizard
 			Place(this.ultraTabPageControl9, this.gridDataValidation, 20, 120, 530, 230);
 			Place(this.ultraTabPageControl9, this.lblDataValidationStatus, 20, 356, 530, 20);
 			Place(this.ultraTabPageControl9, this.chkIgnoreDataValidation, 20, 380, 400, 20).Text = "Import anyway";
+			this.dataValidation.Band.Columns.AddRange(new object[] { new Infragistics.Win.UltraWinDataSource.UltraDataColumn("valid") { DataType = typeof(System.Drawing.Image) }, new Infragistics.Win.UltraWinDataSource.UltraDataColumn("Summary"), new Infragistics.Win.UltraWinDataSource.UltraDataColumn("Details") });
 			this.gridDataValidation.DataSource = this.dataValidation;
 			this.gridDataValidation.InitializeLayout += new Infragistics.Win.UltraWinGrid.InitializeLayoutEventHandler(this.gridDataValidation_InitializeLayout);
 			this.chkIgnoreDataValidation.CheckedChanged += new EventHandler(this.chkIgnoreDataValidation_CheckedChanged);
