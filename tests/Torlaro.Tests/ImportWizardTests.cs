@@ -105,15 +105,15 @@ namespace Torlaro.Tests
             });
         }
 
-        /// <summary>The permissions XML the Users screen sends for a user given Export, and Import and Customize or not.</summary>
-        private static string SavedPermissions(bool importAndCustomize)
+        /// <summary>The permissions XML the Users screen sends for a user given Export, and Import, Customize and Printing or not.</summary>
+        private static string SavedPermissions(bool importCustomizeAndPrinting)
         {
             var server = new RecordingServer();
             using (var form = new MesaAdmin.UsersForm(server.SignedIn()))
             {
                 typeof(MesaAdmin.UsersForm).GetField("_selectedUserId", Private).SetValue(form, Guid.NewGuid());
                 typeof(MesaAdmin.UsersForm).GetField("_bUserPermissionSet", Private).SetValue(form, true);   // as a user's loaded rights leave it
-                foreach (string box in importAndCustomize ? new[] { "ultraChkExportRights", "ultraChkImportRights", "ultraChkCustomizeRights" } : new[] { "ultraChkExportRights" })
+                foreach (string box in importCustomizeAndPrinting ? new[] { "ultraChkExportRights", "ultraChkImportRights", "ultraChkCustomizeRights", "ultraChkPrintingRights" } : new[] { "ultraChkExportRights" })
                     ((UltraCheckEditor)typeof(MesaAdmin.UsersForm).GetField(box, Private).GetValue(form)).Checked = true;
                 typeof(MesaAdmin.UsersForm).GetMethod("SaveUserPermissions", Private).Invoke(form, null);
             }
@@ -121,7 +121,7 @@ namespace Torlaro.Tests
         }
 
         [Fact]
-        public void TheImportAndCustomizeRightsTheUsersScreenSavesPassTheImportAndItemManagerChecks()
+        public void TheImportCustomizeAndPrintingRightsTheUsersScreenSavesPassTheImportItemManagerAndPrintMenuChecks()
         {
             string granted = SavedPermissions(true), refused = SavedPermissions(false);
             FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.Static | BindingFlags.NonPublic);
@@ -142,6 +142,8 @@ namespace Torlaro.Tests
             // The server's import handlers and SaveItemChanges check the stored XML (SecurityHelper) for these.
             Assert.Equal(new[] { true, false }, new[] { granted, refused }.Select(xml => MesaUtils.HasSecurityRights(xml, UserPermissions.StandardUser, false)));
             Assert.Equal(new[] { true, false }, new[] { granted, refused }.Select(xml => MesaUtils.HasSecurityRights(xml, UserPermissions.ItemManagerRights, false)));
+            // A record window's Print menu lists its reports for ReportPublish.
+            Assert.Equal(new[] { true, false }, new[] { granted, refused }.Select(xml => MesaUtils.HasSecurityRights(xml, UserPermissions.ReportPublish, false)));
         }
 
         [Fact]
