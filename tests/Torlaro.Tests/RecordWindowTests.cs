@@ -394,6 +394,64 @@ namespace Torlaro.Tests
             Assert.True(rows[0].Table.Columns.Contains("required"));
         }
 
+        [Fact]
+        public void ANoteMadeInTheNotesTabIsSavedAsItsTextAndANotesTextShowsThere()
+        {
+            Guid noteId = Guid.NewGuid();
+            MesaObject note = new MesaObject(noteId, "Called back", 14, 0) { ObjectType = 14 };   // a note, as the server answers for it
+            MesaObjectWorker.SetItem(ref note, 1211, "Called back at noon");   // its text, as TorlaroNote.CreateNew saves a note
+            rest.CompleteObject = note.DSMesaObject;
+            DataTable related = new DataTable { Columns = { { "objectid", typeof(Guid) }, { "type", typeof(int) }, { "created", typeof(DateTime) }, { "Regarding", typeof(string) } } };
+            using (RelatedNotes notes = new RelatedNotes())
+            {
+                notes.Init(api, null);
+                notes.DoMessageObjectParmsEvent += (ArrayList request, ref string error) => true;   // the record window creates and links the note
+                notes.SetData(related);
+
+                notes.CreateNewNote(14, "Called back");   // as the tab's New does with the text typed
+                notes.AddToList(new NameGuidType("Called back", noteId, 14, 0, false));   // the note, linked to the record
+            }
+
+            CBRequest item = Assert.Single(Sent(RequestMethodId.ItemAddUpdate));
+            Assert.Equal(new object[] { 1211, "Called back", 14 }, new[] { item.GetRequestParam(0), item.GetRequestParam(1), item.GetRequestParam(3) });
+            Assert.Equal("Called back at noon", Assert.Single(related.Rows.Cast<DataRow>())["Regarding"]);
+        }
+
+        [Fact]
+        public void SaveAttachmentOffersTheNameOfTheFileTheServerStoredWithTheAttachment()
+        {
+            // The attachment as the server's Set_CreateAttachmentRecord stores its file's path.
+            MesaObject attachment = new MesaObject(Guid.NewGuid(), "Plan", 17, 0);
+            MesaObjectWorker.SetItem(ref attachment, (int)ObjectField.Filepath, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "plan.pdf"));
+            rest.CompleteObject = attachment.DSMesaObject;
+            // The record's attachments list, as its related tab makes it, loaded and its row selected.
+            MesaUI.TabularView list = new MesaUI.TabularView(api, Mesa.MesaApi.TabularViewType.Packed, 17, new NameGuidType("Ann Berg", RecordId, Contacts, 0, false), string.Empty, null, null);
+            bool loaded = false;
+            list.LoadCompleted += (s, e) => loaded = true;
+            list.Initialize();
+            for (DateTime until = DateTime.Now.AddSeconds(10); !loaded && DateTime.Now < until; System.Threading.Thread.Sleep(20))
+                Application.DoEvents();
+            list.TabularVirtualTree.SelectAllRows();
+            string offered = null;
+
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += delegate
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);   // Mono's form of the Save As dialog
+                    if (dialog != null)
+                    {
+                        offered = ((FileDialog)dialog.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).FileName;
+                        dialog.Close();
+                    }
+                };
+                timer.Start();
+                ((MesaUI.TabularViewBase)typeof(MesaUI.TabularView).GetField("_tabularViewBase", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list)).SaveAttachment();
+            }
+
+            Assert.Equal("plan.pdf", offered);
+        }
+
         private class TestApi : MesaApiUi
         {
             public TestApi(int port)
@@ -407,7 +465,7 @@ namespace Torlaro.Tests
         /// <summary>The REST request manager: the record's data and the schema's fields.</summary>
         private class RecordRest : CBRestRequestManager
         {
-            public DataSet ObjectData;
+            public DataSet ObjectData, CompleteObject;
             public bool CanEdit;
             public int ObjectDataReads;
 
@@ -425,8 +483,13 @@ namespace Torlaro.Tests
                         response.Add(ObjectData);
                         response.Add(CanEdit);
                         break;
-                    case "Get_MesaObjectGetCompleteObject":   // the record's Properties
-                        response.Add(ContactData());
+                    case "Get_Recordset":   // a list of one record, whose object is CompleteObject
+                        DataTable rows = new DataTable { Columns = { { "objectid", typeof(Guid) }, { "name", typeof(string) } } };
+                        rows.Rows.Add(Guid.NewGuid(), "Plan");
+                        response.Add(new DataSet { Tables = { rows } });
+                        break;
+                    case "Get_MesaObjectGetCompleteObject":   // the record's Properties, or the object asked for
+                        response.Add(CompleteObject ?? ContactData());
                         break;
                     case "Get_GetSchemaObject":
                         response.Add(MesaSchema.Instance.ObjectGet((int)request[0]));
