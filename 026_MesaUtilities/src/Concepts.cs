@@ -5,8 +5,8 @@ namespace MesaUtilities
 	/// </summary>
 	public enum Concepts
 	{
-		Phone = 7,
-		Email = 54,
+		Phone = PhoneFields.ObjectType,
+		Email = EmailAddressFields.ObjectType,
 		Address = 53,
 		User = 1
 	}

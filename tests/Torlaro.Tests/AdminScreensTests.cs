@@ -18,6 +18,8 @@ using Xunit;
 
 namespace Torlaro.Tests
 {
+    // The Add Field test fills the shared MesaSchema.Instance; the collection keeps the tests from running beside each other.
+    [Collection("MesaSchema")]
     public class AdminScreensTests
     {
         private static object Call(object target, string method, params object[] args)
@@ -382,6 +384,28 @@ namespace Torlaro.Tests
                 Call(form, "OnCopyToProcessDataLoaded", copy, EventArgs.Empty);
                 Assert.Equal("Acme", name.Value);
                 Assert.Equal(new[] { "[2],150" }, table.MoreFieldValues.Keys);
+            }
+        }
+
+        [Fact]
+        public void AddFieldOffersAContactsEmailAndAddressFieldsAsDependentFields()
+        {
+            // A contact's fields as the schema gives them: each looks up its object (e-mail 7, address 53, phone 58).
+            MesaSchema.Instance.AddField(MesaSchema.Instance.ItemCreateCustom(4, 5201, "Business E-mail", 7, 0, 0, "System.String", 0, false, false));
+            MesaSchema.Instance.AddField(MesaSchema.Instance.ItemCreateCustom(4, 5202, "Home Address", 53, 0, 0, "System.String", 0, false, false));
+            MesaSchema.Instance.AddField(MesaSchema.Instance.ItemCreateCustom(4, 5203, "Mobile", 58, 0, 0, "System.String", 0, false, false));
+            try
+            {
+                // As the import wizard's Add Field opens it (CBImportWizard.AddNewField).
+                using (Mesa.CBImportWizard.AddFieldForm form = new Mesa.CBImportWizard.AddFieldForm(4, new MesaApiUi()) { ShowDependantFields = true, DependantFieldsToExclude = new List<int>() })
+                {
+                    form.Show();
+                    Assert.Equal(new[] { "Business E-mail", "Home Address" }, Field<ComboBox>(form, "cboDependant").Items.Cast<string>());
+                }
+            }
+            finally
+            {
+                MesaSchema.Instance.Clear();
             }
         }
     }

@@ -142,7 +142,7 @@ namespace Torlaro.Tests
                     Assert.NotEqual(IntPtr.Zero, ((ListView)typeof(MesaAdmin.UsersForm).GetField("listViewUsers", Private).GetValue(form)).Handle);
                     User ann = new User { RoleId = Guid.NewGuid(), ContactId = Guid.NewGuid(), UserName = "ann", FirstName = "Ann", LastName = "Berg", FullName = "Ann Berg" };
                     ((ListViewItem)typeof(MesaAdmin.UsersForm).GetMethod("AddUserToList", Private).Invoke(form, new object[] { ann })).Selected = true;
-                    ((Control)typeof(MesaAdmin.UsersForm).GetField("texboxFullName", Private).GetValue(form)).Text = "Ann Marie Berg";
+                    ((Control)typeof(MesaAdmin.UsersForm).GetField("texboxFullName", Private).GetValue(form)).Text = "Ann Marie Cole";
                     typeof(MesaAdmin.UsersForm).GetMethod("OnFullNameLeave", Private).Invoke(form, new object[] { form, EventArgs.Empty });
                 }
             }
@@ -153,8 +153,10 @@ namespace Torlaro.Tests
 
             MesaObjectUpdateResults update = (MesaObjectUpdateResults)server.Sent.Single(r => r.RequestMethodId == RequestMethodId.ChangeOnlyMesaObject).GetRequestParam(0);
             Dictionary<int, object> items = update.GetChangesToApply().Tables["items"].Rows.Cast<DataRow>().ToDictionary(r => (int)r["type"], r => r["val"]);
-            Assert.Equal("Marie", items[MesaAdmin.DDItemType.MiddleName]);
-            Assert.Equal("Ann Marie Berg", items[MesaAdmin.DDItemType.FullName]);
+            // The contact's middle, last and full name under the first commit's ContactFields numbers.
+            Assert.Equal("Marie", items[1499]);
+            Assert.Equal("Cole", items[1079]);
+            Assert.Equal("Ann Marie Cole", items[1500]);
         }
 
         private static DataSet Table(string column, params string[] values)

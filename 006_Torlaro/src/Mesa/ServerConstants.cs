@@ -48,10 +48,10 @@ namespace Mesa
 		public static class DataItem
 		{
 			public const int ContactName = (int)ObjectField.Name;
-			public const int ContactFirstName = 1078;
-			public const int ContactMiddleName = 1079;
-			public const int ContactLastName = 1499;
-			public const int ContactDefaultName = 1500;
+			public const int ContactFirstName = ContactFields.FirstName;
+			public const int ContactMiddleName = ContactFields.MiddleName;
+			public const int ContactLastName = ContactFields.LastName;
+			public const int ContactDefaultName = ContactFields.FullName;
 		}
 	}
 
@@ -306,7 +306,7 @@ namespace MesaUtilities
 	{
 		public const int PhoneObjectId = PhoneFields.ObjectType;
 		public const int AddressObjectId = 53;
-		public const int ObjectXRefObjectId = 54;
+		public const int ObjectXRefObjectId = EmailAddressFields.ObjectType;
 
 		public enum Attributes
 		{

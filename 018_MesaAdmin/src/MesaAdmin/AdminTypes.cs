@@ -10,7 +10,7 @@ namespace MesaAdmin
         public const int MiddleName = MesaEnums.DataItem.ContactMiddleName;
         public const int LastName = MesaEnums.DataItem.ContactLastName;
         /// <summary>The contact's name as typed.</summary>
-        public const int FullName = MesaEnums.DataItem.ContactName;
+        public const int FullName = MesaEnums.DataItem.ContactDefaultName;
         public const int Description = (int)UserAttribute.Description;
         public const int UserName = (int)ObjectField.Username;
     }
