@@ -592,27 +592,27 @@ namespace MesaUtilities.InvoiceModels
 		public int BillToCompanyField_Name { get; set; }
 
 		/// <summary>
-		/// Field id ("lookup:item type") of a field of the bill-to contact, read through the invoice's bill-to contact field.
+		/// Linked field id ("30:bill-to contact field,4:item type") of a field of the bill-to contact, read through the invoice's bill-to contact field.
 		/// </summary>
 		public string GetContactFieldId(int contactItemType)
 		{
-			return string.Format("{0}:{1}", BillToContactField, contactItemType);
+			return MesaUtilsBase.GetFieldId((int)CBObjectType.Invoice, BillToContactField, MesaTypesBase.Contact, contactItemType);
 		}
 
 		/// <summary>
-		/// Field id of a field of the bill-to company, read through the invoice's bill-to company field.
+		/// Linked field id of a field of the bill-to company, read through the invoice's bill-to company field.
 		/// </summary>
 		public string GetCompanyFieldId(int companyItemType)
 		{
-			return string.Format("{0}:{1}", BillToCompanyField, companyItemType);
+			return MesaUtilsBase.GetFieldId((int)CBObjectType.Invoice, BillToCompanyField, MesaTypesBase.Company, companyItemType);
 		}
 
 		/// <summary>
-		/// Field id of an address field (street, suite, city, state, zip) of the bill-to company.
+		/// Linked field id of an address field (street, suite, city, state, zip) of the bill-to company's address.
 		/// </summary>
 		public string GetCompanyAddressFieldId(int addressItemType)
 		{
-			return GetCompanyFieldId(addressItemType);
+			return MesaUtilsBase.GetFieldId((int)CBObjectType.Invoice, BillToCompanyField, AddressFields.ObjectType, addressItemType);
 		}
 	}
 }

@@ -22,7 +22,7 @@ namespace MesaUtilities
 		BillQuantity = 3201,
 		BillPrice = 3202,
 		BillTaxable = 3203,
-		BillProductID = 3204,
+		BillProductID = 3231,
 		DocumentIDForMatter = 3217,
 		SendWithBill = 3218,
 		BillID = 3230,
@@ -36,10 +36,10 @@ namespace MesaUtilities
 		VendorBillID = 3275,
 		VendorID = 3276,
 		AccountID = 3280,
-		CheckGUID = 3282,
+		CheckGUID = 3286,
 		BillCreditQuantity = 3295,
 		LocationID = 3298,
-		CategoryID = 3283,
+		CategoryID = 3299,
 		BillSent = 3284
 	}
 
@@ -69,24 +69,24 @@ namespace MesaUtilities
 	/// <summary>System fields of invoices and billing entries.</summary>
 	public enum SystemFields
 	{
-		BilableEventObjectId = 3299,
+		BilableEventObjectId = 3287,
 		FlatRateConverted = 3015
 	}
 
 	/// <summary>Extended fields of a billing entry.</summary>
 	public enum CBBillingEntryExtendedProperties
 	{
-		AccountCategory = 3285
+		AccountCategory = CBBillFields.CategoryID
 	}
 
-	/// <summary>Fields of a ledger item (object 87).</summary>
+	/// <summary>Fields of a ledger item (a line item, object 32).</summary>
 	public enum CBLedgerItemField
 	{
-		InvoiceId = 8701,
-		CheckId = 8702,
-		ExclusiveVendorId = 8703,
-		NonBillable = 8704,
-		HideFromInvoice = 8705
+		InvoiceId = CBBillFields.BillID,
+		CheckId = CBBillFields.CheckGUID,
+		ExclusiveVendorId = CBBillFields.VendorID,
+		NonBillable = CBBillFields.NonBillable,
+		HideFromInvoice = CBBillFields.HideFromInvoice
 	}
 
 	/// <summary>Fields of a check (object 61).</summary>
@@ -105,10 +105,10 @@ namespace MesaUtilities
 		CheckId = CBObjectProperty.VendorBillPaymentCheckId
 	}
 
-	/// <summary>The check a trust transaction was paid by.</summary>
+	/// <summary>The check a trust bank transfer (CBObjectType.TrustTransaction) was paid by, as GetTrustBankTransfer reads it.</summary>
 	public enum CBTrustTransactionField
 	{
-		CheckId = 3550
+		CheckId = 7261
 	}
 
 	/// <summary>The check a refund was paid by.</summary>
@@ -132,8 +132,8 @@ namespace MesaUtilities
 		CheckClientId = 6108,
 		CheckVendorId = 6109,
 		CheckReferenceId = 6110,
-		CheckToBePrinted = 6111,
-		CheckShowOnRegister = 6112,
+		CheckToBePrinted = 6112,
+		CheckShowOnRegister = 6111,
 		CheckVoidOfCheck = 6113,
 		CheckVendorBillPaymentId = 6114,
 		CheckTrustTransactionId = 6115,

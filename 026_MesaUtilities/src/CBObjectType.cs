@@ -10,12 +10,14 @@ namespace MesaUtilities
 		Contact = MesaTypesBase.Contact,
 		Invoice = 30,
 		LineItem = 32,
-		TrustTransaction = 35,
-		TrustReceipt = 36,
+		// The billing code saves a "trust receipt" with trust transaction fields (3509) and voids a check
+		// linked to a "trust transaction" as a trust bank transfer (CreateTrustBankTransferForVoidCheck).
+		TrustReceipt = 35,
 		Payment = 51,
 		Check = 61,
 		ConsolidatedBill = 69,
 		TrustBankTransfer = 72,
+		TrustTransaction = TrustBankTransfer,
 		// Numbered above the others: 80 is the matter (CBMatter.OBJECT_TYPE, whose fields are 8001-8004).
 		Client = 91,
 		Vendor = 81,
@@ -24,7 +26,8 @@ namespace MesaUtilities
 		VendorBillPaymentDistribution = 84,
 		VendorBillPrepayment = 85,
 		VendorBillPrepaymentDistribution = 86,
-		LedgerItem = 87,
+		// A check's or vendor bill's ledger item is a line item, saved as one (SaveLineItem).
+		LedgerItem = LineItem,
 		Refund = 88,
 		Deposit = 89,
 		CreditNote = 90

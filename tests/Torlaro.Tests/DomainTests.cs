@@ -129,6 +129,90 @@ namespace Torlaro.Tests
             Assert.Null(model.flotOptions);
         }
 
+        [Fact]
+        public void ALineItemAndATimeEntryWriteTheCheckPayeeProductCategoryAndBillableEventEachToItsOwnField()
+        {
+            Guid check = Guid.NewGuid(), product = Guid.NewGuid(), category = Guid.NewGuid(), billableEvent = Guid.NewGuid();
+            BillingRest rest = new BillingRest();
+            rest.Answers["Get_GetBillingProduct"] = r => new ProductModel { ObjectId = product };
+            rest.Answers["Get_GetObjectThenSystemSetting"] = r => category.ToString();
+            BillingHelper helper = new BillingHelper(rest, null);
+
+            helper.SaveLineItem(Guid.NewGuid(), new LineItemModel { ID = "", LinkedObjectId = Guid.NewGuid(), ProductId = product, CategoryId = category, Date = DateTime.Today }, checkGuid: check);
+            helper.SaveTimeExpenseToDb(new TimeExpense { TimeExpenseType = (int)CBBillingEntryType.Cost, User = "u", CreditCardAccountId = 4, Payee = "Stationers Ltd", BillableEventLinkedObject = billableEvent });
+
+            // A time entry writes its Payee as 32:3282; a line item is read with its product as 3231 and its category as 3299.
+            CBKeyValuePairCollection lineItem = rest.Saved(32), timeEntry = (CBKeyValuePairCollection)rest.Sent.Single(r => r.RequestMethod == "Set_SaveTimeExpense")[1];
+            Assert.Equal("Stationers Ltd", timeEntry.GetValueByKey("32:3282"));
+            Assert.NotEqual("32:3282", lineItem.Single(f => f.Value == check.ToString()).Key);
+            Assert.Equal(product.ToString(), lineItem.GetValueByKey("32:3231"));
+            Assert.Equal(category.ToString(), lineItem.GetValueByKey("32:3299"));
+            Assert.Equal(category.ToString(), timeEntry.GetValueByKey("32:3299"));
+            Assert.NotEqual("32:3299", timeEntry.Single(f => f.Value == billableEvent.ToString()).Key);
+        }
+
+        [Fact]
+        public void TheBillToBlockAsksTheInvoicesContactCompanyAndAddressAndTheMattersAddressAsLinkedFieldIds()
+        {
+            BillingRest rest = new BillingRest();
+            rest.Settings.InvoiceSettings = new InvoicePrintSettings { BillToContactField = 3040, BillToContactField_Name = 1026, BillToCompanyField = 3041, BillToCompanyField_Name = 1026 };
+            rest.Answers["Get_GetModelDetails"] = r => new InvoiceModel { InvoiceGridSettings = new InvoiceGridSettings() };
+            BillingHelper helper = new BillingHelper(rest, null);
+
+            helper.GetInvoiceBillableInformation(Guid.NewGuid());
+            helper.GetBillToFieldsSettings(Guid.NewGuid(), false);
+
+            List<string>[] asked = rest.Sent.Where(r => r.RequestMethod == "Get_ObjectListRequest").Select(r => ((ObjectListRequest)r[0]).FieldIds).ToArray();
+            Assert.Equal("30:3040,4:1026", asked[0][0]); // the bill-to contact's name
+            Assert.Equal("30:3041,3:1026", asked[0][3]); // the bill-to company's name
+            Assert.Equal("30:3041,53:1027", asked[0][4]); // its street
+            Assert.Equal(new[] { "80:8004,53:1027", "80:8004,53:1033" }, new[] { asked[1].First(), asked[1].Last() });
+        }
+
+        [Fact]
+        public void ATrustCheckUpdatesTheTransactionItStoredIsToBePrintedAndItsVoidMarksThatTransactionVoided()
+        {
+            Guid check = Guid.NewGuid(), transaction = Guid.NewGuid();
+            BillingRest rest = new BillingRest();
+            rest.Answers["Set_SaveTrustTransaction"] = r => new CBObjectData { ID = transaction.ToString() };
+            rest.Answers["Get_GetObjectType"] = r => (Guid)r[0] == transaction ? 35 : 0;
+            rest.Answers["Set_SaveObject"] = r => new CBObjectData { ID = check.ToString() };
+            // The check's fields as last saved.
+            rest.Answers["Get_GetFieldValue"] = r => (Guid)r[0] == check ? rest.Saved(61)?.GetValueByKey(r[1] + ":" + r[2]) : null;
+            BillingHelper helper = new BillingHelper(rest, null);
+            string error;
+            Guid saved, savedTransaction, payment;
+
+            CheckObjectModel trustCheck = new CheckObjectModel { IsTrustOrRetainerCheck = true, CheckDate = "2026-03-31", Amount = 150, TrustId = "1", AccountId = 7 };
+            helper.WriteCheck(trustCheck, out error, out saved, out savedTransaction, out payment);
+            Assert.Equal("True", rest.Saved(61).GetValueByKey("61:6112"));
+            trustCheck.CheckGuid = check;
+            helper.WriteCheck(trustCheck, out error, out saved, out savedTransaction, out payment);
+            helper.WriteCheck(new CheckObjectModel { IsTrustOrRetainerCheck = true, CheckDate = "2026-04-01", Amount = -150, TrustId = "1", AccountId = 7, VoidOf = check }, out error, out saved, out savedTransaction, out payment);
+
+            Assert.Equal(transaction, ((AccountTransaction)rest.Sent.Where(r => r.RequestMethod == "Set_SaveTrustTransaction").ElementAt(1)[0]).TransactionId);
+            CBKeyValuePair[][] transactionSaves = rest.Sent.Where(r => r.RequestMethod == "Set_SaveObject" && r[0] is Guid && (Guid)r[0] == transaction && (int)r[1] == 35).Select(r => (CBKeyValuePair[])r[2]).ToArray();
+            Assert.Contains(transactionSaves, f => f[0].Key == "35:3509" && f[0].Value == check.ToString());
+            Assert.Contains(transactionSaves, f => f[0].Key == "35:3541" && f[0].Value == "true");
+        }
+
+        [Fact]
+        public void SavingAnOperatingCheckKeepsItsEditedLineItemOnItsInvoice()
+        {
+            Guid check = Guid.NewGuid(), invoice = Guid.NewGuid(), item = Guid.NewGuid();
+            BillingRest rest = new BillingRest();
+            rest.Answers["Set_SaveObject"] = r => new CBObjectData { ID = check.ToString() };
+            // The line item as a time entry saved it: on an invoice (32:3230).
+            rest.Answers["Get_GetFieldValue"] = r => (Guid)r[0] == item && r[1] + ":" + r[2] == "32:3230" ? invoice.ToString() : null;
+            LineItemModel lineItem = new LineItemModel { ID = item.ToString(), AccountId = Guid.NewGuid(), Date = DateTime.Today, GridFields = new List<LineItemGridField> { new LineItemGridField { ItemType = 1211, Value = "Toner", ValueChanged = true } } };
+            string error;
+            Guid saved, transaction, payment;
+
+            new BillingHelper(rest, null).WriteCheck(new CheckObjectModel { CheckGuid = check, IsOperatingCheck = true, UsesLineItems = true, CheckDate = "2026-03-31", Amount = 80, AccountId = 12, LineItems = new List<LineItemModel> { lineItem } }, out error, out saved, out transaction, out payment);
+
+            Assert.Equal(invoice.ToString(), rest.Saved(32).GetValueByKey("32:3230"));
+        }
+
         private static CBChartResponse Chart(ChartType type, params object[] groupsAndCounts)
         {
             DataTable table = new DataTable();
@@ -157,6 +241,38 @@ namespace Torlaro.Tests
         private static string[] Lines(EBillResult result)
         {
             return result.FileData.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        /// <summary>
+        /// The REST service as BillingHelper meets it: keeps every request and answers it from Answers by method (null
+        /// otherwise); the billing settings are Settings.
+        /// </summary>
+        private sealed class BillingRest : CBRestRequestManager
+        {
+            public readonly List<CBAPIRequest> Sent = new List<CBAPIRequest>();
+            public readonly Dictionary<string, Func<CBAPIRequest, object>> Answers = new Dictionary<string, Func<CBAPIRequest, object>>();
+            public readonly AllBillingSettings Settings = new AllBillingSettings { TimeSheetSettings = new TimeSheetSettings() };
+
+            public BillingRest() : base(new UserData())
+            {
+                Answers["Get_GetServerSettings"] = r => Settings;
+            }
+
+            public override CBAPIResponse Request(CBAPIRequest request)
+            {
+                Sent.Add(request);
+                Func<CBAPIRequest, object> answer;
+                CBAPIResponse response = new CBAPIResponse();
+                response.Add(Answers.TryGetValue(request.RequestMethod, out answer) ? answer(request) : null);
+                return response;
+            }
+
+            /// <summary>The fields of the last object of the type saved by Set_SaveObject (null when none).</summary>
+            public CBKeyValuePairCollection Saved(int objectType)
+            {
+                CBAPIRequest save = Sent.LastOrDefault(r => r.RequestMethod == "Set_SaveObject" && r[0] is CBObjectInfo && ((CBObjectInfo)r[0]).ObjectType == objectType);
+                return save == null ? null : (CBKeyValuePairCollection)save[1];
+            }
         }
 
         /// <summary>The LEDES 1998B processor given its settings and invoice as GenerateEBill(invoiceId) does after loading them.</summary>

@@ -12,8 +12,9 @@ namespace Domain.GalreTec
         public const int BillingMemo = (int)CBObjectType.Invoice;
         public const int BillableObject = 37;
         public const int Payment = (int)CBObjectType.Payment;
-        public const int Check = (int)CBObjectType.TrustTransaction;
-        public const int Transaction = (int)CBObjectType.TrustTransaction;
+        // A check's trust transaction (voided through 3541), and the check that holds its id (Transaction.TRANS_ID).
+        public const int Check = (int)CBObjectType.TrustReceipt;
+        public const int Transaction = (int)CBObjectType.Check;
         public const int Vendor = (int)CBObjectType.Vendor;
         public const int TrustDisbRequest = 73;
     }
@@ -30,26 +31,26 @@ namespace Domain.GalreTec
     public static class LineItemTypes
     {
         public const int InvoiceMemo = (int)CBObjectType.LineItem;
-        public const int Address = 5;
+        public const int Address = AddressFields.ObjectType;
     }
 
     /// <summary>Item types of the fields a billing form adds.</summary>
     public static class ItemType
     {
         /// <summary>An additional field read through the address extension (line item) of its object.</summary>
-        public const int AddressExtension = LineItemTypes.Address;
+        public const int AddressExtension = 5;
     }
 
     /// <summary>Parts of an address block.</summary>
     public static class AddressItem
     {
-        public const int ADDRESS = 501;
-        public const int ADDRESS2 = 502;
-        public const int ADDRESS3 = 503;
-        public const int CITY = 504;
-        public const int STATE = 505;
-        public const int ZIP = 506;
-        public const int COUNTRY = 507;
+        public const int ADDRESS = AddressFields.Line1;
+        public const int ADDRESS2 = AddressFields.Line2;
+        public const int ADDRESS3 = AddressFields.Line3;
+        public const int CITY = AddressFields.City;
+        public const int STATE = AddressFields.State;
+        public const int ZIP = AddressFields.Zip;
+        public const int COUNTRY = AddressFields.Country;
     }
 
     /// <summary>The bill-to fields of a billable object (the configured matter type).</summary>
@@ -74,7 +75,7 @@ namespace Domain.GalreTec
     /// <summary>Fields of the check (transaction) object.</summary>
     public static class Transaction
     {
-        public const int TRANS_ID = 3549;
+        public const int TRANS_ID = (int)CBObjectProperty.CheckTrustTransactionId;
     }
 
     /// <summary>Fields of the payment object.</summary>
@@ -94,7 +95,7 @@ namespace Domain.GalreTec
     {
         public const int DepositAccountId = 8901;
         public const int Invoice = 3230;
-        public const int CheckReference = 3275;
+        public const int CheckReference = (int)CBBillFields.CheckGUID;
         public const int BillNumber = 8201;
         public const int VendorId = 8202;
         public const int IssueDate = 8203;
