@@ -16,7 +16,7 @@ namespace MesaUtilities
 		Price = 3102,
 		IsTaxable = 3103,
 		ProductType = 3106,
-		ChargeListEmailItem = 3299,
+		ChargeListEmailItem = 3288,
 		ChargeEmailBillingListItem = 1630
 	}
 

@@ -163,6 +163,25 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void AMailFiledWithATimeEntryIsLinkedToItWithoutReplacingTheEntrysCategory()
+        {
+            Guid entry = Guid.NewGuid(), mail = Guid.NewGuid();
+            Mesa.MesaApiUi api = addIn.CurrentConfiguration.CrmHelp.Worker.MesaApiUi;
+            service.Plug();
+            SignIn(api);
+            RecordingServer server = new RecordingServer();
+            typeof(Mesa.CBTransport).GetField("server", Private).SetValue(typeof(Mesa.MesaApi).GetField("cbTransport", Private).GetValue(api), server);
+            MesaObject stored = new MesaObject(entry, "Review", 32, 0);
+            MesaObjectWorker.SetItem(ref stored, 3299, "Drafting");   // the entry's category (BillingHelper's line item category)
+            service.Answers["Get_MesaObjectGetCompleteObject"] = r => new object[] { (Guid)r[0] == entry ? stored.DSMesaObject : new MesaObject(mail, "Contract draft", 16, 0).DSMesaObject };
+
+            addIn.CurrentConfiguration.CrmHelp.LinkBillingEntryAndEmail(entry, mail);
+
+            MesaObjectUpdateResults saved = (MesaObjectUpdateResults)server.Sent.First().GetRequestParam(0);   // the entry is saved first
+            Assert.DoesNotContain(saved.GetChangesToApply().Tables["items"].Rows.Cast<System.Data.DataRow>(), row => (int)row["type"] == 3299);
+        }
+
+        [Fact]
         public void AMailWhoseChecksumHasTheTopBitSetIsQueuedUnderAPositiveIdAndUploads()
         {
             MesaConfiguration configuration = addIn.CurrentConfiguration;
