@@ -759,6 +759,8 @@ namespace Infragistics.Win.UltraWinGrid
 				}
 				UltraGridColumn col = band.Columns.Find(p.Name);
 				if (col == null) { col = band.Columns.Add(p.Name); col.Hidden = hideNew; if (!string.IsNullOrEmpty(p.DisplayName) && p.DisplayName != p.Name) col.Header.Caption = p.DisplayName; }
+				// A bound column is keyed by its data field's name (a designer column matched to it whatever the case).
+				col.Key = p.Name;
 				col.Property = p;
 			}
 			while (DisplayLayout.Bands.Count > 1) DisplayLayout.Bands.RemoveAt(DisplayLayout.Bands.Count - 1);
@@ -842,6 +844,7 @@ namespace Infragistics.Win.UltraWinGrid
 			{
 				UltraGridBand band = DisplayLayout.Bands.Count > 0 ? DisplayLayout.Bands[0] : null;
 				List<UltraGridColumn> cols = band == null ? new List<UltraGridColumn>() : band.OrderedVisibleColumns.ToList();
+				UltraGridColumn activeColumn = ActiveCell?.Column;
 				view.RowCount = 0;
 				if (!cols.SequenceEqual(shownColumns) || view.Columns.Count != cols.Count)
 				{
@@ -885,11 +888,11 @@ namespace Infragistics.Win.UltraWinGrid
 					if (!r.Appearance.ForeColor.IsEmpty) vr.DefaultCellStyle.ForeColor = r.Appearance.ForeColor;
 					if (r.Selected) vr.Selected = true;
 				}
-				// Keeps the DataGridView's current cell on a row that exists (Mono's view binds it again when its handle is made).
+				// Keeps the DataGridView's current cell on a row that exists (Mono's view binds it again when its handle is made), in the active cell's column.
 				if (view.RowCount > 0 && view.ColumnCount > 0)
 				{
 					int a = activeRow == null ? -1 : visibleRows.IndexOf(activeRow);
-					view.CurrentCell = view.Rows[Math.Max(0, a)].Cells[0];
+					view.CurrentCell = view.Rows[Math.Max(0, a)].Cells[Math.Max(0, shownColumns.IndexOf(activeColumn))];
 					if (a < 0) view.ClearSelection();
 				}
 			}

@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.ServiceModel;
 using System.Windows.Forms;
 using Domain;
 using Mesa;
@@ -159,6 +163,75 @@ namespace Torlaro.Tests
             Assert.Equal("Ann Marie Cole", items[1500]);
         }
 
+        [Fact]
+        public void ARecordChosenThroughTheLookUpOfTheDefaultValuesScreenIsSavedAsItsId()
+        {
+            const int Company = 5141;
+            MesaSchema.Instance.AddObject(new SchemaObject(Contacts, "Contacts", "Contact", 0, (int)(ShowModes.System | ShowModes.Data), null, false));
+            MesaSchema.Instance.AddObject(new SchemaObject(Companies, "Companies", "Company", 0, 0, null, false));
+            MesaSchema.Instance.AddField(new SchemaItem(Company, Contacts, "Company", Companies));
+            DataTable defaults = new DataTable();
+            foreach (string column in new[] { "itemtype", "bulktype", "value", "valuename", "valuetype", "ctsdatatype", "label" })
+                defaults.Columns.Add(column, column == "value" ? typeof(object) : typeof(string));
+            defaults.Rows.Add(Company, (int)ItemCtrlType.Lookup, null, "", 0, "System.String", "Company");
+            Guid found = Guid.NewGuid(), acme = Guid.NewGuid();
+            DataTable records = new DataTable(Companies.ToString()) { Columns = { { "objectid", typeof(Guid) }, { "name" } } };
+            records.Rows.Add(acme, "Acme");
+            Rest rest = new Rest();
+            rest.Answers["Get_GetDefaultValues"] = r => new DataSet { Tables = { defaults } };
+            rest.Answers["Get_RunStoredQueryForOutlook"] = r => new Models.CBChartFindResultsResponse { resultSetId = found, resultsCount = 1 };
+            CBAPIResponse recordset = new CBAPIResponse();
+            new List<object> { new DataSet { Tables = { records } }, found, 1 }.ForEach(recordset.Add);
+            rest.Answers["Get_Recordset"] = r => recordset;
+            Server server = new Server();
+            // The REST service of the client's request managers (OutlookRequestManager's through its proxy's channel).
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Static);
+            object restBefore = restField.GetValue(null);
+            restField.SetValue(null, rest);
+            var proxies = (ConcurrentDictionary<string, CBRestClientProxy>)typeof(CBRestRequestManager).GetField("_proxies", Private).GetValue(MesaApi.OutlookRequestManager.Instance);
+            CBRestClientProxy proxy = new CBRestClientProxy(new BasicHttpBinding(), new EndpointAddress("http://localhost/"));
+            typeof(ClientBase<ICBService>).GetField("inner_channel", Private).SetValue(proxy, new RestChannel(rest).GetTransparentProxy());
+            proxies[MesaApi.OutlookRequestManager.Instance.ServerAddress] = proxy;
+            try
+            {
+                // As a Contact's record window opens Default Values: the user edits the Company cell, presses "...", searches (Go),
+                // OKs the first record found, then OKs the screen. Any other dialog is closed.
+                using (DefaultValueCustomization form = new DefaultValueCustomization(SignedIn(server)) { ObjectType = Contacts })
+                using (Timer user = new Timer { Interval = 100 })
+                {
+                    user.Tick += (s, e) =>
+                    {
+                        foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
+                        {
+                            Lookup lookup = dialog as Lookup;
+                            if (lookup == null)
+                                dialog.Close();
+                            else
+                                ((Button)lookup.Controls.Find(lookup.Selected != null ? "btnOk" : "btnGo", true)[0]).PerformClick();
+                        }
+                    };
+                    user.Start();
+                    form.Show();
+                    Application.DoEvents();
+                    Application.DoEvents();
+                    Infragistics.Win.UltraWinGrid.UltraGrid grid = (Infragistics.Win.UltraWinGrid.UltraGrid)typeof(DefaultValueCustomization).GetField("ultraGrid1", Private).GetValue(form);
+                    grid.ActiveCell = grid.Rows[0].Cells["value"];
+                    grid.PerformAction(Infragistics.Win.UltraWinGrid.UltraGridAction.EnterEditMode);
+                    form.Controls.OfType<LookupCtrl>().Single().Controls.OfType<Button>().Single().PerformClick();
+                    ((Button)form.Controls.Find("ultraBtnOK", true)[0]).PerformClick();
+                }
+            }
+            finally
+            {
+                restField.SetValue(null, restBefore);
+                proxies.TryRemove(MesaApi.OutlookRequestManager.Instance.ServerAddress, out proxy);
+            }
+
+            Assert.Equal(Companies, (int)rest.Requests.First(r => r.RequestMethod == "Get_Recordset")[2]);
+            DataSet saved = (DataSet)server.Sent.Single(r => r.RequestMethodId == RequestMethodId.SetDefaultValues).GetRequestParam(1);
+            Assert.Equal(acme, saved.Tables[0].Rows[0]["value"]);
+        }
+
         private static DataSet Table(string column, params string[] values)
         {
             DataSet ds = new DataSet();
@@ -198,7 +271,28 @@ namespace Torlaro.Tests
                 Func<CBAPIRequest, object> answer;
                 if (Answers.TryGetValue(request.RequestMethod, out answer))
                     response.Add(answer(request));
-                return response;
+                return response.Count == 1 && response[0] is CBAPIResponse ? (CBAPIResponse)response[0] : response;
+            }
+        }
+
+        /// <summary>The channel of a REST proxy: its requests go to the Rest given.</summary>
+        private sealed class RestChannel : RealProxy, System.Runtime.Remoting.IRemotingTypeInfo
+        {
+            private readonly Rest rest;
+
+            public RestChannel(Rest rest) : base(typeof(ICBService))
+            {
+                this.rest = rest;
+            }
+
+            public string TypeName { get; set; }
+
+            public bool CanCastTo(Type type, object o) { return true; }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                return new ReturnMessage(call.MethodName == "Request" ? rest.Request((CBAPIRequest)call.Args[0]) : null, null, 0, call.LogicalCallContext, call);
             }
         }
 

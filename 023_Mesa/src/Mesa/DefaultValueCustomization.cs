@@ -144,7 +144,8 @@ namespace Mesa
                 dt = _allValues.Tables[otKey];
             else
             {
-                dt = ((MesaApi)mesaApiUi).GetDefaultValues(objectType, true);
+                // A copy: the table read belongs to the answer's DataSet, and a table joins one DataSet only.
+                dt = ((MesaApi)mesaApiUi).GetDefaultValues(objectType, true).Copy();
                 dt.TableName = otKey;
                 // Marks fetched rows Unchanged so that only user edits appear in
                 // _allValues.GetChanges().
@@ -538,6 +539,8 @@ namespace Mesa
                     _curLookup.AllowGoto = false;
                     _curLookup.ValueChanged += new EventHandler(curLookup_ValueChanged);
                     _curLookup.Initialize(null, _objectType, mesaApiUi);
+                    // The field gives the type its Lookup lists (the schema's look-up type).
+                    _curLookup.FieldId = ((MesaApi)mesaApiUi).Schema.BuildFieldId(_objectType, itemType);
 
 
                     _curLookup.SetBounds(left, top, width, height);

@@ -99,17 +99,38 @@ namespace MesaUI
     }
 
     /// <summary>
-    /// A field that refers to a record: the name is typed, the chosen record is NameGuidTypeValue.
+    /// A field that refers to a record: the name is typed or the record chosen in the Lookup that the
+    /// "..." button beside the box opens; the chosen record is NameGuidTypeValue.
     /// </summary>
     public partial class LookupCtrl : CBTextFieldControl
     {
         private NameGuidType nameGuidTypeValue;
         private NameGuidType parent;
         private int objectType = -1;
+        private MesaApiUi mesaApiUi;
+        private readonly Button btnLookup = new Button() { Text = "...", Width = 24, Dock = DockStyle.Right, UseVisualStyleBackColor = true };
 
         public LookupCtrl()
         {
             textBox.TextChanged += delegate { OnValueChanged(); };
+            btnLookup.Click += new EventHandler(OnLookup);
+            Controls.Add(btnLookup);
+        }
+
+        /// <summary>
+        /// Opens the Lookup, which gives the chosen record through SetValue. A record of the same
+        /// name changes no text, so ValueChanged is raised on OK.
+        /// </summary>
+        private void OnLookup(object sender, EventArgs e)
+        {
+            using (Lookup lookup = new Lookup(mesaApiUi ?? AppMain.mesaApiUi, parent != null ? parent.GuidId : Guid.Empty, this))
+            {
+                lookup.AllowFromLinked = AllowFromLinked;
+                if (lookup.ShowDialog(this) == DialogResult.OK)
+                {
+                    OnValueChanged();
+                }
+            }
         }
 
         public bool AllowHierarchy { get; set; } = true;
@@ -119,11 +140,12 @@ namespace MesaUI
         /// <summary>Raised when the chosen record or the typed name changes.</summary>
         public event EventHandler ValueChanged;
 
-        /// <summary>The record the field belongs to and its object type.</summary>
+        /// <summary>The record the field belongs to, its object type and the API the Lookup uses.</summary>
         public void Initialize(NameGuidType parent, int objectType, MesaApiUi mesaApiUi)
         {
             this.parent = parent;
             this.objectType = objectType;
+            this.mesaApiUi = mesaApiUi;
         }
 
         /// <summary>
