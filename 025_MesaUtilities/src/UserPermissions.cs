@@ -16,9 +16,9 @@ namespace MesaUtilities
         ManageBilling,
         URegularUser = Import,
         ReportPublish = ReportingPrinting,
-        AdminTool = ManageBilling + 3,
-        DataViewSave,
-        PHONE_MASK_ADMIN,
+        Administrator = ManageBilling + 3,
+        DataViewSave = AdministerRights,
+        PHONE_MASK_ADMIN = Administrator + 2,
         ModifyOthers,
 
         // Other names the callers use (the user security XML names its elements with them).
@@ -61,11 +61,11 @@ namespace MesaUtilities
         LicenseManager = ModifyOthers + 1,
         AgentAdmin = ModifyOthers + 2,
         ItemManagerRights = Customize,
-        Administrator = AdminTool,
-        System = AdminTool,
+        AdminTool = ServerMonitor,
+        System = Administrator,
         FullyAuthorize = ManageUsers,
         ModifySystemDesign = Customize,
-        Diagnostics = ServerMonitor,
+        Diagnostics = DatabaseStatistics,
         AllowNewDefinitions = Customize
     }
 }

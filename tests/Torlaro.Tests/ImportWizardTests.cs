@@ -105,25 +105,10 @@ namespace Torlaro.Tests
             });
         }
 
-        /// <summary>The permissions XML the Users screen sends for a user given Export, and Import, Customize and Printing or not.</summary>
-        private static string SavedPermissions(bool importCustomizeAndPrinting)
-        {
-            var server = new RecordingServer();
-            using (var form = new MesaAdmin.UsersForm(server.SignedIn()))
-            {
-                typeof(MesaAdmin.UsersForm).GetField("_selectedUserId", Private).SetValue(form, Guid.NewGuid());
-                typeof(MesaAdmin.UsersForm).GetField("_bUserPermissionSet", Private).SetValue(form, true);   // as a user's loaded rights leave it
-                foreach (string box in importCustomizeAndPrinting ? new[] { "ultraChkExportRights", "ultraChkImportRights", "ultraChkCustomizeRights", "ultraChkPrintingRights" } : new[] { "ultraChkExportRights" })
-                    ((UltraCheckEditor)typeof(MesaAdmin.UsersForm).GetField(box, Private).GetValue(form)).Checked = true;
-                typeof(MesaAdmin.UsersForm).GetMethod("SaveUserPermissions", Private).Invoke(form, null);
-            }
-            return (string)server.Sent.Single(r => r.RequestMethodId == RequestMethodId.SetUserPermissions).GetRequestParam(1);
-        }
-
         [Fact]
         public void TheImportCustomizeAndPrintingRightsTheUsersScreenSavesPassTheImportItemManagerAndPrintMenuChecks()
         {
-            string granted = SavedPermissions(true), refused = SavedPermissions(false);
+            string granted = UserListSortTests.SavedPermissions("ultraChkExportRights", "ultraChkImportRights", "ultraChkCustomizeRights", "ultraChkPrintingRights"), refused = UserListSortTests.SavedPermissions("ultraChkExportRights");
             FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.Static | BindingFlags.NonPublic);
             object restBefore = restField.GetValue(null);
             var rest = new RecordingRest(true);
