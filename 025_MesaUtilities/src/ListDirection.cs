@@ -13,7 +13,6 @@ namespace MesaUtilities
            ListObjectsInRelatedObjectList = 8,
            ListObjectsInObjectList = 9,
            Invalid = 10,
-           ListItem = 11,
            History = 12,
 
            // Other names the callers use.
@@ -22,6 +21,7 @@ namespace MesaUtilities
            FromLookup = ListObjectsInObjectList,
            FromRelatedLookup = ListObjectsInRelatedObjectList,
            ListAll = ListObjectsInObjectList,
+           ListItem = ListObjectsInObjectList,
            ClearAll = ClearAllLists,
            Unknown = Invalid
        }

@@ -359,6 +359,20 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void SeveralRecordsOpenedTogetherGoToTheMainWindowsListWhichOpensTheFirst()
+        {
+            ShowMain();
+            LookupData found = new LookupData();   // a lookup's records, as a list or the task list opens them
+            Guid ann = Guid.NewGuid();
+            found.Add(ann, Contacts, "Ann", 0);
+            found.Add(Guid.NewGuid(), Contacts, "Carl", 0);
+
+            main.ShowMesaObject(found);
+
+            Assert.Contains(main.MdiChildren.OfType<MesaUIForm>(), f => f.ShowingObjectId == ann);
+        }
+
+        [Fact]
         public void AnAppointmentOpenedFromAListOpensTheAppointmentForm()
         {
             MesaSchema.Instance.AddObject(new SchemaObject(MesaTypesBase.Activity, "Activities", "Activity", 0, 0, null, false));

@@ -42,5 +42,17 @@ namespace Torlaro.Tests
             Exception deleted = Assert.ThrowsAny<Exception>(() => server.Run_AuditLogFilterDeleteLog(user, client.Sent.Single(r => r.RequestMethodId == RequestMethodId.RunAuditLogFilterDeleteLog), ref response));
             Assert.Equal("Only administrators are authorized to view the logs.", deleted.Message);
         }
+
+        [Fact]
+        public void AContactListWithoutSavedColumnsShowsTheCompanyTheContactIsLinkedTo()
+        {
+            // The columns GetListSettings falls back to when a view has none (its view and grid reads need SQL Server).
+            List<MesaUtilities.FieldInformation> columns = (List<MesaUtilities.FieldInformation>)typeof(ListHelper)
+                .GetMethod("GetDefaultFieldInformationList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .Invoke(null, new object[] { MesaUtilities.MesaTypesBase.Contact });
+
+            // A contact's company is its company look-up, the field the import wizard links a contact's company under.
+            Assert.Equal(1025, columns[0].ItemType);
+        }
     }
 }

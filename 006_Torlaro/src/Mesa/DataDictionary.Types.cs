@@ -35,10 +35,10 @@ namespace Mesa
 			Location = 503
 		}
 
-		/// <summary>The company a contact belongs to.</summary>
+		/// <summary>The company a contact belongs to (its company look-up).</summary>
 		public enum ContactFields
 		{
-			Company = 401
+			Company = MesaUtilities.ContactFields.CompanyLookup
 		}
 
 		/// <summary>Criteria fields that hold the id of a linked company or contact.</summary>
