@@ -22,7 +22,7 @@ namespace MesaUtilities.TrustTransactions
 	[Serializable]
 	public class TransactionsForTrustBankTransfer
 	{
-		public Guid TransactionId { get; set; }
+		public List<AccountTransaction> Transactions { get; set; }
 	}
 
 	[Serializable]

@@ -53,7 +53,7 @@ namespace MesaUtilities.VendorModels
 		public List<LineItemModel> LineItems { get; set; }
 		public int TotalLineItemCount { get; set; }
 		public Guid BillId { get; set; }
-		public string DeletedLineItems { get; set; }
+		public string[] DeletedLineItems { get; set; }
 		public decimal Tax { get; set; }
 		public decimal TaxRate { get; set; }
 	}

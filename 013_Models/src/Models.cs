@@ -528,7 +528,7 @@ namespace Models
 	{
 		public JobOrderSearchSettings JobOrderSearchSettings { get; set; }
 		public CBInvoiceSettings InvoiceSettings { get; set; }
-		public CBVendorBillSettings VendorBillSettings { get; set; }
+		public CBVendorBillSettings VendorBillSettings { get; set; } = new CBVendorBillSettings();
 	}
 
 	[Serializable]
@@ -1892,7 +1892,7 @@ namespace Models
 		public bool Success { get; set; }
 		public string ErrorMessage { get; set; }
 		public string PlaidTransactionId { get; set; }
-		public List<TransactionsForTrustBankTransfer> Transactions { get; set; }
+		public List<AccountTransaction> Transactions { get; set; }
 	}
 
 	[Serializable]

@@ -213,6 +213,26 @@ namespace Torlaro.Tests
             Assert.Equal(invoice.ToString(), rest.Saved(32).GetValueByKey("32:3230"));
         }
 
+        [Fact]
+        public void VoidingACheckWritesTheNegativeVendorBillWithoutItsRemovedLinesAndReversesATrustTransferWithItsTransactions()
+        {
+            Guid removed = Guid.NewGuid(), transfer = Guid.NewGuid(), receipt = Guid.NewGuid();
+            BillingRest rest = new BillingRest();
+            rest.Answers["Get_GetObjectType"] = r => 72;
+            rest.Answers["Get_ObjectListRequest"] = r => new ObjectListResult { Objects = new List<BasicObject> { new BasicObject() } };
+            rest.Answers["Get_GetTransactionsForTrustBankTransfer"] = r => (Guid)r[0] == transfer ? new MesaUtilities.TrustTransactions.TransactionsForTrustBankTransfer { Transactions = new List<AccountTransaction> { new AccountTransaction { TransactionId = receipt } } } : null;
+            BillingHelper helper = new BillingHelper(rest, null);
+            MesaUtilities.VendorModels.VendorBillModel bill = new MesaUtilities.VendorModels.VendorBillModel { BillNumber = "B7_Voided", DeletedLineItems = new[] { removed.ToString() },
+                LineItems = new List<LineItemModel> { new LineItemModel { AccountId = Guid.NewGuid(), ActualPrice = 40, ActualTotal = 40, Date = DateTime.Today } } };
+
+            Assert.Equal("", helper.CreateVendorBillForVoidCheck(bill, new DateTime(2026, 4, 1), 40));
+            helper.CreateTrustBankTransferForVoidCheck(transfer, new DateTime(2026, 4, 1));
+
+            Assert.Equal(new[] { removed }, (List<Guid>)rest.Sent.Single(r => r.RequestMethod == "Set_DeleteObjects")[0]);
+            Assert.Contains(rest.Sent, r => r.RequestMethod == "Set_SaveObject" && r[0] is Guid && (Guid)r[0] == bill.BillId && ((CBKeyValuePair[])r[2]).Any(f => f.Key.EndsWith(":5601") && f.Value == "B7_Voided"));
+            Assert.Equal(new[] { receipt }, ((TrustBankTransferSaveModel)rest.Sent.Single(r => r.RequestMethod == "Set_SaveTrustBankTransfer")[0]).TransactionIds);
+        }
+
         private static CBChartResponse Chart(ChartType type, params object[] groupsAndCounts)
         {
             DataTable table = new DataTable();

@@ -194,6 +194,7 @@ namespace Domain.GalreTec
                     result.CheckMemo = MesaUtilsBase.ParseString(dbDepositObject.GetDataValue(1211));
                     result.ReversalOf = MesaUtilsBase.ParseGuid(dbDepositObject.GetDataValue(7212));
                     result.ReversalId = MesaUtilsBase.ParseGuid(dbDepositObject.GetDataValue(7211));
+                    result.Transactions = _requestManager.GetTransactionsForTrustBankTransfer(transferGuid).Transactions;
                 }
                 else
                 {

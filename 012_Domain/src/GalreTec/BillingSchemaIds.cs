@@ -96,12 +96,12 @@ namespace Domain.GalreTec
         public const int DepositAccountId = 8901;
         public const int Invoice = 3230;
         public const int CheckReference = (int)CBBillFields.CheckGUID;
-        public const int BillNumber = 8201;
-        public const int VendorId = 8202;
-        public const int IssueDate = 8203;
+        public const int BillNumber = 5601;
+        public const int VendorId = 5655;
+        public const int IssueDate = 5602;
         public const int TaxExempt = 8204;
         public const int TaxRate = 8205;
-        public const int TaxProductId = 8206;
+        public const int TaxProductId = 5697;
         public const int FullName = 1026;
     }
 }
