@@ -3,7 +3,8 @@ namespace MesaUtilities
 	/// <summary>
 	/// Object types of the billing and trust objects. Numbers known from their field ids (a field id
 	/// starts with its object type: 3509 is a trust transaction field, 6112 a check field, 7211 a
-	/// bank transfer field); the vendor bill family has no number in the code and is numbered above them.
+	/// bank transfer field, 5601 a vendor bill field); the rest of the vendor bill family has no number in
+	/// the code and is numbered above them.
 	/// </summary>
 	public enum CBObjectType
 	{
@@ -21,7 +22,7 @@ namespace MesaUtilities
 		// Numbered above the others: 80 is the matter (CBMatter.OBJECT_TYPE, whose fields are 8001-8004).
 		Client = 91,
 		Vendor = 81,
-		VendorBill = 82,
+		VendorBill = 56,
 		VendorBillPayment = 83,
 		VendorBillPaymentDistribution = 84,
 		VendorBillPrepayment = 85,

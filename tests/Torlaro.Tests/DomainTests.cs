@@ -229,7 +229,7 @@ namespace Torlaro.Tests
             helper.CreateTrustBankTransferForVoidCheck(transfer, new DateTime(2026, 4, 1));
 
             Assert.Equal(new[] { removed }, (List<Guid>)rest.Sent.Single(r => r.RequestMethod == "Set_DeleteObjects")[0]);
-            Assert.Contains(rest.Sent, r => r.RequestMethod == "Set_SaveObject" && r[0] is Guid && (Guid)r[0] == bill.BillId && ((CBKeyValuePair[])r[2]).Any(f => f.Key.EndsWith(":5601") && f.Value == "B7_Voided"));
+            Assert.Contains(rest.Sent, r => r.RequestMethod == "Set_SaveObject" && r[0] is Guid && (Guid)r[0] == bill.BillId && (int)r[1] == 56 && ((CBKeyValuePair[])r[2]).Any(f => f.Key == "56:5601" && f.Value == "B7_Voided"));   // a vendor bill, as GetVendorBillModel reads it
             Assert.Equal(new[] { receipt }, ((TrustBankTransferSaveModel)rest.Sent.Single(r => r.RequestMethod == "Set_SaveTrustBankTransfer")[0]).TransactionIds);
         }
 
