@@ -156,25 +156,25 @@ namespace MesaUtilities
 		VendorBillPrepaymentDistributionVendorBillPaymentId = 8601
 	}
 
-	/// <summary>Kinds of billing entry (the entry type field).</summary>
+	/// <summary>Kinds of billing entry (the entry type field, 32:2, read back as the line item's class).</summary>
 	public enum CBBillingEntryType
 	{
-		Time = 0,
-		Cost = 1
+		Time = LineItemCategory.Time,
+		Cost = LineItemCategory.Expense
 	}
 
-	/// <summary>Classes of line item.</summary>
+	/// <summary>Classes of line item: the LEDES export reads 1 as a fee and 2 as an expense.</summary>
 	public enum LineItemCategory
 	{
-		Time = 0,
-		Expense = 1
+		Time = 1,
+		Expense = 2
 	}
 
 	/// <summary>Billing entry classes; a flat fee is its own class.</summary>
 	public enum BillingEntryTypes
 	{
-		Time = 0,
-		Expense = 1,
+		Time = LineItemCategory.Time,
+		Expense = LineItemCategory.Expense,
 		Flat = 3
 	}
 

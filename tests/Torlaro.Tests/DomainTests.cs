@@ -130,7 +130,7 @@ namespace Torlaro.Tests
         }
 
         [Fact]
-        public void ALineItemAndATimeEntryWriteTheCheckPayeeProductCategoryAndBillableEventEachToItsOwnField()
+        public void ALineItemAndATimeEntryWriteTheCheckPayeeProductCategoryClassAndBillableEventEachToItsOwnField()
         {
             Guid check = Guid.NewGuid(), product = Guid.NewGuid(), category = Guid.NewGuid(), billableEvent = Guid.NewGuid();
             BillingRest rest = new BillingRest();
@@ -138,7 +138,9 @@ namespace Torlaro.Tests
             rest.Answers["Get_GetObjectThenSystemSetting"] = r => category.ToString();
             BillingHelper helper = new BillingHelper(rest, null);
 
-            helper.SaveLineItem(Guid.NewGuid(), new LineItemModel { ID = "", LinkedObjectId = Guid.NewGuid(), ProductId = product, CategoryId = category, Date = DateTime.Today }, checkGuid: check);
+            rest.Answers["Set_SaveObject"] = r => new CBObjectData { ID = Guid.NewGuid().ToString() };
+            // A fee (class 1, as the LEDES export and GetLineItems read a line item's class from 32:2).
+            helper.SaveLineItem(Guid.NewGuid(), new LineItemModel { ID = "", Class = 1, LinkedObjectId = Guid.NewGuid(), ProductId = product, CategoryId = category, Date = DateTime.Today }, checkGuid: check);
             helper.SaveTimeExpenseToDb(new TimeExpense { TimeExpenseType = (int)CBBillingEntryType.Cost, User = "u", CreditCardAccountId = 4, Payee = "Stationers Ltd", BillableEventLinkedObject = billableEvent });
 
             // A time entry writes its Payee as 32:3282; a line item is read with its product as 3231 and its category as 3299.
@@ -149,6 +151,9 @@ namespace Torlaro.Tests
             Assert.Equal(category.ToString(), lineItem.GetValueByKey("32:3299"));
             Assert.Equal(category.ToString(), timeEntry.GetValueByKey("32:3299"));
             Assert.NotEqual("32:3299", timeEntry.Single(f => f.Value == billableEvent.ToString()).Key);
+            // The fee's rate source is recorded; an expense entry is class 2.
+            Assert.Contains(rest.Sent, r => r.RequestMethod == "Set_UpdateTimeEntryRateSource");
+            Assert.Equal("2", timeEntry.GetValueByKey("32:2"));
         }
 
         [Fact]
