@@ -29,7 +29,8 @@ namespace MesaUtilities
 		VendorBillPrepaymentDistribution = 86,
 		// A check's or vendor bill's ledger item is a line item, saved as one (SaveLineItem).
 		LedgerItem = LineItem,
-		Refund = 88,
+		// A refund is saved as a payment (51: its "reversed by" is 5112, CreateRefundForVoidCheck).
+		Refund = Payment,
 		Deposit = 89,
 		CreditNote = 90
 	}

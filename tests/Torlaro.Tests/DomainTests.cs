@@ -238,6 +238,21 @@ namespace Torlaro.Tests
             Assert.Equal(new[] { receipt }, ((TrustBankTransferSaveModel)rest.Sent.Single(r => r.RequestMethod == "Set_SaveTrustBankTransfer")[0]).TransactionIds);
         }
 
+        [Fact]
+        public void VoidingACheckThatPaidARefundReversesTheRefund()
+        {
+            Guid check = Guid.NewGuid(), refund = Guid.NewGuid();
+            BillingRest rest = new BillingRest();
+            // The check's link to a refund, which the billing code saves as object type 51 (CreateRefundForVoidCheck).
+            rest.Answers["Get_GetCheckObject"] = r => new CheckObjectModel { CheckGuid = check, LinkedObjectId = refund, LinkedObjectType = 51, CheckDate = "2026-03-31", Amount = 70 };
+            rest.Answers["Get_GetRefund"] = r => new Refund { RefundId = refund, RefundAmount = 70, Distributions = new List<RefundDistribution>() };
+            rest.Answers["Set_SaveRefund"] = r => new Refund { RefundId = Guid.NewGuid() };
+
+            new BillingHelper(rest, null).VoidCheckRecord(check, "2026-04-01", true);
+
+            Assert.Equal(-70, ((Refund)rest.Sent.Single(r => r.RequestMethod == "Set_SaveRefund")[0]).RefundAmount);
+        }
+
         private static CBChartResponse Chart(ChartType type, params object[] groupsAndCounts)
         {
             DataTable table = new DataTable();
