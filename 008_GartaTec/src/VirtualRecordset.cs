@@ -335,7 +335,8 @@ namespace GartaTec
 		#region custom (virtual) fields
 		/// <summary>
 		/// The virtual columns of the address fields among fields: one per address part, named
-		/// "Custom_{objecttype}_{item}_{searchitem}_{searchobjecttype}_{part}".
+		/// "Custom_{objecttype}_{item}_{searchobjecttype}_{searchitem}_{part}" (the designer reads the
+		/// search part as the searched type's item).
 		/// </summary>
 		public static List<string> GetVirtualFields(List<FindObject.Field> fields)
 		{
@@ -344,13 +345,13 @@ namespace GartaTec
 				return list;
 			foreach (FindObject.Field field in fields)
 			{
-				if (field.CtrlType != (int)FieldType.Address)
+				if (field.CtrlType != (int)ItemCtrlType.Address)
 					continue;
 				int searchItem = field.TopObjectType != field.ObjectType ? field.TopLevelParentItem : -1;
 				int searchObjectType = field.TopObjectType != field.ObjectType ? field.TopObjectType : -1;
 				foreach (string part in new string[] { "Street", "City", "State", "Zip", "Country", "Address_Block" })
 				{
-					string name = string.Format("{0}{1}_{2}_{3}_{4}_{5}", CustomPrefix, field.ObjectType, field.ItemType, searchItem, searchObjectType, part);
+					string name = string.Format("{0}{1}_{2}_{3}_{4}_{5}", CustomPrefix, field.ObjectType, field.ItemType, searchObjectType, searchItem, part);
 					if (!list.Contains(name))
 						list.Add(name);
 				}

@@ -91,7 +91,7 @@ namespace Torlaro.Tests
         }
 
         [Fact]
-        public void DataValidationListsTheDatesTheServerFoundInvalid()
+        public void DataValidationListsTheDatesTheServerFoundInvalidAndItsDetailsLinkNamesTheirRows()
         {
             // As ImportValidation reports a column's unreadable dates.
             var error = new ImportDataError { ErrorType = ImportDataErrorType.InvalidDate, ColumnName = "Born", RecordIDs = { 3 } };
@@ -102,6 +102,17 @@ namespace Torlaro.Tests
                 var rows = Control<Infragistics.Win.UltraWinDataSource.UltraDataSource>(wizard, "dataValidation").Rows;
                 WaitFor(() => Control<Control>(wizard, "lblDataValidationStatus").Text == "Validation Complete");
                 Assert.Equal("1 row for the column \"Born\" has an invalid date format.", Assert.Single(rows.Cast<Infragistics.Win.UltraWinDataSource.UltraDataRow>())["Summary"]);
+
+                // Its Details link (the third column) opens the rows in a message.
+                var shown = new List<string>();
+                DataGridView view = Control<Control>(wizard, "gridDataValidation").Controls.OfType<DataGridView>().Single();
+                using (Timer timer = new Timer { Interval = 50 })
+                {
+                    timer.Tick += delegate { Application.OpenForms.OfType<Form_MessageBox>().ToList().ForEach(box => { shown.Add(box.lblMsg.Text); box.Close(); }); };
+                    timer.Start();
+                    typeof(DataGridView).GetMethod("OnCellClick", Private).Invoke(view, new object[] { new DataGridViewCellEventArgs(2, 0) });
+                }
+                Assert.Equal("Row 3 for column \"Born\" has an invalid date format.", Assert.Single(shown));
             });
         }
 

@@ -112,9 +112,9 @@ namespace Torlaro.Tests
         }
 
         /// <summary>The report designer, shown, with a new report of the Contacts type added through its New Report dialog; then the test.</summary>
-        private static void WithANewContactsReport(Action<GaldaBex.ReportDesignerForm> test)
+        private static void WithANewContactsReport(Action<GaldaBex.ReportDesignerForm> test, int type = 2)
         {
-            MesaSchema.Instance.AddObject(new SchemaObject(2, "Contacts", "Contact", 0, 0, null, false));
+            MesaSchema.Instance.AddObject(new SchemaObject(type, "Contacts", "Contact", 0, 0, null, false));
             MesaSchema.Instance.PopulatePluginMap();
             using (GaldaBex.ReportDesignerForm designer = new GaldaBex.ReportDesignerForm(new MesaApiUi()))
             using (WhenOpen<GaldaBex.NewReport>(dialog => dialog.AcceptButton.PerformClick()))
@@ -129,6 +129,43 @@ namespace Torlaro.Tests
         public void TheRecordTypeOfANewReportBecomesTheReportsType()
         {
             WithANewContactsReport(designer => Assert.Equal(2, Field<ReportInfo>(designer, "_reportInfo").ObjectType));
+        }
+
+        /// <summary>The REST service as a report's data view asks for it: a contact's company's business address.</summary>
+        private class LinkedAddressView : Domain.CBRestRequestManager
+        {
+            public LinkedAddressView() : base(new Models.UserData()) { }
+
+            public override Domain.CBAPIResponse Request(Domain.CBAPIRequest request)
+            {
+                DataTable view = new DataTable();
+                foreach (string column in new[] { "objecttype", "fieldobjecttype", "fielditemtype", "fieldparentitem", "ctrltype" })
+                    view.Columns.Add(column, typeof(int));
+                view.Rows.Add(4, 3, 2001, 2002, (int)ItemCtrlType.Address);
+                Domain.CBAPIResponse response = new Domain.CBAPIResponse();
+                response.Add(request.RequestMethod == "Get_DataView" ? new DataSet { Tables = { view } } : null);
+                response.Add(false);
+                return response;
+            }
+        }
+
+        [Fact]
+        public void TheDesignerOffersTheAddressPartsOfALinkedRecordUnderItsLink()
+        {
+            MesaSchema.Instance.AddField(new SchemaItem(2001, 3, "Business Address", -1));
+            MesaSchema.Instance.AddField(new SchemaItem(2002, 4, "Company", 3));
+            FieldInfo rest = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.Static | BindingFlags.NonPublic);
+            object before = rest.GetValue(null);
+            rest.SetValue(null, new LinkedAddressView());
+            try
+            {
+                WithANewContactsReport(designer => Assert.Contains("Company.Business Address.Street *",
+                    Field<ListBox>(designer, "lbFields").Items.Cast<object>().Select(f => f.ToString())), 4);
+            }
+            finally
+            {
+                rest.SetValue(null, before);
+            }
         }
 
         [Fact]

@@ -506,8 +506,10 @@ namespace Mesa.CBImportWizard
 			Place(this.ultraTabPageControl9, this.lblDataValidationStatus, 20, 356, 530, 20);
 			Place(this.ultraTabPageControl9, this.chkIgnoreDataValidation, 20, 380, 400, 20).Text = "Import anyway";
 			this.dataValidation.Band.Columns.AddRange(new object[] { new Infragistics.Win.UltraWinDataSource.UltraDataColumn("valid") { DataType = typeof(System.Drawing.Image) }, new Infragistics.Win.UltraWinDataSource.UltraDataColumn("Summary"), new Infragistics.Win.UltraWinDataSource.UltraDataColumn("Details") });
-			this.gridDataValidation.DataSource = this.dataValidation;
+			this.gridDataValidation.DisplayLayout.BandsSerializer.Add(new Infragistics.Win.UltraWinGrid.UltraGridBand("", -1));
+			this.gridDataValidation.DisplayLayout.Bands[0].Columns.AddRange(new object[] { new Infragistics.Win.UltraWinGrid.UltraGridColumn("valid"), new Infragistics.Win.UltraWinGrid.UltraGridColumn("Summary"), new Infragistics.Win.UltraWinGrid.UltraGridColumn("Details") { Editor = new Infragistics.Win.FormattedLinkLabel.FormattedLinkEditor(true) } });
 			this.gridDataValidation.InitializeLayout += new Infragistics.Win.UltraWinGrid.InitializeLayoutEventHandler(this.gridDataValidation_InitializeLayout);
+			this.gridDataValidation.DataSource = this.dataValidation;
 			this.chkIgnoreDataValidation.CheckedChanged += new EventHandler(this.chkIgnoreDataValidation_CheckedChanged);
 			this.timerGetStatus.Interval = 1000;
 			this.timerGetStatus.Tick += new EventHandler(this.timerGetStatus_Tick);
