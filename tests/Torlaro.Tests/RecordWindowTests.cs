@@ -438,11 +438,11 @@ namespace Torlaro.Tests
             {
                 timer.Tick += delegate
                 {
-                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);   // Mono's form of the Save As dialog
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);   // Mono's form of the Save As dialog, shown
                     if (dialog != null)
                     {
                         offered = ((FileDialog)dialog.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).FileName;
-                        dialog.Close();
+                        dialog.DialogResult = DialogResult.Cancel;
                     }
                 };
                 timer.Start();
