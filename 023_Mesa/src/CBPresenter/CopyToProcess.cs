@@ -55,21 +55,14 @@ namespace CBPresenter
             {
                 return source.Name;
             }
-            foreach (string table in new string[] { "items", "itemsbulk" })
+            // A short value is in items, a long text in itemsbulk.
+            object value = source.GetDataRowVal(itemType);
+            if (value != null)
             {
-                string column = table == "items" ? "val" : "valtext";
-                if (source.DSMesaObject.Tables.Contains(table) && source.DSMesaObject.Tables[table].Columns.Contains(column))
-                {
-                    foreach (DataRow row in source.DSMesaObject.Tables[table].Rows)
-                    {
-                        if (row.RowState != DataRowState.Deleted && MesaUtilsBase.ParseInteger(row["type"], -1) == itemType)
-                        {
-                            return row[column];
-                        }
-                    }
-                }
+                return value;
             }
-            return null;
+            DataRow bulk = source.GetDataRowBulk(itemType);
+            return bulk == null ? null : bulk["valtext"];
         }
     }
 }
