@@ -133,7 +133,7 @@ namespace Torlaro.Tests
         public void ALineItemAndATimeEntryWriteTheCheckPayeeProductCategoryClassAndBillableEventEachToItsOwnField()
         {
             Guid check = Guid.NewGuid(), product = Guid.NewGuid(), category = Guid.NewGuid(), billableEvent = Guid.NewGuid();
-            BillingRest rest = new BillingRest();
+            RecordingRest rest = BillingRest();
             rest.Answers["Get_GetBillingProduct"] = r => new ProductModel { ObjectId = product };
             rest.Answers["Get_GetObjectThenSystemSetting"] = r => category.ToString();
             BillingHelper helper = new BillingHelper(rest, null);
@@ -144,7 +144,7 @@ namespace Torlaro.Tests
             helper.SaveTimeExpenseToDb(new TimeExpense { TimeExpenseType = (int)CBBillingEntryType.Cost, User = "u", CreditCardAccountId = 4, Payee = "Stationers Ltd", BillableEventLinkedObject = billableEvent });
 
             // A time entry writes its Payee as 32:3282; a line item is read with its product as 3231 and its category as 3299.
-            CBKeyValuePairCollection lineItem = rest.Saved(32), timeEntry = (CBKeyValuePairCollection)rest.Sent.Single(r => r.RequestMethod == "Set_SaveTimeExpense")[1];
+            CBKeyValuePairCollection lineItem = Saved(rest, 32), timeEntry = (CBKeyValuePairCollection)rest.Sent.Single(r => r.RequestMethod == "Set_SaveTimeExpense")[1];
             Assert.Equal("Stationers Ltd", timeEntry.GetValueByKey("32:3282"));
             Assert.NotEqual("32:3282", lineItem.Single(f => f.Value == check.ToString()).Key);
             Assert.Equal(product.ToString(), lineItem.GetValueByKey("32:3231"));
@@ -159,8 +159,8 @@ namespace Torlaro.Tests
         [Fact]
         public void TheBillToBlockAsksTheInvoicesContactCompanyAndAddressAndTheMattersAddressAsLinkedFieldIds()
         {
-            BillingRest rest = new BillingRest();
-            rest.Settings.InvoiceSettings = new InvoicePrintSettings { BillToContactField = 3040, BillToContactField_Name = 1026, BillToCompanyField = 3041, BillToCompanyField_Name = 1026 };
+            RecordingRest rest = BillingRest(new AllBillingSettings { TimeSheetSettings = new TimeSheetSettings(),
+                InvoiceSettings = new InvoicePrintSettings { BillToContactField = 3040, BillToContactField_Name = 1026, BillToCompanyField = 3041, BillToCompanyField_Name = 1026 } });
             rest.Answers["Get_GetModelDetails"] = r => new InvoiceModel { InvoiceGridSettings = new InvoiceGridSettings() };
             BillingHelper helper = new BillingHelper(rest, null);
 
@@ -178,19 +178,19 @@ namespace Torlaro.Tests
         public void ATrustCheckUpdatesTheTransactionItStoredIsToBePrintedAndItsVoidMarksThatTransactionVoided()
         {
             Guid check = Guid.NewGuid(), transaction = Guid.NewGuid();
-            BillingRest rest = new BillingRest();
+            RecordingRest rest = BillingRest();
             rest.Answers["Set_SaveTrustTransaction"] = r => new CBObjectData { ID = transaction.ToString() };
             rest.Answers["Get_GetObjectType"] = r => (Guid)r[0] == transaction ? 35 : 0;
             rest.Answers["Set_SaveObject"] = r => new CBObjectData { ID = check.ToString() };
             // The check's fields as last saved.
-            rest.Answers["Get_GetFieldValue"] = r => (Guid)r[0] == check ? rest.Saved(61)?.GetValueByKey(r[1] + ":" + r[2]) : null;
+            rest.Answers["Get_GetFieldValue"] = r => (Guid)r[0] == check ? Saved(rest, 61)?.GetValueByKey(r[1] + ":" + r[2]) : null;
             BillingHelper helper = new BillingHelper(rest, null);
             string error;
             Guid saved, savedTransaction, payment;
 
             CheckObjectModel trustCheck = new CheckObjectModel { IsTrustOrRetainerCheck = true, CheckDate = "2026-03-31", Amount = 150, TrustId = "1", AccountId = 7 };
             helper.WriteCheck(trustCheck, out error, out saved, out savedTransaction, out payment);
-            Assert.Equal("True", rest.Saved(61).GetValueByKey("61:6112"));
+            Assert.Equal("True", Saved(rest, 61).GetValueByKey("61:6112"));
             trustCheck.CheckGuid = check;
             helper.WriteCheck(trustCheck, out error, out saved, out savedTransaction, out payment);
             helper.WriteCheck(new CheckObjectModel { IsTrustOrRetainerCheck = true, CheckDate = "2026-04-01", Amount = -150, TrustId = "1", AccountId = 7, VoidOf = check }, out error, out saved, out savedTransaction, out payment);
@@ -205,7 +205,7 @@ namespace Torlaro.Tests
         public void SavingAnOperatingCheckKeepsItsEditedLineItemOnItsInvoice()
         {
             Guid check = Guid.NewGuid(), invoice = Guid.NewGuid(), item = Guid.NewGuid();
-            BillingRest rest = new BillingRest();
+            RecordingRest rest = BillingRest();
             rest.Answers["Set_SaveObject"] = r => new CBObjectData { ID = check.ToString() };
             // The line item as a time entry saved it: on an invoice (32:3230).
             rest.Answers["Get_GetFieldValue"] = r => (Guid)r[0] == item && r[1] + ":" + r[2] == "32:3230" ? invoice.ToString() : null;
@@ -215,14 +215,14 @@ namespace Torlaro.Tests
 
             new BillingHelper(rest, null).WriteCheck(new CheckObjectModel { CheckGuid = check, IsOperatingCheck = true, UsesLineItems = true, CheckDate = "2026-03-31", Amount = 80, AccountId = 12, LineItems = new List<LineItemModel> { lineItem } }, out error, out saved, out transaction, out payment);
 
-            Assert.Equal(invoice.ToString(), rest.Saved(32).GetValueByKey("32:3230"));
+            Assert.Equal(invoice.ToString(), Saved(rest, 32).GetValueByKey("32:3230"));
         }
 
         [Fact]
         public void VoidingACheckWritesTheNegativeVendorBillWithoutItsRemovedLinesAndReversesATrustTransferWithItsTransactions()
         {
             Guid removed = Guid.NewGuid(), transfer = Guid.NewGuid(), receipt = Guid.NewGuid();
-            BillingRest rest = new BillingRest();
+            RecordingRest rest = BillingRest();
             rest.Answers["Get_GetObjectType"] = r => 72;
             rest.Answers["Get_ObjectListRequest"] = r => new ObjectListResult { Objects = new List<BasicObject> { new BasicObject() } };
             rest.Answers["Get_GetTransactionsForTrustBankTransfer"] = r => (Guid)r[0] == transfer ? new MesaUtilities.TrustTransactions.TransactionsForTrustBankTransfer { Transactions = new List<AccountTransaction> { new AccountTransaction { TransactionId = receipt } } } : null;
@@ -242,7 +242,7 @@ namespace Torlaro.Tests
         public void VoidingACheckThatPaidARefundReversesTheRefund()
         {
             Guid check = Guid.NewGuid(), refund = Guid.NewGuid();
-            BillingRest rest = new BillingRest();
+            RecordingRest rest = BillingRest();
             // The check's link to a refund, which the billing code saves as object type 51 (CreateRefundForVoidCheck).
             rest.Answers["Get_GetCheckObject"] = r => new CheckObjectModel { CheckGuid = check, LinkedObjectId = refund, LinkedObjectType = 51, CheckDate = "2026-03-31", Amount = 70 };
             rest.Answers["Get_GetRefund"] = r => new Refund { RefundId = refund, RefundAmount = 70, Distributions = new List<RefundDistribution>() };
@@ -283,36 +283,20 @@ namespace Torlaro.Tests
             return result.FileData.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         }
 
-        /// <summary>
-        /// The REST service as BillingHelper meets it: keeps every request and answers it from Answers by method (null
-        /// otherwise); the billing settings are Settings.
-        /// </summary>
-        private sealed class BillingRest : CBRestRequestManager
+        /// <summary>The REST service as BillingHelper meets it: no data unless answered; the billing settings given.</summary>
+        private static RecordingRest BillingRest(AllBillingSettings settings = null)
         {
-            public readonly List<CBAPIRequest> Sent = new List<CBAPIRequest>();
-            public readonly Dictionary<string, Func<CBAPIRequest, object>> Answers = new Dictionary<string, Func<CBAPIRequest, object>>();
-            public readonly AllBillingSettings Settings = new AllBillingSettings { TimeSheetSettings = new TimeSheetSettings() };
+            RecordingRest rest = new RecordingRest(null);
+            settings = settings ?? new AllBillingSettings { TimeSheetSettings = new TimeSheetSettings() };
+            rest.Answers["Get_GetServerSettings"] = r => settings;
+            return rest;
+        }
 
-            public BillingRest() : base(new UserData())
-            {
-                Answers["Get_GetServerSettings"] = r => Settings;
-            }
-
-            public override CBAPIResponse Request(CBAPIRequest request)
-            {
-                Sent.Add(request);
-                Func<CBAPIRequest, object> answer;
-                CBAPIResponse response = new CBAPIResponse();
-                response.Add(Answers.TryGetValue(request.RequestMethod, out answer) ? answer(request) : null);
-                return response;
-            }
-
-            /// <summary>The fields of the last object of the type saved by Set_SaveObject (null when none).</summary>
-            public CBKeyValuePairCollection Saved(int objectType)
-            {
-                CBAPIRequest save = Sent.LastOrDefault(r => r.RequestMethod == "Set_SaveObject" && r[0] is CBObjectInfo && ((CBObjectInfo)r[0]).ObjectType == objectType);
-                return save == null ? null : (CBKeyValuePairCollection)save[1];
-            }
+        /// <summary>The fields of the last object of the type saved by Set_SaveObject (null when none).</summary>
+        private static CBKeyValuePairCollection Saved(RecordingRest rest, int objectType)
+        {
+            CBAPIRequest save = rest.Sent.LastOrDefault(r => r.RequestMethod == "Set_SaveObject" && r[0] is CBObjectInfo && ((CBObjectInfo)r[0]).ObjectType == objectType);
+            return save == null ? null : (CBKeyValuePairCollection)save[1];
         }
 
         /// <summary>The LEDES 1998B processor given its settings and invoice as GenerateEBill(invoiceId) does after loading them.</summary>

@@ -46,10 +46,11 @@ namespace Torlaro.Tests
         }
     }
 
-    /// <summary>The REST path's service: keeps the requests and answers each with the value given.</summary>
+    /// <summary>The REST path's service: keeps the requests and answers each with what Answers gives for its method, else the value given.</summary>
     internal sealed class RecordingRest : Domain.CBRestRequestManager
     {
         public readonly List<Domain.CBAPIRequest> Sent = new List<Domain.CBAPIRequest>();
+        public readonly Dictionary<string, Func<Domain.CBAPIRequest, object>> Answers = new Dictionary<string, Func<Domain.CBAPIRequest, object>>();
         private readonly object value;
 
         public RecordingRest(object value) : base(new Models.UserData())
@@ -60,8 +61,9 @@ namespace Torlaro.Tests
         public override Domain.CBAPIResponse Request(Domain.CBAPIRequest request)
         {
             Sent.Add(request);
+            Func<Domain.CBAPIRequest, object> answer;
             Domain.CBAPIResponse response = new Domain.CBAPIResponse();
-            response.Add(value);
+            response.Add(Answers.TryGetValue(request.RequestMethod, out answer) ? answer(request) : value);
             return response;
         }
     }
