@@ -315,11 +315,16 @@ namespace DormeNo
 
             // Now we just call 'Login' again to attempt to login
             var logginSuccessMessage = this.Login(false);
-            if (string.IsNullOrEmpty(logginSuccessMessage))
+            if (string.IsNullOrEmpty(logginSuccessMessage) && LoggedIn())
             {
                 // Successfully logged in! Save the next config.
                 ClientConfig.Instance.Save();
                 return true;
+            }
+
+            if (string.IsNullOrEmpty(logginSuccessMessage))
+            {
+                logginSuccessMessage = "Unable to login";
             }
 
             // Revert the changes if the login failed
@@ -2461,8 +2466,9 @@ namespace DormeNo
 
             // A null cast skips selected items that are not mail items.
             List<cbMailItem> cbMailItemList = new List<cbMailItem>(outlookApplication.Application.ActiveExplorer().Selection.Count);
-            foreach (MailItem mailItem in outlookApplication.Application.ActiveExplorer().Selection)
+            foreach (object selectedItem in outlookApplication.Application.ActiveExplorer().Selection)
             {
+                MailItem mailItem = selectedItem as MailItem;
                 // Received messages
                 if (mailItem != null)
                 {
@@ -2714,7 +2720,7 @@ namespace DormeNo
                     linkedObject = linkedObjects[i];
 
                     // Filter in the linked-level as its the only one with valid types (see CB-465)
-                    if (linkedObject.ObjectType == this.BillableType.Id)
+                    if (this.BillableType != null && linkedObject.ObjectType == this.BillableType.Id)
                     {
                         nameGuidTypes.Add(new NameGuidType() { GuidId = linkedObject.ObjectId, Name = linkedObject.Name ,Type = linkedObject.ObjectType});
                     }
