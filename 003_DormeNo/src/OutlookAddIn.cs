@@ -525,7 +525,7 @@ namespace DormeNo
         storeId = outlookApp.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox).StoreID;
         for (int index = 0; index < mailIds.Length; ++index)
         {
-          mailItem = (MailItem) outlookApp.Application.Session.GetItemFromID(mailIds[index], storeId);
+          mailItem = outlookApp.Application.Session.GetItemFromID(mailIds[index], storeId) as MailItem;
           if (mailItem != null)
             currentConfiguration.CrmHelp.QueueMessageForUpload(mailItem, EMailDirection.Incoming);
           // The loop stops at the first sign of a lost login. Messages queued before that point
