@@ -373,7 +373,7 @@ namespace DormeNo
                         this._isSSOForm = isSSOLogin;
                         string loginErrMsg = currentConfiguration.CrmHelp.Login(false);
 
-                        if (loginErrMsg.Length > 0)
+                        if (loginErrMsg.Length > 0 || !currentConfiguration.CrmHelp.LoggedIn())
                         {
                             if (oldServer != null)
                             {
@@ -601,9 +601,9 @@ namespace DormeNo
         }
         private string SaveOptions()
         {
-            // Options live on the server, so nothing is written while logged out and Apply still
-            // succeeds.
-            if (!this.currentConfiguration.CrmHelp.LoggedIn())
+            // Options live on the server, so nothing is written while logged out or before they
+            // were read from the server, and Apply still succeeds.
+            if (!this.currentConfiguration.CrmHelp.LoggedIn() || !this.isOptionsInitialized)
             {
                 return string.Empty;
             }
