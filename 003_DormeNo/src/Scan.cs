@@ -109,9 +109,8 @@ namespace DormeNo
 					ProgressBarScan.Value = 0;
 					ProgressBarScan.Minimum = 0;
 					ProgressBarScan.Maximum = mapiFolder.Items.Count;
-					// Each folder's count is added to the total when the next folder starts, so
-					// the last folder's count is never added; the completion message can
-					// undercount.
+					// Each folder's count is added to the total when the next folder starts; the
+					// last folder's count is added once the scan ends.
 					foundTotal += foundInFolder;
 					foundInFolder = 0;
 
@@ -142,10 +141,6 @@ namespace DormeNo
                                     ProgressBarScan.Maximum = mapiFolder.Items.Count;
 
                                 ProgressBarScan.Value++;
-                                // Setting foundTotal to 1 on the first mail item keeps the
-                                // completion message from saying 0 items once anything was
-                                // scanned; this extra 1 stays in the total.
-                                if (foundTotal == 0) foundTotal++;
                                 foundInFolder++;
 
                                 ScanStatusForm.SetStatus("Processing mail item " + foundInFolder + " of " + mapiFolder.Items.Count + ".", "Processing Folder: " + mapiFolder.Name);
@@ -214,6 +209,8 @@ namespace DormeNo
 				errMsg = "An error occurred while scanning email items.";
 				AddinExceptionHandler.HandleException(errMsg, ex, true, true, new Guid(), methodName);
 			}
+
+            foundTotal += foundInFolder;
 
             // The suffix is empty only for exactly 1, giving for example "Scanned 1 item in 2
             // folders."
