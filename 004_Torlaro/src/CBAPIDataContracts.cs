@@ -436,6 +436,7 @@ namespace Torlaro
     /// <summary>
     /// CB API List Timekeepers endpoint response
     /// </summary>
+    [DataContract(Namespace = "www.Torlaro.com")]
     public class CBAPIResponseListTimekeepers : CBAPIResponseBase
     {
         /// <summary>
@@ -451,6 +452,7 @@ namespace Torlaro
     /// The response model return from the endpoint to get the list of location codes.
     /// </para>
     /// </summary>
+    [DataContract(Namespace = "www.Torlaro.com")]
     public class CBAPIResponseLocationCodes : CBAPIResponseBase
     {
         /// <summary>
