@@ -71,6 +71,10 @@ public class CustomPlugInList
     guidFile = Guid.Empty;
     timeStamp = DateTime.MinValue;
     // Unlike GetSelected, this does not load the list first.
+    if (_dsCustomPlugInInfo.Tables.Count == 0)
+    {
+      return false;
+    }
     foreach (DataRow dataRow in _dsCustomPlugInInfo.Tables[0].Rows)
     {
       // Both names are trimmed at the end, so stored names padded with trailing spaces still
