@@ -221,13 +221,12 @@ namespace Host
 					{
 						if( designerControl is PropertyLabel )
 						{
-							// This value is always replaced by one of the branches below; a
-							// PropertyLabel falls to the loader lookup unless it is also a
-							// FieldLabel or Selector.
+							// A PropertyLabel supplies its own item type and skips the branches
+							// below.
 							itemType = ((PropertyLabel) child).GetItemType();
 						}
 						
-                        if( designerControl is FieldLabel )
+                        else if( designerControl is FieldLabel )
 						{
 							itemType = ((Label) child).ItemType;
 						}
