@@ -228,8 +228,9 @@ namespace WelnoDex
 			if (hc == null) return false;
 
 			bool success = hc.HostSurface.Loader.SaveToServer(_mesaApiUi);
-			// The tab is marked clean even when SaveToServer returns false.
-			hc.SetTabAsDirty(false);
+			// The tab is marked clean only when SaveToServer succeeds.
+			if (success)
+				hc.SetTabAsDirty(false);
 
 			return success;
 		}
