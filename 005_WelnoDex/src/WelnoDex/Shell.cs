@@ -466,7 +466,14 @@ namespace WelnoDex
                 }
                 else if (res == DialogResult.Yes)
                 {
-                    FileSave();
+                    if (!CheckCustomPlugInLock(_plugInDesigner.RootPlugIn) || _plugInDesigner.Save(dtp.HostControl) == false)
+                    {
+                        e.Cancel = true;
+                    }
+                    else
+                    {
+                        _bTouched = true;
+                    }
                 }
                 _plugInDesigner.FirePlugInChanged(dtp.HostControl);
             }
