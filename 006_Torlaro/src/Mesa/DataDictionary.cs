@@ -1135,7 +1135,7 @@ namespace Mesa
 						// Owner lists include non-users; master lookups lift the users-only
 						// restriction.
 						bool includeNonUsers = (itemType == ((int)MesaFieldType.OwnerId));
-						bool onlyUsers = !(si.LookupType == ((int)MesaLookupType.Master));
+						bool onlyUsers = !(si != null && si.LookupType == ((int)MesaLookupType.Master));
 						List<NameGuidType> users = ServerHelper.GetUserList(dal, includeNonUsers, onlyUsers);
 						int previousType = -1;
 						bool previousInactiveStatus = false;
