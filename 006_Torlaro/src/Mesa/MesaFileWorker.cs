@@ -21,6 +21,18 @@ namespace Mesa
 
             this._deleteFileWorker = new BackgroundWorker();
             this._deleteFileWorker.DoWork += deleteFileWorker_DoWork;
+            this._deleteFileWorker.RunWorkerCompleted += deleteFileWorker_RunWorkerCompleted;
+        }
+
+        private void deleteFileWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            lock (this._deleteFileQueue)
+            {
+                if (this._deleteFileQueue.Count > 0 && !this._deleteFileWorker.IsBusy)
+                {
+                    this._deleteFileWorker.RunWorkerAsync();
+                }
+            }
         }
 
         #region GetMesaFileInfo
@@ -456,9 +468,12 @@ END
 
                 if (!MesaUtilities.MesaUtilsBase.CollectionIsNullOrEmpty(fileList))
                 {
-                    for (int idx = 0; idx < fileList.Count; idx++)
+                    lock (this._deleteFileQueue)
                     {
-                        this._deleteFileQueue.Enqueue(fileList[idx]);
+                        for (int idx = 0; idx < fileList.Count; idx++)
+                        {
+                            this._deleteFileQueue.Enqueue(fileList[idx]);
+                        }
                     }
                 }
 
@@ -466,9 +481,12 @@ END
             }
 
             // Start the background worker
-            if (!this._deleteFileWorker.IsBusy)
+            lock (this._deleteFileQueue)
             {
-                this._deleteFileWorker.RunWorkerAsync();
+                if (!this._deleteFileWorker.IsBusy)
+                {
+                    this._deleteFileWorker.RunWorkerAsync();
+                }
             }
 
             // Clearing happens after every page has been read. Clearing earlier would leave the
@@ -483,18 +501,21 @@ END
         public void DeleteRelatedFilesNoWait(MesaDAL dal, Guid resultsId, int startIndex, int pageSize)
         {
             List<MesaFileInfo> fileList = this.GetMesaFileInfo(dal, resultsId, startIndex, pageSize, MesaUtilities.SecurityRights.Delete);
-            if (!MesaUtilities.MesaUtilsBase.CollectionIsNullOrEmpty(fileList))
+            lock (this._deleteFileQueue)
             {
-                for (int i = 0; i < fileList.Count; i++)
+                if (!MesaUtilities.MesaUtilsBase.CollectionIsNullOrEmpty(fileList))
                 {
-                    this._deleteFileQueue.Enqueue(fileList[i]);
+                    for (int i = 0; i < fileList.Count; i++)
+                    {
+                        this._deleteFileQueue.Enqueue(fileList[i]);
+                    }
                 }
-            }
 
-            // Start the background worker
-            if (!this._deleteFileWorker.IsBusy)
-            {
-                this._deleteFileWorker.RunWorkerAsync();
+                // Start the background worker
+                if (!this._deleteFileWorker.IsBusy)
+                {
+                    this._deleteFileWorker.RunWorkerAsync();
+                }
             }
         }
         #endregion
@@ -577,11 +598,19 @@ SELECT @@ROWCOUNT
         private void deleteFileWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             // Background team doing the nasty work
-            while (this._deleteFileQueue.Count > 0)
+            while (true)
             {
                 try
                 {
-                    MesaFileInfo fileInfo = this._deleteFileQueue.Dequeue();
+                    MesaFileInfo fileInfo;
+                    lock (this._deleteFileQueue)
+                    {
+                        if (this._deleteFileQueue.Count == 0)
+                        {
+                            break;
+                        }
+                        fileInfo = this._deleteFileQueue.Dequeue();
+                    }
                     this.DeleteRelatedFiles(fileInfo);
                 }
                 catch (Exception ex)
