@@ -159,7 +159,7 @@ namespace Mesa
                 // The position is made relative to the loaded page. For example, position 503 with
                 // _startRow 500 reads row 3.
                 int intArrayPos = _currentPos - _startRow;
-                if (intArrayPos >= 0 && intArrayPos < _pageSize)
+                if (intArrayPos >= 0 && intArrayPos < _dataSet.Tables[0].Rows.Count)
                 {
                     return _dataSet.Tables[0].Rows[intArrayPos][columnName];
                 }
