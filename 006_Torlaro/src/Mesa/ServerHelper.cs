@@ -68,7 +68,7 @@ namespace Mesa
                 // get which client lookup is configured to be the billable client for this server install.
                 clientLookup = MesaUtilsBase.ParseInteger(GetServerSetting(dal, "BillableClientLookup"), -1);
                 // get a reference to the lookup value
-                NameGuidType client = ServerHelper.GetLookupValue(dal, objectId, clientLookup);
+                NameGuidType client = (clientLookup > 0) ? ServerHelper.GetLookupValue(dal, objectId, clientLookup) : null;
                 // A matter with no billable client returns Guid.Empty.
                 if (client != null && client.GuidId != Guid.Empty)
                 {
