@@ -140,6 +140,7 @@ namespace Torlaro
 
                 // #RemoveMultiple is created before this switch; temp tables resolve to tempdb
                 // regardless of the current database.
+                sb.Append("DECLARE @removeProc nvarchar(400) = QUOTENAME(DB_NAME()) + N'..cb_Objects_RemoveWithTable'; ");
                 sb.Append("USE tempdb; ");
                 sb.Append("INSERT INTO #RemoveMultiple (deleteid) ");
                 sb.Append("SELECT objectid ");
@@ -149,7 +150,7 @@ namespace Torlaro
 
                 // The procedure is called without arguments, so the ids it acts on come only from
                 // #RemoveMultiple filled above.
-                sb.Append("EXEC cb_Objects_RemoveWithTable ");
+                sb.Append("EXEC @removeProc ");
                 
                 // The script is built once per job; only the parameter values differ between
                 // batches.
