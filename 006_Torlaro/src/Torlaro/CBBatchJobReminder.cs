@@ -36,9 +36,9 @@ namespace Torlaro {
 
 
         /// <summary>
-        /// processedCount is pre-incremented before each row is read, so row 0 of the result set is
-        /// never refreshed and the loop ends when processedCount reaches totalCount. With
-        /// totalCount 5 the rows read are 1 to 4.
+        /// processedCount indexes the next row to read and is incremented after each row is
+        /// refreshed, and the loop ends when processedCount reaches totalCount. With
+        /// totalCount 5 the rows read are 0 to 4.
         /// </summary>
         protected override void DoWork() {
             // Any exception here is reported and swallowed, so the job's own state handling
@@ -64,7 +64,7 @@ namespace Torlaro {
                 // no rows came back, nothing runs and neither branch updates processedCount.
                 if (this.UpdateAll && MesaUtilsBase.DSHasTableAndRowCount(dsAllReminders, 0, 1)) {  // Process All Reminders
                     Guid id = Guid.Empty;
-                    while (++processedCount < totalCount) {
+                    while (processedCount < totalCount) {
                         // Checked on every row so a pause, stop or state change ends the loop
                         // between two activities rather than mid-call.
                         if (this.State != BatchJobState.Running || this.Paused || this.StoppingThread)
@@ -72,6 +72,7 @@ namespace Torlaro {
 
                         id = MesaUtilsBase.ParseGuid(dsAllReminders.Tables[0].Rows[processedCount][0]);
                         RefreshActivityReminder(id, ReminderRefreshType.FromScheduledFor, null);
+                        processedCount++;
                     }
                 } else if (!this.UpdateAll) {   // Process a single reminder
                     // A single refresh is one call, so the stop check happens only once, before it
