@@ -75,8 +75,10 @@ namespace Torlaro {
                     Guid key = Guid.Empty;
                     for (int i = 0; i < arlstRemoveKeys.Count; i++) {
                         key = (Guid)arlstRemoveKeys[i];
-                        if (hshtblBatchJobs.ContainsKey(key))
-                            hshtblBatchJobs.Remove(key);
+                        lock (hshtblBatchJobs.SyncRoot) {
+                            if (hshtblBatchJobs.ContainsKey(key))
+                                hshtblBatchJobs.Remove(key);
+                        }
                     }
                 }
             } catch (Exception ex) {
@@ -384,7 +386,9 @@ namespace Torlaro {
                     cbBatchJob.Prepare();
                     // Hashtable.Add throws on a duplicate Id, and that message is returned to the
                     // caller.
-                    hshtblBatchJobs.Add(cbBatchJob.Id, cbBatchJob);
+                    lock (hshtblBatchJobs.SyncRoot) {
+                        hshtblBatchJobs.Add(cbBatchJob.Id, cbBatchJob);
+                    }
                     cbBatchJob.SetState(BatchJobState.Submitted);
                 }
             } catch (Exception ex) {
