@@ -276,12 +276,18 @@ namespace Torlaro
         }
 
         /// <summary>
-        /// Reinitialising does not clear the chain or the cached type, key and column name, so
-        /// calling this on an existing instance keeps the earlier values.
+        /// Reinitialising clears the chain and the cached type, key and column name, so
+        /// calling this on an existing instance does not keep the earlier values.
         /// </summary>
         public void Initialize(string fieldId)
         {
             _fieldId = fieldId;
+            _objectType = 0;
+            _itemType = 0;
+            _chain.Clear();
+            _fieldType = FieldType.Invalid;
+            _reportingFieldId = string.Empty;
+            _reportingColumnName = string.Empty;
 
             // Only five activity fields are matched here; these set their type up front and get no
             // chain.
