@@ -292,11 +292,11 @@ namespace Torlaro
                         MesaDAL updateDAL = _serverData.GetNewDalConnection(_loggedInUser.mesaDAL, _databaseName);
 
                         bool serverVersionSupportsTimeZones = false;
-                        string selectStatement  = string.Format("SELECT CONVERT(datetime, {0}) FROM {1} ", column, table); 
+                        string selectStatement  = string.Format("SELECT CONVERT(datetime, {0}) AT TIME ZONE '{2}' AT TIME ZONE 'UTC' FROM {1} ", column, table, _loggedInUser.UserTimeZone.StandardName); 
                         // The conversion runs entirely in SQL: the value is read in the user's
                         // standard time zone, shifted to UTC, and cut to its first 23 characters
                         // so the text column keeps a plain date-time string.
-                        string updateStatement  = string.Format("UPDATE {0} SET {1} = SUBSTRING(CONVERT(varchar(50), CONVERT(datetime, {1}) AT TIME ZONE '{2}' AT TIME ZONE 'UTC'), 0, 24) ",
+                        string updateStatement  = string.Format("UPDATE {0} SET {1} = SUBSTRING(CONVERT(varchar(50), CONVERT(datetime, {1}) AT TIME ZONE '{2}' AT TIME ZONE 'UTC'), 0, 24) WHERE DATALENGTH({1}) > 0 ",
                             table, column, _loggedInUser.UserTimeZone.StandardName);
 
                         try
@@ -368,9 +368,9 @@ namespace Torlaro
 
                 if (fieldExp.IsStaticString)
                 {
-                    // A static mapped value of a yes/no field is always replaced with "false",
-                    // whatever it held.
-                    string updateString = "false";
+                    // A static mapped value of a yes/no field is replaced with "true" when it
+                    // holds a truthy value, otherwise with "false".
+                    string updateString = IsYesValue(fieldExp.Field) ? "true" : "false";
 
                     fieldExp.Field = updateString;
 
@@ -418,6 +418,14 @@ namespace Torlaro
                     importDAL.RunWork(sql.ToString());
                 }
             }
+        }
+
+        private static bool IsYesValue(string value)
+        {
+            string v = (value ?? string.Empty).Trim().ToLowerInvariant();
+            int n;
+            return v == "yes" || v == "true" || v == "y" || v == "x" || v == "1" || v == "on" ||
+                v.StartsWith("1.") || (int.TryParse(v, out n) && n != 0);
         }
 
         private void ProcessNumericField(Mesa.FieldMap fieldMap)
