@@ -420,6 +420,7 @@ namespace Torlaro
                             // filled, or the ranking falls back to recordid alone.
                             sbTemp.AppendFormat(@"     , ROW_NUMBER() OVER(PARTITION BY EO2.mainrecordid ORDER BY EO2.nullfields ASC, EO2.recordid ASC) as [RID] ");
                             sbTemp.AppendFormat(@"   FROM {0} EO2 ", stagingTable);
+                            sbTemp.AppendFormat(@"   WHERE EO2.objectnumber = @objectnumber ");
                             sbTemp.AppendFormat(@" ) T ");
                             sbTemp.AppendFormat(@"   ON T.mainrecordid = EO.mainrecordid ");
                             sbTemp.AppendFormat(@"   AND T.RID = 1 ");
@@ -597,7 +598,7 @@ namespace Torlaro
                                                     }
                                                 }
 
-                                                if (joinCount == 1)
+                                                if (joinCount + propertyCount == 1)
                                                 {
                                                     wiWhereClauseOrSB.AppendFormat(@" ON Ex.[value{0}] = {1} ", joinCount + propertyCount, sourceColumn);
                                                 }
