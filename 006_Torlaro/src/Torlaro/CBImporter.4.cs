@@ -134,7 +134,7 @@ namespace Torlaro
                                 // Duplicate check type 1036 is compared against the source field
                                 // mapped as 1035. Both sides are matched with non-alphanumerics
                                 // stripped from the source value only.
-                                if (dupChecks[k].ItemType == 1036)
+                                if (dupChecks[k].ItemType == 1036 && curObj.FindMappedField(1035) != null)
                                 {
                                     FieldMap fmEmail = curObj.FindMappedField(1035);
                                     string emailSqlName = this._importDataTables.GetColumnName(_databaseName, fmEmail.SourceField);
@@ -582,9 +582,9 @@ namespace Torlaro
 					{
 						queryBuilder.Append(joinBuilder);
 					}
-					// The non-empty check is appended after the last join, so it becomes part of
-					// that join's ON clause.
-					queryBuilder.AppendFormat(" AND DATALENGTH({0}) > 0 ", sourceColumnName);
+					// The non-empty check is appended after the last join as a WHERE condition, so
+					// rows with an empty source value are not updated.
+					queryBuilder.AppendFormat(" WHERE DATALENGTH({0}) > 0 ", sourceColumnName);
 					SqlParameter[] updateParams = new SqlParameter[]
 					{
 						MesaDAL.MakeInParam("@objectnumber",SqlDbType.Int, 0, curObject.ObjectNumber)
@@ -681,6 +681,10 @@ namespace Torlaro
 							{
 								queryBuilder.AppendFormat("CASE WHEN DATALENGTH({0}) > 0 ", sourceColumnName);
 								queryBuilder.AppendFormat("THEN CONVERT(nvarchar(255), {0}) ", sourceColumnName);
+							}
+							else
+							{
+								queryBuilder.Append("CASE ");
 							}
 						}
 					}
