@@ -373,7 +373,8 @@ namespace Torlaro {
                                 return;
                             }
                             ctTable = DataDictionary.ObjectGetTableName(_loggedInUser.mesaDAL, fieldMap.ObjectType);
-                            if (!string.IsNullOrEmpty(ctTable)) {
+                            SchemaItem fieldItem = DataDictionary.ItemGet(_loggedInUser.mesaDAL, fieldMap.ObjectType, fieldMap.FieldType);
+                            if (!string.IsNullOrEmpty(ctTable) && (fieldItem != null) && !string.IsNullOrEmpty(fieldItem.TableName)) {
                                 pkCol = DataDictionary.ObjectGetPrimaryColumn(_loggedInUser.mesaDAL, fieldMap.ObjectType);
                                 SetFieldValue(curObject, fieldMap, ctTable, pkCol);
                             }
