@@ -365,7 +365,7 @@ namespace Torlaro
                     if (MesaUtilsBase.StringsAreEqual(iLink.ChildTable.TableName, iLink.LinkingTable) && MesaUtilsBase.StringsAreEqual(iLink.ChildTable.PrimaryColumn, iLink.ChildColumn))
                     {
                         SQL.AppendFormat(" INNER JOIN {0} D2 ", dataTable);
-                        SQL.AppendFormat(" ON D2.{0} = D1.{1} ", iLink.ParentTable.PrimaryColumn, iLink.ParentColumn);
+                        SQL.AppendFormat(" ON D2.{0} = D1.{1} ", iLink.ParentColumn, iLink.ParentTable.PrimaryColumn);
                     }
                     else if (MesaUtilsBase.StringsAreEqual(iLink.ParentTable.TableName, iLink.LinkingTable) && MesaUtilsBase.StringsAreEqual(iLink.ParentTable.PrimaryColumn, iLink.ParentColumn))
                     {
