@@ -484,11 +484,12 @@ namespace Torlaro
         // Assign rights for each user.
         sqlWork.AppendFormat("INSERT INTO MesaSysUserRights ");
         sqlWork.AppendFormat("(userid, objecttype, createrights, viewrights, sqlid, defaultaccess, defaultownerid) ");
-        // These statements cover every row still in the staging user table, not just the rows in
-        // the dataset. Each user gets one rights row per object type in MesaSysObjects, with
+        // These statements cover every row in the staging user table that already has a sqlid.
+        // Each user gets one rights row per object type in MesaSysObjects, with
         // itself as the default owner.
         sqlWork.AppendFormat("SELECT U.userid, O.id, 1, 1, U.sqlid, 0, U.userid ");
         sqlWork.AppendFormat("FROM MesaSysObjects O, {0} U ", tempUserTable);
+        sqlWork.AppendFormat("WHERE U.sqlid IS NOT NULL ");
 
         // Add default security for each new user.
         sqlWork.AppendFormat("INSERT INTO DefaultSecurity ");
@@ -497,6 +498,7 @@ namespace Torlaro
         // rights value as owner rows in SetSecurity.
         sqlWork.AppendFormat("SELECT U.userid, U.sqlid, O.id, 0, 85 ");
         sqlWork.AppendFormat("FROM MesaSysObjects O, {0} U ", tempUserTable);
+        sqlWork.AppendFormat("WHERE U.sqlid IS NOT NULL ");
 
         // Assigns new users to themselves.
         sqlWork.AppendFormat("INSERT INTO Membership ");
@@ -504,6 +506,7 @@ namespace Torlaro
         // Each user is a member of its own role, keyed by its own sqlid.
         sqlWork.AppendFormat("SELECT U.sqlid, U.sqlid ");
         sqlWork.AppendFormat("FROM {0} U ", tempUserTable);
+        sqlWork.AppendFormat("WHERE U.sqlid IS NOT NULL ");
 
         // Gives all new users the public security role.
         sqlWork.AppendFormat("INSERT INTO Membership ");
@@ -511,6 +514,7 @@ namespace Torlaro
         // Role 0 membership is added for every new user, alongside the self membership above.
         sqlWork.AppendFormat("SELECT U.sqlid, 0 ");
         sqlWork.AppendFormat("FROM {0} U ", tempUserTable);
+        sqlWork.AppendFormat("WHERE U.sqlid IS NOT NULL ");
 
         _loggedInUser.mesaDAL.RunWork(sqlWork.ToString(), _importTimeOut);
 
