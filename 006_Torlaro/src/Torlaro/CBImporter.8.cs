@@ -288,7 +288,7 @@ namespace Torlaro
             if (curObject.usesPreMerge)
             {
                 sbUpdate.AppendFormat(" AND NOT EXISTS (SELECT {0} FROM {1} ", _primaryColumn, _cbTableName);
-                sbUpdate.AppendFormat(" WHERE {0}.{1} = {2}.{1}) ", _cbTableName, _primaryColumn, curStageTableName);
+                sbUpdate.AppendFormat(" WHERE {0}.{1} = S.{1}) ", _cbTableName, _primaryColumn);
             }
 
             SqlParameter[] sqlParams = new SqlParameter[1];
