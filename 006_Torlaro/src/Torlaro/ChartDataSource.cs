@@ -900,7 +900,7 @@ namespace Torlaro
 
       // Joins are added only for field types that have them. Built-in fields return a type of -1
       // from ChartGetColumn and read O directly.
-      if (catGroupType == ItemCtrlType.LongText)
+      if (catGroupType != ItemCtrlType.Relationships && catGroupType != (ItemCtrlType)(-1))
       {
         sb.AppendFormat("LEFT OUTER JOIN dbo.ObjectItemXRef Icategory ");
         sb.AppendFormat("  ON Icategory.objectid = O.objectid ");
@@ -916,7 +916,7 @@ namespace Torlaro
         sb.Append("  ON Ocategory.objectid = Lcategory.objectid ");
       }
 
-      if (serGroupType == ItemCtrlType.LongText)
+      if (serGroupType != ItemCtrlType.Relationships && serGroupType != (ItemCtrlType)(-1))
       {
         sb.AppendFormat("LEFT OUTER JOIN dbo.ObjectItemXRef Iseries ");
         sb.AppendFormat("  ON Iseries.objectid = O.objectid ");
@@ -1065,22 +1065,18 @@ namespace Torlaro
               case MesaUtilities.DateUnits.Weeks:
                 if (interval > 0)
                 {
-                  // Week 1 and week 2 both map to offset 0 here; later weeks are counted from the
+                  // Week 1 starts on January 1; week 2 and later weeks are counted from the
                   // Sunday found below.
                   interval--;
+
+                  // Sunday is 0, so the next step moves to the first Sunday after January 1.
+                  // If January 1 is a Monday, AddDays(6) gives Sunday, January 7.
+                  int firstDayOfWeek = (int)startDate.DayOfWeek;
+
+                  startDate = startDate.AddDays(7 - firstDayOfWeek);
+
+                  startDate = startDate.AddDays(interval * 7);
                 }
-
-                // Sunday is treated as 7 so the next step moves to the first Sunday on or after
-                // January 1. If January 1 is a Monday, AddDays(6) gives Sunday, January 7.
-                int firstDayOfWeek = (int)startDate.DayOfWeek;
-                if (firstDayOfWeek == 0)
-                {
-                  firstDayOfWeek = 7;
-                }
-
-                startDate = startDate.AddDays(7 - firstDayOfWeek);
-
-                startDate = startDate.AddDays(interval * 7);
                 break;
               case MesaUtilities.DateUnits.Days:
                 if (interval > 0)
