@@ -74,9 +74,8 @@ namespace Torlaro
         /// <returns>A hashcode</returns>
         public override int GetHashCode()
         {
-            // Uses the base hash, so equal objects can hash differently and hash-based lookups may
-            // not find a wildcard match.
-            return base.GetHashCode();
+            // Uses only the item type, since the child item type may act as a wildcard in Equals.
+            return this.ItemType.GetHashCode();
         }
         /// <summary>
         /// Converts the FieldChange to string
