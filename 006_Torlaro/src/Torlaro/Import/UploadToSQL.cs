@@ -436,6 +436,10 @@ namespace Torlaro.Import
 					}
 
 					this.GrantDatabaseAccess(importFileId, userName, password);
+					if (this.CheckIfCancelled(importFileId))
+					{
+						return string.Empty;
+					}
 
 					try
 					{
