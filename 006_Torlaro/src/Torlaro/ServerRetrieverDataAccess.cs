@@ -40,14 +40,13 @@ namespace Torlaro
             int s = 0;
             string errorMessage = TorlaroServerData.GetDataViewQueryRead( _loggedInUser, queryid, ref s, ref classes, ref conditionSet );
             // On any server error the out values keep their defaults (no conditions,
-            // ActiveOrInactive, empty classes), and the method still returns an empty string, so
-            // callers cannot tell failure from an empty query.
+            // ActiveOrInactive, empty classes), and the method returns the server's error message.
             if ( errorMessage == string.Empty )
             {
                 conditions = FindObjectWorker.GetConditionsList( null, findFieldList, conditionSet );
                 status = (ActiveObjects)s;
             }
-            return string.Empty;
+            return errorMessage;
         }
 
         public string ReportingSortResults( Guid recordsetID, int objectType, string sortByArgs, string sortOrderArgs )
