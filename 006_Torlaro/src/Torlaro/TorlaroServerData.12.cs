@@ -500,7 +500,7 @@ namespace Torlaro
                 if (minDate == DateTime.MinValue)
                     minDate = MesaTypes.SqlMinimumDate;
                 if (maxDate == DateTime.MinValue)
-                    maxDate = DateTime.MaxValue;
+                    maxDate = System.Data.SqlTypes.SqlDateTime.MaxValue.Value;
 
                 DataSet ds = new DataSet("Objects");
                 SqlParameter[] sqlParms = new SqlParameter[6];
