@@ -856,9 +856,11 @@ namespace Torlaro
 
             StringBuilder sbSQL = new StringBuilder();
             sbSQL.AppendFormat("UPDATE {0} SET ", mainTableName);
+            int setListStart = sbSQL.Length;
 
             // There is one slot for each field plus a final slot for @objectid. Slot i always
-            // belongs to field i, so each column name stays next to its value.
+            // belongs to field i, so each column name stays next to its value. Subitem fields
+            // leave their slot empty, and empty slots are not sent.
             SqlParameter[] sqlParams = new SqlParameter[entityData.ArrayFieldData.Count + 1];
             
             // Create the SQL and sqlParams simultaneously keeping the order of each (tableName/columnName and value) in sync
@@ -874,7 +876,7 @@ namespace Torlaro
                 {
                     DataDictionary.ItemGetTableInformation(loggedInUser.mesaDAL, schemaId, sqlId, out tableName, out columnName);
 
-                    if (i > 0)
+                    if (sbSQL.Length > setListStart)
                     {
                         sbSQL.Append(",");
                     }
@@ -884,10 +886,15 @@ namespace Torlaro
                 }
             }
 
+            if (sbSQL.Length == setListStart)
+            {
+                return;
+            }
+
             sbSQL.AppendFormat("WHERE {0} = @objectid", mainColumnName);
             sqlParams[sqlParams.Length - 1] = MesaDAL.MakeInParam("@objectid", SqlDbType.UniqueIdentifier, 0, entityData.ObjectID);
 
-            loggedInUser.mesaDAL.RunWork(sbSQL.ToString(), sqlParams);
+            loggedInUser.mesaDAL.RunWork(sbSQL.ToString(), Array.FindAll(sqlParams, p => p != null));
             #endregion //Get the sql ids of the fields being set
         }
 
