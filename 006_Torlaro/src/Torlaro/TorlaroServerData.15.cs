@@ -655,6 +655,7 @@ namespace Torlaro
 			catch (Exception ex)
 			{
 				CustomExceptionHandler.HandleException(ex);
+				cbResponse.ErrorText = ex.Message;
 			}
 		}
 
@@ -673,6 +674,7 @@ namespace Torlaro
 				}
 				catch (Exception)
 				{
+					throw;
 				}
 			}
 		}
