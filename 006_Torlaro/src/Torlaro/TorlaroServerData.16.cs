@@ -627,7 +627,7 @@ namespace Torlaro
                         if (curField.ParentObjectType.Equals(curRow["fieldobjecttype"]))
                         {
                             fieldItemType = MesaUtilsBase.ParseInteger(curRow["fielditemtype"], -1);
-                            objectType = MesaUtilsBase.ParseInteger(curRow["fielditemtype"], -1);
+                            objectType = MesaUtilsBase.ParseInteger(curRow["objecttype"], -1);
                             nodeObjectType = MesaUtilsBase.ParseInteger(curRow["nodeobjecttype"], -1);
                             ctrlType = MesaUtilsBase.ParseInteger(curRow["ctrltype"], -1);
 
