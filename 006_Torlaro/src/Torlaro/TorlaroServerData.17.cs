@@ -223,7 +223,7 @@ namespace Torlaro
                         string groupByValue = string.Empty;
                         while (dr.Read())
                         {
-                            groupByValue = dr.GetString(0);
+                            groupByValue = dr.IsDBNull(0) ? string.Empty : dr.GetString(0);
                             if (!string.IsNullOrEmpty(groupByValue))
                             {
                                 results.Add(groupByValue);
