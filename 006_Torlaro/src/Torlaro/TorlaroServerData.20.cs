@@ -171,7 +171,7 @@ namespace Torlaro
         /// </summary>
         private void MergeDuplicates(LoggedInUser loggedInUser, Guid resultsetID, MergeSettings mergeSettings, int objectType, Guid processStatusId)
         {
-            // The permission check happens only here. The import path does not call it.
+            // The import path runs the same permission check in MergeDuplicatesImport.
             if (CanDeleteObjectType(loggedInUser, objectType))
             {                
                 // The counts are held as doubles so the percentage division below is not integer
@@ -239,8 +239,8 @@ namespace Torlaro
 
             loggedInUser.mesaDAL.RunProc("cb_Objects_CanDelete", parms);
         
-            // If the procedure returns null, this defaults to true, which allows the delete.
-            return MesaUtilsBase.ParseBoolean(parms[1].Value, true);
+            // If the procedure returns null, this defaults to false, which refuses the delete.
+            return MesaUtilsBase.ParseBoolean(parms[1].Value, false);
         }
 
         private string CantDeleteExceptionMessage(MesaDAL dal, int objectType)
@@ -414,6 +414,10 @@ namespace Torlaro
 
         private void MergeDuplicatesImport(LoggedInUser loggedInUser, Guid resultsetID, Guid importId, int objectType, string fieldList, bool allowBlankFieldValues, ImportMergeSettings importMergeSettings, MergeSettings mergeExistingSettings)
         {
+            if (!CanDeleteObjectType(loggedInUser, objectType))
+            {
+                throw new SecurityException(CantDeleteExceptionMessage(loggedInUser.mesaDAL, objectType));
+            }
             // AddNew and Select call ImportDeleteData with opposite flags before the merge begins.
             // Any other setting leaves the import data as it is.
             if(importMergeSettings == ImportMergeSettings.AddNew)
