@@ -203,7 +203,7 @@ namespace Torlaro
             sbWork.Append(" ON D.groupid = M.groupid ");
             sbWork.AppendFormat(" INNER JOIN {0} T ", tableName);
             sbWork.AppendFormat(" ON T.{0} = D.objectid ", primaryColumn);
-            sbWork.AppendFormat(" AND T.relatedid = M.relatedid ", new object[] { });
+            sbWork.Append(" AND ISNULL(T.relatedid, @empty) = ISNULL(M.relatedid, @empty) ");
             sbWork.Append(" WHERE D.resultsetid = @resultid ");
             sbWork.Append(" AND (D.objectid = D.mergeitemid OR T.itemtype IS NOT NULL) ");
             sbWork.Append(" DROP TABLE #DependentMerge ");
