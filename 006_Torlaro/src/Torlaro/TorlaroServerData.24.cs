@@ -511,7 +511,7 @@ namespace Torlaro
 		[RequestResponseAttribute("get")]
 		internal void Crm_MobileForm(LoggedInUser loggedInUser, CBRequest cbRequest, ref CBResponse cbResponse)
 		{
-            if (cbRequest.Count < 5)
+            if (cbRequest.Count < 4)
             {
                 cbResponse.ErrorText = ErrMsgInvalidNumberOfRequestParms;
                 return;
