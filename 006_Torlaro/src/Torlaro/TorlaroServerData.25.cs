@@ -417,6 +417,7 @@ namespace Torlaro
 					field = fieldList[i];
 
 					colName = field.FieldId.GetReportingColumnName();
+					data = string.Empty;
 					// A field may have no column in the recordset; only columns that are present
 					// are formatted.
 					if (row.Table.Columns.Contains(colName))
