@@ -226,9 +226,9 @@ namespace Torlaro
             bool subreport = MesaUtilities.MesaUtilsBase.ParseBoolean(cbRequest.GetRequestParam(1), false);
             string args = MesaUtilities.MesaUtilsBase.ParseString(cbRequest.GetRequestParam(2));
 
-            // The helper's returned error string is not copied into cbResponse, so the client gets
-            // no ErrorText from this save and no response parameters.
-            ReportSaveCriteria(loggedInUser, reportid, subreport, args);
+            // The helper's returned error string is copied into cbResponse.ErrorText. The save
+            // sends no response parameters.
+            cbResponse.ErrorText = ReportSaveCriteria(loggedInUser, reportid, subreport, args);
         }
         #endregion
 
@@ -612,11 +612,12 @@ namespace Torlaro
 
             try
             {
-                // The returned error string stays in a local, so the response carries neither an
-                // error nor any parameters.
+                // The returned error string goes to ErrorText. The response carries no
+                // parameters.
                 string result = ReportSaveSource(loggedInUser, reportid, subreport, source, queryid, status,
                     daterange, datevalue1, datevalue2, datevalue3,
                     activitytypes, showcompleted, showinactive, priorities, scheduledfor, users);
+                cbResponse.ErrorText = result;
             }
             catch (Exception ex)
             {
