@@ -671,6 +671,8 @@ namespace Torlaro
 		{
 			// Each comma-separated entry becomes one recordset. Entries that do not parse become
 			// object type -1, and a recordset that fails to initialize is appended as null.
+			if (string.IsNullOrEmpty(relatedList))
+				return string.Empty;
 			string[] relatedObjs = relatedList.Split(new char[]{','});
 			foreach (string obj in relatedObjs)
 			{
