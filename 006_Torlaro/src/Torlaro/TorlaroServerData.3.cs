@@ -102,7 +102,7 @@ namespace Torlaro
 
               if (!sortedList.ContainsKey(sortKey))
               {
-                if (loggedInUserId == default(Guid))
+                if (loggedInUserId == default(Guid) || !curField.IsProhibited)
                   sortedList.Add(sortKey, curField);
               }
             }
@@ -500,9 +500,12 @@ namespace Torlaro
         EmailAttachmentInfo eai = cbRequest.GetRequestParam(0) as EmailAttachmentInfo;
         long offSet = (long)(cbRequest.GetRequestParam(1));
 
+        if (!IsAuthorized(loggedInUser, eai.EmailId, (int)ObjectType.cbotEmail, new SecurityRights[] { SecurityRights.cbsrView }))
+          throw new SecurityException("You are not authorized to view this e-mail.");
+
         MesaFile file = new MesaFile();
         MesaFileInfo mfi = MesaFileWorker.GetMesaFileInfo(loggedInUser.mesaDAL, eai.EmailId);
-        string relEmailPath = MesaFileWorker.GetRelativeMesaFilePath(mfi).Replace(".m16", ".msg");
+        string relEmailPath = MesaFileWorker.GetMesaFilePath(loggedInUser.mesaDAL, eai.EmailId).Replace(".m16", ".msg");
 
         if (File.Exists(relEmailPath))
         {
