@@ -426,7 +426,7 @@ namespace Torlaro
             if ((emailInformation.Attachments != null) && (emailInformation.Attachments.Count > 0))
             {
                 List<string> attach = new List<string>();
-                emailInformation.Attachments.ForEach(x => { attach.Add(x.FileName + "," + x.FileSize.ToString() + "," + x.Index.ToString()); });
+                emailInformation.Attachments.ForEach(x => { attach.Add((x.FileName ?? string.Empty).Replace(',', '_').Replace(';', '_') + "," + x.FileSize.ToString() + "," + x.Index.ToString()); });
                 var attachmentFileList = string.Join(";", attach.ToArray());
                 SaveItemValue(loggedInUser, emailId, 16, 1625, attachmentFileList);
             }
