@@ -438,7 +438,7 @@ namespace Torlaro
 									{
 										sbSQLInsertCols.Append(", ");
 									}
-									sbSQLInsertCols.AppendFormat("[{0}]", schemaChanges.Columns[colNameIndex].ColumnName);
+									sbSQLInsertCols.AppendFormat("[{0}]", schemaChanges.Columns[colNameIndex].ColumnName.Replace("]", "]]"));
 
 									if (sbSQLInsertVals.Length > 0)
 									{
@@ -526,7 +526,7 @@ namespace Torlaro
 										{
 											sbSQLInsertVals.Append(", ");
 										}
-										sbSQLInsertVals.AppendFormat("[{0}] = ", sColumn);
+										sbSQLInsertVals.AppendFormat("[{0}] = ", sColumn.Replace("]", "]]"));
 										if ((dr[colNameIndex] != DBNull.Value) && (dr[colNameIndex].ToString().Length > 0))
 										{
 											sbSQLInsertVals.AppendFormat("N'{0}'", dr[colNameIndex].ToString().Replace("'", "''"));
