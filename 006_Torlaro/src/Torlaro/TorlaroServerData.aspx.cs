@@ -412,6 +412,7 @@ namespace Torlaro
             preparer.TypeOfImport = typeOfImport;
             preparer.DatabaseName = databaseName;
             preparer.PrepareImportDatabase();
+            databaseName = preparer.DatabaseName;
 
             return preparer.TableList;
         }
@@ -581,6 +582,8 @@ namespace Torlaro
 
                     results.Add(field);
                 }
+
+                dataReader.Close();
 
                 // The schema list is always non-null here, so the row count and GoldMine labels
                 // are read for every DBF, even one with no columns.
