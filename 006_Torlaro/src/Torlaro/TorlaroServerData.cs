@@ -70,9 +70,9 @@ namespace Torlaro
                             // Remove all characters that aren't a letter, number, underscore or dash
                             singularNameFormatted = Regex.Replace(singularNameFormatted, @"[^\w-]", "", RegexOptions.None, TimeSpan.FromSeconds(1.5));
 
-                            // The existing data object is matched by ObjectType, not by name. If
-                            // several share a type, only the first is changed.
-                            var customDO = eDataObjects.FirstOrDefault(r => r.ObjectType == oDataObject.ObjectType);
+                            // The existing data object is matched by ObjectType, and also by name
+                            // for database-only data objects (type 0).
+                            var customDO = eDataObjects.FirstOrDefault(r => r.ObjectType == oDataObject.ObjectType && (oDataObject.ObjectType != 0 || r.DataObjectName == oDataObject.DataObjectName));
                             var doIndex = Array.IndexOf(eDataObjects, customDO);
 
                             if (customDO != null)
@@ -185,8 +185,10 @@ namespace Torlaro
                             }
                         }
                     }
-                    catch (Exception) // Catch xml doc loading issues or elements not being found
+                    catch (Exception err) // Catch xml doc loading issues or elements not being found
                     {
+                        Mesa.CustomExceptionHandler.HandleException(err);
+                        throw;
                     }
 
                     if (shouldSave && string.IsNullOrEmpty(saveErrMsg))
@@ -194,6 +196,10 @@ namespace Torlaro
                         // Only exagoConfigModel entities and the non-empty changes reach the save;
                         // logId ties the log entries of this one call together.
                         eh.SaveExagoConfiguration(loggedInUser.mesaDAL, exagoConfigModel, changesForConfig, xmlPath, parentXmlPath, out saveErrMsg, loggedInUser.UserId, logId);
+                        if (!string.IsNullOrEmpty(saveErrMsg))
+                        {
+                            throw new Exception(saveErrMsg);
+                        }
                     }
                 }
             }
