@@ -519,6 +519,12 @@ namespace Torlaro
             }
             Guid userId = cbRequest.GetRequestParamGuid(0);
             string userName = cbRequest.GetRequestParamString(1);
+            if (userId != loggedInUser.UserId && !SecurityHelper.HasSecurityRights(loggedInUser.mesaDAL,
+                loggedInUser.UserId, UserPermissions.FullyAuthorize))
+            {
+                cbResponse.ErrorText = "You do not have sufficient security rights to change other user's names.";
+                return;
+            }
             cbResponse.ErrorText = SetUserName(userId, userName);
         }
 
@@ -532,6 +538,12 @@ namespace Torlaro
             }
             Guid userId = cbRequest.GetRequestParamGuid(0);
             string emailAddress = cbRequest.GetRequestParamString(1);
+            if (userId != loggedInUser.UserId && !SecurityHelper.HasSecurityRights(loggedInUser.mesaDAL,
+                loggedInUser.UserId, UserPermissions.FullyAuthorize))
+            {
+                cbResponse.ErrorText = "You do not have sufficient security rights to change other user's email addresses.";
+                return;
+            }
             cbResponse.ErrorText = SetUserEmail(userId, emailAddress);
         }
 
