@@ -131,9 +131,10 @@ namespace Mesa.CBImportWizard
             if (ValidateCurrentPage())
             {
                 string curKey = GetCurrentKey();
+                string nextKey = GetNextKey(curKey);
                 // "Done" is not a tab key. GetNextKey returns it after the Import page, and
                 // pressing Next there closes the form with OK.
-                if (curKey == "Done")
+                if (nextKey == "Done")
                 {
                     DialogResult = DialogResult.OK;
                     return;
@@ -142,7 +143,6 @@ namespace Mesa.CBImportWizard
                 // When the next key equals the current one, the page has more items to step
                 // through, such as another mapping table or another duplicate item. The tab stays
                 // put and the page advances internally.
-                string nextKey = GetNextKey(curKey);
                 if (nextKey != curKey)
                 {
                     // The leave handler must run before the tab changes, because selecting the new
