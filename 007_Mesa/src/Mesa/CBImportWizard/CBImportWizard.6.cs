@@ -362,9 +362,9 @@ namespace Mesa.CBImportWizard {
         }
 
         private void _dataValidationWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e) {
-            // The result is read before the error is checked. After a failure, _dataErrors stays
+            // The result is read only when no error occurred. After a failure, _dataErrors stays
             // null, so the page would not block the user on errors.
-            _dataErrors = e.Result as List<ImportDataError>;
+            _dataErrors = e.Error == null ? e.Result as List<ImportDataError> : null;
             timerGetStatus.Stop();
             progDataValidation.Value = 100;
             ClearProcess();
