@@ -14,6 +14,9 @@ namespace Mesa.CBImportWizard
 {
     public partial class CBImportWizard : Form
     {
+        private readonly Dictionary<int, UltraComboEditor> lookupCombos = new Dictionary<int, UltraComboEditor>();
+        private readonly Dictionary<UltraComboEditor, CellEditor> lookupEditors = new Dictionary<UltraComboEditor, CellEditor>();
+
         #region Private Method
         #region Mapping
         /// <summary>
@@ -227,17 +230,22 @@ namespace Mesa.CBImportWizard
             e.CellData.EvenStyle = style;
             e.CellData.OddStyle = style;
 
-            // Lookup fields get a combo editor in the source column that stays shown. A new editor
-            // is built on each cell-data request.
+            // Lookup fields get a combo editor in the source column that stays shown. One editor
+            // is built per lookup type and reused on later cell-data requests.
             UltraComboEditor comboList = GetLookupCombo(fieldMap, e.Column.Name);
             if (comboList != null)
             {
-                CellEditor editor = new CellEditor(comboList);
-                editor.DisplayMode = CellEditorDisplayMode.Always;
-                editor.EnsureVisibleOnFocus = true;
-                editor.InitializeControl += cellEdit_InitializeControl;
-                editor.GetControlValue += cellEdit_GetControlValue;
-                editor.SetControlValue += cellEdit_SetControlValue;
+                CellEditor editor;
+                if (!lookupEditors.TryGetValue(comboList, out editor))
+                {
+                    editor = new CellEditor(comboList);
+                    editor.DisplayMode = CellEditorDisplayMode.Always;
+                    editor.EnsureVisibleOnFocus = true;
+                    editor.InitializeControl += cellEdit_InitializeControl;
+                    editor.GetControlValue += cellEdit_GetControlValue;
+                    editor.SetControlValue += cellEdit_SetControlValue;
+                    lookupEditors[comboList] = editor;
+                }
                 e.CellData.Editor = editor;
             }
         }
@@ -327,9 +335,13 @@ namespace Mesa.CBImportWizard
                     case 1:
                         break;
                     default:
-                        comboList = new UltraComboEditor();
-                        comboList.Tag = lookupType;
-                        comboList.DropDownStyle = DropDownStyle.DropDown;
+                        if (!lookupCombos.TryGetValue(lookupType, out comboList))
+                        {
+                            comboList = new UltraComboEditor();
+                            comboList.Tag = lookupType;
+                            comboList.DropDownStyle = DropDownStyle.DropDown;
+                            lookupCombos[lookupType] = comboList;
+                        }
                         break;
                 }
             }
