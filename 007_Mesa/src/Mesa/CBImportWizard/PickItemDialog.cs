@@ -278,7 +278,7 @@ namespace Mesa.CBImportWizard
             // btnOk
             // 
             this.btnOk.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            this.btnOk.DialogResult = DialogResult.OK;
+            this.btnOk.DialogResult = DialogResult.None;
             this.btnOk.Enabled = false;
             this.btnOk.Location = new System.Drawing.Point(213, 331);
             this.btnOk.Name = "btnOk";
