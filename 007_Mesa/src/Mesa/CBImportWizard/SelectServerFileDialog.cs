@@ -143,9 +143,11 @@ namespace Mesa.CBImportWizard
 					fileIdsToDelete.Add( fileId );
 				}
 
-				// This replaces any earlier list, so DeletedFiles holds only the ids from the most
-				// recent confirmed deletion. It stays null until a deletion has been confirmed.
-				_deletedFiles = new List<Guid>( fileIdsToDelete );
+				// Ids are added to any earlier list, so DeletedFiles holds the ids from every
+				// confirmed deletion. It stays null until a deletion has been confirmed.
+				if ( _deletedFiles == null )
+					_deletedFiles = new List<Guid>();
+				_deletedFiles.AddRange( fileIdsToDelete );
 				// The server delete runs here, before the grid removes the rows.
 				_mesaApiUI.Import_DeleteTables( fileIdsToDelete, true );
 
