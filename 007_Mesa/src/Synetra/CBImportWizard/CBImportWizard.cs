@@ -39,11 +39,10 @@ namespace Mesa.CBImportWizard
                         curRow = curRow.ParentRow;
                     }
 
-                    // If every linked object could be an ancestor there is nothing new to show;
-                    // the children stay null.
-                    if (linkList.Count > parentObjectNumberList.Count)
+                    // Linked objects that are ancestors of this row are left out below.
+                    if (linkList.Count > 0)
                     {
-                        importObjectList = new List<ImportObjectNew>(linkList.Count - parentObjectNumberList.Count);
+                        importObjectList = new List<ImportObjectNew>(linkList.Count);
 
                         for (int i = 0; i < linkList.Count; i++)
                         {
@@ -295,16 +294,22 @@ namespace Mesa.CBImportWizard
         /// <summary>
         /// Depth-first search over links for a path to any top-level object, with the number of the
         /// first top-level object found returned in topLevelObject. Skipping the node we came from
-        /// and self-links stops the search bouncing back along the same link, but longer cycles in
-        /// linkList are not guarded against.
+        /// and self-links stops the search bouncing back along the same link, and objects already
+        /// visited are skipped, so longer cycles in linkList also end the search.
         /// </summary>
         private bool IsConnectedToTopLevel(int curObject, int parent, out int topLevelObject)
+        {
+            return this.IsConnectedToTopLevel(curObject, parent, new List<int>(), out topLevelObject);
+        }
+
+        private bool IsConnectedToTopLevel(int curObject, int parent, List<int> visited, out int topLevelObject)
         {
             bool isConnected = false;
             topLevelObject = -1;
 
-            if (curObject >= 0)
+            if (curObject >= 0 && !visited.Contains(curObject))
             {
+                visited.Add(curObject);
                 if (this.topLevelObjectList.Contains(curObject))
                 {
                     topLevelObject = curObject;
@@ -322,7 +327,7 @@ namespace Mesa.CBImportWizard
                             link = linkList[i];
                             // The recursive call passes curObject as the parent so the next level
                             // does not walk straight back to this node.
-                            if (link != parent && link != curObject && this.IsConnectedToTopLevel(link, curObject, out topLevelObject))
+                            if (link != parent && link != curObject && this.IsConnectedToTopLevel(link, curObject, visited, out topLevelObject))
                             {
                                 isConnected = true;
                                 break;
@@ -408,9 +413,9 @@ namespace Mesa.CBImportWizard
 
         private void LinkObjects(ImportObjectNew parentObject, ImportObjectNew childObject, bool updateRows)
         {
-            // CanLink's parameters are named parent then child, but this call passes the child
-            // first; the same pair is passed in the opposite order in AddLinkedItem and CanMap.
-            if (this.CanLink(childObject, parentObject, updateRows))
+            // CanLink takes the parent then the child, the same order used in AddLinkedItem and
+            // CanMap.
+            if (this.CanLink(parentObject, childObject, updateRows))
             {
                 int topLevelNbr = -1;
                 // The child stops being top level only when the new parent's top-level root is not
