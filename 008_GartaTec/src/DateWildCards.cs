@@ -166,10 +166,11 @@ namespace GartaTec
 		}
 		private static bool YearAndDayInDateRange(int year, int day, DateTime startDate, DateTime endDate)
 		{
-			// The day and the year are checked separately, not as one combined date.
-			if (!(DayInDateRange(day, startDate, endDate))) return false;
+			// The year is checked first, then the day in each month of that year as one combined date.
 			if (!(YearInDateRange(year, startDate, endDate))) return false;
-			return true;
+			for (int m = 1; m <= 12; m++)
+				if (day <= DateTime.DaysInMonth(year, m) && DateInDateRange(year, m, day, startDate, endDate)) return true;
+			return false;
 		}
 		private static bool DateInDateRange(int year, int month, int day, DateTime startDate, DateTime endDate)
 		{
