@@ -118,7 +118,7 @@ namespace GartaTec
                 Guid objectGuid = MesaUtilsBase.ParseGuid(Evaluate("objectid"));
                 ReportRecordset recordset = null;
 
-                bool foundSubreportRecordset = GetSubreportRecordset(objectGuid, subreport._subReportInfo, subreport._findobject,
+                bool foundSubreportRecordset = subreport.GetSubreportRecordset(objectGuid, subreport._subReportInfo, subreport._findobject,
                     subreport._fields,
                     ref subreport._criteria,
                     ref subreport._criteria2,
@@ -358,13 +358,17 @@ namespace GartaTec
             // The order matters. Fields are read from the loaded definition, the recordset is
             // built from those fields, and the subreports are created from the report's field
             // list.
-            LoadDefinition();
+            if (!LoadDefinition())
+                return false;
 
-            LoadFields();
+            if (!LoadFields())
+                return false;
 
-            CreateMainReportRecordSet();
+            if (!CreateMainReportRecordSet())
+                return false;
 
-            this.LoadSubReports();
+            if (!this.LoadSubReports())
+                return false;
 
             // after the subreports have been loaded and their date range information
             // created then we can "inherit" the modified dates from the parent
@@ -709,8 +713,10 @@ namespace GartaTec
                     // default handler
                     field.Subreport.EndReport += new EventHandler(subrep.OnEndSubReport);
 
-                    // Initialize recurses, so nested subreports are loaded depth first.
-                    subrep.Initialize();
+                    // Initialize recurses, so nested subreports are loaded depth first. A failed
+                    // subreport fails the whole report.
+                    if (!subrep.Initialize())
+                        return false;
 
                     _subreports.Add(subrep);
                 }
@@ -938,7 +944,11 @@ namespace GartaTec
                     _mesaApiUi.FindClearResults(_criteria2);
             }
 
-            // Closing recurses through every nested subreport.
+            // Closing recurses through every nested subreport. A report whose Initialize failed
+            // before LoadSubReports has no subreport list.
+            if (_subreports == null)
+                return;
+
             foreach (Report sub in _subreports)
             {
                 sub.Close();

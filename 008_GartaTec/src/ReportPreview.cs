@@ -91,8 +91,9 @@ namespace GartaTec
       ThreadWait.Start();
       try
       {
-        // render
-        _report.Initialize();
+        // A report that failed to initialize is not rendered; the finally block still runs.
+        if (!_report.Initialize())
+          return;
       }
       catch(Exception ex)
       {
