@@ -459,7 +459,8 @@ namespace GartaTec
 					ctrls = tabPage.Controls.Find("cbxStoredQuery", true);
 					ComboBox cbxq = (ComboBox)ctrls[0];
 					StoredQueryInfo sqi = (StoredQueryInfo)cbxq.SelectedItem;
-					sri.QueryID = sqi.QueryID;
+					if(sqi != null)
+						sri.QueryID = sqi.QueryID;
 				}
 
 				ctrls = tabPage.Controls.Find("ctrlCriteria", true);
@@ -469,7 +470,7 @@ namespace GartaTec
 					((ISubreportCriteria)(UserControl)ctrls[0]).ScreenToStructure(ref sri);
 				}
 
-				sri.ActiveStatus = ActiveObjects.ActiveObjects;
+				sri.ActiveStatus = ActiveObjects.AllObjects;
 				sri.DateRangeInfo.DateRange = DateRange.AllDates;
 			}
 
