@@ -102,12 +102,12 @@ namespace GartaTec
 
 		private void FireChangedEvent()
 		{
-			// BeginInvoke runs the handlers asynchronously on a thread-pool thread, so a handler
-			// that touches UI must marshal back itself.
+			// The handlers run synchronously on the thread that raised the control's change
+			// event, so they may touch UI directly.
 			if (!this._bLoading && Changed != null)
 			{
 				EventArgs e = new EventArgs();
-				Changed.BeginInvoke(this, e, null, null);
+				Changed(this, e);
 			}
 		}
 
