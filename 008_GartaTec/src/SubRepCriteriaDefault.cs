@@ -73,8 +73,8 @@ namespace GartaTec
             if (Changed != null)
             {
                 EventArgs args = new EventArgs();
-                // Raised asynchronously, off the UI thread.
-                Changed.BeginInvoke(this, args, null, null);
+                // Raised synchronously, on the UI thread.
+                Changed(this, args);
             }
         }
 
@@ -83,7 +83,7 @@ namespace GartaTec
             if (Changed != null)
             {
                 EventArgs args = new EventArgs();
-                Changed.BeginInvoke(this, args, null, null);
+                Changed(this, args);
             }
         }
 
@@ -92,7 +92,7 @@ namespace GartaTec
 			if(Changed != null)
 			{
 				EventArgs args = new EventArgs();
-				Changed.BeginInvoke(this, args, null, null);
+				Changed(this, args);
 			}
 		}
 		#endregion Event methods
