@@ -558,7 +558,7 @@ namespace Domain
         {
             // FileMode.Open throws if the source file does not exist. The stream is only disposed
             // after client.Upload returns, because the proxy reads the data from it.
-            using (var targetStream = new System.IO.FileStream(sourcePath, System.IO.FileMode.Open))
+            using (var targetStream = new System.IO.FileStream(sourcePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
             {
                 using (var client = new MesaUtilities.CBStreamingClientProxy())
                 {
