@@ -560,9 +560,10 @@ namespace Domain.GalreTec
                 list = _requestManager.ObjectListRequest(requestFieldInfo);
             });
 
-            // WaitAll has a time limit. If it expires, dataPageRows or list may still be null,
-            // which yields an empty page or rows without fields.
-            Task.WaitAll(new[] { taskDataPage, taskFieldinfo }, Constants.TaskWaitInterval);
+            // WaitAll has a time limit. If it expires, the page is not built from partial
+            // results.
+            if (!Task.WaitAll(new[] { taskDataPage, taskFieldinfo }, Constants.TaskWaitInterval))
+                throw new TimeoutException("AR report data request did not complete in time.");
 
             if (dataPageRows?.Rows != null)
             {
