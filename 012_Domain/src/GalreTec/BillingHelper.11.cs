@@ -536,7 +536,7 @@ namespace Domain.GalreTec
             if (checkModel.VoidOf != Guid.Empty)
             {
                 transactionToVoid =  MesaUtilsBase.ParseGuid(_requestManager.GetFieldValue(checkModel.VoidOf, ObjectTypes.Transaction, Transaction.TRANS_ID));
-                if (!transactionToVoid.HasValue)
+                if (!transactionToVoid.HasValue || transactionToVoid.Value == Guid.Empty)
                 {
                     errorMessage = $"Voided {_requestManager.GetObjectTypeName(ObjectTypes.Check, false)} does not exist in the system.";
                     return;
