@@ -48,7 +48,7 @@ namespace Domain.GalreTec
             {
                 gridField,
                 fieldValue = gridField.ItemType == (int)CBBillFields.BillPrice || gridField.ItemType == (int)CBBillFields.NonBillableQtr
-                ? Convert.ToDecimal(gridField.Value).ToString("F8", CultureInfo.InvariantCulture)
+                ? Convert.ToDecimal(gridField.Value, CultureInfo.InvariantCulture).ToString("F8", CultureInfo.InvariantCulture)
                 : gridField.Value
             }).Select(a => new CBKeyValuePair { Key = GetFieldId((int)CBTableIds.Bill, a.gridField.ItemType), Value = a.fieldValue }));
             return attributes;
