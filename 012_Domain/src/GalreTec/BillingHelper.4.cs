@@ -34,7 +34,7 @@ namespace Domain.GalreTec
             {
                 if (lineItemExtraFields.Count > 0) { lineItemFields.AddRange(lineItemExtraFields); }
                 List<int> fields = new List<int>()
-                    {5601, 5602, 5695, 5697};
+                    {5601, 5602, 5655, 5697};
                 var req = new ObjectListRequest()
                 {
                     ObjectIds = new List<Guid>() {vendorBillViewModel.ParentId},
@@ -290,7 +290,7 @@ namespace Domain.GalreTec
                 transaction.RelatedTransactionId = MesaUtilsBase.ParseGuid(objTransaction.GetDataValue(3540), ref boolParsed);
                 transaction.RelatedTransactionName = MesaUtilsBase.ParseString(objTransaction.GetDisplayValue(3540));
                 transaction.Voided = MesaUtilsBase.ParseBoolean(objTransaction.GetDisplayValue(3541));
-                transaction.ReversalOf = MesaUtilsBase.ParseGuid(objTransaction.GetDisplayValue(4903), ref boolParsed);
+                transaction.ReversalOf = MesaUtilsBase.ParseGuid(objTransaction.GetDataValue(4903), ref boolParsed);
                 // The trust account is read from the display value, and -1 marks it as absent,
                 // which skips the trust account lookup below.
                 transaction.TrustAccountId = MesaUtilsBase.ParseInteger(objTransaction.GetDisplayValue(3549), -1);
