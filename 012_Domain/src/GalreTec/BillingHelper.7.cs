@@ -258,8 +258,8 @@ namespace Domain.GalreTec
                         // notes are resent; amount, account, date and allocations are left as
                         // stored. If either key is absent FirstOrDefault adds null to the
                         // collection.
-                        customfieldsList.Add(nameValues.Where(x => x.Key == MesaUtilsBase.GetFieldId(cbInfo.ObjectType, (int)CBObjectProperty.VendorBillPaymentReference)).FirstOrDefault());
-                        customfieldsList.Add(nameValues.Where(x => x.Key == MesaUtilsBase.GetFieldId(cbInfo.ObjectType, (int)MesaUtilities.CBObjectProperty.VendorBillPaymentNotes)).FirstOrDefault());
+                        customfieldsList.Add(nameValues.Where(x => x.Key == MesaUtilsBase.GetFieldId(CBObjectType.VendorBillPayment, (int)CBObjectProperty.VendorBillPaymentReference)).FirstOrDefault());
+                        customfieldsList.Add(nameValues.Where(x => x.Key == MesaUtilsBase.GetFieldId(CBObjectType.VendorBillPayment, (int)MesaUtilities.CBObjectProperty.VendorBillPaymentNotes)).FirstOrDefault());
                         result = _requestManager.SaveObject(cbInfo, customfieldsList, false, null, null, onlyValidate, false, false);
 
                     }
