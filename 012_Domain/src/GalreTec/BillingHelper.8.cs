@@ -440,7 +440,11 @@ namespace Domain.GalreTec
                                                 var compathibilityMsg = string.Empty;
 
                                                 //Create bill payment for negative bill
-                                                SaveVendorBillPaymentWithLocks(savepaymentModel, ref compathibilityMsg, !savepaymentModel.IsTypeCheck);
+                                                SaveVendorBillPaymentWithLocks(savepaymentModel, ref compathibilityMsg, !savepaymentModel.IsTypeCheck, onlyValidate);
+                                                if (!String.IsNullOrEmpty(compathibilityMsg))
+                                                {
+                                                    throw new Exception(compathibilityMsg);
+                                                }
                                             }
                                         }
                                     }
