@@ -84,7 +84,7 @@ namespace Domain.GalreTec
                         // must match, not just a substring.
                         if (!Regex.IsMatch(param.Email, @"\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\Z", RegexOptions.IgnoreCase))
                         {
-                            errMsg += string.Format(" -- Email '{0}' is invalid.<br />", param.Email);
+                            errMsg += string.Format(" -- Email '{0}' is invalid.<br />", HttpUtility.HtmlEncode(param.Email));
                             validModel = false;
                         }
                     }
@@ -122,7 +122,7 @@ namespace Domain.GalreTec
             Guid jobid = MesaUtilsBase.ParseGuid(param.id);
             var basicObjects = GetListOfJobs(ref param, jobid);
 
-            return basicObjects[0];
+            return basicObjects.FirstOrDefault();
         }
 
         /// <summary>
@@ -227,7 +227,8 @@ namespace Domain.GalreTec
             // A cbId in the query string fills param.id only when the caller did not already
             // supply an id.
             string cbQuryJobId = HttpUtility.ParseQueryString(cbUri.Query).Get("cbId");
-            string custFilename = cbUri.Segments[cbUri.Segments.Length - 1];
+            // At the site root the last segment is the root slash, which belongs to the base path.
+            string custFilename = cbUri.Segments[cbUri.Segments.Length - 1].TrimStart('/');
             string fullDir = this.GetBasePath(cbUri, custFilename);
             string inputPage = HttpUtility.ParseQueryString(cbUri.Query).Get("page");
 
@@ -284,9 +285,12 @@ namespace Domain.GalreTec
 
             if (!string.IsNullOrEmpty(custFilename))
             {
-                // Replace removes every occurrence of the file name text, not only the last
-                // segment.
-                url = url.Replace(custFilename, "");
+                // Only the last occurrence of the file name text is removed.
+                int fileIndex = url.LastIndexOf(custFilename, StringComparison.Ordinal);
+                if (fileIndex >= 0)
+                {
+                    url = url.Remove(fileIndex, custFilename.Length);
+                }
             }
 
             return url;
