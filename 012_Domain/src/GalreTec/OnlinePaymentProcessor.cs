@@ -2529,6 +2529,7 @@ namespace Domain.GalreTec
                     string paySuccess = billPSResponse != Guid.Empty ? "YES" : "NO";
                     string payInfo = GetPaymentInfoString(paymentCredit, billPSResponse);
                     _log.Messages += string.Format(" SavePaymentCredit Exception. Successful creation? {0}; PaymentCredit Info: {1}; Message: {2}\n", paySuccess, payInfo, ex.Message);
+                    throw;
                 }
 
                 if (string.IsNullOrEmpty(errorMsg)) // Only if the payment succeeded in Torlaro, add auto sync to Quickbooks
@@ -2607,6 +2608,7 @@ namespace Domain.GalreTec
                         string paySuccess = billPSResponse != Guid.Empty ? "YES" : "NO";
                         string payInfo = GetPaymentInfoString(paymentCredit, billPSResponse);
                         _log.Messages += string.Format(" SavePaymentCredit Exception. Successful creation? {0}; PaymentCredit Info: {1}; Message: {2}\n", paySuccess, payInfo, ex.Message);
+                        throw;
                     }
 
                     if (string.IsNullOrEmpty(errorMsg)) // Only if the payment succeeded in Torlaro, add auto sync to Quickbooks
@@ -3193,7 +3195,7 @@ namespace Domain.GalreTec
                         }
                         else
                         {
-                            if (ret.TrustAccount.IsRetainer &&
+                            if (ret.TrustAccount != null && ret.TrustAccount.IsRetainer &&
                                   minAmountToHaveConvFee < ret.AmountToOperating)
                             {
                                 ret.TotalConvenienceFeeWithTax = ret.AmountToOperating * convFeeRate;
@@ -3279,7 +3281,7 @@ namespace Domain.GalreTec
                     }
                     else
                     {
-                        if ((ret.TrustAccount.IsRetainer && minAmountToHaveConvFee < ret.AmountToOperating) ||
+                        if ((ret.TrustAccount != null && ret.TrustAccount.IsRetainer && minAmountToHaveConvFee < ret.AmountToOperating) ||
                             minAmountToHaveConvFee < ret.AmountToDepositToTrust)
                         {
                             isAppliedCovFee = true;
