@@ -46,6 +46,10 @@ namespace Domain
 			{
 				for (int i = 0; i < keys.Length; i++)
 				{
+					if (!(foundToken is JObject))
+					{
+						return null;
+					}
 					foundToken = foundToken[keys[i]];
 					if (foundToken == null)
 					{
