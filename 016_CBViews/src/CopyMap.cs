@@ -177,12 +177,19 @@ namespace CBViews
                 }
             }
         /// <summary>
-        /// Must agree with OnVirtualTreeGetChildren: HasChildren only for Address targets.
+        /// Must agree with OnVirtualTreeGetChildren: HasChildren only for the root row and Address targets.
         /// </summary>
         private void OnVirtualTreeGetChildPolicy(object sender, GetChildPolicyEventArgs e)
             {
             // Set the default return value
             e.ChildPolicy = RowChildPolicy.NoChildren;
+
+            // The root row holds the FieldMap rows.
+            if (e.Row.ParentRow == null)
+                {
+                e.ChildPolicy = RowChildPolicy.HasChildren;
+                return;
+                }
 
 
             if (!(e.Row.Item is FieldMapItem fieldMapItem)) return;
@@ -198,9 +205,12 @@ namespace CBViews
             {
             if (e.Row.Item is FieldMapItem rowData)
                 {
-                // The row icon follows the Source field. GetIcon reads its members, so Source must
-                // be non-null here.
-                e.RowData.Icon = _fieldIcons.GetIcon(rowData.Source);
+                // The row icon follows the Source field. GetIcon reads its members, so a row with
+                // a null Source gets no icon.
+                if (rowData.Source != null)
+                    {
+                    e.RowData.Icon = _fieldIcons.GetIcon(rowData.Source);
+                    }
                 }
             }
         #endregion
