@@ -955,7 +955,7 @@ namespace Mesa
 		private void SetActivityCount()
         {
             string strCount = string.Empty;
-            if (this.DataViewActivities == null)
+            if (this.DataViewActivities == null || this.DataViewActivities.Table == null)
                 strCount = "  Ready to retrieve activities.";
             else
             {
@@ -1148,7 +1148,10 @@ namespace Mesa
 			this.subTypeFilter = null;
 
 			if (mesaApiUi == null || !mesaApiUi.LoggedIn)
+			{
+				this.initializing = false;
 				return;
+			}
 
 			// Setting the checkboxes below fires their CheckedChanged handlers. With loading true,
 			// FilterData and RefreshActivityData return at once and ChangedSettings ignores
