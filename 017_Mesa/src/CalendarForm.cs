@@ -3003,10 +3003,9 @@ namespace Mesa
 			}
 
 			Guid activityId = this.GetActivityId(appt);
-			// Without prefix info for the activity the whole result is empty, including a subject
-			// already appended.
+			// Without prefix info for the activity only the subject, when appended, is returned.
 			if(!this._prefixInfo.Contains(activityId))
-				return string.Empty;
+				return strBuilder.ToString();
                        
 			if(((MesaApi) this.mesaApiUi).RegistryGetKeyValue("Calendar", "Prefix", ref strPrefixBitmask))
 			{
