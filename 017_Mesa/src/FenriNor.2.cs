@@ -123,9 +123,13 @@ namespace Mesa
                 int loop = 0;
                 
                 //This part Synchronizes the in-memory system Recents List with the system in the DB.
-                //This ensures consistency between Recents and starting up.
+                //This ensures consistency between Recents and starting up. The stored list is
+                //loaded only when nothing is held in memory, so back-forward history is kept.
                 this.SaveMruIfChanged();
-                this.LoadLastMruList();
+                if (mesaMruHistory.LookupDataMru.Count == 0)
+                {
+                    this.LoadLastMruList();
+                }
 
                 // The list is walked from last to first so the newest entry appears first,
                 // assuming AddHistory appends new items at the end.
