@@ -158,12 +158,14 @@ namespace Mesa
 
 				// activatingForm is a reentrancy guard. Show, Init and loading can raise events
 				// that call back into this method, and a nested call is refused. The flag is
-				// cleared only on the normal return path, so an exception after this point would
-				// leave it set and block all later activations.
+				// cleared in the finally block, so an exception after this point cannot leave it
+				// set.
 				if (activatingForm)
 					return false;
 
 				activatingForm = true;
+				try
+				{
 	            Cursor.Current = Cursors.WaitCursor;
 
 		        bool foundOpenWindow = false;
@@ -218,6 +220,8 @@ namespace Mesa
                             // is after Init. Each call adds handlers again, so a form whose
                             // controls are wired twice will receive key events twice.
                             SetKeyChangeEvent(mesaUIForm.newPlugIn);
+                            Control keyPlugIn = mesaUIForm.newPlugIn;
+                            mesaUIForm.FormClosed += delegate { RemoveKeyChangeEvent(keyPlugIn); };
 
                             this.ResumeLayout();
                             this.RepaintMainWindow();
@@ -227,7 +231,10 @@ namespace Mesa
                             reloadObject = true;
                         }
                         else
+                        {
                             mesaUIForm.Close();
+                            return false;
+                        }
                     }
                 }
 
@@ -237,7 +244,10 @@ namespace Mesa
                     // the old object id is removed first, so it does not point at the wrong
                     // record.
                     if (mesaUIForm.ShowingObjectId != nameType.GuidId)
+                    {
                         this.ItemsExplorerRemoveObjectTypeMap(mesaUIForm.ShowingObjectId);
+                        reloadObject = true;
+                    }
 
                     if (reloadObject == true)
                         this.GetObjectToForm(mesaUIForm, nameType);
@@ -252,8 +262,12 @@ namespace Mesa
                         ActiveTabularVirtualTree.Select();
                 }
 
+                }
+                finally
+                {
                 activatingForm = false;
                 Cursor.Current = Cursors.Default;
+                }
                 return true;
             }			
         }
@@ -1060,8 +1074,7 @@ namespace Mesa
                     if (plugInControl != null)
                     {                        
                         // The same handler is added for both KeyUp and KeyDown. It is added again
-                        // on each call and never removed, so handlers of closed forms stay
-                        // attached to the main window.
+                        // on each call, and is removed when the record form closes.
                         this.KeyUp += new KeyEventHandler(plugInControl.KeyChange);
                         this.KeyDown += new KeyEventHandler(plugInControl.KeyChange);
 
@@ -1074,6 +1087,23 @@ namespace Mesa
                     }
 
                 }
+            }
+        }
+
+        private void RemoveKeyChangeEvent(Control parentControl)
+        {
+            if (parentControl == null)
+                return;
+            foreach (Control control in parentControl.Controls)
+            {
+                CBControlBase plugInControl = control as CBControlBase;
+                if (plugInControl != null)
+                {
+                    this.KeyUp -= new KeyEventHandler(plugInControl.KeyChange);
+                    this.KeyDown -= new KeyEventHandler(plugInControl.KeyChange);
+                }
+                else if (control is System.Windows.Forms.Panel)
+                    this.RemoveKeyChangeEvent(control);
             }
         }
 
