@@ -952,6 +952,7 @@ namespace Mesa
             else
             {
                 tool = new PopupMenuTool(key);
+                ultraToolbarsManager.Tools.Add(tool);
             }
             tool.SharedProps.Caption = plugInfo.SingularName;
             tool.SharedProps.AppearancesSmall.Appearance.Image = this.mesaApiUi.ImageManager.GetImage(plugInfo.Id, ImageSize.Small);
