@@ -771,16 +771,16 @@ namespace Mesa
                     ItemExplorerCreatePlaceHolderTab(_activeCustomViewTabControl, false);
                 }
 
-                MesaUI.ItemListForm itemListForm = tab.TabPage.Controls[0] as MesaUI.ItemListForm;
+                MesaUI.ItemListForm itemListForm = (tab.TabPage.Controls.Count > 0) ? tab.TabPage.Controls[0] as MesaUI.ItemListForm : null;
                 if (itemListForm != null)
                 {
                     // The old list form's tabular view is closed before the page is cleared.
                     itemListForm.CloseTabularView(false);
                 }
                 tab.TabPage.Controls.Clear();
-                tab.Text = listForm.FormTitle;
+                tab.Text = (listForm != null) ? listForm.FormTitle : form.Text;
                 tab.TabPage.Controls.Add(form);
-                _tabControlViewsOne.SelectedTab = tab;
+                _activeCustomViewTabControl.SelectedTab = tab;
                 // If the replaced tab was the placeholder, a new one is appended and filled, so
                 // the control still ends with a placeholder.
                 if (PlaceHolderCount(_activeCustomViewTabControl) == 0)
