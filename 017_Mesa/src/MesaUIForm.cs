@@ -944,6 +944,8 @@ namespace Mesa
                 {
                     MesaUtilities.MesaUtils.ShowErrMsg(errorString);
                 }
+
+                return success;
             }
 
             UpdateUiInfo();
@@ -2165,6 +2167,12 @@ namespace Mesa
             // Stopping it here makes each Start a single shot.
             if(sender is System.Timers.Timer)
                 ((System.Timers.Timer)sender).Stop();
+
+            if (this.InvokeRequired)
+            {
+                this.BeginInvoke(new System.Timers.ElapsedEventHandler(OnTimerRelTabsElapsed), new object[] { null, e });
+                return;
+            }
 
             if (relatedTabs != null)
             {
