@@ -45,6 +45,8 @@ namespace Mesa
         private BackgroundWorker worker = new BackgroundWorker();
         private bool searchModified = false;
         private bool allInformation = false;
+        private DateTime reportStartDate = DateTime.MinValue;
+        private DateTime reportEndDate = DateTime.MinValue;
         /// <summary>
         /// Read in RunWorkerCompleted to route the result. It changes only while the worker is
         /// idle, so it always matches the fetch in flight.
@@ -1686,6 +1688,7 @@ namespace Mesa
                     objectTypes = GetCurrentObjectTypeList();
                     // Index 1 is the "Modified" option; index 0 searches by created date.
                     searchModified = (this.ultraOptionSetDateType.CheckedIndex == 1);
+                    GetDateRange(out reportStartDate, out reportEndDate);
                 }
 
                 worker.RunWorkerAsync();
@@ -1719,7 +1722,8 @@ namespace Mesa
 
             if (mesaApiUI != null && mesaApiUI.LoggedIn)
             {
-                GetDateRange(out startDate, out endDate);
+                startDate = reportStartDate;
+                endDate = reportEndDate;
 
                 string msg = mesaApiUI.ReportObjectsByUser(userList, startDate, endDate, objectTypes, true, allInformation, searchModified, ref ds);
 
@@ -1779,6 +1783,7 @@ namespace Mesa
                 if (e.Error != null)
                 {
                     CustomExceptionHandler.HandleException(e.Error, false, true);
+                    EnableButtons();
                 }
                 else
                 {
