@@ -487,7 +487,7 @@ namespace Mesa
                     dtpDate.SetBounds(x, y, width, height);
                     DateTime valCreated = Convert.ToDateTime(oCell.Value);
                     // Only hour, minute and second are carried into the picker. The date part
-                    // never matters because only the time string is written back to the cell.
+                    // never matters because only the time is written back, onto the cell's date.
                     dtpDate.Value = new DateTime(2001, 1, 1, valCreated.Hour, valCreated.Minute, valCreated.Second);
                     dtpDate.Visible = true;
                     dtpDate.Focus();
@@ -508,8 +508,8 @@ namespace Mesa
                             txtNote.SetBounds(x, y, width, height);
                         txtNote.Multiline = true;
                         txtNote.AcceptsReturn = true;
-                        if (objType != (int) MesaObjectType.NOTE)
-                            txtNote.ReadOnly = true;
+                        txtNote.ReadOnly = objType != (int) MesaObjectType.NOTE ||
+                            ultraGridRelated.DisplayLayout.Override.AllowUpdate == DefaultableBoolean.False;
                         txtNote.Text = oCell.Value.ToString();
                         txtNote.Visible = true;
                         txtNote.Focus();
@@ -526,7 +526,12 @@ namespace Mesa
         {
             if (ultraGridRelated.ActiveCell != null)
                 if (ultraGridRelated.ActiveCell.Column.Key.ToString() == "created")
-                    ultraGridRelated.ActiveCell.Value = dtpDate.Value.ToLongTimeString();
+                {
+                    DateTime created = Convert.ToDateTime(ultraGridRelated.ActiveCell.Value);
+                    DateTime picked = dtpDate.Value;
+                    if (created.Hour != picked.Hour || created.Minute != picked.Minute || created.Second != picked.Second)
+                        ultraGridRelated.ActiveCell.Value = created.Date.Add(new TimeSpan(picked.Hour, picked.Minute, picked.Second));
+                }
         }
 
         /// <summary>
@@ -717,6 +722,7 @@ namespace Mesa
 
             string errMsg = string.Empty;
             ArrayList arParms = new ArrayList(2);
+            bool anyFailed = false;
 
             int objType, propertyIdRegardingFor;
             Guid objId = Guid.Empty;
@@ -765,15 +771,19 @@ namespace Mesa
 
                             bOkay = DoMessageObjectParmsEvent(arParms, ref errMsg);
                             if (!bOkay)
+                            {
+                                anyFailed = true;
                                 MesaUtils.ShowErrMsg(errMsg);
+                            }
                         }
                     }
                 }
             }
 
-            // bOkay holds only the last row's result. Changes are accepted only when that call
-            // succeeded; otherwise every pending row stays pending and is sent again on the next
-            // call.
+            // Changes are accepted only when every row's call succeeded; otherwise every pending
+            // row stays pending and is sent again on the next call.
+            if (anyFailed)
+                bOkay = false;
             if (bOkay)
                 dtObjectsDest.AcceptChanges();
 
