@@ -126,7 +126,7 @@ namespace Mesa
                 }
 
                 if (selectedTabIndex == -1)
-                    selectedTabIndex = Math.Min(_mainTabCtrl.Tabs.Count - 1, selectedIndex);
+                    selectedTabIndex = Math.Max(0, Math.Min(_mainTabCtrl.Tabs.Count - 1, selectedIndex));
 
                 Infragistics.Win.UltraWinTabControl.UltraTab uTab = _mainTabCtrl.Tabs[selectedTabIndex];
                 // Setting Selected raises SelectedTabChanged, which loads the tab. If the tab is
