@@ -70,8 +70,10 @@ namespace Mesa
 		public void Hide()
 		{
 			// Hide passes null as the final report before clearing the delegate, so the receiving
-			// handler must accept null. Hide also requires the delegate to have been set.
-			this._reportInitialization(null);
+			// handler must accept null. If the delegate has not been set, no final report is sent.
+			ReportInitializationHandle report = this._reportInitialization;
+			if (report != null)
+				report(null);
 			this._reportInitialization = null;
 		}
 
