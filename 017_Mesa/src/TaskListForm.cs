@@ -418,7 +418,7 @@ namespace Mesa
         /// </summary>
         private void BatchDeleteGetResultsIDWork(object sender, DoWorkEventArgs e)
         {
-            _batchIsAllSelected = _tabularView.IsAllSelected;
+            _batchIsAllSelected = IsAllSelected();
 
             _batchResultsID = _mesaApiUI.ReportingUploadResults(-1, _tabularView.GetSelectedItemsList());
             _batchResultsID = GetSelectedItemsResultsID();
@@ -452,7 +452,11 @@ namespace Mesa
         private void BatchDeleteGetResultsIDCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Guid.Empty means no resultset was obtained, so no server job is scheduled.
-            if (_batchResultsID != Guid.Empty)
+            if (e.Error != null)
+            {
+                MesaUtils.ShowErrMsg(e.Error.Message);
+            }
+            else if (_batchResultsID != Guid.Empty)
             {
                 this._mesaApiUI.BatchDelete(2, _batchResultsID, _batchIsAllSelected);
             }
