@@ -1072,6 +1072,7 @@ namespace MesaAdmin
                 if (MesaUtils.ShowMsgBoxQuestionYesNo("You must save your changes in order to proceed.  Would you like to save now?") == DialogResult.Yes)
                 {
                     this.Save();
+                    result = !hasChanges;
                 }
                 else
                 {
@@ -1091,8 +1092,10 @@ namespace MesaAdmin
 
         private void btnOK_Click(object sender, EventArgs e)
         {
+            this.CheckChanges();
             this.Save();
-            Close();
+            if (!hasChanges)
+                Close();
         }
 
 
