@@ -1345,6 +1345,7 @@ namespace MesaAdmin
             this.groupBoxLogIn.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureUser)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.textboxUserName)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.textboxEmail)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.textboxPassword)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.textboxConfirmPassword)).EndInit();
             this.ultraTabPageControl3.ResumeLayout(false);
