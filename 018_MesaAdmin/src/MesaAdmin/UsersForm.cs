@@ -161,7 +161,7 @@ namespace MesaAdmin
 			this.textboxConfirmPassword.Text = String.Empty;
 
 			this.ultraChkAdmin.Checked = (_currentFormShowingAdmin || _currentFormShowingSysAdmin);
-			this.checkboxActive.Checked = (_currentFormShowingAdmin || _currentFormShowingSysAdmin);
+			this.checkboxActive.Checked = (_currentUser == null || !_currentUser.Inactive);
 
 			// A system administrator's details and password can be edited only by a system
 			// administrator.
