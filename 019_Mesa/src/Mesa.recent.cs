@@ -1324,6 +1324,8 @@ namespace Mesa
             // An empty guid asks the server for a blank record. The new id and type are then
             // written into its first row.
             System.Data.DataSet ds = this.GetObjectData(Guid.Empty, out candelete);
+            if (ds == null)
+                return null;
             ds.Tables[0].Rows[0]["objectid"] = (object)objectid;
             ds.Tables[0].Rows[0]["type"] = (object)objectType;
             // AcceptChanges marks the set id and type as the original values, so they do not count
