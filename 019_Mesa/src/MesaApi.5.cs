@@ -36,7 +36,7 @@ namespace Mesa
                 }
                 else
                 {
-                    sbInfo.AppendFormat("{0}Connected to server: {1}   ID: {2}", Environment.NewLine, this.currentDataServer);
+                    sbInfo.AppendFormat("{0}Connected to server: {1}", Environment.NewLine, this.currentDataServer);
                 }
                 if (!string.IsNullOrEmpty(this.curLoginName))
                 {
@@ -705,7 +705,7 @@ namespace Mesa
             string password = string.Empty;
             // "All" is the instance name passed for automatic logins.
             string instanceName = "All";
-            if (ClientConfig.Instance.ConnectAutomatically || string.IsNullOrEmpty(ClientConfig.Instance.LastServerConnected))
+            if (!ClientConfig.Instance.ConnectAutomatically || string.IsNullOrEmpty(ClientConfig.Instance.LastServerConnected))
                 return;
 
             serverName = ClientConfig.Instance.LastServerConnected;
