@@ -586,7 +586,7 @@ namespace Mesa
             {
                 // A non-empty result here fills searchid and totalPages from the server response.
                 // totalPages receives the result count.
-                CBChartFindResultsResponse findFindResultsResponse = _requestManager.RunStoredQueryForOutlook(args, string.Empty);
+                CBChartFindResultsResponse findFindResultsResponse = _requestManager.RunStoredQueryForOutlook(args, filter);
 
                 searchid = findFindResultsResponse.resultSetId;
                 totalPages = findFindResultsResponse.resultsCount;
