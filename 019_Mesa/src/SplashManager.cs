@@ -22,6 +22,8 @@ namespace Mesa
 		{
 			if (Application.ExecutablePath.ToLower().Trim().EndsWith("outlook.exe"))
 				return;
+			// A stop asked for while no splash was showing is not meant for this one.
+			_closeRequested = false;
 			timer = new System.Timers.Timer();
 			// 10 * 1000 ms gives 10 seconds.
 			timer.Interval = 10 * 1000;
@@ -69,10 +71,15 @@ namespace Mesa
 				return;
 
 			_closeRequested = true;
+			bool keepRequest = false;
 			try
 			{
 				if (form_Splash == null || form_Splash.IsDisposed)
+				{
+					// A form not yet created must still see the request in StartThread.
+					keepRequest = form_Splash == null;
 					return;
+				}
 				// The form belongs to the splash thread, so a close from another thread goes
 				// through Invoke.
 				if (form_Splash.InvokeRequired)
@@ -87,7 +94,8 @@ namespace Mesa
 			}
 			finally
 			{
-				_closeRequested = false;
+				if (!keepRequest)
+					_closeRequested = false;
 			}
 		}
 	}
