@@ -350,7 +350,10 @@ namespace Mesa
                 {
                     if (s != null)
                     {
-                        iconReturn = Image.FromStream(s);
+                        using (Image streamImage = Image.FromStream(s))
+                        {
+                            iconReturn = new Bitmap(streamImage);
+                        }
                     }
                     else if (allowDefault)
                     {
