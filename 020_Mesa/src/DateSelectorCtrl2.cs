@@ -784,8 +784,8 @@ namespace Mesa
 
             else
             {
-                // Only the ranges listed here recompute startDate and endDate. Any other range
-                // leaves them as they were, and FillDateRangeFilter then copies those values.
+                // The preset ranges recompute startDate and endDate, which FillDateRangeFilter
+                // then copies.
                 switch (dateRangeId)
                 {
                     case ((int)DateRange.today):
@@ -804,6 +804,17 @@ namespace Mesa
                     case ((int)DateRange.monthToDate):
                     case ((int)DateRange.yearToDate):
                     case ((int)DateRange.anyDate):
+                    case ((int)DateRange.tomorrow):
+                    case ((int)DateRange.lastYear):
+                    case ((int)DateRange.nextWeek):
+                    case ((int)DateRange.nextMonth):
+                    case ((int)DateRange.nextQuarter):
+                    case ((int)DateRange.nextYear):
+                    case ((int)DateRange.lastToThisWeek):
+                    case ((int)DateRange.thisAndNextWeek):
+                    case ((int)DateRange.lastToNextWeek):
+                    case ((int)DateRange.lastMonthToNextWeek):
+                    case ((int)DateRange.todayAndFuture):
                         MesaUtilsBase.GetDateRange((DateRange)dateRangeId, firstDayOfWeek, out startDate, out endDate);
                         break;
                 }
@@ -1007,10 +1018,8 @@ namespace Mesa
             if (DateChanged != null)
             {
                 EventArgs e = new EventArgs();
-                // Handlers run asynchronously on a thread-pool thread and this returns without
-                // waiting, so a handler that touches controls has to marshal back to the UI
-                // thread.
-                DateChanged.BeginInvoke(this, e, null, null);
+                // Handlers run synchronously on the calling (UI) thread.
+                DateChanged(this, e);
             }
         }
 
