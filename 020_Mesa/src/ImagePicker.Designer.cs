@@ -125,7 +125,10 @@ namespace Mesa
                     if (stream != null)
                     {
                         curId = this.GetResourceID(curResourceName);
-                        curImage = System.Drawing.Image.FromStream(stream);
+                        using (System.Drawing.Image srcImage = System.Drawing.Image.FromStream(stream))
+                        {
+                            curImage = new System.Drawing.Bitmap(srcImage);
+                        }
 
                         if (!this.lvIcons.Items.Exists(curId))
                         {
