@@ -229,9 +229,10 @@ namespace Mesa
                 this.ultraLvCountry.Items.Remove(this.ultraLvCountry.SelectedItems[0]);
             }
 
-            if (curSelectedValue != null)
+            if (index >= 0 && curSelectedValue != null)
             {
                 curSelectedValue.Delete();
+                curSelectedValue = null;
             }
 
             // With five items, removing index 2 selects the item that was at 3. Removing index 4
