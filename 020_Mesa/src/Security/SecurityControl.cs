@@ -32,6 +32,7 @@ namespace Mesa.Security {
         private bool valid = false;
         private bool ignoreAccessChanges = false;
         private bool ignoreOwnerChanges = false;
+        private bool permissionsEdited = false;
         #endregion
         #region Public Properties
         /// <summary>
@@ -565,6 +566,12 @@ namespace Mesa.Security {
         /// button checked contributes 0.
         /// </summary>
         private void SavePermission() {
+            // Cleared radios of a multiple selection do not reflect the rows, so they are written
+            // only after the user edits them.
+            if (ultraLvAccessList.SelectedItems.Count > 1 && !permissionsEdited) {
+                return;
+            }
+
             int viewPermission = 0;
             int relatePermission = 0;
             int editPermission = 0;
@@ -630,6 +637,7 @@ namespace Mesa.Security {
         #endregion
         #region Load
         private void LoadPermission() {
+            permissionsEdited = false;
             if (valid) {
                 EnableControls();
 
@@ -865,6 +873,7 @@ namespace Mesa.Security {
                 bool check = sourceRB.Checked;
 
                 UncheckRadioButtons(sourceRB.Parent);
+                permissionsEdited = true;
 
                 if (!check) {
                     sourceRB.Checked = true;
