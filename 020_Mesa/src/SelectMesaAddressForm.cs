@@ -348,9 +348,11 @@ namespace Mesa
 			lvContactEmails.Columns.Add("Name",100,System.Windows.Forms.HorizontalAlignment.Left);
 			lvContactEmails.Columns.Add("Email Address",225,System.Windows.Forms.HorizontalAlignment.Left);
 
+			this.loadingRecipients = true;
 			txtTo.Text = AddressesTo;
 			txtCc.Text = AddressesCC;
 			txtBcc.Text = AddressesBcc;
+			this.loadingRecipients = false;
 
 			this.ultrachkNoUpload.Checked = BulkItemProcessing.AvoidUpload == this.emailProcessingFlag;
 			this.ultrachkNoUpload.Enabled = UseChecks;
@@ -455,6 +457,7 @@ namespace Mesa
 			// leaves the list empty.
 			if(this.lvContactEmails.SelectedItems.Count <= 0)
 			{
+				this.lvContactEmails.Items.Clear();
 				this.ultrabtnSearch_Click(null,null);
 				if (this.lvContactEmails.Items.Count <= 0)
 					return;
