@@ -965,8 +965,8 @@ namespace Mesa
                                 script = allSqlScripts[i];
 
                                 // Empty pieces come from leading or consecutive GO lines. A piece
-                                // of only whitespace is trimmed and still sent.
-                                if (!string.IsNullOrEmpty(script))
+                                // of only whitespace is skipped as well.
+                                if (!string.IsNullOrWhiteSpace(script))
                                 {
                                     sqlCMD.CommandText = script.Trim();
                                     sqlCMD.ExecuteNonQuery();
