@@ -579,7 +579,7 @@ namespace Mesa
         }
 
         /// <summary>
-        /// Returns the main data table whose default type matches the specified object type, or the first main table otherwise.
+        /// Returns the main data table whose default type matches the specified object type, or the first main table otherwise unless defaultOnly is set.
         /// </summary>
         public ImportDataTable GetDataTable(int objectType, bool defaultOnly)
         {
@@ -595,8 +595,7 @@ namespace Mesa
             {
                 table = dataTables[i];
 
-                // The defaultOnly argument is not used; a match on the default type is always
-                // tried first.
+                // A match on the default type is always tried first.
                 if (table.DefaultTorlaroType == objectType)
                 {
                     dataTable = table;
@@ -605,10 +604,10 @@ namespace Mesa
             }
 
             //If the table wasn't found by the previous methods, just use the first table
-            if (dataTable == null && dataTables.Count > 0)
+            if (!defaultOnly && dataTable == null && dataTables.Count > 0)
             {
-                // Falls back to the first main table; returns null only when there are no main
-                // tables.
+                // Falls back to the first main table unless defaultOnly is set; otherwise returns
+                // null when there is no match.
                 dataTable = dataTables[0];
             }
 
