@@ -163,7 +163,19 @@ namespace Mesa
 			if (Guid.Empty != mesaObjId)
 			{
 				LookupDataRelatedList.Remove(mesaObjId);
-				string key = "properties_" + mesaObjId.ToString();
+				string key = mesaObjId.ToString();
+				if (!HshTblMesaObjects.ContainsKey(key))
+				{
+					foreach (DictionaryEntry entry in HshTblMesaObjects)
+					{
+						MesaObject storedObj = entry.Value as MesaObject;
+						if (storedObj != null && storedObj.ObjectId == mesaObjId)
+						{
+							key = entry.Key.ToString();
+							break;
+						}//if same object id
+					}//for each stored object
+				}//if not stored under the plain id
 				if (HshTblMesaObjects.ContainsKey(key))
 				{
 					MesaObjectsArray.Remove(HshTblMesaObjects[key]);
