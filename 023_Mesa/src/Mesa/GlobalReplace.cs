@@ -124,7 +124,7 @@ namespace Mesa
                 {
                     if (ValidField(field))
                     {
-                        this.cboItemType.Items.Add(field.FieldId, field.FullLabel);
+                        this.cboItemType.Items.Add(field.FieldId, field.FullLabel).Tag = field.ItemType;
                     }
                 }
 
@@ -206,14 +206,22 @@ namespace Mesa
                 // remove all the controls
                 this.tableLayout.RemoveAllControls();
 
+                // set the item type of the selected field
+                this._itemType = 0;
+                foreach (Infragistics.Win.ValueListItem item in this.cboItemType.Items)
+                {
+                    if (item.Tag is int && Equals(item.DataValue, this.cboItemType.Value))
+                        this._itemType = (int)item.Tag;
+                }
+
                 // check for a parent item type
                 if (this._parentItemType > 0)
                 {
                     // get the control type
                     ItemCtrlType ctrlType = (ItemCtrlType)_requestManager.ItemCtrlTypeGet(_objectType, this._parentItemType);
 
-                    // _itemType is only assigned here. For any other control type, or with no
-                    // parent item type, it keeps its previous value, which starts at 0.
+                    // For any other control type, or with no parent item type, _itemType keeps
+                    // the item type of the selected field.
                     if (ctrlType == ItemCtrlType.CheckBox)
                     {
                         // holds a list of choices
