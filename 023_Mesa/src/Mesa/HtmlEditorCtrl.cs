@@ -336,6 +336,7 @@ namespace Mesa
 					AddSingleSpaceBetweenParagraphsStyle(ref _newDocumentText);
 				}
 				webBrowser.Document.Write(_newDocumentText);
+				setup = false;
 				startBodyHtml = BodyHtml;
 			}
 			if (DocumentLoaded != null)
@@ -1370,8 +1371,8 @@ namespace Mesa
 			if (!string.IsNullOrEmpty(fileName))
 			{
 				SaveFile(fileName);
+				startBodyHtml = BodyHtml;
 			}
-			startBodyHtml = BodyHtml;
 		}
 		private string GetDocumentText()
 		{
