@@ -242,6 +242,7 @@ namespace MesaUI
             }
 
             // run the selected stored query first and use its resultset
+            _resultsetID = Guid.Empty;
             if (_storedQueryID != -1)
             {
                 // Runs the query each time the recordset is created, so a repeated export picks up
