@@ -199,7 +199,7 @@ namespace MesaUI
         }
 
         /// <summary>
-        /// The map is not cleared here. For a repeated Key the first row wins. With no rows,
+        /// The map is cleared before stored rows are read. For a repeated Key the first row wins. With no rows,
         /// defaults are built from _fields.
         /// </summary>
         private bool ReadTabularViewDetail()
@@ -208,6 +208,7 @@ namespace MesaUI
             _mesaApiUi.TabularViewGetDetail(_tabularViewInfo.ID, _objectType, (int)Mesa.MesaApi.TabularViewType.Export, (int)Mesa.MesaApi.TabularViewSize.Small, ref tabularViewDetails);
             if (tabularViewDetails.Tables.Count == 1 && tabularViewDetails.Tables[0].Rows.Count > 0)
             {
+                _columnDetail.Clear();
                 foreach (System.Data.DataRow row in tabularViewDetails.Tables[0].Rows)
                 {
                     TabularViewColumnDetail colDetail = new TabularViewColumnDetail(row);
@@ -377,6 +378,12 @@ namespace MesaUI
         private void OnPrepareCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             _preparing.Close();
+            if (e.Error != null)
+            {
+                MesaUtils.ShowInfoMsg("The export could not be prepared: " + e.Error.Message);
+                this.Close();
+                return;
+            }
             _export.CreateCommaDelimited(_mesaApiUi.Schema.ObjectNameGet(this._objectType, false));
         }
 
