@@ -399,10 +399,18 @@ namespace MesaUI
 
 		private void OnLoadDataCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
-			// A close requested while the clear worker was busy sets this flag. The finished load
-			// then starts the clear worker instead of showing its results.
+			// A close requested while the clear worker or a load was busy sets this flag. The
+			// finished load then starts the clear worker instead of showing its results.
 			if(_scheduleClearResults)
 			{
+				if (e.Error == null)
+				{
+					Guid loadedID = MesaUtilities.MesaUtils.ParseGuid(e.Result);
+					if (loadedID != Guid.Empty)
+					{
+						tabularView.ResultSetID = loadedID;
+					}
+				}
 				_workerClearResults.RunWorkerAsync();
 			}
 			else
@@ -449,9 +457,9 @@ namespace MesaUI
 
 		private void OnClosing(object sender, FormClosingEventArgs e)
 		{
-			// Frees the server-side result set when the dialog closes. If the clear worker is
-			// still running, the clear is deferred to OnLoadDataCompleted.
-			if(!_workerClearResults.IsBusy)
+			// Frees the server-side result set when the dialog closes. If the clear worker or a
+			// load is still running, the clear is deferred to OnLoadDataCompleted.
+			if(!_workerClearResults.IsBusy && !_workerLoadData.IsBusy)
 			{
 				_workerClearResults.RunWorkerAsync();
 			}
