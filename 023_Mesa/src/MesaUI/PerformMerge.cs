@@ -183,7 +183,7 @@ namespace MesaUI
 
         private void _getStatusWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!e.Cancelled)
+            if (!e.Cancelled && !this._getStatusWorker.CancellationPending)
             {
                 string statusMsg = MesaUtilsBase.ParseString(e.Result);
                 UpdateStatusUi(statusMsg);
