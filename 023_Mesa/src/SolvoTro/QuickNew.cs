@@ -192,7 +192,7 @@ namespace SolvoTro
             _synetraApiUi = synetraApiUi;
             // set the form text
             SchemaObject[] objectTypes = _requestManager.GetObjectTypeList(false, _objectType);
-            this.Text = string.Format("New {0}", objectTypes[0]);
+            this.Text = string.Format("New {0}", objectTypes[0].SingularName);
 
             Icon = _synetraApiUi.ImageManager.GetIcon(_objectType, ImageSize.Medium);
             // The icon is shown only when one was found for the type.
