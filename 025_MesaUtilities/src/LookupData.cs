@@ -93,9 +93,9 @@ namespace MesaUtilities
 		{
 			get
 			{
-				// True only when a table named "configureditems" exists that meets the row-count
-				// check with 4; the "objects" rows are not counted here.
-				return MesaUtilsBase.DSHasTableAndRowCount(this.DSObjects, "configureditems", 4);
+				// True when the "objects" table holds one or more rows, or when the "configureditems"
+				// table passes the check that GetItem makes.
+				return this.Count > 0 || MesaUtilsBase.DSHasTableAndRowCount(this.DSObjects, "configureditems", 4);
 			}
 		}
 
