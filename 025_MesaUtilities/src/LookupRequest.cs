@@ -396,9 +396,13 @@ namespace MesaUtilities {
             this._lookupType = from.LookupType;
             this._displayLookup = from.DisplayLookup;
             this._findText = from.FindText;
-            // Clone is shallow, so both requests share the same subtype ArrayLists and adding a
-            // subtype to one changes the other.
+            // Each subtype ArrayList is cloned as well, so the two requests do not share them.
             this.hshTblSearchObjects = (Hashtable)from.hshTblSearchObjects.Clone();
+            foreach (object key in from.hshTblSearchObjects.Keys) {
+                ArrayList arlstFrom = from.hshTblSearchObjects[key] as ArrayList;
+                if (arlstFrom != null)
+                    this.hshTblSearchObjects[key] = arlstFrom.Clone();
+            }
             // Goes through LookupDataRet.CopyFrom, so this request keeps its own LookupData
             // object.
             CopyFrom(from.LookupDataRet);
