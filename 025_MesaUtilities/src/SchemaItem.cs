@@ -245,6 +245,7 @@ namespace MesaUtilities
                 _validations = this._validations,
                 _controlName = this._controlName,
                 _propertyName = this._propertyName,
+                _lookupOptions = this._lookupOptions,
 
                 FormulaId = this.FormulaId,
                 TaggingType = this.TaggingType
