@@ -222,6 +222,10 @@ namespace MesaUtilities
                                 }
                             }
                         }
+                        else
+                        {
+                            reader.Skip();
+                        }
                     }
                     else
                     {
