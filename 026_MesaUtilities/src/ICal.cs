@@ -16,8 +16,8 @@ namespace MesaUtilities
 
         /// <summary>
         /// The literal T and Z make a UTC basic-format stamp, e.g. 2024-03-05 14:30:00 becomes
-        /// 20240305T143000Z; the value is written as is, so the Z is only right because the date
-        /// setters relabel every non-MinValue date as UTC.
+        /// 20240305T143000Z; the value is written as UTC, so local start and end dates are
+        /// converted before formatting and other dates are relabelled as UTC by the setters.
         /// </summary>
         private const string _DATEFORMAT = @"yyyyMMdd\THHmmss\Z";
         /// <summary>
@@ -63,14 +63,14 @@ namespace MesaUtilities
         public DateTime StartDate
         {
             get { return _startDate; }
-            // The ticks are kept and only the kind is changed to Utc, so no time-zone conversion
-            // happens and a local 09:00 is stored as 09:00 UTC; MinValue is left alone because it
+            // Local dates are kept as local and converted to UTC when written; other dates keep
+            // their ticks and only the kind is changed to Utc. MinValue is left alone because it
             // means "not set" and suppresses DTSTART.
             set {
                 if (value == DateTime.MinValue) {
                     _startDate = value;
                 } else {
-                    _startDate = new DateTime(value.Ticks, DateTimeKind.Utc);
+                    _startDate = value.Kind == DateTimeKind.Local ? value : new DateTime(value.Ticks, DateTimeKind.Utc);
                 }
             }
         }
@@ -78,13 +78,13 @@ namespace MesaUtilities
         public DateTime EndDate
         {
             get { return _endDate; }
-            // Same rule as StartDate: ticks are kept, the kind becomes Utc, and MinValue means no
-            // DTEND line.
+            // Same rule as StartDate: local dates stay local, others keep their ticks with the
+            // kind Utc, and MinValue means no DTEND line.
             set {
                 if (value == DateTime.MinValue) {
                     _endDate = value;
                 } else {
-                    _endDate = new DateTime(value.Ticks, DateTimeKind.Utc);
+                    _endDate = value.Kind == DateTimeKind.Local ? value : new DateTime(value.Ticks, DateTimeKind.Utc);
                 }
             }
         }
@@ -182,7 +182,7 @@ namespace MesaUtilities
                 }
                 else
                 {
-                    builder.AppendFormat("DTSTART:{0}{1}", _startDate.ToString(_DATEFORMAT), Environment.NewLine);
+                    builder.AppendFormat("DTSTART:{0}{1}", _startDate.ToUniversalTime().ToString(_DATEFORMAT), Environment.NewLine);
                 }
             }
 
@@ -196,7 +196,7 @@ namespace MesaUtilities
                 }
                 else
                 {
-                    builder.AppendFormat("DTEND:{0}{1}", _endDate.ToString(_DATEFORMAT), Environment.NewLine);
+                    builder.AppendFormat("DTEND:{0}{1}", _endDate.ToUniversalTime().ToString(_DATEFORMAT), Environment.NewLine);
                 }
             }
 
@@ -272,9 +272,8 @@ namespace MesaUtilities
             {
                 fileNameWithoutExtension = fileNameWithoutExtension.Replace(invalidChars[i].ToString(), "");
             }
-            // GetTempFileName is used only to find the temp folder, and it also creates an empty
-            // file there.
-            string tempDir = Path.GetDirectoryName(Path.GetTempFileName());
+            // GetTempPath is used only to find the temp folder.
+            string tempDir = Path.GetTempPath();
             // ChangeExtension replaces anything after a final dot in the subject, so "Review v1.2"
             // becomes "Review v1.ics".
             string tempfileWithExt = Path.ChangeExtension(fileNameWithoutExtension, "ics");
