@@ -210,9 +210,8 @@ namespace MesaUtilities
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // The hash is per instance while Equals compares GUIDs, so two equal items can hash
-            // differently and land in separate buckets of a dictionary or hash set.
-            return base.GetHashCode();
+            // The hash comes from the GUID, matching Equals, so equal items hash alike.
+            return guidId.GetHashCode();
         }
 
         /// <summary>
@@ -381,7 +380,7 @@ namespace MesaUtilities
                                 // Element names are matched case-insensitively, and elements are
                                 // found at any depth, so a nested tag with one of these names also
                                 // sets the value. When a name repeats, the last one wins.
-                                switch (xmlReader.Name.ToLower())
+                                switch (xmlReader.Name.ToLowerInvariant())
                                 {
                                     case "objectid":
                                         // ReadString returns the text of the current element only;
