@@ -238,6 +238,10 @@ namespace GaldaBex
 						cs += "\r\n\r\n** Error details:\r\n" + e.InnerException.Message;
 					}
 					cs += "\r\n\r\nWould you like to edit the data source?";
+					if (Ask(cs) == DialogResult.Yes)
+					{
+						_editDataSource(_designer.Report);
+					}
 					return false;
 				} 
 				catch (Exception e)
