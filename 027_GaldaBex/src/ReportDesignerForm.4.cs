@@ -995,14 +995,18 @@ namespace GaldaBex
 							}
 						}
 					}
-					if (SaveToServer(newReportInfo == null ? _reportInfo : newReportInfo, xml))
+					bool saved = SaveToServer(newReportInfo == null ? _reportInfo : newReportInfo, xml);
+					if (saved)
 					{
 						ShowStatus("Saved");
 					}
 
 					xtw.Close();
-					_dirty = false;
+					if (saved)
+						_dirty = false;
 					UpdateUI();
+					if (!saved)
+						return false;
 
 				}
 				catch (Exception excpt)
