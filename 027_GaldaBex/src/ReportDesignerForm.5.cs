@@ -102,7 +102,6 @@ namespace GaldaBex {
                         e.Cancel = true;
                         return;
                     } else if (dr == DialogResult.No) {
-                        SaveReport(false);
                         return;
                     }
                 }
