@@ -582,6 +582,7 @@ namespace GaldaBex
 			using (PageSetupDialog dlg = new PageSetupDialog())
 			{
 				dlg.PageSettings = _designer.Report.Document.DefaultPageSettings;
+				System.Drawing.Printing.Margins savedMargins = (System.Drawing.Printing.Margins)dlg.PageSettings.Margins.Clone();
 
 				if (RegionInfo.CurrentRegion.IsMetric)
 				{
@@ -614,6 +615,10 @@ namespace GaldaBex
 						// settings appear immediately.
 						RenderPreview(false);
 					}
+				}
+				else
+				{
+					dlg.PageSettings.Margins = savedMargins;
 				}
 			}
 		}
