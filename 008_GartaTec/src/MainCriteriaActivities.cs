@@ -211,10 +211,8 @@ namespace GartaTec
             if (Changed != null)
             {
                EventArgs e = new EventArgs();
-               // Handlers run asynchronously, not on the UI thread, and this method returns before
-               // they finish. Any handler that touches controls must marshal back to the UI
-               // thread.
-               Changed.BeginInvoke(this, e, null, null);
+               // Raised synchronously, on the UI thread.
+               Changed(this, e);
             }
          }
       }

@@ -110,10 +110,8 @@ namespace GartaTec
                 if (Changed != null)
                     {
                     EventArgs e = new EventArgs();
-                    // Delegate BeginInvoke runs the handlers on a thread-pool thread. They must
-                    // marshal to the UI thread before touching controls. It also throws if more
-                    // than one handler is attached.
-                    Changed.BeginInvoke(this, e, null, null); // This forces the UI to be updated asynchronously.
+                    // Raised synchronously, on the UI thread.
+                    Changed(this, e);
                     }
                 }
             }
