@@ -228,6 +228,46 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void NextOnTheFinishedImportPageClosesTheWizardWithOk()
+        {
+            // No settings file is mapped, so the import has nothing to send and completes at once.
+            WithWizard(r => null, wizard =>
+            {
+                Call(wizard, "MoveWizard", "Import");
+                WaitFor(() => (bool)typeof(CBImportWizard).GetField("importComplete", Private).GetValue(wizard));
+
+                Call(wizard, "MoveWizardForward");
+                Assert.Equal(DialogResult.OK, wizard.DialogResult);
+            });
+        }
+
+        [Fact]
+        public void TheItemTreeShowsANewLinkedObjectBelowARowThatAlsoLinksBackToItsParent()
+        {
+            using (CBImportWizard wizard = Wizard(UploadFileType.CSV, true))
+            {
+                // Items 0 > 1 > 2 linked in a chain; item 2 links back to 1 and on to a new item 3.
+                var items = Enumerable.Range(0, 4).Select(n => new ImportObjectNew { ObjectNumber = n, ObjectType = n + 1, DefaultName = "Item " + n }).ToList();
+                typeof(CBImportWizard).GetField("objectList", Private).SetValue(wizard, items);
+                typeof(CBImportWizard).GetField("topLevelObjectList", Private).SetValue(wizard, new List<int> { 0 });
+                typeof(CBImportWizard).GetField("linkList", Private).SetValue(wizard, new List<SettingsLink>
+                {
+                    new SettingsLink(items[0], items[1]), new SettingsLink(items[1], items[2]), new SettingsLink(items[2], items[3])
+                });
+                var tree = Control<CustomTree>(wizard, "tvItems");
+                tree.DataSource = items;
+                for (int n = 0; n < 3; n++)
+                {
+                    tree.FindRow(items[n]).Expand();
+                }
+
+                Infralution.Controls.VirtualTree.Row newItem = tree.FindRow(items[3]);
+                Assert.NotNull(newItem);
+                Assert.Equal(3, newItem.Level - tree.FindRow(items[0]).Level);
+            }
+        }
+
+        [Fact]
         public void APageOfSampleDataFindsItsRowsByTheirIndexInTheWholeFile()
         {
             var table = new DataTable();

@@ -111,6 +111,27 @@ namespace Torlaro.Tests
             Assert.Equal(server.Search, server.RecordsetAsked);
         }
 
+        [Fact]
+        public void AReportWhoseDefinitionDoesNotLoadFailsToInitializeAndStillCloses()
+        {
+            FieldInfo rest = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.Static | BindingFlags.NonPublic);
+            object restBefore = rest.GetValue(null);
+            rest.SetValue(null, new RecordingRest(true));
+            try
+            {
+                // The server has no definition stored for the report.
+                MesaApiUi api = new RecordingServer { Answer = r => r.RequestMethodId == RequestMethodId.ReportingGetDefinition ? RecordingServer.Reply(string.Empty) : null }.SignedIn();
+                Report report = new Report(api, new ReportInfo { ReportID = 5, ObjectType = 2 });
+
+                Assert.False(report.Initialize());
+                report.Close();
+            }
+            finally
+            {
+                rest.SetValue(null, restBefore);
+            }
+        }
+
         /// <summary>The report designer, shown, with a new report of the Contacts type added through its New Report dialog; then the test.</summary>
         private static void WithANewContactsReport(Action<GaldaBex.ReportDesignerForm> test, int type = 2)
         {
