@@ -253,6 +253,92 @@ namespace Torlaro.Tests
             Assert.Equal(-70, ((Refund)rest.Sent.Single(r => r.RequestMethod == "Set_SaveRefund")[0]).RefundAmount);
         }
 
+        [Fact]
+        public void AnEditedLinePriceTypedWithADecimalPointKeepsItsAmountUnderACommaDecimalCulture()
+        {
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                LineItemModel lineItem = new LineItemModel { GridFields = new List<LineItemGridField> { new LineItemGridField { ItemType = 3202, Value = "12.5", ValueChanged = true } } };
+
+                CBKeyValuePairCollection fields = new BillingHelper(BillingRest(), null).GetChangedLineItemFields(null, null, null, lineItem);
+
+                Assert.Equal("12.50000000", fields.GetValueByKey("32:3202"));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void OpeningAVendorBillReadsItsVendorFromTheFieldTheBillIsSavedWith()
+        {
+            Guid bill = Guid.NewGuid(), vendor = Guid.NewGuid();
+            RecordingRest rest = BillingRest(new AllBillingSettings { TimeSheetSettings = new TimeSheetSettings(), InvoiceSettings = new InvoicePrintSettings(), VendorSettings = new InvoicePrintSettings() });
+            rest.Answers["Get_GetServerSetting"] = r => "";
+            rest.Answers["Get_GetVendorBillModelDetails"] = r => new MesaUtilities.VendorModels.VendorBillModel();
+            // The bill's stored fields, each returned only when asked for.
+            Dictionary<int, string> stored = new Dictionary<int, string> { { CBFields.BillNumber, "B7" }, { CBFields.VendorId, vendor.ToString() } };
+            rest.Answers["Get_ObjectListRequest"] = r => new ObjectListResult { Objects = new List<BasicObject> { new BasicObject { ObjectId = bill,
+                Fields = ((ObjectListRequest)r[0]).Fields.Where(stored.ContainsKey).Select(f => new BasicField { ItemType = f, DataValue = stored[f], DisplayValue = f == CBFields.VendorId ? "Stationers Ltd" : stored[f] }).ToList() } } };
+
+            MesaUtilities.VendorModels.VendorBillModel model = new BillingHelper(rest, null).GetVendorBillModel(new MesaUtilities.VendorModels.VendorBillViewModel { ParentId = bill, ParentType = 56 });
+
+            Assert.Equal("B7", model.BillNumber);
+            Assert.Equal(vendor, model.VendorId);
+            Assert.Equal("Stationers Ltd", model.VendorName);
+        }
+
+        [Fact]
+        public void EditingANegativePrepaymentSavesItsReferenceAndNotes()
+        {
+            Guid prepayment = Guid.NewGuid();
+            RecordingRest rest = BillingRest();
+            rest.Answers["Set_LockResources"] = r => true;
+            rest.Answers["Get_GetPaymentVendorBills"] = r => new List<MesaUtilities.VendorModels.PaymentVendorBill>();
+            rest.Answers["Set_SaveObject"] = r => new CBObjectData { ID = prepayment.ToString() };
+            string error = string.Empty;
+
+            new BillingHelper(rest, null).SaveVendorBillPaymentWithLocks(new MesaUtilities.VendorModels.VendorBillPayment { Id = prepayment, IsCredit = true, Amount = -50, VendorId = Guid.NewGuid(),
+                ReferenceNumber = "R-7", Notes = "Returned goods", Distributions = new List<MesaUtilities.VendorModels.VendorBillPaymentDistribution>(),
+                VendorBillPaymentsUnallocated = new List<MesaUtilities.VendorModels.VendorBillPaymentUnallocated>() }, ref error, true);
+
+            Assert.Equal(string.Empty, error);
+            CBKeyValuePairCollection fields = Saved(rest, 85);
+            Assert.Equal("R-7", fields.GetValueByKey("83:8306"));
+            Assert.Equal("Returned goods", fields.GetValueByKey("83:8307"));
+        }
+
+        [Fact]
+        public void VoidingATrustCheckWhoseCheckHasNoTransactionIsRefusedWithoutSavingOne()
+        {
+            RecordingRest rest = BillingRest();
+            string error;
+            Guid saved, transaction, payment;
+
+            new BillingHelper(rest, null).WriteCheck(new CheckObjectModel { IsTrustOrRetainerCheck = true, CheckDate = "2026-04-01", Amount = -150, TrustId = "1", AccountId = 7, VoidOf = Guid.NewGuid() },
+                out error, out saved, out transaction, out payment);
+
+            Assert.Contains("does not exist", error);
+            Assert.DoesNotContain(rest.Sent, r => r.RequestMethod.StartsWith("Set_"));
+        }
+
+        [Fact]
+        public void AJobListAtTheSiteRootLinksRelativePagesUnderTheSite()
+        {
+            RecordingRest rest = new RecordingRest(null);
+            rest.Answers["Get_GetServerSettings"] = r => new JobOrderSettings();
+            JobListHelper helper = new JobListHelper(new CBInfo { JobOrderSearchSettings = new JobOrderSearchSettings() }, rest);
+
+            JobParams param = helper.fixParam(new JobParams { durl = "details.aspx" }, new Uri("https://jobs.example.com/?page=2"));
+
+            Assert.Equal("https://jobs.example.com/", param.lurl);
+            Assert.Equal("https://jobs.example.com/details.aspx", param.durl);
+            Assert.Equal(2, param.Page);
+        }
+
         private static CBChartResponse Chart(ChartType type, params object[] groupsAndCounts)
         {
             DataTable table = new DataTable();
