@@ -1,14 +1,19 @@
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Data;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using GartaTec;
 using Host;
+using Mesa;
 using MesaUtilities;
 using Xunit;
 
 namespace Torlaro.Tests
 {
+    // The report designer test fills the shared MesaSchema.Instance; the collection keeps the tests from running beside each other.
+    [Collection("MesaSchema")]
     public class DesignersAndReportsTests
     {
         [Theory]
@@ -67,6 +72,48 @@ namespace Torlaro.Tests
             subreport.ReportName = "Companies";
             Assert.True(Report.GetSubReportInfo(info, subreport, out found));
             Assert.Equal(9, found.QueryID);
+        }
+
+        [Fact]
+        public void AChangedReportTheServerRefusesToSaveKeepsTheDesignerOpen()
+        {
+            MesaSchema.Instance.AddObject(new SchemaObject(2, "Contacts", "Contact", 0, 0, null, false));
+            MesaSchema.Instance.PopulatePluginMap();
+            try
+            {
+                // The user adds a Contacts report, changes it and closes the designer, answering Yes to saving it.
+                // Signed out, the user has no right to save it: the server refuses.
+                using (Timer user = new Timer { Interval = 50 })
+                using (GaldaBex.ReportDesignerForm designer = new GaldaBex.ReportDesignerForm(new MesaApiUi()))
+                {
+                    // Yes to the save question, then OK to the server's refusal.
+                    user.Tick += delegate
+                    {
+                        foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal && !(f is GaldaBex.Forms.LoadingDesigner)).ToList())
+                        {
+                            if (dialog is GaldaBex.NewReport)
+                            {
+                                dialog.AcceptButton.PerformClick();
+                                continue;
+                            }
+                            dialog.DialogResult = DialogResult.Yes;
+                        }
+                    };
+                    user.Start();
+                    designer.Show();
+                    Assert.True((bool)typeof(GaldaBex.ReportDesignerForm).GetMethod("AddReport", BindingFlags.Instance | BindingFlags.NonPublic, null, new System.Type[0], null).Invoke(designer, null));
+                    typeof(GaldaBex.ReportDesignerForm).GetMethod("SetDirty", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(designer, null);
+
+                    designer.Close();
+
+                    Assert.True(designer.Visible);
+                    Assert.True((bool)typeof(GaldaBex.ReportDesignerForm).GetField("_dirty", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(designer));
+                }
+            }
+            finally
+            {
+                MesaSchema.Instance.Clear();
+            }
         }
     }
 }

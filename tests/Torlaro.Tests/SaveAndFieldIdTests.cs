@@ -61,6 +61,56 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void GlobalReplaceWritesTheChosenFieldIntoTheSelectedRecords()
+        {
+            const int Company = 2, OtherField = 2;
+            DataTable view = new DataTable();
+            foreach (string column in new[] { "objecttype", "fieldobjecttype", "fielditemtype" })
+                view.Columns.Add(column, typeof(int));
+            view.Columns.Add("displayas");
+            view.Rows.Add(Company, Company, Name, "Name");
+            view.Rows.Add(Company, Company, OtherField, "Type");
+            CBAPIResponse dataView = new CBAPIResponse();
+            new List<object> { new DataSet { Tables = { view } }, false }.ForEach(dataView.Add);
+            Rest rest = new Rest();
+            rest.Answers["Get_DataView"] = r => dataView;
+            Guid acme = Guid.NewGuid();
+            LookupData selected = new LookupData();
+            selected.Add(acme, Company, "Acme", 0);
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Static);
+            object restBefore = restField.GetValue(null);
+            restField.SetValue(null, rest);
+            try
+            {
+                // As the main window opens Global Replace for the selected records: the user picks the Type field,
+                // ticks "reset to nothing", clicks OK and answers Yes to the blank-value question.
+                using (GlobalReplace form = new GlobalReplace(SignedIn(new Server())) { ObjectType = Company, SelectedObjects = selected })
+                using (Timer user = new Timer { Interval = 100 })
+                {
+                    user.Tick += (s, e) => Application.OpenForms.OfType<Form_MessageBox>().ToList().ForEach(box => box.DialogResult = DialogResult.Yes);
+                    user.Start();
+                    form.Show();
+                    Application.DoEvents();
+                    ((Infragistics.Win.UltraWinEditors.UltraComboEditor)typeof(GlobalReplace).GetField("cboItemType", Private).GetValue(form)).Value = MesaUtilsBase.GetFieldId(Company, OtherField);
+                    ((CheckBox)typeof(GlobalReplace).GetField("chkResetToNothing", Private).GetValue(form)).Checked = true;
+                    ((Button)typeof(GlobalReplace).GetField("ultrabtnOK", Private).GetValue(form)).PerformClick();
+                    for (int wait = 0; wait < 100 && form.Visible; wait++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(50);
+                    }
+                }
+            }
+            finally
+            {
+                restField.SetValue(null, restBefore);
+            }
+
+            CBAPIRequest sent = rest.Requests.Single(r => r.RequestMethod == "Set_SetFieldValues");
+            Assert.Equal(new object[] { acme.ToString(), Company, 0, OtherField, DBNull.Value }, new[] { sent[0], sent[1], sent[2], sent[3], sent[4] });
+        }
+
+        [Fact]
         public void AHandledErrorIsShownToTheUserAndNotThrown()
         {
             // Its logging reads the server configuration, which the licence stand-in refuses.
