@@ -397,5 +397,100 @@ namespace Torlaro.Tests
             Assert.Equal(new object[] { DateTime.Today.AddDays(-4), DateTime.Today.AddDays(1).AddSeconds(-1) },
                 new[] { fetch.GetRequestParam((int)RequestParms_Get_ActivitiesGet.minStartDate), fetch.GetRequestParam((int)RequestParms_Get_ActivitiesGet.maxStartDate) });
         }
+
+        [Fact]
+        public void PickingLastYearHandsItsHandlerLastYearsDatesOnTheScreensThread()
+        {
+            using (Form host = new Form())
+            {
+                DateSelectorCtrl2 dates = new DateSelectorCtrl2();
+                host.Controls.Add(dates);
+                host.Show();
+                dates.SelectOption(DateRange.thisYear);
+                int? handlerThread = null;
+                DateRangeFilter filter = new DateRangeFilter();
+                dates.DateChanged += (sender, e) =>
+                {
+                    // As a search screen reads the pick.
+                    dates.FillDateRangeFilter(ref filter);
+                    handlerThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+                };
+
+                dates.SelectOption(DateRange.lastYear);
+
+                DateTime until = DateTime.Now.AddSeconds(5);
+                while (handlerThread == null && DateTime.Now < until)
+                    Application.DoEvents();
+                int year = DateTime.Today.Year - 1;
+                Assert.Equal(new object[] { System.Threading.Thread.CurrentThread.ManagedThreadId, new DateTime(year, 1, 1).ToUniversalTime(), new DateTime(year, 12, 31, 23, 59, 59).ToUniversalTime() },
+                    new object[] { handlerThread, filter.StartDate, filter.EndDate });
+            }
+        }
+
+        [Fact]
+        public void ASearchOfActiveRecordsAsksTheServerForActiveRecordsOnly()
+        {
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Static);
+            object restBefore = restField.GetValue(null);
+            RecordingRest rest = new RecordingRest(new Models.CBChartFindResultsResponse { resultSetId = Guid.NewGuid(), resultsCount = 1 });
+            restField.SetValue(null, rest);
+            try
+            {
+                Guid searchId = Guid.Empty;
+                int count = 0;
+                string filter = FindObjectWorker.BuildFilterList(ActiveObjects.Active, string.Empty);
+                Assert.Equal(string.Empty, new MesaApiUi().Find(FindObjectWorker.BuildArgumentList(2, new List<Condition>()), filter, 0, ref searchId, ref count));
+
+                Assert.Equal(filter, rest.Sent.Single(r => r.RequestMethod == "Get_RunStoredQueryForOutlook")[1]);
+            }
+            finally
+            {
+                restField.SetValue(null, restBefore);
+            }
+        }
+
+        [Fact]
+        public void RemoveWithNoCountrySelectedKeepsTheMasksThatAreListed()
+        {
+            RecordingServer server = new RecordingServer();
+            using (MaskEditForm form = new MaskEditForm())
+            {
+                form.SetApi(server.SignedIn());
+                form.Show();
+                // The user adds France through the Add dialog.
+                using (Timer user = new Timer { Interval = 50 })
+                {
+                    user.Tick += delegate
+                    {
+                        AddCountryForm dialog = Application.OpenForms.OfType<AddCountryForm>().FirstOrDefault(f => f.Visible);
+                        if (dialog == null)
+                            return;
+                        user.Stop();
+                        Field<Control>(dialog, "ultraTxtName").Text = "France";
+                        Field<Control>(dialog, "ultraTxtCode").Text = "33";
+                        Field<Control>(dialog, "ultraCboMask").Text = "## ## ## ## ##";
+                        typeof(AddCountryForm).GetMethod("ultraBtnOk_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { dialog, EventArgs.Empty });
+                    };
+                    user.Start();
+                    Press(Field<Control>(form, "ultraBtnAdd"));
+                }
+                // Free form clears the country selection; Remove then has nothing to remove.
+                Field<Infragistics.Win.UltraWinEditors.UltraCheckEditor>(form, "ultraChkUseFreeForm").Checked = true;
+                Press(Field<Control>(form, "ultraBtnRemove"));
+                server.Sent.Clear();
+
+                Press(Field<Control>(form, "ultraBtnOK"));
+
+                CBRequest save = Assert.Single(server.Sent, r => r.RequestMethodId == RequestMethodId.MesaSchemaSaveSchemaChanges);
+                DataRow row = Assert.Single(((DataSet)save.GetRequestParam(0)).Tables["sysmasks"].Rows.Cast<DataRow>());
+                Assert.Equal("France", row["label"]);
+            }
+        }
+
+        /// <summary>Clicks a control as the user does: its Click event.</summary>
+        private static void Press(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
+        }
     }
 }

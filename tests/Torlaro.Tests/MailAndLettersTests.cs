@@ -329,5 +329,39 @@ namespace Torlaro.Tests
             Assert.Equal(0, MesaUtilsBase.ParseInteger(sent.GetRequestParam(0), -1));
             Assert.Contains("<value>Ann</value>", (string)sent.GetRequestParam(1));
         }
+
+        [Fact]
+        public void ASplashStoppedBeforeItsWindowIsMadeNeverOpens()
+        {
+            // Sign-in ends before the splash thread has made its window; then that thread runs.
+            SplashManager.Splash_Stop();
+            System.Threading.Thread splash = new System.Threading.Thread(SplashManager.StartThread) { IsBackground = true };
+            splash.Start();
+            bool ended = splash.Join(5000);
+            Form_Splash shown = SplashManager.form_Splash;
+            if (shown != null)
+            {
+                shown.Invoke(new EventHandler(shown.KillMe));
+                SplashManager.form_Splash = null;
+            }
+
+            Assert.True(ended);
+            Assert.Null(shown);
+        }
+
+        [Fact]
+        public void ASplashOpensAfterAStopThatCameWhileNoneWasOpen()
+        {
+            // As sign-in stops the splash before its prompt, then shows it while signing in.
+            SplashManager.Splash_Stop();
+            SplashManager.Splash_Display();
+            DateTime until = DateTime.Now.AddSeconds(5);
+            while ((SplashManager.form_Splash == null || !SplashManager.form_Splash.IsHandleCreated) && DateTime.Now < until)
+                System.Threading.Thread.Sleep(50);
+            Form_Splash shown = SplashManager.form_Splash;
+            SplashManager.Splash_Stop();
+
+            Assert.NotNull(shown);
+        }
     }
 }
