@@ -408,7 +408,9 @@ namespace Infragistics.Win.UltraWinListView
 			get { return view; }
 			set { view = value; base.View = value == UltraListViewStyle.Details ? System.Windows.Forms.View.Details : value == UltraListViewStyle.List ? System.Windows.Forms.View.List : value == UltraListViewStyle.Tiles ? System.Windows.Forms.View.Tile : System.Windows.Forms.View.LargeIcon; Rebuild(); }
 		}
-		public new UltraListViewSelectedItemsCollection SelectedItems { get { return new UltraListViewSelectedItemsCollection(base.SelectedItems.Cast<ListViewItem>().Select(i => i.Tag as UltraListViewItem).Where(i => i != null)); } }
+		// While ItemSelectionChanging runs, the selection is still the one before the change, as the control reports it.
+		List<UltraListViewItem> selectionBeforeChange, committedSelection = new List<UltraListViewItem>();
+		public new UltraListViewSelectedItemsCollection SelectedItems { get { return new UltraListViewSelectedItemsCollection(selectionBeforeChange ?? base.SelectedItems.Cast<ListViewItem>().Select(i => i.Tag as UltraListViewItem).Where(i => i != null)); } }
 		public UltraListViewItem ActiveItem { get { return base.FocusedItem?.Tag as UltraListViewItem; } set { value?.Activate(); } }
 		public event ItemSelectionChangedEventHandler ItemSelectionChanged;
 		public event ItemSelectionChangingEventHandler ItemSelectionChanging;
@@ -506,7 +508,10 @@ namespace Infragistics.Win.UltraWinListView
 		{
 			base.OnItemSelectionChanged(e);
 			if (rebuilding) return;
-			ItemSelectionChanging?.Invoke(this, new ItemSelectionChangingEventArgs(SelectedItems));
+			selectionBeforeChange = committedSelection;
+			try { ItemSelectionChanging?.Invoke(this, new ItemSelectionChangingEventArgs(SelectedItems)); }
+			finally { selectionBeforeChange = null; }
+			committedSelection = SelectedItems.ToList();
 			ItemSelectionChanged?.Invoke(this, new ItemSelectionChangedEventArgs(SelectedItems));
 		}
 
