@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Runtime.Serialization;
 using Mesa;
@@ -53,6 +54,35 @@ namespace Torlaro.Tests
 
             // A contact's company is its company look-up, the field the import wizard links a contact's company under.
             Assert.Equal(1025, columns[0].ItemType);
+        }
+
+        [Fact]
+        public void AReportsStoredQueryThatTheServerCannotReadReturnsTheServersError()
+        {
+            // A user whose database cannot be reached: the stored query's conditions are not read.
+            LoggedInUser user = new LoggedInUser("ann", Guid.NewGuid(), "tests", null);
+            List<FindObject.Condition> conditions;
+            MesaUtilities.ActiveObjects status;
+            string classes;
+
+            string error = new ServerRetrieverDataAccess(user).DataViewQueryRead(7, new List<FindObject.Field>(), out conditions, out status, out classes);
+
+            // The report's recordset (VirtualRecordset) runs the search only when no error comes back.
+            Assert.Equal("Torlaro DAL has no connection string.", error);
+            Assert.Empty(conditions);
+        }
+
+        [Fact]
+        public void AMergeOverAnEmptyResultSetReadsEmptyValuesAtTheFirstRecord()
+        {
+            // The reader as its constructor leaves it when the server's first page has no rows (the page read needs SQL Server).
+            RecordReader reader = (RecordReader)FormatterServices.GetUninitializedObject(typeof(RecordReader));
+            DataSet page = new DataSet();
+            page.Tables.Add().Columns.Add("name");
+            typeof(RecordReader).GetField("_dataSet", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(reader, page);
+            typeof(RecordReader).GetField("_pageSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(reader, 500);
+
+            Assert.Equal(string.Empty, reader.Name);
         }
     }
 }
