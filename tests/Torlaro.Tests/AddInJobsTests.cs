@@ -234,6 +234,29 @@ namespace Torlaro.Tests
             Assert.Equal(new[] { "Find and Link" }, dialogs.Select(d => d.Split(':')[0]));
         }
 
+        [Fact]
+        public void ApplyingTheSettingsWithoutOpeningTheOptionsTabLeavesTheServersOptionsAlone()
+        {
+            Mesa.MesaApiUi api = addIn.CurrentConfiguration.CrmHelp.Worker.MesaApiUi;
+            SignIn(api);
+            RecordingServer server = new RecordingServer();
+            typeof(Mesa.CBTransport).GetField("server", Private).SetValue(typeof(Mesa.MesaApi).GetField("cbTransport", Private).GetValue(api), server);
+
+            // The settings open on their first tab and the user applies them at once.
+            using (PropertyPagesForm form = new PropertyPagesForm(addIn, addIn.CurrentConfiguration))
+            {
+                // Opening the settings asks the server whether it signs in by SSO, which repoints the request manager.
+                service.Plug();
+                AnswerDialogs(() =>
+                {
+                    Call(form, "CRMMainPanelForm_Load", form, EventArgs.Empty);
+                    Call(form, "ultrabtnApply_Click", form, EventArgs.Empty);
+                });
+            }
+
+            Assert.DoesNotContain(service.Requests, r => r.RequestMethod == "Set_SetServerRegistryValue" && (string)r[0] == "OLAddin");
+        }
+
         /// <summary>
         /// The API's state after a sign-in (a transport, a session and the user), which the new item's form needs.
         /// </summary>
