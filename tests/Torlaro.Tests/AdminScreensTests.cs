@@ -278,6 +278,52 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void OkLeavesTheItemManagerOpenWithTheEditWhenTheServerRefusesToSaveIt()
+        {
+            DataTable objects = new DataTable(MesaSchema.SYSOBJECTS);
+            objects.Columns.Add("id", typeof(int));
+            objects.Columns.Add("name", typeof(string));
+            objects.Columns.Add("singularname", typeof(string));
+            objects.Columns.Add("icon", typeof(string));
+            objects.Columns.Add("showmode", typeof(int));
+            objects.Columns.Add("hidemode", typeof(int));
+            objects.Rows.Add(9120, "Matters", "Matter", "", 16, 0);
+            MesaSchema.Instance.DSMesaSystem = new DataSet { Tables = { objects } };
+            RecordingServer server = new RecordingServer { Answer = r => new CBResponse { ErrorText = "The item types are being changed by another user." } };
+            // The REST path grants the item manager's right; the icons come from it too (none here).
+            RecordingRest rest = new RecordingRest(null);
+            rest.Answers["Get_HasPermissions"] = r => true;
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.Static | BindingFlags.NonPublic);
+            FieldInfo imageRestField = typeof(CBImageManager).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Instance);
+            object restBefore = restField.GetValue(null), imageRestBefore = imageRestField.GetValue(CBImageManager.Instance);
+            restField.SetValue(null, rest);
+            imageRestField.SetValue(CBImageManager.Instance, rest);
+            try
+            {
+                using (ItemManager form = new ItemManager(server.SignedIn()))
+                using (Timer timer = new Timer { Interval = 50 })
+                {
+                    timer.Tick += delegate { Application.OpenForms.OfType<Form_MessageBox>().ToList().ForEach(box => box.Close()); };
+                    timer.Start();
+                    form.Show();
+                    Field<DataTable>(form, "dataSource").Rows[0]["name"] = "Cases";   // as the item's Details renames it
+
+                    Call(form, "btnOK_Click", form, EventArgs.Empty);
+
+                    Assert.Equal(RequestMethodId.SetSaveItemChanges, Assert.Single(server.Sent).RequestMethodId);
+                    Assert.True(form.Visible);
+                    Assert.True(form.HasChanges);
+                }
+            }
+            finally
+            {
+                restField.SetValue(null, restBefore);
+                imageRestField.SetValue(CBImageManager.Instance, imageRestBefore);
+                MesaSchema.Instance.Clear();
+            }
+        }
+
+        [Fact]
         public void PhoneNumberReadsTheColumnsItsRowHasAndWritesThemBack()
         {
             DataTable partial = new DataTable();

@@ -221,6 +221,44 @@ namespace Torlaro.Tests
             Assert.Equal(new[] { "Ann" }, back.Tools.Cast<ToolBase>().Where(t => t.SharedProps.Visible).Select(t => t.SharedProps.Caption));
         }
 
+        [Fact]
+        public void OpeningTheRecentItemsAfterGoingBackKeepsTheWayForward()
+        {
+            // The server keeps the recent items the main window saves and gives them back.
+            string lastSeen = string.Empty;
+            server.Answer = r =>
+            {
+                if (r.RequestMethodId == RequestMethodId.SetUserSettings && (SettingsType)r.GetRequestParam(0) == SettingsType.LastSeen)
+                    lastSeen = (string)r.GetRequestParam(1);
+                if (r.RequestMethodId != RequestMethodId.GetUserSettings)
+                    return new CBResponse();
+                CBResponse stored = new CBResponse();
+                stored.InitRequestParams(2);
+                stored.SetRequestParam(0, lastSeen);
+                stored.SetRequestParam(1, DateTime.UtcNow);
+                return stored;
+            };
+            FenriNor form = ShowMain();
+            OpenRecordWindow(new NameGuidType("Ann", Guid.NewGuid(), Contacts, 0));
+            OpenRecordWindow(new NameGuidType("Bob", Guid.NewGuid(), Contacts, 0));
+            form.mesaMruHistory.BackGo();
+            Application.DoEvents();
+            Assert.True(form.mesaMruHistory.NextAllowed());
+
+            // The ribbon's Recent gallery dropped down (MenuMgr.BeforeToolDropdown builds its items, the newest first).
+            Func<ToolStripItemCollection, IEnumerable<ToolStripItem>> all = null;
+            all = items => items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem d ? all(d.DropDownItems) : new ToolStripItem[0]));
+            Func<Control, IEnumerable<Control>> descendants = null;
+            descendants = c => c.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(descendants(child)));
+            ToolStripDropDownItem recent = (ToolStripDropDownItem)descendants(form).OfType<ToolStrip>().SelectMany(t => all(t.Items)).First(i => i.Name == "mnuNavigateRecent_RB");
+            recent.ShowDropDown();
+            Assert.Equal(new[] { "Ann", "Bob" }, recent.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+            recent.HideDropDown();
+
+            Assert.True(form.mesaMruHistory.NextAllowed());
+            Assert.Equal("Bob", form.mesaMruHistory.LookupDataHistory.Get(form.mesaMruHistory.LookupDataHistory.PositionIndex + 1).Name);
+        }
+
         /// <summary>
         /// A search in the explorer's search list whose results are the records the stand-in
         /// server holds (onServer, of the first one's type, read again at each refresh); returns once the rows are shown.

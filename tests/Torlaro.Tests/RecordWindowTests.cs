@@ -299,6 +299,19 @@ namespace Torlaro.Tests
             });
         }
 
+        [Fact]
+        public void ARecordShownWithoutReloadInTheRecordWindowOfAnotherRecordOfItsTypeIsLoadedThere()
+        {
+            WithAnnOpenInTheMainWindow(main =>
+            {
+                // As a record reached from a related list is shown: without asking for a reload.
+                Assert.True(main.ActivateFormWithObject(new NameGuidType("Bob Lund", Guid.NewGuid(), Contacts, 0, false), false));
+
+                MesaUIForm form = Assert.Single(main.MdiChildren.OfType<MesaUIForm>());   // the window of the type, reused
+                Assert.Equal("Contacts - Bob Lund", form.Text);
+            });
+        }
+
         /// <summary>The record's Properties, as the main window's command shows them, left by the button named.</summary>
         private static void PropertiesLeftBy(FenriNor main, string button)
         {
@@ -415,6 +428,41 @@ namespace Torlaro.Tests
             CBRequest item = Assert.Single(Sent(RequestMethodId.ItemAddUpdate));
             Assert.Equal(new object[] { 1211, "Called back", 14 }, new[] { item.GetRequestParam(0), item.GetRequestParam(1), item.GetRequestParam(3) });
             Assert.Equal("Called back at noon", Assert.Single(related.Rows.Cast<DataRow>())["Regarding"]);
+        }
+
+        [Fact]
+        public void ANotesEditTheRecordWindowRefusesStaysUnsavedWhenALaterEditIsSaved()
+        {
+            Guid refused = Guid.NewGuid(), saved = Guid.NewGuid();
+            DataTable related = new DataTable { Columns = { { "objectid", typeof(Guid) }, { "type", typeof(int) }, { "created", typeof(DateTime) }, { "Regarding", typeof(string) } } };
+            related.Rows.Add(refused, 14, new DateTime(2024, 5, 1, 10, 30, 0), "Called back");
+            related.Rows.Add(saved, 14, new DateTime(2024, 5, 2, 9, 0, 0), "Sent the offer");
+            List<Guid> sent = new List<Guid>();
+            using (RelatedNotes notes = new RelatedNotes())
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                notes.Init(api, null);
+                // The record window sends each edited note: it refuses the first one and saves the other.
+                notes.DoMessageObjectParmsEvent += (ArrayList request, ref string error) =>
+                {
+                    sent.Add((Guid)request[1]);
+                    error = (Guid)request[1] == refused ? "The note is locked." : string.Empty;
+                    return error.Length == 0;
+                };
+                notes.SetData(related);
+                related.Rows[0]["Regarding"] = "Called back twice";
+                related.Rows[1]["Regarding"] = "Sent the new offer";
+
+                timer.Tick += delegate { Application.OpenForms.OfType<Form_MessageBox>().ToList().ForEach(box => box.Close()); };
+                timer.Start();
+                // The edits go to the record window when the list loses the focus (the grid's Validated), each time.
+                MethodInfo validated = typeof(RelatedNotes).GetMethod("ultraGridRelated_Validated", BindingFlags.NonPublic | BindingFlags.Instance);
+                validated.Invoke(notes, new object[] { notes, EventArgs.Empty });
+                validated.Invoke(notes, new object[] { notes, EventArgs.Empty });
+            }
+
+            Assert.Equal(new[] { refused, saved, refused, saved }, sent);
+            Assert.Equal(DataRowState.Modified, related.Rows[0].RowState);
         }
 
         [Fact]

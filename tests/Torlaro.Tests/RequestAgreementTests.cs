@@ -276,6 +276,32 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void ReportDataObjectSettingsThatCannotBeSavedAnswerWithAnError()
+        {
+            // Without a database or a report configuration file the settings cannot be saved.
+            CBRequest request = new CBRequest(RequestType.Set, RequestMethodId.SetExagoConfiguration, 1);
+            request.SetRequestParam(RequestParms_Set_SaveExagoConfiguration.DataObjectModel,
+                new[] { new ExagoDataObjectModel { DataObjectName = "Contacts", ObjectType = 3 } });
+            CBResponse response = null;
+            Offered().Request(request, ref response);
+            Assert.NotEqual(string.Empty, response.ErrorText);
+        }
+
+        [Fact]
+        public void AMobileFormRequestWithoutTheOptionalSubtypeIsServed()
+        {
+            CBRequest request = new CBRequest(RequestType.Get, RequestMethodId.Crm_MobileForm, 4);
+            request.SetRequestParam(RequestParams_Crm_MobileForm.Operation, (int)MobileOperation.Get);
+            request.SetRequestParam(RequestParams_Crm_MobileForm.ObjectType, 3);
+            request.SetRequestParam(RequestParams_Crm_MobileForm.UserId, Guid.NewGuid());
+            request.SetRequestParam(RequestParams_Crm_MobileForm.Fields, new CBFieldCollection());
+            CBResponse response = null;
+            Offered().Request(request, ref response);
+            Assert.Equal(string.Empty, response.ErrorText);
+            Assert.IsType<CBFieldCollection>(response.GetRequestParam(ResponseParms_Crm_MobileForm.Fields));
+        }
+
+        [Fact]
         public void ShowingCompletedActivitiesAsksForActivitiesOfEveryKind()
         {
             MesaApiUi api = SignedIn();
