@@ -28,7 +28,7 @@ namespace Domain
     /// 3) handling the response (CBAPIResponse) by checking for error conditions and actions, and
     /// 4) return the response for use by the Domain layer
     /// </remarks>
-    public partial class CBRestRequestManagerBase : MitaVex
+    public partial class CBRestRequestManagerBase : ICBRestRequestManager
     {
         #region Billing Settings
         /// <summary>

@@ -8,7 +8,7 @@ using RestSharp;
 
 namespace Domain
 {
-    public partial class CBRestRequestManagerBase : MitaVex
+    public partial class CBRestRequestManagerBase : ICBRestRequestManager
     {
 
         private string _applicationKey = "WebApp";

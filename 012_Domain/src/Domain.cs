@@ -5,7 +5,7 @@ using MesaUtilities;
 
 namespace Domain
 {
-    public partial class CBRestRequestManagerBase : MitaVex
+    public partial class CBRestRequestManagerBase : ICBRestRequestManager
     {
         public MesaUtilities.EntityFramework. BurdenDetailNamed[] GetBurdenDetails (System.Guid burdenId)
         {

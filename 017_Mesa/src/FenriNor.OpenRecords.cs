@@ -360,17 +360,17 @@ namespace Mesa
             }
             else
             {
-                bool activeToakeType = false;
+                bool isMesaUIFormActive = false;
                 MesaUIForm mUIFrmToEvaluate = null;
                 // A MesaUIForm child counts only when the API is valid. Otherwise relate-new stays
                 // disabled and no history is recorded.
                 if (this.ActiveMdiChild != null && ValidAPI)
                 {
                     mUIFrmToEvaluate = this.ActiveMdiChild as MesaUIForm;
-                    activeToakeType = mUIFrmToEvaluate != null;
+                    isMesaUIFormActive = mUIFrmToEvaluate != null;
                 }
                 this.UpdateUIWithAllowedFeatures();
-                ToolBaseEnable("rbRelateNew", activeToakeType);
+                ToolBaseEnable("rbRelateNew", isMesaUIFormActive);
                 string settingValue = string.Empty;
                 if (mesaApiUi != null && mesaApiUi.LoggedIn && mesaApiUi.GetUserSetting("HideNavigationPane", ref settingValue))
                 {

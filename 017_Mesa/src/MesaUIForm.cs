@@ -2863,13 +2863,13 @@ namespace Mesa
                             oItem = mnuPrint.DropDownItems[r.Section] as ToolStripMenuItem;
                         }
 
-                        GartaTec.ReportInfoContext oChank = new GartaTec.ReportInfoContext();
+                        GartaTec.ReportInfoContext reportContext = new GartaTec.ReportInfoContext();
 
-                        oChank.context = "MesaUIForm";
-                        oChank.reportInfo = r;
+                        reportContext.context = "MesaUIForm";
+                        reportContext.reportInfo = r;
 
                         ToolStripMenuItem menuItem = new ToolStripMenuItem(r.Name);
-                        menuItem.Tag = oChank;
+                        menuItem.Tag = reportContext;
 
                         menuItem.Click += new EventHandler(reportMenu_Click);
                         oItem.DropDownItems.Add(menuItem);
@@ -2892,9 +2892,9 @@ namespace Mesa
                 if (item != null)
                 {
                     // The Tag was set to a ReportInfoContext when the menu was built.
-                    GartaTec.ReportInfoContext oChank = (GartaTec.ReportInfoContext)item.Tag;
+                    GartaTec.ReportInfoContext reportContext = (GartaTec.ReportInfoContext)item.Tag;
 
-                    GartaTec.Report report = new GartaTec.Report(mesaApiUI, oChank.reportInfo);
+                    GartaTec.Report report = new GartaTec.Report(mesaApiUI, reportContext.reportInfo);
                     report.ObjectID = ShowingObjectId;
 
                     GartaTec.ReportPreview preview = new GartaTec.ReportPreview(report);

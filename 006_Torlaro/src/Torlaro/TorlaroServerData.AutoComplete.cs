@@ -405,7 +405,7 @@ namespace Torlaro
 
 					// If the activity is not a userscheduled activity, then it's not valid to have both hideDetails and showAs at the same time, for
 					// calendar events (meetings, appts, etc).
-					bool forceureSubjectHideDetails = (!isUserScheduled && !string.IsNullOrEmpty(showAs));
+					bool forceSubjectHideDetails = (!isUserScheduled && !string.IsNullOrEmpty(showAs));
 				}
 
 				results = new CBKeyValuePairCollection();

@@ -298,7 +298,7 @@ namespace Torlaro
             loggedInUser.mesaDAL.RunProc("cb_Import_File_UploadToDb", param);
         }
 
-        internal void ImportDownloadFileToDbSmoerver(LoggedInUser loggedInUser, Guid importFileId)
+        internal void ImportDownloadFileToDbServer(LoggedInUser loggedInUser, Guid importFileId)
         {
             if (importFileId.Equals(Guid.Empty) == false)
             {

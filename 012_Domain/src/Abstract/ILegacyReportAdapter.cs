@@ -9,6 +9,6 @@ namespace Domain.Abstract
         /// filters and timeZoneId arrive as raw strings and are read together with the request
         /// manager's state.
         /// </summary>
-        ReportInfo TranslateToReport(MitaVex requestManager, string filters, string timeZoneId);
+        ReportInfo TranslateToReport(ICBRestRequestManager requestManager, string filters, string timeZoneId);
     }
 }

@@ -14,7 +14,7 @@ namespace Domain.GalreTec
     {
         #region Fields
 
-        private readonly MitaVex _requestManager;
+        private readonly ICBRestRequestManager _requestManager;
 
         private TimeSpan _totalTime;
 
@@ -34,7 +34,7 @@ namespace Domain.GalreTec
 
         #region Constructors
 
-        public BillingHelper(MitaVex requestManager, CBInfo cbSettings)
+        public BillingHelper(ICBRestRequestManager requestManager, CBInfo cbSettings)
         {
             // cache the request manager object
             _requestManager = requestManager;

@@ -78,10 +78,10 @@ namespace Domain.GalreTec{
         protected List<InvoiceModel> MultiInvoiceData { get; set; }
         protected BasicObject MatterData { get; set; }
         protected BasicObject ClientData { get; set; }
-        protected MitaVex RequestManager { get; }
+        protected ICBRestRequestManager RequestManager { get; }
         #endregion
 
-        protected EbillProcessor(MitaVex requestManager)
+        protected EbillProcessor(ICBRestRequestManager requestManager)
         {
             RequestManager = requestManager;
         }
@@ -183,7 +183,7 @@ namespace Domain.GalreTec{
         /// null row or an unsupported format makes the lookup return null, and the next line then
         /// throws.
         /// </summary>
-        public static EBillResult GenerateEBill(MitaVex requestManager, int eBillSettingsId, Guid invoiceId, bool skipValidation = false)
+        public static EBillResult GenerateEBill(ICBRestRequestManager requestManager, int eBillSettingsId, Guid invoiceId, bool skipValidation = false)
         {
             var proc = GetProcessor(requestManager, eBillSettingsId);
             var settings = requestManager.GetEntityById<EBillSetting>(eBillSettingsId);
@@ -195,7 +195,7 @@ namespace Domain.GalreTec{
         /// <param name="requestManager">requestManager that is passed in gets passed into the constructors for the EBillProcessors, it's important that we pass in the right request manager.</param>
         /// <param name="eBillSettingsId">This is what's used to determine what format we are going to return. We look it up against the db later.</param>
         /// <returns></returns>
-        public static EbillProcessor GetProcessor(MitaVex requestManager, int eBillSettingsId)
+        public static EbillProcessor GetProcessor(ICBRestRequestManager requestManager, int eBillSettingsId)
         {
             // Get the settings object from the db.
             var setting = requestManager.GetEntityById<EBillSetting>(eBillSettingsId);

@@ -15,7 +15,7 @@ namespace Domain.GalreTec
 {
     public class JobListHelper
     {
-        MitaVex _requestManager;
+        ICBRestRequestManager _requestManager;
         JobOrderSearchSettings _settings;
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace Domain.GalreTec
         /// shared JobOrderSearchSettings instance, so every holder of the same CBInfo sees the
         /// overwritten Settings.
         /// </summary>
-        public JobListHelper(CBInfo cbSettings, MitaVex requestManager)
+        public JobListHelper(CBInfo cbSettings, ICBRestRequestManager requestManager)
         {
             this._requestManager = requestManager;
             _settings = cbSettings.JobOrderSearchSettings;

@@ -13,7 +13,7 @@ namespace Domain.GalreTec
     /// </summary>
     public class Ledes1998BProcessor : EbillProcessor
     {
-        private MitaVex _requestManager;
+        private ICBRestRequestManager _requestManager;
 
         protected string LedesVersionId { get; set; }
 
@@ -32,7 +32,7 @@ namespace Domain.GalreTec
         /// The tax and zip flags are stored after the key list is built. They are read only while
         /// rows are printed, so their order here does not matter.
         /// </summary>
-        public Ledes1998BProcessor(MitaVex requestManager, bool isAddTaxLineE123 = false, bool isAddTaxLineE124 = false, bool isAddZip = false, bool isFlatFee = false) : base(requestManager)
+        public Ledes1998BProcessor(ICBRestRequestManager requestManager, bool isAddTaxLineE123 = false, bool isAddTaxLineE124 = false, bool isAddZip = false, bool isFlatFee = false) : base(requestManager)
         {
             _requestManager = requestManager;
 

@@ -26,7 +26,7 @@ namespace Domain.GalreTec
         protected List<string> FeeKeys { get; } = new List<string> { "tk_id", "tk_level", "charge_date", "task_code", "activity_code", "units", "rate", "base_amount", "total_amount", "description" };
         protected List<string> ExpenseKeys { get; } = new List<string> { "charge_date", "expense_code", "units", "rate", "base_amount", "total_amount", "description" };
 
-        public Ledes2000Processor(MitaVex requestManager) : base(requestManager)
+        public Ledes2000Processor(ICBRestRequestManager requestManager) : base(requestManager)
         {
             LedesVersion = "2000";
 

@@ -10,7 +10,7 @@ namespace Domain.GalreTec
     {
         protected bool IncludeAddendum { get; set; }
 
-        public Ledes2dot0Processor(MitaVex requestManager, bool includeAddendum) : base(requestManager)
+        public Ledes2dot0Processor(ICBRestRequestManager requestManager, bool includeAddendum) : base(requestManager)
         {
             LedesVersion = "2.0";
             IncludeAddendum = includeAddendum;

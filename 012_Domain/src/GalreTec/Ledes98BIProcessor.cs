@@ -9,7 +9,7 @@ namespace Domain.GalreTec
     /// </summary>
     public class Ledes98BIProcessor : Ledes1998BProcessor
     {
-        public Ledes98BIProcessor(MitaVex requestManager) : base(requestManager)
+        public Ledes98BIProcessor(ICBRestRequestManager requestManager) : base(requestManager)
         {
             LedesVersionId = "LEDES98BI V2";
 

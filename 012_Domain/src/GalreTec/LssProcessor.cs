@@ -10,7 +10,7 @@ namespace Domain.GalreTec
     /// </summary>
     public class LssProcessor : EbillProcessor
     {
-        public LssProcessor(MitaVex requestManager) : base(requestManager)
+        public LssProcessor(ICBRestRequestManager requestManager) : base(requestManager)
         {
         }
 

@@ -20,7 +20,7 @@ namespace Domain.GalreTec
 {
     public class OnlinePaymentProcessor
     {
-        private MitaVex _requestManager;
+        private ICBRestRequestManager _requestManager;
         private const string STRIPE_LIVE_KEY = "<STRIPE_LIVE_SECRET_KEY>";
         private const string STRIPE_TEST_KEY = "<STRIPE_TEST_SECRET_KEY>";
         private PaymentProcessorLogItem _log = new PaymentProcessorLogItem();
@@ -161,7 +161,7 @@ namespace Domain.GalreTec
             public string PaymentMethod { get; set; }
         }
 
-        public OnlinePaymentProcessor(MitaVex requestManager)
+        public OnlinePaymentProcessor(ICBRestRequestManager requestManager)
         {
             this._requestManager = requestManager;
         }
@@ -173,7 +173,7 @@ namespace Domain.GalreTec
         /// This is required to retrieve a valid <see cref="InvoiceMergeValues.InvoiceBillable"/> and <see cref="InvoiceMergeValues.BillableClient"/>
         /// instance.</param>
         /// <returns>An instance of <see cref="PaymentProcessorSettings"/></returns>
-        public static async Task<PaymentProcessorSettings> GetSettings(MitaVex requestManager, bool includeRequiredFields = true, 
+        public static async Task<PaymentProcessorSettings> GetSettings(ICBRestRequestManager requestManager, bool includeRequiredFields = true, 
             Guid? invoiceId = null, bool isConsolidated = false)
         {
             var objectIds = new List<int>();
@@ -2877,7 +2877,7 @@ namespace Domain.GalreTec
             return billsToPay;
         }
 
-        public static decimal GetTrustReplenishment(MitaVex requestManager, Guid billableId, Guid invoiceId)
+        public static decimal GetTrustReplenishment(ICBRestRequestManager requestManager, Guid billableId, Guid invoiceId)
         {
             OnlinePaymentProcessor processor = new OnlinePaymentProcessor(requestManager);
             InvoiceTrustModel trustAccount = processor.GetDefaultTrustAccount(billableId, invoiceId);

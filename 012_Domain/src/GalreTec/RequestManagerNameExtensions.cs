@@ -7,7 +7,7 @@ namespace Domain.GalreTec
         /// The singular name of an object type. With showBusinessStyleDesignationOverride false the
         /// plain type name is given, as the server names it.
         /// </summary>
-        public static string GetObjectTypeName(this MitaVex requestManager, int objectType, bool showBusinessStyleDesignationOverride)
+        public static string GetObjectTypeName(this ICBRestRequestManager requestManager, int objectType, bool showBusinessStyleDesignationOverride)
         {
             return requestManager.GetObjectTypeName(objectType, false);
         }

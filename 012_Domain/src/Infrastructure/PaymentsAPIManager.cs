@@ -18,13 +18,13 @@ namespace Domain.Infrastructure
     {
         #region Private Variables
 
-        protected MitaVex _requestManager;
+        protected ICBRestRequestManager _requestManager;
         private RestClientTls12 _client;
         #endregion
 
         #region Constructor
 
-        public PaymentsAPIManager(MitaVex requestManager)
+        public PaymentsAPIManager(ICBRestRequestManager requestManager)
         {
             _requestManager = requestManager;
             // Every instance gets its own client. Tests replace it through SetRestClientTls12.

@@ -26,7 +26,7 @@ namespace Domain
     /// its area. Every implementer must supply every member listed here. Adding a member breaks
     /// every existing implementation until it is added there as well.
     /// </summary>
-    public interface MitaVex
+    public interface ICBRestRequestManager
     {
         /// <summary>
         /// The three out parameters must all be assigned by the implementation before it returns.
