@@ -155,7 +155,7 @@ public class CBBatchJobMailMerge : CBBatchJob
 		}
 		catch (Exception ex)
 		{
-			// Errors are handled here and are not rethrown to the batch runner.
+			// Errors are logged here and rethrown to the batch runner.
 			CustomExceptionHandler.HandleException(ex, true);
 		}
 

@@ -246,8 +246,8 @@ namespace Torlaro
              }
              catch (Exception ex)
              {
-                // A login failure is rethrown with the user's name; any other error is passed to
-                // the handler and not rethrown.
+                // A login failure is rethrown with the user's name; any other error is logged by
+                // the handler, which rethrows it.
                 if (ex.Message.StartsWith("Login failed for user"))
                     throw new Exception(string.Format("The SQL connection information for {0} is not correct", this.UserName), ex);
                 else

@@ -571,7 +571,7 @@ namespace Torlaro
             }
             catch (Exception exc)
             {
-                // Errors are passed to the handler and not rethrown to the caller.
+                // Errors are logged by the handler, which rethrows them to the caller.
                 CustomExceptionHandler.HandleException(exc, true);
             }
         }

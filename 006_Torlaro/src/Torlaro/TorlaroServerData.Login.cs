@@ -333,8 +333,7 @@ namespace Torlaro
         /// </summary>
         private void MergeLookupFields(LoggedInUser loggedInUser, string oldIds, Guid newId)
         {
-            // Errors are passed to the handler and not rethrown, so a failed batch does not stop
-            // the batches after it.
+            // Errors are logged by the handler, which rethrows them to the caller.
             try
             {
                 if (!string.IsNullOrEmpty(oldIds) && newId != Guid.Empty)

@@ -181,8 +181,8 @@ namespace Torlaro
             }
             catch (Exception ex)
             {
-                // The exception is handled and traced, not rethrown. The response carries no error
-                // code set here.
+                // The exception is logged and rethrown by the handler (the trace line after it is not
+                // reached); TorlaroServer.Request answers with its error code.
                 CustomExceptionHandler.HandleException(ex, true);
                 Trace.WriteLine(DateTime.Now.ToLongTimeString() + " | " + ex.Message);
             }
@@ -325,8 +325,7 @@ namespace Torlaro
             }
             catch (Exception ex)
             {
-                // The exception is swallowed, so the caller sees false and reports error 102 for
-                // it.
+                // The handler logs the exception and rethrows it to the caller.
                 CustomExceptionHandler.HandleException(ex, true);
             }
 
@@ -1810,8 +1809,7 @@ namespace Torlaro
             }
             catch (Exception ex)
             {
-                // The exception is swallowed, so a failed Run handler is reported to the client as
-                // error 102.
+                // The handler logs the exception and rethrows it to the caller.
                 CustomExceptionHandler.HandleException(ex, true);
             }
 
