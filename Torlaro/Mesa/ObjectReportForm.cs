@@ -1717,15 +1717,10 @@ namespace Mesa
         private DataSet RefreshReportData()
         {
             DataSet ds = new DataSet("ObjectUserReport");
-            DateTime startDate = DateTime.MinValue;
-            DateTime endDate = DateTime.MinValue;
 
             if (mesaApiUI != null && mesaApiUI.LoggedIn)
             {
-                startDate = reportStartDate;
-                endDate = reportEndDate;
-
-                string msg = mesaApiUI.ReportObjectsByUser(userList, startDate, endDate, objectTypes, true, allInformation, searchModified, ref ds);
+                string msg = mesaApiUI.ReportObjectsByUser(userList, reportStartDate, reportEndDate, objectTypes, true, allInformation, searchModified, ref ds);
 
                 if (string.IsNullOrEmpty(msg))
                 {

@@ -614,10 +614,9 @@ namespace Torlaro
             {
                 // The returned error string goes to ErrorText. The response carries no
                 // parameters.
-                string result = ReportSaveSource(loggedInUser, reportid, subreport, source, queryid, status,
+                cbResponse.ErrorText = ReportSaveSource(loggedInUser, reportid, subreport, source, queryid, status,
                     daterange, datevalue1, datevalue2, datevalue3,
                     activitytypes, showcompleted, showinactive, priorities, scheduledfor, users);
-                cbResponse.ErrorText = result;
             }
             catch (Exception ex)
             {
