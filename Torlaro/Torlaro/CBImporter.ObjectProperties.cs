@@ -136,9 +136,9 @@ namespace Torlaro
                                 // stripped from the source value only.
                                 if (dupChecks[k].ItemType == 1036 && curObj.FindMappedField(1035) != null)
                                 {
-                                    FieldMap fmEmail = curObj.FindMappedField(1035);
-                                    string emailSqlName = this._importDataTables.GetColumnName(_databaseName, fmEmail.SourceField);
-                                    emailSqlName = emailSqlName.Replace(fmEmail.SourceField.TableName, "DT");
+                                    FieldMap fmPhone = curObj.FindMappedField(1035);
+                                    string phoneSqlName = this._importDataTables.GetColumnName(_databaseName, fmPhone.SourceField);
+                                    phoneSqlName = phoneSqlName.Replace(fmPhone.SourceField.TableName, "DT");
                                     // The counter is not reset between links. Alias numbers keep
                                     // rising, which is harmless because the select and join
                                     // builders are cleared for each link.
@@ -147,7 +147,7 @@ namespace Torlaro
                                     existingSelectsBuilder.AppendFormat("      , O.{0} as [value{1}] ", dupChecks[k].ColumnName, counter);
                                     existingGroupByBuilder.AppendFormat(" , O.{0} ", dupChecks[k].ColumnName);
 
-                                    codeBuilder.AppendFormat(" AND Ex.[value{0}] = dbo.fn_RegExClear({1}, '[^A-Za-z0-9]') ", counter, emailSqlName);
+                                    codeBuilder.AppendFormat(" AND Ex.[value{0}] = dbo.fn_RegExClear({1}, '[^A-Za-z0-9]') ", counter, phoneSqlName);
                                 }
                                 else
                                 {
