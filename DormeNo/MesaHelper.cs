@@ -2719,7 +2719,7 @@ namespace DormeNo
                 {
                     linkedObject = linkedObjects[i];
 
-                    // Filter in the linked-level as its the only one with valid types (see CB-465)
+                    // Filter in the linked-level as its the only one with valid types
                     if (this.BillableType != null && linkedObject.ObjectType == this.BillableType.Id)
                     {
                         nameGuidTypes.Add(new NameGuidType() { GuidId = linkedObject.ObjectId, Name = linkedObject.Name ,Type = linkedObject.ObjectType});
