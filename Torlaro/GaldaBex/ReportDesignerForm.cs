@@ -463,7 +463,9 @@ namespace GaldaBex
         public ReportDesignerForm(MesaApiUi mesaApiUi)
         {
             _mesaApiUi = mesaApiUi;
-            // Loading..., need to start the loading thread
+            // Loading..., need to start the loading thread; the notice exists before it, so that
+            // OnShown can close it however late the thread shows it
+            _loadingDesigner = new LoadingDesigner();
             _th = new Thread(new ThreadStart(DoLoadingReportDesigner));
             // A background thread does not keep the process alive, so the application can exit
             // even if the loading dialog is still open.
@@ -573,7 +575,6 @@ namespace GaldaBex
 
         private void DoLoadingReportDesigner()
         {
-            _loadingDesigner = new LoadingDesigner();
             _loadingDesigner.ShowDialog();
         }
 
