@@ -99,6 +99,7 @@ namespace Torlaro {
                     MesaObject mo = null;
                     torlaroServerData.MesaObjectGet(torlaroServerData.SystemLoggedInUser, batchId, ref mo);
                     if (mo != null) {
+                        cbBatchJob = new CBBatchJob(new BatchJobEventHandler(BatchJobEvents), batchId, string.Empty, BatchJobType.Invalid);
                         object oItem = null;
                         if (MesaObjectWorker.GetItem(mo, InternalField.SubmitTime, out oItem, typeof(DateTime)))
                             cbBatchJob.SubmitTime = (DateTime)oItem;

@@ -394,16 +394,16 @@ namespace Torlaro.Import
 								for ( int c = 0; c < dateColumns.Count; c++ )
 								{
 									columnName = dateColumns[c];
-									// Parameter names drop whitespace from the column name, e.g.
-									// "Start Date" becomes "@StartDate".
-									string paramName = string.Format( "@{0}", Regex.Replace( columnName, @"\s+", "" ) );
+									// Parameter names drop whitespace and punctuation from the column
+									// name, e.g. "Start Date" becomes "@StartDate" and "D.O.B." "@DOB".
+									string paramName = string.Format( "@{0}", Regex.Replace( columnName, @"\W+", "" ) );
 									paramNames.Add( paramName );
 
 									if ( updateSql.Length > 0 )
 									{
 										updateSql.Append( ", " );
 									}
-									updateSql.AppendFormat( "[{0}] = {1} ", columnName, paramName );
+									updateSql.AppendFormat( "[{0}] = {1} ", columnName.Replace( "]", "]]" ), paramName );
 								}
 
 								string updateSqlFinal = string.Format( "UPDATE [{0}] SET {1} WHERE [recordid] = @recordid", "ImportTable", updateSql );
@@ -470,6 +470,7 @@ namespace Torlaro.Import
 										}
 
 									}
+									mesaDAL2.RunWork( updateSqlFinal, paramList.ToArray() );
 
 									//update our progress bar
 									int newPercent = (int)System.Math.Round( ( recordId * percentModifier ) / totalRows * 100, MidpointRounding.AwayFromZero );
