@@ -516,6 +516,12 @@ namespace Mesa
 			{
 				MesaUtils.GetDateRange(ref startdate, ref enddate, _dateRange);
 			}
+			// if the dates are far in the past set the range to this week and get new dates
+			if (startdate < MesaUtils.SQLDateMinValue)
+			{
+				_dateRange = DateRange.ThisWeek;
+				MesaUtils.GetDateRange(ref startdate, ref enddate, _dateRange);
+			}
 			DateTime dateEnd			= enddate;
 			DateTime dateStart			= startdate;
 
@@ -523,12 +529,6 @@ namespace Mesa
 			if (enddate != DateTime.MaxValue) { dateEnd = enddate.AddDays (1); }
 			if (startdate != DateTime.MinValue) { dateStart = startdate.AddDays (-1 ); }
 
-			// if the dates are far in the past set the range to this week and get new dates
-			if (startdate < MesaUtils.SQLDateMinValue)
-			{
-				_dateRange = DateRange.ThisWeek;
-				MesaUtils.GetDateRange(ref startdate, ref enddate, _dateRange);
-			}
 			Cursor.Current		= Cursors.WaitCursor;
 			string sRet			= _mesaApiUi.ActivitiesGet (out DS, false, false, "CurrentUser", "", "", dateStart, dateEnd);
 			if (!String.IsNullOrEmpty(sRet))

@@ -551,14 +551,15 @@ namespace Mesa
             var dataSet      = new DataSet();
 
             // Clear needs only the object type. The remaining arguments get the same placeholder
-            // values used by the other wrappers: -1, Guid.Empty, MinValue and empty strings.
+            // values used by the other wrappers: -1, Guid.Empty, SQLDateMinValue (the earliest
+            // date SQL Server takes) and empty strings.
             return DataViewOperation(   DataViewOperationType.Clear, // operation,
                                         objectType,                  // argint1 (COH_NODETYPE)
                                         -1,                          // argint2
                                         Guid.Empty,                  // argguid1
                                         Guid.Empty,                  // argguid2
-                                        DateTime.MinValue,           // argdate1
-                                        DateTime.MinValue,           // argdate2
+                                        MesaUtils.SQLDateMinValue,   // argdate1
+                                        MesaUtils.SQLDateMinValue,   // argdate2
                                         string.Empty,                // argvarchar1
                                         string.Empty,                // argvarchar2
                                         ref dataSet,
@@ -603,7 +604,8 @@ namespace Mesa
         }
 
         /// <summary>
-        /// Gets the autocomplete results for the object type in argint1 and the hint in argvarchar1.
+        /// Runs the find operation: for AutoComplete, gets the autocomplete results for the object type in
+        /// argint1 and the hint in argvarchar1; the others fill the outputs from cb_Find_Operation.
         /// </summary>
         /// <param name="operation">operation described in the enum</param>
         /// <param name="argint1">integer input value</param>
@@ -632,10 +634,42 @@ namespace Mesa
 
             try
             {
-                // Any % is stripped, including the trailing one added by
-                // LookupGetAutoCompleteSugestions. Only the object type and the hint text are
-                // forwarded.
-                dsResults = _requestManager.Get_AutoCompleteOutlook(argint1, argvarchar1.Replace("%", "") );
+                if (operation == RequestResponseParameters.ClientFindOperationTypes.AutoComplete)
+                {
+                    // Any % is stripped, including the trailing one added by
+                    // LookupGetAutoCompleteSugestions. Only the object type and the hint text are
+                    // forwarded.
+                    dsResults = _requestManager.Get_AutoCompleteOutlook(argint1, argvarchar1.Replace("%", "") );
+                }
+                else
+                {
+                    CBRequest request = null;
+                    CBResponse response = null;
+                    // The other operations go to cb_Find_Operation, whose request and response
+                    // slots are laid out as DataViewOperation's.
+                    BuildRequest(ref request, RequestResponseParameters.RequestType.XML_u_Q,
+                                                RequestResponseParameters.RequestMethodId.FindOperation,
+                                                13);
+
+                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.Operation, operation);
+                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgInt1, argint1);
+                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgInt2, argint2);
+                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgGuid1, argguid1);
+                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgGuid2, argguid2);
+                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgDate1, argdate1);
+                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgDate2, argdate2);
+                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgVarchar1, argvarchar1);
+                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgVarchar2, argvarchar2);
+
+                    if (Request(request, 5, out response))
+                    {
+                        dsResults    = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.DS_Result)     as DataSet;
+                        outint       = ParseInteger( response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutInt), -1);
+                        outguid      = ParseGuid(    response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutGuid) );
+                        outdatetime  = ParseDate(    response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutDate) );
+                        outvarchar   = ParseString(  response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutVarchar), false);
+                    }
+                }
             }
 
             catch (Exception ex)
@@ -842,8 +876,8 @@ namespace Mesa
                             -1,                 // argint2
                             Guid.Empty,         // argguid1
                             Guid.Empty,         // argguid2
-                            DateTime.MinValue,  // argdate1
-                            DateTime.MinValue,  // argdate2
+                            MesaUtils.SQLDateMinValue,  // argdate1
+                            MesaUtils.SQLDateMinValue,  // argdate2
                             hint + "%",         // argvarchar1
                             string.Empty,       // argvarchar2
                             ref findAutoCompleteDs,        // dsResults
@@ -875,8 +909,8 @@ namespace Mesa
                             objectType,         // argint2
                             searchID,           // argguid1
                             Guid.Empty,         // argguid2
-                            DateTime.MinValue,  // argdate1
-                            DateTime.MinValue,  // argdate2
+                            MesaUtils.SQLDateMinValue,  // argdate1
+                            MesaUtils.SQLDateMinValue,  // argdate2
                             string.Empty,       // argvarchar1
                             string.Empty,       // argvarchar2
                             ref findAutoCompleteDs,        // dsResults
@@ -908,8 +942,8 @@ namespace Mesa
                             0,                  // argint2
                             findResultsID,      // argguid1
                             Guid.Empty,         // argguid2
-                            DateTime.MinValue,  // argdate1
-                            DateTime.MinValue,  // argdate2
+                            MesaUtils.SQLDateMinValue,  // argdate1
+                            MesaUtils.SQLDateMinValue,  // argdate2
                             string.Empty,       // argvarchar1
                             string.Empty,       // argvarchar2
                             ref findAutoCompleteDs,        // dsResults

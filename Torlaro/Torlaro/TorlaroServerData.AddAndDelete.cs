@@ -648,7 +648,7 @@ namespace Torlaro
 
     private string EntityDeleteRows(LoggedInUser loggedInUser, int objectType, string objectIdentifiers)
     {
-      if (!AllowedToCreate(loggedInUser, objectType)) return string.Format("Insufficient rights to delete {0}.", DataDictionary.ObjectPluralNameGet(loggedInUser.mesaDAL, objectType));
+      if (!CanDeleteObjectType(loggedInUser, objectType)) return string.Format("Insufficient rights to delete {0}.", DataDictionary.ObjectPluralNameGet(loggedInUser.mesaDAL, objectType));
 
       string tableName = DataDictionary.ObjectGetTableName(loggedInUser.mesaDAL, objectType);
       string primaryKey = DataDictionary.ObjectGetPrimaryColumn(loggedInUser.mesaDAL, objectType);

@@ -172,7 +172,7 @@ namespace Torlaro
 				MesaDAL.MakeInParam("@priority", SqlDbType.Int, 0, priority));
 		}
 
-		/// <summary>Whether the user may create (and so delete) objects of the type.</summary>
+		/// <summary>Whether the user may create objects of the type.</summary>
 		private bool AllowedToCreate(LoggedInUser loggedInUser, int objectType)
 		{
 			SqlParameter[] sqlParams = new SqlParameter[3];

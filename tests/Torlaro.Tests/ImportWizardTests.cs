@@ -228,6 +228,21 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void ALinkedTablesFieldMissingFromTheSchemaIsLeftOutOfTheDefaultMappings()
+        {
+            using (CBImportWizard wizard = Wizard(UploadFileType.CSV, true))
+            {
+                // The linked table maps its Email column to an item the schema lacks.
+                var link = new ImportLink { ParentTable = new ImportDataTable(), ChildTable = new ImportDataTable() };
+                link.ChildTable.ImportObject.FieldMappings.Add(new FieldMap { ObjectType = 9876, FieldType = 1, SourceField = new FieldExpression("Email") });
+                var args = new object[] { link, string.Empty, new ImportObjectNew() };
+                typeof(CBImportWizard).GetMethods(Private).Single(m => m.Name == "LoadDefaultChildObjects" && m.GetParameters().Length == 3).Invoke(wizard, args);
+
+                Assert.Empty(((ImportObjectNew)args[2]).FieldMappings);
+            }
+        }
+
+        [Fact]
         public void NextOnTheFinishedImportPageClosesTheWizardWithOk()
         {
             // No settings file is mapped, so the import has nothing to send and completes at once.

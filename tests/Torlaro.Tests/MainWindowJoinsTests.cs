@@ -371,6 +371,17 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void TheTaskListsWholeListIsTheResultSetTheServerClones()
+        {
+            Guid copy = Guid.NewGuid();
+            // What the server's find operation answers: the results, then its int, guid, date and text outputs.
+            server.Answer = r => r.RequestMethodId == RequestMethodId.FindOperation ? RecordingServer.Reply(new DataSet(), -1, copy, DateTime.MinValue, string.Empty) : new CBResponse();
+
+            // What TaskListForm.GetSelectedItemsResultsID asks for with every row selected.
+            Assert.Equal(copy, api.FindResultsClone(Guid.NewGuid()));
+        }
+
+        [Fact]
         public void UnlinkSendsTheSelectedRowAndTheRowItIsListedUnder()
         {
             NameGuidType ann = new NameGuidType("Ann", Guid.NewGuid(), Contacts, 0);

@@ -8,6 +8,7 @@ using Infragistics.Win.UltraWinToolbars;
 using Mesa;
 using Mesa.Config;
 using MesaUtilities;
+using Torlaro.RequestResponseParameters;
 using Xunit;
 using SearchType = Mesa.Search.SearchType;
 
@@ -266,6 +267,21 @@ namespace Torlaro.Tests
                 Assert.Equal(1, admin.Groups.SelectMany(g => g.Tools).Count(t => t.Key == "Admin_MobileOptions"));
                 Assert.True(admin.Groups.Single(g => g.Tools.Exists("Admin_ItemToCustomize")).Visible);
             }
+        }
+
+        [Fact]
+        public void TheHomePagesActivitiesAreFetchedForThisWeekWhenTheChosenRangeStartsBeforeTheSqlMinimum()
+        {
+            RecordingServer server = new RecordingServer { Answer = r => RecordingServer.Reply(new System.Data.DataSet { Tables = { new System.Data.DataTable("activities") } }) };
+            using (HomePageActivities grid = new HomePageActivities { DateRange = DateRange.SelectedStartEndDate, StartDate = new DateTime(1700, 1, 1), EndDate = DateTime.Today })
+            {
+                typeof(HomePageActivities).GetField("_mesaApiUi", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(grid, server.SignedIn());
+                grid.RetrieveActivities();
+            }
+            DateTime start = default(DateTime), end = default(DateTime);
+            MesaUtils.GetDateRange(ref start, ref end, DateRange.ThisWeek);
+            CBRequest fetch = server.Sent.Single(r => r.RequestMethodId == RequestMethodId.CrmActivitiesGet);
+            Assert.Equal(start.AddDays(-1), fetch.GetRequestParam((int)RequestParms_Get_ActivitiesGet.minStartDate));
         }
 
         #region reading the main window's code

@@ -45,6 +45,18 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void DeletingTheRowsOfATableBackedListAsksTheUsersDeleteRightOnTheType()
+        {
+            // As a list of a type with its own table deletes its selected rows (TabularViewBase.DeleteItemsFromTable).
+            TorlaroServerData server = (TorlaroServerData)FormatterServices.GetUninitializedObject(typeof(TorlaroServerData));
+            LoggedInUser user = new LoggedInUser("ann", Guid.NewGuid(), "tests", null);
+            System.Reflection.MethodInfo delete = typeof(TorlaroServerData).GetMethod("EntityDeleteRows", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+            Exception error = Assert.ThrowsAny<Exception>(() => delete.Invoke(server, new object[] { user, 1000, "'" + Guid.NewGuid() + "'" }));
+            Assert.Contains("CanDeleteObjectType", error.InnerException.StackTrace);   // the right is read from the database
+        }
+
+        [Fact]
         public void AContactListWithoutSavedColumnsShowsTheCompanyTheContactIsLinkedTo()
         {
             // The columns GetListSettings falls back to when a view has none (its view and grid reads need SQL Server).

@@ -1050,8 +1050,7 @@ namespace Mesa.CBImportWizard
             for (int i = 0; i < curLink.ChildTable.ImportObject.FieldMappings.Count; i++)
             {
                 curFieldMap = curLink.ChildTable.ImportObject.FieldMappings[i];
-                // If the schema check fails, newFieldMap keeps the previous iteration's value
-                // (null on the first pass) and is still added.
+                // A mapped field whose item is missing from the schema is skipped.
                 if (curFieldMap.IsMapped)
                 {
                     if (mesaApiUI.Schema.ItemExists(curFieldMap.ObjectType, curFieldMap.FieldType))
@@ -1065,10 +1064,10 @@ namespace Mesa.CBImportWizard
                         newFieldMap.ParentFieldName = groupByValue;
                         if (parentFieldType > 0)
                             newFieldMap.ParentFieldType = parentFieldType;
-                    }
 
-                    UpdateSourceData(ref newFieldMap);
-                    importObject.FieldMappings.Add(newFieldMap);
+                        UpdateSourceData(ref newFieldMap);
+                        importObject.FieldMappings.Add(newFieldMap);
+                    }
                 }
             }
         }
