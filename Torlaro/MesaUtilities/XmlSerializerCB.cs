@@ -158,6 +158,12 @@ namespace MesaUtilities
                         throw new XmlException("The assembly attribute must be a module file name without a path: " + assembly);
                     }
 
+                    // Only the program's own types are created, named as Serialize names them.
+                    if (!string.Equals(assembly, typeof(XmlSerializerCB).Assembly.ManifestModule.Name, StringComparison.Ordinal))
+                    {
+                        throw new XmlException("The assembly attribute must name the program's own module: " + assembly);
+                    }
+
                     AssemblyName an = AssemblyName.GetAssemblyName(assembly);
                     Assembly a = Assembly.Load(an);
 

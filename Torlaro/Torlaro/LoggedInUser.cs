@@ -126,8 +126,8 @@ namespace Torlaro
         /// <summary>
         /// Treats Local and Unspecified values as wall-clock time in the user's zone. Local values
         /// are re-tagged Unspecified because ConvertTimeToUtc rejects a Local kind paired with a
-        /// non-local zone. Returns MinValue for MinValue input, for values already Utc, or when no
-        /// zone is set.
+        /// non-local zone. Returns the value unchanged for MinValue input, for values already Utc, or
+        /// when no zone is set.
         /// </summary>
         public DateTime ConvertToUtc(DateTime val)
         {
@@ -139,12 +139,12 @@ namespace Torlaro
                     return TimeZoneInfo.ConvertTimeToUtc(val, UserTimeZone);
             }
 
-            return DateTime.MinValue;
+            return val;
         }
 
         /// <summary>
-        /// Any value not marked Local is taken as UTC. Returns MinValue for MinValue input, for
-        /// Local values, or when no zone is set.
+        /// Any value not marked Local is taken as UTC. Returns the value unchanged for MinValue input,
+        /// for Local values, or when no zone is set.
         /// </summary>
         public DateTime ConvertToLocal(DateTime val)
         {
@@ -153,7 +153,7 @@ namespace Torlaro
                 return TimeZoneInfo.ConvertTimeFromUtc(val, UserTimeZone);
             }
 
-            return DateTime.MinValue;
+            return val;
         }
         #endregion
 

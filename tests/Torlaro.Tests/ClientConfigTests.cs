@@ -13,7 +13,7 @@ namespace Torlaro.Tests
             Assert.Equal("crmhost", server.MachineName);
             Assert.Equal(8080, server.Port);
             Assert.Equal("sales", server.InstanceName);
-            Assert.Equal("http://crmhost:8080/sales/", ClientConfig.GetServerUrl(server));
+            Assert.Equal("https://crmhost:8080/sales/", ClientConfig.GetServerUrl(server));
         }
 
         [Fact]

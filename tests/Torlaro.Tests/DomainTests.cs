@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Xml;
 using Domain;
 using Domain.GalreTec;
 using MesaUtilities;
@@ -337,6 +338,25 @@ namespace Torlaro.Tests
             Assert.Equal("https://jobs.example.com/", param.lurl);
             Assert.Equal("https://jobs.example.com/details.aspx", param.durl);
             Assert.Equal(2, param.Page);
+        }
+
+        [Fact]
+        public void ADateConvertedForAUserWithoutATimeZoneStaysAsItIs()
+        {
+            LoggedInUser user = new LoggedInUser("ann", Guid.NewGuid(), "tests", null);
+            DateTime start = new DateTime(2026, 3, 31, 14, 5, 0);
+
+            Assert.Equal(start, user.ConvertToUtc(start));
+            Assert.Equal(start, user.ConvertToLocal(start));
+        }
+
+        [Fact]
+        public void TheXmlSerializerReadsBackItsOwnTypesAndCreatesNoOtherAssemblysType()
+        {
+            string xml = XmlSerializerCB.Serialize(new SSOUserProfile { UserName = "ann" }).OuterXml;
+
+            Assert.Equal("ann", ((SSOUserProfile)XmlSerializerCB.DeSerialize(xml)).UserName);
+            Assert.Throws<XmlException>(() => XmlSerializerCB.DeSerialize("<JObject type=\"Newtonsoft.Json.Linq.JObject\" assembly=\"Newtonsoft.Json.dll\" />"));
         }
 
         private static CBChartResponse Chart(ChartType type, params object[] groupsAndCounts)

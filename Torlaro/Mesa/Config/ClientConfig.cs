@@ -223,21 +223,21 @@ namespace Mesa.Config
 				}
 				if ((server.Port != 80) && (!string.IsNullOrEmpty(instanceName)))
 				{
-					urlFormat = "http://{0}:{2}/{1}/";
+					urlFormat = "{3}://{0}:{2}/{1}/";
 				}
 				else if (server.Port != 80)
 				{
-					urlFormat = "http://{0}:{2}/";
+					urlFormat = "{3}://{0}:{2}/";
 				}
 				else if (!string.IsNullOrEmpty(instanceName))
 				{
-					urlFormat = "http://{0}/{1}/";
+					urlFormat = "{3}://{0}/{1}/";
 				}
 				else
 				{
-					urlFormat = "http://{0}/";
+					urlFormat = "{3}://{0}/";
 				}
-				url = string.Format(urlFormat, machineName, instanceName, server.Port.ToString());
+				url = string.Format(urlFormat, machineName, instanceName, server.Port.ToString(), server.UseSSL ? "https" : "http");
 			}
 			return url;
 		}
@@ -267,21 +267,22 @@ namespace Mesa.Config
 			{
 				password = "";
 			}
-			if (url.StartsWith("https://"))
+			string name = url;
+			if (url.StartsWith("http://"))
 			{
-				url = "http://" + url.Substring("https://".Length);
+				name = url.Substring("http://".Length);
 			}
-			else if (!url.StartsWith("http://"))
+			else if (!url.StartsWith("https://"))
 			{
 				url = "http://" + url;
 			}
-			string name = url.Substring("http://".Length);
 			Uri uri = new Uri(url);
 			CbServerInfo serverInfo = new CbServerInfo
 			{
 				FriendlyName = name,
 				MachineName = uri.Host,
 				Port = uri.Port,
+				UseSSL = uri.Scheme == Uri.UriSchemeHttps,
 				UserName = username,
 				Password = password,
 				SSOUserProfile = userProfile
@@ -731,6 +732,9 @@ namespace Mesa.Config
 				}
 			}
 		}
+
+		[DefaultValue(false)]
+		public bool UseSSL { get; set; }
 
 		private Version _serverVersion;
 		[XmlIgnore]
