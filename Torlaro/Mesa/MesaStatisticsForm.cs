@@ -234,9 +234,8 @@ namespace Mesa
 			// Create image column, we need one to handle the icons.
 			if (InfragisticsWork.GetBandColumn(band, "image", ref column) == false)
 			{
-				column.CellActivation = Activation.Disabled;
-
 				column = InfragisticsWork.CreateColumn(band, "image", "Icon");
+				column.CellActivation = Activation.Disabled;
 				column.DataType = typeof(System.Drawing.Image);
 				// Position 0 puts the icon before the data columns.
 				column.Header.VisiblePosition = 0;

@@ -2072,7 +2072,7 @@ namespace Mesa
         
         /// <summary>
         /// Fills the combo with the field's drop-down values and selects the first one. With no
-        /// such values, a quick-search boolean field gets False/True instead, with True selected.
+        /// such values, a boolean field gets False/True instead, with True selected.
         /// Returns false when neither applies, so the caller shows the text box.
         /// </summary>
         private bool Search_LoadDropDownValidValues(SearchType search, ComboBoxTool combobox)
@@ -2110,8 +2110,7 @@ namespace Mesa
                 combobox.ValueList.SelectedItem = valueItem;
                 return true;
             }
-            // This always checks the quick-search field, whichever search type was passed in.
-            FindObject.Field qf = this.GetCurrentField(SearchType.QuickSearch);
+            FindObject.Field qf = this.GetCurrentField(search);
             if ((qf != null) && (qf.DataType is FindObject.DataTypeBoolean))
             {
                 combobox.ValueList.ValueListItems.Clear();

@@ -94,6 +94,48 @@ namespace Torlaro.Tests
             Assert.Equal(new object[] { OperatorType.Is, "1" }, new object[] { (OperatorType)op.Op, value });
         }
 
+        [Fact]
+        public void AdvancedSearchOnAYesNoFieldOffersYesAndNoWhileTheQuickSearchFieldIsText()
+        {
+            using (FenriNor form = new FenriNor(false))
+            {
+                RibbonBarSearchMgr mgr = form.ribbonBarMgr.ribbonBarSearchMgr;
+                mgr.ultraToolbarsManager = form.ultraToolbarsManager;
+                mgr.mesaApiUi = new RecordingServer().SignedIn();   // the field has no drop-down values
+                mgr.QuickSearch_CurrentField = new Field(Contacts, 1, typeof(string));
+                mgr.Search_CurrentField = new Field(Contacts, 2, typeof(bool));   // the user picks it on the Search tab
+                Field field;
+                Operator op;
+                string value, value2, value3;
+                mgr.Search_GetSearchInfo(SearchType.Search, out field, out op, out value, out value2, out value3);
+                Assert.Equal("1", value);
+            }
+        }
+
+        [Fact]
+        public void TheDatabaseStatisticsListTheItemTypes()
+        {
+            DataTable totals = new DataTable { Columns = { "ItemCount" } };
+            totals.Rows.Add(12);
+            DataTable types = new DataTable { Columns = { "icon", "id", "name", "typecount" } };
+            types.Rows.Add(null, Contacts, "Contacts", 12);
+            MesaApiUi api = new RecordingServer
+            {
+                Answer = r => r.RequestMethodId == RequestMethodId.VerifyUserPermissions ? RecordingServer.Reply(true)
+                    : r.RequestMethodId == RequestMethodId.GetMesaStatistics ? RecordingServer.Reply(new DataSet { Tables = { totals, types } }) : null
+            }.SignedIn();
+            using (MesaStatisticsForm form = new MesaStatisticsForm(api))
+            using (Timer errors = new Timer { Interval = 200 })   // closes an error box, so that the test ends
+            {
+                errors.Tick += (sender, e) => Application.OpenForms.OfType<Form_MessageBox>().ToList().ForEach(f => f.Close());
+                errors.Start();
+                form.Show();
+                Application.DoEvents();
+                Infragistics.Win.UltraWinGrid.UltraGrid grid = (Infragistics.Win.UltraWinGrid.UltraGrid)form.Controls.Find("gridStats", true).Single();
+                Assert.Equal("Contacts", Assert.Single(grid.Rows).Cells["name"].Value);
+            }
+        }
+
         private class CopyMapView : ICopyMapView
         {
             public int GetTargetObjectType() { return Companies; }
