@@ -106,9 +106,13 @@ namespace DormeNo
 					else
 						direction = MesaUtilities.EMailDirection.Incoming;
 
-					ProgressBarScan.Value = 0;
-					ProgressBarScan.Minimum = 0;
-					ProgressBarScan.Maximum = mapiFolder.Items.Count;
+					// The form's controls are set on the thread that made them.
+					MesaUtils.UIThreadSafe(ScanStatusForm, new MethodInvoker(delegate
+					{
+						ProgressBarScan.Value = 0;
+						ProgressBarScan.Minimum = 0;
+						ProgressBarScan.Maximum = mapiFolder.Items.Count;
+					}));
 					// Each folder's count is added to the total when the next folder starts; the
 					// last folder's count is added once the scan ends.
 					foundTotal += foundInFolder;
@@ -137,14 +141,17 @@ namespace DormeNo
 
                                 // The folder can grow while it is scanned, so the maximum is
                                 // raised before Value is incremented, keeping Value within range.
-                                if (ProgressBarScan.Maximum < mapiFolder.Items.Count)
-                                    ProgressBarScan.Maximum = mapiFolder.Items.Count;
+                                MesaUtils.UIThreadSafe(ScanStatusForm, new MethodInvoker(delegate
+                                {
+                                    if (ProgressBarScan.Maximum < mapiFolder.Items.Count)
+                                        ProgressBarScan.Maximum = mapiFolder.Items.Count;
 
-                                ProgressBarScan.Value++;
-                                foundInFolder++;
+                                    ProgressBarScan.Value++;
+                                    foundInFolder++;
 
-                                ScanStatusForm.SetStatus("Processing mail item " + foundInFolder + " of " + mapiFolder.Items.Count + ".", "Processing Folder: " + mapiFolder.Name);
-                                ProgressBarScan.Refresh();
+                                    ScanStatusForm.SetStatus("Processing mail item " + foundInFolder + " of " + mapiFolder.Items.Count + ".", "Processing Folder: " + mapiFolder.Name);
+                                    ProgressBarScan.Refresh();
+                                }));
 
                                 if (MesaUtilities.BulkItemProcessing.AvoidUpload == currentConfiguration.GetEmailProcessing(mi))
                                     continue;

@@ -186,7 +186,7 @@ namespace Mesa
 
             if (MesaSchema.Instance != null)
             {
-                DataTable objects = null;
+                DataTable objects = MesaSchema.Instance.datTblSysObjects;
 
                 if (objects != null && objects.Rows.Count > 0)
                 {
@@ -219,7 +219,7 @@ namespace Mesa
 
                     for (int i = 0; i < objects.Rows.Count; i++)
                     {
-                        curObjectType = MesaUtils.ParseInteger(objects.Rows[i]["id"], 0);
+                        curObjectType = new SchemaObject(objects.Rows[i]).Id;
                         AddObjectToList(curObjectType, imageSize, ref retval);
                     }
 

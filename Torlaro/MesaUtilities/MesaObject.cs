@@ -1031,10 +1031,12 @@ namespace MesaUtilities
 					if( bulkTable && ValidItemBulkTable )
 					{
 						dr.Delete();
+						removedOk = true;
 					}
 					else if( ValidItemTable )
 					{
 						dr.Delete();
+						removedOk = true;
 					}
 				}
 				catch{}

@@ -257,6 +257,34 @@ namespace Torlaro.Tests
             Assert.DoesNotContain(service.Requests, r => r.RequestMethod == "Set_SetServerRegistryValue" && (string)r[0] == "OLAddin");
         }
 
+        [Fact]
+        public void AScanOfAFolderCompletesWithoutErrors()
+        {
+            MAPIFolder inbox = outlook.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
+            Scan scan = new Scan(addIn, addIn.CurrentConfiguration);
+            bool checkBefore = Control.CheckForIllegalCrossThreadCalls;
+            // As under a debugger: a control touched from a thread other than its own throws.
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                scan.StartScan(new System.Collections.ArrayList { inbox.EntryID }, new System.Collections.ArrayList { inbox.StoreID });
+                using (ScanStatusForm form = Field<ScanStatusForm>(scan, "ScanStatusForm"))
+                {
+                    Label status = Field<Label>(form, "lblStatus");
+                    for (int wait = 0; wait < 100 && !status.Text.StartsWith("Completed"); wait++)
+                    {
+                        System.Windows.Forms.Application.DoEvents();
+                        System.Threading.Thread.Sleep(50);
+                    }
+                    Assert.Equal("Completed scan.", status.Text);
+                }
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = checkBefore;
+            }
+        }
+
         /// <summary>
         /// The API's state after a sign-in (a transport, a session and the user), which the new item's form needs.
         /// </summary>

@@ -42,6 +42,42 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void RemovingAFieldsRowReportsItRemoved()
+        {
+            MesaObject record = new MesaObject(Guid.NewGuid(), "Ann", Contacts, 0);
+            MesaObjectWorker.SetItem(ref record, City, "Bergen");
+
+            Assert.True(record.RemoveDataRow(record.GetDataRow(City), false));
+            Assert.False(record.ContainsItem(City));
+        }
+
+        [Fact]
+        public void TheImageListIsBuiltFromTheSchemasTypes()
+        {
+            DataTable objects = new DataTable(MesaSchema.SYSOBJECTS);
+            objects.Columns.Add("id", typeof(int));
+            objects.Rows.Add(Contacts);
+            MesaSchema.Instance.DSMesaSystem = new DataSet { Tables = { objects } };
+            Rest rest = new Rest();
+            rest.Answers["Get_GetSchemaObject"] = r => MesaSchema.Instance.ObjectGet((int)r[0]);
+            FieldInfo imageRestField = typeof(CBImageManager).GetField("_requestManager", Private);
+            object imageRestBefore = imageRestField.GetValue(CBImageManager.Instance);
+            imageRestField.SetValue(CBImageManager.Instance, rest);
+            CBImageManager.Instance.Clear();
+            try
+            {
+                // As the record window's tabs ask for it once the schema is loaded.
+                Assert.NotNull(CBImageManager.Instance.GetImageList(ImageSize.Small));
+                Assert.Contains(rest.Requests, r => r.RequestMethod == "Get_GetSchemaObject" && (int)r[0] == Contacts);
+            }
+            finally
+            {
+                imageRestField.SetValue(CBImageManager.Instance, imageRestBefore);
+                CBImageManager.Instance.Clear();
+            }
+        }
+
+        [Fact]
         public void ALookupsOneConfiguredItemIsFound()
         {
             Guid id = Guid.NewGuid();
