@@ -267,8 +267,8 @@ namespace Torlaro
                         if (dateTime != DateTime.MinValue)
                             utcDateTime = _loggedInUser.ConvertToUtc(dateTime);
 
-                        // If the static value cannot be parsed or converted, the field becomes an
-                        // empty string rather than keeping the local value.
+                        // If the static value cannot be parsed, the field becomes an empty string
+                        // rather than keeping the local value.
                         if (utcDateTime != DateTime.MinValue)
                             updateDateString = utcDateTime.ToString();
 
