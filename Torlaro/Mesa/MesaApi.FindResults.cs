@@ -643,32 +643,11 @@ namespace Mesa
                 }
                 else
                 {
-                    CBRequest request = null;
-                    CBResponse response = null;
                     // The other operations go to cb_Find_Operation, whose request and response
                     // slots are laid out as DataViewOperation's.
-                    BuildRequest(ref request, RequestResponseParameters.RequestType.XML_u_Q,
-                                                RequestResponseParameters.RequestMethodId.FindOperation,
-                                                13);
-
-                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.Operation, operation);
-                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgInt1, argint1);
-                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgInt2, argint2);
-                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgGuid1, argguid1);
-                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgGuid2, argguid2);
-                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgDate1, argdate1);
-                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgDate2, argdate2);
-                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgVarchar1, argvarchar1);
-                    request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgVarchar2, argvarchar2);
-
-                    if (Request(request, 5, out response))
-                    {
-                        dsResults    = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.DS_Result)     as DataSet;
-                        outint       = ParseInteger( response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutInt), -1);
-                        outguid      = ParseGuid(    response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutGuid) );
-                        outdatetime  = ParseDate(    response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutDate) );
-                        outvarchar   = ParseString(  response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutVarchar), false);
-                    }
+                    RunOperationRequest(RequestResponseParameters.RequestMethodId.FindOperation, operation,
+                                        argint1, argint2, argguid1, argguid2, argdate1, argdate2, argvarchar1, argvarchar2,
+                                        ref dsResults, ref outint, ref outguid, ref outdatetime, ref outvarchar);
                 }
             }
 
@@ -767,36 +746,9 @@ namespace Mesa
 
             try
             {
-                CBRequest request = null;
-                CBResponse response = null;
-                // The operation and the eight arguments are written below into their numbered
-                // slots.
-                BuildRequest(ref request, RequestResponseParameters.RequestType.XML_u_Q,
-                                            RequestResponseParameters.RequestMethodId.CONST_OUTLOOK_DATAVIEW_OPERATIONS,
-                                            13);
-
-                request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.Operation, (int)operation);
-                request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgInt1, argint1);
-                request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgInt2, argint2);
-                request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgGuid1, argguid1);
-                request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgGuid2, argguid2);
-                request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgDate1, argdate1);
-                request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgDate2, argdate2);
-                request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgVarchar1, argvarchar1);
-                request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgVarchar2, argvarchar2);
-
-                // Five response values are expected: the dataset, then one each for int, guid,
-                // date and string.
-                if (Request(request, 5, out response))
-                {
-                    dsResults    = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.DS_Result)     as DataSet;
-                    // A missing or unparsable int comes back as -1. This matches the -1
-                    // placeholder the callers start with.
-                    outint       = ParseInteger( response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutInt), -1);
-                    outguid      = ParseGuid(    response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutGuid) );
-                    outdatetime  = ParseDate(    response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutDate) );
-                    outvarchar   = ParseString(  response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutVarchar), false);
-                }
+                RunOperationRequest(RequestResponseParameters.RequestMethodId.CONST_OUTLOOK_DATAVIEW_OPERATIONS, operation,
+                                    argint1, argint2, argguid1, argguid2, argdate1, argdate2, argvarchar1, argvarchar2,
+                                    ref dsResults, ref outint, ref outguid, ref outdatetime, ref outvarchar);
             }
 
             catch (Exception ex)
@@ -807,6 +759,51 @@ namespace Mesa
             }
 
             return errorResponse;
+        }
+
+        /// <summary>
+        /// Sends an operation request with DataViewOperation's slots to the handler of methodId and
+        /// reads its five outputs; an error from the request is thrown to the caller.
+        /// </summary>
+        private void RunOperationRequest(RequestResponseParameters.RequestMethodId methodId, int operation,
+                                         int argint1, int argint2,
+                                         Guid argguid1, Guid argguid2,
+                                         DateTime argdate1, DateTime argdate2,
+                                         string argvarchar1, string argvarchar2,
+                                         ref DataSet dsResults,
+                                         ref int outint, ref Guid outguid, ref DateTime outdatetime,
+                                         ref string outvarchar)
+        {
+            CBRequest request = null;
+            CBResponse response = null;
+            // The operation and the eight arguments are written below into their numbered
+            // slots.
+            BuildRequest(ref request, RequestResponseParameters.RequestType.XML_u_Q,
+                                        methodId,
+                                        13);
+
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.Operation, (int)operation);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgInt1, argint1);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgInt2, argint2);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgGuid1, argguid1);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgGuid2, argguid2);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgDate1, argdate1);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgDate2, argdate2);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgVarchar1, argvarchar1);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Run_Outlook_DataView_Operations.ArgVarchar2, argvarchar2);
+
+            // Five response values are expected: the dataset, then one each for int, guid,
+            // date and string.
+            if (Request(request, 5, out response))
+            {
+                dsResults    = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.DS_Result)     as DataSet;
+                // A missing or unparsable int comes back as -1. This matches the -1
+                // placeholder the callers start with.
+                outint       = ParseInteger( response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutInt), -1);
+                outguid      = ParseGuid(    response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutGuid) );
+                outdatetime  = ParseDate(    response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutDate) );
+                outvarchar   = ParseString(  response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_Outlook_DataView_Operations.OutVarchar), false);
+            }
         }
 
         /// <summary>
