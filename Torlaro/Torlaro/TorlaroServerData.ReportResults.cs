@@ -594,7 +594,7 @@ namespace Torlaro
 
 		/// <summary>
 		/// Loads the field list for an object type. It returns false when the data view call
-		/// reports an error, the view returns no tables, or building the field fails.
+		/// reports an error, the view returns no tables, or building a field from its rows fails.
 		/// </summary>
 		private bool LoadFields(LoggedInUser loggedInUser, int objecttype, List<ReportField> fields)
 		{
@@ -608,8 +608,11 @@ namespace Torlaro
 				return false;
 			try
 			{
-				ReportField reportField = new ReportField(new FindObject.Field(objecttype));
-				fields.Add(reportField);
+				foreach (System.Data.DataRow row in dataSet.Tables[0].Rows)
+				{
+					ReportField reportField = new ReportField(new FindObject.Field(row));
+					fields.Add(reportField);
+				}
 			}
 			catch (Exception ex)
 			{
