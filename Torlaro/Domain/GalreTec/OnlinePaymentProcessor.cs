@@ -2668,6 +2668,7 @@ namespace Domain.GalreTec
                 string tranSuccess = bill != null && bill.ID.ParseGuid() != Guid.Empty ? "YES" : "NO";
                 string tranInfo = GetTrustTransactionInfoString(trans, bill);
                 _log.Messages += string.Format(" SaveTransaction Exception. Successful creation? {0}; Transaction Info: {1}; Message: {2}\n", tranSuccess, tranInfo, ex.Message);
+                throw;
             }
 
             return success;
