@@ -1750,9 +1750,8 @@ namespace Mesa
 			int objectType = -1;
 			int itemType = -1;
 			// The first element decides the layout. RECORD, SECURITY and LISTING paths take the
-			// next element's object and item type first and append the first item type last, so
-			// these need at least two comma-separated elements or the index read below goes past
-			// the end.
+			// next element's object and item type first and append the first item type last; a
+			// plain field with no next element keeps the default form.
 			DataDictionary.ParseFieldId(fieldIdItem[index], out objectType, out itemType);
 
 			switch (objectType)
@@ -1765,11 +1764,14 @@ namespace Mesa
 				case (int)MesaBase.BaseObjectType.LISTING:
 				{
 					index++;
-					int nextObjectType = -1;
+					int nextObjectType = objectType;
 					int nextItemType = -1;
-					DataDictionary.ParseFieldId(fieldIdItem[index], out nextObjectType, out nextItemType);
+					if (index < fieldIdItem.Length)
+					{
+						DataDictionary.ParseFieldId(fieldIdItem[index], out nextObjectType, out nextItemType);
+					}
 
-					// Example: "57:12,7:59" yields "7,59,12"; a non-special "5:3" yields "5,-1,3".
+					// Example: "57:12,7:59" yields "7,59,12" and "57:12" alone "57,-1,12"; a non-special "5:3" yields "5,-1,3".
 					sb.AppendFormat("{0},{1},{2}", nextObjectType, nextItemType, itemType);
 					break;
 				}

@@ -397,6 +397,13 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void SortArgumentsOfAPlainContactFieldTakeTheSingleFieldForm()
+        {
+            Assert.Equal("7,59,12,;", DataDictionary.BuildSortByArgs(null, "4:12,7:59"));
+            Assert.Equal("4,-1,1026,;", DataDictionary.BuildSortByArgs(null, "4:1026"));
+        }
+
+        [Fact]
         public void ExagoConfigurationFileLoadsItsEntitiesAndJoins()
         {
             string path = Path.GetTempFileName();
