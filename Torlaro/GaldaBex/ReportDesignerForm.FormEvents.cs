@@ -411,10 +411,10 @@ namespace GaldaBex {
                 report.Site = this;                     // DE20060116
             }
 
-            // This runs before the assignment below, so its early exit tests the report that was
-            // shown until now, not the new one.
-            BeforeDesigner(report);
+            // The designer holds the new report first, so BeforeDesigner names its fields uniquely
+            // within it.
             _designer.Report = report;
+            BeforeDesigner(report);
         }
         void _reportList_DoubleClick(object sender, EventArgs e) {
             // preview

@@ -493,6 +493,7 @@ namespace Mesa
                     mesaErr = MesaObjectGet(objIdNew, ref histObj);
                     if (mesaErr.Length == 0 && histObj != null)
                     {
+                        mesaErr = SetItem(ref histObj, (int)MesaPropertyType.TNOTENOTE, regarding);
                         if (mesaErr.Length == 0)
                         {
                             mesaErr = MesaObjectSave(ref histObj);

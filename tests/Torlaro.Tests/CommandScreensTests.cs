@@ -450,6 +450,30 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void AHistoryItemCreatedWithRegardingTextIsSavedWithThatText()
+        {
+            FieldInfo restField = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.NonPublic | BindingFlags.Static);
+            object restBefore = restField.GetValue(null);
+            RecordingRest rest = new RecordingRest(true);
+            rest.Answers["Set_MesaObjectInsertUpdate"] = r => r[3];   // the id sent
+            rest.Answers["Get_MesaObjectGetCompleteObject"] = r => new MesaObject((Guid)r[0], "Call with Ann", (int)MesaObjectType.HISTORY, 0, true).DSMesaObject;
+            restField.SetValue(null, rest);
+            RecordingServer server = new RecordingServer { Answer = r => RecordingServer.Reply(r.GetRequestParam(0)) };
+            try
+            {
+                Guid created = Guid.Empty;
+                Assert.Equal(string.Empty, server.SignedIn().MesaObjectCreateHistory("Call with Ann", "Agreed to the fee", Guid.NewGuid(), ref created));
+            }
+            finally
+            {
+                restField.SetValue(null, restBefore);
+            }
+            MesaObjectUpdateResults saved = (MesaObjectUpdateResults)Assert.Single(server.Sent, r => r.RequestMethodId == RequestMethodId.ChangeOnlyMesaObject).GetRequestParam(0);
+            DataRow text = Assert.Single(saved.GetChangesToApply().Tables["items"].Rows.Cast<DataRow>());
+            Assert.Equal(new object[] { (int)MesaPropertyType.TNOTENOTE, "Agreed to the fee" }, new[] { text["type"], text["val"] });
+        }
+
+        [Fact]
         public void RemoveWithNoCountrySelectedKeepsTheMasksThatAreListed()
         {
             RecordingServer server = new RecordingServer();

@@ -115,5 +115,39 @@ namespace Torlaro.Tests
                 MesaSchema.Instance.Clear();
             }
         }
+
+        [Fact]
+        public void TheFirstReportOpenedHasItsFieldsNamedForTheDesigner()
+        {
+            MesaSchema.Instance.AddObject(new SchemaObject(2, "Contacts", "Contact", 0, 0, null, false));
+            MesaSchema.Instance.PopulatePluginMap();
+            FieldInfo rest = typeof(Mesa.MesaApi).GetField("_requestManager", BindingFlags.Static | BindingFlags.NonPublic);
+            object restBefore = rest.GetValue(null);
+            rest.SetValue(null, new RecordingRest(true));
+            try
+            {
+                // The stored report has a label "Total:" named Field1.
+                var stored = new C1.C1Report.C1Report { ReportName = "Contacts", Tag = "2" };
+                stored.Fields.Add("Field1", "Total:", new System.Drawing.Rectangle(0, 0, 1440, 300));
+                string xml = "<Reports>" + stored.ReportDefinition.Substring(stored.ReportDefinition.IndexOf("<Report>")) + "</Reports>";
+                MesaApiUi api = new RecordingServer { Answer = r => r.RequestMethodId == Torlaro.RequestResponseParameters.RequestMethodId.ReportingGetDefinition ? RecordingServer.Reply(xml) : null }.SignedIn();
+
+                using (GaldaBex.ReportDesignerForm designer = new GaldaBex.ReportDesignerForm(api))
+                {
+                    designer.Show();
+                    Assert.True((bool)typeof(GaldaBex.ReportDesignerForm).GetMethod("OpenReport", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(ReportInfo) }, null)
+                        .Invoke(designer, new object[] { new ReportInfo { ReportID = 5, ObjectType = 2 } }));
+
+                    C1.C1Report.C1Report shown = ((C1.Win.C1ReportDesigner.C1ReportDesigner)typeof(GaldaBex.ReportDesignerForm).GetField("_designer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(designer)).Report;
+                    Assert.Equal("Contacts", shown.ReportName);
+                    Assert.True(shown.Fields.Contains("Label Total"));
+                }
+            }
+            finally
+            {
+                rest.SetValue(null, restBefore);
+                MesaSchema.Instance.Clear();
+            }
+        }
     }
 }
