@@ -92,11 +92,11 @@ namespace Mesa
 					// The API is handed over as it stands now, so SetApi should run before the
 					// first Show.
 					baseCtrl.SetApi(mesaApiUi);
-					baseCtrl.MesaDataWork += new MesaDataEventHandler(baseCtrl_MesaDataWork);
-					// The Contains check keeps a control from being listed twice when the table is
-					// filled again.
+					// The Contains check keeps a control from being listed and hooked twice when the
+					// table is filled again.
 					if (!arlstMesaCtrls.Contains(baseCtrl)) 
 					{
+						baseCtrl.MesaDataWork += new MesaDataEventHandler(baseCtrl_MesaDataWork);
 						arlstMesaCtrls.Add(baseCtrl);
 					}
 					//end if 

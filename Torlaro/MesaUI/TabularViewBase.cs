@@ -947,7 +947,7 @@ namespace MesaUI {
         private bool UpdateDataSourceValue(SetCellValueEventArgs e, object value) {
             DataRow data = e.Row.Item as DataRow;
             // When the row item is not a DataRow, nothing is written and false is returned. The
-            // start date, owner and name handlers then cancel the edit.
+            // start and end date, owner and name handlers then cancel the edit.
             if (data != null) {
                 string columnName = e.Column.Name;
                 // Top-level rows write to their own column, with the owner translation applied.
@@ -1017,7 +1017,10 @@ namespace MesaUI {
 
         public void OnActivityEndDateChanged(object sender, SetCellValueEventArgs e) {
             try {
-                UpdateDataSourceValue(e);
+                if (!UpdateDataSourceValue(e)) {
+                    e.Cancel = true;        // cancel if valid date is not used
+                    return;
+                }
 
                 UpdateActivity(e.Row.Item as DataRow);
             } catch (Exception ex) {

@@ -322,6 +322,32 @@ namespace Torlaro.Tests
             Assert.False(city.Modified);
         }
 
+        [Fact]
+        public void APlugInControlsDataWorkReachesTheViewOnceAfterTheTableIsFilledAgain()
+        {
+            WinViewBase view = new WinViewBase();
+            AskingControl control = new AskingControl();
+            view.Controls.Add(control);
+            MesaControlMgr mgr = new MesaControlMgr(view, 2);
+            mgr.PopulateControlTable(view);
+            mgr.PopulateControlTable(view);
+            int forwarded = 0;
+            view.MesaPluginWork += (s, e) => forwarded++;
+
+            control.Ask(new MesaWorkEventArgs(MesaWorkType.Open, Guid.NewGuid()));
+
+            Assert.Equal(1, forwarded);
+        }
+
+        /// <summary>A plug-in's control asking the view for data work.</summary>
+        private class AskingControl : MesaControlBase
+        {
+            public void Ask(MesaWorkEventArgs work)
+            {
+                OnMesaDataWork(work);
+            }
+        }
+
         private static readonly Guid ChartId = Guid.NewGuid();
 
         /// <summary>The server's side of the charts: one dashboard page showing one stored chart, whose settings hide

@@ -500,6 +500,31 @@ namespace Torlaro.Tests
             Assert.Equal("plan.pdf", offered);
         }
 
+        [Fact]
+        public void AnActivityEndDateEditedToBeforeItsStartIsCancelledAndNotSaved()
+        {
+            // The record's activities list, as its related tab makes it, loaded with one activity of 10:00 to 11:00.
+            DateTime start = new DateTime(2024, 5, 6, 10, 0, 0), end = start.AddHours(1);
+            rest.Recordset = new DataTable { Columns = { { "objectid", typeof(Guid) }, { "subject", typeof(string) }, { "subtypecode", typeof(int) }, { "startdate", typeof(DateTime) }, { "enddate", typeof(DateTime) } } };
+            rest.Recordset.Rows.Add(Guid.NewGuid(), "Call", 0, start, end);
+            MesaUI.TabularView list = new MesaUI.TabularView(api, Mesa.MesaApi.TabularViewType.Packed, 2, new NameGuidType("Ann Berg", RecordId, Contacts, 0, false), string.Empty, null, null);
+            bool loaded = false;
+            list.LoadCompleted += (s, e) => loaded = true;
+            list.Initialize();
+            for (DateTime until = DateTime.Now.AddSeconds(10); !loaded && DateTime.Now < until; System.Threading.Thread.Sleep(20))
+                Application.DoEvents();
+            Infralution.Controls.VirtualTree.Row row = list.TabularVirtualTree.RootRow.ChildRowByIndex(0);
+            server.Requests.Clear();
+
+            // The user sets the end to 09:30, before the start.
+            Infralution.Controls.VirtualTree.SetCellValueEventArgs edit = new Infralution.Controls.VirtualTree.SetCellValueEventArgs(row, new Infralution.Controls.VirtualTree.Column { Name = "enddate" }, end, start.AddMinutes(-30));
+            ((MesaUI.TabularViewBase)typeof(MesaUI.TabularView).GetField("_tabularViewBase", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list)).OnActivityEndDateChanged(list.TabularVirtualTree, edit);
+
+            Assert.True(edit.Cancel);
+            Assert.Equal(end, ((DataRow)row.Item)["enddate"]);
+            Assert.Empty(Sent(RequestMethodId.ChangeOnlyMesaObject));
+        }
+
         private class TestApi : MesaApiUi
         {
             public TestApi(int port)
@@ -514,6 +539,7 @@ namespace Torlaro.Tests
         private class RecordRest : CBRestRequestManager
         {
             public DataSet ObjectData, CompleteObject;
+            public DataTable Recordset;
             public bool CanEdit;
             public int ObjectDataReads;
 
@@ -531,10 +557,10 @@ namespace Torlaro.Tests
                         response.Add(ObjectData);
                         response.Add(CanEdit);
                         break;
-                    case "Get_Recordset":   // a list of one record, whose object is CompleteObject
+                    case "Get_Recordset":   // a list of one record (Recordset when given), whose object is CompleteObject
                         DataTable rows = new DataTable { Columns = { { "objectid", typeof(Guid) }, { "name", typeof(string) } } };
                         rows.Rows.Add(Guid.NewGuid(), "Plan");
-                        response.Add(new DataSet { Tables = { rows } });
+                        response.Add(new DataSet { Tables = { Recordset ?? rows } });
                         break;
                     case "Get_MesaObjectGetCompleteObject":   // the record's Properties, or the object asked for
                         response.Add(CompleteObject ?? ContactData());
