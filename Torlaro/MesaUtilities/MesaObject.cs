@@ -565,23 +565,18 @@ namespace MesaUtilities
 		{
 			if( mesaObjSrc != null )
 			{
-				// DataSet.Clone copies structure only, with no rows. The values carried over are
-				// those set by the lines below and held in the cached fields.
-				DSMesaObject = mesaObjSrc.DSMesaObject.Clone();
+				// DataSet.Copy carries the rows (items, itemsbulk and the properties row) with them.
+				DSMesaObject = mesaObjSrc.DSMesaObject.Copy();
+				// Points tblProps at the copied table first, so the setters below write its row.
+				VerifyPropertiesTable();
 				this.objectId = mesaObjSrc.ObjectId;
-				// Until VerifyPropertiesTable runs below, tblProps still refers to the previous
-				// DataSet's table (or is null), so these setters write there. The cached fields
-				// are what carry the values across.
 				Name = mesaObjSrc.Name;
 				objectType = mesaObjSrc.ObjectType;
 				SubType = mesaObjSrc.SubType;
 				Inactive = mesaObjSrc.Inactive;
-				VerifyPropertiesTable();
 				SetClassMembersFromDataSet();
-				// This resets the source's old-value snapshot and clears its security table and
-				// New dates. Copying therefore changes what the source later reports from
-				// HasChanges and GetNewUpdateResults.
-				mesaObjSrc.SetOldValues();
+				// Only this copy's snapshot is reset; the source keeps its pending changes.
+				SetOldValues();
 				DSMesaObject.AcceptChanges();
 			}
 		}

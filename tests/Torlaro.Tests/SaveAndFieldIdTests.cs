@@ -52,6 +52,23 @@ namespace Torlaro.Tests
         }
 
         [Fact]
+        public void ACloneKeepsTheItemsAndPropertiesAndLeavesTheSourcesChangesPending()
+        {
+            MesaObject record = new MesaObject(Guid.NewGuid(), "Ann", Contacts, 0, true, true);
+            MesaObjectWorker.SetItem(ref record, City, "Bergen");
+            record.Priority = MesaObjectPriority.High;
+            record.Name = "Anna";
+
+            MesaObject clone = record.Clone();
+
+            Assert.Equal("Bergen", clone.GetDataRow(City)["val"]);
+            Assert.True(clone.Inactive);
+            Assert.Equal(MesaObjectPriority.High, clone.Priority);
+            Assert.False(clone.HasChanges());
+            Assert.True(record.GetNewUpdateResults().NameChanged);
+        }
+
+        [Fact]
         public void TheImageListIsBuiltFromTheSchemasTypes()
         {
             DataTable objects = new DataTable(MesaSchema.SYSOBJECTS);
