@@ -473,12 +473,7 @@ namespace Torlaro.Tests
             MesaObjectWorker.SetItem(ref attachment, (int)ObjectField.Filepath, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "plan.pdf"));
             rest.CompleteObject = attachment.DSMesaObject;
             // The record's attachments list, as its related tab makes it, loaded and its row selected.
-            MesaUI.TabularView list = new MesaUI.TabularView(api, Mesa.MesaApi.TabularViewType.Packed, 17, new NameGuidType("Ann Berg", RecordId, Contacts, 0, false), string.Empty, null, null);
-            bool loaded = false;
-            list.LoadCompleted += (s, e) => loaded = true;
-            list.Initialize();
-            for (DateTime until = DateTime.Now.AddSeconds(10); !loaded && DateTime.Now < until; System.Threading.Thread.Sleep(20))
-                Application.DoEvents();
+            MesaUI.TabularView list = LoadedList(17);
             list.TabularVirtualTree.SelectAllRows();
             string offered = null;
 
@@ -494,7 +489,7 @@ namespace Torlaro.Tests
                     }
                 };
                 timer.Start();
-                ((MesaUI.TabularViewBase)typeof(MesaUI.TabularView).GetField("_tabularViewBase", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list)).SaveAttachment();
+                ListBase(list).SaveAttachment();
             }
 
             Assert.Equal("plan.pdf", offered);
@@ -507,22 +502,34 @@ namespace Torlaro.Tests
             DateTime start = new DateTime(2024, 5, 6, 10, 0, 0), end = start.AddHours(1);
             rest.Recordset = new DataTable { Columns = { { "objectid", typeof(Guid) }, { "subject", typeof(string) }, { "subtypecode", typeof(int) }, { "startdate", typeof(DateTime) }, { "enddate", typeof(DateTime) } } };
             rest.Recordset.Rows.Add(Guid.NewGuid(), "Call", 0, start, end);
-            MesaUI.TabularView list = new MesaUI.TabularView(api, Mesa.MesaApi.TabularViewType.Packed, 2, new NameGuidType("Ann Berg", RecordId, Contacts, 0, false), string.Empty, null, null);
-            bool loaded = false;
-            list.LoadCompleted += (s, e) => loaded = true;
-            list.Initialize();
-            for (DateTime until = DateTime.Now.AddSeconds(10); !loaded && DateTime.Now < until; System.Threading.Thread.Sleep(20))
-                Application.DoEvents();
+            MesaUI.TabularView list = LoadedList(2);
             Infralution.Controls.VirtualTree.Row row = list.TabularVirtualTree.RootRow.ChildRowByIndex(0);
             server.Requests.Clear();
 
             // The user sets the end to 09:30, before the start.
             Infralution.Controls.VirtualTree.SetCellValueEventArgs edit = new Infralution.Controls.VirtualTree.SetCellValueEventArgs(row, new Infralution.Controls.VirtualTree.Column { Name = "enddate" }, end, start.AddMinutes(-30));
-            ((MesaUI.TabularViewBase)typeof(MesaUI.TabularView).GetField("_tabularViewBase", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list)).OnActivityEndDateChanged(list.TabularVirtualTree, edit);
+            ListBase(list).OnActivityEndDateChanged(list.TabularVirtualTree, edit);
 
             Assert.True(edit.Cancel);
             Assert.Equal(end, ((DataRow)row.Item)["enddate"]);
             Assert.Empty(Sent(RequestMethodId.ChangeOnlyMesaObject));
+        }
+
+        /// <summary>The record's list of the given type, as its related tab makes it, once loaded.</summary>
+        private MesaUI.TabularView LoadedList(int objectType)
+        {
+            MesaUI.TabularView list = new MesaUI.TabularView(api, Mesa.MesaApi.TabularViewType.Packed, objectType, new NameGuidType("Ann Berg", RecordId, Contacts, 0, false), string.Empty, null, null);
+            bool loaded = false;
+            list.LoadCompleted += (s, e) => loaded = true;
+            list.Initialize();
+            for (DateTime until = DateTime.Now.AddSeconds(10); !loaded && DateTime.Now < until; System.Threading.Thread.Sleep(20))
+                Application.DoEvents();
+            return list;
+        }
+
+        private static MesaUI.TabularViewBase ListBase(MesaUI.TabularView list)
+        {
+            return (MesaUI.TabularViewBase)typeof(MesaUI.TabularView).GetField("_tabularViewBase", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
         }
 
         private class TestApi : MesaApiUi
